@@ -1,0 +1,18 @@
+/*
+ * Schedules every state at DateTime.MaxValue, so the task is queued without any reachable due
+ * time.
+ */
+using System;
+using Pelravel.Responder.Infrastructure.PendingTask.PendingTask;
+
+namespace Pelravel.Responder.Infrastructure.PendingTask.Internal.Runner.Scheduler
+{
+    public class NeverTaskScheduler
+        : IPendingTaskScheduler
+    {
+        public DateTime Schedule(IPendingTaskState state)
+        {
+            return DateTime.MaxValue;
+        }
+    }
+}

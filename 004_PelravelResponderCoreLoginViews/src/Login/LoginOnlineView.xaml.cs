@@ -1,0 +1,15 @@
+/*
+ * Code-behind for the online sign-in view that only loads its XAML content.
+ */
+using System.Windows.Controls;
+
+namespace Pelravel.Responder.Core.Login.Views.Login
+{
+    public partial class LoginOnlineView
+    {
+        public LoginOnlineView()
+        {
+            InitializeComponent();
+        }
+    }
+}

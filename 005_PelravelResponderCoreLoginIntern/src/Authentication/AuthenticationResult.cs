@@ -1,0 +1,16 @@
+using System;
+using Pelravel.Responder.Core.Login.Login.Result;
+
+namespace Pelravel.Responder.Core.Login.Internal.Authentication
+{
+    public class AuthenticationResult
+    {
+        public bool Success { get; set; }    
+        public bool Cancelled { get; set; }
+        public bool UserUpdated { get; set; }
+        public AuthenticationLockInfo LockInfo { get; set; }
+        public LoginErrorType ErrorType { get; set; }
+        public string ErrorMessage { get; set; }
+        public DateTimeOffset? AuthenticationTime { get; set; }
+    }
+}

@@ -1,0 +1,3 @@
+namespace Pelravel.Responder.Core.Login.Internal.Authentication.Oidc.Results;
+
+public class OidcRefreshResult : OidcResult, IOidcRefreshResult { }

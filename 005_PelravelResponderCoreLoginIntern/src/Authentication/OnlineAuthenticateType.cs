@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Core.Login.Internal.Authentication;
+
+public enum OnlineAuthenticateType
+{
+    Authenticate,
+    Reauthenticate,
+    ForgottenPin
+}

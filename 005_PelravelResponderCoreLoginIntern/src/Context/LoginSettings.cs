@@ -1,0 +1,40 @@
+using System;
+using System.Xml;
+
+namespace Pelravel.Responder.Core.Login.Internal.Context;
+
+/// <summary>
+/// Configuration model for login settings
+/// </summary>
+public class LoginSettings
+{
+    /// <summary>
+    /// Provisioning timeout duration
+    /// </summary>
+    public string ProvisioningTimeoutDuration { get; set; }
+    
+    /// <summary>
+    /// Login timeout duration
+    /// </summary>
+    public string LoginTimeoutDuration { get; set; }
+    
+    /// <summary>
+    /// Logout timeout duration
+    /// </summary>
+    public string LogoutTimeoutDuration { get; set; }
+    
+    /// <summary>
+    /// Provisioning timeout period parsed to timespan
+    /// </summary>
+    public TimeSpan ProvisioningTimeout => XmlConvert.ToTimeSpan(ProvisioningTimeoutDuration);
+    
+    /// <summary>
+    /// Login timeout period parsed to timespan
+    /// </summary>
+    public TimeSpan LoginTimeout => XmlConvert.ToTimeSpan(LoginTimeoutDuration);
+    
+    /// <summary>
+    /// Logout timeout period parsed to timespan
+    /// </summary>
+    public TimeSpan LogoutTimeout => XmlConvert.ToTimeSpan(LogoutTimeoutDuration);
+}

@@ -1,0 +1,24 @@
+/*
+ * Persists the single SavedSessionExpiration record in global scope under the SessionExpiration
+ * item type, using the cached, versioned base repository. All behaviour comes from the base class.
+ */
+using Microsoft.Extensions.Logging;
+using Pelravel.Responder.Infrastructure.Logging.Scope;
+using Pelravel.Responder.Infrastructure.Storage.Database;
+using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
+
+namespace Pelravel.Responder.Core.Login.Internal.Models.SessionExpiration;
+
+public class SessionExpirationRepository : BaseCachedItemRepositoryVersioned<SavedSessionExpiration>, ISessionExpirationRepository
+{
+    public SessionExpirationRepository(IObjectDatabase database, ILogger<SessionExpirationRepository> logger)
+        : base(RepositoryScope.Global,
+               database,
+               logger,
+               ItemType.SessionExpiration,
+               "Core",
+               "SessionExpiration",
+               true)
+    {
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * Contract for turning a PIN into a stored hash and checking a PIN against one.
+ */
+namespace Pelravel.Responder.Core.Login.Internal.PinHasher
+{
+    public interface IPinHasher
+    {
+        string Hash(string pin);
+        (bool, bool) Check(string hash, string pin);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Infrastructure.Storage.Internal.Encryption.Settings;
+
+public enum EncryptionType
+{
+    None,
+    Aes,
+}

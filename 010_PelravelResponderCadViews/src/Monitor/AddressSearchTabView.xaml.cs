@@ -1,0 +1,18 @@
+/*
+ * Code-behind for a control whose markup holds one text box named SearchTextBox, loaded by
+ * InitializeComponent.
+ */
+using System.Windows.Controls;
+
+namespace Pelravel.Responder.Cad.Views.Monitor;
+
+/// <summary>
+/// Interaction logic for AddressSearchTabView.xaml
+/// </summary>
+public partial class AddressSearchTabView : UserControl
+{
+    public AddressSearchTabView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,18 @@
+/*
+ * Code-behind for a control whose markup holds one StickyHeaderList named List, loaded by
+ * InitializeComponent.
+ */
+using System.Windows.Controls;
+
+namespace Pelravel.Responder.Cad.Views.Monitor;
+
+/// <summary>
+/// Interaction logic for IncidentsAndUnitsSearchTabView.xaml
+/// </summary>
+public partial class IncidentsAndUnitsSearchTabView : UserControl
+{
+    public IncidentsAndUnitsSearchTabView()
+    {
+        InitializeComponent();
+    }
+}

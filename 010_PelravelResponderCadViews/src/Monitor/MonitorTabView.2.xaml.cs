@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Pelravel.Responder.Cad.Views.Monitor
+{
+    /// <summary>
+    /// Interaction logic for MonitorTabView.xaml
+    /// </summary>
+    public partial class MonitorTabView : UserControl
+    {
+        public MonitorTabView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Pelravel.Responder.Cad.Views.Monitor
+{
+    /// <summary>
+    /// Interaction logic for SearchTabView.xaml
+    /// </summary>
+    public partial class SearchTabView : UserControl
+    {
+        public SearchTabView()
+        {
+            InitializeComponent();
+        }
+    }
+}

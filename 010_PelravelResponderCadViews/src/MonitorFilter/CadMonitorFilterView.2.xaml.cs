@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Pelravel.Responder.Cad.Views.MonitorFilter
+{
+    /// <summary>
+    /// Interaction logic for CadMonitorFilterView.xaml
+    /// </summary>
+    public partial class CadMonitorFilterView : UserControl
+    {
+        public CadMonitorFilterView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Infrastructure.Views.Controls {
+    public enum FormCalendarMode {
+        Month,
+        Year,
+        Decade
+    }
+}

@@ -1,0 +1,5 @@
+namespace Pelravel.Responder.Infrastructure.Views.Controls {
+    public interface ICalculateMinWidth {
+        double CalculateMinWidth();
+    }
+}

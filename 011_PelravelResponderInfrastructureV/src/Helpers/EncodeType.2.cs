@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Infrastructure.Views.Helpers
+{
+    public enum EncodeType
+    {
+        Jpg,
+        Png
+    }
+}

@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Infrastructure.ApplicationInfo.Internal.Logging
+{
+    public enum UpdateOperation
+    {
+        CheckForUpdates,
+        Update
+    }
+}

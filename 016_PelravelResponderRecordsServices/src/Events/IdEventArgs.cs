@@ -1,0 +1,16 @@
+using System;
+
+namespace Pelravel.Responder.Records.Services.Events
+{
+    public class IdEventArgs : EventArgs
+    {
+        public IdEventArgs(string? oldId, string? newId)
+        {
+            OldId = oldId;
+            NewId = newId;
+        }
+
+        public string? OldId { get; }
+        public string? NewId { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Records.Services.Model.FormAction;
+
+public enum FormActionDisplayType
+{
+    Primary,
+    Secondary,
+    Overflow
+}

@@ -1,0 +1,11 @@
+namespace Pelravel.Responder.Records.Services.Model.Note.Links;
+
+public enum NoteLinkType 
+{
+    Linked,
+    PendingLocal,
+    PendingRemote,
+    PendingNew,
+    Removing,
+    Removed
+}

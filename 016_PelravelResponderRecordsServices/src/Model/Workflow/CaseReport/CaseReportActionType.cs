@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Records.Services.Model.Workflow.CaseReport;
+
+public enum CaseReportActionType
+{
+    Review,
+    VictimReceipt
+}

@@ -1,0 +1,9 @@
+namespace Pelravel.Responder.Records.Services.Model
+{
+    public enum WorkspaceState
+    {
+        Default,
+        UserToDo,
+        UserArchive,
+    }
+}

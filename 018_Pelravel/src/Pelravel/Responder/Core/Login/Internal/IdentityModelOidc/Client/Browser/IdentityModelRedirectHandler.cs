@@ -1,0 +1,53 @@
+using Pelravel.Responder.Core.Login.Internal.Authentication.Oidc.Browser;
+using IdentityModel.OidcClient.Browser;
+
+namespace Pelravel.Responder.Core.Login.Internal.IdentityModelOidc.Client.Browser;
+
+public class IdentityModelRedirectHandler : IOidcRedirectHandler
+{
+    private readonly TaskCompletionSource<BrowserResult> _resultSource = new();
+
+    public async Task<BrowserResult> WaitForAuthenticationAsync(CancellationToken cancellationToken)
+    {
+        cancellationToken.Register(() => _resultSource.TrySetCanceled());
+        cancellationToken.ThrowIfCancellationRequested();
+        
+        return await _resultSource.Task;
+    }
+
+    public IOidcResponse CreateResponse(Uri redirectUri)
+    {
+        return new OidcResponse(redirectUri);
+    }
+
+    public IOidcResponse CreateResponse(string redirectQueryParameters)
+    {
+        return new OidcResponse(redirectQueryParameters);
+    }
+
+    public void AuthenticationComplete(IOidcResponse response)
+    {
+        var browserResult = new BrowserResult
+        {
+            ResultType = BrowserResultType.Success,
+            Response = response.QueryString
+        };
+
+        _resultSource.TrySetResult(browserResult);
+    }
+
+    public void AuthenticationError(Exception ex)
+    {
+        _resultSource.TrySetException(ex);
+    }
+
+    public void AuthenticationCancelled()
+    {
+        var browserResult = new BrowserResult
+        {
+            ResultType = BrowserResultType.UserCancel
+        };
+
+        _resultSource.TrySetResult(browserResult);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Pelravel.Responder.Core.Media.Evidence;
+
+public enum EvidenceType
+{
+    Unknown,
+    Photo,
+    Audio,
+    Video,
+    File
+}

@@ -1,0 +1,12 @@
+using Pelravel.Responder.Core.Media.Syncing;
+
+namespace Pelravel.Responder.Core.Media.Evidence;
+
+public interface IEvidenceService
+{
+    ISyncStatusAggregator SyncStatus { get; }
+
+    IEvidenceItem GetOrCreateItem(string id, EvidenceType evidenceType);
+
+    IEvidenceItem GetItemById(string id);
+}

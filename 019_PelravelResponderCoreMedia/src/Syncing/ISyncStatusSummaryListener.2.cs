@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Core.Media.Syncing;
+
+public interface ISyncStatusSummaryListener
+{
+    void OnSyncStatusChanged(ISyncStatusSummary item);
+}

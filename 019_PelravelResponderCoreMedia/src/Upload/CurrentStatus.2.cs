@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Core.Media.Upload;
+
+public enum CurrentStatus
+{
+    Active,
+    Inactive,
+    Error
+}

@@ -1,0 +1,10 @@
+namespace Pelravel.Responder.Core.Media.Upload;
+
+public enum EvidenceUploadStage
+{
+    New,
+    Preparing,
+    Uploading,
+    AwaitingValidation,
+    Complete
+}

@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Core.LocationServices.Internal.Context;
+
+public class LocationSettings
+{
+    public string BaseUrl { get; set; }
+}

@@ -1,0 +1,12 @@
+/*
+ * Extends the public alert model with a way to refresh its state from an annotated alert record.
+ */
+using Pelravel.Responder.App.Services.Bolo.Models;
+using Pelravel.Responder.App.Services.Internal.Bolo.Dtos;
+
+namespace Pelravel.Responder.App.Services.Internal.Bolo.Models;
+
+public interface IBoloInternal : IBolo
+{
+    void UpdateFromDto(AnnotatedBolo dto);
+}

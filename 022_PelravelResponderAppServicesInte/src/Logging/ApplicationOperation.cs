@@ -1,0 +1,10 @@
+using Pelravel.Responder.Infrastructure.Logging.Scope;
+
+namespace Pelravel.Responder.App.Services.Internal.Logging
+{
+    public enum ApplicationOperation
+    {
+        Startup,
+        ShutDown
+    }
+}

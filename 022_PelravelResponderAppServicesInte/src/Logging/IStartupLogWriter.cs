@@ -1,0 +1,9 @@
+using System;
+
+namespace Pelravel.Responder.App.Services.Internal.Logging
+{
+    public interface IStartupLogWriter
+    {
+        void LogCriticalStartupFailure(Exception exception);
+    }
+}

@@ -1,0 +1,32 @@
+/*
+ * Decides whether a send result counts as a finished attempt: every known status except Exception
+ * and Cancelled does.
+ */
+using System;
+
+namespace Pelravel.Responder.App.Services.Internal.Records.Model;
+
+public static class SendResultStatusExtensions
+{
+    public static bool IsSuccessOrCriticalFailure(this SendResultStatus status)
+    {
+        switch (status)
+        {
+            case SendResultStatus.Success:
+            case SendResultStatus.PostNoResponse:
+            case SendResultStatus.FailRetryLater:
+            case SendResultStatus.Blocked:
+            case SendResultStatus.CriticalFailure:
+                return true;
+
+            case SendResultStatus.Exception:
+            case SendResultStatus.Cancelled:
+                return false;
+
+            // Any status not listed throws, so a new enum member must be added to one of the two
+            // groups above.
+            default:
+                throw new ArgumentOutOfRangeException();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Decorators
+{
+    public interface IHasFieldSeparator
+    {
+        bool IsSeparatorVisible { get; }
+    }
+}

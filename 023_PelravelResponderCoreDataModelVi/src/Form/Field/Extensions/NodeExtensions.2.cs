@@ -1,0 +1,24 @@
+using Pelravel.Responder.Core.DataModel.Services.Form.Field;
+using Pelravel.Responder.Core.DataModel.Services.Form.Node;
+using Pelravel.Responder.Core.DataModel.Services.Form.Section;
+
+namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Extensions
+{
+    public static class NodeExtensions
+    {
+        public static int CalculateNodeNestingLevel(this INode node)
+        {
+            var level = 0;
+
+            while (node != null)
+            {
+                if (node is IListFieldItem && !(node.ParentNode is IListSection))
+                    level++;
+
+                node = node.ParentNode!;
+            }
+
+            return level % 2;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Microsoft.Extensions.Logging;
+using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
+using Pelravel.Responder.Core.DataModel.Services.Form.Field;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field;
+
+public class MultiselectSuggestingTextField(
+    IFieldContext context,
+    IMultiselectSuggestingTextFieldConfig fieldConfig) : 
+    BaseMultiselectSuggestingTextField<IMultiselectSuggestingTextFieldTypeSpec>(
+        context.LoggerFactory.CreateLogger<MultiselectSuggestingTextField>(), context, fieldConfig),
+    IMultiselectSuggestingTextField;

@@ -1,0 +1,11 @@
+using Newtonsoft.Json.Linq;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Internal.Json
+{
+    public interface IJsonPathAccessor
+    {
+        void Save(JObject root, string path, JToken value);
+
+        JToken Load(JObject root, string path);
+    }
+}

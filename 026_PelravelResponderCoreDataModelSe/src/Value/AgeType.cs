@@ -1,0 +1,15 @@
+/*
+ * Kinds of age value, each tagged with a Description attribute that holds its short text code.
+ */
+using System.ComponentModel;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Value;
+
+public enum AgeType
+{
+    [Description("00")] Unknown,
+    [Description("Numeric")] Numeric,
+    [Description("NN")] Neonatal,
+    [Description("NB")] NewBorn,
+    [Description("BB")] Baby
+}

@@ -1,0 +1,3 @@
+namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.ValueSource;
+
+public delegate T LiteralParser<T>(string value);

@@ -1,0 +1,22 @@
+using Pelravel.Responder.Cad.ViewModels.Involvements;
+using Pelravel.Responder.Infrastructure.ViewModels.Fields;
+using System.Collections.Generic;
+using System.Windows.Input;
+
+namespace Pelravel.Responder.Cad.ViewModels.Fields;
+
+public class ActionDisplayFieldCollection : DisplayFieldCollection
+{
+    public ActionDisplayFieldCollection(IEnumerable<DisplayFieldViewModel> fields, ICommand command) 
+        : this(null, fields, command)
+    {
+    }
+
+    public ActionDisplayFieldCollection(string title, IEnumerable<DisplayFieldViewModel> fields, ICommand command) 
+        : base(title, fields)
+    {
+        Command = command;
+    }
+
+    public ICommand Command { get; }
+}

@@ -1,0 +1,9 @@
+using Pelravel.Responder.Core.Mapping.ViewModels.Routing;
+
+namespace Pelravel.Responder.Cad.ViewModels.Monitor
+{
+    public class RequestNavigationMessage
+    {
+        public NavigationRequest Request { get; init; }
+    }
+}

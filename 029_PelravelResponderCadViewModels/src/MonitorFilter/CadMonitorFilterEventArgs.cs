@@ -1,0 +1,20 @@
+/*
+ * Event arguments for a monitor filter change, telling handlers whether the unit list, the
+ * incident list or both must be filtered again.
+ */
+using System;
+
+namespace Pelravel.Responder.Cad.ViewModels.MonitorFilter
+{
+    public class CadMonitorFilterEventArgs : EventArgs
+    {
+        public CadMonitorFilterEventArgs(bool affectsUnits, bool affectsIncidents)
+        {
+            AffectsUnits = affectsUnits;
+            AffectsIncidents = affectsIncidents;
+        }
+
+        public bool AffectsUnits { get; }
+        public bool AffectsIncidents { get; }
+    }
+}

@@ -1,0 +1,3 @@
+namespace Pelravel.Responder.Infrastructure.PendingTask.Runner.Configs;
+
+public class NoRetryPendingTaskRunnerConfig : HighVsNormalPendingTaskRunnerConfig;

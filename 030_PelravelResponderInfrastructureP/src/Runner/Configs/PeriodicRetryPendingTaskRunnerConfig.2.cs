@@ -1,0 +1,8 @@
+using System;
+
+namespace Pelravel.Responder.Infrastructure.PendingTask.Runner.Configs;
+
+public class PeriodicRetryPendingTaskRunnerConfig : HighVsNormalPendingTaskRunnerConfig
+{
+    public TimeSpan RetryInterval { get; set; }
+}

@@ -1,0 +1,8 @@
+using Pelravel.Responder.Infrastructure.PendingTask.Runner.Configs;
+
+namespace Pelravel.Responder.Infrastructure.PendingTask.Runner;
+
+public interface IPendingTaskRunnerFactory
+{
+    IPendingTaskRunner Create(IPendingTaskRunnerConfig config);
+}

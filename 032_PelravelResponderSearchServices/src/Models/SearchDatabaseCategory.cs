@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Search.Services.Models;
+
+public enum SearchDatabaseCategory
+{
+    CommonQuery,
+    Rms,
+    Other,
+}

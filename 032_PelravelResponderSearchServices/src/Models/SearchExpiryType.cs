@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Search.Services.Models;
+
+public enum SearchExpiryType
+{
+    Search,
+    SearchResponses
+}

@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Authentication;
+
+public interface IDisplayDismissibleAuthBanner
+{
+    bool ShowDismissibleBanner { get; }
+}

@@ -1,0 +1,5 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Banners;
+public interface IOfflineBannerViewModel
+{
+    bool IsVisible { get; }
+}

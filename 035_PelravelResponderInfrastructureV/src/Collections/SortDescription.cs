@@ -1,0 +1,17 @@
+/*
+ * Names a property to sort a collection view by, with its direction, which is ascending unless
+ * given.
+ */
+namespace Pelravel.Responder.Infrastructure.ViewModels.Collections;
+
+public class SortDescription
+{
+    public SortDescription(string propertyName, SortDirection sortDirection = SortDirection.Ascending)
+    {
+        PropertyName = propertyName;
+        SortDirection = sortDirection;
+    }
+
+    public string PropertyName { get; }
+    public SortDirection SortDirection { get; }
+}

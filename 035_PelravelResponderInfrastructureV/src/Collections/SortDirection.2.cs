@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Collections;
+public enum SortDirection
+{
+    Ascending,
+    Descending
+}

@@ -1,0 +1,9 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Comms;
+
+public enum CommsState
+{
+    None,
+    Connected,
+    Disconnected,
+    NotAuthenticated
+}

@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Dialogs;
+public enum DialogType
+{
+    FullHeight,
+    FullSize,
+    AutoHeight
+}

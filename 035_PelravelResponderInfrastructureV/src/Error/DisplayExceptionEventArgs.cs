@@ -1,0 +1,13 @@
+/*
+ * Event data that wraps one exception, which can still be replaced after construction.
+ */
+using System;
+
+namespace Pelravel.Responder.Infrastructure.ViewModels.Error;
+
+public class DisplayExceptionEventArgs
+{
+    public DisplayExceptionEventArgs(Exception ex) => Ex = ex;
+
+    public Exception Ex { get; set; }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Pelravel.Responder.Infrastructure.ViewModels.Error;
+
+public interface IExceptionHelper
+{
+    event EventHandler<DisplayExceptionEventArgs> DisplayException;
+    void Display(Exception ex);
+    void LogException(Exception ex);
+    void LogUnhandledException(object sender, UnhandledExceptionEventArgs args);
+}

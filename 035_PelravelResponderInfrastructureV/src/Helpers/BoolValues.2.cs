@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Helpers;
+public static class BoolValues
+{
+    public static bool True => true;
+    public static bool False => false;
+}

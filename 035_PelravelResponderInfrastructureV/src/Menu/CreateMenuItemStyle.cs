@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Menu;
+
+public enum CreateMenuItemStyle
+{
+    Default,
+    SecondaryButton,
+}

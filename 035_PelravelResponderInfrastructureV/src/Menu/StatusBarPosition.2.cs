@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Menu
+{
+	public enum StatusBarPosition 
+	{
+		Left,
+		Right
+    }
+}

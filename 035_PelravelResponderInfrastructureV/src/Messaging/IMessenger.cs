@@ -1,0 +1,14 @@
+/*
+ * Type-keyed publish/subscribe contract; the class constraint limits messages to reference types,
+ * so structs cannot be published.
+ */
+using System;
+
+namespace Pelravel.Responder.Infrastructure.ViewModels.Messaging;
+
+public interface IMessenger
+{
+    void Subscribe<T>(Action<T> action) where T : class;
+    void Unsubscribe<T>(Action<T> action) where T : class;
+    void Publish<T>(T message) where T : class;
+}

@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport
+{
+    public interface IAnimateComplete
+    {
+        void AnimationComplete();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport
+{
+    public interface IDestructible
+    {
+        void Destroy();
+    }
+   
+}

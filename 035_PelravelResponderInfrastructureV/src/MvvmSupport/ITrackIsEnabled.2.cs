@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
+
+public interface ITrackIsEnabled
+{
+    bool IsEnabled { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport
+{
+    public interface IViewModelFactory<T, W>
+    {
+        T CreateViewModel(W param);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Navigation
+{
+    public interface IDialogPopupRegionCollection
+    {
+        event EventHandler<IDialogRegion> RegionAdded;
+        event EventHandler<IDialogRegion> RegionRemoved;
+
+        IDialogRegion this[string regionName] { get; }
+
+        IDialogRegion AddRegionByName(string regionName);
+        void RemoveRegionByName(string regionName);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Navigation.MessageDialog;
+
+public enum MessageButtonStyle
+{
+    Action,
+    Secondary,
+    Primary
+}

@@ -1,0 +1,11 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Navigation.MessageDialog;
+
+public enum MessageDialogIcon
+{
+    None, 
+    Warning,
+    Error,
+    Information,
+    Question,
+    Sync
+}

@@ -1,0 +1,10 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Notifications
+{
+   public enum ToastNotificationType
+    {
+        Success,
+        Warning,
+        Error,
+        Info
+    }
+}

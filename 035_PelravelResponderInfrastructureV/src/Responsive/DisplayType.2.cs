@@ -1,0 +1,9 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Responsive
+{
+    public enum DisplayType
+    {
+        Full,
+        Master,
+        Details
+    }
+}

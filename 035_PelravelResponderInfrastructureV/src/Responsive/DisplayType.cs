@@ -1,0 +1,10 @@
+/*
+ * Layout modes for a master/detail screen; Full is 0 and therefore the default.
+ */
+namespace Pelravel.Responder.Infrastructure.ViewModels.Responsive;
+public enum DisplayType
+{
+    Full = 0,   // Single Master OR Single Detail 
+    Master = 1, // Only Master
+    Details = 2 // Only Details
+}

@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Scaling
+{
+    public interface IAppScaleManager
+    {
+        AppScaleViewModel AppScale { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Sync
+{
+    public enum SignOutState
+    {
+        Pending,
+        InProgress,
+        Complete,
+        Error
+    }
+}

@@ -1,0 +1,5 @@
+namespace Pelravel.Responder.Infrastructure.ViewModels.Window;
+public interface IWindowUtils
+{
+    void BringMainWindowToFront();
+}

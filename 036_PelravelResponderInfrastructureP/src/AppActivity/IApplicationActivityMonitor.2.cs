@@ -1,0 +1,10 @@
+using System;
+
+namespace Pelravel.Responder.Infrastructure.Platform.AppActivity;
+
+public interface IApplicationActivityMonitor
+{
+    event EventHandler<DateTime> ActivityDetected;
+    DateTime LastActiveTime { get; }
+    bool IsActive { get; }
+}

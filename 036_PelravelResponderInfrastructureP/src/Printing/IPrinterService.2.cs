@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Pelravel.Responder.Infrastructure.Platform.Printing;
+
+public interface IPrinterService
+{
+    IReadOnlyList<string> GetInstalledPrinters();
+
+    string GetDefaultPrinter();
+}

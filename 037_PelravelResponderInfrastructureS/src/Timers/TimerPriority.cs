@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Infrastructure.System.Timers
+{
+    public enum TimerPriority
+    {
+        Low,
+        High
+    }
+}

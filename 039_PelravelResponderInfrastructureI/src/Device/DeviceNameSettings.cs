@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Infrastructure.Identity.Device;
+
+public class DeviceNameSettings
+{
+    public string DeviceNameFormat { get; set; }
+}

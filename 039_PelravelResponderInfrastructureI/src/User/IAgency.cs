@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Infrastructure.Identity.User;
+
+public interface IAgency
+{
+    string Id { get; }
+    string Name { get; }
+    bool IsAccountActive { get; }
+}

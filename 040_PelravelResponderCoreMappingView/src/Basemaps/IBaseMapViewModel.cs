@@ -1,0 +1,13 @@
+/*
+ * A basemap tagged with the display mode and tile type it belongs to.
+ */
+using Pelravel.Responder.Core.Mapping.Services.Basemap;
+
+namespace Pelravel.Responder.Core.Mapping.ViewModels.Basemaps;
+
+public interface IBaseMapViewModel : IBasemap
+{
+    MapDisplayMode DisplayMode { get; }
+
+    MapTileType TileType { get; }
+}

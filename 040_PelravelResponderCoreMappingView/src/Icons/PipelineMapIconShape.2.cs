@@ -1,0 +1,12 @@
+namespace Pelravel.Responder.Core.Mapping.ViewModels.Icons
+{
+    public enum PipelineMapIconShape
+    {
+        Circle,
+        Hexagon,
+        Triangle,
+        House,
+        Rectangle,
+        Rhomb
+    }
+}

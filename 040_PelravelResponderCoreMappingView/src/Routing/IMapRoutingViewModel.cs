@@ -1,0 +1,41 @@
+/*
+ * One calculated route as the view sees it: its RoutingState, the route itself, its ordered
+ * maneuvers and its tracker. Commands and matching methods start navigation or end the route, and
+ * StateChanged signals each change of state.
+ */
+using Pelravel.Responder.Core.Mapping.Services.Routing;
+using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
+
+namespace Pelravel.Responder.Core.Mapping.ViewModels.Routing;
+
+public interface IMapRoutingViewModel {
+    event EventHandler StateChanged;
+
+    RoutingState State {
+        get;
+    }
+
+    IRoute Route {
+        get;
+    }
+
+    IReadOnlyList<IRouteManeuver> Maneuvers {
+        get;
+    }
+
+    IMapTrackingViewModel Tracker {
+        get;
+    }
+
+    ActionCommand NavigateRouteCommand {
+        get;
+    }
+
+    ActionCommand EndRouteCommand {
+        get;
+    }
+
+    void NavigateRoute();
+
+    void EndRoute();
+}

@@ -1,0 +1,31 @@
+/*
+ * Live tracking along a route: the current maneuver, whether a calculation is running, whether
+ * auto-panning is on, and commands to resume auto-panning or stop tracking.
+ */
+using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
+
+namespace Pelravel.Responder.Core.Mapping.ViewModels.Routing;
+
+public interface IMapTrackingViewModel {
+    RouteManeuverViewModel CurrentManeuver {
+        get;
+    }
+
+    bool IsCalculating {
+        get;
+    }
+
+    bool IsAutoPanning {
+        get;
+    }
+
+    ActionCommand ResumeAutoPanningCommand {
+        get;
+    }
+
+    ActionCommand EndTrackingCommand {
+        get;
+    }
+
+    void EndTracking();
+}

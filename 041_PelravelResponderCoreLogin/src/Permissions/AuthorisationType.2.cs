@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Core.Login.Permissions;
+
+public enum AuthorisationType
+{
+    None,
+    Required,
+    Attempted,
+}

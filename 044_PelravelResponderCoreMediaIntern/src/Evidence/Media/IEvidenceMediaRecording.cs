@@ -1,0 +1,10 @@
+/*
+ * A source of media that writes itself into a stream, with a hook for capture failures.
+ */
+namespace Pelravel.Responder.Core.Media.Internal.Evidence.Media;
+
+public interface IEvidenceMediaRecording
+{
+    Task CaptureAsync(Stream stream);
+    void NotifyCaptureError();
+}

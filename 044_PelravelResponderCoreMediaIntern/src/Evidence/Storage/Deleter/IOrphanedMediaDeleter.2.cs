@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Deleter;
+
+public interface IOrphanedMediaDeleter
+{
+    Task DeleteOrphanedMediaAsync(ISet<string> knownIds, CancellationToken cancellationToken);
+}

@@ -1,0 +1,26 @@
+/*
+ * Stores saved evidence descriptions as a user-scoped, versioned collection in the object
+ * database, keyed by each description's Id.
+ */
+using Microsoft.Extensions.Logging;
+using Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Description;
+using Pelravel.Responder.Infrastructure.Logging.Scope;
+using Pelravel.Responder.Infrastructure.Storage.Database;
+using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
+using Pelravel.Responder.Infrastructure.Storage.Repositories.Model;
+
+namespace Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Repositories
+{
+    public class DescriptionRepository : BaseCollectionRepositoryVersioned<SavedDescription>, IDescriptionRepository
+    {
+        public DescriptionRepository(IObjectDatabase database, ILogger<DescriptionRepository> logger)
+            : base(RepositoryScope.User, database, logger, ItemType.EvidenceDescription, "Evidence", "DescriptionData", true)
+        {
+        }
+
+        /// <summary>
+        /// Id is the collection key; EvidenceId plays no part in keying here.
+        /// </summary>
+        protected override string GetId(SavedDescription value) => value.Id;
+    }
+}

@@ -1,0 +1,10 @@
+using Pelravel.Responder.Core.Media.Evidence;
+using Pelravel.Responder.Infrastructure.Storage.Repositories;
+using Pelravel.Responder.Infrastructure.Util.File;
+
+namespace Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Repositories;
+
+public interface IEvidenceRepository : IStreamRepository<EvidenceRepresentation>
+{
+    Task<FileSize> GetFileSizeAsync(EvidenceRepresentation representation, string id);
+}

@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Core.Media.Internal.Logging;
+
+public enum ServiceOperation
+{
+    Capture,
+    EvidenceUpload,
+    EvidenceUploadVerify
+}

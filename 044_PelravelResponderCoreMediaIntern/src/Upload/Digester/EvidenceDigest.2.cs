@@ -1,0 +1,14 @@
+namespace Pelravel.Responder.Core.Media.Internal.Upload.Digester;
+
+public class EvidenceDigest
+{
+    public EvidenceDigest(string sha1Hash, long length)
+    {
+        Sha1Hash = sha1Hash;
+        Length = length;
+    }
+
+    public string Sha1Hash { get; }
+
+    public long Length { get; }
+}

@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Core.Media.Internal.Upload.Digester;
+
+public interface IEvidenceDigester
+{
+    Task<EvidenceDigest> DigestAsync(string id);
+}

@@ -1,0 +1,8 @@
+using Pelravel.Responder.Core.Media.Internal.Evidence.Models;
+
+namespace Pelravel.Responder.Core.Media.Internal.Upload;
+
+public interface IEvidenceUploadService
+{
+    Task QueueForUploadAsync(IInternalEvidenceItem item, string mimeType, string fileName);
+}

@@ -1,0 +1,38 @@
+using System;
+using Pelravel.Responder.Core.GatewayClients.Generated.Evidence;
+using Pelravel.Responder.Core.Media.Evidence;
+
+namespace Pelravel.Responder.Core.Media.Internal.Util;
+
+public static class FileAttachmentSourceExtensions
+{
+    public static ImportMetadataDtoMethod? ConvertToEvidenceDto(this FileAttachmentSource? evidenceItemSource)
+    {
+        if (evidenceItemSource == null)
+        {
+            return null;
+        }
+
+        return evidenceItemSource switch
+        {
+            FileAttachmentSource.InterceptPass => ImportMetadataDtoMethod.InterceptPass,
+            FileAttachmentSource.Search => ImportMetadataDtoMethod.Search,
+            _ => throw new ArgumentOutOfRangeException(nameof(evidenceItemSource), evidenceItemSource, null)
+        };
+    }
+
+    public static FileAttachmentSource? ConvertFromEvidenceDto(this ImportMetadataDtoMethod? evidenceItemSource)
+    {
+        if (evidenceItemSource == null)
+        {
+            return null;
+        }
+
+        return evidenceItemSource switch
+        {
+            ImportMetadataDtoMethod.InterceptPass => FileAttachmentSource.InterceptPass,
+            ImportMetadataDtoMethod.Search => FileAttachmentSource.Search,
+            _ => throw new ArgumentOutOfRangeException(nameof(evidenceItemSource), evidenceItemSource, null)
+        };
+    }
+}

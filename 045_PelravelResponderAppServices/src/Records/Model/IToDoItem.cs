@@ -1,0 +1,15 @@
+/*
+ * Marks an item as to-do, with a change event and a user override whose availability
+ * IsToDoOverridable reports.
+ */
+using Pelravel.Responder.Infrastructure.PendingTask.Notifications;
+using System;
+
+namespace Pelravel.Responder.App.Services.Records.Model;
+public interface IToDoItem
+{
+    event EventHandler IsToDoChanged;
+    bool IsToDo { get; }
+    bool IsToDoOverridable { get; }
+    void OverrideToDo(bool setToDo);
+}

@@ -1,0 +1,13 @@
+/*
+ * Defines an editable form whose content converts to the WorkflowUpdateRequestProperties type that
+ * Submit and Recall take.
+ */
+using Pelravel.Responder.Core.DataModel.Services.Form;
+using Pelravel.Responder.Core.GatewayClients.Generated.Records;
+
+namespace Pelravel.Responder.App.Services.Records.Model.Workflow.Submission;
+
+public interface IWorkflowForm : IEditableForm
+{
+    WorkflowUpdateRequestProperties ToDto();
+}

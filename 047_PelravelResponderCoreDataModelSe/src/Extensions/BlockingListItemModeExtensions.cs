@@ -1,0 +1,10 @@
+using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
+using Pelravel.Responder.Core.DataModel.Services.Form.Mode;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Extensions;
+
+public static class BlockingListItemModeExtensions {
+    public static FieldMode ToFieldMode(this BlockingListItemMode blockingFormMode) {
+        return new FieldMode(blockingFormMode.Value.ToFormMode(), blockingFormMode.BlocksOnly);
+    }
+}

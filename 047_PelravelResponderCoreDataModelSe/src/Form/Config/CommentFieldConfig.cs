@@ -1,0 +1,13 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
+using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config
+{
+    public class CommentFieldConfig 
+        : PrimitiveFieldConfig<ICommentFieldTypeSpec, ICommentPrimitiveBinding>,
+            Contract.Config.ICommentFieldConfig
+    {
+        protected override ICommentFieldTypeSpec CreateDefaultFieldType() => new CommentFieldTypeSpec();
+    }
+}

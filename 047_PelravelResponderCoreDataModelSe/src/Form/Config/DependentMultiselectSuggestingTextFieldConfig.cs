@@ -1,0 +1,17 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
+using Pelravel.Responder.Infrastructure.LocationServices;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config
+{
+    public class DependentMultiselectSuggestingTextFieldConfig
+        : DependentPrimitiveFieldConfig<IDependentMultiselectSuggestingTextFieldTypeSpec, ISimplePrimitiveBinding,
+            ISuggestingTextCodeFieldTypeBinding>,
+            Contract.Config.IDependentMultiselectSuggestingTextFieldConfig
+    {
+        public DependentMultiselectSuggestingTextFieldConfig()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,12 @@
+/*
+ * Configures a code primitive field that carries an IDependentChoiceFilter alongside its code
+ * configuration.
+ */
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
+
+public interface IDependentPrimitiveFieldConfig : ICodePrimitiveFieldConfig
+{
+    IDependentChoiceFilter DependentFilter { get; }
+}

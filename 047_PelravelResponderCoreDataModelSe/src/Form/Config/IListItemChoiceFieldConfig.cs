@@ -1,0 +1,13 @@
+/*
+ * Configures a field that chooses among the items of a list named by a path string, filtered by an
+ * IConditionSpec.
+ */
+using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Condition;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
+
+public interface IListItemChoiceFieldConfig : IPrimitiveFieldConfig
+{
+    string ListPath { get; }
+    IConditionSpec IncludeItemCondition { get; }
+}

@@ -1,0 +1,12 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config
+{
+    public class ListItemFieldConfig : RecordCompositeFieldConfig, Contract.Config.IListItemFieldConfig
+    {
+        public ListItemFieldConfig()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
+using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config
+{
+    public class MultiselectListItemChoiceFieldConfig :
+        ListItemChoiceFieldConfig<IMultiselectListItemChoiceFieldTypeSpec>,
+            Contract.Config.IMultiselectListItemChoiceFieldConfig
+    {
+        protected override IMultiselectListItemChoiceFieldTypeSpec CreateDefaultFieldType() 
+            => new MultiselectListItemChoiceFieldTypeSpec();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Entity;
+
+public interface IEntityMetadataProvider
+{
+    IEntityMetadataCollection EntityMetadataCollection { get; }
+}

@@ -1,0 +1,11 @@
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
+using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Entity;
+
+public interface IInternalEntityWorkflowItem : IBehaviour<IInternalCompositeField>
+{
+    event InternalUpdateEvent<IFormUpdateContext> InternalStateChanged;
+}

@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
+
+public interface IVariableExpression : IExpression
+{
+    string VariableName { get; }
+}

@@ -1,0 +1,15 @@
+/*
+ * Creates calculation behaviours, either from a calculated value spec or as the HereAddress
+ * variant, which takes no spec.
+ */
+using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.CalculatedValue;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour.Calculation
+{
+    public interface ICalculationFactory
+    {
+        ICalculationBehaviour CreateCalculationBehaviour(ICalculatedValueSpec calculation);
+
+        ICalculationBehaviour CreateHereAddressCalculationBehaviour();
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using Pelravel.Responder.Core.Configuration.Models.Shared.Field;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Form;
+
+public interface IFieldFactory
+{
+    IInternalField CreateField(IFieldSpec spec);
+    IInternalPrimitiveField CreateField(IPrimitiveProducingFieldSpec spec);
+    IInternalField CreateField(IFieldConfig config);
+    IInternalPrimitiveField CreateField(IPrimitiveProducingFieldConfig config);
+    IReadOnlyCollection<IInternalField> CreateFields(IEnumerable<IFieldConfig> configs);
+    IReadOnlyCollection<IInternalPrimitiveField> CreateFields(IEnumerable<IPrimitiveProducingFieldConfig> configs);
+}

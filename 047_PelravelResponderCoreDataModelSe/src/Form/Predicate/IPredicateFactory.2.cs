@@ -1,0 +1,9 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Condition;
+using Pelravel.Responder.Core.DataModel.Services.Form.Node;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Predicate;
+
+public interface IPredicateFactory
+{
+    ICondition CreatePredicate(IConditionSpec conditionSpec, INode sourceNode);
+}

@@ -1,0 +1,16 @@
+/*
+ * Code-behind that only loads this view's XAML-defined content.
+ */
+using System.Windows.Controls;
+
+namespace Pelravel.Responder.App.Views.Bolo;
+
+
+
+public partial class BoloHomeView : UserControl
+{
+    public BoloHomeView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,19 @@
+/*
+ * Builds the hazard attachment info panel from markup, with no logic beyond InitializeComponent.
+ */
+using System.Windows;
+using System.Windows.Controls;
+
+using Services.Core.Common;
+
+namespace Pelravel.Responder.App.Views.Cad.Incidents
+{
+  public partial class CadHazardAttachmentInfoView : UserControl
+  {
+  
+    public CadHazardAttachmentInfoView()
+    {
+      this.InitializeComponent();
+    }
+  }
+}

@@ -1,0 +1,15 @@
+/*
+ * Code-behind whose constructor only loads its markup, which declares no child elements.
+ */
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+namespace Pelravel.Responder.App.Views.Cad.Incidents.Tabs;
+
+public partial class CommentsMasterView : UserControl
+{
+    public CommentsMasterView()
+    {
+        InitializeComponent();
+    }
+}

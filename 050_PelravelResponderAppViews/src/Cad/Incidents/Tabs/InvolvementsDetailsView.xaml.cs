@@ -1,0 +1,16 @@
+/*
+ * Code-behind whose constructor only calls InitializeComponent to load its markup, which holds no
+ * child elements.
+ */
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+namespace Pelravel.Responder.App.Views.Cad.Incidents.Tabs;
+
+public partial class InvolvementsDetailsView : UserControl
+{
+    public InvolvementsDetailsView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,16 @@
+/*
+ * Code-behind whose constructor loads markup that docks a detail bar above a sticky-header
+ * previous-incidents list.
+ */
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+namespace Pelravel.Responder.App.Views.Cad.Incidents.Tabs;
+
+public partial class PreviousIncidentsMasterView : UserControl
+{
+    public PreviousIncidentsMasterView()
+    {
+        InitializeComponent();
+    }
+}

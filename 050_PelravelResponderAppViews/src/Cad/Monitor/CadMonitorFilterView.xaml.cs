@@ -1,0 +1,14 @@
+/*
+ * Loads the monitor filter markup; the constructor adds no behaviour of its own.
+ */
+using Pelravel.Responder.App.ViewModels.Cad.Monitor.MonitorTab;
+
+namespace Pelravel.Responder.App.Views.Cad.Monitor;
+
+public partial class CadMonitorFilterView
+{
+    public CadMonitorFilterView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,17 @@
+/*
+ * Loads its XAML when constructed and holds no further logic, so behaviour lives in the markup and
+ * bindings.
+ */
+using System.Windows.Controls;
+using Pelravel.Responder.App.ViewModels.Records.Dialogs;
+
+namespace Pelravel.Responder.App.Views.Records.Dialogs
+{
+    public partial class DuplicateFormView : UserControl
+    {
+        public DuplicateFormView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+/*
+ * Loads its XAML in the constructor and holds no other code, so entity selection depends on the
+ * markup's bindings.
+ */
+using Pelravel.Responder.App.ViewModels.Records.Dialogs;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Pelravel.Responder.App.Views.Records.Dialogs
+{
+    public partial class SelectEntitiesFromFormView : UserControl
+    {
+        public SelectEntitiesFromFormView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Core.LocationServices.Gis;
+
+public interface IGisSuggestAddressResult : IGisAddressResultBase
+{
+    string AddressMatch { get; }
+}

@@ -1,0 +1,8 @@
+using Change = Pelravel.Responder.Core.Distribution.Change;
+
+namespace Pelravel.Responder.Core.Distribution.Internal.Models.Item;
+
+public interface IDistributionItemFactory
+{
+    IDistributionItem CreateDistributionItem(Change.ChangeDetails details, Action deleteFromCollectionAction);
+}

@@ -1,0 +1,11 @@
+using Pelravel.Responder.Core.Distribution.Internal.Services.Indexes;
+
+namespace Pelravel.Responder.Core.Distribution.Internal.Respositories;
+
+public interface IDistributionIndexRepository
+{
+    Task<DistributionIndex> TryGetAgencyAsync();
+    Task PutAgencyAsync(DistributionIndex value);
+    Task<DistributionIndex> TryGetUserAsync();
+    Task PutUserAsync(DistributionIndex value);
+}

@@ -1,0 +1,23 @@
+/*
+ * Gives an empty field a new GUID string once, on activation, and never replaces an id that is
+ * already present.
+ */
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
+using System;
+
+namespace Pelravel.Responder.Cad.Services.Internal.Models.Forms.Calculations
+{
+    public class IdCalculationBehaviour : BaseCalculationBehaviour
+    {
+        public override void Activate(IInternalPrimitiveField node, IFormUpdateContext context)
+        {
+            base.Activate(node, context);
+            if (!node.IsPopulated)
+            {
+                node.SetValueFromCalculation(Guid.NewGuid().ToString(), context);
+            }
+        }
+    }
+}

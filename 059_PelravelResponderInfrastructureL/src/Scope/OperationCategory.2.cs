@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Infrastructure.Logging.Scope;
+
+public enum OperationCategory
+{
+    Application,
+    Comms,
+    Storage
+} 

@@ -1,0 +1,16 @@
+using Microsoft.Extensions.Logging;
+using Pelravel.Responder.Core.Login.Internal.Models.GlobalPreferences;
+using Pelravel.Responder.Core.Preferences.Internal.Repositories;
+using Pelravel.Responder.Infrastructure.Logging.Scope;
+using Pelravel.Responder.Infrastructure.Storage.Database;
+using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
+
+namespace Pelravel.Responder.Core.Login.Internal.Models.GlobalPreferences;
+
+public class GlobalPreferencesRepository : BaseItemRepositoryVersioned<SavedGlobalPreferences>, IGlobalPreferencesRepository
+{
+    public GlobalPreferencesRepository(IObjectDatabase database, ILogger<GlobalPreferencesRepository> logger) : base(
+        RepositoryScope.Core, database, logger, ItemType.Preference, "Core", "GlobalPreferences", true)
+    {
+    }
+}

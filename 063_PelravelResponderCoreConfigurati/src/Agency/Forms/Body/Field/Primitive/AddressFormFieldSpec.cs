@@ -1,0 +1,10 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Primitive;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Field.Primitive;
+
+public class AddressFormFieldSpec : BasePrimitiveFormFieldSpec<IAddressPrimitiveBinding, AddressPrimitiveBinding>, IAddressFieldSpec
+{
+    public AddressFormFieldSpec() : base(FormFieldKind.AddressFormField)
+    { }
+}

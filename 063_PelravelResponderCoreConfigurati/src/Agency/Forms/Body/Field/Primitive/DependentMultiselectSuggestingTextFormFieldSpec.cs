@@ -1,0 +1,8 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Primitive;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Field.Primitive {
+  public class DependentMultiselectSuggestingTextFormFieldSpec : BaseDependentFormFieldSpec<ISimplePrimitiveBinding, SimplePrimitiveBinding>, IDependentMultiselectSuggestingTextFieldSpec {
+    public DependentMultiselectSuggestingTextFormFieldSpec() : base(FormFieldKind.DependentMultiselectSuggestingTextField) { }
+  }
+}

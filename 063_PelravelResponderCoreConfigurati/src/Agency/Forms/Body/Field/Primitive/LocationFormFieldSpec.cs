@@ -1,0 +1,9 @@
+using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Field;
+using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Primitive;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Field.Primitive {
+  public class LocationFormFieldSpec : BasePrimitiveFormFieldSpec<ILocationPrimitiveBinding, LocationPrimitiveBinding>, ILocationFieldSpec {
+    public LocationFormFieldSpec() : base(FormFieldKind.LocationFormField) { }
+  }
+}

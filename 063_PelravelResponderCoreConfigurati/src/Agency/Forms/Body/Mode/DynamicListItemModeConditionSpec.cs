@@ -1,0 +1,16 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Condition;
+using Newtonsoft.Json;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
+
+public class DynamicListItemModeConditionSpec
+{
+    public DynamicListItemModeConditionSpec()
+    { }
+
+    [JsonProperty("condition", Required = Required.Always)]
+    public IConditionSpec? ConditionSpec { get; set; }
+
+    [JsonProperty("mode", Required = Required.Always)]
+    public BlockingListItemMode? Mode { get; set; }
+}

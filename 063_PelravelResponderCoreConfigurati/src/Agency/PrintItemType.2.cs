@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Core.Configuration.Models.Agency;
+
+public enum PrintItemType
+{
+    Template,
+    Resource
+}

@@ -1,0 +1,11 @@
+namespace Pelravel.Responder.Core.Configuration.Services
+{
+    public enum AllocationExceptionType
+    {
+        Unknown,
+        PoolNotSpecified,
+        PoolMissing,
+        PoolEmpty,
+        Permission
+    }
+}

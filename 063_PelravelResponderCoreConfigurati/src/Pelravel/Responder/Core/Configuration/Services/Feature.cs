@@ -1,0 +1,12 @@
+namespace Pelravel.Responder.Core.Configuration.Services
+{
+    public enum Feature
+    {
+        Notes,
+        Search,
+        Cad,
+        LocationServices,
+        CommonQuery,
+        Forms
+    }
+}

@@ -1,0 +1,12 @@
+namespace Pelravel.Responder.Core.Configuration.Models.Permissions;
+
+using Pelravel.Responder.Core.Configuration.Models.Shared.Field;
+using Pelravel.Responder.Core.Configuration.Models.Shared.Ui;
+using Pelravel.Responder.Core.Configuration.Models.Shared;
+
+public interface IStateLinkAuthenticationInfo
+{
+    StateLinkAuthenticationType Type { get; }
+
+    string InterfaceName { get; }
+}

@@ -1,0 +1,11 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Primitive;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchResults.Body.Field.Primitive;
+
+public class AddressResultFieldSpec : BasePrimitiveResultFieldSpec<IAddressPrimitiveBinding, AddressPrimitiveBinding>, IAddressFieldSpec
+{
+    public AddressResultFieldSpec() : base(ResultFieldKind.Address)
+    {
+    }
+}

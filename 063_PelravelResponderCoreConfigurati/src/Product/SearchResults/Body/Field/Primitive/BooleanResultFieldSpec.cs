@@ -1,0 +1,10 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Primitive;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchResults.Body.Field.Primitive;
+
+public class BooleanResultFieldSpec : BaseSimplePrimitiveResultFieldSpec, IBooleanFieldSpec
+{
+    public BooleanResultFieldSpec() : base(ResultFieldKind.Boolean)
+    {
+    }
+}

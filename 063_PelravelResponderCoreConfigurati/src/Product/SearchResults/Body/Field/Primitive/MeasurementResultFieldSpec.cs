@@ -1,0 +1,12 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Primitive;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchResults.Body.Field.Primitive;
+
+public class MeasurementResultFieldSpec : BasePrimitiveResultFieldSpec<IRangePrimitiveBinding, RangePrimitiveBinding>,
+    IMeasurementFieldSpec
+{
+    public MeasurementResultFieldSpec() : base(ResultFieldKind.Measurement)
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Primitive;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchResults.Summary.Field.Primitive
+{
+    public class YearMonthSummaryFieldSpec : BaseSimplePrimitiveSearchResultSummaryFieldSpec, IYearMonthFieldSpec
+    {
+        public YearMonthSummaryFieldSpec() : base(SearchResultSummaryFieldKind.YearMonth)
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Runtime.Serialization;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.CalculatedValue
+{
+    public enum CalculatedValueOverwrite
+    {
+        [EnumMember(Value = "default")]
+        Default,
+
+        [EnumMember(Value = "never")]
+        Never,
+
+        [EnumMember(Value = "always")]
+        Always,
+
+        [EnumMember(Value = "alwaysOnEdit")]
+        AlwaysOnEdit,
+    }
+}

@@ -1,0 +1,28 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Condition
+{
+    public class MultiselectChoiceComparisonSpec : IConditionSpec
+    {
+        [JsonProperty("type", Required = Required.Always)]
+        [JsonConverter(typeof(StringEnumConverter))]
+        public ConditionType Type { get; set; } = ConditionType.MultiselectChoiceComparison;
+
+        [JsonProperty("path", Required = Required.Always)]
+        public string Path { get; set; }
+
+        [JsonProperty("operator", Required = Required.Always)]
+        [JsonConverter(typeof(StringEnumConverter))]
+        public MultiselectChoiceComparisonConditionOperator Operator { get; set; }
+
+        [JsonProperty("path2", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public string Path2 { get; set; }
+
+        [JsonProperty("value", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public string Value { get; set; }
+
+        [JsonProperty("codeBinding", Required = Required.Always)]
+        public string CodeBinding { get; set; }
+    }
+}

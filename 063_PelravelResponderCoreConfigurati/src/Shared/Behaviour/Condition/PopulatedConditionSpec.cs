@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Condition
+{
+    public class PopulatedConditionSpec : IConditionSpec
+    {
+        [JsonProperty("type", Required = Required.Always)]
+        [JsonConverter(typeof(StringEnumConverter))]
+        public ConditionType Type { get; set; } = ConditionType.Populated;
+
+        [JsonProperty("path", Required = Required.Always)]
+        public string Path { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Shared.BoundItems
+{
+
+    public interface IEntityBoundItem<out TBinding>
+        where TBinding : IBinding
+    {
+        TBinding? EntityBinding { get; }
+    }
+}

@@ -1,0 +1,15 @@
+/*
+ * Lists release stages by JSON string; Alpha is member 0, so an unset value reads as Alpha, not
+ * Released.
+ */
+using System.Runtime.Serialization;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Shared;
+
+public enum Experimental
+{
+	[EnumMember(Value = "alpha")] Alpha,
+	[EnumMember(Value = "beta")] Beta,
+	[EnumMember(Value = "fieldTrial")] FieldTrial,
+	[EnumMember(Value = "released")] Released
+}

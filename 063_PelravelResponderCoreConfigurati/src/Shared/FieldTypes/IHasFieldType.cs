@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes
+{
+    public interface IHasFieldType
+    {
+        public string Type { get; }
+    }
+}

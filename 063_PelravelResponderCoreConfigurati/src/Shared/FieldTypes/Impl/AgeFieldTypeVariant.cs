@@ -1,0 +1,10 @@
+using System.Runtime.Serialization;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
+
+public enum AgeFieldTypeVariant
+{
+    [EnumMember(Value = "p1Ibr")] P1Ibr,
+    [EnumMember(Value = "ibrExact")] IbrExact,
+    [EnumMember(Value = "ibrRange")] IbrRange
+}

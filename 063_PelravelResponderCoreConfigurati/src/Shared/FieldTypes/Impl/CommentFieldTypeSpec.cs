@@ -1,0 +1,21 @@
+/*
+ * Comment field type with a name and a copyable flag. Name, copyable and type are all required in
+ * JSON, and type defaults to Comment for instances built in code.
+ */
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
+
+public class CommentFieldTypeSpec : ICommentFieldTypeSpec
+{
+    [JsonProperty("name", Required = Required.Always)]
+    public string Name { get; set; }
+
+    [JsonProperty("copyable", Required = Required.Always)]
+    public bool Copyable { get; set; }
+
+    [JsonProperty("type", Required = Required.Always)]
+    [JsonConverter(typeof(StringEnumConverter))]
+    public FieldTypeType Type { get; set; } = FieldTypeType.Comment;
+}

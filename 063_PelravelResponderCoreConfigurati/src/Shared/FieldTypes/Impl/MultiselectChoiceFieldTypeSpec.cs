@@ -1,0 +1,83 @@
+namespace Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
+
+using System;
+using System.Collections.Generic;
+
+using JsonSubTypes;
+
+using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Restrictions;
+
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+/// <summary>
+///     Represents the <see cref="IMultiselectChoiceFieldTypeSpec" /> field specification.
+/// </summary>
+/// <seealso cref="Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.IMultiselectChoiceFieldTypeSpec" />
+public class MultiselectChoiceFieldTypeSpec : IMultiselectChoiceFieldTypeSpec
+{
+    /// <summary>
+    ///     Gets the type of the field.
+    /// </summary>
+    /// <value>
+    ///     <see cref="FieldTypeType" />.
+    /// </value>
+    [JsonProperty("type", Required = Required.Always)]
+    [JsonConverter(typeof(StringEnumConverter))]
+    public FieldTypeType Type { get; set; } = FieldTypeType.MultiselectChoice;
+
+    // The code binding
+    [JsonProperty("codeBinding", Required = Required.Always)]
+    public IChoiceFieldTypeCodeBinding CodeBinding { get; set; } = new ChoiceFieldTypeCodeBinding();
+
+    /// <summary>Gets or sets the name.</summary>
+    /// <value>The name.</value>
+    [JsonProperty("name", Required = Required.Always)]
+    public string Name { get; set; }
+
+    /// <summary>
+    ///     Gets or sets a value indicating whether this <see cref="IFieldTypeSpec" /> is copyable.
+    /// </summary>
+    /// <value><see langword="true" /> if copyable; otherwise, <see langword="false" />.</value>
+    /// <remarks>
+    ///     "What is Copyable?" questionnaire writers might ask. "Copyable" specifies whether a question or answer choice text can be copied and pasted
+    ///     into another part of the same questionnaire by the questionnaire writer.
+    /// </remarks>
+    [JsonProperty("copyable", Required = Required.Always)]
+    public bool Copyable { get; set; }
+
+    /// <summary>
+    ///     Gets or sets the code table.
+    /// </summary>
+    /// <value>
+    ///     The code table.
+    /// </value>
+    [JsonProperty("codeTable", Required = Required.Always)]
+    public string CodeTable { get; set; }
+
+    /// <summary>
+    ///     Gets or sets the defaults.
+    /// </summary>
+    /// <value>
+    ///     The defaults.
+    /// </value>
+    [JsonProperty("defaults", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+    public ICollection<string> Defaults { get; set; }
+
+    /// <summary>Gets or sets the restriction.</summary>
+    /// <value>The restriction.</value>
+    [JsonProperty("restriction", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+    public ChoiceRestriction Restriction { get; set; }
+
+    /// <summary>
+    ///     Gets or sets the code binding translations.
+    /// </summary>
+    /// <value>
+    ///     The code binding translations.
+    /// </value>
+    /// <remarks>
+    ///     The translation IDs pair to the same constant that identifies the translations in @link{QuestionSpec.PromptTranslations}.
+    /// </remarks>
+    [JsonProperty("codeBindingTranslations", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+    public ICollection<TranslatedChoiceFieldTypeCodeBinding> CodeBindingTranslations { get; set; }
+}

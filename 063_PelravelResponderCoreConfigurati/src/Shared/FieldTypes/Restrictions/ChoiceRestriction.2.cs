@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Restrictions;
+
+public class ChoiceRestriction
+{
+    [JsonProperty("operator", Required = Required.Always)]
+    [JsonConverter(typeof(StringEnumConverter))]
+    public ChoiceRestrictionOperator Operator { get; set; }
+
+    [JsonProperty("values", Required = Required.Always)]
+    public ICollection<string> Values { get; set; }
+}

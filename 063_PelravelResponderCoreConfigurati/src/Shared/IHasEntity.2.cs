@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Core.Configuration.Models.Shared
+{
+    public interface IHasEntity
+    {
+        MasterEntity? MasterEntity { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Core.Configuration.Models.Shared;
+
+public class IdentifiableSpec : IIdentifiableSpec
+{
+    public string Name { get; set; }
+
+    public string Label { get; set; }
+}

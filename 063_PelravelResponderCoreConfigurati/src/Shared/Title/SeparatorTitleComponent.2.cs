@@ -1,0 +1,17 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Shared.Title;
+
+public class SeparatorTitleComponent : ITitleComponent
+{
+    [JsonProperty("value", Required = Required.Always)]
+    public string Value { get; set; }
+
+    [JsonProperty("priority", Required = Required.Always)]
+    public int Priority { get; set; }
+
+    [JsonProperty("titleType", Required = Required.Always)]
+    [JsonConverter(typeof(StringEnumConverter))]
+    public TitleComponentTitleType TitleType { get; set; } = TitleComponentTitleType.Separator;
+}

@@ -1,0 +1,42 @@
+/*
+ * Title component with fixed text and optional per-locale translations. LocalizedValue returns the
+ * translation whose locale key matches and otherwise falls back to Value.
+ */
+using Pelravel.Responder.Core.Configuration.Engine.Shared.Title;
+using Pelravel.Responder.Core.Configuration.Extensions;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace Pelravel.Responder.Core.Configuration.Models.Shared.Title;
+
+public class TextTitleComponent : ITitleComponent
+{
+    private IDictionary<string, string> _localeToValueMap;
+
+    /// <summary>
+    /// Built from ValueTranslations on the first LocalizedValue call and then kept, so translations
+    /// changed afterwards are not seen.
+    /// </summary>
+    private IDictionary<string, string> LocaleToValueMap =>
+        _localeToValueMap ??= ValueTranslations.ToTranslationDictionary();
+
+    public string LocalizedValue(string locale)
+    {
+        if (LocaleToValueMap.TryGetValue(locale, out var valueTranslation))
+        {
+            return valueTranslation;
+        }
+
+        return Value;
+    }
+
+    [JsonProperty("titleType", Required = Required.Always)]
+    [JsonConverter(typeof(StringEnumConverter))]
+    public TitleComponentTitleType TitleType { get; set; }
+
+    [JsonProperty("value", Required = Required.Always)]
+    public string Value { get; set; }
+
+    [JsonProperty("valueTranslations", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+    public ICollection<Translation> ValueTranslations { get; set; }
+}

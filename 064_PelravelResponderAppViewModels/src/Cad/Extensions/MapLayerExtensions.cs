@@ -1,0 +1,34 @@
+/*
+ * Sets label priority and visibility rules on the map graphics layers for units and incidents.
+ */
+using Pelravel.Responder.Core.Mapping.ViewModels.Layers;
+
+namespace Pelravel.Responder.App.ViewModels.Cad.Extensions;
+
+public static class MapLayerExtensions
+{
+	public const double UnitPriority = 15.0;
+
+	public const double IncidentPriority = 5.0;
+
+	public static void ConfigureUnitLayer(this IMapGraphicsLayer layer)
+	{
+		// Uses the same value as UnitPriority. Labels are hidden once the map is zoomed out beyond
+		// scale 72199.
+		layer.LabelDefinition.Priority = 15.0;
+		layer.LabelDefinition.MinScale = 72199.0;
+	}
+
+	public static void ConfigureHighPriorityUnitLayer(this IMapGraphicsLayer layer)
+	{
+		// Uses the same value as IncidentPriority. These labels give way only to other exempt
+		// labels.
+		layer.LabelDefinition.Priority = 5.0;
+		layer.LabelDefinition.DeconflictionStrategy = MapLabelDeconflictionStrategy.ExemptOnlyOtherExemptObjects;
+	}
+
+	public static void ConfigureIncidentLayer(this IMapGraphicsLayer layer)
+	{
+		layer.LabelDefinition.Priority = 5.0;
+	}
+}

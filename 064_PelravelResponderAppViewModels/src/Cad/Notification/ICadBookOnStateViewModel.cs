@@ -1,0 +1,3 @@
+namespace Pelravel.Responder.App.ViewModels.Cad.Notification
+{
+}

@@ -1,0 +1,32 @@
+using Microsoft.Extensions.Logging;
+using Pelravel.Responder.Infrastructure.ViewModels.Menu;
+using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
+
+namespace Pelravel.Responder.App.ViewModels.MenuItems
+{
+    public class AgencySwitchSubMenuItem : MenuItemViewModel
+    {
+        public AgencySwitchSubMenuItem(ILogger logger,
+            object label,
+            string agencyId,
+            ActionCommand command = null,
+            string icon = null,
+            int index = 0,
+            string shortcutLabel = null,
+            bool isCheckable = false,
+            bool isChecked = false,
+            bool isEnabled = true)
+            : base(logger,
+                label, command, icon, index, shortcutLabel, isCheckable, isChecked, isEnabled)
+        {
+            AgencyId = agencyId;
+        }
+
+        public string AgencyId { get; }
+
+        protected override void OnIsCheckedChanged()
+        {
+            SetIsCheckedWithoutRaise(!IsChecked);
+        }
+    }
+}

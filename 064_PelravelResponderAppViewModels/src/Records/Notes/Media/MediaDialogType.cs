@@ -1,0 +1,12 @@
+/*
+ * Which recorder or player a note media dialog opens.
+ */
+namespace Pelravel.Responder.App.ViewModels.Records.Notes.Media;
+
+public enum MediaDialogType
+{
+    AudioRecorder,
+    VideoRecorder,
+    AudioPlayer,
+    VideoPlayer,
+}

@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Core.DataModel.Services.Form.Entity;
+
+public enum EntityLinkState
+{
+    Linked,
+    Unlinked,
+    Dismissed
+}

@@ -1,0 +1,11 @@
+/*
+ * Supplies a read-only list of entity information entries.
+ */
+using Pelravel.Responder.Core.Configuration.Models.Shared;
+
+namespace Pelravel.Responder.Core.DataModel.Services.Form.Entity;
+
+public interface IEntityInfoSource
+{
+    IReadOnlyList<EntityInfo> GetEntityInfo();
+}

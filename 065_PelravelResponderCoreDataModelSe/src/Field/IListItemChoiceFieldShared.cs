@@ -1,0 +1,17 @@
+/*
+ * Choices drawn from the items of a list field, with a change event and the source list, which may
+ * be null.
+ */
+using Pelravel.Responder.Core.DataModel.Services.Form.Value;
+
+
+namespace Pelravel.Responder.Core.DataModel.Services.Form.Field;
+
+public interface IListItemChoiceFieldShared
+{
+	event EventHandler? ListItemChoicesChanged;
+
+	IEnumerable<IListItemChoiceValue> ListItemChoices { get; }
+
+	IListField? ListField { get; }
+}

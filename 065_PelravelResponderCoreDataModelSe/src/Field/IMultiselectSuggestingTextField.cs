@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Core.DataModel.Services.Form.Field;
+
+public interface IMultiselectSuggestingTextField : IMultiselectTextField, ICategorizedCodeField
+{
+    string? Select { get; }
+}

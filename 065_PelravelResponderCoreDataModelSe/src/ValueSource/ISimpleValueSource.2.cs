@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
+
+public interface ISimpleValueSource<out TValue>
+{
+	TValue Value { get; }
+}

@@ -1,0 +1,9 @@
+namespace Pelravel.Responder.Infrastructure.Util.AwaitableItem;
+
+public enum AwaitableState
+{
+    Incomplete,
+    Set,
+    Cancelled,
+    Failed
+}

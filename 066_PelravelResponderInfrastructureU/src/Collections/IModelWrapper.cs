@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Infrastructure.Util.Collections;
+
+public interface IModelWrapper<out TModel>
+{
+    TModel Model { get; }
+}

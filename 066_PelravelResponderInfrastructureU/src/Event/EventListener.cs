@@ -1,0 +1,5 @@
+namespace Pelravel.Responder.Infrastructure.Util.Event;
+
+public delegate void EventListener<TSource>(TSource source);
+
+public delegate void EventListener<TEventArgs, TSource>(TSource source, TEventArgs args);

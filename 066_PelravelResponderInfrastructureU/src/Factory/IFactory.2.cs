@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Infrastructure.Util.Factory;
+
+public interface IFactory<out T>
+{
+    T Create();
+}

@@ -1,0 +1,12 @@
+/*
+ * Writes the single space used to separate plain-text pieces.
+ */
+namespace Pelravel.Responder.Infrastructure.Util.RichText.Model.Extensions;
+
+public static class StringWriterExtensions
+{
+    public static void WritePlainTextSeparator(this StringWriter stringWriter)
+    {
+        stringWriter.Write(' ');
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Pelravel.Responder.Infrastructure.Util.Text
+{
+	public interface IDynamicLabel : IDisposable
+	{
+		event EventHandler ValueChanged;
+
+		string Value { get; }
+	}
+}

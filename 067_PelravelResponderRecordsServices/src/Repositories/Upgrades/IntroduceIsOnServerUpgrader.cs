@@ -1,0 +1,16 @@
+using Pelravel.Responder.Records.Services.Model;
+
+namespace Pelravel.Responder.Records.Services.Internal.Repositories.Upgrades {
+	public class IntroduceIsOnServerUpgrader {
+		private readonly SavedForm savedForm;
+
+		public IntroduceIsOnServerUpgrader(SavedForm savedForm) {
+			this.savedForm = savedForm;
+		}
+
+		public SavedForm Upgrade() {
+			this.savedForm.IsOnServer = this.savedForm.IsManagedByDistribution || (this.savedForm.SendStatus == SendStatus.Sent);
+			return this.savedForm;
+		}
+	}
+}

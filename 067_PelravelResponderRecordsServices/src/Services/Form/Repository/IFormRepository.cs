@@ -1,0 +1,31 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using DynamicData;
+using Pelravel.Responder.Records.Services.Internal.Model.Form;
+using Pelravel.Responder.Core.GatewayClients.Generated.Records;
+using Pelravel.Responder.Records.Services.Internal.Repositories;
+
+namespace Pelravel.Responder.Records.Services.Internal.Services.Form.Repository
+{
+    public interface IFormRepository
+    {
+        IObservable<IChangeSet<IFormInternal, string>> ConnectToFormChanges();
+
+        IFormInternal? GetForm(string id);
+
+        IFormInternal CreateNew(string formType);
+
+        System.Threading.Tasks.Task LoadStoredAsync(SavedForm saved, System.Threading.CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task UpdateFromServerAsync(Pelravel.Responder.Core.GatewayClients.Generated.Records.Form dto, System.Threading.CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task WaitUntilSavedAsync(string id, System.Threading.CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task UpdateOrIgnoreAsync(string id, Action<IFormInternal> updater, CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task DeletedFromServerAsync(string formId, CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task SaveDirtyAndClearAsync(CancellationToken cancellationToken);
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * Settings object holding one base URL that configuration must supply.
+ */
+namespace Pelravel.Responder.Core.Configuration.Internal.Context;
+
+public class SpecSettings
+{
+    public string BaseUrl { get; set; } = null!;
+}

@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Core.GatewayClients.Streaming;
+
+using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
+
+public interface IConnectionRequestFactory
+{
+    ConnectionRequest CreateRequest();
+}

@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Search.ViewModels.Notifications;
+
+public class SearchNotifierConfigMessage
+{
+    public bool EnableStateLinkNotifications { get; set; }
+}

@@ -1,0 +1,13 @@
+using Pelravel.Responder.Records.ViewModels.Dialogs;
+using System.Windows.Controls;
+
+namespace Pelravel.Responder.Records.Views.Dialogs
+{
+    public partial class DuplicateFormView : UserControl
+    {
+        public DuplicateFormView()
+        {
+            InitializeComponent();
+        }
+    }
+}

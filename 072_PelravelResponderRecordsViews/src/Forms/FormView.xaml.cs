@@ -1,0 +1,13 @@
+using Pelravel.Responder.Records.ViewModels.Forms;
+using System.Windows.Controls;
+
+namespace Pelravel.Responder.Records.Views.Forms
+{
+    public partial class FormView : UserControl
+    {
+        public FormView()
+        {
+            InitializeComponent();
+        }
+    }
+}

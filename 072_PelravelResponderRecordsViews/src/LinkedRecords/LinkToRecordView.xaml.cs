@@ -1,0 +1,13 @@
+using Pelravel.Responder.Records.ViewModels.LinkedRecords;
+using System.Windows.Controls;
+
+namespace Pelravel.Responder.Records.Views.LinkedRecords
+{
+    public partial class LinkToRecordView : UserControl
+    {
+        public LinkToRecordView()
+        {
+            InitializeComponent();
+        }
+    }
+}

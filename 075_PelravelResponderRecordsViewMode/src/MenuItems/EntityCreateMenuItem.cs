@@ -1,0 +1,36 @@
+using Pelravel.Responder.Core.Configuration.Models.Shared;
+using Pelravel.Responder.Core.Configuration.Services;
+using Pelravel.Responder.Records.Services;
+using Pelravel.Responder.Infrastructure.ViewModels.Context;
+
+using Microsoft.Extensions.Logging;
+
+namespace Pelravel.Responder.Records.ViewModels.MenuItems;
+
+public class EntityCreateMenuItem : RecordsCreateMenuItem
+{
+    private readonly EntityInfo _entityInfo;
+    private readonly Action<Func<string?>> _createAction;
+
+    public EntityCreateMenuItem(ILogger<EntityCreateMenuItem> logger, EntityInfo entityInfo, int index,
+                                Action<Func<string?>> createAction,
+                                IUiContext uiContext, IFeatureService featureService, IFormsService formsService)
+        : base(logger, entityInfo.Spec, index, uiContext, featureService, formsService)
+    {
+        _entityInfo = entityInfo;
+        _createAction = createAction;
+    }
+
+    private string? DoCreateForm(string formName)
+    {
+        try
+        {
+            return CreateForm(formName).Id;
+        }
+        catch (Exception ex)
+        {
+            _logger.LogError(ex, "Failed to create form {FormName}", formName);
+            return null;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Pelravel.Responder.Cad.Services.Cad;
+
+public enum CadState
+{
+    BookingOn,
+    BookedOn,
+    BookingOff,
+    BookedOff,
+    Unloaded
+}

@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Cad.Services.Models.Hazards;
+
+public interface ICadPremiseHazardAttachment
+{
+    string? AttachmentName { get; }
+}

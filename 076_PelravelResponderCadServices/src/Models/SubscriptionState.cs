@@ -1,0 +1,7 @@
+namespace Pelravel.Responder.Cad.Services.Models;
+
+public enum SubscriptionState
+{
+    Unsubscribed,
+    Subscribed
+}

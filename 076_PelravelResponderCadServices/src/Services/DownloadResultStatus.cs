@@ -1,0 +1,8 @@
+namespace Pelravel.Responder.Cad.Services.Services
+{
+    public enum DownloadResultStatus
+    {
+        Success,
+        Failed
+    }
+}

@@ -1,0 +1,54 @@
+/*
+ * Creates HostInfo at startup. The public constructor turns HostInfoSettings into a formatter, and
+ * Initialise builds HostInfo on a worker thread, so HostInfo is null until that task finishes.
+ */
+using System.Threading.Tasks;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+using Pelravel.Responder.Infrastructure.Identity.HostInfo;
+
+namespace Pelravel.Responder.Infrastructure.Identity.Internal.Windows.HostInfo
+{
+    /// <summary>
+    /// Service to resolve the host information on device startup.
+    /// Intentionally separated from the HostInfo class for testability.
+    /// </summary>
+    public class HostInfoService: IHostInfoService
+    {
+        public HostInfoService(IOptions<HostInfoSettings> deviceNameSettings, ILogger<HostInfo> hostInfoLogger)
+            : this(CreateHostnameFormatter(deviceNameSettings), hostInfoLogger)
+        {
+        }
+
+        protected static System.Func<string, string> CreateHostnameFormatter(IOptions<HostInfoSettings> hostInfoSettings)
+        {
+            string format = hostInfoSettings.Value.HostnameFormat;
+            // The pattern is captured once, here. With the pattern "DEV-{0}" and the host "pc1",
+            // which is uppercased to "PC1", the identifier is "DEV-PC1".
+            return (hostname) => string.Format(format, hostname);
+        }
+        
+        protected HostInfoService(System.Func<string, string> deviceIdFormatter, ILogger<HostInfo> hostInfoLogger)
+        {
+            _deviceIdFormatter = deviceIdFormatter;
+            _hostInfoLogger = hostInfoLogger;
+        }
+        
+        public IHostInfo HostInfo { get; set; }
+
+        public async Task Initialise()
+        {
+            // Task.Run keeps the blocking native and WMI calls off the caller's thread, and a
+            // failed name lookup surfaces as the exception of the awaited task.
+            await Task.Run(
+                () =>
+                {
+                    HostInfo = new HostInfo(_deviceIdFormatter, _hostInfoLogger);
+                }
+            );
+        }
+        
+        private readonly System.Func<string, string> _deviceIdFormatter;
+        private readonly ILogger<HostInfo> _hostInfoLogger;
+    }
+}
