@@ -138,6 +138,24 @@ namespace Pelravel.Responder.Infrastructure.Util.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to MMM dd.
+        /// </summary>
+        internal static string DateTime_MonthDay {
+            get {
+                return ResourceManager.GetString("DateTime_MonthDay", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to MMM dd hh:mm tt.
+        /// </summary>
+        internal static string DateTime_MonthDayWithTime {
+            get {
+                return ResourceManager.GetString("DateTime_MonthDayWithTime", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to MM yyyy.
         /// </summary>
         internal static string DateTime_MonthYear {

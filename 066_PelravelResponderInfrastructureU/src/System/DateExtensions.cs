@@ -7,6 +7,7 @@
  * current culture.
  */
 using System.Globalization;
+using Pelravel.Responder.Infrastructure.Util.Date;
 
 // ReSharper disable once CheckNamespace
 namespace System;

@@ -19,5 +19,7 @@ public class HostConfiguration
 
     private static void ConfigureServices(IServiceCollection services)
     {
+        services
+            .AddUtilInfrastructureComponents();
     }
 }

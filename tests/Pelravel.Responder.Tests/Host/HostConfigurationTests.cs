@@ -1,16 +1,22 @@
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Pelravel.Responder.App.Host.Context;
+using Pelravel.Responder.Infrastructure.Util.Factory;
 using Xunit;
 
 namespace Pelravel.Responder.Tests.Host;
 
 public class HostConfigurationTests
 {
-    [Fact]
-    public void CreateHost_BuildsTheHostAsTheAppDoes()
+    /// <summary>
+    /// The host is built exactly as App builds it, and serves a service of every joined part.
+    /// </summary>
+    [Theory]
+    [InlineData(typeof(IParameterizedFactory))]
+    public void CreateHost_ServesTheJoinedParts(Type serviceType)
     {
         using IHost host = new HostConfiguration().CreateHost();
 
-        Assert.NotNull(host.Services);
+        Assert.NotNull(host.Services.GetRequiredService(serviceType));
     }
 }

@@ -29,7 +29,7 @@ public static class ResponderHeadingStyleExtensions
     public const string XamlH5Border = "#00000005";
     public const string XamlH6Border = "#00000006";
 
-    public static bool IsHeaderBorderBrush(string value)
+    public static bool IsHeaderBorderBrush(this string? value)
     {
         // Comparison is exact and case-sensitive. Null, any other color, or a marker written in
         // lowercase gives false.

@@ -1,8 +1,0 @@
-using System.Threading.Tasks;
-
-namespace Pelravel.Responder.Infrastructure.Util.LifeCycle;
-
-public interface IStartupAware
-{
-    Task StartupAsync();
-}
