@@ -20,6 +20,8 @@ public class HostConfiguration
     private static void ConfigureServices(IServiceCollection services)
     {
         services
-            .AddUtilInfrastructureComponents();
+            .AddUtilInfrastructureComponents()
+            .AddLoggingInfrastructureComponents()
+            .AddSystemInfrastructureComponents();
     }
 }

@@ -1,6 +1,10 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Pelravel.Responder.App.Host.Context;
+using Pelravel.Responder.Infrastructure.Logging;
+using Pelravel.Responder.Infrastructure.System.Culture;
+using Pelravel.Responder.Infrastructure.System.Files;
+using Pelravel.Responder.Infrastructure.System.Timers;
 using Pelravel.Responder.Infrastructure.Util.Factory;
 using Xunit;
 
@@ -13,6 +17,10 @@ public class HostConfigurationTests
     /// </summary>
     [Theory]
     [InlineData(typeof(IParameterizedFactory))]
+    [InlineData(typeof(ILoggingService))]
+    [InlineData(typeof(ITimeProvider))]
+    [InlineData(typeof(ICultureService))]
+    [InlineData(typeof(IFileOpener))]
     public void CreateHost_ServesTheJoinedParts(Type serviceType)
     {
         using IHost host = new HostConfiguration().CreateHost();

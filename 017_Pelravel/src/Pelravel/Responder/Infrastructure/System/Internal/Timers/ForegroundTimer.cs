@@ -29,7 +29,7 @@ public class ForegroundTimer : ITimer
   public ForegroundTimer(ILogger<ForegroundTimer> logger,
                          TimerCallback            callback,
                          object?                  state,
-                         TimerPriority            timerPriority = TimerPriority.EqualToBackground)
+                         TimerPriority            timerPriority = TimerPriority.Low)
   {
     _timer  = CreateTimer(ConvertPriority(timerPriority));
     _logger = logger;
@@ -121,8 +121,8 @@ public class ForegroundTimer : ITimer
   {
     return priority switch
     {
-      TimerPriority.EqualToBackground   => DispatcherPriority.Background,
-      TimerPriority.EqualToApplication  => DispatcherPriority.Normal,
+      TimerPriority.Low                 => DispatcherPriority.Background,
+      TimerPriority.High                => DispatcherPriority.Normal,
       _                                 => throw new ArgumentOutOfRangeException(nameof(priority), priority, null),
     };
   }

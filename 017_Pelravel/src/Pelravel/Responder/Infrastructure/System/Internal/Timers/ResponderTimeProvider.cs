@@ -35,7 +35,7 @@ public class ResponderTimeProvider : TimeProvider, ITimeProvider
                                       object?       state,
                                       TimeSpan      dueTime,
                                       TimeSpan      period,
-                                      TimerPriority timerPriority = TimerPriority.EqualToBackground)
+                                      TimerPriority timerPriority = TimerPriority.Low)
   {
     if (callback is null)
       throw new ArgumentNullException(nameof(callback));
