@@ -155,7 +155,7 @@ public class PendingTaskRunnerFactory : IPendingTaskRunnerFactory
 		ConvertSchedules(res, PendingTask.SchedulePriority.High, settings.HighPrioritySchedule);
 		ConvertSchedules(res, PendingTask.SchedulePriority.AboveNormal, settings.AboveNormalPrioritySchedule);
 		ConvertSchedules(res, PendingTask.SchedulePriority.BelowNormal, settings.BelowNormalPrioritySchedule);
-		ConvertSchedules(res, PendingTask.SchedulePriority.Low, settings.LowestPrioritySchedule);
+		ConvertSchedules(res, PendingTask.SchedulePriority.Lowest, settings.LowestPrioritySchedule);
 
 		// These shared settings are copied after the switch because it builds a fresh config that
 		// lacks them.

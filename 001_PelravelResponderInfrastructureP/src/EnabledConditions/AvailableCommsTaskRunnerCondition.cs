@@ -1,5 +1,5 @@
 /*
- * Enable condition that holds only while the comms status is AvailableAndCompatible. It recomputes
+ * Enable condition that holds only while the comms status is Connected. It recomputes
  * on every status change and relies on the base class to raise ConditionChanged only when the
  * result flips.
  */
@@ -29,7 +29,7 @@ namespace Pelravel.Responder.Infrastructure.PendingTask.Internal.Runner.EnabledC
 
         protected override bool CalculateIsConditionMetUnsafe()
         {
-            return _commsStatusManager.Status == CommsStatus.AvailableAndCompatible;
+            return _commsStatusManager.Status == CommsStatus.Connected;
         }
 
         public override bool ValidForConfig(BasePendingTaskRunnerConfig config)

@@ -35,18 +35,18 @@ namespace Pelravel.Responder.Infrastructure.PendingTask.Internal.Runner.EnabledC
         }
         
         /// <summary>
-        /// AvailableAndCompatible is enough on its own, whatever the connection.
-        /// AvailableForceUpgrade counts only while a connection is reported, and every other status
-        /// fails. For example, ForceUpgrade with no connection gives false, and with a connection
+        /// Connected is enough on its own, whatever the connection.
+        /// ConnectionFailing counts only while a connection is reported, and every other status
+        /// fails. For example, ConnectionFailing with no connection gives false, and with a connection
         /// gives true.
         /// </summary>
         private bool CalculatedEnabled(CommsStatus status, INetworkConnectionInfo connectionInfo)
         {
             switch (status)
             {
-                case CommsStatus.AvailableAndCompatible:
+                case CommsStatus.Connected:
                     return true;
-                case CommsStatus.AvailableForceUpgrade:
+                case CommsStatus.ConnectionFailing:
                     return connectionInfo.IsConnected;
                 default:
                     return false;

@@ -1,6 +1,6 @@
 /*
  * Delegates to a per-priority scheduler, falling back to the Normal entry for priorities without
- * one. First-priority states skip every scheduler and are due immediately.
+ * one. Immediate-priority states skip every scheduler and are due immediately.
  */
 using System;
 using System.Collections.Generic;
@@ -25,7 +25,7 @@ namespace Pelravel.Responder.Infrastructure.PendingTask.Internal.Runner.Schedule
         public DateTime Schedule(IPendingTaskState state)
         {
             // If first run then ignore delays and queue up now.
-            if (state.Priority == SchedulePriority.First)
+            if (state.Priority == SchedulePriority.Immediate)
             {
                 return DateTime.Now;
             }

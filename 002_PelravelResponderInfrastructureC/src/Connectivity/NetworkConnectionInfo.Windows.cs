@@ -15,19 +15,19 @@ public class NetworkConnectionInfo : INetworkConnectionInfo {
             SignalStrength = connectionProfile.GetSignalBars();
 
             if (connectionProfile.IsWlanConnectionProfile) {
-                ConnectionType = NetworkConnectionType.WiFi;
+                ConnectionType = NetworkConnectionType.Wifi;
                 return;
             }
 
             if (connectionProfile.IsWwanConnectionProfile) {
-                ConnectionType = NetworkConnectionType.Cellular;
+                ConnectionType = NetworkConnectionType.Mobile;
                 return;
             }
 
-            ConnectionType = NetworkConnectionType.Ethernet;
+            ConnectionType = NetworkConnectionType.Lan;
         } else {
             IsConnected = false;
-            ConnectionType = NetworkConnectionType.Unknown;
+            ConnectionType = NetworkConnectionType.None;
         }
     }
 

@@ -33,17 +33,17 @@ public class ContentTypeSensitiveAesStreamEncryption : IStreamEncryption
 
         switch (contentType)
         {
-            case EncryptedContentType.Xts:
+            case EncryptedContentType.Stream:
                 encryption = _xtsEncryption;
                 magicNumber = MagicNumber.XtsAesEncrypted;
                 break;
 
-            case EncryptedContentType.Chunked:
+            case EncryptedContentType.Logs:
                 encryption = _chunkedEncryption;
                 magicNumber = MagicNumber.VariableChunkedAesEncrypted;
                 break;
 
-            // Any content type other than Xts or Chunked falls back to plain AES.
+            // Any content type other than Stream or Logs falls back to plain AES.
             default:
                 encryption = _aesEncryption;
                 magicNumber = MagicNumber.AesEncrypted;

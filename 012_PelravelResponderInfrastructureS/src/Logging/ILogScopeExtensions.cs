@@ -44,7 +44,7 @@ namespace Pelravel.Responder.Infrastructure.Storage.Logging
 		public static ILogScope Operation(this ILogScope scope, StorageOperation operation)
 		{
 			return scope
-				.OperationCategory(OperationCategory.Database)
+				.OperationCategory(OperationCategory.Storage)
 				.AddProperty("operation", operation);
 		}
 

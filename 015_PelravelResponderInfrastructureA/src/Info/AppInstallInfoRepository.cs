@@ -8,6 +8,6 @@ namespace Pelravel.Responder.Infrastructure.ApplicationInfo.Internal.Info
     public class AppInstallInfoRepository : BaseItemRepositoryVersioned<SavedAppInstallInfo>, IAppInstallInfoRepository
     {
         public AppInstallInfoRepository(IObjectDatabase database, ILogger<AppInstallInfoRepository> logger)
-            : base(RepositoryScope.Global, database, logger, ItemType.State, "Core", "AppInstallInfo") { }
+            : base(RepositoryScope.Global, database, logger, ItemType.AppInstallId, "Core", "AppInstallInfo") { }
     }
 }

@@ -5,6 +5,6 @@ namespace Pelravel.Responder.Infrastructure.ApplicationInfo.Internal.Logging
     public static class ILogScopeExtensions
     {
         public static ILogScope Operation(this ILogScope scope, UpdateOperation operation) =>
-            scope.OperationCategory(OperationCategory.Generic).AddProperty("operation", operation);
+            scope.OperationCategory(OperationCategory.Application).AddProperty("operation", operation);
     }
 }

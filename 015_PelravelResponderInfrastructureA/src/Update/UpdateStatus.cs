@@ -17,11 +17,11 @@ namespace Pelravel.Responder.Infrastructure.ApplicationInfo.Internal.Update
 
         public bool IsOffline => Availability == UpdateAvailability.Offline;
         public bool UpdateAvailable =>
-            Availability == UpdateAvailability.Available
-            || Availability == UpdateAvailability.Required
+            Availability == UpdateAvailability.OptionalUpdate
+            || Availability == UpdateAvailability.RequiredUpdate
             || Availability == UpdateAvailability.FakeUpdate;
 
-        public static UpdateStatus CreateUnknown() => new UpdateStatus { Availability = UpdateAvailability.Unknown };
+        public static UpdateStatus CreateUnknown() => new UpdateStatus { Availability = UpdateAvailability.NotChecked };
 
         public static UpdateStatus CreateOffline(DateTime checkStart) => new UpdateStatus
         {
@@ -65,11 +65,11 @@ namespace Pelravel.Responder.Infrastructure.ApplicationInfo.Internal.Update
         {
             return windowsAvailability switch
             {
-                PackageUpdateAvailability.Required => UpdateAvailability.Required,
+                PackageUpdateAvailability.Required => UpdateAvailability.RequiredUpdate,
                 PackageUpdateAvailability.Error => UpdateAvailability.Error,
-                PackageUpdateAvailability.NoUpdates => UpdateAvailability.NotAvailable,
-                PackageUpdateAvailability.Available => UpdateAvailability.Available,
-                _ => UpdateAvailability.Unknown
+                PackageUpdateAvailability.NoUpdates => UpdateAvailability.NoUpdates,
+                PackageUpdateAvailability.Available => UpdateAvailability.OptionalUpdate,
+                _ => UpdateAvailability.NotChecked
             };
         }
 

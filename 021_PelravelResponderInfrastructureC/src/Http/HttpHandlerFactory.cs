@@ -56,6 +56,11 @@ public class HttpHandlerFactory : IHttpHandlerFactory
         return Create<RequestIdDelegatingHttpHandler>();
     }
 
+    public DelegatingHandler CreateConnectionStatusDevToolHandler()
+    {
+        return Create<ConnectionStatusDevToolDelegatingHttpHandler>();
+    }
+
     private T Create<T>() where T : DelegatingHandler
     {
         var handler = _serviceProvider.GetRequiredService<T>();

@@ -21,8 +21,8 @@ public class CommsAndNetworkStatusChange : CommsStatusChange
     {
         var isPolling = poller.IsPolling;
 
-        var nowDown = NewStatus == CommsStatus.Down;
-        var nowUp = NewStatus == CommsStatus.Up;
+        var nowDown = NewStatus == CommsStatus.ConnectionFailing;
+        var nowUp = NewStatus == CommsStatus.Connected;
 
         if (!isPolling && nowDown)
         {

@@ -10,7 +10,7 @@ public class CommsStatusDisconnectInfoRepository
 {
     public CommsStatusDisconnectInfoRepository(ILogger<CommsStatusDisconnectInfo> logger, IObjectDatabase database)
         : base(
-            RepositoryScope.User,
+            RepositoryScope.UserOnly,
             database,
             logger,
             ItemType.CommsStatusDisconnectInfo,

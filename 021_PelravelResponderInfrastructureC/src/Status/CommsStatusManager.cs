@@ -36,7 +36,7 @@ public class CommsStatusManager : ICommsStatusManager, ISessionAware, IShutdownA
         _networkInfoService = networkInfoService;
         _commsStatusDisconnectInfoRepository = commsStatusDisconnectInfoRepository;
 
-        _status = CommsStatus.OFFLINE;
+        _status = CommsStatus.NotLoggedIn;
 
         _networkInfoService.ConnectionChanged += OnNetworkConnectionChange;
         _network = _networkInfoService.CurrentConnection;
@@ -129,11 +129,11 @@ public class CommsStatusManager : ICommsStatusManager, ISessionAware, IShutdownA
         {
             switch (statusChange.NewStatus)
             {
-                case CommsStatus.OFFLINE:
+                case CommsStatus.NotLoggedIn:
                     _disconnectedAt = null;
                     break;
 
-                case CommsStatus.ONLINE:
+                case CommsStatus.Connected:
                     if (_disconnectedAt != null)
                     {
                         // we have reconnected
@@ -143,8 +143,8 @@ public class CommsStatusManager : ICommsStatusManager, ISessionAware, IShutdownA
 
                     break;
 
-                case CommsStatus.DEGRADED:
-                case CommsStatus.OFFLINE_NETWORK:
+                case CommsStatus.ConnectionFailing:
+                case CommsStatus.AuthenticationFailing:
                     if (_disconnectedAt == null)
                     {
                         // we have just been disconnected
@@ -172,15 +172,15 @@ public class CommsStatusManager : ICommsStatusManager, ISessionAware, IShutdownA
 
         if (!_isLoggedIn)
         {
-            newStatus = CommsStatus.OFFLINE;
+            newStatus = CommsStatus.NotLoggedIn;
         }
         else
         {
             newStatus = _lastOutcome switch
             {
-                CommsOperationOutcome.Failed => CommsStatus.DEGRADED,
-                CommsOperationOutcome.FailedNetwork => CommsStatus.OFFLINE_NETWORK,
-                _ => CommsStatus.ONLINE
+                CommsOperationOutcome.Error => CommsStatus.ConnectionFailing,
+                CommsOperationOutcome.AuthenticationFailure => CommsStatus.AuthenticationFailing,
+                _ => CommsStatus.Connected
             };
         }
 
@@ -255,7 +255,7 @@ public class CommsStatusManager : ICommsStatusManager, ISessionAware, IShutdownA
 
                 _commsStatusPoller.Dispose();
 
-                _status = CommsStatus.OFFLINE;
+                _status = CommsStatus.NotLoggedIn;
                 _isDisposed = true;
             }
         }

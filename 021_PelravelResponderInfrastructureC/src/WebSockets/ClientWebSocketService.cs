@@ -1,6 +1,6 @@
 /*
  * Keeps one authenticated client web socket whose connection follows the shared comms status: a
- * status of Ok connects, and any other status disconnects. All connect and disconnect work runs
+ * status of Connected connects, and any other status disconnects. All connect and disconnect work runs
  * under one connection lock, and the methods ending in Unsafe assume the caller already holds it.
  * A successful connect starts the response processor and a background receive loop, which
  * assembles frames into messages and passes text messages on. If the server closes an active
@@ -206,7 +206,7 @@ public class ClientWebSocketService :
     private async Task UpdateFromCommsStateUnsafeAsync()
     {
         var commsStatus = _statusManager.Status;
-        if (commsStatus == CommsStatus.Ok)
+        if (commsStatus == CommsStatus.Connected)
         {
             await EnsureConnectedUnsafeAsync();
         }
@@ -488,7 +488,7 @@ public class ClientWebSocketService :
         // Takes the lock itself, unlike DisconnectWithCommsFailureUnsafe, for callers that run
         // outside it, such as the receive loop.
         await _connectionLock.RunAsync(EnsureDisconnectUnsafeAsync);
-        _statusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.NetworkFailure);
+        _statusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.Error);
     }
 
     private void DisconnectWithCommsFailureUnsafe()
@@ -511,7 +511,7 @@ public class ClientWebSocketService :
         // Runs even when no socket was open, so the processor is stopped and the state always ends
         // as Disconnected.
         FinishDisconnect();
-        _statusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.NetworkFailure);
+        _statusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.Error);
     }
 
     private Task DisconnectAsync()

@@ -18,7 +18,7 @@ using Pelravel.Responder.Infrastructure.Util.Cancellation;
 namespace Pelravel.Responder.Infrastructure.PendingTask.PendingTask
 {
     //This class keeps the implementations of state management methods private ... derived classes just need to do SetPending/etc
-    public abstract class BasePendingTask: IPendingTask
+    public abstract partial class BasePendingTask: IPendingTask
     {
         /// <summary>
         /// Raised outside the lock on whichever thread made the change, so handlers run without

@@ -45,4 +45,10 @@ public interface IHttpHandlerFactory
     /// </summary>
     /// <returns>The handler.</returns>
     DelegatingHandler CreateRequestIdHandler();
+
+    /// <summary>
+    /// Creates a handler that fails requests while the connection validator reports no connection.
+    /// </summary>
+    /// <returns>The handler.</returns>
+    DelegatingHandler CreateConnectionStatusDevToolHandler();
 }

@@ -18,5 +18,10 @@ public enum ClientPushType
     /// <summary>
     /// Edit item.
     /// </summary>
-    PatchItem
+    PatchItem,
+
+    /// <summary>
+    /// Create item.
+    /// </summary>
+    CreateItem
 }

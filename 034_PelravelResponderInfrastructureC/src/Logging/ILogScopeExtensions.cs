@@ -94,6 +94,21 @@ namespace Pelravel.Responder.Infrastructure.Comms.Logging
                 .ItemIds(itemIds);
         }
 
+        public static ILogScope CreateItemOperation(this ILogScope scope, ItemType itemType)
+        {
+            return scope
+                .ClientPush()
+                .ClientPushType(Logging.ClientPushType.CreateItem)
+                .ItemType(itemType);
+        }
+
+        public static ILogScope CreateItemOperation(this ILogScope scope, ItemType itemType, string itemId)
+        {
+            return scope
+                .CreateItemOperation(itemType)
+                .ItemId(itemId);
+        }
+
         public static ILogScope SendItemOperation(this ILogScope scope, ItemType itemType)
         {
             return scope

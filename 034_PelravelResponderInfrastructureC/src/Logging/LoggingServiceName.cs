@@ -1,4 +1,4 @@
-using Pelravel.Responder.Infrastructure.Util.Attributes;
+using JetBrains.Annotations;
 
 namespace Pelravel.Responder.Infrastructure.Comms.Logging;
 

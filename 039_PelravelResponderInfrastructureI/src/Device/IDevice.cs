@@ -1,8 +1,9 @@
+using Pelravel.Responder.Infrastructure.Identity.HostInfo;
+
 namespace Pelravel.Responder.Infrastructure.Identity.Device;
 
 public interface IDevice
 {
     string Id { get; }
-    string Description { get; }
-    string Type { get; }
+    IHostInfo HostInfo { get; }
 }

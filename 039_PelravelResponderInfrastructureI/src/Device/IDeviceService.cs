@@ -1,9 +1,11 @@
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Pelravel.Responder.Infrastructure.Identity.Device;
 
 public interface IDeviceService
 {
-    Task Initialise();
-    IDevice Device { get; }
+    IDevice DeviceInfo { get; }
+    Task<IDevice> GetDeviceInfoAsync(CancellationToken cancellationToken = default);
+    Task RequestDeviceSetupAsync(bool canSkip);
 }

@@ -22,6 +22,14 @@ public class HostConfiguration
         services
             .AddUtilInfrastructureComponents()
             .AddLoggingInfrastructureComponents()
-            .AddSystemInfrastructureComponents();
+            .AddSystemInfrastructureComponents()
+            .AddIdentityInfrastructureComponents()
+            .AddIdentityWindowsInfrastructureComponents()
+            .AddApplicationInfoInfrastructureComponents()
+            .AddPendingTaskInfrastructureComponents()
+            .AddStorageInfrastructureComponents()
+            .AddFileSystemStorageInfrastructureComponents()
+            .AddCommsInfrastructureComponents()
+            .AddCommsWindowsInfrastructureComponents();
     }
 }

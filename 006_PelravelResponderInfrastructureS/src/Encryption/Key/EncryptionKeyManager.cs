@@ -44,11 +44,11 @@ public class EncryptionKeyManager : IRepositoryManager, IEncryptionKeyManager
         {
             case RepositoryScope.Global:
                 return _globalKey;
-            case RepositoryScope.AgencyOnly:
+            case RepositoryScope.Agency:
                 return _currentAgencyKey;
             case RepositoryScope.UserOnly:
                 return _currentUserOnlyKey;
-            case RepositoryScope.UserAndAgency:
+            case RepositoryScope.UserInAgency:
                 return _currentUserInAgencyKey;
             default:
                 throw new ArgumentOutOfRangeException(nameof(scope), scope, null);
@@ -83,7 +83,7 @@ public class EncryptionKeyManager : IRepositoryManager, IEncryptionKeyManager
         _currentAgencyKey = await LoadOrCreateKeyAsync(
             _locationGenerator.GenerateAgencyBasePath(agency),
             agency,
-            RepositoryScope.AgencyOnly);
+            RepositoryScope.Agency);
     }
 
     public Task UnloadAgencyRepository()
@@ -111,7 +111,7 @@ public class EncryptionKeyManager : IRepositoryManager, IEncryptionKeyManager
         _currentUserInAgencyKey = await LoadOrCreateKeyAsync(
             _locationGenerator.GenerateUserInAgencyBasePath(agency, user),
             user,
-            RepositoryScope.UserAndAgency);
+            RepositoryScope.UserInAgency);
     }
 
     public Task UnloadUserInAgencyRepository()

@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Infrastructure.Storage.Database;
 using Pelravel.Responder.Infrastructure.Storage.Encryption;
 using Pelravel.Responder.Infrastructure.Storage.Logging;
+using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using System;

@@ -20,7 +20,7 @@ namespace Pelravel.Responder.Infrastructure.Storage.Repositories.Model
 
         public T GetValue<T>()
         {
-            return JsonValue.DeserializeObject<T>(true);
+            return JsonSerialize.DeserializeObject<T>(JsonValue, true);
         }
 
         public void ConvertJson(Action<JToken> jsonConverter)
@@ -35,7 +35,7 @@ namespace Pelravel.Responder.Infrastructure.Storage.Repositories.Model
 
         private void SetValue(object value)
         {
-            JsonValue = value.SerializeObjectToJToken(true);
+            JsonValue = JsonSerialize.SerializeObjectToJToken(value, true);
         }
     }
 }

@@ -9,6 +9,7 @@ using System.Net;
 using System.Net.Http.Headers;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Infrastructure.Comms.Identity;
+using Pelravel.Responder.Infrastructure.Comms.Logging;
 using Pelravel.Responder.Infrastructure.Logging.Logger;
 
 namespace Pelravel.Responder.Infrastructure.Comms.Internal.Http.Handlers;

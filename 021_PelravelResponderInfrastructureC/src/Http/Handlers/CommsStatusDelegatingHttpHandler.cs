@@ -1,7 +1,7 @@
 /*
  * Reports the outcome of each request to the shared comms status manager, according to
- * UpdateOption. With None, requests pass through untouched. A 401 response never changes the
- * status. Exceptions other than cancellation report a comms error only under AllResponses, and
+ * UpdateOption. With Never, requests pass through untouched. A 401 response never changes the
+ * status. Exceptions other than cancellation report a comms error only under Always, and
  * every exception is rethrown.
  */
 using System.Net;
@@ -27,7 +27,7 @@ public class CommsStatusDelegatingHttpHandler : DelegatingHandler
         HttpRequestMessage request,
         CancellationToken cancellationToken)
     {
-        if (UpdateOption == UpdateCommsStatusOption.None)
+        if (UpdateOption == UpdateCommsStatusOption.Never)
         {
             return await base.SendAsync(request, cancellationToken);
         }
@@ -35,9 +35,9 @@ public class CommsStatusDelegatingHttpHandler : DelegatingHandler
         try
         {
             var response = await base.SendAsync(request, cancellationToken);
-            // With SuccessOrAuthFailure, only 2xx responses report Success. With any other option,
+            // With OnlyIfSuccess, only 2xx responses report Success. With any other option,
             // every non-401 response does, so a 500 counts as Success.
-            if (response.IsSuccessStatusCode || UpdateOption != UpdateCommsStatusOption.SuccessOrAuthFailure)
+            if (response.IsSuccessStatusCode || UpdateOption != UpdateCommsStatusOption.OnlyIfSuccess)
             {
                 if (response.StatusCode == HttpStatusCode.Unauthorized)
                 {
@@ -58,9 +58,9 @@ public class CommsStatusDelegatingHttpHandler : DelegatingHandler
             // never reported as a comms error.
             throw;
         }
-        catch when (UpdateOption == UpdateCommsStatusOption.AllResponses)
+        catch when (UpdateOption == UpdateCommsStatusOption.Always)
         {
-            _statusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.CommsError);
+            _statusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.Error);
             throw;
         }
     }

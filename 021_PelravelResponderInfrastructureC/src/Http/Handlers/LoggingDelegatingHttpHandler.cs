@@ -6,6 +6,7 @@
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Infrastructure.Comms.Http;
+using Pelravel.Responder.Infrastructure.Comms.Logging;
 using Pelravel.Responder.Infrastructure.Logging.Logger;
 
 namespace Pelravel.Responder.Infrastructure.Comms.Internal.Http.Handlers;

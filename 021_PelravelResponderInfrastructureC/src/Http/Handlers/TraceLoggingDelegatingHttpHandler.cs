@@ -149,7 +149,7 @@ public class TraceLoggingDelegatingHttpHandler : DelegatingHandler
                     _contentString = await _content.ReadAsStringAsync(cancellationToken);
                     if (IsJsonContentType(contentType))
                     {
-                        _contentJson = _contentString.TryToFormattedJson();
+                        _contentJson = JsonTextUtils.TryToFormattedJson(_contentString);
                     }
                 }
             }

@@ -9,12 +9,17 @@ using System.ComponentModel.DataAnnotations;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Pelravel.Responder.Infrastructure.Comms.Http;
 using Pelravel.Responder.Infrastructure.Comms.Identity;
+using Pelravel.Responder.Infrastructure.Comms.Internal.Context;
 using Pelravel.Responder.Infrastructure.Comms.Internal.Http;
 using Pelravel.Responder.Infrastructure.Comms.Internal.Http.Handlers;
+using Pelravel.Responder.Infrastructure.Comms.Internal.Poller;
+using Pelravel.Responder.Infrastructure.Comms.Internal.Status;
+using Pelravel.Responder.Infrastructure.Comms.Internal.WebSockets;
 using Pelravel.Responder.Infrastructure.Comms.Internal.WebSockets.WebSocket;
 using Pelravel.Responder.Infrastructure.Comms.Status;
 using Pelravel.Responder.Infrastructure.Comms.WebSocket;
 using Pelravel.Responder.Infrastructure.Identity.Device;
+using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.Util.Factory;
 using Pelravel.Responder.Infrastructure.Util.LifeCycle;
 
@@ -31,6 +36,30 @@ public static partial class ServiceCollectionExtension
         services.AddHttpHandlerComponents();
         services.AddWebSocketComponents();
         services.AddBaseAddressComponents();
+        return services;
+    }
+
+    /// <summary>
+    ///     Adds the comms status manager, its connectivity poller and the store of the disconnect time
+    /// </summary>
+    private static IServiceCollection AddCommsStatusComponents(this IServiceCollection services)
+    {
+        services.AddOptions<CommsStatusSettings>().BindConfiguration("CommsStatus");
+        services.AddSingleton<ICommsStatusManager, ISessionAware, IShutdownAware, CommsStatusManager>();
+        services.AddSingleton<ICommsStatusPoller, BackoffCommsStatusPoller>();
+        services.AddSingleton<ICommsStatusDisconnectInfoRepository, CommsStatusDisconnectInfoRepository>();
+        return services;
+    }
+
+    /// <summary>
+    ///     Adds the web socket service, its address taken from the WebSocket settings, and a new socket per connect
+    /// </summary>
+    private static IServiceCollection AddWebSocketComponents(this IServiceCollection services)
+    {
+        services.AddOptions<WebSocketSettings>().BindConfiguration("WebSocket");
+        services.AddBaseAddressConfig<IClientWebSocketService, WebSocketSettings>(settings => settings.Url);
+        services.AddSingleton<IClientWebSocketService, IClientWebSocketStateService, IShutdownAware, ClientWebSocketService>();
+        services.AddTransientWithServiceFactory<IClientWebSocket, ClientWebSocketAdapter>();
         return services;
     }
 

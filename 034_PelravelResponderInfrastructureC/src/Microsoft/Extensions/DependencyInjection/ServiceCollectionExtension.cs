@@ -45,6 +45,8 @@ namespace Microsoft.Extensions.DependencyInjection
             if (loggingOption != HttpLoggingOption.None)
                 builder.AddHttpMessageHandler(GetTraceLoggingHandler);
 
+            builder.AddHttpMessageHandler(provider => GetDelegatingHandlerFactory(provider).CreateConnectionStatusDevToolHandler());
+
             return builder;
         }
 

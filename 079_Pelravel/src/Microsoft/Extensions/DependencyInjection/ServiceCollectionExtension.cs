@@ -1,5 +1,5 @@
-using Pelravel.Responder.Infrastructure.Identity.Device;
-using Pelravel.Responder.Infrastructure.Identity.Internal.Windows.Device;
+using Pelravel.Responder.Infrastructure.Identity.HostInfo;
+using Pelravel.Responder.Infrastructure.Identity.Internal.Windows.HostInfo;
 
 namespace Microsoft.Extensions.DependencyInjection;
 
@@ -7,7 +7,8 @@ public static class ServiceCollectionExtension
 {
     public static IServiceCollection AddIdentityWindowsInfrastructureComponents(this IServiceCollection services)
     {
-        services.AddSingleton<IDeviceService, HostnameDeviceService>();
+        services.AddOptions<HostInfoSettings>().BindConfiguration("HostInfo");
+        services.AddSingleton<IHostInfoService, HostInfoService>();
         return services;
     }
 }

@@ -1,0 +1,6 @@
+namespace Pelravel.Responder.Infrastructure.Identity.HostInfo;
+
+public class HostInfoSettings
+{
+    public string HostnameFormat { get; set; }
+}

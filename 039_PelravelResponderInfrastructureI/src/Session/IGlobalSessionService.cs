@@ -1,0 +1,5 @@
+namespace Pelravel.Responder.Infrastructure.Identity.Session;
+
+public interface IGlobalSessionService : ISessionService
+{
+}
