@@ -15,7 +15,7 @@ public static class ILogScopeExtensions
     public static ILogScope NavigationOperation(this ILogScope scope, string regionName, string viewModelName)
     {
         return scope
-            .OperationCategory(OperationCategory.UI)
+            .OperationCategory(OperationCategory.Application)
             .AddProperty("operation", "Navigation")
             .AddProperty("regionName", regionName)
             .AddProperty("viewModel", viewModelName);

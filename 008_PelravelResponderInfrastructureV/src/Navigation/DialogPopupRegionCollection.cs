@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
-using Pelravel.Responder.Infrastructure.ViewModels.Landscape;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 

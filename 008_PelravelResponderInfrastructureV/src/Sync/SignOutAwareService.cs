@@ -74,7 +74,7 @@ public class SignOutAwareService : BaseViewModel, ISignOutAwareService
         // init all aware objects
         SignOutAware.ForEach(InitSignOutAware);
 
-        // This runs after every participant is subscribed. An empty set yields Successful.
+        // This runs after every participant is subscribed. An empty set yields Complete.
         UpdateState();
     }
 
@@ -130,16 +130,16 @@ public class SignOutAwareService : BaseViewModel, ISignOutAwareService
     }
 
     /// <summary>
-    /// Precedence is Failed, then Running, then Skipped, then Successful. For example, the states
-    /// {Successful, Skipped, Running} give Running. A set holding none of the first three states
-    /// gives Successful.
+    /// Precedence is Error, then InProgress, then Pending, then Complete. For example, the states
+    /// {Complete, Pending, InProgress} give InProgress. A set holding none of the first three states
+    /// gives Complete.
     /// </summary>
     private SignOutState DetermineCurrentState()
     {
         var states = SignOutAware.Select(x => x.State).ToHashSet();
-        return states.Contains(SignOutState.Failed) ? SignOutState.Failed
-            : states.Contains(SignOutState.Running) ? SignOutState.Running
-            : states.Contains(SignOutState.Skipped) ? SignOutState.Skipped
-            : SignOutState.Successful;
+        return states.Contains(SignOutState.Error) ? SignOutState.Error
+            : states.Contains(SignOutState.InProgress) ? SignOutState.InProgress
+            : states.Contains(SignOutState.Pending) ? SignOutState.Pending
+            : SignOutState.Complete;
     }
 }

@@ -158,6 +158,12 @@ public static partial class FocusExtensions
         fe?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
     }
 
+    /// <summary>
+    /// Runs FocusFirstElement once the dispatcher is idle, after pending layout and loading.
+    /// </summary>
+    public static void DispatchFocusFirstElement(this FrameworkElement fe)
+        => fe?.Dispatcher.BeginInvoke(new Action(fe.FocusFirstElement), DispatcherPriority.Background);
+
     #endregion
 
     #region Global Focus
@@ -169,6 +175,9 @@ public static partial class FocusExtensions
             inputElement.Focus();
         }
     }
+
+    public static void DispatchSetMainFocusElement(this FrameworkElement inputElement)
+        => inputElement?.Dispatcher.BeginInvoke(new Action(inputElement.SetMainFocusElement), DispatcherPriority.Background);
 
     public static bool CanFocus(this FrameworkElement inputElement)
     {

@@ -205,7 +205,7 @@ public static class InputBindingExtensions
         return keyGestureConverter.ConvertFromString(shortcut) as KeyGesture;
     }
 
-    public static KeyGesture ShortcutToKeyGesture(Util.Shortcut.CommonShortcut sc)
+    public static KeyGesture ShortcutToKeyGesture(this Util.Shortcut.CommonShortcut sc)
     {
         var keyGestureConverter = new KeyGestureConverter();
         // Same parsing as StringToKeyGesture, applied to the text that the shortcut's

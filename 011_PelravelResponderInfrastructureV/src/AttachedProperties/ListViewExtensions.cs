@@ -36,7 +36,7 @@ public static class ListViewExtensions
         return (string)element.GetValue(SortPropertyNameProperty);
     }
 
-    public static void SetSortDirection(DependencyObject element, ListSortDirection? value)
+    public static void SetSortDirection(this DependencyObject element, ListSortDirection? value)
     {
         element.SetValue(SortDirectionProperty, value);
     }

@@ -13,6 +13,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using KeyboardNavigation = System.Windows.Input.KeyboardNavigation;
+using Pelravel.Responder.Infrastructure.Views.Helpers;
 
 namespace Pelravel.Responder.Infrastructure.Views.AttachedProperties
 {

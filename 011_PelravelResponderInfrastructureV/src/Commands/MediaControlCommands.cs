@@ -110,20 +110,19 @@ namespace Pelravel.Responder.Infrastructure.Views.Commands
 			// The static constructor runs before any member is first used, so every extension
 			// method sees these commands and gestures already assigned. Each gesture is converted
 			// from a CommonShortcut entry by ShortcutToKeyGesture.
-			PlayPauseGesture = Util.Shortcut.CommonShortcut.MediaPlayPause.ShortcutToKeyGesture();
-			SeekBackwardsGesture = Util.Shortcut.CommonShortcut.MediaRewind.ShortcutToKeyGesture();
-			SeekForwardsGesture = Util.Shortcut.CommonShortcut.MediaFastForward.ShortcutToKeyGesture();
-			MuteGesture = Util.Shortcut.CommonShortcut.MediaMute.ShortcutToKeyGesture();
-			PrevMediaItemGesture = Util.Shortcut.CommonShortcut.MediaPrevTrack.ShortcutToKeyGesture();
-			NextMediaItemGesture = Util.Shortcut.CommonShortcut.MediaNextTrack.ShortcutToKeyGesture();
+			PlayPauseGesture = Util.Shortcut.CommonShortcut.PlayPause.ShortcutToKeyGesture();
+			SeekBackwardsGesture = Util.Shortcut.CommonShortcut.SeekBackwards.ShortcutToKeyGesture();
+			SeekForwardsGesture = Util.Shortcut.CommonShortcut.SeekForwards.ShortcutToKeyGesture();
+			MuteGesture = Util.Shortcut.CommonShortcut.Mute.ShortcutToKeyGesture();
+			PrevMediaItemGesture = Util.Shortcut.CommonShortcut.PrevMediaItem.ShortcutToKeyGesture();
+			NextMediaItemGesture = Util.Shortcut.CommonShortcut.NextMediaItem.ShortcutToKeyGesture();
 			ZoomInGesture = Util.Shortcut.CommonShortcut.ZoomIn.ShortcutToKeyGesture();
 			ZoomOutGesture = Util.Shortcut.CommonShortcut.ZoomOut.ShortcutToKeyGesture();
-			ResetZoomGesture = Util.Shortcut.CommonShortcut.ZoomReset.ShortcutToKeyGesture();
-			// The pan gestures come from the ArrowLeft, ArrowRight, ArrowUp and ArrowDown entries.
-			PanLeftGesture = Util.Shortcut.CommonShortcut.ArrowLeft.ShortcutToKeyGesture();
-			PanRightGesture = Util.Shortcut.CommonShortcut.ArrowRight.ShortcutToKeyGesture();
-			PanUpGesture = Util.Shortcut.CommonShortcut.ArrowUp.ShortcutToKeyGesture();
-			PanDownGesture = Util.Shortcut.CommonShortcut.ArrowDown.ShortcutToKeyGesture();
+			ResetZoomGesture = Util.Shortcut.CommonShortcut.ResetZoom.ShortcutToKeyGesture();
+			PanLeftGesture = Util.Shortcut.CommonShortcut.PanLeft.ShortcutToKeyGesture();
+			PanRightGesture = Util.Shortcut.CommonShortcut.PanRight.ShortcutToKeyGesture();
+			PanUpGesture = Util.Shortcut.CommonShortcut.PanUp.ShortcutToKeyGesture();
+			PanDownGesture = Util.Shortcut.CommonShortcut.PanDown.ShortcutToKeyGesture();
 		}
 
 		/// <summary>

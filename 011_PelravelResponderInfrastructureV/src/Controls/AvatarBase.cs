@@ -74,6 +74,8 @@ public abstract class AvatarBase : System.Windows.Controls.Control
         Focusable = false;
     }
 
+    protected override AutomationPeer OnCreateAutomationPeer() => new AvatarBaseAutomationPeer(this);
+
     public override void OnApplyTemplate()
     {
         base.OnApplyTemplate();

@@ -69,6 +69,15 @@ public partial class CommentEntryBox : TextBox
             priorityToggle.Click += PriorityOnClick;
     }
 
+    /// <summary>
+    /// The toggle's IsChecked follows IsHighPriority through the template; the click only hands
+    /// focus back to the text, so typing goes on after the toggle.
+    /// </summary>
+    private void PriorityOnClick(object sender, RoutedEventArgs e)
+    {
+        Focus();
+    }
+
     protected override void OnPreviewKeyDown(KeyEventArgs e)
     {
         // Shift+Enter is checked first, so it never reaches the command; in a read-only box it

@@ -12,7 +12,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Pelravel.Responder.Infrastructure.Util.AttachedProperties;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.Views.AttachedProperties;
 using Pelravel.Responder.Infrastructure.Views.MagicFocus;

@@ -16,7 +16,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Pelravel.Responder.Infrastructure.Util.AttachedProperties;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.Responsive;
 using Pelravel.Responder.Infrastructure.Views.Helpers;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Pelravel.Responder.Infrastructure.Views.Apis;
 using System;
 using System.Collections;
 

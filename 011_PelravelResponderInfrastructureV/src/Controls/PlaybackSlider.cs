@@ -24,6 +24,11 @@ public class PlaybackSlider : Slider
         set => SetValue(PlaybackInfoProperty, value);
     }
 
+    /// <summary>
+    /// Raised when a thumb drag ends, with the playback info at the dropped position.
+    /// </summary>
+    public event EventHandler<MediaPlaybackInfo>? DragComplete;
+
     static PlaybackSlider()
     {
         DefaultStyleKeyProperty.OverrideMetadata(typeof(PlaybackSlider), new FrameworkPropertyMetadata(typeof(PlaybackSlider)));
@@ -68,6 +73,7 @@ public class PlaybackSlider : Slider
     private void SliderThumbOnDragCompleted(object sender, DragCompletedEventArgs e)
     {
         UpdatePositionFromValue();
+        DragComplete?.Invoke(this, PlaybackInfo);
     }
 
     protected override void OnValueChanged(double oldValue, double newValue)

@@ -486,7 +486,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         FrameworkElement FindContent()
         {
-            var content = this.FindVisualChildren<Image>().FirstOrDefault(x => x.IsVisible);
+            FrameworkElement content = this.FindVisualChildren<Image>().FirstOrDefault(x => x.IsVisible);
             content ??= _content;
             return content;
         }

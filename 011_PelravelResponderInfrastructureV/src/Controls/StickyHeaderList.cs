@@ -46,7 +46,7 @@ public class StickyHeaderList : ListBox
             typeof(DataTemplate), typeof(StickyHeaderList));
 
     /// <summary>
-    /// IntoView by default; None turns off the scroll and its correction after a selection.
+    /// IntoView by default; Disabled turns off the scroll and its correction after a selection.
     /// </summary>
     public static readonly DependencyProperty ScrollToSelectedModeProperty =
         DependencyProperty.Register(nameof(ScrollToSelectedMode),
@@ -185,9 +185,9 @@ public class StickyHeaderList : ListBox
 
     private async Task ScrollItemIntoViewAsync(object item, ScrollToSelectedMode mode)
     {
-        // Nothing is done when the header part is missing, the mode is None or the selection was
+        // Nothing is done when the header part is missing, the mode is Disabled or the selection was
         // cleared.
-        if (_scrollViewer != null && _header != null && mode != ScrollToSelectedMode.None && item != null)
+        if (_scrollViewer != null && _header != null && mode != ScrollToSelectedMode.Disabled && item != null)
         {
             // Adjust the position once layout has caught up with the scroll,
             // so the item's position relative to the header is measured correctly

@@ -29,7 +29,7 @@ public class ToastNotification : ContentControl
 
     public static readonly DependencyProperty ToastTypeProperty = DependencyProperty.Register("ToastType",
         typeof(ToastNotificationType), typeof(ToastNotification),
-        new PropertyMetadata(ToastNotificationType.Information));
+        new PropertyMetadata(ToastNotificationType.Info));
 
     /// <summary>
     /// Milliseconds; zero (the default), negative values and int.MaxValue all leave the toast open

@@ -69,6 +69,14 @@ public static class ResourceHelper
         return drawingGroup;
     }
 
+    /// <summary>
+    /// Puts a rectangle filled with the brush behind the drawings of the group, over its bounds.
+    /// </summary>
+    public static void ApplyFillToGroup(DrawingGroup drawingGroup, Brush fill)
+    {
+        drawingGroup?.Children.Insert(0, new GeometryDrawing(fill, null, new RectangleGeometry(drawingGroup.Bounds)));
+    }
+
     public static IReadOnlyDictionary<string, string> ListResourcesInDictionary(string path, string nameSpace)
     {
 

@@ -8,7 +8,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Helpers;
 
 public static class UIHelper
 {
-    public static T FindVisualChild<T>(DependencyObject depObj) where T : DependencyObject
+    public static T FindVisualChild<T>(this DependencyObject depObj) where T : DependencyObject
     {
         if (depObj != null)
         {
@@ -29,7 +29,7 @@ public static class UIHelper
         return null;
     }
 
-    public static IEnumerable<T> FindVisualChildren<T>(DependencyObject depObj) where T : DependencyObject
+    public static IEnumerable<T> FindVisualChildren<T>(this DependencyObject depObj) where T : DependencyObject
     {
         if (depObj != null)
         {
@@ -49,12 +49,12 @@ public static class UIHelper
         }
     }
 
-    public static T FindVisualParent<T>(DependencyObject child, DependencyObject maxParent = null) where T : DependencyObject
+    public static T FindVisualParent<T>(this DependencyObject child, DependencyObject maxParent = null) where T : DependencyObject
     {
         return FindVisualParent<T>(child, _ => true, maxParent);
     }
 
-    public static T FindVisualParent<T>(DependencyObject child, Func<T, bool> predicate, DependencyObject maxParent = null) where T : DependencyObject
+    public static T FindVisualParent<T>(this DependencyObject child, Func<T, bool> predicate, DependencyObject maxParent = null) where T : DependencyObject
     {
         var parentObject = VisualTreeHelper.GetParent(child);
 
@@ -86,7 +86,7 @@ public static class UIHelper
         return FindLogicalParent<T>(VisualTreeHelper.GetParent(child), maxParent);
     }
 
-    public static bool HasVisualParentOfType(DependencyObject child, DependencyObject maxParent = null, params Type[] types)
+    public static bool HasVisualParentOfType(this DependencyObject child, DependencyObject maxParent = null, params Type[] types)
     {
         if (child == null || Equals(child, maxParent))
         {
@@ -101,7 +101,7 @@ public static class UIHelper
         return HasVisualParentOfType(VisualTreeHelper.GetParent(child), maxParent, types);
     }
 
-    public static Rect GetBoundsRelativeToParent<T>(FrameworkElement frameworkElement) where T : FrameworkElement
+    public static Rect GetBoundsRelativeToParent<T>(this FrameworkElement frameworkElement) where T : FrameworkElement
     {
         if (frameworkElement != null)
         {
@@ -114,7 +114,7 @@ public static class UIHelper
         }
     }
 
-    public static Rect GetBoundsRelativeToParent(FrameworkElement frameworkElement, FrameworkElement relativeTo = null,
+    public static Rect GetBoundsRelativeToParent(this FrameworkElement frameworkElement, FrameworkElement relativeTo = null,
         bool useMargins = false)
     {
         if (frameworkElement != null)
@@ -174,7 +174,7 @@ public static class UIHelper
         }
     }
 
-    public static Rect GetScreenBounds(FrameworkElement region)
+    public static Rect GetScreenBounds(this FrameworkElement region)
     {
         var hostPosition = region.PointToScreen(new Point(0d, 0d));
         var topLeft = region.PointToScreen(new Point(region.ActualWidth, region.ActualHeight));
@@ -205,7 +205,21 @@ public static class UIHelper
         return rect.IntersectsWith(bounds);
     }
 
-    public static void InvalidateFrameworkLayout(FrameworkElement fe)
+    /// <summary>
+    /// True when the element is visible and spans the bottom edge of the container.
+    /// </summary>
+    public static bool IsAtBottomOfContainer(this FrameworkElement element, FrameworkElement container)
+    {
+        if (element is not { IsVisible: true } || container == null)
+        {
+            return false;
+        }
+
+        var bounds = element.GetBoundsRelativeToParent(container);
+        return bounds.Top < container.ActualHeight && bounds.Bottom >= container.ActualHeight;
+    }
+
+    public static void InvalidateFrameworkLayout(this FrameworkElement fe)
     {
         if (fe != null)
         {

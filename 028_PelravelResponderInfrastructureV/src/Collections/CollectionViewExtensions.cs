@@ -7,6 +7,7 @@
  */
 using System.Linq;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 
 using Pelravel.Responder.Infrastructure.ViewModels.Collections;
@@ -87,6 +88,64 @@ public static class CollectionViewExtensions
             default:
                 return SortDirection.Descending;
         }
+    }
+
+    /// <summary>
+    /// Applies a change of the application's sort list to the WPF view; a reset clears the view's
+    /// sorts.
+    /// </summary>
+    public static void UpdateSorts(this ICollectionView collection, NotifyCollectionChangedEventArgs e)
+    {
+        if (e.Action == NotifyCollectionChangedAction.Reset)
+        {
+            collection.SortDescriptions.Clear();
+        }
+
+        e.OldItems?.OfType<SortDescription>().ToList().ForEach(collection.RemoveSort);
+        e.NewItems?.OfType<SortDescription>().ToList().ForEach(collection.AddSort);
+    }
+
+    /// <summary>
+    /// Applies a change of the WPF view's sort list to the wrapper's list; a reset copies the view's
+    /// sorts again.
+    /// </summary>
+    public static void UpdateSorts(this ICollectionView collection, CollectionViewWrapper wrapper, NotifyCollectionChangedEventArgs e)
+    {
+        if (e.Action == NotifyCollectionChangedAction.Reset)
+        {
+            wrapper.SortDescriptions.Clear();
+            collection.SortDescriptions.ToList().ForEach(wrapper.AddSort);
+        }
+
+        e.OldItems?.OfType<System.ComponentModel.SortDescription>().ToList().ForEach(wrapper.RemoveSort);
+        e.NewItems?.OfType<System.ComponentModel.SortDescription>().ToList().ForEach(wrapper.AddSort);
+    }
+
+    /// <summary>
+    /// Applies a change of the application's group list to the WPF view; a reset clears the view's
+    /// groups.
+    /// </summary>
+    public static void UpdateGroups(this ICollectionView collection, NotifyCollectionChangedEventArgs e)
+    {
+        if (e.Action == NotifyCollectionChangedAction.Reset)
+        {
+            collection.GroupDescriptions.Clear();
+        }
+
+        e.OldItems?.OfType<PropertyGroupDescription>().ToList().ForEach(collection.RemoveGroup);
+        e.NewItems?.OfType<PropertyGroupDescription>().ToList().ForEach(collection.AddGroup);
+    }
+
+    private static void RemoveSort(this ICollectionView collection, SortDescription sort)
+    {
+        var existing = collection.SortDescriptions.Where(x => sort.IsSortMatch(x)).Take(1).ToList();
+        existing.ForEach(x => collection.SortDescriptions.Remove(x));
+    }
+
+    private static void RemoveGroup(this ICollectionView collection, PropertyGroupDescription group)
+    {
+        var existing = collection.GroupDescriptions.OfType<System.Windows.Data.PropertyGroupDescription>().FirstOrDefault(group.IsGroupMatch);
+        collection.GroupDescriptions.Remove(existing);
     }
 
     private static void AddSort(this ICollectionView collection, SortDescription sort)

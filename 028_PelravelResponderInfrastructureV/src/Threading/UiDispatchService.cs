@@ -1,6 +1,6 @@
 /*
  * Routes view-model work onto the WPF UI thread through one Dispatcher captured at construction,
- * and offers a DispatcherScheduler over that same dispatcher for Rx pipelines. The
+ * and offers an Rx scheduler that posts through that same dispatcher for Rx pipelines. The
  * synchronous-delegate InvokeAsync overloads run inline when already on the UI thread and
  * otherwise queue at Normal priority. The async-delegate overloads instead await SwitchToUiAsync,
  * so the rest of the method resumes on the UI thread. SwitchToUiAsync and ContinueOnUiAsync only
@@ -42,7 +42,7 @@ public class UiDispatchService : IUiDispatchService
 
         // Built once, so every Rx subscription that uses Scheduler is queued onto the same
         // dispatcher as the InvokeAsync calls.
-        _scheduler = new DispatcherScheduler(_dispatcher);
+        _scheduler = new SynchronizationContextScheduler(new DispatcherSynchronizationContext(_dispatcher));
     }
 
     protected Dispatcher Dispatcher { get { return _dispatcher; } }

@@ -9,7 +9,7 @@ using System.Windows.Threading;
 
 namespace Pelravel.Responder.Infrastructure.ViewModels.Internal.Windows.Threading;
 
-internal class ValueContinueOnUiTask<TResult> : VoidContinueOnUiTask, IContinueOnUiTask<TResult>
+internal class ValueContinueOnUiTask<TResult> : VoidContinueOnUiTask, IContinueOnUiTask<TResult>, IAwaitable<TResult>
 {
     private readonly Task<TResult> _task;
 

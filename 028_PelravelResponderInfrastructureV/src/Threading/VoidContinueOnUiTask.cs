@@ -13,7 +13,7 @@ using System.Windows.Threading;
 
 namespace Pelravel.Responder.Infrastructure.ViewModels.Internal.Windows.Threading;
 
-internal class VoidContinueOnUiTask : IContinueOnUiTask
+internal class VoidContinueOnUiTask : IContinueOnUiTask, IAwaitable
 {
     private readonly Dispatcher _dispatcher;
     private readonly Task       _task;

@@ -24,7 +24,7 @@ public abstract class BaseMultiSelectionDialogViewModel<T> : BaseDialogViewModel
 
     protected abstract void ConfirmPressed(IEnumerable<T> selectedItems);
 
-    protected BaseMultiSelectionDialogViewModel(string title, ILogger<BaseDialogViewModel> logger) : base(logger)
+    protected BaseMultiSelectionDialogViewModel(string title, ILogger<BaseDialogViewModel> logger) : base(logger, null)
     {
         Title = title;
     }

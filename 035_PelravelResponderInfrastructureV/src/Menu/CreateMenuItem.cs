@@ -7,6 +7,7 @@ using System;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
+using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 
 namespace Pelravel.Responder.Infrastructure.ViewModels.Menu;

@@ -8,11 +8,8 @@ using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using Pelravel.Responder.Infrastructure.Platform;
-using Pelravel.Responder.Infrastructure.Platform.Sensors;
-using Pelravel.Responder.Infrastructure.Platform.Services;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
-using Pelravel.Responder.Infrastructure.Reactive;
 
 namespace Pelravel.Responder.Infrastructure.ViewModels.Menu;
 

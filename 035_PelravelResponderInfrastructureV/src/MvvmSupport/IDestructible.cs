@@ -5,12 +5,9 @@
  */
 using System;
 using System.Runtime.CompilerServices;
-using Pelravel.Responder.Infrastructure.ViewModels.Application.Menu;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.Util;
-using Pelravel.Responder.Infrastructure.Util.Enum;
-using Pelravel.Responder.Infrastructure.Util.Preferences;
 
 namespace Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 

@@ -5,7 +5,7 @@ using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 
 namespace Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 
-public class LoggingBaseViewModel : ViewModelBase
+public class LoggingBaseViewModel : BaseViewModel
 {
     protected readonly ILogger _logger;
     

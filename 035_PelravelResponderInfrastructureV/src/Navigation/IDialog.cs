@@ -8,7 +8,6 @@ using System;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
-using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Region;
 
 namespace Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 

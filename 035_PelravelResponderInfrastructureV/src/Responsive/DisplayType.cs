@@ -6,5 +6,16 @@ public enum DisplayType
 {
     Full = 0,   // Single Master OR Single Detail 
     Master = 1, // Only Master
-    Details = 2 // Only Details
+    Details = 2, // Only Details
+
+    // The same modes under the names the views use.
+    Both = Full,
+    Normal = Full,
+    Detail = Details,
+    MasterAndContent = Details,
+
+    // How a detail bar navigates back (ResponsiveNavigationExtensions).
+    MasterDetailDisplay = 3,
+    Split = 4,
+    InlinePaging = 5
 }

@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
-using Pelravel.Responder.Infrastructure.Platform.Services;
 
 namespace Pelravel.Responder.Infrastructure.ViewModels.Sync;
 

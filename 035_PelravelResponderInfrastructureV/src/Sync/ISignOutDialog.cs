@@ -12,6 +12,10 @@ using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
 
 namespace Pelravel.Responder.Infrastructure.ViewModels.Sync;
 
+public interface ISignOutDialog : IDialog
+{
+}
+
 public struct SignOutDialogOptions
 {
     public string Title { get; init; }

@@ -323,6 +323,11 @@ public partial class WindowsNotificationService : INotificationService,
         }
     }
 
+    private void DispatchShowWindow()
+    {
+        _dispatchService.InvokeAsync(_windowUtils.BringMainWindowToFront, CancellationToken.None);
+    }
+
     private static string GenerateAppGroupKey(string group)
     {
         // For example, group "calls" becomes "respondercalls".

@@ -3,6 +3,7 @@
  * data URI. The format name is mapped to a ZXing format, the text is drawn onto a bitmap, and the
  * bitmap is saved as PNG into memory before encoding.
  */
+using System.IO;
 using Pelravel.Responder.Infrastructure.Platform.Printing;
 using ZXing;
 using ZXing.Windows.Compatibility;

@@ -180,7 +180,7 @@ public class PrintJob(ILogger<PrintJob> logger,
 	/// <returns></returns>
 	private async Task<CoreWebView2PrintSettings> CreatePrintSettingsAsync()
 	{
-		CoreWebView2PrintSettings printSettings = _pageLayout is IContinuousPageLayout { LayoutType: PageLayoutType.ContinuousSizeMeasured } continouousyLayout
+		CoreWebView2PrintSettings printSettings = _pageLayout is IContinuousPageLayout { LayoutType: PageLayoutType.Continuous } continouousyLayout
 			? await CreateMeasuredContinuousLayoutPrintSettingsAsync(continouousyLayout)
 			: CreatePrintSettings();
 
@@ -404,7 +404,7 @@ public class PrintJob(ILogger<PrintJob> logger,
 				break;
 			case IContinuousPageLayout
 			{
-				LayoutType: PageLayoutType.ContinuousSizeMeasured
+				LayoutType: PageLayoutType.Continuous
 			} continuousLayout:
 				printSettings.MediaSize = CoreWebView2PrintMediaSize.Custom;
 				printSettings.PageWidth = MmToInches(continuousLayout.Width);

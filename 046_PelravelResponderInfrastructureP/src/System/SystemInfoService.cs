@@ -3,7 +3,7 @@
  * time a property is read.
  */
 using Pelravel.Responder.Infrastructure.Platform.System;
-using Windows.System.Profile;
+using SystemManufacturers = Windows.System.Profile.SystemManufacturers;
 
 namespace Pelravel.Responder.Infrastructure.Platform.Internal.System;
 

@@ -30,6 +30,9 @@ public class HostConfiguration
             .AddStorageInfrastructureComponents()
             .AddFileSystemStorageInfrastructureComponents()
             .AddCommsInfrastructureComponents()
-            .AddCommsWindowsInfrastructureComponents();
+            .AddCommsWindowsInfrastructureComponents()
+            .AddPlatformInfrastructureComponents()
+            .AddViewModelInfrastructureComponents()
+            .AddViewModelWindowsInfrastructureComponents();
     }
 }

@@ -1,6 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
-using Pelravel.Responder.App.Host.Context;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Info;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Update;
 using Pelravel.Responder.Infrastructure.Comms.Http;
@@ -8,10 +7,16 @@ using Pelravel.Responder.Infrastructure.Identity.HostInfo;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.Logging;
 using Pelravel.Responder.Infrastructure.PendingTask.Internal.Runner.EnabledConditions;
+using Pelravel.Responder.Infrastructure.Platform.Printing;
+using Pelravel.Responder.Infrastructure.Platform.System;
 using Pelravel.Responder.Infrastructure.System.Culture;
 using Pelravel.Responder.Infrastructure.System.Files;
 using Pelravel.Responder.Infrastructure.System.Timers;
 using Pelravel.Responder.Infrastructure.Util.Factory;
+using Pelravel.Responder.Infrastructure.ViewModels.Factories;
+using Pelravel.Responder.Infrastructure.ViewModels.Messaging;
+using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
+using Pelravel.Responder.Infrastructure.ViewModels.Sync;
 using Xunit;
 
 namespace Pelravel.Responder.Tests.Host;
@@ -19,8 +24,10 @@ namespace Pelravel.Responder.Tests.Host;
 public class HostConfigurationTests
 {
     /// <summary>
-    /// The host is built exactly as App builds it, and serves the joined parts' services that run
-    /// on this machine (the rest need Windows or parts that have not joined yet).
+    /// The host as HostConfiguration builds it: the same settings file and the parts'
+    /// registrations in its order, less AddViewModelWindowsInfrastructureComponents, whose WPF
+    /// types can't load on Linux. It serves the joined parts' services that run on this machine
+    /// (the rest need Windows, WPF or parts that have not joined yet).
     /// </summary>
     [Theory]
     [InlineData(typeof(IParameterizedFactory))]
@@ -36,9 +43,31 @@ public class HostConfigurationTests
     [InlineData(typeof(ITaskRunnerEnableCondition))]
     [InlineData(typeof(IHttpHandlerFactory))]
     [InlineData(typeof(IBaseAddressSource))]
-    public void CreateHost_ServesTheJoinedParts(Type serviceType)
+    [InlineData(typeof(IPrinterService))]
+    [InlineData(typeof(ISystemInfoService))]
+    [InlineData(typeof(IMessenger))]
+    [InlineData(typeof(IRegionCollection))]
+    [InlineData(typeof(IParameterizedViewModelFactory))]
+    [InlineData(typeof(ISignOutAwareService))]
+    public void Host_ServesTheJoinedParts(Type serviceType)
     {
-        using IHost host = new HostConfiguration().CreateHost();
+        using IHost host = Microsoft.Extensions.Hosting.Host.CreateDefaultBuilder()
+            .UseContentRoot(AppContext.BaseDirectory)
+            .ConfigureServices(services => services
+                .AddUtilInfrastructureComponents()
+                .AddLoggingInfrastructureComponents()
+                .AddSystemInfrastructureComponents()
+                .AddIdentityInfrastructureComponents()
+                .AddIdentityWindowsInfrastructureComponents()
+                .AddApplicationInfoInfrastructureComponents()
+                .AddPendingTaskInfrastructureComponents()
+                .AddStorageInfrastructureComponents()
+                .AddFileSystemStorageInfrastructureComponents()
+                .AddCommsInfrastructureComponents()
+                .AddCommsWindowsInfrastructureComponents()
+                .AddPlatformInfrastructureComponents()
+                .AddViewModelInfrastructureComponents())
+            .Build();
 
         Assert.NotNull(host.Services.GetRequiredService(serviceType));
     }

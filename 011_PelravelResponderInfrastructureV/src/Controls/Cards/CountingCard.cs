@@ -10,6 +10,7 @@ using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Pelravel.Responder.Infrastructure.Views.Helpers;
 
 namespace Pelravel.Responder.Infrastructure.Views.Controls.Cards
 {
@@ -120,6 +121,42 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.Cards
 		{
 			get { return (Orientation)GetValue(OrientationProperty); }
 			set { SetValue(OrientationProperty, value); }
+		}
+
+		/// <summary>
+		/// Set by DistributingItemsControl while the card is one of its items, whose panel then
+		/// shares the rows out through DisplayRows.
+		/// </summary>
+		internal bool _isDistributed;
+
+		public static readonly DependencyProperty DisplayRowsProperty =
+			DependencyProperty.Register("DisplayRows", typeof(int), typeof(CountingCard), new FrameworkPropertyMetadata(1, FrameworkPropertyMetadataOptions.AffectsMeasure));
+
+		public static readonly DependencyProperty MaxRowsProperty =
+			DependencyProperty.Register("MaxRows", typeof(int), typeof(CountingCard), new FrameworkPropertyMetadata(int.MaxValue, FrameworkPropertyMetadataOptions.AffectsMeasure));
+
+		public int DisplayRows
+		{
+			get { return (int)GetValue(DisplayRowsProperty); }
+			set { SetValue(DisplayRowsProperty, value); }
+		}
+
+		public int MaxRows
+		{
+			get { return (int)GetValue(MaxRowsProperty); }
+			set { SetValue(MaxRowsProperty, value); }
+		}
+
+		/// <summary>
+		/// The rows that a panel inside a card may fill: the distributed share while the card is
+		/// distributed, otherwise MaxRows. A panel outside any card is not limited.
+		/// </summary>
+		public static CardInfo GetCardInfo(DependencyObject element)
+		{
+			var card = element.FindVisualParent<CountingCard>();
+			return card == null
+				? new CardInfo(int.MaxValue, int.MaxValue, false)
+				: new CardInfo(card._isDistributed ? card.DisplayRows : card.MaxRows, card.MaxRows, card.IsUpdating);
 		}
 
 		public override void OnApplyTemplate()

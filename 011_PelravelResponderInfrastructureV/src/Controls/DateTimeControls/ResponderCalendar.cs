@@ -6,7 +6,6 @@
  * zooms in until the minimum mode is reached, where it selects the date. SelectedDateChanged is
  * raised on every selection, including a repeated click on the date already selected.
  */
-using Pelravel.Responder.Infrastructure.Views.Controls.Properties;
 using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;

@@ -220,7 +220,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.RichText
 			}
 		}
 
-		public static void NavigateUri(Uri uri)
+		public static void NavigateUri(this Uri uri)
 		{
 			try
 			{

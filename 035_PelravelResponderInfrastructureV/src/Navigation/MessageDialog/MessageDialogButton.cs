@@ -11,6 +11,7 @@ public class MessageDialogButton : ViewModelBase, IDestructible
     private ICommand _command;
     
     public string Content { get; }
+    public string Id { get; init; }
     public ActionCommand Command { get; }
     public bool IsDefault { get; private init; }
     public bool IsCancel { get; private init; }
