@@ -6,6 +6,7 @@
  * source, and stop detaches them, stops it and then clears the reference, which is guarded by the
  * base Lock.
  */
+using System.IO;
 using Esri.ArcGISRuntime.Location;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
@@ -13,7 +14,6 @@ using Pelravel.Responder.Infrastructure.LocationServices.Service;
 using Pelravel.Responder.Infrastructure.System.Timers;
 using Pelravel.Responder.Infrastructure.Util.Number;
 using Pelravel.Responder.Infrastructure.Util.Streams;
-using Location = Esri.ArcGISRuntime.Location.Location;
 
 namespace Pelravel.Responder.Infrastructure.LocationServices.Internal.Service;
 
@@ -72,7 +72,7 @@ public class ArcGisNmeaUdpLocationSource : BaseNmeaUdpLocationSource
         _logger.LogWarning(ex, "Error received from ArcGisNmeaParser");
     }
 
-    private void NmeaParserOnOnNewPosition(object? sender, Location location)
+    private void NmeaParserOnOnNewPosition(object? sender, Esri.ArcGISRuntime.Location.Location location)
     {
         // Only NmeaLocation updates that carry a position are used; every other update is dropped
         // without logging.

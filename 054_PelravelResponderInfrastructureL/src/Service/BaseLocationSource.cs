@@ -178,7 +178,7 @@ public class BaseLocationSource : ILocationSourceInternal
         return null;
     }
 
-    public virtual async Task<ILocation?> GetCurrentLocationAsync(TimeSpan maxAge, TimeSpan timeout, TimeoutBehavior timeoutBehavior = TimeoutBehavior.ReturnError)
+    public virtual async Task<ILocation?> GetCurrentLocationAsync(TimeSpan maxAge, TimeSpan timeout, TimeoutBehavior timeoutBehavior = TimeoutBehavior.DefaultLocation)
     {
         TaskCompletionSource<ILocation?> taskCompletionSource;
         // The freshness check and the subscription share the lock that SetLastKnownLocation uses
@@ -214,11 +214,11 @@ public class BaseLocationSource : ILocationSourceInternal
 
         if (result == null)
         {
-            // ReturnLastKnownLocation returns whatever is stored, regardless of its age.
+            // ReturnLastKnown returns whatever is stored, regardless of its age.
             // ThrowException throws, and every other value yields null.
             result = timeoutBehavior switch
             {
-                TimeoutBehavior.ReturnLastKnownLocation => LastKnownLocation,
+                TimeoutBehavior.ReturnLastKnown => LastKnownLocation,
                 TimeoutBehavior.ThrowException => throw new TimeoutException("Timeout waiting for location"),
                 _ => null
             };

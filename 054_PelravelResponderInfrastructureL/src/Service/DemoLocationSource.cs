@@ -12,7 +12,7 @@ namespace Pelravel.Responder.Infrastructure.LocationServices.Internal.Service;
 
 public class DemoLocationSource : BaseLocationSource, ILocationSourceInternal, IDemoLocationSource
 {
-    public DemoLocationSource(ILogger<BaseLocationSource> logger, ITimeProvider timeProvider) : base(logger, timeProvider, LocationSourceType.Demo)
+    public DemoLocationSource(ILogger<BaseLocationSource> logger, ITimeProvider timeProvider) : base(logger, timeProvider, LocationSourceType.SimulatedDemo)
     {
     }
 

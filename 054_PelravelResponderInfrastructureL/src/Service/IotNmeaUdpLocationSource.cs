@@ -32,7 +32,7 @@ public class IotNmeaUdpLocationSource : BaseNmeaUdpLocationSource
     private NmeaParser? _nmeaParser;
 
     public IotNmeaUdpLocationSource(ILogger<IotNmeaUdpLocationSource> logger, ITimeProvider timeProvider) : base(
-        logger, timeProvider, LocationSourceType.SystemPositioning)
+        logger, timeProvider, LocationSourceType.IotNmea)
     {
         _logger = logger;
     }

@@ -27,7 +27,7 @@ public class LocationServiceRecorder : ILocationServiceRecorder, ILocationSubscr
     /// <inheritdoc/>
     public void Start() {
         _locations.Clear();
-        _subscription = _subscriptionFactory.CreateNewPolicySubscription(this, minimumTimeSeconds: 5, minimumDistanceMetres: 5);
+        _subscription = _subscriptionFactory.CreateNewPolicySubscription(this, cadence: null, distance: 5, minimumInterval: 5, emergencyCadence: null);
     }
 
     /// <inheritdoc/>

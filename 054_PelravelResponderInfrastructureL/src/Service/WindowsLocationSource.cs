@@ -147,10 +147,10 @@ public class WindowsLocationSource : BaseLocationSource, IOsLocationSource
         }
 
         // Only ThrowException surfaces a failure as an exception; DefaultLocation and unknown
-        // values return null, and LastKnownLocation may also be null.
+        // values return null, and ReturnLastKnown may also be null.
         return timeoutBehavior switch
         {
-            TimeoutBehavior.LastKnownLocation => LastKnownLocation,
+            TimeoutBehavior.ReturnLastKnown => LastKnownLocation,
             TimeoutBehavior.ThrowException => throw new TimeoutException("Timeout waiting for location"),
 
             TimeoutBehavior.DefaultLocation =>
@@ -184,8 +184,8 @@ public class WindowsLocationSource : BaseLocationSource, IOsLocationSource
         var pos = coord.Point.Position;
         // Latitude and longitude are required, so either one failing sanitization rejects the
         // whole reading; the optional fields are sanitized to nullable floats instead.
-        var latitude = pos.Latitude.ToSanitized();
-        var longitude = pos.Longitude.ToSanitized();
+        var latitude = NumberSanitiser.ToSanitized(pos.Latitude);
+        var longitude = NumberSanitiser.ToSanitized(pos.Longitude);
 
         if (!latitude.HasValue || !longitude.HasValue)
         {
@@ -196,10 +196,10 @@ public class WindowsLocationSource : BaseLocationSource, IOsLocationSource
         {
             CaptureTime = coord.Timestamp.RoundToMilliseconds(),
             GeoCoordinate = new GeoCoordinate(latitude.Value, longitude.Value),
-            Speed = coord.Speed.ToSanitizedFloat(),
-            Direction = coord.Heading.ToSanitizedFloat(),
-            Altitude = pos.Altitude.ToSanitizedFloat(),
-            HorizontalAccuracy = coord.Accuracy.ToSanitizedFloat(),
+            Speed = NumberSanitiser.ToSanitizedFloat(coord.Speed),
+            Direction = NumberSanitiser.ToSanitizedFloat(coord.Heading),
+            Altitude = NumberSanitiser.ToSanitizedFloat(pos.Altitude),
+            HorizontalAccuracy = NumberSanitiser.ToSanitizedFloat(coord.Accuracy),
             HorizontalConfidence = null, // N/A
             Source = FromWindows(coord.PositionSource)
         };

@@ -120,7 +120,7 @@ public class LocationSubscription : ILocationSubscription
         if (newLocation == null || (lastLocation != null && newLocation.CaptureTime < lastLocation.CaptureTime))
             return;
 
-        _ = _sessionService.FireAndForgetInSession(OnLocationUpdatedAsync);
+        _sessionService.FireAndForgetInSession(OnLocationUpdatedAsync);
     }
 
     private Task OnLocationUpdatedAsync(CancellationToken token)
@@ -147,7 +147,7 @@ public class LocationSubscription : ILocationSubscription
 
     private void OnSendTimerElapsed(object state)
     {
-        _ = _sessionService.FireAndForgetInSession(OnSendTimerElapsedAsync);
+        _sessionService.FireAndForgetInSession(OnSendTimerElapsedAsync);
     }
 
     private Task OnSendTimerElapsedAsync(CancellationToken cancellationToken)
@@ -186,7 +186,7 @@ public class LocationSubscription : ILocationSubscription
 
     public void Subscribe(int? cadence, int? distance, int? minimumInterval, int? emergencyCadence)
     {
-        _ = _sessionService.FireAndForgetInSession((token) => SubscribeAsync(cadence, distance, minimumInterval, emergencyCadence, token));
+        _sessionService.FireAndForgetInSession((token) => SubscribeAsync(cadence, distance, minimumInterval, emergencyCadence, token));
     }
 
     private Task SubscribeAsync(int? cadence, int? distance, int? minimumInterval, int? emergencyCadence, CancellationToken cancellationToken)
@@ -283,7 +283,7 @@ public class LocationSubscription : ILocationSubscription
         {
             var location = await _locationService.GetCurrentLocationAsync(recentLocationAge: s_getLocationTimeout, timeout: s_getLocationTimeout, timeoutBehavior: TimeoutBehavior.ReturnLastKnown);
 
-            await _handler.HandleAsync(location != null, location, SubscriptionTrigger.Geofence, token);
+            await _handler.HandleAsync(location != null, location, SubscriptionTrigger.SentUpdateRequest, token);
         }
         catch (Exception ex)
         {
@@ -302,7 +302,7 @@ public class LocationSubscription : ILocationSubscription
 
     public async Task ProcessCurrentLocationAsync(CancellationToken token)
     {
-        using (_logger.NewScope(s => s.ItemType(ItemType.SecurityEvent)))
+        using (_logger.NewScope(s => s.ItemType(ItemType.ImmediateLocationRequest)))
         {
             try
             {

@@ -33,6 +33,8 @@ public class HostConfiguration
             .AddCommsWindowsInfrastructureComponents()
             .AddPlatformInfrastructureComponents()
             .AddViewModelInfrastructureComponents()
-            .AddViewModelWindowsInfrastructureComponents();
+            .AddViewModelWindowsInfrastructureComponents()
+            .AddLocationServicesInfrastructureComponents()
+            .AddBiometricsWindowsInfrastructureComponents();
     }
 }

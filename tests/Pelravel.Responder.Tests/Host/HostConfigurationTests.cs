@@ -3,8 +3,10 @@ using Microsoft.Extensions.Hosting;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Info;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Update;
 using Pelravel.Responder.Infrastructure.Comms.Http;
+using Pelravel.Responder.Infrastructure.Biometrics.Services;
 using Pelravel.Responder.Infrastructure.Identity.HostInfo;
 using Pelravel.Responder.Infrastructure.Identity.Session;
+using Pelravel.Responder.Infrastructure.LocationServices.Service;
 using Pelravel.Responder.Infrastructure.Logging;
 using Pelravel.Responder.Infrastructure.PendingTask.Internal.Runner.EnabledConditions;
 using Pelravel.Responder.Infrastructure.Platform.Printing;
@@ -49,6 +51,9 @@ public class HostConfigurationTests
     [InlineData(typeof(IRegionCollection))]
     [InlineData(typeof(IParameterizedViewModelFactory))]
     [InlineData(typeof(ISignOutAwareService))]
+    [InlineData(typeof(INmeaLocationSource))]
+    [InlineData(typeof(IDemoLocationSource))]
+    [InlineData(typeof(IBiometricsService))]
     public void Host_ServesTheJoinedParts(Type serviceType)
     {
         using IHost host = Microsoft.Extensions.Hosting.Host.CreateDefaultBuilder()
@@ -66,7 +71,9 @@ public class HostConfigurationTests
                 .AddCommsInfrastructureComponents()
                 .AddCommsWindowsInfrastructureComponents()
                 .AddPlatformInfrastructureComponents()
-                .AddViewModelInfrastructureComponents())
+                .AddViewModelInfrastructureComponents()
+                .AddLocationServicesInfrastructureComponents()
+                .AddBiometricsWindowsInfrastructureComponents())
             .Build();
 
         Assert.NotNull(host.Services.GetRequiredService(serviceType));
