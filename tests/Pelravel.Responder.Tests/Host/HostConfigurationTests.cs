@@ -11,6 +11,7 @@ using Pelravel.Responder.Infrastructure.Logging;
 using Pelravel.Responder.Infrastructure.PendingTask.Internal.Runner.EnabledConditions;
 using Pelravel.Responder.Infrastructure.Platform.Printing;
 using Pelravel.Responder.Infrastructure.Platform.System;
+using Pelravel.Responder.Infrastructure.Storage.Internal.Encryption;
 using Pelravel.Responder.Infrastructure.System.Culture;
 using Pelravel.Responder.Infrastructure.System.Files;
 using Pelravel.Responder.Infrastructure.System.Timers;
@@ -43,6 +44,7 @@ public class HostConfigurationTests
     [InlineData(typeof(IApplicationInfo))]
     [InlineData(typeof(IUpdateService))]
     [InlineData(typeof(ITaskRunnerEnableCondition))]
+    [InlineData(typeof(NoStreamEncryption))]
     [InlineData(typeof(IHttpHandlerFactory))]
     [InlineData(typeof(IBaseAddressSource))]
     [InlineData(typeof(IPrinterService))]
