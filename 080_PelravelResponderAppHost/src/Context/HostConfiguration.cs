@@ -11,10 +11,19 @@ public class HostConfiguration
 {
     public IHost CreateHost()
     {
+        return CreateHostBuilder()
+            .ConfigureServices(ConfigureWpfServices)
+            .Build();
+    }
+
+    /// <summary>
+    /// The host with every registration but those that load WPF types when they run.
+    /// </summary>
+    public IHostBuilder CreateHostBuilder()
+    {
         return Microsoft.Extensions.Hosting.Host.CreateDefaultBuilder()
             .UseContentRoot(AppContext.BaseDirectory)
-            .ConfigureServices(ConfigureServices)
-            .Build();
+            .ConfigureServices(ConfigureServices);
     }
 
     private static void ConfigureServices(IServiceCollection services)
@@ -33,8 +42,16 @@ public class HostConfiguration
             .AddCommsWindowsInfrastructureComponents()
             .AddPlatformInfrastructureComponents()
             .AddViewModelInfrastructureComponents()
-            .AddViewModelWindowsInfrastructureComponents()
             .AddLocationServicesInfrastructureComponents()
             .AddBiometricsWindowsInfrastructureComponents();
+    }
+
+    /// <summary>
+    /// The registrations that load WPF types when they run.
+    /// </summary>
+    private static void ConfigureWpfServices(IServiceCollection services)
+    {
+        services
+            .AddViewModelWindowsInfrastructureComponents();
     }
 }

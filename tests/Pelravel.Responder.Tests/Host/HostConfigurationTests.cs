@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Pelravel.Responder.App.Host.Context;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Info;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Update;
 using Pelravel.Responder.Infrastructure.Comms.Http;
@@ -27,10 +28,9 @@ namespace Pelravel.Responder.Tests.Host;
 public class HostConfigurationTests
 {
     /// <summary>
-    /// The host as HostConfiguration builds it: the same settings file and the parts'
-    /// registrations in its order, less AddViewModelWindowsInfrastructureComponents, whose WPF
-    /// types can't load on Linux. It serves the joined parts' services that run on this machine
-    /// (the rest need Windows, WPF or parts that have not joined yet).
+    /// The host as HostConfiguration builds it, with the same settings file, less the
+    /// registrations that load WPF types (they can't load on Linux). It serves the joined parts'
+    /// services that run on this machine.
     /// </summary>
     [Theory]
     [InlineData(typeof(IParameterizedFactory))]
@@ -58,25 +58,7 @@ public class HostConfigurationTests
     [InlineData(typeof(IBiometricsService))]
     public void Host_ServesTheJoinedParts(Type serviceType)
     {
-        using IHost host = Microsoft.Extensions.Hosting.Host.CreateDefaultBuilder()
-            .UseContentRoot(AppContext.BaseDirectory)
-            .ConfigureServices(services => services
-                .AddUtilInfrastructureComponents()
-                .AddLoggingInfrastructureComponents()
-                .AddSystemInfrastructureComponents()
-                .AddIdentityInfrastructureComponents()
-                .AddIdentityWindowsInfrastructureComponents()
-                .AddApplicationInfoInfrastructureComponents()
-                .AddPendingTaskInfrastructureComponents()
-                .AddStorageInfrastructureComponents()
-                .AddFileSystemStorageInfrastructureComponents()
-                .AddCommsInfrastructureComponents()
-                .AddCommsWindowsInfrastructureComponents()
-                .AddPlatformInfrastructureComponents()
-                .AddViewModelInfrastructureComponents()
-                .AddLocationServicesInfrastructureComponents()
-                .AddBiometricsWindowsInfrastructureComponents())
-            .Build();
+        using IHost host = new HostConfiguration().CreateHostBuilder().Build();
 
         Assert.NotNull(host.Services.GetRequiredService(serviceType));
     }
