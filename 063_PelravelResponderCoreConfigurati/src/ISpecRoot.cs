@@ -18,7 +18,6 @@ using Pelravel.Responder.Core.Configuration.Models.Product.SearchableCollections
 using Pelravel.Responder.Core.Configuration.Models.Agency.GisData;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
-using Pelravel.Responder.Core.Configuration.Models.Shared.ConnectToPelravel;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 using Pelravel.Responder.Core.Configuration.Models.Product.RmsSearch;
 using Pelravel.Responder.Core.Configuration.Models.Product.SearchResults;

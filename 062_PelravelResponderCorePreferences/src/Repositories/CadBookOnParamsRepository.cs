@@ -15,7 +15,7 @@ namespace Pelravel.Responder.Core.Preferences.Internal.Repositories
         private static readonly Version s_currentVersion = new Version(2, 0, 0, 0);
 
         public CadBookOnParamsRepository(IObjectDatabase database, ILogger<CadBookOnParamsRepository> logger)
-            : base(RepositoryScope.User, database, logger, ItemType.Cad_BookingOnParameters, "Cad", "BookOnParams")
+            : base(RepositoryScope.UserInAgency, database, logger, ItemType.CadBookOnUserParams, "Cad", "BookOnParams")
         {
         }
 

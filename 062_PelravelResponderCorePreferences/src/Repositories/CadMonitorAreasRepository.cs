@@ -16,7 +16,7 @@ namespace Pelravel.Responder.Core.Preferences.Internal.Repositories
     public class CadMonitorAreasRepository : BaseItemRepositoryVersioned<ICollection<string>>, ICadMonitorAreasRepository
     {
         public CadMonitorAreasRepository(IObjectDatabase database, ILogger<CadMonitorAreasRepository> logger)
-            : base(RepositoryScope.User, database, logger, ItemType.Cad_MonitorAreas, "Cad", "MonitorAreas", true)
+            : base(RepositoryScope.UserInAgency, database, logger, ItemType.CadMonitorAreas, "Cad", "MonitorAreas", true)
         {
         }
     }

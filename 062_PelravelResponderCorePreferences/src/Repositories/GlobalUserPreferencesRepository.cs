@@ -7,7 +7,7 @@ namespace Pelravel.Responder.Core.Preferences.Internal.Repositories
     public class GlobalUserPreferencesRepository : BaseUserPreferencesRepository, IGlobalUserPreferencesRepository
     {
         public GlobalUserPreferencesRepository(IObjectDatabase database, ILogger<GlobalUserPreferencesRepository> logger)
-            : base(RepositoryScope.Global, database, logger, Infrastructure.Logging.Scope.ItemType.App_GlobalUserPreferences, "Core", "GlobalUserPreferences")
+            : base(RepositoryScope.Global, database, logger, Infrastructure.Logging.Scope.ItemType.GlobalUserPreferences, "Core", "GlobalUserPreferences")
         {
         }
     }

@@ -13,7 +13,7 @@ namespace Pelravel.Responder.Core.Preferences.Internal.Repositories
 {
     public class MapPreferencesRepository : BaseItemRepositoryVersioned<MapPreferences>, IMapPreferencesRepository
     {
-        public MapPreferencesRepository(IObjectDatabase database, ILogger<MapPreferencesRepository> logger) : base(RepositoryScope.User, database, logger, Infrastructure.Logging.Scope.ItemType.Mapping_MapPreferences,
+        public MapPreferencesRepository(IObjectDatabase database, ILogger<MapPreferencesRepository> logger) : base(RepositoryScope.UserInAgency, database, logger, Infrastructure.Logging.Scope.ItemType.MapPreferences,
             "Mapping", "MapPreferences", true)
         {
         }

@@ -10,7 +10,7 @@ namespace Pelravel.Responder.Core.Preferences.Internal.Repositories
 {
     public class UserPreferencesRepository : BaseUserPreferencesRepository, IUserPreferencesRepository
     {
-        public UserPreferencesRepository(IObjectDatabase database, ILogger<UserPreferencesRepository> logger) : base(RepositoryScope.LocalUser, database, logger, Infrastructure.Logging.Scope.ItemType.Core_UserPreferences,
+        public UserPreferencesRepository(IObjectDatabase database, ILogger<UserPreferencesRepository> logger) : base(RepositoryScope.UserOnly, database, logger, Infrastructure.Logging.Scope.ItemType.UserPreferences,
             "Core", "UserPreferences")
         {
         }

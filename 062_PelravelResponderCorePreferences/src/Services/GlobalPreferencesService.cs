@@ -1,7 +1,7 @@
 /*
  * Keeps the global, not per-user, login browser type and camera URL in memory and persists them
  * through the global preferences repository. LoadGlobalStorageAsync fills the fields from the
- * saved snapshot and falls back to Electron when nothing is stored. Each setter updates its field
+ * saved snapshot and falls back to Internal when nothing is stored. Each setter updates its field
  * under the lock and then starts a background save through the session service. Each save takes a
  * snapshot under the lock and writes it while holding a one-slot semaphore, so overlapping saves
  * run one after another.
@@ -37,7 +37,7 @@ namespace Pelravel.Responder.Core.Preferences.Internal.Services
         {
             _globalPreferencesRepository = globalPreferencesRepository;
             _sessionService = sessionService;
-            _loginBrowserType = BrowserType.Electron;
+            _loginBrowserType = BrowserType.Internal;
         }
 
         public BrowserType LoginBrowserType
@@ -85,9 +85,9 @@ namespace Pelravel.Responder.Core.Preferences.Internal.Services
             SavedGlobalPreferences savedGlobalPreferences = await _globalPreferencesRepository.TryGetAsync();
             lock (_lock)
             {
-                // A missing snapshot (null) yields Electron and a null camera URL; loading never
+                // A missing snapshot (null) yields Internal and a null camera URL; loading never
                 // triggers a save.
-                _loginBrowserType = savedGlobalPreferences?.LoginBrowserType ?? BrowserType.Electron;
+                _loginBrowserType = savedGlobalPreferences?.LoginBrowserType ?? BrowserType.Internal;
                 _cameraUrl = savedGlobalPreferences?.CameraUrl;
             }
         }

@@ -16,6 +16,7 @@ using Pelravel.Responder.Core.Preferences.Models;
 using Pelravel.Responder.Core.Preferences.Models.Mapping;
 using Pelravel.Responder.Core.Preferences.PendingTasks;
 using Pelravel.Responder.Core.Preferences.Services;
+using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.PendingTask.PendingTask;
 using Pelravel.Responder.Infrastructure.PendingTask.Runner;
 using Pelravel.Responder.Infrastructure.Storage.Manager;
@@ -29,7 +30,7 @@ using System.Threading.Tasks;
 
 namespace Pelravel.Responder.Core.Preferences.Internal.Services
 {
-    public class UserPreferencesService : IUserPreferencesService, IGlobalStorageComponent
+    public class UserPreferencesService : IUserPreferencesService, IGlobalStorageComponent, ISessionAware
     {
         private readonly ILogger<UserPreferencesService> _logger;
         /// <summary>

@@ -5,6 +5,7 @@
  */
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Pelravel.Responder.Infrastructure.Util.Json;
 using System;
 
 namespace Pelravel.Responder.Core.Configuration.Models.Agency
@@ -36,14 +37,16 @@ namespace Pelravel.Responder.Core.Configuration.Models.Agency
 
         /// <summary>
         /// Checks freshness first, then requires an exact, case-sensitive format match, and throws
-        /// FormatException if either fails. Each call returns a new object.
+        /// FormatException if either fails. Each call returns a new object. The token leaves out
+        /// the null values its properties ignore, so, like the storage wrapper, it is read back
+        /// without the Required checks.
         /// </summary>
         public TDto GetConfig(string expectedFormat)
         {
             if (!IsUpToDate) throw new FormatException("Config is out-of-date");
             if (ConfigFormat != expectedFormat) throw new FormatException("Config is of unexpected format - expected " + expectedFormat + " but format was " + ConfigFormat);
 
-            return JsonConfig.ToObject<TDto>();
+            return JsonSerialize.DeserializeObject<TDto>(JsonConfig, true)!;
         }
 
         private void SetConfig(TDto value)

@@ -1,20 +1,9 @@
 /*
- * Lists the kinds of entity a form can capture and classifies each as in or out of the master
- * index. The nullable overload treats null as not indexed and otherwise defers to the plain one.
+ * Classifies each kind of entity a form can capture (the enum stands in MasterEntity.2.cs) as in
+ * or out of the master index. The nullable overload treats null as not indexed and otherwise
+ * defers to the plain one.
  */
 namespace Pelravel.Responder.Core.Configuration.Models.Shared;
-
-public enum MasterEntity
-{
-    Incident,
-    Person,
-    Vehicle,
-    Narrative,
-    Organization,
-    Property,
-    Location,
-    Note,
-}
 
 public static class MasterEntityExtensions
 {

@@ -43,7 +43,9 @@ public class HostConfiguration
             .AddPlatformInfrastructureComponents()
             .AddViewModelInfrastructureComponents()
             .AddLocationServicesInfrastructureComponents()
-            .AddBiometricsWindowsInfrastructureComponents();
+            .AddBiometricsWindowsInfrastructureComponents()
+            .AddPreferencesComponents()
+            .AddPreferencesViewModelComponents();
     }
 
     /// <summary>

@@ -1,6 +1,8 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Pelravel.Responder.App.Host.Context;
+using Pelravel.Responder.Core.Preferences.Services;
+using Pelravel.Responder.Core.Preferences.ViewModels.LightDarkMode;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Info;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Update;
 using Pelravel.Responder.Infrastructure.Comms.Http;
@@ -61,5 +63,20 @@ public class HostConfigurationTests
         using IHost host = new HostConfiguration().CreateHostBuilder().Build();
 
         Assert.NotNull(host.Services.GetRequiredService(serviceType));
+    }
+
+    /// <summary>
+    /// Services that the host registers but that can't be built on Linux (they rest on Windows
+    /// storage or on the WPF registrations): the host must still register them.
+    /// </summary>
+    [Theory]
+    [InlineData(typeof(IUserPreferencesService))]
+    [InlineData(typeof(IGlobalPreferencesService))]
+    [InlineData(typeof(ILightDarkModeViewModel))]
+    public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
+    {
+        using IHost host = new HostConfiguration().CreateHostBuilder().Build();
+
+        Assert.True(host.Services.GetRequiredService<IServiceProviderIsService>().IsService(serviceType));
     }
 }

@@ -24,23 +24,31 @@ internal sealed class StorageTestHost : IDisposable
 {
     public StorageTestHost(string root, string encryptionType, string keySeed = "keys")
     {
+        var services = new ServiceCollection()
+            .AddLogging()
+            .AddIdentityInfrastructureComponents();
+        AddStorage(services, root, encryptionType, keySeed);
+        services.AddSingleton<Evidence>().AddSingleton<IStorageRepository>(p => p.GetRequiredService<Evidence>());
+        Services = services.BuildServiceProvider();
+    }
+
+    /// <summary>
+    /// Adds storage, as above, to the services of a test of a part that keeps its data in it.
+    /// </summary>
+    public static IServiceCollection AddStorage(IServiceCollection services, string root, string encryptionType = "Aes", string keySeed = "keys")
+    {
         var configuration = new ConfigurationBuilder()
             .AddInMemoryCollection(new Dictionary<string, string?> { ["Encryption:StorageEncryptionType"] = encryptionType })
             .Build();
         var keys = new SeededKeys(keySeed);
 
-        var services = new ServiceCollection()
-            .AddLogging()
-            .AddSingleton<IConfiguration>(configuration)
-            .AddIdentityInfrastructureComponents()
-            .AddStorageInfrastructureComponents();
+        services.AddSingleton<IConfiguration>(configuration).AddStorageInfrastructureComponents();
         services.RemoveAll<IRepositoryManager>();
         services.RemoveAll<IEncryptionKeyManager>();
         services.AddSingleton<IEncryptionKeyManager>(keys).AddSingleton<IRepositoryManager>(keys);
         services.AddFileSystemStorageInfrastructureComponents();
         services.Replace(ServiceDescriptor.Singleton<IStorageLocationManager>(new FolderLocation(root)));
-        services.AddSingleton<Evidence>().AddSingleton<IStorageRepository>(p => p.GetRequiredService<Evidence>());
-        Services = services.BuildServiceProvider();
+        return services;
     }
 
     public ServiceProvider Services { get; }

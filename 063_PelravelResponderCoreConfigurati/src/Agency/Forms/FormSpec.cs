@@ -64,7 +64,7 @@ public class FormSpec : IIdentifiableSpec
     public MasterEntity? MasterEntity { get; set; } = null!;
 
     [JsonProperty("incidentType", Required = Required.Always)]
-    public IncidentType IncidentType { get; set; } = null!;
+    public IncidentType IncidentType { get; set; }
 
     [JsonProperty("ccRmsName", Required = Required.Always)]
     public string CcRmsName { get; set; } = null!;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Pelravel.Responder.Core.Configuration.Models.Product.Manifest;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
-using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Table;
 using Newtonsoft.Json;
 
 namespace Pelravel.Responder.Core.Configuration.Models.Product.Dependencies;

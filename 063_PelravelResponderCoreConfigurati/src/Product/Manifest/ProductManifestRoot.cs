@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
-using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Table;
 using Newtonsoft.Json;
 
 namespace Pelravel.Responder.Core.Configuration.Models.Product.Manifest;

@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using Pelravel.Responder.Core.Configuration.Models.Product.SearchInputs.Destination;
 using Pelravel.Responder.Core.Configuration.Models.Product.SearchInputs.Field;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
+using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Condition;
 using Newtonsoft.Json;
 
 namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchInputs
@@ -28,5 +29,8 @@ namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchInputs
 
         [JsonProperty(PropertyName = "destinations", Required = Required.Always)]
         public ICollection<IDestinationConfiguration> Destinations { get; set; } = new Collection<IDestinationConfiguration>();
+
+        [JsonProperty(PropertyName = "linkToCurrentCadIncidentCondition", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public IConditionSpec LinkToCurrentCadIncidentCondition { get; set; } = new FalseConditionSpec();
     }
 }

@@ -4,12 +4,6 @@ using Newtonsoft.Json.Converters;
 
 namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchResults
 {
-    public enum ResultMode
-    {
-        Visible,
-        Hidden
-    }
-
     public static class ResultModeExtensions
     {
         public static FormMode ToFormMode(this ResultMode resultMode)

@@ -1,8 +1,6 @@
 using JsonSubTypes;
-using Pelravel.Responder.Core.Configuration.Models.Shared.Extensions;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Restrictions;
-using Pelravel.Responder.Core.Configuration.Models.Shared.JsonConverter;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -90,11 +88,14 @@ namespace Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes
 
         [EnumMember(Value = "measurement")]
         Measurement,
+
+        [EnumMember(Value = "richText")]
+        RichText,
     }
 
     public interface IAddressFieldTypeSpec : IFieldTypeSpec
     {
-        AddressFieldTypeProximity? Proximity { get; }
+        AddressFieldTypeProximity Proximity { get; }
 
         LookupType LookupType { get; }
 
@@ -145,7 +146,7 @@ namespace Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes
 
     public interface IDateFieldTypeSpec : IFieldTypeSpec
     {
-        DateFieldTypeProximity? Proximity { get; }
+        DateFieldTypeProximity Proximity { get; }
 
         string? MinValue { get; }
 

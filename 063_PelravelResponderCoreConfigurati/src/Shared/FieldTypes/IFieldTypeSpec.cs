@@ -30,6 +30,7 @@ namespace Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes
     [JsonSubtypes.KnownSubType(typeof(DependentMultiselectSuggestingTextFieldTypeSpec), "dependentMultiselectSuggestingText")]
     [JsonSubtypes.KnownSubType(typeof(AgeFieldTypeSpec), "age")]
     [JsonSubtypes.KnownSubType(typeof(MeasurementFieldTypeSpec), "measurement")]
+    [JsonSubtypes.KnownSubType(typeof(RichTextFieldTypeSpec), "richText")]
     public interface IFieldTypeSpec
     {
         string Name { get; set; }

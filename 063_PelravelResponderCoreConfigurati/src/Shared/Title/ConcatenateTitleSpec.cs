@@ -5,7 +5,6 @@
  */
 using System.Collections.ObjectModel;
 using JsonSubTypes;
-using Pelravel.Responder.Core.Configuration.Engine.Shared.Title;
 using Pelravel.Responder.Core.Configuration.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

@@ -2,7 +2,6 @@
  * Title component that names a field by path. JSON must supply both path and titleType, and the
  * FieldValue default only holds for instances built in code.
  */
-using Pelravel.Responder.Core.Configuration.Engine.Shared.Title;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

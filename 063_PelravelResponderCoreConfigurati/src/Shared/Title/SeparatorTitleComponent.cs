@@ -2,7 +2,6 @@
  * Title separator component carrying literal text and an integer priority. All three properties
  * are required in JSON, and titleType defaults to Separator only for instances built in code.
  */
-using Pelravel.Responder.Core.Configuration.Engine.Shared.Title;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

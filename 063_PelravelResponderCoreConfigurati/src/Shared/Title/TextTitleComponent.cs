@@ -2,7 +2,6 @@
  * Title component with fixed text and optional per-locale translations. LocalizedValue returns the
  * translation whose locale key matches and otherwise falls back to Value.
  */
-using Pelravel.Responder.Core.Configuration.Engine.Shared.Title;
 using Pelravel.Responder.Core.Configuration.Extensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

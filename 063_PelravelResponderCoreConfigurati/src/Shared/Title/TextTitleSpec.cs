@@ -4,7 +4,6 @@
  * null.
  */
 using JsonSubTypes;
-using Pelravel.Responder.Core.Configuration.Engine.Shared.Title;
 using Pelravel.Responder.Core.Configuration.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

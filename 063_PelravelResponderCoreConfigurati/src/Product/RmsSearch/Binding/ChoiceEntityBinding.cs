@@ -1,6 +1,5 @@
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
-using Pelravel.Responder.Core.Configuration.Models.Shared.ConfiguredValue;
 using Newtonsoft.Json;
 
 namespace Pelravel.Responder.Core.Configuration.Models.Product.RmsSearch.Binding;

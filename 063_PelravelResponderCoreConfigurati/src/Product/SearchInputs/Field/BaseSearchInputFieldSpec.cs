@@ -11,6 +11,11 @@ namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchInputs.Fiel
         where TBindingInterface : Shared.Binding.IBinding
         where TBindingImplementation : TBindingInterface, new()
     {
+        public BaseSearchInputFieldSpec(SearchInputFieldKind kind)
+        {
+            Kind = kind;
+        }
+
         [JsonProperty(PropertyName = "kind", Required = Required.Always)]
         [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
         public SearchInputFieldKind Kind { get; set; }

@@ -1,8 +1,5 @@
-using Pelravel.Responder.Core.Configuration.Events;
 using Pelravel.Responder.Core.Configuration.Models.Product.SearchResults.Summary.Field;
 using Pelravel.Responder.Core.Configuration.Models.Shared.BoundItems;
-using Pelravel.Responder.Core.Configuration.Validation;
-using Pelravel.Responder.Infrastructure.Util.Mapping;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -33,5 +33,6 @@ public enum ConditionType
 	[EnumMember(Value = "searchDestinationPermitted")] SearchDestinationPermitted,
 	[EnumMember(Value = "fromBarcode")] FromBarcode,
 	[EnumMember(Value = "hasCurrentCadIncident")] HasCurrentCadIncident,
-	[EnumMember(Value = "linkQueriesToCadIncidentsPermission")] LinkQueriesToCadIncidentsPermission
+	[EnumMember(Value = "linkQueriesToCadIncidentsPermission")] LinkQueriesToCadIncidentsPermission,
+	[EnumMember(Value = "dependentChoice")] DependentChoice
 }

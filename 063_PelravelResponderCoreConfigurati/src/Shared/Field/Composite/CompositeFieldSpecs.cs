@@ -7,7 +7,6 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Primitive;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Summary;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Grouping;
-using Pelravel.Responder.Core.Configuration.Models.Shared.JsonConverter;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Title;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;

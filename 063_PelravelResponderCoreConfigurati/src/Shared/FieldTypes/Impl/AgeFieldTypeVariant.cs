@@ -6,5 +6,7 @@ public enum AgeFieldTypeVariant
 {
     [EnumMember(Value = "p1Ibr")] P1Ibr,
     [EnumMember(Value = "ibrExact")] IbrExact,
-    [EnumMember(Value = "ibrRange")] IbrRange
+    [EnumMember(Value = "ibrRange")] IbrRange,
+    [EnumMember(Value = "range")] Range,
+    [EnumMember(Value = "whole")] Whole
 }

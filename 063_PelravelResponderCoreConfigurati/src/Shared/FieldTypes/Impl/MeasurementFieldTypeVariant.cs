@@ -7,5 +7,6 @@ public enum MeasurementFieldTypeVariant
     [EnumMember(Value = "heightInInchesExact")] HeightInInchesExact,
     [EnumMember(Value = "heightInInchesRange")] HeightInInchesRange,
     [EnumMember(Value = "weightInPoundsExact")] WeightInPoundsExact,
-    [EnumMember(Value = "weightInPoundsRange")] WeightInPoundsRange
+    [EnumMember(Value = "weightInPoundsRange")] WeightInPoundsRange,
+    [EnumMember(Value = "decimal")] Decimal
 }

@@ -23,7 +23,7 @@ public static class MeasurementFieldTypeVariantExtensions
     ///     <see langword="true" /> if this instance is a "HEIGHT" variant; else, <see langword="false" />.
     /// </returns>
     public static bool IsHeightVariant(this MeasurementFieldTypeVariant variant) =>
-        variant is MeasurementFieldTypeVariant.HeightInInches or MeasurementFieldTypeVariant.HeightInInchesRange;
+        variant is MeasurementFieldTypeVariant.HeightInInchesExact or MeasurementFieldTypeVariant.HeightInInchesRange;
 
     /// <summary>
     ///     Determines whether this instance is "WEIGHT" variant.
@@ -33,5 +33,5 @@ public static class MeasurementFieldTypeVariantExtensions
     ///     <see langword="true" /> if this instance is a "WEIGHT" variant; else, <see langword="false" />.
     /// </returns>
     public static bool IsWeightVariant(this MeasurementFieldTypeVariant variant) =>
-        variant is MeasurementFieldTypeVariant.WeightInPounds or MeasurementFieldTypeVariant.WeightInPoundsRange;
+        variant is MeasurementFieldTypeVariant.WeightInPoundsExact or MeasurementFieldTypeVariant.WeightInPoundsRange;
 }

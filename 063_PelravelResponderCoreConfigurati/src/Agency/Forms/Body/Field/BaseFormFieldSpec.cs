@@ -18,6 +18,11 @@ public class BaseFormFieldSpec<TBindingInterface, TBindingImplementation> : Base
     [JsonIgnore]
     public override BlockingFormMode? DefaultMode { get => DefaultFormMode; }
 
+    public BaseFormFieldSpec(FormFieldKind kind)
+    {
+        Kind = kind;
+    }
+
     [JsonProperty("kind", Required = Required.Always)]
     [JsonConverter(typeof(StringEnumConverter))]
     public FormFieldKind Kind { get; set; }

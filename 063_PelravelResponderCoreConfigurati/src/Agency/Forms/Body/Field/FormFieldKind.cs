@@ -4,7 +4,6 @@
  * StringEnumConverter. Kinds are grouped as primitive or composite, and the composite specs pass
  * Record and List to their base constructor.
  */
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Field.Base;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Runtime.Serialization;

@@ -12,6 +12,11 @@ public class BaseResultFieldSpec<TBindingInterface, TBindingImplementation> : Ba
     where TBindingInterface : IBinding
     where TBindingImplementation : TBindingInterface, new()
 {
+    public BaseResultFieldSpec(ResultFieldKind kind)
+    {
+        Kind = kind;
+    }
+
     [JsonProperty("kind", Required = Required.Always)]
     [JsonConverter(typeof(StringEnumConverter))]
     public ResultFieldKind Kind { get; set; }

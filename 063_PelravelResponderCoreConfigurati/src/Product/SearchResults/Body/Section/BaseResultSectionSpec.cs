@@ -16,6 +16,11 @@ namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchResults.Bod
         where TBindingInterface : IBinding
         where TBindingImplementation : TBindingInterface, new()
     {
+        public BaseResultSectionSpec(ResultSectionKindSpec kind)
+        {
+            Kind = kind;
+        }
+
         [JsonProperty("kind", Required = Required.Always)]
         [JsonConverter(typeof(StringEnumConverter))]
         public ResultSectionKindSpec Kind { get; set; }

@@ -5,12 +5,8 @@
  * generic field specs for code that works through ICompositeFieldSpec. Each subclass passes its
  * own field kind up through the constructor.
  */
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Field.Base;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Field.FormValidation.Rules;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Field.Primitive;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Validation;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Visibility;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Validation;
@@ -18,9 +14,7 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.Field;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Composite;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Summary;
 using Pelravel.Responder.Core.Configuration.Models.Shared.BoundItems;
-using Pelravel.Responder.Core.Configuration.Models.Shared.FormBinding;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Title;
-using Pelravel.Responder.Core.Configuration.Models.Shared.Visibility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Pelravel.Responder.Core.Configuration.Json.Properties;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Validation;

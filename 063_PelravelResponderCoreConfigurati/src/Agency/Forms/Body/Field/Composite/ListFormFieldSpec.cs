@@ -6,7 +6,6 @@
  */
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
-using Pelravel.Responder.Core.Configuration.Models.Shared.FormBinding;
 using Pelravel.Responder.Core.Configuration.Models.Shared.BoundItems;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Validation;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Composite;

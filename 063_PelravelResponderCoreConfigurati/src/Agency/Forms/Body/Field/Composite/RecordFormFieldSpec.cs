@@ -4,7 +4,6 @@
  * optional summary into RecordFieldSummary and returns it through the IRecordFieldSummary
  * interface.
  */
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Field.FormValidation.Rules;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Validation;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
 using Pelravel.Responder.Core.Configuration.Models.Shared.BoundItems;
@@ -15,7 +14,6 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.Title;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Grouping;
-using Pelravel.Responder.Core.Configuration.Models.Shared.FormBinding;
 
 namespace Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Field.Composite
 {

@@ -12,6 +12,11 @@ namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchResults.Sum
         where TBindingInterface : IBinding
         where TBindingImplementation : TBindingInterface, new()
     {
+        public BasePrimitiveSearchResultSummaryFieldSpec(SearchResultSummaryFieldKind kind)
+        {
+            Kind = kind;
+        }
+
         [JsonProperty("kind", Required = Required.Always)]
         [JsonConverter(typeof(StringEnumConverter))]
         public SearchResultSummaryFieldKind Kind { get; set; }

@@ -1,7 +1,6 @@
 /*
  * Two flags that say whether the user may manage in-car and body-worn cameras.
  */
-using Pelravel.Responder.Core.Configuration.Models.Agency.Camera;
 
 namespace Pelravel.Responder.Core.Configuration.Services.Permissions;
 

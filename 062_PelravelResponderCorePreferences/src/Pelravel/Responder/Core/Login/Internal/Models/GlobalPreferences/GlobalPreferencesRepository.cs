@@ -17,7 +17,7 @@ namespace Pelravel.Responder.Core.Login.Internal.Models.GlobalPreferences
         /// All storage behaviour comes from the versioned base class; this constructor only fixes
         /// the scope, item type and the Core and GlobalPreferences area and type names.
         /// </summary>
-        public GlobalPreferencesRepository(IObjectDatabase database, ILogger<GlobalPreferencesRepository> logger) : base(RepositoryScope.Global, database, logger, ItemType.App_GlobalPreferences, "Core", "GlobalPreferences", true)
+        public GlobalPreferencesRepository(IObjectDatabase database, ILogger<GlobalPreferencesRepository> logger) : base(RepositoryScope.Global, database, logger, ItemType.GlobalPreferences, "Core", "GlobalPreferences", true)
         {
         }
     }
