@@ -6,7 +6,8 @@ namespace Pelravel.Responder.Core.Media.Evidence;
 public enum EvidenceRepresentation
 {
     Full,
-    ThumbnailImage,
-    PlaceholderImage,
+    Thumbnail,
+    Placeholder,
     ContentLink,
+    Description,
 }

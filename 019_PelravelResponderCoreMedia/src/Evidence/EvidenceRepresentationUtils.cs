@@ -9,14 +9,14 @@ public static class EvidenceRepresentationUtils
     private static readonly EvidenceRepresentation[] s_streamValues =
     [
         EvidenceRepresentation.Full,
-        EvidenceRepresentation.ThumbnailImage,
-        EvidenceRepresentation.PlaceholderImage,
+        EvidenceRepresentation.Thumbnail,
+        EvidenceRepresentation.Placeholder,
     ];
 
     private static readonly EvidenceRepresentation[] s_previewValues =
     [
-        EvidenceRepresentation.ThumbnailImage,
-        EvidenceRepresentation.PlaceholderImage,
+        EvidenceRepresentation.Thumbnail,
+        EvidenceRepresentation.Placeholder,
     ];
 
     public static IEnumerable<EvidenceRepresentation> GetStreamValues()
@@ -41,6 +41,6 @@ public static class EvidenceRepresentationUtils
 
     public static bool IsPreviewRepresentation(this EvidenceRepresentation representation)
     {
-        return representation is EvidenceRepresentation.ThumbnailImage or EvidenceRepresentation.PlaceholderImage;
+        return representation is EvidenceRepresentation.Thumbnail or EvidenceRepresentation.Placeholder;
     }
 }

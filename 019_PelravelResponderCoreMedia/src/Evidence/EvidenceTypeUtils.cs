@@ -2,13 +2,13 @@
  * Maps a content type string to the app's evidence kinds, ignoring case throughout.
  * GetEvidenceTypeForContentType sorts by the image, video and audio prefixes first, and only then
  * calls GetEvidenceFileTypeForContentType to pick out PDFs, so both methods share one rule for
- * what counts as a PDF.
+ * what counts as a PDF. SupportsRepresentation tells which forms a kind has.
  */
 using Pelravel.Responder.Infrastructure.Util.File;
 
 namespace Pelravel.Responder.Core.Media.Evidence;
 
-public static class EvidenceTypeUtils
+public static partial class EvidenceTypeUtils
 {
     /// <summary>
     /// Null gives Unknown, and any other unmatched string gives File. For example "IMAGE/PNG" gives
@@ -70,5 +70,19 @@ public static class EvidenceTypeUtils
         {
             return EvidenceFileType.File;
         }
+    }
+
+    /// <summary>
+    /// Thumbnails and placeholders exist only for photos and videos; every other representation
+    /// exists for any known type.
+    /// </summary>
+    public static bool SupportsRepresentation(this EvidenceType type, EvidenceRepresentation representation)
+    {
+        if (representation.IsPreviewRepresentation())
+        {
+            return type is EvidenceType.Photo or EvidenceType.Video;
+        }
+
+        return type != EvidenceType.Unknown;
     }
 }

@@ -12,7 +12,7 @@ using System.Collections.Generic;
 
 namespace Pelravel.Responder.Core.Media.Evidence;
 
-public interface IEvidenceItem
+public partial interface IEvidenceItem
 {
     event EventHandler? StateChanged;
     event EventHandler? MetaDataChanged;

@@ -6,18 +6,11 @@ namespace Pelravel.Responder.Core.Media.Syncing;
 
 public class SyncStatusAggregator : SyncStatusSummary, ISyncStatusAggregator, ISyncStatusSummaryListener
 {
-    private static readonly SyncStatus[] s_syncStatusAggregationOrder = 
-    [
-        SyncStatus.Syncing,
-        SyncStatus.Pending,
-        SyncStatus.Error,
-        SyncStatus.Synced
-    ];
-
     private readonly Dictionary<ISyncStatusSummary, StatusSummaryInfo> _statusByItems;
-    private readonly Dictionary<SyncStatus, int> _statusCounts;
     private bool _preventRaisingChanges = false;
-    private int _activeCount = 0;
+    private int _uploadActiveCount = 0;
+    private int _downloadActiveCount = 0;
+    private int _totalActiveCount = 0;
 
     public event EventHandler ActiveCountChanged;
 
@@ -28,16 +21,37 @@ public class SyncStatusAggregator : SyncStatusSummary, ISyncStatusAggregator, IS
     protected SyncStatusAggregator(object lockObj, string clientId) : base(lockObj, clientId)
     {
         _statusByItems = new Dictionary<ISyncStatusSummary, StatusSummaryInfo>();
-        _statusCounts = Enum.GetValues<SyncStatus>().ToDictionary(x => x, _ => 0);
     }
 
-    public int ActiveCount
+    public int UploadActiveCount
     {
         get
         {
             lock (Lock)
             {
-                return _activeCount;
+                return _uploadActiveCount;
+            }
+        }
+    }
+
+    public int DownloadActiveCount
+    {
+        get
+        {
+            lock (Lock)
+            {
+                return _downloadActiveCount;
+            }
+        }
+    }
+
+    public int TotalActiveCount
+    {
+        get
+        {
+            lock (Lock)
+            {
+                return _totalActiveCount;
             }
         }
     }
@@ -58,9 +72,7 @@ public class SyncStatusAggregator : SyncStatusSummary, ISyncStatusAggregator, IS
             var info = new StatusSummaryInfo();
             _statusByItems.Add(item, info);
             item.RegisterForStateChange(this);
-            var status = item.SyncStatus;
-            info.SyncStatus = status;
-            _statusCounts[status]++;
+            info.Update(item);
         }
         else
         {
@@ -85,9 +97,7 @@ public class SyncStatusAggregator : SyncStatusSummary, ISyncStatusAggregator, IS
             info.ReferenceCount--;
             if (info.ReferenceCount <= 0)
             {
-                var status = info.SyncStatus;
                 _statusByItems.Remove(item);
-                _statusCounts[status]--;
                 item.UnRegisterForStateChange(this);
             }
         }
@@ -113,14 +123,7 @@ public class SyncStatusAggregator : SyncStatusSummary, ISyncStatusAggregator, IS
         {
             if (_statusByItems.ContainsKey(item))
             {
-                var newStatus = item.SyncStatus;
-                var oldStatus = _statusByItems[item].SyncStatus;
-                if (!Equals(newStatus, oldStatus))
-                {
-                    _statusByItems[item].SyncStatus = newStatus;
-                    _statusCounts[oldStatus]--;
-                    _statusCounts[newStatus]++;
-                }
+                _statusByItems[item].Update(item);
             }
         }
         AggregateSyncStatus();
@@ -132,7 +135,7 @@ public class SyncStatusAggregator : SyncStatusSummary, ISyncStatusAggregator, IS
 
         lock (Lock)
         {
-            stateChanged = AggregateSyncStatusUnsafe();
+            stateChanged = CalculateAndUpdateSyncStatusUnsafe();
             statusCountChanged = UpdateActiveCountUnsafe();
         }
 
@@ -147,20 +150,26 @@ public class SyncStatusAggregator : SyncStatusSummary, ISyncStatusAggregator, IS
         }
     }
 
-    protected bool AggregateSyncStatusUnsafe()
+    protected override SyncStatus CalculateUploadSyncStatusUnsafe()
     {
-        var aggregateSyncStatus = SyncStatusAggregationOrder()
-            .Where(x => _statusCounts[x] > 0).FirstOrDefault(SyncStatus.Synced);
+        return AggregateSyncStatus(_statusByItems.Values.Select(x => x.UploadSyncStatus));
+    }
 
-        return UpdateSyncStatusUnsafe(aggregateSyncStatus);
+    protected override SyncStatus CalculateDownloadSyncStatusUnsafe()
+    {
+        return AggregateSyncStatus(_statusByItems.Values.Select(x => x.DownloadSyncStatus));
     }
 
     protected bool UpdateActiveCountUnsafe()
     {
-        var activeCount = _statusCounts.Where(x => IsActiveStatus(x.Key)).Sum(x => x.Value);
-        if (activeCount != _activeCount)
+        var uploadActiveCount = _statusByItems.Values.Count(x => IsActiveStatus(x.UploadSyncStatus));
+        var downloadActiveCount = _statusByItems.Values.Count(x => IsActiveStatus(x.DownloadSyncStatus));
+        var totalActiveCount = _statusByItems.Values.Count(x => IsActiveStatus(x.SyncStatus));
+        if (uploadActiveCount != _uploadActiveCount || downloadActiveCount != _downloadActiveCount || totalActiveCount != _totalActiveCount)
         {
-            _activeCount = activeCount;
+            _uploadActiveCount = uploadActiveCount;
+            _downloadActiveCount = downloadActiveCount;
+            _totalActiveCount = totalActiveCount;
             return true;
         }
 
@@ -198,11 +207,6 @@ public class SyncStatusAggregator : SyncStatusSummary, ISyncStatusAggregator, IS
         }
     }
 
-    protected virtual IEnumerable<SyncStatus> SyncStatusAggregationOrder()
-    {
-        return s_syncStatusAggregationOrder;
-    }
-
     public class StatusSummaryInfo
     {
         public StatusSummaryInfo()
@@ -212,7 +216,18 @@ public class SyncStatusAggregator : SyncStatusSummary, ISyncStatusAggregator, IS
 
         public int ReferenceCount { get; set; }
 
+        public SyncStatus UploadSyncStatus { get; set; }
+
+        public SyncStatus DownloadSyncStatus { get; set; }
+
         public SyncStatus SyncStatus { get; set; }
+
+        public void Update(ISyncStatusSummary item)
+        {
+            UploadSyncStatus = item.UploadSyncStatus;
+            DownloadSyncStatus = item.DownloadSyncStatus;
+            SyncStatus = item.SyncStatus;
+        }
     }
 
     public override void Dispose()

@@ -7,6 +7,16 @@ namespace Pelravel.Responder.Core.Media.Syncing;
 
 public abstract class SyncStatusSummary : ISyncStatusSummary, IDisposable
 {
+    private static readonly SyncStatus[] s_syncStatusAggregationOrder =
+    [
+        SyncStatus.Syncing,
+        SyncStatus.Pending,
+        SyncStatus.Error,
+        SyncStatus.Synced
+    ];
+
+    private SyncStatus _uploadSyncStatus;
+    private SyncStatus _downloadSyncStatus;
     private SyncStatus _syncStatus;
     private readonly List<ISyncStatusSummaryListener> _listeners;
     private readonly object _listenerLock;
@@ -19,6 +29,8 @@ public abstract class SyncStatusSummary : ISyncStatusSummary, IDisposable
     {
         Lock = lockObj;
         ClientId = clientId;
+        _uploadSyncStatus = SyncStatus.Synced;
+        _downloadSyncStatus = SyncStatus.Synced;
         _syncStatus = SyncStatus.Synced;
         _listeners = new List<ISyncStatusSummaryListener>();
         _listenerLock = new object();
@@ -39,6 +51,28 @@ public abstract class SyncStatusSummary : ISyncStatusSummary, IDisposable
 
     public string ClientId { get; }
 
+    public SyncStatus UploadSyncStatus
+    {
+        get
+        {
+            lock (Lock)
+            {
+                return _uploadSyncStatus;
+            }
+        }
+    }
+
+    public SyncStatus DownloadSyncStatus
+    {
+        get
+        {
+            lock (Lock)
+            {
+                return _downloadSyncStatus;
+            }
+        }
+    }
+
     public SyncStatus SyncStatus
     {
         get
@@ -50,19 +84,37 @@ public abstract class SyncStatusSummary : ISyncStatusSummary, IDisposable
         }
     }
 
-    protected void CalculateAndUpdateSyncStatus(Func<SyncStatus> calculator)
+    protected abstract SyncStatus CalculateUploadSyncStatusUnsafe();
+
+    protected abstract SyncStatus CalculateDownloadSyncStatusUnsafe();
+
+    protected void CalculateAndUpdateSyncStatus()
     {
         bool changed;
         lock (Lock)
         {
-            var newSyncStatus = calculator();
-            changed = UpdateSyncStatusUnsafe(newSyncStatus);
+            changed = CalculateAndUpdateSyncStatusUnsafe();
         }
 
         if (changed)
         {
             InformListenersStateChange();
         }
+    }
+
+    /// <summary>
+    /// Recalculates the upload and download statuses under the caller's lock; the overall status
+    /// is the first of the two in the aggregation order. Returns whether any of the three changed.
+    /// </summary>
+    protected bool CalculateAndUpdateSyncStatusUnsafe()
+    {
+        var uploadSyncStatus = CalculateUploadSyncStatusUnsafe();
+        var downloadSyncStatus = CalculateDownloadSyncStatusUnsafe();
+        var changed = !Equals(_uploadSyncStatus, uploadSyncStatus) || !Equals(_downloadSyncStatus, downloadSyncStatus);
+        _uploadSyncStatus = uploadSyncStatus;
+        _downloadSyncStatus = downloadSyncStatus;
+
+        return UpdateSyncStatusUnsafe(AggregateSyncStatus([uploadSyncStatus, downloadSyncStatus])) || changed;
     }
 
     protected bool UpdateSyncStatusUnsafe(SyncStatus syncStatus)
@@ -73,6 +125,20 @@ public abstract class SyncStatusSummary : ISyncStatusSummary, IDisposable
             return true;
         }
         return false;
+    }
+
+    /// <summary>
+    /// The first status of the aggregation order that any of the given statuses has; Synced when
+    /// there are none.
+    /// </summary>
+    protected SyncStatus AggregateSyncStatus(IEnumerable<SyncStatus> statuses)
+    {
+        return SyncStatusAggregationOrder().Where(statuses.Contains).FirstOrDefault(SyncStatus.Synced);
+    }
+
+    protected virtual IEnumerable<SyncStatus> SyncStatusAggregationOrder()
+    {
+        return s_syncStatusAggregationOrder;
     }
 
     public void RegisterForStateChange(ISyncStatusSummaryListener listener)

@@ -9,10 +9,10 @@ namespace Pelravel.Responder.Core.Media.Capture.Media;
 
 public enum CapturingStatus
 {
-    Stopped,
+    Idle,
     Monitoring,
-    Capturing,
-    Error
+    Recording,
+    Failed
 }
 
 public interface IEvidenceMediaCapture : IDisposable

@@ -5,7 +5,7 @@ namespace Pelravel.Responder.Core.Media.Presentation.Audio;
 
 public enum AudioPlayerState
 {
-    Stopped,
+    None,
     Opening,
     Buffering,
     Playing,

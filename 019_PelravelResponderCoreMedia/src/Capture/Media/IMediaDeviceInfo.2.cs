@@ -1,9 +1,0 @@
-using System.ComponentModel;
-namespace Pelravel.Responder.Core.Media.Capture.Media;
-
-public interface IMediaDeviceInfo : INotifyPropertyChanged
-{
-    string Id { get; }
-    string Name { get; }
-    bool IsEnabled { get; }
-}

@@ -1,9 +1,0 @@
-namespace Pelravel.Responder.Core.Media.Evidence;
-
-public enum EvidenceState
-{
-    PendingRemoteUpload,
-    Capturing,
-    RequiresUpload,
-    UploadComplete
-}

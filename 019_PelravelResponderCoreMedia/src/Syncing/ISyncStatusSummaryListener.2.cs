@@ -1,6 +1,0 @@
-namespace Pelravel.Responder.Core.Media.Syncing;
-
-public interface ISyncStatusSummaryListener
-{
-    void OnSyncStatusChanged(ISyncStatusSummary item);
-}

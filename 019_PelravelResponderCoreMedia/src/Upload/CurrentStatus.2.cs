@@ -1,8 +1,0 @@
-namespace Pelravel.Responder.Core.Media.Upload;
-
-public enum CurrentStatus
-{
-    Active,
-    Inactive,
-    Error
-}
