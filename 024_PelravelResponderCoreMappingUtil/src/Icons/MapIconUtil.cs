@@ -156,8 +156,8 @@ public static class MapIconUtil
     {
         return shape switch
         {
-            PipelineMapIconShape.TriangleDown => TriangleOffset,
-            PipelineMapIconShape.TriangleUp => HouseOffset,
+            PipelineMapIconShape.Triangle => TriangleOffset,
+            PipelineMapIconShape.House => HouseOffset,
             _ => 0,
         };
     }

@@ -1,5 +1,3 @@
-using Pelravel.Responder.Core.Mapping.Services.Internal.Generated.UwmConfig;
-
 namespace Pelravel.Responder.Core.Mapping.Services.Basemap
 {
     /// <summary>
@@ -26,10 +24,5 @@ namespace Pelravel.Responder.Core.Mapping.Services.Basemap
         /// Whether the client software has enough information to construct the basemap. 
         /// </summary>
         bool IsSupported { get; }
-
-        /// <summary>
-        /// Access to the full config spec of the basemap
-        /// </summary>
-        BasemapDto FullDto { get; }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Pelravel.Responder.Core.Mapping.Services.Internal.Generated.UwmConfig;
 
 namespace Pelravel.Responder.Core.Mapping.Services.Layers
 {
@@ -19,6 +18,11 @@ namespace Pelravel.Responder.Core.Mapping.Services.Layers
         string Name { get; }
 
         /// <summary>
+        /// The name shown in the layer list.
+        /// </summary>
+        string Label { get; }
+
+        /// <summary>
         /// The drawing order of the layer.
         /// As this value is floating point, a client can place another singly specified layer between two others.
         /// </summary>
@@ -28,11 +32,6 @@ namespace Pelravel.Responder.Core.Mapping.Services.Layers
         /// The visibility of the layer, unless overriden by the user.
         /// </summary>
         bool IsVisible { get; }
-        
-        /// <summary>
-        /// Whether to really show the layer in a widget, if shown at all.
-        /// </summary>
-        bool IsHiddenInWidget { get; }
 
         /// <summary>
         /// Opacity of the layer, if visible.
@@ -57,8 +56,8 @@ namespace Pelravel.Responder.Core.Mapping.Services.Layers
         bool IsSupported { get; }
 
         /// <summary>
-        /// Access to the full config spec of the layer.
+        /// Whether the layer has entries to show in a legend.
         /// </summary>
-        LayerDto LayerSpec { get; }
+        bool HasLegendInfo { get; }
     }
 }

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the ArcGIS Runtime map engine, which no package serves here: one position report
- * of a location data source.
+ * of a location data source, stamped with the time it was made.
  */
 using Esri.ArcGISRuntime.Geometry;
 
@@ -8,11 +8,25 @@ namespace Esri.ArcGISRuntime.Location;
 
 public class Location
 {
-    public MapPoint? Position { get; init; }
+    public Location(MapPoint? position, double horizontalAccuracy, double velocity, double course, bool isLastKnown)
+    {
+        Position = position;
+        HorizontalAccuracy = horizontalAccuracy;
+        Velocity = velocity;
+        Course = course;
+        IsLastKnown = isLastKnown;
+        Timestamp = DateTimeOffset.Now;
+    }
 
-    public double HorizontalAccuracy { get; init; } = double.NaN;
+    public MapPoint? Position { get; }
 
-    public double Velocity { get; init; } = double.NaN;
+    public double HorizontalAccuracy { get; }
 
-    public double Course { get; init; } = double.NaN;
+    public double Velocity { get; }
+
+    public double Course { get; }
+
+    public bool IsLastKnown { get; }
+
+    public DateTimeOffset? Timestamp { get; }
 }
