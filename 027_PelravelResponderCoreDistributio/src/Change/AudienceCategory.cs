@@ -4,8 +4,9 @@ namespace Pelravel.Responder.Core.Distribution.Change
 {
     public enum AudienceCategory
     {
-        [EnumMember(Value = "USER")] USER,
-        [EnumMember(Value = "TENANT")] TENANT,
-        [EnumMember(Value = "USER_DEVICE")] USER_DEVICE
+        [EnumMember(Value = "USER")] User,
+        [EnumMember(Value = "TENANT")] Tenant,
+        [EnumMember(Value = "USER_DEVICE")] UserDevice,
+        [EnumMember(Value = "PUBLIC")] Public
     }
 }

@@ -53,6 +53,9 @@ namespace Pelravel.Responder.Core.Distribution.Change
         
         [JsonProperty("additionalData", Required = Required.DisallowNull, NullValueHandling = NullValueHandling.Ignore)]
         public IDictionary<string, object>? AdditionalData { get; set; }
+
+        [JsonProperty("failureCount")]
+        public int FailureCount { get; set; }
         #endregion
     }
 }

@@ -12,14 +12,14 @@ namespace Pelravel.Responder.Core.Distribution.Logging
         public static ILogScope DistributionChanges(this ILogScope scope, IEnumerable<IDistributionChange> changes)
         {
             return scope
-                .Operation(CommsOperation.DistributionProcessChanges)
+                .Operation(CommsOperation.DistributionChanges)
                 .AddProperty("distributionChangeCount", changes.Count());
         }
 
         public static ILogScope DistributionChanges(this ILogScope scope, IEnumerable<ChangeDetails> changes)
         {
             return scope
-                .Operation(CommsOperation.DistributionProcessChanges)
+                .Operation(CommsOperation.DistributionChanges)
                 .AddProperty("distributionChangeCount", changes.Count());
         }
 
@@ -31,7 +31,7 @@ namespace Pelravel.Responder.Core.Distribution.Logging
         public static ILogScope DistributionChange(this ILogScope scope, ChangeDetails change)
         {
             return scope
-                .Operation(CommsOperation.DistributionProcessChange)
+                .Operation(CommsOperation.DistributionChange)
                 .AddProperty("distributionChangeIndex", change?.Index)
                 .AddProperty("distributionChangeUrl", change?.Url)
                 .AddProperty("distributionChangeOperation", change?.Operation)
@@ -42,7 +42,7 @@ namespace Pelravel.Responder.Core.Distribution.Logging
         public static ILogScope DistributionInitialization(this ILogScope scope)
         {
             return scope
-                .Operation(CommsOperation.DistributionInitialize);
+                .Operation(CommsOperation.DistributionInitialization);
          }
     }
 }

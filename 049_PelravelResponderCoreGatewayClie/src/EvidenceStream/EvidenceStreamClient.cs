@@ -28,7 +28,7 @@ public class EvidenceStreamClient : IEvidenceStreamClient
         IEvidenceStreamUploadMonitor monitor,
         CancellationToken cancellationToken)
     {
-        using (_logger.NewScope(s => s.SendItemOperation(ItemType.UploadEvidenceContent)))
+        using (_logger.NewScope(s => s.SendItemOperation(ItemType.EvidenceMedia)))
         {
             _logger.LogStartOperation("Uploading {chunkCount} evidence content chunks", chunkLinks.Count);
             try
@@ -88,11 +88,11 @@ public class EvidenceStreamClient : IEvidenceStreamClient
 
     private static HttpMethod GetHttpMethod(ChunkHttpMethod method) => method switch
     {
-        ChunkHttpMethod.Put => HttpMethod.Put,
-        ChunkHttpMethod.Post => HttpMethod.Post,
-        ChunkHttpMethod.Get => HttpMethod.Get,
-        ChunkHttpMethod.Patch => HttpMethod.Patch,
-        ChunkHttpMethod.Delete => HttpMethod.Delete,
+        ChunkHttpMethod.PUT => HttpMethod.Put,
+        ChunkHttpMethod.POST => HttpMethod.Post,
+        ChunkHttpMethod.GET => HttpMethod.Get,
+        ChunkHttpMethod.PATCH => HttpMethod.Patch,
+        ChunkHttpMethod.DELETE => HttpMethod.Delete,
         _ => throw new ArgumentException($"Unexpected upload http method {method}"),
     };
 
@@ -114,7 +114,7 @@ public class EvidenceStreamClient : IEvidenceStreamClient
 
     public async Task DownloadAsync(Stream resultStream, Uri evidenceUri, CancellationToken cancellationToken)
     {
-        using (_logger.NewScope(s => s.SendItemOperation(ItemType.UploadEvidenceContent)))
+        using (_logger.NewScope(s => s.SendItemOperation(ItemType.EvidenceMedia)))
         {
             _logger.LogStartOperation("Downloading evidence content");
             try
@@ -142,7 +142,7 @@ public class EvidenceStreamClient : IEvidenceStreamClient
         if (!response.IsSuccessStatusCode)
         {
             var headers = response.Headers.ToDictionary(h => h.Key, h => h.Value);
-            throw new ApiException(message, (int)response.StatusCode, response.ReasonPhrase, headers);
+            throw new ApiException(message, (int)response.StatusCode, response.ReasonPhrase, headers, null);
         }
     }
 

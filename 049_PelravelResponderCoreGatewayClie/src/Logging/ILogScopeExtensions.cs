@@ -8,7 +8,7 @@ using Pelravel.Responder.Core.GatewayClients.Generated.Records;
 
 namespace Pelravel.Responder.Core.GatewayClients.Internal.Logging;
 
-public static class ILogScopeExtensions
+public static partial class ILogScopeExtensions
 {
     public static ILogScope IncidentId(this ILogScope scope, string incidentId)
     {

@@ -59,7 +59,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
         // The scope is a using declaration, so it stays open until the method exits, including
         // while the catch block logs. A failure entry therefore carries the same scope values as
         // the start entry.
-        using var scope = BeginServerScope(s => s.CreateItemOperation(ItemType.SessionCADSession));
+        using var scope = BeginServerScope(s => s.CreateItemOperation(ItemType.CadSession));
         // Written after the scope is opened, so the start entry is logged while the operation's
         // scope is active.
         _logger.LogStartOperation("Starting Cad book on");
@@ -96,7 +96,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // A get operation keyed by sessionId, so the start, success and failure entries of one
         // read can be tied to that session.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.SessionCADSession, sessionId));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadSession, sessionId));
         _logger.LogStartOperation("Starting Cad session retrieval");
 
         try
@@ -126,7 +126,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // Book-off is recorded as a delete of the CAD session named by sessionId, the counterpart
         // of book-on's create on the same item type.
-        using var scope = BeginServerScope(s => s.DeleteItemOperation(ItemType.SessionCADSession,sessionId));
+        using var scope = BeginServerScope(s => s.DeleteItemOperation(ItemType.CadSession,sessionId));
         _logger.LogStartOperation("Starting Cad book off");
 
         try
@@ -153,7 +153,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     public async Task<SwaggerResponse<MonitorAreas>> GetMonitorAreasAsync(string customer_ID, string sessionId, CancellationToken cancellationToken)
     {
         // Scoped as a get on the CAD mapping item type, with sessionId as the item ID.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CADMapping, sessionId));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadMonitorAreas, sessionId));
         _logger.LogStartOperation("Starting get monitor areas from Cad");
 
         try
@@ -181,7 +181,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // A send operation on the same CAD mapping item type as the read and keyed the same way,
         // so reads and writes of monitor areas can be grouped by item type in the logs.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CADMapping, sessionId));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CadMonitorAreas, sessionId));
         _logger.LogStartOperation("Starting set monitor areas to Cad");
 
         try
@@ -211,7 +211,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // A get operation with no item ID. The lookup arguments, deviceId and user, go only to the
         // child and are never put into the scope.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CADSession));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadCurrentSession));
         _logger.LogStartOperation("Starting Cad current session retrieval");
         
         try
@@ -240,7 +240,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // A get-many operation on the incident summary list type. sessionId is passed to the child
         // but is not part of the scope.
-        using var scope = BeginServerScope(s => s.GetItemsOperation(ItemType.CADIncidentSummaryList));
+        using var scope = BeginServerScope(s => s.GetItemsOperation(ItemType.CadIncidentSummary));
         _logger.LogStartOperation("Starting get all incident summaries from Cad");
 
         try
@@ -268,7 +268,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // Same item type and operation kind as the get-all summaries call, so the two differ in
         // the logs only by their message text.
-        using var scope = BeginServerScope(s => s.GetItemsOperation(ItemType.CADIncidentSummaryList));
+        using var scope = BeginServerScope(s => s.GetItemsOperation(ItemType.CadIncidentSummary));
         _logger.LogStartOperation("Starting get incident summaries by handles from Cad");
 
         try
@@ -296,7 +296,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     public async Task<SwaggerResponse<MultiDispatchIncident>> GetMultiDispatchIncidentAsync(string customer_ID, string sessionId, string if_None_Match, string incidentId, CancellationToken cancellationToken)
     {
         // Scoped as a get on the multi-dispatch incident type, with incidentId as the item ID.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CADIncidentMultiDispatch, incidentId));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadMultiDispatchIncident, incidentId));
         _logger.LogStartOperation("Starting get multi-dispatch incident from Cad");
 
         try
@@ -337,7 +337,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // Besides incidentId, the builder attaches the caller's if_None_Match as the request ETag.
         // The not-modified warning can then be read against the tag that was sent.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CADIncidentDispatchIncident, incidentId).RequestETag(if_None_Match));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadSingleDispatchIncident, incidentId).RequestETag(if_None_Match));
         _logger.LogStartOperation("Starting get single-dispatch incident from Cad");
 
         try
@@ -350,7 +350,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
             // child succeeds. It lasts to the end of the try block, so only the success entry
             // carries both the request and response ETags. The not-modified and failure paths
             // never see a response ETag.
-            using var responseScope = _logger.NewScope(s => s.ResponseETag(response.GetETag()), logResult: true);
+            using var responseScope = _logger.NewScope(s => s.ResponseETag(response.GetETag()));
             // Has to stay after the response scope is opened. Moving it above would drop the
             // response ETag from the success entry.
             _logger.LogEndOperationSuccess("Successfully got single-dispatch incident from Cad");
@@ -385,7 +385,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // Scoped on the incident summary list item type, keyed by incidentId and carrying the
         // request ETag. This is the same shape as the single-dispatch read.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CADIncidentSummaryList, incidentId).RequestETag(if_None_Match));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadIncidentSummary, incidentId).RequestETag(if_None_Match));
         _logger.LogStartOperation("Starting get incident summary from Cad");
 
         try
@@ -396,7 +396,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
         
             // The response ETag scope is opened before the success entry so that entry carries it.
             // It closes when the try block ends, before the response is consumed by the caller.
-            using var responseScope = _logger.NewScope(s => s.ResponseETag(response.GetETag()), logResult: true);
+            using var responseScope = _logger.NewScope(s => s.ResponseETag(response.GetETag()));
             _logger.LogEndOperationSuccess("Successfully got incident summary from Cad");
         
             return response;
@@ -428,7 +428,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     public async Task<SwaggerResponse<AsyncCorrelation>> AddIncidentCommentAsync(string customer_ID, string sessionId, string incidentId, string dispatchId, AddCommentParams comment, CancellationToken cancellationToken)
     {
         // A create operation on the incident's comment collection, with incidentId as the item ID.
-        using var scope = BeginServerScope(s => s.CreateItemOperation(ItemType.CADIncidentCommentCollection, incidentId));
+        using var scope = BeginServerScope(s => s.CreateItemOperation(ItemType.CadIncidentComment, incidentId));
         _logger.LogStartOperation("Starting add incident comment to Cad");
         
         try
@@ -456,7 +456,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // Logged as a send to the incident's unit collection, keyed by incidentId. The unit handle
         // being dispatched is not put into the scope.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CADIncidentUnitCollection, incidentId));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CadDispatchUnitToIncident, incidentId));
         _logger.LogStartOperation("Starting dispatch unit to incident to Cad");
         
         try
@@ -485,7 +485,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
         // A send operation on the incident report item type, keyed by incidentId. The V2 method
         // further down opens the same scope, so its return type and message text are what set it
         // apart.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CADIncidentReport, incidentId));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CadGenerateReportNumber, incidentId));
         _logger.LogStartOperation("Starting generate and assign report number to CAD incident");
         
         try
@@ -511,7 +511,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     public async Task<SwaggerResponse<ICollection<ETaggedUnitSummary>>> GetAllUnitSummariesAsync(string customer_ID, string sessionId, CancellationToken cancellationToken)
     {
         // A get-many on the unit summary list type with no ID. sessionId is left out of the scope.
-        using var scope = BeginServerScope(s => s.GetItemsOperation(ItemType.CADUnitSummaryList));
+        using var scope = BeginServerScope(s => s.GetItemsOperation(ItemType.CadUnitSummary));
         _logger.LogStartOperation("Starting get all unit summaries from Cad");
 
         try
@@ -539,7 +539,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // Shares its scope with the get-all unit summaries call, so only the message text
         // separates the two in the logs.
-        using var scope = BeginServerScope(s => s.GetItemsOperation(ItemType.CADUnitSummaryList));
+        using var scope = BeginServerScope(s => s.GetItemsOperation(ItemType.CadUnitSummary));
         _logger.LogStartOperation("Starting get unit summaries by handles from Cad");
 
         try
@@ -568,7 +568,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // Get operation on the CAD unit type, keyed by unitId, with the caller's if_None_Match
         // recorded as the request ETag.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CADUnit, unitId).RequestETag(if_None_Match));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadUnit, unitId).RequestETag(if_None_Match));
         _logger.LogStartOperation("Starting get unit from Cad");
 
         try
@@ -579,7 +579,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
         
             // The response ETag scope is opened only on this success path and is closed when the
             // try block exits.
-            using var responseScope = _logger.NewScope(s => s.ResponseETag(response.GetETag()), logResult: true);
+            using var responseScope = _logger.NewScope(s => s.ResponseETag(response.GetETag()));
             _logger.LogEndOperationSuccess("Successfully got unit from Cad");
         
             return response;
@@ -611,7 +611,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // Scoped on the unit summary list type, keyed by unitId and carrying the request ETag, the
         // same shape as the single-unit read.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CADUnitSummaryList, unitId).RequestETag(if_None_Match));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadUnitSummary, unitId).RequestETag(if_None_Match));
         _logger.LogStartOperation("Starting get unit summary from Cad");
 
         try
@@ -621,7 +621,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
         
             // Only successful summary reads get the response ETag in scope. The success entry
             // below is the only one written inside that scope.
-            using var responseScope = _logger.NewScope(s => s.ResponseETag(response.GetETag()), logResult: true);
+            using var responseScope = _logger.NewScope(s => s.ResponseETag(response.GetETag()));
             _logger.LogEndOperationSuccess("Successfully got unit summary from Cad");
         
             return response;
@@ -652,7 +652,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // A send on the unit status item type, keyed by unitId. The statusUpdate body is not
         // written to the scope or the log.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CADUnitStatus, unitId));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CadUnitStatus, unitId));
         _logger.LogStartOperation("Starting updating unit status to Cad");
 
         try
@@ -679,7 +679,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // No item ID is given. The child receives only customer_ID, which this layer doesn't put
         // into the scope.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CADMyUnit));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadMyUnit));
         _logger.LogStartOperation("Starting get my unit from Cad");
 
         try
@@ -707,7 +707,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // Get operation on the CAD response type with no item ID. correlationId goes only to the
         // child.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CADResponse));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadResponse));
         _logger.LogStartOperation("Starting get response from Cad");
 
         try
@@ -735,7 +735,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // The call has no customer or session argument, and the location is not added to the
         // scope, so only the item type identifies it.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CADPremiseHazards));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadPremiseHazards));
         _logger.LogStartOperation("Starting get premise hazards from Cad");
 
         try
@@ -765,7 +765,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // Scoped as a get on the premise hazard attachment type with no ID. The attachment paths
         // go only to the child.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CADPremiseHazardAttachment));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.PremiseHazardAttachment));
         _logger.LogStartOperation("Starting get premise hazard attachment from Cad");
 
         try
@@ -795,7 +795,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     public async Task<SwaggerResponse<AsyncCorrelation>> CreateIncidentAsync(string customer_ID, string sessionId, CreateIncidentRequest body, CancellationToken cancellationToken)
     {
         // A create operation on the CAD incident type with no ID.
-        using var scope = BeginServerScope(s => s.CreateItemOperation(ItemType.CADIncident));
+        using var scope = BeginServerScope(s => s.CreateItemOperation(ItemType.CadIncident));
         _logger.LogStartOperation("Starting request create cad incident");
     
         try
@@ -824,7 +824,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // A send on the incident type item type, keyed by incidentId. dispatchId and the new type
         // are not put into the scope.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CADIncidentType, incidentId));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CadIncidentType, incidentId));
         _logger.LogStartOperation("Starting update incident type");
     
         try
@@ -853,7 +853,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // A send on the incident address type, keyed by incidentId. The log messages call this a
         // location update.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CADIncidentAddress, incidentId));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CadIncidentAddress, incidentId));
         _logger.LogStartOperation("Starting update incident location");
     
         try
@@ -1067,7 +1067,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // Same scope as the first report-number method. This version's reply is an
         // AsyncCorrelation rather than a plain response.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CADIncidentReport, incidentId));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.CadGenerateReportNumber, incidentId));
         _logger.LogStartOperation("Starting generate and assign report number to CAD incident");
         
         try
@@ -1094,7 +1094,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
        // Provisioning takes no customer or session arguments, so the scope holds only the item
        // type.
-       using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadProvisioning));
+       using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadConfiguration));
  	   _logger.LogStartOperation("Starting fetch cad configuration");
  	 
        try
@@ -1120,7 +1120,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
        // V2 uses the same item type and the same three messages as the first provisioning read.
        // Their entries look the same, and only the response type, which isn't logged, differs.
-       using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadProvisioning));
+       using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadConfiguration));
  	   _logger.LogStartOperation("Starting fetch cad configuration");
  	 
        try
@@ -1146,7 +1146,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
        // Get operation on the active plans type with no ID, since the call takes no arguments
        // besides the token.
-       using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CADActivePlans));
+       using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadActivePlans));
  	   _logger.LogStartOperation("Starting fetch cad active plans");
  	 
        try
@@ -1180,7 +1180,7 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     {
         // Get operation on the CAD status type with no item ID. deviceId and user go only to the
         // child.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadStatus));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.CadCurrentStatus));
         _logger.LogStartOperation("Starting get current status");
 
         try

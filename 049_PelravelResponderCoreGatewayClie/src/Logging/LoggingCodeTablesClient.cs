@@ -16,7 +16,7 @@ namespace Pelravel.Responder.Core.GatewayClients.Internal.Logging;
 public class LoggingCodeTablesClient(
     CodeTablesClient child, 
     ILogger<LoggingCodeTablesClient> logger) : 
-    LoggingClientBase(LoggingServiceName.CodeTablesClient, logger), ICodeTablesClient
+    LoggingClientBase(LoggingServiceName.CodeTables, logger), ICodeTablesClient
 {
     /// <summary>
     /// The field is typed as the interface, but the constructor asks for the concrete class, so the

@@ -14,7 +14,7 @@ namespace Pelravel.Responder.Core.GatewayClients.Internal.Logging;
 public class LoggingDeviceSetupClient(
     DeviceSetupClient child,
     ILogger<LoggingDeviceSetupClient> logger) :
-    LoggingClientBase(LoggingServiceName.DeviceSetupClient, logger), IDeviceSetupClient
+    LoggingClientBase(LoggingServiceName.Login, logger), IDeviceSetupClient
 {
     private readonly DeviceSetupClient _child = child;
     public Task<DeviceSetupResponse> SetDeviceIdAsync(DeviceSetupRequest body)
@@ -25,7 +25,7 @@ public class LoggingDeviceSetupClient(
     {
         // The scope records only the item type, with no id. Neither the request body nor the
         // response appears in any entry.
-        using (BeginServerScope(s => { s.GetItemOperation(ItemType.GeneratedDeviceIdRequest); }))
+        using (BeginServerScope(s => { s.GetItemOperation(ItemType.DeviceSetup); }))
         {
             _logger.LogStartOperation("Setting up device ID");
             try

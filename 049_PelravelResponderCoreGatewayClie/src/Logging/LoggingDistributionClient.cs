@@ -9,7 +9,6 @@
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.GatewayClients.Generated.Distribution;
 using Pelravel.Responder.Infrastructure.Comms.Logging;
-using Pelravel.Responder.Infrastructure.Logging.Extensions;
 using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 using System;
@@ -21,7 +20,7 @@ namespace Pelravel.Responder.Core.GatewayClients.Internal.Logging;
 public partial class LoggingDistributionClient(
     DistributionClient child, 
     ILogger<LoggingDistributionClient> logger) : 
-    LoggingClientBase(LoggingServiceName.DistributionClient, logger), IDistributionClient
+    LoggingClientBase(LoggingServiceName.Distribution, logger), IDistributionClient
 {
     /// <summary>
     /// The field is held as the interface, but the constructor requires DistributionClient, so the
@@ -122,7 +121,7 @@ public partial class LoggingDistributionClient(
     {
         // The subscriber value becomes the item id in the scope. appInstallId and the request body
         // are passed on but never logged.
-        using (BeginServerScope(s => { s.SendItemOperation(ItemType.DistributionSubscriber, subscriber); }))
+        using (BeginServerScope(s => { s.SendItemOperation(ItemType.DistributionSubscription, subscriber); }))
         {
             _logger.LogStartOperation("Registering distribution subscriber");
             try

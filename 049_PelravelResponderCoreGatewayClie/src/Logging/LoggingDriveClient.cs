@@ -17,7 +17,7 @@ namespace Pelravel.Responder.Core.GatewayClients.Internal.Logging;
 public class LoggingDriveClient(
     ILogger<LoggingDriveClient> logger, 
     DriveClient driveClient) : 
-    LoggingClientBase(LoggingServiceName.DriveClient, logger), IDriveClient
+    LoggingClientBase(LoggingServiceName.Evidence, logger), IDriveClient
 {
     /// <summary>
     /// The field is set only from the constructor. Here the logger comes first in the parameter
@@ -33,7 +33,7 @@ public class LoggingDriveClient(
     public async Task<DriveContentLinkResponse> GetDriveFileContentLinkAsync(string id, string agency, CancellationToken cancellationToken)
     {
         // agency is passed to the client but is placed in neither the scope nor any entry.
-        using (BeginServerScope(s => { s.GetItemOperation(ItemType.DriveItem, id); }))
+        using (BeginServerScope(s => { s.GetItemOperation(ItemType.Drive, id); }))
         {
             _logger.LogStartOperation("Getting drive item {id}", id);
             try
@@ -60,7 +60,7 @@ public class LoggingDriveClient(
     /// </summary>
     public async Task<FileResponse> GetDriveFileThumbnailAsync(string id, int? maxDimension, CancellationToken cancellationToken)
     {
-        using (BeginServerScope(s => { s.GetItemOperation(ItemType.DriveItem, id); }))
+        using (BeginServerScope(s => { s.GetItemOperation(ItemType.Drive, id); }))
         {
             _logger.LogStartOperation("Getting drive item thumbnail {id}", id);
             try

@@ -8,6 +8,7 @@
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Infrastructure.Comms.Logging;
+using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 using Pelravel.Responder.Core.GatewayClients.Generated.Evidence;
 
@@ -59,7 +60,7 @@ public partial class LoggingEvidenceClient : LoggingClientBase, IEvidenceClient
         // The using block keeps the scope open across the await and all three log calls, so start,
         // success and failure entries all fall inside it. The scope is disposed even when the
         // catch rethrows.
-        using (BeginServerScope(s => s.SendItemOperation(ItemType.Evidence)))
+        using (BeginServerScope(s => s.SendItemOperation(ItemType.EvidenceInitiateUpload)))
         {
             _logger.LogStartOperation("Start initiate file upload request for attachmentId={attachmentId}", fileDataDto.AttachmentId);
 
@@ -94,7 +95,7 @@ public partial class LoggingEvidenceClient : LoggingClientBase, IEvidenceClient
     {
         // Uses a different item type from the initiate step, so the start and the completion of
         // one upload can be told apart by scope.
-        using (BeginServerScope(s => s.SendItemOperation(ItemType.EvidenceComplete)))
+        using (BeginServerScope(s => s.SendItemOperation(ItemType.EvidenceCompleteUpload)))
         {
             _logger.LogStartOperation("Start complete file upload request for evidenceId={evidenceId}", id);
 
@@ -211,7 +212,7 @@ public partial class LoggingEvidenceClient : LoggingClientBase, IEvidenceClient
     {
         // The messages here say verification status, while the scope uses the chain-of-custody
         // item type. Search the logs by either one to find this call.
-        using (BeginServerScope(s => s.GetItemOperation(ItemType.ChainOfCustody, id)))
+        using (BeginServerScope(s => s.GetItemOperation(ItemType.EvidenceVerificationStatus, id)))
         {
             _logger.LogStartOperation("Starting evidence verification status retrieval for evidenceId={evidenceId}", id);
 

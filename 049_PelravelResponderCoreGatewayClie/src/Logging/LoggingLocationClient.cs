@@ -8,6 +8,7 @@
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.GatewayClients.Generated.Location;
 using Pelravel.Responder.Infrastructure.Comms.Logging;
+using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 
 namespace Pelravel.Responder.Core.GatewayClients.Internal.Logging;
@@ -51,7 +52,7 @@ public partial class LoggingLocationClient : LoggingClientBase, ILocationClient
     {
         // A send scope carries only the item type, because a location update has no item id to
         // record.
-        using (BeginServerScope(s => s.SendItemOperation(ItemType.LocationUpdate)))
+        using (BeginServerScope(s => s.SendItemOperation(ItemType.Location)))
         {
             // No field of the update is logged, so the entries show that an update ran but not the
             // position it sent.
@@ -80,7 +81,7 @@ public partial class LoggingLocationClient : LoggingClientBase, ILocationClient
     public async Task<ICollection<AddressSuggestMatch>> GetSuggestedAddressesAsync(AddressSuggestRequest suggestRequest, CancellationToken cancellationToken)
     {
         // The address scopes pass no id, only the item type that identifies the kind of lookup.
-        using (BeginServerScope(s => s.GetItemOperation(ItemType.AddressSuggestion)))
+        using (BeginServerScope(s => s.GetItemOperation(ItemType.SuggestAddress)))
         {
             _logger.LogStartOperation("Starting request for suggested addresses");
 
@@ -107,7 +108,7 @@ public partial class LoggingLocationClient : LoggingClientBase, ILocationClient
 
     public async Task<ICollection<VerifiedAddressMatch>> GetVerifiedAddressesAsync(VerifyAddressRequest verifyAddressRequest, CancellationToken cancellationToken)
     {
-        using (BeginServerScope(s => s.GetItemOperation(ItemType.VerifiedAddress)))
+        using (BeginServerScope(s => s.GetItemOperation(ItemType.VerifyAddress)))
         {
             _logger.LogStartOperation("Starting request for verified address");
 
@@ -136,7 +137,7 @@ public partial class LoggingLocationClient : LoggingClientBase, ILocationClient
     /// </summary>
     public async Task<ICollection<VerifiedAddressMatch>> GetAddressesByLocationAsync(LookupRequest location, CancellationToken cancellationToken)
     {
-        using (BeginServerScope(s => s.GetItemOperation(ItemType.AddressByLocation)))
+        using (BeginServerScope(s => s.GetItemOperation(ItemType.LookupAddress)))
         {
             _logger.LogStartOperation("Starting request for lookup address");
 

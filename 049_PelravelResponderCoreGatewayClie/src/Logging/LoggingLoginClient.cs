@@ -14,7 +14,7 @@ using Pelravel.Responder.Infrastructure.Logging.Scope;
 
 namespace Pelravel.Responder.Core.GatewayClients.Internal.Logging;
 
-public class LoggingLoginClient : LoggingClientBase, ILoginClient
+public partial class LoggingLoginClient : LoggingClientBase, ILoginClient
 {
     private readonly ILoginClient _child;
 
@@ -39,7 +39,7 @@ public class LoggingLoginClient : LoggingClientBase, ILoginClient
     {
         // The scope is disposed when the method exits, after the success or failure entry is
         // written, so both outcome entries fall inside it.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.LoginRequest));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.LoginPermissions));
         _logger.LogStartOperation("Getting login permissions");
         try
         {
@@ -65,7 +65,7 @@ public class LoggingLoginClient : LoggingClientBase, ILoginClient
     {
         // Login is scoped as a send operation here, while the permissions and status calls are
         // scoped as get operations.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.StateQueryLoginRequest));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.StateQueryLogin));
         _logger.LogStartOperation("Logging in to state query");
         try
         {
@@ -85,7 +85,7 @@ public class LoggingLoginClient : LoggingClientBase, ILoginClient
 
     public async Task<StateQueryLoginStatus> StateQueryLoginStatusAsync(string deviceId, CancellationToken cancellationToken)
     {
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.StateQueryLoginStatusRequest));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.StateQueryLoginStatus));
         _logger.LogStartOperation("Getting state query login status");
         try
         {

@@ -14,7 +14,7 @@ using Pelravel.Responder.Infrastructure.Logging.Scope;
 
 namespace Pelravel.Responder.Core.GatewayClients.Internal.Logging;
 
-public class LoggingNotesClient : LoggingClientBase, INotesClient
+public partial class LoggingNotesClient : LoggingClientBase, INotesClient
 {
     private readonly INotesClient _child;
 

@@ -13,11 +13,8 @@ using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 
 namespace Pelravel.Responder.Core.GatewayClients.Internal.Logging;
-public class LoggingRecordsClient(
-    ILogger<LoggingRecordsClient> logger,
-    RecordsClient child) : LoggingClientBase(LoggingServiceName.Records, logger), IRecordsClient
+public partial class LoggingRecordsClient : LoggingClientBase, IRecordsClient
 {
-    private readonly IRecordsClient _child = child;
 
     public Task<SwaggerResponse<FormSendResponse>> SendFormAsync(string formId, FormSendRequest body)
     {
@@ -91,7 +88,7 @@ public class LoggingRecordsClient(
         SearchQuery body,
         CancellationToken cancellationToken)
     {
-        using var _ = BeginServerScope(s => s.SendItemOperation(ItemType.IncidentSearchResult));
+        using var _ = BeginServerScope(s => s.SendItemOperation(ItemType.IncidentRecordSearchRequest));
 
         _logger.LogStartOperation("Submitting incident record search");
         try
@@ -114,7 +111,7 @@ public class LoggingRecordsClient(
 
     public async Task<SwaggerResponse<SearchResponseItem>> GetIncidentRecordByCaseNumberAsync(string caseNumber, CancellationToken cancellationToken)
     {
-        using var _ = BeginServerScope(s => s.SendItemOperation(ItemType.IncidentCaseNumberFound));
+        using var _ = BeginServerScope(s => s.SendItemOperation(ItemType.IncidentRecordCaseNumberSearchRequest));
 
         _logger.LogStartOperation("Getting incident record by case number");
         try
@@ -161,105 +158,9 @@ public class LoggingRecordsClient(
             throw;
         }
     }
-
-    public Task<SwaggerResponse<SearchResults>> PostPersonsSearchAsync(PersonsSearchQuery body)
-    {
-        return PostPersonsSearchAsync(body, default);
-    }
-
-    public async Task<SwaggerResponse<SearchResults>> PostPersonsSearchAsync(
-        PersonsSearchQuery body,
-        CancellationToken cancellationToken)
-    {
-        using var _ = BeginServerScope(s => s.SendItemOperation(ItemType.PersonSearch));
-
-        _logger.LogStartOperation("Submitting person record search");
-        try
-        {
-             var response = await _child.PostPersonsSearchAsync(body, cancellationToken);
-            _logger.LogEndOperationSuccess("Successfully submitted person record search");
-            return response;
-        }
-        catch(Exception ex)
-        {
-            _logger.LogEndOperationFailure(ex, "Failed to submit person record search");
-            throw;
-        }
-    }
-
-    public Task<SwaggerResponse<SearchResults>> PostVehiclesSearchAsync(VehiclesSearchQuery body)
-    {
-        return PostVehiclesSearchAsync(body, default);
-    }
-
-    public async Task<SwaggerResponse<SearchResults>> PostVehiclesSearchAsync(
-        VehiclesSearchQuery body,
-        CancellationToken cancellationToken)
-    {
-        using var _ = BeginServerScope(s => s.SendItemOperation(ItemType.VehicleSearch));
-
-        _logger.LogStartOperation("Submitting vehicle record search");
-        try
-        {
-             var response = await _child.PostVehiclesSearchAsync(body, cancellationToken);
-            _logger.LogEndOperationSuccess("Successfully submitted vehicle record search");
-            return response;
-        }
-        catch(Exception ex)
-        {
-            _logger.LogEndOperationFailure(ex, "Failed to submit vehicle record search");
-            throw;
-        }
-    }
-
-    public Task<SwaggerResponse<RMSResult>> GetPersonAsync(string id)
-    {
-        return GetPersonAsync(id, default);
-    }
-
-    public async Task<SwaggerResponse<RMSResult>> GetPersonAsync(string id, CancellationToken cancellationToken)
-    {
-        using var _ = BeginServerScope(s => s.SendItemOperation(ItemType.PersonRecordExpanded));
-
-        _logger.LogStartOperation("Getting person with {id}", id);
-        try
-        {
-             var response = await _child.GetPersonAsync(id, cancellationToken);
-            _logger.LogEndOperationSuccess("Successfully got person with {id}", id);
-            return response;
-        }
-        catch(Exception ex)
-        {
-            _logger.LogEndOperationFailure(ex, "Failed to get person with {id}", id);
-            throw;
-        }
-    }
-
-    public Task<SwaggerResponse<RMSResult>> GetVehicleAsync(string id)
-    {
-        return GetVehicleAsync(id, default);
-    }
-
-    public async Task<SwaggerResponse<RMSResult>> GetVehicleAsync(string id, CancellationToken cancellationToken)
-    {
-        using var _ = BeginServerScope(s => s.SendItemOperation(ItemType.VehicleRecordExpanded));
-
-        _logger.LogStartOperation("Getting vehicle with {id}", id);
-        try
-        {
-             var response = await _child.GetVehicleAsync(id, cancellationToken);
-            _logger.LogEndOperationSuccess("Successfully got vehicle with {id}", id);
-            return response;
-        }
-        catch(Exception ex)
-        {
-            _logger.LogEndOperationFailure(ex, "Failed to get vehicle with {id}", id);
-            throw;
-        }
-    }
 }
 
-internal static class ILogScopeExtensions
+public static partial class ILogScopeExtensions
 {
     public static ILogScope AddSendFormProperties(this ILogScope scope, FormSendRequest request)
     {

@@ -21,7 +21,7 @@ namespace Pelravel.Responder.Core.GatewayClients.Internal.Logging;
 /// expected. The _logger used throughout is inherited from LoggingClientBase, since it is not
 /// declared here.
 /// </summary>
-public class LoggingRecordsClient : LoggingClientBase, IRecordsClient
+public partial class LoggingRecordsClient : LoggingClientBase, IRecordsClient
 {
     /// <summary>
     /// Every call is forwarded here after logging; this wrapper never builds or alters requests or
@@ -36,7 +36,7 @@ public class LoggingRecordsClient : LoggingClientBase, IRecordsClient
     public LoggingRecordsClient(
         ILogger<LoggingRecordsClient> logger,
         RecordsClient child)
-        : base(LoggingServiceName.RecordsClient, logger)
+        : base(LoggingServiceName.Records, logger)
     {
         _child = child;
     }
@@ -81,7 +81,7 @@ public class LoggingRecordsClient : LoggingClientBase, IRecordsClient
         // property, so it appears twice in the scope. The ccRmsName property is added even when
         // the argument is null.
         using var scope = BeginServerScope(s => s
-            .HeadItemOperation(ItemType.Incident, caseNumber)
+            .GetItemOperation(ItemType.IncidentRecordCaseNumberSearchRequest, caseNumber)
             .AddProperty("ccRmsName", ccRmsName)
             .AddProperty("caseNumber", caseNumber));
 
@@ -135,7 +135,7 @@ public class LoggingRecordsClient : LoggingClientBase, IRecordsClient
     {
         // Search operations have no single item, so the scope gets only the item type. The query
         // body is not added and stays out of the logs.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.IncidentSearch));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.IncidentRecordSearchRequest));
 
         _logger.LogStartOperation("Submitting incident record search");
 
@@ -186,7 +186,7 @@ public class LoggingRecordsClient : LoggingClientBase, IRecordsClient
     {
         // The scope mirrors the incident search, with only the PersonSearch item type and no
         // details from the query.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.PersonSearch));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.PersonRecordSearchRequest));
         
         _logger.LogStartOperation("Submitting person record search");
 
@@ -209,7 +209,7 @@ public class LoggingRecordsClient : LoggingClientBase, IRecordsClient
     {
         // The search criteria in body are not added to the scope, so log entries identify only
         // that a vehicle search occurred.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.VehicleSearch));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.VehicleRecordSearchRequest));
 
         _logger.LogStartOperation("Submitting vehicle record search");
 
@@ -233,7 +233,7 @@ public class LoggingRecordsClient : LoggingClientBase, IRecordsClient
         // Single-record fetches key the scope on the record id and also pass the id as the {id}
         // template argument. This lets the id be found both as a scope property and in the
         // message.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.Person, id));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.PersonRecord, id));
 
         _logger.LogStartOperation("Getting person with {id}", id);
 
@@ -256,7 +256,7 @@ public class LoggingRecordsClient : LoggingClientBase, IRecordsClient
     {
         // The scope uses the Vehicle item type with the id. The pattern matches the other
         // single-record getters, which differ only in item type and message text.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.Vehicle, id));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.VehicleRecord, id));
 
         _logger.LogStartOperation("Getting vehicle with {id}", id);
 
@@ -279,7 +279,7 @@ public class LoggingRecordsClient : LoggingClientBase, IRecordsClient
     {
         // The scope carries only the PropertySearch item type, following the same rule as the
         // other searches.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.PropertySearch));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.PropertyRecordSearchRequest));
 
         _logger.LogStartOperation("Submitting property record search");
 
@@ -302,7 +302,7 @@ public class LoggingRecordsClient : LoggingClientBase, IRecordsClient
     {
         // The scope carries only the OrganizationSearch item type; the query body stays out of the
         // logs.
-        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.OrganizationSearch));
+        using var scope = BeginServerScope(s => s.SendItemOperation(ItemType.OrganizationRecordSearchRequest));
 
         _logger.LogStartOperation("Submitting organization record search");
 
@@ -325,7 +325,7 @@ public class LoggingRecordsClient : LoggingClientBase, IRecordsClient
     {
         // The property fetch returns the same RMSResult type as the person, vehicle and
         // organization fetches. Only the scope's item type shows which kind was requested.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.Property, id));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.PropertyRecord, id));
 
         _logger.LogStartOperation("Getting property with {id}", id);
 
@@ -348,7 +348,7 @@ public class LoggingRecordsClient : LoggingClientBase, IRecordsClient
     {
         // The scope is tagged with the Organization item type and the id. It stays open until
         // after the outcome below has been logged.
-        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.Organization, id));
+        using var scope = BeginServerScope(s => s.GetItemOperation(ItemType.OrganizationRecord, id));
 
         _logger.LogStartOperation("Getting organization with {id}", id);
 

@@ -26,7 +26,7 @@ public class LoggingSearchClient(
         // Omit the SearchId from logging.
         // "BeginServerScope" is normally called with the log scope's id.
         // In this instance, the body.Id is null before the request is sent.
-        using var _ = BeginServerScope(s => s.SendItemOperation(ItemType.Search));
+        using var _ = BeginServerScope(s => s.SendItemOperation(ItemType.SearchRequest));
 
         _logger.LogStartOperation("Submitting search request");
         try
@@ -49,7 +49,7 @@ public class LoggingSearchClient(
 
     public async Task<QueryV2> RetrieveV2QueryByIdAsync(string id, CancellationToken cancellationToken)
     {
-        using var _ = BeginServerScope(s => s.GetItemOperation(ItemType.Search, id));
+        using var _ = BeginServerScope(s => s.GetItemOperation(ItemType.SearchRequest, id));
 
         _logger.LogStartOperation("Getting search request {searchRequestId}", id);
         try
@@ -72,7 +72,7 @@ public class LoggingSearchClient(
 
     public virtual async Task<SearchResponse> GetSearchResponseByIdAsync(string tenant, string user, string id, CancellationToken cancellationToken)
     {
-        using var _ = BeginServerScope(s => s.GetItemOperation(ItemType.SearchResult, id));
+        using var _ = BeginServerScope(s => s.GetItemOperation(ItemType.SearchResponse, id));
 
         _logger.LogStartOperation("Getting search response {searchResponseId}", id);
         try

@@ -29,7 +29,7 @@ public class LoggingSerialNumbersClient : LoggingClientBase, ISerialNumbersClien
 
     public async Task<ShortDeviceIdResponse> GenerateShortDeviceIdAsync(CancellationToken cancellationToken)
     {
-        using (BeginServerScope(s => s.GetItemOperation(ItemType.GenerateShortDeviceIdAsync)))
+        using (BeginServerScope(s => s.GetItemOperation(ItemType.ShortDeviceId)))
         {
             _logger.LogStartOperation("Getting short device id");
             try
@@ -53,7 +53,7 @@ public class LoggingSerialNumbersClient : LoggingClientBase, ISerialNumbersClien
         SerialNumbersRequest body,
         CancellationToken cancellationToken)
     {
-        using (BeginServerScope(s => s.GetItemOperation(ItemType.RequestSerialNumbersAsync)))
+        using (BeginServerScope(s => s.GetItemOperation(ItemType.SerialNumbers)))
         {
             _logger.LogStartOperation(
                 "Requesting serial numbers with current: {currentBatches}",

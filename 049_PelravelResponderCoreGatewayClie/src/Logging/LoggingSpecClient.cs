@@ -13,7 +13,7 @@ public class LoggingSpecClient : LoggingClientBase, ISpecClient
     private readonly ISpecClient _child;
 
     public LoggingSpecClient(SpecClient child, ILogger<LoggingSpecClient> logger)
-        : base(LoggingServiceName.Spec, logger)
+        : base(LoggingServiceName.Configuration, logger)
     {
         _child = child;
     }
@@ -32,7 +32,7 @@ public class LoggingSpecClient : LoggingClientBase, ISpecClient
         string agency,
         CancellationToken cancellationToken)
     {
-        using (BeginServerScope(s => s.GetItemOperation(ItemType.GetSpecManifestAsync, agency)))
+        using (BeginServerScope(s => s.GetItemOperation(ItemType.ClientSpecManifest, agency)))
         {
             _logger.LogStartOperation("Getting agency spec manifest");
             try
@@ -66,7 +66,7 @@ public class LoggingSpecClient : LoggingClientBase, ISpecClient
         string supportedFormat,
         CancellationToken cancellationToken)
     {
-        using (BeginServerScope(s => s.GetItemOperation(ItemType.GetSpecBodyAsync, url)))
+        using (BeginServerScope(s => s.GetItemOperation(ItemType.ClientSpecBody, url)))
         {
             _logger.LogStartOperation("Getting agency spec body");
             try
@@ -92,7 +92,7 @@ public class LoggingSpecClient : LoggingClientBase, ISpecClient
         string supportedFormat,
         CancellationToken cancellationToken)
     {
-        using (BeginServerScope(s => s.GetItemOperation(ItemType.GetPrintItemAsync)))
+        using (BeginServerScope(s => s.GetItemOperation(ItemType.PrintItem)))
         {
             _logger.LogStartOperation("Getting print item {name}", uri);
             try

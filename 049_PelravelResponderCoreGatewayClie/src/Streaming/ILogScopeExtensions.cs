@@ -45,7 +45,7 @@ public static class ILogScopeExtensions
                 }
                 break;
             case LocationUpdateRequest { Payload: { } locationRequest }:
-                scope.SendItemOperation(ItemType.StreamingLocationUpdate)
+                scope.SendItemOperation(ItemType.Location)
                     .CorrelationId(locationRequest.CorrelationId);
                 break;
             case EchoRequest { Payload: { } echoRequest }:
@@ -53,14 +53,14 @@ public static class ILogScopeExtensions
                     .CorrelationId(echoRequest.CorrelationId);
                 break;
             case EventSubscriptionUpdateRequest { Payload: { } eventRequest }:
-                scope.SendItemOperation(ItemType.StreamingEventSubscription)
+                scope.SendItemOperation(ItemType.EventSubscriptionUpdate)
                     .CorrelationId(eventRequest.CorrelationId)
                     .CadSubscription(eventRequest.Cad);
                 break;
             // Unlike the other cases this one has no payload pattern, so the correlation id and
             // documents are read straight from the request.
             case PresenceUpdateRequest presenceUpdateRequest:
-                scope.SendItemOperation(ItemType.StreamingPresenceUpdate)
+                scope.SendItemOperation(ItemType.PresenceRequest)
                     .CorrelationId(presenceUpdateRequest.CorrelationId)
                     .Presence(presenceUpdateRequest.CurrentDocuments);
                 break;
@@ -139,7 +139,7 @@ public static class ILogScopeExtensions
         switch (streamingResponse)
         {
             case DistributionChangesResponse:
-                scope.PushedItemsOperation(ItemType.StreamingDistribution);
+                scope.PushedItemsOperation(ItemType.DistributionChange);
                 break;
             case ConnectionResponse { Payload: { } connectionResponse }:
                 scope.PushedConfirmationOperation(ItemType.StreamingConnection)
@@ -148,19 +148,19 @@ public static class ILogScopeExtensions
                     .ResponseMessage(connectionResponse.Message);
                 break;
             case LocationUpdateResponse { Payload: { } locationResponse }:
-                scope.PushedConfirmationOperation(ItemType.StreamingLocationUpdate)
+                scope.PushedConfirmationOperation(ItemType.LocationResponse)
                     .CorrelationId(locationResponse.CorrelationId)
                     .ResponseCode(locationResponse.Result)
                     .ResponseMessage(locationResponse.Message);
                 break;
             case ErrorResponse { Payload: { } errorResponse } :
-                scope.PushedConfirmationOperation(ItemType.StreamingRequestError)
+                scope.PushedConfirmationOperation(ItemType.ErrorResponse)
                     .CorrelationId(errorResponse.CorrelationId)
                     .ResponseCode(errorResponse.Result)
                     .ResponseMessage(errorResponse.Message);
                 break;
             case ImmediateLocationRequest:
-                scope.PushedItemOperation(ItemType.StreamingLocationRequest);
+                scope.PushedItemOperation(ItemType.ImmediateLocationRequest);
                 break;
             case EchoResponse { Payload: { } echoResponse }:
                 scope.PushedConfirmationOperation(ItemType.StreamingEcho)
@@ -168,16 +168,16 @@ public static class ILogScopeExtensions
                 break;
             case EventChanges { Payload: { } subscriptionChangeRequest }:
                 // A null AddCad is logged as a count of 0 rather than null.
-                scope.PushedItemOperation(ItemType.StreamingCadUpdate)
+                scope.PushedItemOperation(ItemType.EventChanges)
                     .AddProperty("addCadCount", subscriptionChangeRequest.AddCad?.Count ?? 0)
-                    .AddProperty("removeCadCount", subscriptionChangeRequest.AddCad?.Count ?? 0);
+                    .AddProperty("removeCadCount", subscriptionChangeRequest.RemoveCad?.Count ?? 0);
                 break;
             case EventSubscriptionStatusResponse { Payload: { } eventResponse }:
-                scope.PushedItemOperation(ItemType.StreamingEventSubscriptionUpdate)
+                scope.PushedItemOperation(ItemType.EventSubscriptionStatusResponse)
                     .CorrelationId(eventResponse.CorrelationId);
                 break;
             case PresenceUpdateResponse { Payload: { } presenceResponse }:
-                scope.PushedItemOperation(ItemType.StreamingPresenceUpdate)
+                scope.PushedItemOperation(ItemType.PresenceResponse)
                     .PresentUsers(presenceResponse.PresentUsers);
                 break;
         }

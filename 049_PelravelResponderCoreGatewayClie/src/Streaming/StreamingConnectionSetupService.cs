@@ -54,7 +54,7 @@ public class StreamingConnectionSetupService : IRequiredComponent
     /// </summary>
     private async void StreamingServiceOnStateChanged(object? sender, StreamingState state)
     {
-        if (state == StreamingState.Connected)
+        if (state == StreamingState.WebsocketConnected)
         {
             try
             {
@@ -106,7 +106,7 @@ public class StreamingConnectionSetupService : IRequiredComponent
         {
             // State is checked again because the socket can drop between the Connected event and
             // this send. In that case only a warning is logged and no retry is started here.
-            if (_streamingService.State == StreamingState.Connected)
+            if (_streamingService.State == StreamingState.WebsocketConnected)
             {
                 await _streamingService.SendRequestAsync(connectionRequest, cancellationToken);
                 _logger.LogEndOperationSuccess("Streaming connection initialized");

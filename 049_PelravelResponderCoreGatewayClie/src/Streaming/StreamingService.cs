@@ -111,7 +111,7 @@ public class StreamingService : IStreamingService
     {
         if (!((System.Net.HttpStatusCode)response.Payload.Result).IsError())
         {
-            State = StreamingState.Registered;                
+            State = StreamingState.FullyConnected;                
         }
 
         return Task.CompletedTask;
@@ -121,10 +121,10 @@ public class StreamingService : IStreamingService
     {
         return state switch
         {
-            ClientWebSocketState.NotInitialized => StreamingState.NotInitialized,
+            ClientWebSocketState.Disconnected => StreamingState.Disconnected,
             ClientWebSocketState.Connecting => StreamingState.Connecting,
-            ClientWebSocketState.Connected => StreamingState.Ready,
-            ClientWebSocketState.Reconnecting => StreamingState.Reconnecting,
+            ClientWebSocketState.Connected => StreamingState.WebsocketConnected,
+            ClientWebSocketState.Disconnecting => StreamingState.Disconnecting,
             _ => throw new ArgumentOutOfRangeException(nameof(state), state, null)
         };
     }

@@ -24,16 +24,16 @@ public static class StreamingDistributionChangeDtoExtensions
 
     private static ChangeOperation ToChangeOperation(this DistributionChangeOperation operation) => operation switch
     {
-        DistributionChangeOperation.Upsert => ChangeOperation.Add,
-        DistributionChangeOperation.Update => ChangeOperation.Update,
-        DistributionChangeOperation.Delete => ChangeOperation.Remove,
+        DistributionChangeOperation.Upsert => ChangeOperation.CREATE,
+        DistributionChangeOperation.Update => ChangeOperation.UPDATE,
+        DistributionChangeOperation.Delete => ChangeOperation.DELETE,
         _ => throw new ArgumentOutOfRangeException(nameof(operation), operation, null)
     };
 
     private static AudienceCategory ToAudienceCategory(this DistributionChangeCategory category) => category switch
     {
         DistributionChangeCategory.Public => AudienceCategory.Public,
-        DistributionChangeCategory.Agency => AudienceCategory.Agency,
+        DistributionChangeCategory.Agency => AudienceCategory.Tenant,
         DistributionChangeCategory.User => AudienceCategory.User,
         _ => throw new ArgumentOutOfRangeException(nameof(category), category, null)
     };

@@ -30,7 +30,7 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Respositories
                 logger);
 
             _userRepository = new ScopedDistributionChangesRepository(
-                RepositoryScope.User,
+                RepositoryScope.UserInAgency,
                 database,
                 logger);
         }
@@ -87,7 +87,7 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Respositories
                 RepositoryScope scope,
                 IObjectDatabase database,
                 ILogger<DistributionChangesRepository> logger) 
-                : base(scope, database, logger, ItemType.DistributionChanges, "Distribution", "Changes", true)
+                : base(scope, database, logger, ItemType.DistributionChange, "Distribution", "Changes", true)
             {
             }
 

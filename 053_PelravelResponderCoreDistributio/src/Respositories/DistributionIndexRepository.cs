@@ -26,7 +26,7 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Respositories
             ILogger<DistributionIndexRepository> logger)
         {
             _agencyRepository = new ScopedDistributionIndexRepository(RepositoryScope.Agency, database, logger);
-            _userRepository = new ScopedDistributionIndexRepository(RepositoryScope.User, database, logger);
+            _userRepository = new ScopedDistributionIndexRepository(RepositoryScope.UserInAgency, database, logger);
         }
 
         /// <summary>

@@ -50,7 +50,7 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Services
             {
                 await _sessionService.RunInSessionAsync(
                     _ => AddChangesFromWebSocketAsync(response),
-                    writeRead: true);
+                    true);
 
                 FireAndForgetProcessInactiveChanges();
             }
@@ -84,7 +84,7 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Services
 
         private void OnCommsStatusChanged(object? source, CommsStatusChange args)
         {
-            if (args.NewStatus == CommsStatus.Online)
+            if (args.NewStatus == CommsStatus.Connected)
             {
                 FireAndForgetProcessInactiveChanges();
             }
@@ -97,7 +97,7 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Services
 
         private async Task ProcessInactiveChangesAsync(CancellationToken cancellationToken)
         {
-            using (_logger.NewScope(s => s.Operation(CommsOperation.Distribution)))
+            using (_logger.NewScope(s => s.Operation(CommsOperation.DistributionChanges)))
             {
                 _logger.LogStartOperation("Starting processing inactive distribution changes");
 

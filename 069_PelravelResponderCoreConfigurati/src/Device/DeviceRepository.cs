@@ -5,7 +5,6 @@
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Infrastructure.Storage.Database;
 using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
-using Pelravel.Responder.Infrastructure.Storage.Repositories.Extension;
 using Pelravel.Responder.Infrastructure.Storage.Repositories.Upgrade;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 
@@ -16,10 +15,10 @@ public class DeviceRepository : BaseItemRepositoryUpgradable<SavedDevice>, IDevi
     public DeviceRepository(
         IObjectDatabase database,
         ILogger<DeviceRepository> logger)
-		: base(RepositoryScope.Machine, 
+		: base(RepositoryScope.Global, 
 			database, 
 			logger, 
-			ItemType.ConfigurationDevice,
+			ItemType.DeviceSetup,
 			"Login",
 			"Device")
 	{	}

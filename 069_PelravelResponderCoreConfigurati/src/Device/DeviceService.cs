@@ -129,7 +129,7 @@ public class DeviceService(
     {
         // Pairs the ID with the current host info; updating the logging global makes later log
         // entries carry the ID.
-        _awaitableDevice.Set(new Identity.Device() {Id = deviceId, HostInfo = _hostInfoService.HostInfo});
+        _awaitableDevice.Set(new Device() {Id = deviceId, HostInfo = _hostInfoService.HostInfo});
         GlobalLoggingVariables.DeviceId = deviceId;
     }
 

@@ -20,7 +20,7 @@ public partial class SerialNumbersService
         if (!RequireSerialNumbers())
         {
             _logger.LogError("Requested serial number from pool type {poolType}, but serial number allocation is not enabled", poolType);
-            throw new SerialNumberAllocationException(AllocationExceptionType.NotEnabled);
+            throw new SerialNumberAllocationException(AllocationExceptionType.Permission);
         }
 
         try
@@ -55,9 +55,9 @@ public partial class SerialNumbersService
             _serialNumberUpdateTask.RequestUpdate(true);
 
             _logger.LogError(ex, "Failed to get serial number for pool type: {poolType}.", poolType);
-            // Any other failure is logged and rethrown as a GeneralException allocation error,
+            // Any other failure is logged and rethrown as an Unknown allocation error,
             // after a high-priority refill is requested.
-            throw new SerialNumberAllocationException(AllocationExceptionType.GeneralException);
+            throw new SerialNumberAllocationException(AllocationExceptionType.Unknown);
         }
         finally
         {
@@ -73,18 +73,18 @@ public partial class SerialNumbersService
     {
         if (poolType is null)
         {
-            throw new SerialNumberAllocationException(AllocationExceptionType.PoolTypeNull);
+            throw new SerialNumberAllocationException(AllocationExceptionType.PoolNotSpecified);
         }
 
         if (_currentBatches is null ||
             !_currentBatches.SerialNumberBatches.TryGetValue(poolType, out var batch))
         {
-            throw new SerialNumberAllocationException(AllocationExceptionType.BatchesNull);
+            throw new SerialNumberAllocationException(AllocationExceptionType.PoolMissing);
         }
 
         if (batch.SerialNumbers.Count == 0)
         {
-            throw new SerialNumberAllocationException(AllocationExceptionType.BatchEmpty);
+            throw new SerialNumberAllocationException(AllocationExceptionType.PoolEmpty);
         }
 
         // Serials are taken from the front of the list, so they go out in the order they were
@@ -93,7 +93,7 @@ public partial class SerialNumbersService
         batch.SerialNumbers.RemoveAt(0);
 
         // Checked after removal: with MinimumBatchSize 5, taking one from 5 leaves 4, so a
-        // medium-priority refill is requested; taking the last one leaves 0 and makes the refill
+        // normal-priority refill is requested; taking the last one leaves 0 and makes the refill
         // high priority.
         if (batch.IsBelowMinimumThreshold)
         {

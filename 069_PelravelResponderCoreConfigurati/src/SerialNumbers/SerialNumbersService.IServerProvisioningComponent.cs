@@ -41,7 +41,7 @@ public partial class SerialNumbersService
             else
             {
                 _serialNumberUpdateTask.RequestUpdate(false);
-                // Pools exist: refill in the background at medium priority but release waiters
+                // Pools exist: refill in the background at normal priority but release waiters
                 // now.
                 CompleteProvisioning();
             }
@@ -81,7 +81,7 @@ public partial class SerialNumbersService
 
     private void UnloadCoreUnsafe()
     {
-        // Clears queued work and drops the pools, so allocations fail with BatchesNull until pools
+        // Clears queued work and drops the pools, so allocations fail with PoolMissing until pools
         // are loaded or fetched again.
         _serialNumberUpdateTaskRunner.Clear();
         ResetProvisioning();

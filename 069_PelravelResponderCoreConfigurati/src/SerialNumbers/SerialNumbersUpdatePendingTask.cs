@@ -1,5 +1,5 @@
 /*
- * Pending task that marks itself due at high or medium priority and, when the runner executes it,
+ * Pending task that marks itself due at high or normal priority and, when the runner executes it,
  * delegates to the updater; Initialise must be called before it runs, or execution throws.
  */
 using Microsoft.Extensions.Logging;
@@ -25,7 +25,7 @@ public class SerialNumbersUpdatePendingTask : BasePendingTask, ISerialNumbersUpd
 
     public void RequestUpdate(bool isPriority = false)
     {
-        SetPending(isPriority ? SchedulePriority.High : SchedulePriority.Medium);
+        SetPending(isPriority ? SchedulePriority.High : SchedulePriority.Normal);
     }
 
     protected override Task DoExecuteAsync(

@@ -11,7 +11,6 @@ using Pelravel.Responder.Core.Configuration.Models.Product.SearchableCollections
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.Configuration.Services.Permissions.Cad;
-using Pelravel.Responder.Core.Configuration.Services.Permissions.OneSearch;
 using System.Linq;
 
 namespace Pelravel.Responder.Core.Configuration.Internal.Spec
@@ -43,9 +42,9 @@ namespace Pelravel.Responder.Core.Configuration.Internal.Spec
             => _specFeatures.WaitForAvailableSpec(cancellationToken);
 
         public bool IsRecordsSearchEnabled()
-            => IsSpecFeatureEnabled(FeatureFlag.SEARCH_RECORDS);
+            => IsSpecFeatureEnabled(FeatureFlag.RecordsSearch);
         public bool IsCommonQueryEnabled()
-            => IsSpecFeatureEnabled(FeatureFlag.COMMON_QUERY_SEARCH);
+            => IsSpecFeatureEnabled(FeatureFlag.CommonQuery);
         /// <summary>
         /// True when either search kind is on; individual search destinations are checked
         /// separately in IsSearchDestinationEnabled.
@@ -55,22 +54,22 @@ namespace Pelravel.Responder.Core.Configuration.Internal.Spec
             IsCommonQueryEnabled();
 
         /// <summary>
-        /// Returns None whenever the MASTER_NAME_RECORD flag is off, whatever the note
+        /// Returns None whenever the Notes flag is off, whatever the note
         /// configuration says; otherwise NoteConfig.UseEvidenceCollections picks between the two
         /// note types.
         /// </summary>
         public NoteType GetEnabledNoteType()
-            => IsSpecFeatureEnabled(FeatureFlag.MASTER_NAME_RECORD) ?
+            => IsSpecFeatureEnabled(FeatureFlag.Notes) ?
                     _permissionService.NoteConfig.UseEvidenceCollections ?
-                        NoteType.NoteDescription :
-                        NoteType.EvidenceCollections :
+                        NoteType.FullNote :
+                        NoteType.MediaCollection :
                     NoteType.None;
 
         public bool IsNoteDescriptionEnabled()
-            => GetEnabledNoteType() == NoteType.NoteDescription;
+            => GetEnabledNoteType() == NoteType.FullNote;
 
         public bool IsCadEnabled()
-            => IsSpecFeatureEnabled(FeatureFlag.CAD) &&
+            => IsSpecFeatureEnabled(FeatureFlag.Cad) &&
             _permissionService.CadPermissions.IsCadAllowed;
 
         public bool IsCadSelfInitiateEnabled()
@@ -94,16 +93,16 @@ namespace Pelravel.Responder.Core.Configuration.Internal.Spec
             IsAlpha();
 
         public bool IsAwareEnabled()
-            => IsSpecFeatureEnabled(FeatureFlag.AWARE) &&
+            => IsSpecFeatureEnabled(FeatureFlag.Aware) &&
             IsAlpha();
 
         public bool IsImportMediaEnabled()
-            => IsSpecFeatureEnabled(FeatureFlag.IMPORT_MEDIA);
+            => IsSpecFeatureEnabled(FeatureFlag.ImportMedia);
 
         public bool IsBarcodeScanningEnabled()
             => IsAlpha();
         public bool IsBiometricsEnabled()
-            => IsSpecFeatureEnabled(FeatureFlag.BIOMETRICS) &&
+            => IsSpecFeatureEnabled(FeatureFlag.BiometricUnlock) &&
             IsAlpha();
         public bool IsSerialNumberAllocationEnabled()
             => _permissionService.RequireSerialNumbers;
@@ -146,10 +145,10 @@ namespace Pelravel.Responder.Core.Configuration.Internal.Spec
             => _specFeatures.IsFeatureEnabled(flag);
 
         private bool IsAlpha()
-            => IsExperimental(Experimental.ALPHA);
+            => IsExperimental(Experimental.Alpha);
 
         private bool IsBeta()
-            => IsExperimental(Experimental.BETA);
+            => IsExperimental(Experimental.Beta);
 
         private bool IsExperimental(Experimental experimental)
             => _specFeatures.IsExperimental(experimental);
@@ -163,9 +162,9 @@ namespace Pelravel.Responder.Core.Configuration.Internal.Spec
                 IsSearchDestinationPermitted(searchDestination);
 
         /// <summary>
-        /// Common Query destinations need the COMMON_QUERY_SEARCH flag and at least one request
+        /// Common Query destinations need the CommonQuery flag and at least one request
         /// type the user may send to that destination; RMS destinations need only the
-        /// SEARCH_RECORDS flag; any other destination type is never enabled.
+        /// RecordsSearch flag; any other destination type is never enabled.
         /// </summary>
         private bool IsSearchDestinationPermitted(ISearchDestination searchDestination)
             => searchDestination switch

@@ -90,42 +90,43 @@ namespace Pelravel.Responder.Core.Configuration.Internal.Spec
         /// <summary>
         /// Entries are only added or overwritten here, so the map relies on being cleared at
         /// session end before the next fill. F1 to F3 already have fixed uses, so the running F-key
-        /// index starts at 4. With CAD on, SelfInitiate and SelectCard share F4 (plain and Ctrl)
-        /// and the index moves to 5; if search and notes are then enabled they get F5 and F6.
+        /// index starts at 4. With CAD on, CadSuggestedStatus and CadCurrentIncident share F4 (plain
+        /// and Ctrl) and the index moves to 5; if search and notes are then enabled they get F5 and
+        /// F6.
         /// Without CAD, search would get F4.
         /// </summary>
         private void InitialiseShortcuts()
         {
             int shortCutIndex = 4;
 
-            _shortcuts[Shortcut.ToggleDock] = "Ctrl+OemQuestion";
-            _shortcuts[Shortcut.VisualMode] = "Ctrl+F1";
-            _shortcuts[Shortcut.OpenSettings] = "F3";
+            _shortcuts[Shortcut.ShortcutHelp] = "Ctrl+OemQuestion";
+            _shortcuts[Shortcut.Logout] = "Ctrl+F1";
+            _shortcuts[Shortcut.Create] = "F3";
 
             if (_featureService.IsCadEnabled())
             {
-                _shortcuts[Shortcut.GoToCad] = "F1";
-                _shortcuts[Shortcut.GoToAware] = "Alt+F1";
-                _shortcuts[Shortcut.GoToReports] = "F2";
-                _shortcuts[Shortcut.SelfInitiate] = $"F{shortCutIndex}";
-                _shortcuts[Shortcut.SelectCard] = $"Ctrl+F{shortCutIndex++}";
+                _shortcuts[Shortcut.Cad] = "F1";
+                _shortcuts[Shortcut.CadStartSessionOrChangeStatus] = "Alt+F1";
+                _shortcuts[Shortcut.CadEndSession] = "F2";
+                _shortcuts[Shortcut.CadSuggestedStatus] = $"F{shortCutIndex}";
+                _shortcuts[Shortcut.CadCurrentIncident] = $"Ctrl+F{shortCutIndex++}";
             }
 
             // The order of these calls decides which F-key each feature receives, since each
             // enabled feature takes the next number.
-            CreateFKeyShortcutIfEnabled(Shortcut.OpenSearch, () => _featureService.IsSearchEnabled(), ref shortCutIndex);
+            CreateFKeyShortcutIfEnabled(Shortcut.Search, () => _featureService.IsSearchEnabled(), ref shortCutIndex);
             // Notes count as enabled when any note type is on or any form is visible on the
             // timeline.
-            CreateFKeyShortcutIfEnabled(Shortcut.OpenNotes, () => _featureService.GetEnabledNoteType() != NoteType.None || _featureService.IsFormsEnabled(), ref shortCutIndex);
-            CreateFKeyShortcutIfEnabled(Shortcut.CameraMode, () => _featureService.IsCarCameraEnabled(), ref shortCutIndex);
-            CreateFKeyShortcutIfEnabled(Shortcut.ViewBoloDetails, () => _featureService.IsBoloEnabled(), ref shortCutIndex);
-            CreateFKeyShortcutIfEnabled(Shortcut.Clock, () => _featureService.IsDevToolsEnabled(), ref shortCutIndex);
+            CreateFKeyShortcutIfEnabled(Shortcut.Workspace, () => _featureService.GetEnabledNoteType() != NoteType.None || _featureService.IsFormsEnabled(), ref shortCutIndex);
+            CreateFKeyShortcutIfEnabled(Shortcut.Camera, () => _featureService.IsCarCameraEnabled(), ref shortCutIndex);
+            CreateFKeyShortcutIfEnabled(Shortcut.Bolo, () => _featureService.IsBoloEnabled(), ref shortCutIndex);
+            CreateFKeyShortcutIfEnabled(Shortcut.Dev, () => _featureService.IsDevToolsEnabled(), ref shortCutIndex);
 
             _shortcuts[Shortcut.ZoomIn] = "Ctrl+OemPlus";
             _shortcuts[Shortcut.ZoomOut] = "Ctrl+OemMinus";
-            _shortcuts[Shortcut.Zoom100] = "Ctrl+D0";
-            _shortcuts[Shortcut.CycleBackwards] = "Ctrl+Left";
-            _shortcuts[Shortcut.CycleForwards] = "Ctrl+Right";
+            _shortcuts[Shortcut.ResetZoom] = "Ctrl+D0";
+            _shortcuts[Shortcut.PreviousItem] = "Ctrl+Left";
+            _shortcuts[Shortcut.NextItem] = "Ctrl+Right";
             
             ShortcutsInitialized?.Invoke(this, EventArgs.Empty);
         }

@@ -45,6 +45,9 @@ public class HostConfiguration
             .AddLocationServicesInfrastructureComponents()
             .AddBiometricsWindowsInfrastructureComponents()
             .AddPreferencesComponents()
+            .AddGatewayClientsComponents()
+            .AddDistributionComponents()
+            .AddConfigurationComponents()
             .AddPreferencesViewModelComponents();
     }
 

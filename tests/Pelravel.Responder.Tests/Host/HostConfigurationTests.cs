@@ -1,6 +1,10 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Pelravel.Responder.App.Host.Context;
+using Pelravel.Responder.Core.Configuration.Services;
+using Pelravel.Responder.Core.Distribution.Services;
+using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
+using Pelravel.Responder.Core.GatewayClients.Streaming;
 using Pelravel.Responder.Core.Preferences.Services;
 using Pelravel.Responder.Core.Preferences.ViewModels.LightDarkMode;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Info;
@@ -58,6 +62,7 @@ public class HostConfigurationTests
     [InlineData(typeof(INmeaLocationSource))]
     [InlineData(typeof(IDemoLocationSource))]
     [InlineData(typeof(IBiometricsService))]
+    [InlineData(typeof(IStreamingResponseRegister))]
     public void Host_ServesTheJoinedParts(Type serviceType)
     {
         using IHost host = new HostConfiguration().CreateHostBuilder().Build();
@@ -67,12 +72,17 @@ public class HostConfigurationTests
 
     /// <summary>
     /// Services that the host registers but that can't be built on Linux (they rest on Windows
-    /// storage or on the WPF registrations): the host must still register them.
+    /// storage, on the WPF registrations or on parts that join later): the host must still register them.
     /// </summary>
     [Theory]
     [InlineData(typeof(IUserPreferencesService))]
     [InlineData(typeof(IGlobalPreferencesService))]
     [InlineData(typeof(ILightDarkModeViewModel))]
+    [InlineData(typeof(ICadClient))]
+    [InlineData(typeof(IDistributionStatusService))]
+    [InlineData(typeof(ISpecService))]
+    [InlineData(typeof(ICodeTableService))]
+    [InlineData(typeof(IFeatureService))]
     public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
     {
         using IHost host = new HostConfiguration().CreateHostBuilder().Build();

@@ -57,6 +57,7 @@ public class LocationSubscriptionTests
         var farther = At(51.5010, -0.12); // about 110 m
         demo.SetDemoLocation(farther);
         await handler.NextAsync();
+        await Task.Delay(200); // lets the update of the 45 m move, still queued, run before the stop
 
         await subscription.TryGetLastAndUnsubscribeAsync(CancellationToken.None);
         demo.SetDemoLocation(At(51.6, -0.12));

@@ -37,7 +37,7 @@ public class StreamingWebSocketResponseProcessor(
     public void StartProcessing(CancellationToken cancellationToken)
     {
         _responses = new BlockingCollection<ClientWebSocketResponse>();
-        sessionService.FireAndForgetInSession(ProcessResponsesAsync, cancellationToken, throwOnError: false);
+        sessionService.FireAndForgetInSession(ProcessResponsesAsync, cancellationToken);
     }
 
     public void ProcessResponse(ClientWebSocketResponse response, CancellationToken cancellationToken)
@@ -111,11 +111,11 @@ public class StreamingWebSocketResponseProcessor(
         StreamingResponse response;
         try
         {
-            response = responseMessage.Message.DeserializeObject<StreamingResponse>();
+            response = JsonSerialize.DeserializeObject<StreamingResponse>(responseMessage.Message)!;
         }
         catch (JsonSerializationException e)
         {
-            response = responseMessage.Message.DeserializeObject<StreamingResponse>(true);
+            response = JsonSerialize.DeserializeObject<StreamingResponse>(responseMessage.Message, true)!;
 
             using var scope = logger.NewScope(s => s.StreamingResponse(response));
             logger.LogWarning(e, "Failed to deserialize StreamingResponse with required properties, disabled required properties");

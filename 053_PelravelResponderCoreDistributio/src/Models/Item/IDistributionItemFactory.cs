@@ -4,5 +4,5 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Models.Item;
 
 public interface IDistributionItemFactory
 {
-    IDistributionItem CreateDistributionItem(Change.ChangeDetails details, Action deleteFromCollectionAction);
+    IDistributionItem CreateDistributionItem(Distribution.Change.ChangeDetails details, Action deleteFromCollectionAction);
 }

@@ -55,7 +55,7 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Services.Changes
 
         public async Task ProcessInactiveChangesAsync(CancellationToken cancellationToken)
         {
-            using (_logger.NewScope(s => s.Operation(CommsOperation.CheckDistributionChanges)))
+            using (_logger.NewScope(s => s.Operation(CommsOperation.PendingDistributionChanges)))
             {
                 _logger.LogStartOperation("Starting processing inactive distribution changes");
 

@@ -7,7 +7,7 @@
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Pelravel.Responder.Core.Distribution.Internal.Context;
-using Pelravel.Responder.Infrastructure.Comms.Base;
+using Pelravel.Responder.Infrastructure.Comms.Internal.Poller;
 using Pelravel.Responder.Infrastructure.Comms.Status;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.Util.LifeCycle;
@@ -17,6 +17,7 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Services.Changes
     public class DistributionRetrier
         : BaseBackoffPoller
         , IRequiredComponent
+        , IDisposable
     {
         private readonly IDistributionChangeService _changeService;
         private readonly ISessionService _sessionService;
@@ -28,7 +29,7 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Services.Changes
             IUserSessionService sessionService,
             ICommsStatusManager commsStatusManager,
             IOptions<DistributionSettings> settingsOptions)
-            : base(logger, sessionService, settingsOptions.Value.RetryBackoffStrategy, "distribution retry")
+            : base(logger, sessionService, settingsOptions.Value.RetryBackoffStrategy)
         {
             _changeService = changeService;
             _sessionService = sessionService;
@@ -42,9 +43,9 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Services.Changes
 
         private void OnCommsStatusChanged(object? source, CommsStatusChange args)
         {
-            // Every status other than NetworkConnected stops polling, so retries run only while
+            // Every status other than Connected stops polling, so retries run only while
             // the network is connected.
-            if (args.NewStatus == CommsStatus.NetworkConnected)
+            if (args.NewStatus == CommsStatus.Connected)
             {
                 Start();
             }
@@ -67,7 +68,7 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Services.Changes
             => _sessionService
                 .FireAndForgetInSession(_changeService.ProcessInactiveChangesAsync);
 
-        public override void Dispose()
+        public new void Dispose()
         {
             _commsStatusManager.StatusChanged -= OnCommsStatusChanged;
 

@@ -2,7 +2,6 @@ using Pelravel.Responder.Core.Distribution.Change;
 using Pelravel.Responder.Core.Distribution.Internal.Respositories;
 using Pelravel.Responder.Core.Distribution.Services;
 using Pelravel.Responder.Infrastructure.Identity.Session;
-using Pelravel.Responder.Infrastructure.Storage.File;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Microsoft.Extensions.Logging;
 using System;

@@ -30,9 +30,9 @@ public class CodeTablesDistributionChangeProcessor
         : base(
             logger,
             ResourceType.CodeTable,
-            ItemType.CodeTableDistribution,
-            batchSize: 20,
-            maxDegreeOfParallelism: 2)
+            ItemType.CodeTable,
+            maxBatchDownloadSize: 20,
+            minBatchDownloadSize: 2)
     {
         _identitySource = identitySource;
         _codeTablesClientFactory = codeTablesClientFactory;

@@ -17,7 +17,7 @@ public class CodeTableRepository(
     IObjectDatabase database,
     ILogger<CodeTableRepository> logger)
     : BaseCollectionRepositoryUpgradable<CodeTable>(
-        RepositoryScope.Singleton,
+        RepositoryScope.Agency,
         database,
         logger,
         Scope.ItemType.CodeTable,

@@ -9,7 +9,6 @@ using Pelravel.Responder.Infrastructure.Storage.Database;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
-using Pelravel.Responder.Infrastructure.Storage.Repositories.Extension;
 
 namespace Pelravel.Responder.Core.Configuration.Internal.SerialNumbers.Repository;
 
@@ -19,12 +18,12 @@ public class SerialNumberBatchRepository : BaseItemRepositoryUpgradable<SavedSer
     public SerialNumberBatchRepository(
         IObjectDatabase database,
         ILogger<SerialNumberBatchRepository> logger)
-		: base(RepositoryScope.Machine, 
+		: base(RepositoryScope.Global, 
 			database,
 			logger,
-			ItemType.CredentialCache,
+			ItemType.SerialNumberBatch,
 		"Configuration",
-		nameof(ItemType.CredentialCache))
+		nameof(ItemType.SerialNumberBatch))
 	{	}
 
 

@@ -17,7 +17,7 @@ public class SpecDistributionChangeProcessor : BaseIgnoreChangeDistributionChang
     public SpecDistributionChangeProcessor(
         ILogger<SpecDistributionChangeProcessor> logger,
         ISpecService specService)
-        : base(logger, ResourceType.Spec, ItemType.Spec)
+        : base(logger, ResourceType.Spec, ItemType.AgencySpec)
     {
         _specService = specService;
     }

@@ -11,7 +11,7 @@ public class AgencySpecRepository : BaseItemRepositoryUpgradable<SavedSpec>, IAg
     private static readonly Version s_currentVersion = new Version(100, 0, 0, 0);
 
     public AgencySpecRepository(IObjectDatabase database, ILogger<AgencySpecRepository> logger)
-        : base(RepositoryScope.Container, database, logger, ItemType.Spec, "Configuration", "Spec")
+        : base(RepositoryScope.Agency, database, logger, ItemType.AgencySpec, "Configuration", "Spec")
     {
     }
 

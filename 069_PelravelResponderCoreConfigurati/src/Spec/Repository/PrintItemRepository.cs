@@ -13,7 +13,7 @@ public class PrintItemRepository : BaseStreamRepositoryWithIds<PrintItemType>, I
         IStreamDatabase database,
         IStreamEncryption streamEncryption,
         ILogger<PrintItemRepository> logger)
-        : base(RepositoryScope.Container, database, streamEncryption, "PrintItems", logger)
+        : base(RepositoryScope.Agency, database, streamEncryption, "PrintItems", logger)
     {
     }
 

@@ -204,6 +204,36 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Cad
         System.Threading.Tasks.Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<CADProvisioningV2>> GetProvisioningV2Async(System.Threading.CancellationToken cancellationToken);
 
         /// <summary>
+        /// Gets the active plans of the customer.
+        /// </summary>
+        System.Threading.Tasks.Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<ActivePlans>> GetActivePlansAsync();
+
+        /// <summary>
+        /// Gets the active plans of the customer.
+        /// </summary>
+        System.Threading.Tasks.Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<ActivePlans>> GetActivePlansAsync(System.Threading.CancellationToken cancellationToken);
+
+        /// <summary>
+        /// Resumes registering an attachment of an incident for the given agency and user.
+        /// </summary>
+        System.Threading.Tasks.Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<AsyncCorrelation>> ResumeRegisterAttachmentAsync(string agencyId, string user, ResumeRegisterAttachmentRequest body);
+
+        /// <summary>
+        /// Resumes registering an attachment of an incident for the given agency and user.
+        /// </summary>
+        System.Threading.Tasks.Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<AsyncCorrelation>> ResumeRegisterAttachmentAsync(string agencyId, string user, ResumeRegisterAttachmentRequest body, System.Threading.CancellationToken cancellationToken);
+
+        /// <summary>
+        /// Gets the current session, status and recent incidents of a device in one call.
+        /// </summary>
+        System.Threading.Tasks.Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<CombinedResponse>> GetCombinedDataAsync(string customer_ID, string deviceId, string user, int? limitRecentIncidents);
+
+        /// <summary>
+        /// Gets the current session, status and recent incidents of a device in one call.
+        /// </summary>
+        System.Threading.Tasks.Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<CombinedResponse>> GetCombinedDataAsync(string customer_ID, string deviceId, string user, int? limitRecentIncidents, System.Threading.CancellationToken cancellationToken);
+
+        /// <summary>
         /// Remove existing units for the given agency
         /// </summary>
         /// <returns>Success</returns>

@@ -62,6 +62,19 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Distribution
         /// <exception cref="Pelravel.Responder.Core.GatewayClients.Generated.Distribution.ApiException">A server side error occurred.</exception>
         System.Threading.Tasks.Task RegisterSubscriberAsync(string subscriber, string appInstallId, CataloguePutSubscriptionRequestBody body, System.Threading.CancellationToken cancellationToken);
 
+        System.Threading.Tasks.Task<EvidenceFilesResponse> GetEvidenceFilesAsync(string continuation_token);
+        System.Threading.Tasks.Task<EvidenceFilesResponse> GetEvidenceFilesAsync(string continuation_token, System.Threading.CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task<EvidenceFilesResponse> GetEvidenceFileChangesAsync(string start_index, string continuation_token, string deviceId, string appInstallId);
+        System.Threading.Tasks.Task<EvidenceFilesResponse> GetEvidenceFileChangesAsync(string start_index, string continuation_token, string deviceId, string appInstallId, System.Threading.CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task<EvidenceFile> GetEvidenceFileAsync(System.Guid attachmentId);
+        System.Threading.Tasks.Task<EvidenceFile> GetEvidenceFileAsync(System.Guid attachmentId, System.Threading.CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task<EvidenceFile> UpsertPendingEvidenceFileAsync(PendingEvidenceFile body);
+        System.Threading.Tasks.Task<EvidenceFile> UpsertPendingEvidenceFileAsync(PendingEvidenceFile body, System.Threading.CancellationToken cancellationToken);
+
+
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]

@@ -92,6 +92,28 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Evidence
         /// <exception cref="Pelravel.Responder.Core.GatewayClients.Generated.Evidence.ApiException">A server side error occurred.</exception>
         System.Threading.Tasks.Task<ChainOfCustodyStatus> GetChainOfCustodyStatusAsync(string id, System.Threading.CancellationToken cancellationToken);
 
+        System.Threading.Tasks.Task<EvidenceFileDto> FetchFileMetadataAsync(string id, string agency);
+        System.Threading.Tasks.Task<EvidenceFileDto> FetchFileMetadataAsync(string id, string agency, System.Threading.CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task<ContentLinkDto> FetchFileContentLinkAsync(string id, string agency);
+        System.Threading.Tasks.Task<ContentLinkDto> FetchFileContentLinkAsync(string id, string agency, System.Threading.CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task<FileResponse> FetchFileThumbnailAsync(string id, string agency, int? maxDimension);
+        System.Threading.Tasks.Task<FileResponse> FetchFileThumbnailAsync(string id, string agency, int? maxDimension, System.Threading.CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task<ChainOfCustodyStatus> GetChainOfCustodyStatusAsync(string id, string agency);
+        System.Threading.Tasks.Task<ChainOfCustodyStatus> GetChainOfCustodyStatusAsync(string id, string agency, System.Threading.CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task<EvidenceFileDto> FetchCachedMetadataAsync(string id, string agency);
+        System.Threading.Tasks.Task<EvidenceFileDto> FetchCachedMetadataAsync(string id, string agency, System.Threading.CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task SetEvidenceFileDescriptionAsync(string id, DescriptionDto body);
+        System.Threading.Tasks.Task SetEvidenceFileDescriptionAsync(string id, DescriptionDto body, System.Threading.CancellationToken cancellationToken);
+
+        System.Threading.Tasks.Task<DescriptionDto> GetEvidenceFileDescriptionAsync(string id);
+        System.Threading.Tasks.Task<DescriptionDto> GetEvidenceFileDescriptionAsync(string id, System.Threading.CancellationToken cancellationToken);
+
+
     }
 
     #pragma warning restore  1591

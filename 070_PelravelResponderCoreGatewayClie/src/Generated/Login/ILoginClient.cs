@@ -9,6 +9,8 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Login {
         Task<CADPermissions> CadPermissionRequestAsync(CadPermissionsRequest body, CancellationToken cancellationToken);
         Task<LoginResponse> LoginAsync(LoginRequest body);
         Task<LoginResponse> LoginAsync(LoginRequest body, CancellationToken cancellationToken);
+        Task<LoginV2Response> LoginV2Async(LoginRequest body);
+        Task<LoginV2Response> LoginV2Async(LoginRequest body, CancellationToken cancellationToken);
         Task<StateQueryLoginResponse> StateQueryLoginAsync(StateQueryLoginRequest body);
         Task<StateQueryLoginResponse> StateQueryLoginAsync(StateQueryLoginRequest body, CancellationToken cancellationToken);
         Task<StateQueryLoginStatus> StateQueryLoginStatusAsync(string deviceId);

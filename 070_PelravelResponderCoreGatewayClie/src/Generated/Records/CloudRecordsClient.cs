@@ -56,6 +56,24 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Records {
         Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<RMSResult>> GetPersonAsync(string id, CancellationToken cancellationToken);
         Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<RMSResult>> GetVehicleAsync(string id);
         Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<RMSResult>> GetVehicleAsync(string id, CancellationToken cancellationToken);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<FormSendResponseV3>> SendFormV3Async(string formId, FormSendRequestV3 body);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<FormSendResponseV3>> SendFormV3Async(string formId, FormSendRequestV3 body, CancellationToken cancellationToken);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse> HeadIncidentRecordByCaseNumberV3Async(string caseNumber, string ccRmsName);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse> HeadIncidentRecordByCaseNumberV3Async(string caseNumber, string ccRmsName, CancellationToken cancellationToken);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<WorkflowUpdateResponse>> UpdateWorkflowStateAsync(string ccRmsName, string id, WorkflowUpdateRequest body);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<WorkflowUpdateResponse>> UpdateWorkflowStateAsync(string ccRmsName, string id, WorkflowUpdateRequest body, CancellationToken cancellationToken);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<ICollection<SearchResponseItemV3>>> PostIncidentSearchV3Async(SearchQueryV3 body);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<ICollection<SearchResponseItemV3>>> PostIncidentSearchV3Async(SearchQueryV3 body, CancellationToken cancellationToken);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<FormResponse>> GetFormV3Async(string ccRmsName, string id, Workflow? workflow, string accept_Version);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<FormResponse>> GetFormV3Async(string ccRmsName, string id, Workflow? workflow, string accept_Version, CancellationToken cancellationToken);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<SearchResults>> PostPropertiesSearchAsync(PropertiesSearchQuery body);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<SearchResults>> PostPropertiesSearchAsync(PropertiesSearchQuery body, CancellationToken cancellationToken);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<SearchResults>> PostOrganizationsSearchAsync(OrganizationsSearchQuery body);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<SearchResults>> PostOrganizationsSearchAsync(OrganizationsSearchQuery body, CancellationToken cancellationToken);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<RMSResult>> GetPropertyAsync(string id);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<RMSResult>> GetPropertyAsync(string id, CancellationToken cancellationToken);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<RMSResult>> GetOrganizationAsync(string id);
+        Task<Pelravel.Responder.Infrastructure.Comms.GatewayResponse.SwaggerResponse<RMSResult>> GetOrganizationAsync(string id, CancellationToken cancellationToken);
     }
 
     [GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
