@@ -1,5 +1,6 @@
 /*
- * A basemap tagged with the display mode and tile type it belongs to.
+ * A basemap tagged with the display mode and tile type it belongs to, over the basemap model it
+ * reads through.
  */
 using Pelravel.Responder.Core.Mapping.Services.Basemap;
 
@@ -10,4 +11,6 @@ public interface IBaseMapViewModel : IBasemap
     MapDisplayMode DisplayMode { get; }
 
     MapTileType TileType { get; }
+
+    IBasemap Model { get; }
 }

@@ -2,11 +2,10 @@
  * Turns a basemap description into an ArcGIS Runtime Basemap object for the map.
  */
 using Esri.ArcGISRuntime.Mapping;
-using Pelravel.Responder.Core.Mapping.Services.Basemap;
 
 namespace Pelravel.Responder.Core.Mapping.ViewModels.Basemaps;
 
 public interface IBasemapFactory
 {
-    Basemap CreateBasemap(IBasemap basemap);
+    Basemap CreateBasemap(IBaseMapViewModel basemap);
 }

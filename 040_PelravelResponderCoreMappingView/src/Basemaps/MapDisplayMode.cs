@@ -1,5 +1,6 @@
 /*
- * Map colour scheme used to pick basemaps; None is the default value.
+ * Map colour scheme used to pick basemaps; None is the default value, and Both marks a basemap
+ * offered in either scheme.
  */
 namespace Pelravel.Responder.Core.Mapping.ViewModels.Basemaps;
 
@@ -7,5 +8,6 @@ public enum MapDisplayMode
 {
     None,
     Light,
-    Dark
+    Dark,
+    Both
 }

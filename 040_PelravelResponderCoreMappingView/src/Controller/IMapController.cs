@@ -1,13 +1,14 @@
 /*
  * Gathers the map component behind one contract: the Esri Map instance, a map loader, one
- * controller each for device location, viewpoint, basemaps, feature layers, graphics layers and
- * routing, and the root context menu item. Consumers reach every map feature through this single
- * object, which IMapContext exposes. Because it is IDestructible, whoever holds it is responsible
- * for destroying it when the map goes away.
+ * controller each for device location, viewpoint, basemaps, feature layers, graphics layers,
+ * routing and the map's actions, and the root context menu item. Consumers reach every map
+ * feature through this single object, which IMapContext exposes. Because it is IDestructible,
+ * whoever holds it is responsible for destroying it when the map goes away.
  */
 using Esri.ArcGISRuntime.Mapping;
 
 using Pelravel.Responder.Core.Mapping.Services.Resilience;
+using Pelravel.Responder.Core.Mapping.ViewModels.Actions;
 using Pelravel.Responder.Core.Mapping.ViewModels.Basemaps;
 using Pelravel.Responder.Core.Mapping.ViewModels.Layers;
 using Pelravel.Responder.Core.Mapping.ViewModels.LocationDisplay;
@@ -48,6 +49,8 @@ public interface IMapController : IDestructible
 
     /// Routing Controller
     IMapRoutingController RoutingController { get; }
+
+    IMapActionController ActionController { get; }
 
     /// <summary>
     /// The context menu is backed by a single root menu view model rather than by a list of items.

@@ -20,5 +20,17 @@ public enum PipelineMapIconShape
 
     Rectangle = 4,
 
-    Rhomb = 5
+    Rhomb = 5,
+
+    ZENRAVELIncidentIcon = 6,
+
+    ZENRAVELUnitIcon = 7,
+
+    Square = 8,
+
+    Starburst = 9,
+
+    Seal = 10,
+
+    Pentagon = 11
 }

@@ -13,5 +13,5 @@ public interface ILayerFactory
 {
     Layer CreateLayer(BasemapLayer dtoLayer);
 
-    Task<Layer> CreateLayerAsync(IMapLayer layer);
+    Task<Layer> CreateLayerAsync(IMapLayer layer, CancellationToken cancellationToken = default);
 }

@@ -1,7 +1,8 @@
 /*
- * Exposes the feature layer action, the layers currently chosen, and a call that shows a given
- * list.
+ * Exposes the feature layer action, the layers currently chosen, a call that shows a given list,
+ * and the command that the map's layer control runs.
  */
+using System.Windows.Input;
 using Pelravel.Responder.Core.Mapping.Services.Layers;
 
 namespace Pelravel.Responder.Core.Mapping.ViewModels.Layers;
@@ -13,4 +14,6 @@ public interface IMapFeatureLayerController
     IEnumerable<IMapLayer> SelectedLayers { get; }
 
     void ShowLayers(IList<IMapLayer> layers);
+
+    ICommand ControlLayersCommand { get; set; }
 }

@@ -1,9 +1,7 @@
 /*
- * Label settings for a layer: the scale range in which labels show, their priority, and the Esri
+ * Label settings for a layer: the scale range in which labels show, their priority, and the
  * deconfliction and overlap strategies.
  */
-using Esri.ArcGISRuntime.Mapping.Labeling;
-
 namespace Pelravel.Responder.Core.Mapping.ViewModels.Layers;
 
 public interface IMapLabelDefinition
@@ -14,7 +12,7 @@ public interface IMapLabelDefinition
 
     double Priority { get; set; }
 
-    LabelDeconflictionStrategy DeconflictionStrategy { get; set; }
+    MapLabelDeconflictionStrategy DeconflictionStrategy { get; set; }
 
-    LabelOverlapStrategy FeatureInteriorOverlapStrategy { get; set; }
+    MapLabelOverlapStrategy FeatureInteriorOverlapStrategy { get; set; }
 }

@@ -7,17 +7,20 @@
  * graphics layer controller, never set here, and Destroy detaches the event handlers.
  */
 using JetBrains.Annotations;
+using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Mapping.ViewModels.Controller;
 using Pelravel.Responder.Core.Mapping.ViewModels.Icons;
 using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
+using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Factories;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using System;
 
 namespace Pelravel.Responder.Core.Mapping.ViewModels.Layers;
 
-public abstract class MapGraphicItemViewModel<TModel> : ViewModelBase, IParameterizedViewModel<IMapContext, IMapGraphic, TModel>, IMapGraphicViewModel
+public abstract class MapGraphicItemViewModel<TModel>(ILogger logger, IUiContext uiContext)
+    : BaseLoggingViewModel(logger, uiContext), IParameterizedViewModel<IMapContext, IMapGraphic, TModel>, IMapGraphicViewModel
 {
     public abstract string Id { get; }
     

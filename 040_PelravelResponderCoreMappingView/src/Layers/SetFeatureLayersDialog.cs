@@ -68,7 +68,7 @@ public class SetFeatureLayersDialog : BaseMultiSelectionDialogViewModel<IMapLaye
         UpdateItems(_mapController.FeatureLayerController.SelectedLayers, false);
 
         // Covers a service that had already succeeded before the dialog opened.
-        LayerUpdateAvailable = _layersService.State == MapLayersServiceState.Succeeded;
+        LayerUpdateAvailable = _layersService.State == MapLayersServiceState.Initialized;
     }
 
     private void LayersServiceOnLayersRefreshed(object? sender, MapLayersServiceState state)
@@ -76,7 +76,7 @@ public class SetFeatureLayersDialog : BaseMultiSelectionDialogViewModel<IMapLaye
         // Item and flag updates run through the UI context's dispatch service.
         _uiContext.DispatchService.InvokeAsync(() =>
         {
-            if (state == MapLayersServiceState.Succeeded)
+            if (state == MapLayersServiceState.Initialized)
             {
                 // Update the items but keep the selection
                 UpdateItems(Items.Where(x => x.IsSelected).Select(y => y.Value), true);
@@ -84,7 +84,7 @@ public class SetFeatureLayersDialog : BaseMultiSelectionDialogViewModel<IMapLaye
                 return;
             }
 
-            // Any state other than Succeeded disables confirmation.
+            // Any state other than Initialized disables confirmation.
             LayerUpdateAvailable = false;
         });
     }
@@ -105,8 +105,9 @@ public class SetFeatureLayersDialog : BaseMultiSelectionDialogViewModel<IMapLaye
 
     protected override string ItemLabel(IMapLayer value)
     {
-        // Example: a layer named Roads whose spec class is TileSpec shows as "Roads (TileSpec)".
-        return $"{value.Name} ({value.LayerSpec.GetType().Name})";
+        // The layer's own list label: an online layer named Roads whose spec class is TileSpec shows
+        // as "Roads (TileSpec)".
+        return value.Label;
     }
 
     protected override bool IsEnabled(IMapLayer value)

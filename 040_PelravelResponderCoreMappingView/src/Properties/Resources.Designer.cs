@@ -75,6 +75,33 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Imagery.
+        /// </summary>
+        public static string Map_ImageryBasemap {
+            get {
+                return ResourceManager.GetString("Map_ImageryBasemap", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Map Details.
+        /// </summary>
+        public static string Map_MapDetails {
+            get {
+                return ResourceManager.GetString("Map_MapDetails", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Map Type.
+        /// </summary>
+        public static string Map_MapType {
+            get {
+                return ResourceManager.GetString("Map_MapType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Map.
         /// </summary>
         public static string Map_MenuItem {
@@ -143,6 +170,15 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.Properties {
         public static string Map_StartNavigation {
             get {
                 return ResourceManager.GetString("Map_StartNavigation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Streets.
+        /// </summary>
+        public static string Map_StreetsBasemap {
+            get {
+                return ResourceManager.GetString("Map_StreetsBasemap", resourceCulture);
             }
         }
     }

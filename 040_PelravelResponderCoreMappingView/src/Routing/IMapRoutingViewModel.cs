@@ -4,7 +4,7 @@
  * StateChanged signals each change of state.
  */
 using Pelravel.Responder.Core.Mapping.Services.Routing;
-using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
+using System.Windows.Input;
 
 namespace Pelravel.Responder.Core.Mapping.ViewModels.Routing;
 
@@ -27,11 +27,11 @@ public interface IMapRoutingViewModel {
         get;
     }
 
-    ActionCommand NavigateRouteCommand {
+    ICommand NavigateRouteCommand {
         get;
     }
 
-    ActionCommand EndRouteCommand {
+    ICommand EndRouteCommand {
         get;
     }
 

@@ -2,7 +2,7 @@
  * Live tracking along a route: the current maneuver, whether a calculation is running, whether
  * auto-panning is on, and commands to resume auto-panning or stop tracking.
  */
-using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
+using System.Windows.Input;
 
 namespace Pelravel.Responder.Core.Mapping.ViewModels.Routing;
 
@@ -19,11 +19,11 @@ public interface IMapTrackingViewModel {
         get;
     }
 
-    ActionCommand ResumeAutoPanningCommand {
+    ICommand ResumeAutoPanningCommand {
         get;
     }
 
-    ActionCommand EndTrackingCommand {
+    ICommand EndTrackingCommand {
         get;
     }
 

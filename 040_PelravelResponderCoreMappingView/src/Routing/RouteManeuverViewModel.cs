@@ -9,7 +9,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.Routing;
 
 public class RouteManeuverViewModel : ViewModelBase
 {
-    public RouteManeuverViewModel(RouteDirectionManeuverType maneuverType, string directionText, double? length)
+    public RouteManeuverViewModel(RouteDirectionManeuverType maneuverType, string directionText, double? length = null)
     {
         ManeuverType = maneuverType;
         DirectionText = directionText;

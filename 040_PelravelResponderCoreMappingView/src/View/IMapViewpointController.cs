@@ -6,7 +6,7 @@
  * interface.
  */
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
-using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
+using System.Windows.Input;
 
 namespace Pelravel.Responder.Core.Mapping.ViewModels.View;
 
@@ -24,11 +24,11 @@ public interface IMapViewpointController
 
     GeoCoordinate? TappedCoordinate { get; }
 
-    ActionCommand HomeCommand { get; }
+    ICommand HomeCommand { get; }
 
-    ActionCommand ZoomInCommand { get; }
+    ICommand ZoomInCommand { get; }
 
-    ActionCommand ZoomOutCommand { get; }
+    ICommand ZoomOutCommand { get; }
 
     void ZoomIn();
 

@@ -1,6 +1,6 @@
 /*
  * Wraps an IBasemap with the tile type and display mode that the provider uses for filtering and
- * switching. The name and thumbnail are read through from the model.
+ * switching. The id, name, thumbnail and support flag are read through from the model.
  */
 using Pelravel.Responder.Core.Mapping.Services.Basemap;
 using Pelravel.Responder.Core.Mapping.ViewModels.Basemaps;
@@ -10,9 +10,13 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Basemaps;
 
 public class BaseMapViewModel : BaseViewModel, IBaseMapViewModel
 {
+    public string EsriId => Model.EsriId;
+
     public string ThumbnailUrl => Model.ThumbnailUrl;
 
     public string DisplayName => Model.DisplayName;
+
+    public bool IsSupported => Model.IsSupported;
 
     public MapTileType TileType { get; init; }
     

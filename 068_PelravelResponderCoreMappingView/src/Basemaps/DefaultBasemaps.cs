@@ -24,11 +24,11 @@ public static class DefaultBasemaps
     }
 
     public static BaseMapViewModel Streets =>
-        new BaseMapViewModel { Model = DefaultBasemap.Streets, TileType = MapTileType.Map, DisplayMode = MapDisplayMode.Light };
+        new BaseMapViewModel { Model = DefaultBasemap.Streets, TileType = MapTileType.Street, DisplayMode = MapDisplayMode.Light };
 
     public static BaseMapViewModel StreetsNight =>
-        new BaseMapViewModel { Model = DefaultBasemap.StreetsNight, TileType = MapTileType.Map, DisplayMode = MapDisplayMode.Dark };
+        new BaseMapViewModel { Model = DefaultBasemap.StreetsNight, TileType = MapTileType.Street, DisplayMode = MapDisplayMode.Dark };
 
     public static BaseMapViewModel Imagery =>
-        new BaseMapViewModel { Model = DefaultBasemap.Imagery, TileType = MapTileType.Satellite, DisplayMode = MapDisplayMode.Both };
+        new BaseMapViewModel { Model = DefaultBasemap.Imagery, TileType = MapTileType.Imagery, DisplayMode = MapDisplayMode.Both };
 }

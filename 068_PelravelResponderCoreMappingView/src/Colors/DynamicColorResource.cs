@@ -4,6 +4,11 @@
  * registered callback hears each real colour change, letting map symbols follow the theme. Destroy
  * unhooks the mode event and drops the callback.
  */
+using System;
+using System.Drawing;
+using Pelravel.Responder.Core.Preferences.ViewModels.LightDarkMode;
+using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
+
 namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Colors;
 
 /// <summary>

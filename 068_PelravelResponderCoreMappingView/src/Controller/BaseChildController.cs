@@ -5,6 +5,14 @@
  * OnMapViewInitialised and OnMapViewDestroyed. Destroy clears the view and unhooks the events,
  * since the controller's event subscriptions keep this object reachable until then.
  */
+using System;
+using Esri.ArcGISRuntime.Mapping;
+using Microsoft.Extensions.Logging;
+using Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Wrappers;
+using Pelravel.Responder.Infrastructure.Util.Factory;
+using Pelravel.Responder.Infrastructure.ViewModels.Context;
+using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
+
 namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Controller;
 
 /// <summary>

@@ -4,6 +4,16 @@
  * uses the coordinate the viewpoint controller recorded for the last right-click, so Initialize
  * must supply the map controller before either command runs.
  */
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Extensions.Logging;
+using Pelravel.Responder.Core.Mapping.Services.Location;
+using Pelravel.Responder.Core.Mapping.ViewModels.Properties;
+using Pelravel.Responder.Infrastructure.Util.Factory;
+using Pelravel.Responder.Infrastructure.ViewModels.Context;
+using Pelravel.Responder.Infrastructure.ViewModels.Logging;
+using Pelravel.Responder.Infrastructure.ViewModels.Menu;
+
 namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Controller;
 
 /// <summary>
@@ -21,7 +31,7 @@ public class MapContextMenu : MenuItemViewModel, IParameterized<IMapControllerIn
     /// <param name="loggerFactory"></param>
     /// <param name="uiContext"></param>
     /// <param name="mapRouteSimulationService"></param>
-    public MapContextMenu(ILoggerFactory loggerFactory, IUiContext uiContext, IMapRouteSimulationService mapRouteSimulationService) : base(loggerFactory.CreateLogger<MapContextMenu>(), uiContext)
+    public MapContextMenu(ILoggerFactory loggerFactory, IUiContext uiContext, IMapRouteSimulationService mapRouteSimulationService) : base(loggerFactory.CreateLogger<MapContextMenu>(), uiContext, null)
     {
         _mapRouteSimulationService = mapRouteSimulationService;
         // ToList runs the iterator now, so the feature flag is read once at construction and a

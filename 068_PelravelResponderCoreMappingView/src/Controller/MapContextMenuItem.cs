@@ -1,3 +1,8 @@
+using Microsoft.Extensions.Logging;
+using Pelravel.Responder.Infrastructure.ViewModels.Context;
+using Pelravel.Responder.Infrastructure.ViewModels.Menu;
+using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
+
 namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Controller;
 
 /// <summary>

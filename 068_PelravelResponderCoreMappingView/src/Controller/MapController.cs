@@ -6,7 +6,32 @@
  * and fires MapViewDestroyed. Destroy releases the loader, the monitoring service, every child and
  * the view.
  */
-using ViewpointChangedEventArgs = Esri.ArcGISRuntime.Toolkit.UI.ViewpointChangedEventArgs;
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using Esri.ArcGISRuntime.Geometry;
+using Esri.ArcGISRuntime.Mapping;
+using Esri.ArcGISRuntime.Toolkit.UI;
+using Esri.ArcGISRuntime.UI;
+using Esri.ArcGISRuntime.UI.Controls;
+using Microsoft.Extensions.Logging;
+using Pelravel.Responder.Core.Mapping.Services.Resilience;
+using Pelravel.Responder.Core.Mapping.ViewModels.Actions;
+using Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Actions;
+using Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Basemaps;
+using Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Layers;
+using Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.LocationDisplay;
+using Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing;
+using Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.View;
+using Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Wrappers;
+using Pelravel.Responder.Core.Mapping.ViewModels.Basemaps;
+using Pelravel.Responder.Core.Mapping.ViewModels.Layers;
+using Pelravel.Responder.Core.Mapping.ViewModels.LocationDisplay;
+using Pelravel.Responder.Core.Mapping.ViewModels.Routing;
+using Pelravel.Responder.Core.Mapping.ViewModels.View;
+using Pelravel.Responder.Infrastructure.Util.Factory;
+using Pelravel.Responder.Infrastructure.ViewModels.Menu;
 
 namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Controller;
 
@@ -143,8 +168,8 @@ public class MapController : GeoViewController, IMapControllerInternal
         // Null-conditional calls tolerate missing parts. The loader and monitoring stop first,
         // then each child, the menu and the view. No MapViewDestroyed event is raised here, so
         // children run their destroyed hooks through their own Destroy.
-        MapLoader?.Dispose();
-        _mapResilienceService?.Dispose();
+        MapLoader?.Destroy();
+        _mapResilienceService?.Destroy();
         _featureLayerController?.Destroy();
         _graphicsLayerController?.Destroy();
         _routingController?.Destroy();

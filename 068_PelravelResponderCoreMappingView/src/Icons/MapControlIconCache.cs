@@ -4,6 +4,15 @@
  * definition's runtime type. Pipeline icons are keyed by definition and selected state, and cobalt
  * icons by definition alone. Any failure is logged and gives a null symbol.
  */
+using System;
+using System.Collections.Concurrent;
+using System.Windows;
+using Esri.ArcGISRuntime.Symbology;
+using Microsoft.Extensions.Logging;
+using Pelravel.Responder.Core.Mapping.Util.ArcGis.Icons;
+using Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Layers;
+using Pelravel.Responder.Core.Mapping.ViewModels.Icons;
+
 namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Icons;
 
 /// <summary>
@@ -54,7 +63,7 @@ public class MapControlIconCache(ILogger logger) : IMapControlIconCacheInternal
         // Combining a single hash only re-mixes it, so definitions with equal hash codes share one
         // cached symbol.
         var key = HashCode.Combine(def.GetHashCode());
-        return _iconCache.GetOrAdd(key, _ => MapIconSymbolProducer.ToIconSymbol(def));
+        return _iconCache.GetOrAdd(key, _ => MapIconSymbolProducer.ToIconSymbol(def, false, new Size(def.IconSize, def.IconSize)));
     }
 
     /// <summary>
@@ -70,6 +79,6 @@ public class MapControlIconCache(ILogger logger) : IMapControlIconCacheInternal
         var key = HashCode.Combine(def.GetHashCode(), isSelected);
         // With ConcurrentDictionary.GetOrAdd, the factory may run more than once under concurrent
         // calls, but only one result is stored and returned.
-        return _iconCache.GetOrAdd(key, _ => MapIconSymbolProducer.ToIconSymbol(def, isSelected));
+        return _iconCache.GetOrAdd(key, _ => MapIconSymbolProducer.ToIconSymbol(def, isSelected, new Size(def.IconSize, def.IconSize)));
     }
 }

@@ -12,7 +12,7 @@ using Esri.ArcGISRuntime.Mapping.Popups;
 using Esri.ArcGISRuntime.Portal;
 using Esri.ArcGISRuntime.Rasters;
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.Core.Mapping.Services.Internal.Generated;
+using UwmConfig = Pelravel.Responder.Core.Mapping.Services.Internal.Generated.UwmConfig;
 using Pelravel.Responder.Core.Mapping.Services.Layers;
 using Pelravel.Responder.Core.Mapping.ViewModels.Layers;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
@@ -56,6 +56,19 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Layers {
                 throw new NotSupportedException("Map layer type not supported!");
             }
         }
+
+        /// <summary>
+        /// Picks the builder by the type of the layer's specification; a specification with no
+        /// builder gives null.
+        /// </summary>
+        private static async Task<Layer> CreateOnlineLayerAsync(IMapLayerOnline online, CancellationToken cancellationToken) =>
+            online.LayerSpec switch {
+                UwmConfig.ImageryLayerDto spec => CreateImageryLayer(spec),
+                UwmConfig.FeatureLayerDto spec => CreateFeatureLayer(spec),
+                UwmConfig.TileLayerDto spec => CreateTileLayer(spec),
+                UwmConfig.SceneLayerDto spec => await CreateSceneLayerAsync(spec, cancellationToken),
+                _ => null,
+            };
 
         private static RasterLayer CreateImageryLayer(UwmConfig.ImageryLayerDto spec) =>
             new RasterLayer(new ImageServiceRaster(spec.GetUri())) {

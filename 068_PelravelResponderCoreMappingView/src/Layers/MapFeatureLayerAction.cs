@@ -1,4 +1,3 @@
-using Esri.ArcGISRuntime.Security;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.Mapping.ViewModels.Controller;
 using Pelravel.Responder.Core.Mapping.ViewModels.Layers;

@@ -14,36 +14,16 @@ using System.Threading.Tasks;
 
 namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Layers
 {
-	public class MapFeatureLayerController : BaseChildController, IMapFeatureLayerController
+	public partial class MapFeatureLayerController
 	{
-		private readonly ILogger<MapFeatureLayerController> _logger;
-		private readonly ILayerFactory _layerFactory;
 		private readonly IParameterizedFactory _parameterizedFactory;
 		private readonly HashSet<IMapLayer> _currentLayers;
 		private readonly SortedList<IMapLayer, Layer> _loadedLayers;
 
-		private LayerCollection _arcGisLayers;
 		private MapFeatureLayerAction _featureLayerAction;
-
-		public MapFeatureLayerController(ILogger<MapFeatureLayerController> logger, ILayerFactory layerFactory, IParameterizedFactory parameterizedFactory)
-		{
-			_logger = logger;
-			_layerFactory = layerFactory;
-			_parameterizedFactory = parameterizedFactory;
-
-			_currentLayers = new HashSet<IMapLayer>();
-			_loadedLayers = new SortedList<IMapLayer, Layer>();
-		}
 
 		public IMapFeatureLayerAction FeatureLayerAction => _featureLayerAction;
 		public IEnumerable<IMapLayer> SelectedLayers => _currentLayers;
-
-		public override void Initialize(MapController controller)
-		{
-			base.Initialize(controller);
-			_arcGisLayers = controller.Map.OperationalLayers;
-			_featureLayerAction = _parameterizedFactory.Create<MapFeatureLayerAction, IMapController>(controller);
-		}
 
 		public void ShowLayers(IList<IMapLayer> layers)
 		{

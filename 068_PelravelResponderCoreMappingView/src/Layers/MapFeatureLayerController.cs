@@ -4,9 +4,11 @@
  * collection and starts loading in the background. Each created layer gets its saved visibility
  * before it is added to the map. After loading, HasLayers and HasLegendInfo are announced on the
  * UI dispatcher. Later preference updates re-apply visibility to every loaded layer until Destroy
- * unsubscribes.
+ * unsubscribes. MapFeatureLayerController.2.cs adds the feature layer action and showing a chosen
+ * list of layers.
  */
 using System;
+using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Threading;
 using System.Threading.Tasks;
@@ -15,15 +17,17 @@ using Esri.ArcGISRuntime.Mapping;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Mapping.Services.Layers;
 using Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Controller;
+using Pelravel.Responder.Core.Mapping.ViewModels.Controller;
 using Pelravel.Responder.Core.Mapping.ViewModels.Layers;
 using Pelravel.Responder.Core.Preferences.Services;
 using Pelravel.Responder.Infrastructure.Identity.Session;
+using Pelravel.Responder.Infrastructure.Util.Factory;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 
 namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Layers
 {
-    public class MapFeatureLayerController : BaseChildController, IMapFeatureLayerControllerInternal
+    public partial class MapFeatureLayerController : BaseChildController, IMapFeatureLayerControllerInternal
     {
         private readonly ILayerFactory _layerFactory;
         private readonly IMapLayersService _mapLayersService;
@@ -33,13 +37,16 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Layers
         private ICommand _controlLayersCommand;
         private bool _hasLegendInfo;
 
-        public MapFeatureLayerController(ILogger<MapFeatureLayerController> logger, IUiContext uiContext, ILayerFactory layerFactory, IMapLayersService mapLayersService, IUserSessionService sessionService, IUserPreferencesService userPreferencesService) :
+        public MapFeatureLayerController(ILogger<MapFeatureLayerController> logger, IUiContext uiContext, ILayerFactory layerFactory, IMapLayersService mapLayersService, IUserSessionService sessionService, IUserPreferencesService userPreferencesService, IParameterizedFactory parameterizedFactory) :
             base(logger, uiContext)
         {
             _layerFactory = layerFactory;
             _mapLayersService = mapLayersService;
             _sessionService = sessionService;
             _userPreferencesService = userPreferencesService;
+            _parameterizedFactory = parameterizedFactory;
+            _currentLayers = new HashSet<IMapLayer>();
+            _loadedLayers = new SortedList<IMapLayer, Layer>();
             // Subscribed for the whole lifetime of the controller; Destroy is the only place this
             // handler is removed.
             _userPreferencesService.LayerPreferencesUpdated += MapPreferencesServiceOnLayerPreferencesUpdated;
@@ -66,6 +73,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Layers
             // Layers are added straight into the map's own collection, so the map shows each one
             // as soon as it is added.
             _arcGisLayers = controller.Map.OperationalLayers;
+            _featureLayerAction = _parameterizedFactory.Create<MapFeatureLayerAction, IMapController>(controller);
             _sessionService.FireAndForgetInSession(LoadLayersAsync, true);
         }
 

@@ -57,7 +57,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Layers
             {
                 if (!Equals(LabelDefinition.Priority, value))
                 {
-                    LabelDefinition.Priority = value;
+                    LabelDefinition.Priority = (int)value;
                     RaisePropertyChanged();
                 }
             }

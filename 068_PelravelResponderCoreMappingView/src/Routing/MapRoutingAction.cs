@@ -21,6 +21,7 @@ public class MapRoutingAction : BaseChildController, IMapRoutingAction
     private readonly IMapLocationService _locationService;
     private ActionCommand? _command;
     private Func<NavigationRequest?>? _request;
+    private Func<bool>? _canExecute;
 
     /// <summary>
     /// Constructor
@@ -30,7 +31,7 @@ public class MapRoutingAction : BaseChildController, IMapRoutingAction
         ILogger<MapRoutingAction> logger,
         IUiContext uiContext,
         IMapLocationService locationService
-    )
+    ) : base(logger, uiContext)
     {
         _logger = logger;
         _uiContext = uiContext;
@@ -49,7 +50,7 @@ public class MapRoutingAction : BaseChildController, IMapRoutingAction
 
     private bool CanExecuteCommand()
     {
-        return IsVisible && _locationService.IsAvailable;
+        return IsVisible && _locationService.IsAvailable && (_canExecute?.Invoke() ?? true);
     }
 
     /// <summary>
@@ -77,6 +78,19 @@ public class MapRoutingAction : BaseChildController, IMapRoutingAction
     public void SetRequest(Func<NavigationRequest?>? requestFunc)
     {
         _request = requestFunc;
+        _canExecute = null;
+        RaiseChanges();
+    }
+
+    /// <summary>
+    /// Sets the navigation goal and the test that the command must also pass
+    /// </summary>
+    /// <param name="requestFunc"></param>
+    /// <param name="canExecuteFunc"></param>
+    public void SetRequest(Func<NavigationRequest?>? requestFunc, Func<bool> canExecuteFunc)
+    {
+        _request = requestFunc;
+        _canExecute = canExecuteFunc;
         RaiseChanges();
     }
 

@@ -3,7 +3,8 @@
  * down any current route, then creates a new view model through the factory with the map
  * controller, subscribes to it and starts planning. EndRoute unsubscribes from the view model,
  * destroys it and clears it. Both raise a property change for CurrentRoute and StateChange, and
- * the view model's own state changes are relayed as StateChange.
+ * the view model's own state changes are relayed as StateChange. Initialize also creates the
+ * routing action, which Destroy releases.
  */
 using System;
 using Microsoft.Extensions.Logging;
@@ -22,6 +23,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
       public event EventHandler StateChange;
 
       private IMapRoutingViewModelInternal _currentRoute;
+      private MapRoutingAction _routingAction;
 
       public MapRoutingController(
          ILogger<MapRoutingController> logger,
@@ -32,6 +34,15 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
       {
          _parameterizedFactory = parameterizedFactory;
       }
+
+      public override void Initialize(IMapControllerInternal controller)
+      {
+         base.Initialize(controller);
+
+         _routingAction = _parameterizedFactory.Create<MapRoutingAction, IMapControllerInternal>(controller);
+      }
+
+      public IMapRoutingAction RoutingAction => _routingAction;
 
       public IMapRoutingViewModel CurrentRoute => _currentRoute;
 
@@ -93,6 +104,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
          base.Destroy();
 
          EndRoute();
+         _routingAction?.Destroy();
       }
    }
 }

@@ -1,7 +1,7 @@
 /*
  * Plans a route to a requested destination, shows it on the map and can hand it to a tracker for
  * turn-by-turn navigation. Initialize must run first so the graphics overlay is attached to the
- * map controller. PlanRouteAsync moves State through Planning to Planned or PlanningError. It
+ * map controller. PlanRouteAsync moves State through Calculating to Routing or Error. It
  * fills Route and Maneuvers, builds the route graphics and starts a simulation when one is
  * enabled. NavigateRoute creates a tracker that shares the same router and graphics. Ending a
  * route is only signalled through EndRouteRequested, and Destroy cancels planning and releases
@@ -144,7 +144,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
 
       private async Task PlanRouteAsync(NavigationRequest navigationRequest, CancellationToken token)
       {
-         State = RoutingState.Planning;
+         State = RoutingState.Calculating;
 
          _logger.LogInformation("Mapping: Start planning route");
 
@@ -153,14 +153,14 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
 
          var result = await router.SolveAsync(token);
 
-         // A cancelled solve returns quietly and leaves State at Planning, because a newer plan or
-         // Destroy caused the cancellation. Any other error sets PlanningError.
+         // A cancelled solve returns quietly and leaves State at Calculating, because a newer plan or
+         // Destroy caused the cancellation. Any other error sets Error.
          if (result.IsError)
          {
             if (result.RouteError != RouteError.Cancelled)
             {
                _logger.LogInformation("Mapping: Error planning route");
-               State = RoutingState.PlanningError;
+               State = RoutingState.Error;
             }
 
             return;
@@ -193,7 +193,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
          // geometry yet.
          _graphicsOverlay.Graphics.AddRange(_routeGraphic);
 
-         State = RoutingState.Planned;
+         State = RoutingState.Routing;
 
          //Do not await for the zoom so we return early and the UI can start to Render.
          _ = _controller.ViewpointControllerInternal.SetMapCenterAsync(result.Route.RouteGeometry);

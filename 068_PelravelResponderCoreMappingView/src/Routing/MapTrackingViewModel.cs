@@ -123,7 +123,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
             _routeGraphic.UpdateRouteGeometry(status.RouteProgress?.TraversedGeometry,
                 status.RouteProgress?.RemainingGeometry);
             UpdateMapZoom(status.DestinationStatus);
-            // On AtFinalStop the location display is taken off the tracker and goes back to raw
+            // On Reached the location display is taken off the tracker and goes back to raw
             // location updates.
             StopTrackingIfDestinationReached(status.DestinationStatus);
         }
@@ -136,15 +136,14 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
                 route.Maneuvers.Count - 1);
             var nextManeuver = route.Maneuvers[nextManeuverIndex];
             var destinationStatus = status.DestinationStatus;
-            // Only Toward and AtNextStop show the upcoming maneuver with the meters left on the
-            // current maneuver; other statuses apart from AtFinalStop keep the previous
-            // CurrentManeuver.
-            if (destinationStatus == RouteDirectionStatus.AtNextStop ||
-                destinationStatus == RouteDirectionStatus.Toward)
+            // NotReached and Approaching show the upcoming maneuver with the meters left on the
+            // current maneuver; Reached shows the arrival instead.
+            if (destinationStatus == RouteDirectionStatus.Approaching ||
+                destinationStatus == RouteDirectionStatus.NotReached)
                 CurrentManeuver = new RouteManeuverViewModel(nextManeuver.ManeuverType,
                     nextManeuver.DirectionText,
                     status.ManeuverProgress.RemainingDistanceMeters);
-            if (status.DestinationStatus == RouteDirectionStatus.AtFinalStop)
+            if (status.DestinationStatus == RouteDirectionStatus.Reached)
             {
                 // The route end's name goes into the arrival text when there is one; otherwise a
                 // generic arrival message is used.
@@ -158,7 +157,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
 
         private void StopTrackingIfDestinationReached(RouteDirectionStatus destinationStatus)
         {
-            if (destinationStatus == RouteDirectionStatus.AtFinalStop)
+            if (destinationStatus == RouteDirectionStatus.Reached)
                 _controller.LocationDisplayControllerInternal.StopTracking();
         }
 
@@ -170,10 +169,10 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
             if (!IsAutoPanning) return;
             switch (destinationStatus)
             {
-                case RouteDirectionStatus.AtNextStop:
+                case RouteDirectionStatus.Approaching:
                     _controller.ViewpointControllerInternal.ZoomToScaleAsync(6000);
                     break;
-                case RouteDirectionStatus.AtFinalStop:
+                case RouteDirectionStatus.Reached:
                     _controller.ViewpointControllerInternal.ZoomToScaleAsync(6000);
                     break;
             }

@@ -24,7 +24,6 @@ using Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing;
 using Pelravel.Responder.Core.Mapping.Util.ArcGis.Extensions;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
-using Pelravel.Responder.Infrastructure.ViewModels.Enums;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.ViewModels.Threading;

@@ -46,10 +46,10 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Wrappers
         /// <param name="point">The location to identify as a <see cref="Point"/>. Must be in DIPs.</param>
         /// <param name="tolerance">The tolerance (in DIPs) around geometries to identify. Must be positive.</param>
         /// <param name="returnPopupsOnly">Whether only popups should be returned.</param>
-        /// <param name="maxResults">The maximum number of results to return.</param>
+        /// <param name="maxResults">The maximum number of results to return; the topmost graphic only by default.</param>
         /// <returns>The identify result.</returns>
         Task<IdentifyGraphicsOverlayResultInternal> IdentifyGraphicsOverlayAsync(GraphicsOverlay overlay,
-            Point point, double tolerance, bool returnPopupsOnly, int maxResults);
+            Point point, double tolerance, bool returnPopupsOnly, int maxResults = 1);
 
         /// <summary>
         /// Sets the viewpoint to a new viewpoint.

@@ -3,7 +3,6 @@
  * only the matched graphics.
  */
 using System.Collections.Generic;
-using Esri.ArcGISRuntime.Data;
 using Esri.ArcGISRuntime.UI;
 
 namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Wrappers;

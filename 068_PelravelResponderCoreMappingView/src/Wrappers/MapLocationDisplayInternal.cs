@@ -8,6 +8,8 @@ using Esri.ArcGISRuntime.UI;
 
 namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Wrappers;
 
+using LocationDisplay = Esri.ArcGISRuntime.UI.LocationDisplay;
+
 public class MapLocationDisplayInternal : IMapLocationDisplayInternal
 {
     private readonly LocationDisplay _locationDisplay;

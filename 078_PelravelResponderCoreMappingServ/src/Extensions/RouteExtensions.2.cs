@@ -14,18 +14,11 @@ using Pelravel.Responder.Core.Mapping.Services.Routing;
 
 namespace Pelravel.Responder.Core.Mapping.Services.Internal.Extensions;
 
-public static class RouteExtensions
+public static partial class RouteExtensions
 {
-    private static Polyline? s_emptyLine;
-
     public const double BearingToleranceDegrees = 150;
     public const double MinHorizontalToleranceMeters = 30;
     public const double MaxHorizontalToleranceMeters = 100;
-
-    /// <summary>
-    /// Created on first access and reused for later calls.
-    /// </summary>
-    public static Polyline EmptyLine => s_emptyLine ??= new Polyline(new List<MapPoint>());
 
     public static RouteManeuverProximity FindManeuverProximity(
         this IEnumerable<IRouteManeuver> maneuvers, Esri.ArcGISRuntime.Location.Location location)
@@ -59,20 +52,20 @@ public static class RouteExtensions
     public static RouteDirectionStatus DetermineStatus(this RouteManeuver maneuver, MapPoint? snappedLocation,
         MapPoint? destination)
     {
-        // Arrived needs an exact point match on the destination maneuver; being merely near gives
+        // Reached needs an exact point match on the destination maneuver; being merely near gives
         // Approaching, within 500 m.
         if (maneuver.IsDestination && Equals(snappedLocation, destination))
         {
-            return RouteDirectionStatus.Arrived;
+            return RouteDirectionStatus.Reached;
         }
 
-        // A null snapped location or destination fails this check and falls through to Enroute.
+        // A null snapped location or destination fails this check and falls through to NotReached.
         if (snappedLocation.IsApproaching(destination))
         {
             return RouteDirectionStatus.Approaching;
         }
 
-        return RouteDirectionStatus.Enroute;
+        return RouteDirectionStatus.NotReached;
     }
 
     public static bool IsManeuverOnRoute(this RouteManeuverProximity routeManeuverProximity, Esri.ArcGISRuntime.Location.Location location)

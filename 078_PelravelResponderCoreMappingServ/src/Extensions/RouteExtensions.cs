@@ -8,7 +8,7 @@ using Pelravel.Responder.Core.Mapping.Services.Routing;
 
 namespace Pelravel.Responder.Core.Mapping.Services.Internal.Extensions;
 
-public static class RouteExtensions
+public static partial class RouteExtensions
 {
     public static Polyline EmptyLine => new Polyline(Array.Empty<MapPoint>(), SpatialReferences.WebMercator);
 }

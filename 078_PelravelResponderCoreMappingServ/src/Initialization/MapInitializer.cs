@@ -7,6 +7,7 @@
  */
 using Esri.ArcGISRuntime;
 using Microsoft.Extensions.Logging;
+using Pelravel.Responder.Core.Configuration.Models.Agency.GisData;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.Configuration.Services.Permissions;
 using Pelravel.Responder.Infrastructure.Identity.Session;

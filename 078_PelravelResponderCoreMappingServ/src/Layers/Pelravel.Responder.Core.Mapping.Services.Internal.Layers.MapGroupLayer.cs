@@ -55,13 +55,13 @@ public class MapGroupLayer : IMapGroupLayer
     }
 
     /// <summary>
-    /// Inherited maps to `GroupVisibility` and Exclusive maps to `SingleVisibility`. Every other
-    /// mode falls to `IndependentVisibility`.
+    /// Inherited maps to `AllVisible` and Exclusive maps to `Exclusive`. Every other mode falls to
+    /// `Independent`.
     /// </summary>
     private static MapGroupVisibility ConvertGroupVisibility(GroupVisibilityMode groupVisibilityMode) => groupVisibilityMode switch
     {
-        GroupVisibilityMode.Inherited => MapGroupVisibility.GroupVisibility,
-        GroupVisibilityMode.Exclusive => MapGroupVisibility.SingleVisibility,
-        _ => MapGroupVisibility.IndependentVisibility
+        GroupVisibilityMode.Inherited => MapGroupVisibility.AllVisible,
+        GroupVisibilityMode.Exclusive => MapGroupVisibility.Exclusive,
+        _ => MapGroupVisibility.Independent
     };
 }

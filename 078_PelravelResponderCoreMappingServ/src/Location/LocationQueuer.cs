@@ -9,13 +9,14 @@ using System.Threading.Channels;
 using Pelravel.Responder.Core.Mapping.Services.Location;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
+using Pelravel.Responder.Infrastructure.Util.Factory;
 
 namespace Pelravel.Responder.Core.Mapping.Services.Internal.Location;
 
 public class LocationQueuer(
     IMapLocationService mapLocationService,
     IUserSessionService sessionService
-) : ILocationQueuer
+) : ILocationQueuer, IParameterized<ILocationQueuerService.LocationProcessor>
 {
     /// <summary>
     /// With capacity 1 and DropOldest, if three updates arrive while the processor is busy, only

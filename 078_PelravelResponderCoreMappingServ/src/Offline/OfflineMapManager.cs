@@ -6,6 +6,7 @@
  * locator. MapLoaded fires only after LoadedMap is set. Unload clears both and closes the package,
  * and every load or unload error is logged rather than thrown.
  */
+using System.IO;
 using Esri.ArcGISRuntime.Mapping;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Configuration.Extensions;

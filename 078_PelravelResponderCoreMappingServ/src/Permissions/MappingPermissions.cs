@@ -5,6 +5,7 @@
 using Pelravel.Responder.Core.Configuration.Models.Agency.GisData.Routing;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.Mapping.Services.Internal.Offline;
+using Pelravel.Responder.Core.Mapping.Services.Offline;
 using Pelravel.Responder.Core.Mapping.Services.Permissions;
 
 namespace Pelravel.Responder.Core.Mapping.Services.Internal.Permissions;
@@ -21,7 +22,7 @@ public class MappingPermissions(
         // dataset.
         if (sources.Count <= 0) return false;
 
-        var hasRoutingService = sources.Any(x => x.Type == RoutingSourceType.RoutingService);
+        var hasRoutingService = sources.Any(x => x.Type == RoutingSourceType.ArcGisOnline);
 
         return hasRoutingService || offlineMapManager.HasValidMapForRouting();
     }

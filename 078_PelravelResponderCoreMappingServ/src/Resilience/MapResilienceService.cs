@@ -4,7 +4,7 @@
  * event and network connection changes both lead to UpdateOperation, which starts or stops the
  * inherited background operation. Each run of ExecuteAsync first takes a snapshot of the loader
  * and the wait sequence under the lock. It then waits each interval and calls RetryLoadAsync. One
- * lock guards all mutable state. After Dispose, later StartMonitoring calls attach nothing.
+ * lock guards all mutable state. After Destroy, later StartMonitoring calls attach nothing.
  */
 using Esri.ArcGISRuntime;
 using Microsoft.Extensions.Logging;
@@ -35,7 +35,7 @@ public class MapResilienceService : BaseBackgroundOperationRunner, IMapResilienc
     private readonly object _lock;
 
     /// <summary>
-    /// Set only by Dispose. Once true, StartMonitoring attaches nothing and UpdateOperation treats
+    /// Set only by Destroy. Once true, StartMonitoring attaches nothing and UpdateOperation treats
     /// the service as stoppable.
     /// </summary>
     private bool _isDestroyed;
@@ -216,7 +216,7 @@ public class MapResilienceService : BaseBackgroundOperationRunner, IMapResilienc
     /// StartMonitoring either attaches first and is detached here, or sees the flag and attaches
     /// nothing.
     /// </summary>
-    public override void Dispose()
+    public void Destroy()
     {
         lock (_lock)
         {

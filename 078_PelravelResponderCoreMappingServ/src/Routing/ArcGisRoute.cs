@@ -1,5 +1,6 @@
 using Esri.ArcGISRuntime.Geometry;
 using Esri.ArcGISRuntime.Tasks.NetworkAnalysis;
+using Pelravel.Responder.Core.Configuration.Models.Agency.GisData.Routing;
 using Pelravel.Responder.Core.Mapping.Services.Internal.Extensions;
 using Pelravel.Responder.Core.Mapping.Services.Routing;
 using Pelravel.Responder.Core.Mapping.Util.ArcGis.Extensions;
@@ -8,13 +9,14 @@ using IRouteManeuver = Pelravel.Responder.Core.Mapping.Services.Routing.IRouteMa
 
 namespace Pelravel.Responder.Core.Mapping.Services.Internal.Routing;
 
-public class ArcGisRoute : IParameterized<RouteResult>, IRoute, IDisposable
+public class ArcGisRoute : IParameterized<RouteResult, IRoutingSource>, IRoute, IDisposable
 {
 	private Envelope? _boundingBoxWithTolerance;
 
-	public void Initialize(RouteResult result)
+	public void Initialize(RouteResult result, IRoutingSource routingSource)
 	{
 		RouteResult = result;
+		RoutingSource = routingSource;
 		Route = result.Routes.FirstOrDefault();
 		Maneuvers = Route?.DirectionManeuvers.ToRouteManeuvers();
 		Start = Route?.Stops.FirstOrDefault()?.ToRouteStop();
@@ -27,6 +29,11 @@ public class ArcGisRoute : IParameterized<RouteResult>, IRoute, IDisposable
 	//
 
 	public RouteResult? RouteResult { get; private set; }
+
+	/// <summary>
+	/// The source that solved the route; the routing service picks the tracker from it.
+	/// </summary>
+	public IRoutingSource? RoutingSource { get; private set; }
 
 	private Route? Route { get; set; }
 

@@ -55,7 +55,7 @@ public class ArcGisRouteTracker : BaseRouteTracker
     // Private Methods
     //
 
-    public override async Task OnArcGisLocationUpdatedAsync(Location location, CancellationToken cancellationToken)
+    public override async Task OnArcGisLocationUpdatedAsync(Esri.ArcGISRuntime.Location.Location location, CancellationToken cancellationToken)
     {
         if (_tracker != null)
         {

@@ -223,7 +223,7 @@ public abstract class BaseRouteTracker : ViewModelBase, IParameterized<IRouter>,
         OnStartTrackingRoute(route);
 
         // Start the location queuer.
-        _locationQueuer.Start(preloadLastLocation: true);
+        _locationQueuer.Start(queueLastKnownLocation: true);
     }
 
     /// <summary>

@@ -8,6 +8,10 @@ namespace Pelravel.Responder.Core.Mapping.Services.Internal.Routing;
 
 public partial class RouteGenerationResult : IRouteResult
 {
+    public IRoute? Route { get; private init; }
+
+    public RouteError? RouteError { get; private init; }
+
     public static IRouteResult GenerateSuccess(IRoute route)
     {
         return new RouteGenerationResult() { Route = route };

@@ -85,7 +85,7 @@ public class RouteSolver : IRouteSolver
 
         // The scope tags every log entry of this call, including those from nested source
         // attempts, with the routing category.
-        using var _ = _logger.NewScope(static s => s.OperationCategory(OperationCategory.Routing)
+        using var _ = _logger.NewScope(static s => s.OperationCategory(OperationCategory.Application)
             .AddProperty("operation", "SolveRoute"));
         try
         {
@@ -94,14 +94,14 @@ public class RouteSolver : IRouteSolver
             // Checked before any source is tried. The destination is not checked here.
             if (origin == null)
             {
-                return GenerateAndLogError(RouteError.MissingStartingLocation);
+                return GenerateAndLogError(RouteError.NoCurrentLocation);
             }
 
             var solvedRoute = await InternalSolveRouteAsync(origin, destination, token);
             // Null means every source was skipped, failed or found no route.
             if (solvedRoute == null)
             {
-                return GenerateAndLogError(RouteError.MissingRoute);
+                return GenerateAndLogError(RouteError.RouteNotFound);
             }
 
             _logger.LogEndOperationSuccess("Successfully found route");
@@ -235,7 +235,7 @@ public class RouteSolver : IRouteSolver
         token.ThrowIfCancellationRequested();
 
         // This nested scope marks the solve as a route request within the outer routing scope.
-        using var _ = _logger.NewScope(static s => s.Operation(CommsOperation.RequestRoute));
+        using var _ = _logger.NewScope(static s => s.Operation(CommsOperation.SolveArcGisRoute));
         try
         {
             _logger.LogStartOperation("ArcGIS solving route");

@@ -108,7 +108,7 @@ public class Router : BasePendingTask, IRouter, IDisposable, IParameterized<Rout
 
         UpdateState(state => state.SolveResult(result, retry));
 
-        return retry ? ExecutionResult.Retry : ExecutionResult.Success;
+        return retry ? ExecutionResult.Failure : ExecutionResult.Success;
     }
 
     private void UpdateState(Func<RouterState, RouterState> update)
@@ -179,7 +179,7 @@ public class Router : BasePendingTask, IRouter, IDisposable, IParameterized<Rout
         {
             return new RouterState
             {
-                SolveState = IRouterState.RouteSolveState.Active,
+                SolveState = IRouterState.RouteSolveState.InProgress,
                 RetryOnError = RetryOnError,
                 LatestSolveAttemptResult = LatestSolveAttemptResult,
                 LatestFoundRoute = LatestFoundRoute

@@ -41,9 +41,9 @@ public class RoutingService : IRoutingService
     public IRouteTracker CreateTracker(IRouter router)
     {
         // Only a route from the online source whose Tracker is ArcGis gets the ArcGIS tracker.
-        // Offline routes and any other Tracker value get ResponderRouteTracker. State and
-        // LatestFoundRoute must be non-null, because RoutingSource is read without a check.
-        if (router.State.LatestFoundRoute.RoutingSource is ArcGisOnlineRoutingSource { Tracker: Tracker.ArcGis })
+        // Offline routes, any other Tracker value and a router with no route yet get
+        // ResponderRouteTracker.
+        if (router.State.LatestFoundRoute is ArcGisRoute { RoutingSource: ArcGisOnlineRoutingSource { Tracker: Tracker.ArcGis } })
         {
             return _parameterizedFactory.Create<ArcGisRouteTracker, IRouter>(router);
         }

@@ -48,6 +48,9 @@ public class HostConfiguration
             .AddGatewayClientsComponents()
             .AddDistributionComponents()
             .AddConfigurationComponents()
+            .RegisterCoreMappingServicesInternal()
+            .AddMapViewModelComponents()
+            .AddMapViewModelArcGisComponents()
             .AddPreferencesViewModelComponents();
     }
 

@@ -1,7 +1,8 @@
 /*
  * A WGS 84 latitude and longitude in degrees. ToString writes "latitude, longitude" in the
  * invariant culture and TryParse reads the same text back, so form values round-trip.
- * DistanceInMeters is the great-circle (haversine) distance on a sphere of the Earth's mean radius.
+ * DistanceInMeters is the great-circle (haversine) distance on a sphere of the Earth's mean radius;
+ * Move goes that far along a great circle from a bearing in degrees (0 north, 90 east).
  */
 using System.Globalization;
 
@@ -22,6 +23,17 @@ public readonly record struct GeoCoordinate(double Latitude, double Longitude)
         var a = sinHalfLatitude * sinHalfLatitude
                 + Math.Cos(latitude1) * Math.Cos(latitude2) * sinHalfLongitude * sinHalfLongitude;
         return 2 * EarthRadiusMeters * Math.Asin(Math.Min(1, Math.Sqrt(a)));
+    }
+
+    public GeoCoordinate Move(double distanceMeters, double bearingDegrees)
+    {
+        var latitude = ToRadians(Latitude);
+        var bearing = ToRadians(bearingDegrees);
+        var angle = distanceMeters / EarthRadiusMeters;
+        var latitude2 = Math.Asin(Math.Sin(latitude) * Math.Cos(angle) + Math.Cos(latitude) * Math.Sin(angle) * Math.Cos(bearing));
+        var longitudeChange = Math.Atan2(Math.Sin(bearing) * Math.Sin(angle) * Math.Cos(latitude),
+            Math.Cos(angle) - Math.Sin(latitude) * Math.Sin(latitude2));
+        return new GeoCoordinate(latitude2 * 180 / Math.PI, (Longitude + longitudeChange * 180 / Math.PI + 540) % 360 - 180);
     }
 
     public override string ToString()

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the ArcGIS Runtime map engine, which no package serves here: an axis-aligned
- * rectangle given by its minimum and maximum corners.
+ * rectangle given by its minimum and maximum corners, or by two opposite corner points.
  */
 namespace Esri.ArcGISRuntime.Geometry;
 
@@ -13,6 +13,11 @@ public class Envelope : Geometry
         YMin = Math.Min(yMin, yMax);
         XMax = Math.Max(xMin, xMax);
         YMax = Math.Max(yMin, yMax);
+    }
+
+    public Envelope(MapPoint corner1, MapPoint corner2)
+        : this(corner1.X, corner1.Y, corner2.X, corner2.Y, corner1.SpatialReference)
+    {
     }
 
     public double XMin { get; }

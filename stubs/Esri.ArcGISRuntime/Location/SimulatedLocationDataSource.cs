@@ -1,8 +1,8 @@
 /*
  * Stand-in for the ArcGIS Runtime map engine, which no package serves here: a source that drives
- * along a line. While started it reports one position a second, each the parameters' speed
- * further along the line (distances measured over the Earth), heading along the current segment,
- * until the end of the line is reached.
+ * along a line. While started it reports one position a second (times the iteration rate), each
+ * the parameters' speed further along the line (distances measured over the Earth), heading along
+ * the current segment, until the end of the line is reached.
  */
 using Esri.ArcGISRuntime.Geometry;
 
@@ -13,6 +13,18 @@ public class SimulatedLocationDataSource : LocationDataSource
     private static readonly TimeSpan s_interval = TimeSpan.FromSeconds(1);
     private IReadOnlyList<Location> _locations = [];
     private CancellationTokenSource? _running;
+
+    public IReadOnlyList<Location> Locations => _locations;
+
+    /// <summary>
+    /// The index in <see cref="Locations"/> of the last position reported, or null before the first.
+    /// </summary>
+    public int? CurrentLocationIndex { get; private set; }
+
+    /// <summary>
+    /// Positions reported per second.
+    /// </summary>
+    public double IterationRate { get; set; } = 1;
 
     public void SetLocationsWithPolyline(Polyline polyline, SimulationParameters parameters)
     {
@@ -38,6 +50,7 @@ public class SimulatedLocationDataSource : LocationDataSource
         }
 
         _locations = locations;
+        CurrentLocationIndex = null;
     }
 
     protected override Task OnStartAsync()
@@ -58,10 +71,11 @@ public class SimulatedLocationDataSource : LocationDataSource
     {
         try
         {
-            foreach (var location in locations)
+            for (var i = 0; i < locations.Count; i++)
             {
-                UpdateLocation(location);
-                await Task.Delay(s_interval, cancellationToken);
+                CurrentLocationIndex = i;
+                UpdateLocation(locations[i]);
+                await Task.Delay(s_interval / IterationRate, cancellationToken);
             }
         }
         catch (OperationCanceledException)

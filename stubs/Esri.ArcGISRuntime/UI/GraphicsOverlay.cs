@@ -1,7 +1,7 @@
 /*
  * Stand-in for the ArcGIS Runtime map engine, which no package serves here: a layer of graphics
- * above the map, with its labelling rules, and the ordered list of a view's overlays. Nothing is
- * drawn.
+ * above the map, with its labelling rules, its graphics, and the ordered list of a view's overlays.
+ * Nothing is drawn.
  */
 using System.Collections.ObjectModel;
 using Esri.ArcGISRuntime.Mapping;
@@ -18,7 +18,18 @@ public class GraphicsOverlay
 
     public IList<LabelDefinition> LabelDefinitions { get; } = new List<LabelDefinition>();
 
-    public IList<Graphic> Graphics { get; } = new ObservableCollection<Graphic>();
+    public GraphicCollection Graphics { get; } = new();
+}
+
+public class GraphicCollection : ObservableCollection<Graphic>
+{
+    public void AddRange(IEnumerable<Graphic> graphics)
+    {
+        foreach (var graphic in graphics)
+        {
+            Add(graphic);
+        }
+    }
 }
 
 public class GraphicsOverlayCollection : ObservableCollection<GraphicsOverlay>

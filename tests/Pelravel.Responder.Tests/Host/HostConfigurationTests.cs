@@ -5,6 +5,8 @@ using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.Distribution.Services;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 using Pelravel.Responder.Core.GatewayClients.Streaming;
+using Pelravel.Responder.Core.Mapping.Services.Basemap;
+using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
 using Pelravel.Responder.Core.Preferences.Services;
 using Pelravel.Responder.Core.Preferences.ViewModels.LightDarkMode;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Info;
@@ -82,6 +84,8 @@ public class HostConfigurationTests
     [InlineData(typeof(IDistributionStatusService))]
     [InlineData(typeof(ISpecService))]
     [InlineData(typeof(ICodeTableService))]
+    [InlineData(typeof(IBasemapService))]
+    [InlineData(typeof(IMapContext))]
     [InlineData(typeof(IFeatureService))]
     public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
     {

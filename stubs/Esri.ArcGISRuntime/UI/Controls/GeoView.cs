@@ -23,6 +23,11 @@ public abstract class GeoView : Control
 
     public SelectionProperties? SelectionProperties { get; set; }
 
+    /// <summary>
+    /// The margins of the view that overlaid controls cover, kept as set.
+    /// </summary>
+    public Thickness ViewInsets { get; set; }
+
     protected Viewpoint? CurrentViewpoint { get; private set; }
 
     public Viewpoint? GetCurrentViewpoint(ViewpointType viewpointType) => CurrentViewpoint;

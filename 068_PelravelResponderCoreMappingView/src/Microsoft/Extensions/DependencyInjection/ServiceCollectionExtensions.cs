@@ -1,7 +1,7 @@
 /*
- * Registers the ArcGIS-backed map controllers, view models, basemap and layer factories and the
- * context menu with dependency injection. Every registration is transient, so each resolution
- * builds a new object. Each interface maps to exactly one concrete type, so callers get the ArcGIS
+ * Registers the ArcGIS-backed map controllers, view models, basemap and layer factories, the
+ * context menu and the actions with dependency injection. Every registration is transient, so each
+ * resolution builds a new object. Each interface maps to exactly one concrete type, so callers get the ArcGIS
  * implementations without referencing them.
  */
 using Microsoft.Extensions.DependencyInjection;
@@ -44,6 +44,9 @@ public static class ServiceCollectionExtensions
         // Registered by its concrete type, so it is resolved as MapContextMenu itself and not
         // through an interface.
         services.AddTransient<MapContextMenu>();
+        // The feature layer and routing actions are made by their controllers, also by concrete type.
+        services.AddTransient<MapFeatureLayerAction>();
+        services.AddTransient<MapRoutingAction>();
 
         // Returning the same collection lets further registrations be chained.
         return services;

@@ -1,7 +1,0 @@
-namespace Pelravel.Responder.Core.Mapping.ViewModels.Icons
-{
-    public interface ICobaltMapIconDefinition : IMapIconDefinition
-    {
-        string IconName { get; }
-    }
-}
