@@ -26,6 +26,7 @@ namespace Pelravel.Responder.Core.Distribution.Change
         [EnumMember(Value = "CAD_CONFIGURATION")] CadProvisioning,
         [EnumMember(Value = "CAD_STATUS_CHANGE")] CadSessionContents,
         [EnumMember(Value = "PREFERENCES")] Preferences,
+        [EnumMember(Value = "EVIDENCE_DESCRIPTION")] EvidenceDistribution,
         [EnumMember(Value = "CAD_PREMISE_HAZARDS")] CadPremiseHazards = 1000,
     }
 }

@@ -157,7 +157,9 @@ public abstract class BaseDistributionChangeProcessor<TState> : IDistributionCha
             _logger.LogEndOperationFailure(exception, "Error processing distribution change {distributionChangeOperation} {distributionChangeType} {itemId}",
                 changeDetails.Operation, changeDetails.Type, itemId);
 
-            context.Change.Retryable = exception is not ApiException ex || ex.StatusCode.IsRetryable();
+            context.Change.Retryable = exception is DistributionProcessingException processingException
+                ? processingException.Retryable
+                : exception is not ApiException ex || ex.StatusCode.IsRetryable();
             context.Change.Exception = exception;
         }
     }

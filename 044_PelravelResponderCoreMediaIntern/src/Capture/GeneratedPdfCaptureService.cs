@@ -2,6 +2,7 @@
  * Turns a generated PDF stream into a new evidence item and hands it to the capture uploader,
  * returning the item once capture and queuing finish.
  */
+using System.IO;
 using Pelravel.Responder.Core.Media.Capture.Generated;
 using Pelravel.Responder.Core.Media.Internal.Evidence;
 using Pelravel.Responder.Core.Media.Internal.Evidence.Media;

@@ -2,6 +2,7 @@
  * Wraps an already generated PDF stream as a recording: capturing copies it into the target
  * stream.
  */
+using System.IO;
 using Pelravel.Responder.Core.Media.Internal.Evidence.Media;
 using Pelravel.Responder.Infrastructure.Util.Exceptions;
 

@@ -95,8 +95,8 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence
         {
             // A container is built on every call, but GetOrAdd keeps only the first one stored for
             // an id; a discarded container never reads Value, so it creates no item and queues
-            // nothing. The type of later calls is ignored: GetOrCreate("a", Media) followed by
-            // GetOrCreate("a", Preview) returns the Media item.
+            // nothing. The type of later calls is ignored: GetOrCreate("a", Photo) followed by
+            // GetOrCreate("a", Video) returns the Photo item.
             var container = _media.GetOrAdd(id, CreateItemContainer(id, type));
             return GetItem(container);
         }
@@ -114,40 +114,41 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence
             EvidenceRepresentation[] representations;
             switch (evidenceType)
             {
-                case EvidenceType.FullMedia:
+                case EvidenceType.Audio:
+                case EvidenceType.Pdf:
                     representations = new[]
                     {
-                        EvidenceRepresentation.FullData,
-                        EvidenceRepresentation.Fallback,
+                        EvidenceRepresentation.Full,
+                        EvidenceRepresentation.Description,
                     };
                     break;
-                case EvidenceType.Media:
+                case EvidenceType.Photo:
                     representations = new[]
                     {
                         EvidenceRepresentation.Thumbnail,
                         EvidenceRepresentation.Placeholder,
-                        EvidenceRepresentation.FullData,
-                        EvidenceRepresentation.Fallback,
+                        EvidenceRepresentation.Full,
+                        EvidenceRepresentation.Description,
                     };
                     break;
-                case EvidenceType.Preview:
+                case EvidenceType.Video:
                     representations = new[]
                     {
                         EvidenceRepresentation.Thumbnail,
                         EvidenceRepresentation.Placeholder,
-                        EvidenceRepresentation.Fallback,
+                        EvidenceRepresentation.Description,
                     };
                     break;
-                case EvidenceType.Json:
+                case EvidenceType.File:
                     representations = new[]
                     {
-                        EvidenceRepresentation.Fallback,
+                        EvidenceRepresentation.Description,
                     };
                     break;
                 case EvidenceType.Unknown:
                     representations = new[]
                     {
-                        EvidenceRepresentation.Fallback,
+                        EvidenceRepresentation.Description,
                     };
                     break;
                 default:
@@ -160,28 +161,29 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence
         }
 
         /// <summary>
-        /// The download set differs from CreateItem's list: Preview queues ContentLink, which
-        /// CreateItem does not list for it, and Fallback is never queued.
+        /// The download set differs from CreateItem's list: Video queues ContentLink, which
+        /// CreateItem does not list for it, and Description is never queued.
         /// </summary>
         private void InitializeItem(IInternalEvidenceItem evidenceItem, EvidenceType type)
         {
             switch (type)
             {
-                case EvidenceType.Media:
+                case EvidenceType.Photo:
                     InitializeItem(evidenceItem,
-                        EvidenceRepresentation.FullData, EvidenceRepresentation.Placeholder, EvidenceRepresentation.Thumbnail);
+                        EvidenceRepresentation.Full, EvidenceRepresentation.Placeholder, EvidenceRepresentation.Thumbnail);
                     break;
-                case EvidenceType.FullMedia:
+                case EvidenceType.Audio:
+                case EvidenceType.Pdf:
                     InitializeItem(evidenceItem,
-                        EvidenceRepresentation.FullData);
+                        EvidenceRepresentation.Full);
                     break;
-                case EvidenceType.Preview:
+                case EvidenceType.Video:
                     InitializeItem(evidenceItem,
                         EvidenceRepresentation.ContentLink, EvidenceRepresentation.Placeholder, EvidenceRepresentation.Thumbnail);
                     break;
-                case EvidenceType.Json:
+                case EvidenceType.File:
                 case EvidenceType.Unknown:
-                    // DO NOT initialize the json images, as we don't even want to attempt to download them
+                    // DO NOT initialize the plain files, as we don't even want to attempt to download them
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(type), type, null);
@@ -201,14 +203,14 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence
         }
 
         /// <summary>
-        /// Placeholder shares the full media runner with FullData; a representation without a
-        /// runner, such as Fallback, throws.
+        /// Placeholder shares the full media runner with Full; a representation without a
+        /// runner, such as Description, throws.
         /// </summary>
         private IPendingTaskRunner GetRepresentationTaskRunner(EvidenceRepresentation evidenceRepresentation) =>
             evidenceRepresentation switch
             {
                 EvidenceRepresentation.Thumbnail => _thumbnailPendingTaskRunner,
-                EvidenceRepresentation.FullData => _fullMediaPendingTaskRunner,
+                EvidenceRepresentation.Full => _fullMediaPendingTaskRunner,
                 EvidenceRepresentation.Placeholder => _fullMediaPendingTaskRunner,
                 EvidenceRepresentation.ContentLink => _contentLinkPendingTaskRunner,
                 _ => throw new ArgumentOutOfRangeException(nameof(evidenceRepresentation), evidenceRepresentation, null),

@@ -96,7 +96,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Logging
         /// </summary>
         public static ILogScope Operation(this ILogScope scope, ServiceOperation operation)
         {
-            return scope.OperationCategory(OperationCategory.Service).AddProperty("operation", operation);
+            return scope.OperationCategory(OperationCategory.Application).AddProperty("operation", operation);
         }
 
         /// <summary>

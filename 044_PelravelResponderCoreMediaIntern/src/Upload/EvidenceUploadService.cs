@@ -57,7 +57,7 @@ public class EvidenceUploadService : IEvidenceUploadService, ISessionAware
 
     public async Task QueueForUploadAsync(IInternalEvidenceItem evidenceItem, string mimeType, string fileName)
     {
-        var originalFileSize = await _evidenceRepository.GetFileSizeAsync(EvidenceRepresentation.OriginalFile, evidenceItem.Id);
+        var originalFileSize = await _evidenceRepository.GetFileSizeAsync(EvidenceRepresentation.Full, evidenceItem.Id);
         IPendingUpload pendingSubmission = new PendingUpload(
             _pendingEvidenceRepository,
             _evidenceRepository,
@@ -70,15 +70,15 @@ public class EvidenceUploadService : IEvidenceUploadService, ISessionAware
         using (_logger.NewScope(s => s.PendingUpload(pendingSubmission)))
         {
             _logger.LogInformation("Registering evidence for upload");
-            if (_evidenceRepository.IdExists(EvidenceRepresentation.OriginalFile, evidenceItem.Id))
+            if (_evidenceRepository.IdExists(EvidenceRepresentation.Full, evidenceItem.Id))
             {
-                evidenceItem.NotifyRepresentationAvailable(EvidenceRepresentation.OriginalFile);
+                evidenceItem.NotifyRepresentationAvailable(EvidenceRepresentation.Full);
             }
 
             if (evidenceItem.EvidenceType == EvidenceType.Video
-                && _evidenceRepository.IdExists(EvidenceRepresentation.ThumbnailImage, evidenceItem.Id))
+                && _evidenceRepository.IdExists(EvidenceRepresentation.Thumbnail, evidenceItem.Id))
             {
-                evidenceItem.NotifyRepresentationAvailable(EvidenceRepresentation.ThumbnailImage);
+                evidenceItem.NotifyRepresentationAvailable(EvidenceRepresentation.Thumbnail);
             }
 
             await pendingSubmission.SaveAsync();

@@ -124,7 +124,7 @@ public class UploadMonitor : IUploadMonitorInternal, IUploadMonitor
 
     public void Validating()
     {
-        UpdateStates(EvidenceUploadStage.Validating, CurrentStatus.Inactive);
+        UpdateStates(EvidenceUploadStage.AwaitingValidation, CurrentStatus.Inactive);
     }
     
     public void Complete()

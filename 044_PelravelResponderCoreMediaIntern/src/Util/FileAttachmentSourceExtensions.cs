@@ -15,8 +15,8 @@ public static class FileAttachmentSourceExtensions
 
         return evidenceItemSource switch
         {
-            FileAttachmentSource.InterceptPass => ImportMetadataDtoMethod.InterceptPass,
-            FileAttachmentSource.Search => ImportMetadataDtoMethod.Search,
+            FileAttachmentSource.FILE_IMPORT => ImportMetadataDtoMethod.InterceptPass,
+            FileAttachmentSource.GALLERY_IMPORT => ImportMetadataDtoMethod.Search,
             _ => throw new ArgumentOutOfRangeException(nameof(evidenceItemSource), evidenceItemSource, null)
         };
     }
@@ -30,8 +30,8 @@ public static class FileAttachmentSourceExtensions
 
         return evidenceItemSource switch
         {
-            ImportMetadataDtoMethod.InterceptPass => FileAttachmentSource.InterceptPass,
-            ImportMetadataDtoMethod.Search => FileAttachmentSource.Search,
+            ImportMetadataDtoMethod.InterceptPass => FileAttachmentSource.FILE_IMPORT,
+            ImportMetadataDtoMethod.Search => FileAttachmentSource.GALLERY_IMPORT,
             _ => throw new ArgumentOutOfRangeException(nameof(evidenceItemSource), evidenceItemSource, null)
         };
     }

@@ -68,24 +68,24 @@ namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
                 // Deletion follows only when SendLogFile returns without throwing.
                 await SendLogFile(_filePath, cancellationToken);
                 DeleteLogFile(_filePath);
-                return ExecutionResult.Completed;
+                return ExecutionResult.Success;
             }
             catch (ApiException ex) when (!ex.StatusCode.IsRetryable())
             {
                 // For a status that IsRetryable rejects, the file is removed and the task ends as
-                // CompletedWithError instead of Aborted.
+                // PermanentFailure instead of Failure, so it is not run again.
                 DeleteLogFile(_filePath);
-                return ExecutionResult.CompletedWithError;
+                return ExecutionResult.PermanentFailure;
             }
             catch (OperationCanceledException)
             {
                 // Cancellation and every other failure, including retryable gateway statuses,
-                // return Aborted and leave the file in place.
-                return ExecutionResult.Aborted;
+                // return Failure, to be retried, and leave the file in place.
+                return ExecutionResult.Failure;
             }
             catch (Exception)
             {
-                return ExecutionResult.Aborted;
+                return ExecutionResult.Failure;
             }
         }
 
@@ -179,12 +179,12 @@ namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
             await using (stream)
             {
 #pragma warning disable IDISP001
-                // Decrypts with the upload-log content type and user repository scope; its nested
+                // Decrypts with the log content type and global repository scope; its nested
                 // block disposes it before the file stream underneath.
                 var decryptedStream = _streamEncryption.CreateDecryptingStream(
                     stream,
-                    EncryptedContentType.UploadLog,
-                    RepositoryScope.User
+                    EncryptedContentType.Logs,
+                    RepositoryScope.Global
                 );
 #pragma warning restore IDISP001
                 await using (decryptedStream)
@@ -209,7 +209,7 @@ namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
         private void DeleteLogFile(string filePath)
         {
             // File.Delete does nothing if the file is already gone; if it throws after a
-            // successful send, the general catch returns Aborted.
+            // successful send, the general catch returns Failure.
             File.Delete(filePath);
         }
     }

@@ -1,6 +1,6 @@
 /*
  * Queues upload tasks for finished log files in the app's Global/Logs folder. A file watcher on
- * log?*.json raises events only while the comms status is Active. On each Created event, the
+ * log?*.json raises events only while the comms status is Connected. On each Created event, the
  * folder is listed under a lock and a LogUploadPendingTask is added to the send runner for every
  * file not yet queued. Each queued file is recorded in _addedFiles so that it is queued only once.
  * The file whose creation raised the event is left out and is picked up by a later event.
@@ -18,10 +18,11 @@ using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.PendingTask.Runner;
 using Pelravel.Responder.Infrastructure.Storage.Manager;
 using Pelravel.Responder.Infrastructure.Util.Factory;
+using Pelravel.Responder.Infrastructure.Util.LifeCycle;
 
 namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
 {
-    public class LogUploadService : ILogUploadService, ISessionAware
+    public class LogUploadService : ILogUploadService, ISessionAware, IRequiredComponent
     {
         private readonly ILogger<LogUploadService> _logger;
         private readonly IParameterizedFactory<LogUploadPendingTask, string> _logUploadPendingTaskFactory;
@@ -47,7 +48,7 @@ namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
         {
             _logger = logger;
             _logUploadPendingTaskFactory = logUploadPendingTaskFactory;
-            // The watcher starts with events off, so nothing is queued until an Active status
+            // The watcher starts with events off, so nothing is queued until a Connected status
             // arrives.
             commsStatusManager.StatusChanged += CommsStatusManagerOnStatusChanged;
 
@@ -65,12 +66,12 @@ namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
         {
             switch (e.NewStatus)
             {
-                case CommsStatus.Active:
+                case CommsStatus.Connected:
                     _fileSystemWatcher.EnableRaisingEvents = true;
                     break;
-                case CommsStatus.Unknown:
-                case CommsStatus.Disconnected:
-                case CommsStatus.NotActive:
+                case CommsStatus.NotLoggedIn:
+                case CommsStatus.ConnectionFailing:
+                case CommsStatus.AuthenticationFailing:
                     _fileSystemWatcher.EnableRaisingEvents = false;
                     break;
                 default:

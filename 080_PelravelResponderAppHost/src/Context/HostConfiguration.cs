@@ -4,6 +4,7 @@
  */
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Pelravel.Responder.Core.Logging.Internal.Upload.Context;
 
 namespace Pelravel.Responder.App.Host.Context;
 
@@ -51,6 +52,8 @@ public class HostConfiguration
             .RegisterCoreMappingServicesInternal()
             .AddMapViewModelComponents()
             .AddMapViewModelArcGisComponents()
+            .AddMediaComponents()
+            .AddLogUploadComponents()
             .AddPreferencesViewModelComponents();
     }
 

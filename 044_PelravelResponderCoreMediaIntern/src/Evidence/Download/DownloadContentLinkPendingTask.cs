@@ -56,7 +56,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence.Download
                     Logger.LogWarning(e, "Error checking content link");
                     // A failed check is reported as a temporary failure rather than a permanent
                     // one.
-                    return ExecutionResult.TemporaryFailure;
+                    return ExecutionResult.Failure;
                 }
             }
 

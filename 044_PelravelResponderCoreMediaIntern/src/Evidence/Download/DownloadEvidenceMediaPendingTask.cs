@@ -51,7 +51,7 @@ public class DownloadEvidenceMediaPendingTask(ILogger logger, IEvidenceDownloade
             return;
         }
 
-        // Needs the item in the Downloadable state and this task's own representation requested; a
+        // Needs the item in the UploadComplete state and this task's own representation requested; a
         // request for a different representation leaves this task alone.
         if (CanDownload() && IsDownloadRequested(_evidenceItem))
         {
@@ -97,20 +97,20 @@ public class DownloadEvidenceMediaPendingTask(ILogger logger, IEvidenceDownloade
         catch (ApiException e) when (e.StatusCode.IsPersistentFailure())
         {
             // Only an ApiException whose status code IsPersistentFailure accepts ends here; the
-            // item is marked failed and PersistentFailure is returned.
+            // item is marked failed and PermanentFailure is returned.
             Logger.LogError(e, "Received non-retryable error code downloading evidence item");
             NotifyFailedDownload(_evidenceItem);
-            return ExecutionResult.PersistentFailure;
+            return ExecutionResult.PermanentFailure;
         }
         catch (Exception e)
         {
             // Everything else lands here, including other ApiException codes and an
-            // OperationCanceledException from the token, and is returned as TemporaryFailure after
+            // OperationCanceledException from the token, and is returned as Failure after
             // the item is marked failed.
             Logger.LogWarning(e, "Retryable failure downloading evidence item");
             NotifyFailedDownload(_evidenceItem);
             
-            return ExecutionResult.TemporaryFailure;
+            return ExecutionResult.Failure;
         }
     }
     
@@ -122,5 +122,5 @@ public class DownloadEvidenceMediaPendingTask(ILogger logger, IEvidenceDownloade
     protected bool IsDownloadRequested(IInternalEvidenceItem evidenceItem) =>
         evidenceItem.IsRepresentationDownloadRequested(_representation);
     
-    protected bool CanDownload() => _evidenceItem.State == EvidenceState.Downloadable;
+    protected bool CanDownload() => _evidenceItem.State == EvidenceState.UploadComplete;
 }

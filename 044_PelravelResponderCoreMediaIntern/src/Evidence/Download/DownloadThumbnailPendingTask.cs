@@ -16,7 +16,7 @@ public class DownloadThumbnailPendingTask(ILogger logger, IEvidenceDownloader ev
         base.Initialize(evidenceItem);
 
         // Unlike the base handler, an existing request makes the task pending during setup without
-        // checking the Downloadable state.
+        // checking the UploadComplete state.
         if (IsDownloadRequested(evidenceItem))
         {
             SetPending();
@@ -26,7 +26,7 @@ public class DownloadThumbnailPendingTask(ILogger logger, IEvidenceDownloader ev
     protected override void OnDownloadRequested()
     {
         // Priority is set before the base marks the task pending.
-        SetPriority(SchedulePriority.HighImmediate);
+        SetPriority(SchedulePriority.Immediate);
         base.OnDownloadRequested();
     }
 }

@@ -49,7 +49,7 @@ public class EvidenceDownloader(
         {
             EvidenceRepresentation.Full => DownloadFull(evidenceItem, cancellationToken),
             EvidenceRepresentation.Thumbnail => DownloadPreview(evidenceItem, cancellationToken),
-            EvidenceRepresentation.Preview => DownloadPreview(evidenceItem, cancellationToken, false),
+            EvidenceRepresentation.Placeholder => DownloadPreview(evidenceItem, cancellationToken, false),
             EvidenceRepresentation.ContentLink => DownloadContentLink(evidenceItem, cancellationToken),
             _ => throw new ArgumentOutOfRangeException(nameof(representation), representation, null)
         };
@@ -70,7 +70,7 @@ public class EvidenceDownloader(
         // The size argument is 160 for thumbnails and 400 for previews, and the stored
         // representation follows the same flag.
         var fileSize = isThumbnail ? 160 : 400;
-        var representation = isThumbnail ? EvidenceRepresentation.Thumbnail : EvidenceRepresentation.Preview;
+        var representation = isThumbnail ? EvidenceRepresentation.Thumbnail : EvidenceRepresentation.Placeholder;
         
         using FileResponse response = await EvidenceClient.FetchFileThumbnailAsync(evidenceItem.EvidenceId, fileSize, cancellationToken);
         

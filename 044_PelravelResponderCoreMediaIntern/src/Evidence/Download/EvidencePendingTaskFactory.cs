@@ -34,13 +34,13 @@ public class EvidencePendingTaskFactory(
 
     public DownloadEvidenceMediaPendingTask CreateDownloadPendingTask(IInternalEvidenceItem evidenceItem, EvidenceRepresentation representation)
     {
-        // Full relies on the constructor's default representation, while Preview passes its own to
+        // Full relies on the constructor's default representation, while Placeholder passes its own to
         // the same class; only Thumbnail gets the eager, high-priority subclass.
         DownloadEvidenceMediaPendingTask task = representation switch
         {
             EvidenceRepresentation.Full => new DownloadEvidenceMediaPendingTask(_loggerFactory.CreateLogger<DownloadEvidenceMediaPendingTask>(), _evidenceDownloader),
             EvidenceRepresentation.Thumbnail => new DownloadThumbnailPendingTask(_loggerFactory.CreateLogger<DownloadThumbnailPendingTask>(), _evidenceDownloader),
-            EvidenceRepresentation.Preview => new DownloadEvidenceMediaPendingTask(_loggerFactory.CreateLogger<DownloadEvidenceMediaPendingTask>(), _evidenceDownloader, EvidenceRepresentation.Preview),
+            EvidenceRepresentation.Placeholder => new DownloadEvidenceMediaPendingTask(_loggerFactory.CreateLogger<DownloadEvidenceMediaPendingTask>(), _evidenceDownloader, EvidenceRepresentation.Placeholder),
             EvidenceRepresentation.ContentLink => new DownloadContentLinkPendingTask(_loggerFactory.CreateLogger<DownloadContentLinkPendingTask>(), _evidenceDownloader),
             EvidenceRepresentation.Description => new DownloadDescriptionPendingTask(_loggerFactory.CreateLogger<DownloadDescriptionPendingTask>(), _evidenceDownloader),
             _ => throw new ArgumentOutOfRangeException(nameof(representation), representation, null)

@@ -26,7 +26,7 @@ public interface IInternalEvidenceItem : IEvidenceItem
     
     DescriptionSaveStatus DescriptionSaveStatus { get; }
     DescriptionSendStatus DescriptionSendStatus { get; }
-    (DescriptionSaveStatus, DescriptionSendStatus) DescriptionStatus { get; }
+    (DescriptionSaveStatus SaveStatus, DescriptionSendStatus SendStatus) DescriptionStatus { get; }
 
     SavedDescription ToDescriptionDto();
 

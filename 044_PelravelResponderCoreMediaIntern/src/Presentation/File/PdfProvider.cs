@@ -2,6 +2,7 @@
  * Opens the original stored copy of a PDF evidence item as a read stream, refusing a null item or
  * any other evidence type.
  */
+using System.IO;
 using Pelravel.Responder.Core.Media.Evidence;
 using Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Repositories;
 using Pelravel.Responder.Core.Media.Presentation.File;
@@ -23,6 +24,6 @@ public class PdfProvider(IEvidenceRepository evidenceRepository) : IPdfProvider
         }
 
         // The returned stream is not disposed here, so the caller must dispose it.
-        return await evidenceRepository.OpenReadStreamAsync(EvidenceRepresentation.Original, evidenceItem.Id);
+        return await evidenceRepository.OpenReadStreamAsync(EvidenceRepresentation.Full, evidenceItem.Id);
     }
 }

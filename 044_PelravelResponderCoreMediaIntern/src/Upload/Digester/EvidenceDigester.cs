@@ -20,7 +20,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Upload.Digester
 
         public Task<EvidenceDigest> DigestAsync(string id)
         {
-            return _evidenceRepository.GetAsync(EvidenceRepresentation.OriginalAttachment, id, DigestStreamAsync);
+            return _evidenceRepository.GetAsync(EvidenceRepresentation.Full, id, DigestStreamAsync);
         }
 
         private async Task<EvidenceDigest> DigestStreamAsync(System.IO.Stream stream)

@@ -40,14 +40,23 @@ namespace Pelravel.Responder.Core.Media.Internal.Upload.LocationService
         }
         
         /// <summary>
-        /// Only device-captured positions map to Device; every hand-entered or looked-up kind maps
-        /// to Manual, and any other source gives null.
+        /// Device-captured positions, including every kind the Windows and NMEA location sources
+        /// report, map to Device; every hand-entered or looked-up kind maps to Manual, and any
+        /// other source gives null.
         /// </summary>
         private static FileLocationDtoSource? ConvertSource(PositionSource positionSource)
         {
             switch (positionSource)
             {
                 case PositionSource.Captured:
+                case PositionSource.Cellular:
+                case PositionSource.Satellite:
+                case PositionSource.WiFi:
+                case PositionSource.IpAddress:
+                case PositionSource.Unknown:
+                case PositionSource.Default:
+                case PositionSource.Obfuscated:
+                case PositionSource.NmeaParser:
                     return FileLocationDtoSource.Device;
                 case PositionSource.Manual:
                 case PositionSource.MapPin:

@@ -42,7 +42,7 @@ public interface IPendingUpload
 
     void PreparingUpload();
 
-    Task UploadInitialisedAsync(string evidenceId, IEnumerable<ChunkLink> chunkLinks, DateTimeOffset expiryTime);
+    Task UploadInitialisedAsync(string evidenceId, IEnumerable<ChunkLink> chunkLinks, DateTimeOffset? expiryTime);
 
     Task EvidenceAlreadyUploadedAsync(string evidenceId);
 

@@ -183,7 +183,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Upload.Models
         /// rather than kept, and the state is saved before returning so a restart can resume from
         /// these links.
         /// </summary>
-        public Task UploadInitialisedAsync(string evidenceId, IEnumerable<ChunkLink> chunkLinks, DateTimeOffset expiryTime)
+        public Task UploadInitialisedAsync(string evidenceId, IEnumerable<ChunkLink> chunkLinks, DateTimeOffset? expiryTime)
         {
             lock (_lock)
             {
@@ -365,7 +365,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Upload.Models
 
             if (!_evidence.EvidenceType.LocallyStored())
             {
-                await _evidenceRepository.RemoveAsync(EvidenceRepresentation.OriginalAttachment, Id);
+                await _evidenceRepository.RemoveAsync(EvidenceRepresentation.Full, Id);
             }
         }
     }

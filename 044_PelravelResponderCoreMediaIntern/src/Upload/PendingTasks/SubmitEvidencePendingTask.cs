@@ -42,7 +42,7 @@ public class SubmitEvidencePendingTask : BasePendingTask, IParameterized<IPendin
 
         // Only unfinished uploads are queued here. A record loaded at a later stage leaves the
         // task idle until a stage change sets it pending.
-        if (stage is EvidenceUploadStage.NewUpload or EvidenceUploadStage.UploadInProgress)
+        if (stage is EvidenceUploadStage.New or EvidenceUploadStage.Uploading)
         {
             Logger.LogInformation("Setting evidence upload pending, state: {uploadState}", stage);
 
@@ -58,7 +58,7 @@ public class SubmitEvidencePendingTask : BasePendingTask, IParameterized<IPendin
         {
             switch (stage)
             {
-                case EvidenceUploadStage.Completed:
+                case EvidenceUploadStage.Complete:
 
                     // Unsubscribing first means no later stage change can reschedule a task that
                     // is being set obsolete.
@@ -70,11 +70,11 @@ public class SubmitEvidencePendingTask : BasePendingTask, IParameterized<IPendin
 
                     break;
 
-                case EvidenceUploadStage.NewUpload:
+                case EvidenceUploadStage.New:
 
                     Logger.LogInformation("Setting new evidence upload pending");
 
-                    // A return to NewUpload queues the task again, but it does not interrupt a run
+                    // A return to New queues the task again, but it does not interrupt a run
                     // that is already executing.
                     SetPendingIfNotExecuting();
 
@@ -158,10 +158,10 @@ public class SubmitEvidencePendingTask : BasePendingTask, IParameterized<IPendin
 
     private async Task UploadAsync(CancellationToken cancellationToken)
     {
-        // Initiating covers both new and in-progress uploads. Chunks are sent only while links
-        // remain, and completion is always requested, so a run resuming after all chunks were sent
-        // goes straight to completion.
-        if (_pendingUpload.UploadMonitor.Stage is EvidenceUploadStage.NewUpload or EvidenceUploadStage.UploadInProgress)
+        // Initiating covers both new and in-progress uploads; UploadActive has already moved a new
+        // upload on to Preparing. Chunks are sent only while links remain, and completion is always
+        // requested, so a run resuming after all chunks were sent goes straight to completion.
+        if (_pendingUpload.UploadMonitor.Stage is EvidenceUploadStage.Preparing or EvidenceUploadStage.Uploading)
         {
             await _uploader.InitiateUploadAsync(_pendingUpload, cancellationToken);
         }

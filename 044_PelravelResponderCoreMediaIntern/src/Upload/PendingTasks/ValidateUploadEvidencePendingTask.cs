@@ -1,6 +1,6 @@
 /*
  * Checks with the server that an uploaded evidence item was accepted, as a pending task that is
- * queued once the upload reaches SuccessVerificationRequired. Initialize binds the upload,
+ * queued once the upload reaches AwaitingValidation. Initialize binds the upload,
  * subscribes to its stage changes and applies the current stage at once. Each run asks the
  * uploader for the validation status and maps it to a stage change on the upload and an
  * ExecutionResult. A pending status retries later, success finishes, and failure requires a new
@@ -48,7 +48,7 @@ public class ValidateUploadEvidencePendingTask : BasePendingTask, IParameterized
         {
             switch (stage)
             {
-                case EvidenceUploadStage.Completed:
+                case EvidenceUploadStage.Complete:
 
                     // After completion no stage matters to this task, so it stops listening.
                     _pendingUpload.UploadMonitor.StageChanged -= OnPendingUploadStageChange;
@@ -57,7 +57,7 @@ public class ValidateUploadEvidencePendingTask : BasePendingTask, IParameterized
 
                     break;
 
-                case EvidenceUploadStage.SuccessVerificationRequired:
+                case EvidenceUploadStage.AwaitingValidation:
 
                     Logger.LogInformation("Setting evidence verify pending");
 
@@ -70,7 +70,7 @@ public class ValidateUploadEvidencePendingTask : BasePendingTask, IParameterized
 
     /// <summary>
     /// Unlike the submit task, this method never rethrows. Any exception is recorded on the upload
-    /// and reported as CompletedWithErrors.
+    /// and the run ends as Success, so it is not retried.
     /// </summary>
     protected override async Task<ExecutionResult> TryExecuteAsync(CancellationToken cancellationToken)
     {
@@ -92,7 +92,7 @@ public class ValidateUploadEvidencePendingTask : BasePendingTask, IParameterized
 
                 Logger.LogEndOperationFailure(e, "Evidence upload verification error");
 
-                return ExecutionResult.CompletedWithErrors;
+                return ExecutionResult.Success;
             }
         }
     }
@@ -111,7 +111,7 @@ public class ValidateUploadEvidencePendingTask : BasePendingTask, IParameterized
                     // the server again later.
                     _pendingUpload.VerificationPending();
 
-                    return ExecutionResult.CompletedWithDelayedRetry;
+                    return ExecutionResult.Failure;
 
                 case EvidenceValidationStatus.Success:
 
@@ -119,7 +119,7 @@ public class ValidateUploadEvidencePendingTask : BasePendingTask, IParameterized
 
                     Logger.LogEndOperationSuccess("Evidence upload verification success");
 
-                    return ExecutionResult.Complete;
+                    return ExecutionResult.Success;
 
                 case EvidenceValidationStatus.Failure:
 
@@ -129,11 +129,11 @@ public class ValidateUploadEvidencePendingTask : BasePendingTask, IParameterized
 
                     Logger.LogEndOperationFailure("Evidence upload verification failed");
 
-                    return ExecutionResult.CompletedWithErrors;
+                    return ExecutionResult.Success;
 
                 default:
                     // This is thrown inside the try in TryExecuteAsync, so an unhandled status
-                    // ends up as CompletedWithErrors rather than escaping.
+                    // ends up as Success rather than escaping.
                     throw new ArgumentException($"Unexpected validation status {validationStatus}", nameof(validationStatus));
             }
         }

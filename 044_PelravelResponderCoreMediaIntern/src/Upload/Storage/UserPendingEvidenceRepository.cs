@@ -10,8 +10,8 @@ using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
 namespace Pelravel.Responder.Core.Media.Internal.Upload.Storage;
 
 public class UserPendingEvidenceRepository(IObjectDatabase database, ILogger<UserPendingEvidenceRepository> logger)
-    : BaseCollectionRepositoryVersioned<SavedPendingUpload>(RepositoryScope.User, database, logger,
-        ItemType.Attachment, "Evidence", "PendingUploads", true), IUserPendingEvidenceRepository
+    : BaseCollectionRepositoryVersioned<SavedPendingUpload>(RepositoryScope.UserInAgency, database, logger,
+        ItemType.EvidenceMedia, "Evidence", "PendingUploads", true), IUserPendingEvidenceRepository
 {
     protected override string GetId(SavedPendingUpload value) => value.Id;
 }

@@ -88,7 +88,7 @@ public class EvidenceUploader : IEvidenceUploader
         try
         {
             await _evidenceRepository.GetAsync(
-                EvidenceRepresentation.OriginalFile,
+                EvidenceRepresentation.Full,
                 pendingUpload.Id,
                 stream => StreamClient.UploadAsync(
                     stream,

@@ -75,6 +75,9 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Evidence
 
         [System.Runtime.Serialization.EnumMember(Value = @"NOT_BALANCED")]
         Not_balanced = 2,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"PENDING")]
+        Pending = 3,
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]

@@ -34,6 +34,10 @@ public class EvidenceItem : IInternalEvidenceItem, IEvidenceItem
     /// Empty or null means no network id yet; see EvidenceIdAvailableUnsafe.
     /// </summary>
     private string? _evidenceId;
+    /// <summary>
+    /// The key the item's DTO came with; its evidence id is always read from _evidenceId.
+    /// </summary>
+    private EvidenceKey? _evidenceKey;
     private string? _description;
     private DateTimeOffset? _startTime;
     private DateTimeOffset? _endTime;
@@ -343,6 +347,25 @@ public class EvidenceItem : IInternalEvidenceItem, IEvidenceItem
     }
 
     /// <summary>
+    /// The network id, drive id and report number under which the server holds the content.
+    /// </summary>
+    public EvidenceKey EvidenceKey
+    {
+        get
+        {
+            lock (_lock)
+            {
+                return (_evidenceKey ?? new EvidenceKey(null, null, null)) with { EvidenceId = _evidenceId };
+            }
+        }
+    }
+
+    /// <summary>
+    /// An imported file has an import time; a captured one has none.
+    /// </summary>
+    public bool IsImported => ImportTime != null;
+
+    /// <summary>
     /// Возвращает описание доказательства.
     /// </summary>
     /// <remarks>Returns a read-only copy</remarks>
@@ -487,11 +510,11 @@ public class EvidenceItem : IInternalEvidenceItem, IEvidenceItem
     /// <summary>
     /// Обновляет экземпляр данными, полученными с сервера.
     /// </summary>
-    /// <param name="evidenceId">Серийный идентификатор, присвоенный сетевому доказательству.</param>
+    /// <param name="evidenceKey">Ключ, под которым сервер хранит доказательство.</param>
     /// <param name="startTime">Время начала записи.</param>
     /// <param name="endTime">Время окончания записи.</param>
     /// <param name="contentType">Тип содержимого для улики.</param>
-    public void UpdateFromDto(string? evidenceId, DateTimeOffset? startTime = null, DateTimeOffset? endTime = null, string? contentType = null)
+    public void UpdateFromDto(EvidenceKey evidenceKey, DateTimeOffset? startTime = null, DateTimeOffset? endTime = null, string? contentType = null)
     {
         UpdateMetaData(() =>
         {
@@ -499,9 +522,10 @@ public class EvidenceItem : IInternalEvidenceItem, IEvidenceItem
             // still null, so existing values are kept while any difference still returns true and
             // raises MetaDataChanged; for example, a stored id "A" stays "A" when "B" arrives, but
             // listeners are notified.
-            if (EvidenceId != evidenceId || EndTime != endTime || StartTime != startTime || ContentType != contentType)
+            if (EvidenceKey != evidenceKey || EndTime != endTime || StartTime != startTime || ContentType != contentType)
             {
-                _evidenceId ??= evidenceId;
+                _evidenceId ??= evidenceKey.EvidenceId;
+                _evidenceKey ??= evidenceKey;
                 _endTime ??= endTime;
                 _startTime ??= startTime;
                 _contentType ??= contentType;
@@ -516,14 +540,14 @@ public class EvidenceItem : IInternalEvidenceItem, IEvidenceItem
         EvidenceState? update = null;
         lock (_lock)
         {
-            // Any non-empty network id moves the item to Uploaded; without one the state is left
+            // Any non-empty network id moves the item to UploadComplete; without one the state is left
             // as it is.
             if (EvidenceIdAvailableUnsafe())
             {
-                update = EvidenceState.Uploaded;
+                update = EvidenceState.UploadComplete;
             }
             else if (_uploadMonitor == null)
-                update = EvidenceState.Captured;
+                update = EvidenceState.PendingRemoteUpload;
         }
 
         if (update != null)
@@ -817,7 +841,7 @@ public class EvidenceItem : IInternalEvidenceItem, IEvidenceItem
             return true;
         });
 
-        State = EvidenceState.Uploaded;
+        State = EvidenceState.UploadComplete;
     }
 
     /// <summary>
@@ -826,7 +850,7 @@ public class EvidenceItem : IInternalEvidenceItem, IEvidenceItem
     public void SetUploading()
     {
         // Only StateChanged fires; the network id and metadata are untouched.
-        State = EvidenceState.Uploading;
+        State = EvidenceState.RequiresUpload;
     }
 
     /// <summary>
@@ -869,7 +893,7 @@ public class EvidenceItem : IInternalEvidenceItem, IEvidenceItem
     }
 
     /// <summary>
-    /// Clears the link, the PreviewUri representation and the check flag in one locked step, then
+    /// Clears the link, the ContentLink representation and the check flag in one locked step, then
     /// always raises StateChanged even if nothing was set.
     /// </summary>
     public void InvalidateContentLink()
@@ -877,7 +901,7 @@ public class EvidenceItem : IInternalEvidenceItem, IEvidenceItem
         lock (_lock)
         {
             _contentLink = null;
-            _representations.Reset(EvidenceRepresentation.PreviewUri);
+            _representations.Reset(EvidenceRepresentation.ContentLink);
             _contentLinkCheckRequired = false;
         }
 

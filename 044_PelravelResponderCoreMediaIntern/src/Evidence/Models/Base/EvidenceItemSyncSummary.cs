@@ -44,11 +44,11 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence.Models.Base
             EvidenceUploadStage stage = _evidenceItem.UploadMonitor.Stage;
             CurrentStatus status = _evidenceItem.UploadMonitor.Status;
 
-            // Only an item waiting for upload after validation can be syncing; every other state
-            // returns early, whatever the monitor reports.
-            if (state != EvidenceState.ValidatedWaitingUpload)
+            // Only an item that requires upload can be syncing; every other state returns early,
+            // whatever the monitor reports.
+            if (state != EvidenceState.RequiresUpload)
             {
-                return SyncStatus.NotRequiredOrNonApplicable;
+                return SyncStatus.Synced;
             }
 
             return CalculateUploadSyncStatus(stage, status);
@@ -56,29 +56,29 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence.Models.Base
 
         public static SyncStatus CalculateUploadSyncStatus(EvidenceUploadStage evidenceUploadStage, CurrentStatus monitorStatus)
         {
-            // An active monitor takes priority over the stage: for example, stage Queued with
-            // status InProgress yields Uploading, not NotSyncing.
-            if (monitorStatus == CurrentStatus.InProgress)
+            // An active monitor takes priority over the stage: for example, stage New with
+            // status Active yields Syncing, not Pending.
+            if (monitorStatus == CurrentStatus.Active)
             {
-                return SyncStatus.Uploading;
+                return SyncStatus.Syncing;
             }
 
-            // When the monitor is not running, the stage shows how far the upload got. Queued
-            // means it has not started (NotSyncing). Any mid-transfer stage means it stopped part
-            // way (UploadPaused). Any other stage maps to NotRequiredOrNonApplicable.
+            // When the monitor is not running, the stage shows how far the upload got. New means
+            // it has not started, and any later stage short of Complete means it stopped part way;
+            // both are Pending. Complete maps to Synced.
             return evidenceUploadStage switch
             {
-                EvidenceUploadStage.Queued => SyncStatus.NotSyncing,
-                EvidenceUploadStage.UploadingContent => SyncStatus.UploadPaused,
-                EvidenceUploadStage.GettingBlockIds => SyncStatus.UploadPaused,
-                EvidenceUploadStage.CommittingBlocks => SyncStatus.UploadPaused,
-                _ => SyncStatus.NotRequiredOrNonApplicable
+                EvidenceUploadStage.New => SyncStatus.Pending,
+                EvidenceUploadStage.Uploading => SyncStatus.Pending,
+                EvidenceUploadStage.Preparing => SyncStatus.Pending,
+                EvidenceUploadStage.AwaitingValidation => SyncStatus.Pending,
+                _ => SyncStatus.Synced
             };
         }
 
         protected override SyncStatus CalculateDownloadSyncStatusUnsafe()
         {
-            return SyncStatus.NotRequiredOrNonApplicable;
+            return SyncStatus.Synced;
         }
 
         public override void Dispose()

@@ -9,16 +9,12 @@
 using Pelravel.Responder.Core.Media.Evidence;
 using Pelravel.Responder.Core.Media.Internal.Evidence.Download;
 using Pelravel.Responder.Core.Media.Internal.Evidence.Models;
-using Pelravel.Responder.Core.Media.Descriptions;
-using Pelravel.Responder.Core.Media.Internal.Delete;
 using Pelravel.Responder.Core.Media.Internal.Upload;
-using Pelravel.Responder.Core.Media.Jobs;
 using Pelravel.Responder.Core.Media.Upload;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.PendingTask.PendingTask;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.Core.GatewayClients.IncidentDocumentApi;
 
 namespace Pelravel.Responder.Core.Media.Internal.Evidence.Models.Base
 {

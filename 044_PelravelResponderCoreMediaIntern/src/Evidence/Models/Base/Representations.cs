@@ -114,7 +114,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence.Models.Base
         }
 
 
-        public void RequestDownload(EvidenceRepresentation representation)
+        public void RequestDownload(EvidenceRepresentation representation, DownloadPriority priority = DownloadPriority.UserRequested)
         {
             TrySetDownloadRequested(representation);
         }

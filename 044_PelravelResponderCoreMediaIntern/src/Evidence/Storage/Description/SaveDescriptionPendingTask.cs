@@ -42,7 +42,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Description
         {
             if (RequiresDescriptionSave())
             {
-                SetPending(fireAndForget: true);
+                SetPending();
             }
         }
 
@@ -79,7 +79,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Description
                 _evidenceItem.SetDescriptionSaveError();
 
                 // Save errors are logged and reported as retryable rather than rethrown.
-                return ExecutionResult.RetryableFailure;
+                return ExecutionResult.Failure;
             }
         }
     }

@@ -63,7 +63,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Description
 
             if (shouldSendDescription)
             {
-                SetPending(fireAndForget: true);
+                SetPending();
             }
         }
 
@@ -100,7 +100,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Description
                 _evidenceItem.SetDescriptionSendError();
                 Logger.LogEndOperationFailure(e, "Failed to send description");
 
-                return ExecutionResult.RetryableFailure;
+                return ExecutionResult.Failure;
             }
         }
 

@@ -2,6 +2,9 @@
  * Stores saved evidence descriptions as a user-scoped, versioned collection in the object
  * database, keyed by each description's Id.
  */
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Description;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
@@ -14,7 +17,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Repositories
     public class DescriptionRepository : BaseCollectionRepositoryVersioned<SavedDescription>, IDescriptionRepository
     {
         public DescriptionRepository(IObjectDatabase database, ILogger<DescriptionRepository> logger)
-            : base(RepositoryScope.User, database, logger, ItemType.EvidenceDescription, "Evidence", "DescriptionData", true)
+            : base(RepositoryScope.UserInAgency, database, logger, ItemType.EvidenceDescription, "Evidence", "DescriptionData", true)
         {
         }
 
@@ -22,5 +25,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Repositories
         /// Id is the collection key; EvidenceId plays no part in keying here.
         /// </summary>
         protected override string GetId(SavedDescription value) => value.Id;
+
+        public async Task<IEnumerable<string>> GetAllIdsAsync() => (await GetAllAsync()).Select(GetId);
     }
 }

@@ -19,19 +19,19 @@ namespace Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Repositories
     {
         public EvidenceRepository(IStreamDatabase database, IStreamEncryption streamEncryption,
             ILogger<EvidenceRepository> logger)
-            : base(RepositoryScope.User, database, streamEncryption, "Evidence", logger)
+            : base(RepositoryScope.UserInAgency, database, streamEncryption, "Evidence", logger)
         {
         }
 
         /// <summary>
-        /// Only FullData, Thumbnail and Placeholder have a stream name; Fallback, ContentLink or
+        /// Only Full, Thumbnail and Placeholder have a stream name; Description, ContentLink or
         /// any other value throws.
         /// </summary>
         protected override string ToTypeName(EvidenceRepresentation type)
         {
             return type switch
             {
-                EvidenceRepresentation.FullData => "FullData",
+                EvidenceRepresentation.Full => "FullData",
                 EvidenceRepresentation.Thumbnail => "ThumbnailData",
                 EvidenceRepresentation.Placeholder => "PlaceholderData",
                 _ => throw new ArgumentOutOfRangeException(nameof(type), type, "Unexpected EvidenceRepresentation"),

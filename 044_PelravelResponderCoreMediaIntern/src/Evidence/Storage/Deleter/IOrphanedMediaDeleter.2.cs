@@ -1,6 +1,0 @@
-namespace Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Deleter;
-
-public interface IOrphanedMediaDeleter
-{
-    Task DeleteOrphanedMediaAsync(ISet<string> knownIds, CancellationToken cancellationToken);
-}

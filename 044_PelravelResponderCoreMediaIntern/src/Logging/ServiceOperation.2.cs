@@ -1,8 +1,0 @@
-namespace Pelravel.Responder.Core.Media.Internal.Logging;
-
-public enum ServiceOperation
-{
-    Capture,
-    EvidenceUpload,
-    EvidenceUploadVerify
-}

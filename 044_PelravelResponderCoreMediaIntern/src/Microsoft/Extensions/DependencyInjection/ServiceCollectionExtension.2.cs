@@ -1,5 +1,0 @@
-namespace Microsoft.Extensions.DependencyInjection;
-
-public static class ServiceCollectionExtension
-{
-}

@@ -1,6 +1,0 @@
-namespace Pelravel.Responder.Core.Media.Internal.Upload.Digester;
-
-public interface IEvidenceDigester
-{
-    Task<EvidenceDigest> DigestAsync(string id);
-}

@@ -1,8 +1,0 @@
-using Pelravel.Responder.Core.Media.Internal.Evidence.Models;
-
-namespace Pelravel.Responder.Core.Media.Internal.Upload;
-
-public interface IEvidenceUploadService
-{
-    Task QueueForUploadAsync(IInternalEvidenceItem item, string mimeType, string fileName);
-}
