@@ -5,7 +5,6 @@
  * when the chosen string is null or empty. The Has properties treat an empty string the same as
  * null, so an empty raw string never hides a real value.
  */
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Fields;
 using Pelravel.Responder.Core.DataModel.Services.Form;
 using Newtonsoft.Json;
 

@@ -118,7 +118,7 @@ public abstract class BaseEditableForm<TChildInternal, TChildExternal>
   {
     var root = new JObject();
     // Fills a new, empty JObject through the base two-argument SaveValue.
-    SaveValue(root, BindingType.NONE);
+    SaveValue(root, BindingType.Data);
     return root;
   }
 

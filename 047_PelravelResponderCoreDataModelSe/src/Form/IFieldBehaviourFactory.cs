@@ -18,4 +18,5 @@ public interface IFieldBehaviourFactory
     List<IValidator> CreateCustomListItemValidators(IListFieldSpec fieldSpec);
     List<IValidator> CreateCustomFieldValidators(IFieldSpec fieldSpec, IFieldTypeSpec? typeSpec = null);
     IBehaviour<IInternalListField>? CreateListAtLeastOneItemBehaviour(IListFieldSpec fieldSpec);
+    IBehaviour<IInternalListField> CreateListAtLeastOneItemBehaviour();
 }

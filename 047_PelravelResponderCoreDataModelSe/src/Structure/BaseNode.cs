@@ -44,7 +44,7 @@ public abstract class BaseNode : IInternalNode
     private bool _isDefault;
     private bool _isValid;
     /// <summary>
-    /// CompletenessStage.NoBlock means no stage is blocked; any other value makes IsBlocked true.
+    /// CompletenessStage.None means no stage is blocked; any other value makes IsBlocked true.
     /// </summary>
     private CompletenessStage _blockedStages;
     
@@ -108,7 +108,7 @@ public abstract class BaseNode : IInternalNode
         {
             lock (RootLock)
             {
-                return _blockedStages != CompletenessStage.NoBlock;
+                return _blockedStages != CompletenessStage.None;
             }
         }
     }

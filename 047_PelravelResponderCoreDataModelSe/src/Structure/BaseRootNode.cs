@@ -295,12 +295,12 @@ public abstract class BaseRootNode<TChildInternal, TChildExternal>
   protected T InspectWhileActivate<T>(Func<IFormUpdateContext, T> func) =>
     Update(context =>
     {
-      // The IsActive check, the temporary Readonly activation and the deactivation all happen
+      // The IsActive check, the temporary Inspect activation and the deactivation all happen
       // under one lock hold, so no other Update can interleave. An already-active form keeps its
       // current activation.
       var activated = IsActive;
       if (!activated)
-        Activate(Services.Form.Node.ActivationReason.Readonly, context);
+        Activate(Services.Form.Node.ActivationReason.Inspect, context);
       var result = func(context);
       if (!activated)
         Deactivate(context);

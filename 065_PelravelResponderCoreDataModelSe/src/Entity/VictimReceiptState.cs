@@ -8,7 +8,7 @@ public enum VictimReceiptState
 	/// <summary>
 	/// The victim receipt has not been issued.
 	/// </summary>
-	Unissued,
+	NotIssued,
 	/// <summary>
 	/// The victim receipt has been issued.
 	/// </summary>
@@ -16,10 +16,10 @@ public enum VictimReceiptState
 	/// <summary>
 	/// Victim receipts do not need to be issued at the current stages in this form.
 	/// </summary>
-	NotRequired,
+	NotApplicable,
 	/// <summary>
 	/// This form does not require a victim receipt.
 	/// If a form is intended to be used with victim receipts, this state will not happen.
 	/// </summary>
-	NotRelevant
+	Invalid
 }

@@ -1,8 +1,7 @@
 /*
  * Reads a workflow's victim receipt state. Both methods tolerate a null workflow or receipt,
  * because the null-conditional chain yields a null state that matches neither check, so they
- * return false. A receipt counts as required while it is unissued, or issued but still awaiting
- * attestation.
+ * return false. A receipt counts as required while it is not issued, or issued.
  */
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 
@@ -13,12 +12,12 @@ public static class IEntityWorkflowExtensions
     public static bool RequiresVictimReceipt(this IEntityWorkflow workflow)
     {
         var state = workflow?.VictimReceipt?.VictimReceiptState;
-        return state is VictimReceiptState.Unissued or VictimReceiptState.IssuedAttestationNeeded;
+        return state is VictimReceiptState.NotIssued or VictimReceiptState.Issued;
     }
 
     public static bool IsVictimReceiptUnissued(this IEntityWorkflow workflow)
     {
         var state = workflow?.VictimReceipt?.VictimReceiptState;
-        return state == VictimReceiptState.Unissued;
+        return state == VictimReceiptState.NotIssued;
     }
 }

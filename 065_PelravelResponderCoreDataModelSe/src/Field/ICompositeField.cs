@@ -2,7 +2,7 @@
  * Contract for a field that holds child fields and may be tied to an entity workflow. It exposes
  * that workflow's entity search, lets callers unlink or dismiss the entity or undo a dismissal,
  * and finds child fields bound to a workflow item. It is also sealable, so it reports when it
- * becomes read-only.
+ * becomes read-only, and an entity sink, so entity data can be copied into it.
  */
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
@@ -14,7 +14,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Form.Field;
 /// <summary>
 /// A field that can contain other fields as children underneath it.
 /// </summary>
-public interface ICompositeField : ICompositeNode<IField>, IField, IIsSealable
+public interface ICompositeField : ICompositeNode<IField>, IField, IIsSealable, IEntitySink
 {
     public string ID { get; }
 

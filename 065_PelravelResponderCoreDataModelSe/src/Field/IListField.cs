@@ -1,8 +1,9 @@
 /*
  * Repeating list field: a composite node whose children are list items, with the item types it is
  * configured for, label templates for items and the form title, and a method that adds items.
- * Additions and removals are reported through events.
+ * Additions and removals are reported through events. Entity data can be copied into it (IEntitySink).
  */
+using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Infrastructure.Util.Text;
 
@@ -12,7 +13,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Form.Field;
 /// <summary>
 /// List.
 /// </summary>
-public interface IListField : IField, ICompositeNode<IListFieldItem>
+public interface IListField : IField, ICompositeNode<IListFieldItem>, IEntitySink
 {
 	/// <summary>
 	/// The item argument is declared nullable, so handlers must tolerate null.

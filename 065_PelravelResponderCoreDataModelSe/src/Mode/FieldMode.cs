@@ -1,7 +1,7 @@
 /*
  * Pairs a FormMode with the set of completeness stages a field blocks, and merges a parent's mode
  * with a child's into the mode that takes effect. The public constructor keeps blocked stages only
- * for Edit mode and stores None for every other mode, while the private constructor keeps whatever
+ * for Required mode and stores None for every other mode, while the private constructor keeps whatever
  * combined value it is given. The visibility and editing flags just delegate to the FormMode
  * extension methods.
  */
@@ -13,13 +13,13 @@ namespace Pelravel.Responder.Core.DataModel.Services.Form.Mode;
 public readonly struct FieldMode(FormMode mode, IEnumerable<CompletenessStage>? blockedStages = null) : IEquatable<FieldMode>
 {
     private readonly FormMode _mode = mode;
-    private readonly CompletenessStage _blockedStages = mode == FormMode.Edit 
+    private readonly CompletenessStage _blockedStages = mode == FormMode.Required 
                                                             ? blockedStages.CombineCompletenessStages() 
                                                             : CompletenessStage.None;
 
     /// <summary>
     /// Used only by CalculateEffectiveFieldMode, so the intersected stages survive even when the
-    /// winning mode is not Edit.
+    /// winning mode is not Required.
     /// </summary>
     private FieldMode(FormMode mode, CompletenessStage blockedStages)
         : this(mode)
@@ -40,8 +40,8 @@ public readonly struct FieldMode(FormMode mode, IEnumerable<CompletenessStage>? 
     public static FieldMode CalculateEffectiveFieldMode(FieldMode parent, FieldMode intrinsic)
     {
         // The mode with the higher underlying enum value wins, so the outcome follows FormMode's
-        // declaration order. For stages, a Read parent built through the public constructor blocks
-        // nothing, so combining it with an Edit child that blocks Submit leaves no stage blocked.
+        // declaration order. For stages, an Optional parent built through the public constructor blocks
+        // nothing, so combining it with a Required child that blocks Submit leaves no stage blocked.
         int intrinsicMode = Math.Max((int)parent._mode, (int)intrinsic._mode);
         
         // Take the intersection of blocked stages.
@@ -55,7 +55,7 @@ public readonly struct FieldMode(FormMode mode, IEnumerable<CompletenessStage>? 
     /// any other parent mode is taken as it is.
     /// </summary>
     public static FieldMode CalculateEffectiveListItemMode(FieldMode parent, FieldMode intrinsic)
-        => parent._mode is FormMode.Edit or FormMode.Read ? intrinsic : parent;
+        => parent._mode is FormMode.Required or FormMode.Optional ? intrinsic : parent;
 
     public bool IsVisible => _mode.IsVisible();
     public bool IsEditable => _mode.IsEditable();
@@ -69,7 +69,7 @@ public readonly struct FieldMode(FormMode mode, IEnumerable<CompletenessStage>? 
     public bool BlocksAnyStage(CompletenessStage stages) => _blockedStages.HasAnyFlag(stages);
 
     /// <summary>
-    /// Both the mode and the blocked stages must match, so two Edit modes that block different
+    /// Both the mode and the blocked stages must match, so two Required modes that block different
     /// stages are unequal.
     /// </summary>
     public bool Equals(FieldMode other)

@@ -19,3 +19,11 @@ public interface IRootNode : INode, INodeCompleteStatus
 
 	void Deactivate();
 }
+
+/// <summary>
+/// A root node whose children are of a known type.
+/// </summary>
+public interface IRootNode<out TChild> : IRootNode, ICompositeNode<TChild>
+	where TChild : INode
+{
+}

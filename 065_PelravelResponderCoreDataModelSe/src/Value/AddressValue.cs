@@ -8,7 +8,6 @@
  */
 using Pelravel.Responder.Core.LocationServices.Gis;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
-using Pelravel.Responder.Infrastructure.Util.Enum;
 using Pelravel.Responder.Infrastructure.Util.Text;
 using System;
 

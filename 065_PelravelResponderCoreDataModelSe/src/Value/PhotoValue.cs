@@ -1,4 +1,3 @@
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Fields;
 using Newtonsoft.Json;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Form.Value;

@@ -2,7 +2,6 @@
  * Carries a signature's drawing area size and its strokes as nested integer arrays, for JSON with
  * camel-case keys. Strokes has no initial value, so a default instance holds null.
  */
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Fields;
 using Newtonsoft.Json;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Form.Value;

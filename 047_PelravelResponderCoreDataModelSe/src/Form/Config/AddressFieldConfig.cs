@@ -6,16 +6,18 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config
 {
     public class AddressFieldConfig
         : PrimitiveFieldConfig<IAddressFieldTypeSpec, IAddressPrimitiveBinding>, 
-            Contract.Config.IAddressFieldConfig
+            IAddressFieldConfig
     {
         protected override IAddressFieldTypeSpec CreateDefaultFieldType() => new AddressFieldTypeSpec
         {
-            Proximity = AddressFieldTypeProximity.NoRestrictions,
-            LookupType = LookupType.None
+            Proximity = AddressFieldTypeProximity.Far,
+            LookupType = LookupType.Address
         };
 
         public string CadAgencyKey { get; set; }
 
         public string CadAreaKey { get; set; }
+
+        public Func<IEnumerable<Field.IInternalField>> CadJurisdictionManualFieldProvider { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config
 {
     public class AgeFieldConfig
         : PrimitiveFieldConfig<IAgeFieldTypeSpec, IRangePrimitiveBinding>,
-            Contract.Config.IAgeFieldConfig
+            IAgeFieldConfig
     {
         protected override IAgeFieldTypeSpec CreateDefaultFieldType() => new AgeFieldTypeSpec
         {

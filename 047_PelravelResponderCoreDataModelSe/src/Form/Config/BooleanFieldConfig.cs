@@ -7,7 +7,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config
 {
     public class BooleanFieldConfig 
         : PrimitiveFieldConfig<IBooleanFieldTypeSpec, ISimplePrimitiveBinding>,
-            Contract.Config.IBooleanFieldConfig
+            IBooleanFieldConfig
     {
         protected override IBooleanFieldTypeSpec CreateDefaultFieldType() => new BooleanFieldTypeSpec
         {

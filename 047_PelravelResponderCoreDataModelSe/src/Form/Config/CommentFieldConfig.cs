@@ -6,7 +6,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config
 {
     public class CommentFieldConfig 
         : PrimitiveFieldConfig<ICommentFieldTypeSpec, ICommentPrimitiveBinding>,
-            Contract.Config.ICommentFieldConfig
+            ICommentFieldConfig
     {
         protected override ICommentFieldTypeSpec CreateDefaultFieldType() => new CommentFieldTypeSpec();
     }

@@ -6,11 +6,11 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config
 {
     public class DateFieldConfig 
         : PrimitiveFieldConfig<IDateFieldTypeSpec, ISimplePrimitiveBinding>,
-            Contract.Config.IDateFieldConfig
+            IDateFieldConfig
     {
         protected override IDateFieldTypeSpec CreateDefaultFieldType() => new DateFieldTypeSpec
         {
-            Proximity = DateFieldTypeProximity.NoRestrictions
+            Proximity = DateFieldTypeProximity.FarPast
         };
     }
 }

@@ -24,9 +24,9 @@ public abstract class FieldConfig : IFieldConfig
 	public string? StaticLabel { set => Label = new StaticDynamicLabel(value); }
 
 	private IModeBehaviour? _modeBehaviour;
-	protected virtual IModeBehaviour CreateDefaultModeBehaviour() => new StaticModeBehaviour(FormMode.Edit);
+	protected virtual IModeBehaviour CreateDefaultModeBehaviour() => new StaticModeBehaviour(FormMode.Required);
 	/// <summary>
-	/// The behaviour is created lazily on first read, defaulting to a static Edit mode unless a
+	/// The behaviour is created lazily on first read, defaulting to a static Required mode unless a
 	/// subclass overrides CreateDefaultModeBehaviour. Dispose reads this property, so disposing a
 	/// config whose behaviour was never set first creates the default and then disposes it.
 	/// </summary>

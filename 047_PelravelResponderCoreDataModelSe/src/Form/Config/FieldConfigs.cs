@@ -6,7 +6,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config {
         {
             return new IntegerFieldTypeSpec()
             {
-                Category = IntegerFieldTypeCategory.Count
+                Category = IntegerFieldTypeCategory.Generic
             };
         }
     }
@@ -27,9 +27,9 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config {
         protected override IMultiselectTextFieldTypeSpec CreateDefaultFieldType() {
             return new MultiselectTextFieldTypeSpec()
             {
-                Category = TextFieldTypeCategory.Chosen,
-                Variant = TextFieldTypeVariant.SingleLine,
-                Case = TextFieldTypeCase.AsEntered
+                Category = TextFieldTypeCategory.Generic,
+                Variant = TextFieldTypeVariant.Sentence,
+                Case = TextFieldTypeCase.Mixed
             };
         }
     }
@@ -43,8 +43,13 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config {
         {
             return new RealFieldTypeSpec()
             {
-                Category = RealFieldTypeCategory.Whole
+                Category = RealFieldTypeCategory.Generic
             };
+        }
+    }
+    public class RichTextFieldConfig : PrimitiveFieldConfig<IRichTextFieldTypeSpec, Configuration.Models.Shared.Binding.ISimplePrimitiveBinding>, IRichTextFieldConfig {
+        protected override IRichTextFieldTypeSpec CreateDefaultFieldType() {
+            return new RichTextFieldTypeSpec();
         }
     }
     public class SignatureFieldConfig : PrimitiveFieldConfig<ISignatureFieldTypeSpec, Configuration.Models.Shared.Binding.ISimplePrimitiveBinding>, ISignatureFieldConfig {
@@ -57,9 +62,9 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config {
         {
             return new TextFieldTypeSpec()
             {
-                Category = TextFieldTypeCategory.Chosen,
-                Variant = TextFieldTypeVariant.SingleLine,
-                Case = TextFieldTypeCase.AsEntered
+                Category = TextFieldTypeCategory.Generic,
+                Variant = TextFieldTypeVariant.Sentence,
+                Case = TextFieldTypeCase.Mixed
             };
         }
     }
@@ -68,7 +73,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config {
         {
             return new TimeFieldTypeSpec()
             {
-                Proximity = TimeFieldTypeProximity.Occupation
+                Proximity = TimeFieldTypeProximity.NearPast
             };
         }
     }
@@ -77,7 +82,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config {
         {
             return new TimestampFieldTypeSpec()
             {
-                Proximity = TimestampFieldTypeProximity.Occupation
+                Proximity = TimestampFieldTypeProximity.NearPast
             };
         }
     }
@@ -86,7 +91,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config {
         {
             return new YearMonthFieldTypeSpec()
             {
-                Proximity = YearMonthFieldTypeProximity.Spent
+                Proximity = YearMonthFieldTypeProximity.FarPast
             };
         }
     }

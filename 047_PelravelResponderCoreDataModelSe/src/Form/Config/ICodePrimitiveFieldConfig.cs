@@ -23,3 +23,10 @@ public interface ICodePrimitiveFieldConfig<out TFieldType, out TBinding, out TCo
     IDynamicCodeBinding<TCodeBinding> DynamicCodeBinding { get; }
     CodeTable CodeTableOverride { get; }
 }
+
+/// <summary>
+/// The untyped view of a code-backed primitive field config.
+/// </summary>
+public interface ICodePrimitiveFieldConfig : IPrimitiveFieldConfig
+{
+}

@@ -3,6 +3,8 @@
  * IConditionSpec.
  */
 using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Condition;
+using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
 
@@ -10,4 +12,10 @@ public interface IListItemChoiceFieldConfig : IPrimitiveFieldConfig
 {
     string ListPath { get; }
     IConditionSpec IncludeItemCondition { get; }
+}
+
+public interface IListItemChoiceFieldConfig<out TFieldType>
+    : IPrimitiveFieldConfig<TFieldType, ISimplePrimitiveBinding>, IListItemChoiceFieldConfig
+    where TFieldType : IFieldTypeSpec
+{
 }

@@ -6,7 +6,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config
 {
     public class MultiselectListItemChoiceFieldConfig :
         ListItemChoiceFieldConfig<IMultiselectListItemChoiceFieldTypeSpec>,
-            Contract.Config.IMultiselectListItemChoiceFieldConfig
+            IMultiselectListItemChoiceFieldConfig
     {
         protected override IMultiselectListItemChoiceFieldTypeSpec CreateDefaultFieldType() 
             => new MultiselectListItemChoiceFieldTypeSpec();

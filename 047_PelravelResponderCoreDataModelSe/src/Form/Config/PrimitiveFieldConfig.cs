@@ -5,7 +5,7 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
 namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config
 {
     public abstract class PrimitiveFieldConfig<TFieldType, TBinding>
-        : FieldConfig<TBinding>, Contract.Config.IPrimitiveFieldConfig<TFieldType, TBinding>
+        : FieldConfig<TBinding>, IPrimitiveFieldConfig<TFieldType, TBinding>
         where TFieldType : IFieldTypeSpec
         where TBinding : IBinding
     {

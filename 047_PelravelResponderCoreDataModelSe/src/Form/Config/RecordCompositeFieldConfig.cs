@@ -9,5 +9,6 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config {
         public IEnumerable<Field.IInternalField>? ChildFields { get; set; }
 
         public Entity.IInternalEntityWorkflow? EntityWorkflow { get; set; }
+        public Services.Form.Field.IListFieldItemType? ItemType { get; set; }
     }
 }

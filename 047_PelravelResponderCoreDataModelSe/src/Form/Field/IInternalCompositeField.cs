@@ -2,7 +2,6 @@
  * Internal composite field that combines the public composite contract with the internal field,
  * sealing and entity source roles, and exposes its entity workflow and entity search.
  */
-using Pelravel.Responder.Core.DataModel.Services.Form.Collection;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using System.Collections.Immutable;
@@ -10,7 +9,6 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
 using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.Behaviour;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Entity;
 

@@ -4,10 +4,8 @@
  */
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
-using Pelravel.Responder.Core.DataModel.Services.Form.Code;
 using Pelravel.Responder.Core.DataModel.Services.Form.Mode;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.Behaviour;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.DataModel.Services.Form.Codes;
 

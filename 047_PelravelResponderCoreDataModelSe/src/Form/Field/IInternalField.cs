@@ -10,10 +10,11 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Mode;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 
-public interface IInternalField : IField, IHasEffectiveMode
+public interface IInternalField : IField, IHasEffectiveMode, IInternalNode, IValueSource
 {
     event InternalUpdateEvent<IFormUpdateContext> InternalModeChanged;
     /// <summary>

@@ -3,13 +3,9 @@
  * raises events when items are added or removed.
  */
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
-using Pelravel.Responder.Core.DataModel.Services.Form.Collection;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
-using Pelravel.Responder.Infrastructure.Util.Collection;
-using Pelravel.Responder.Core.DataModel.Services.Form.IterationContext;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.IterationContext;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;

@@ -7,6 +7,7 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Value;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 
@@ -20,4 +21,11 @@ public interface IInternalPrimitiveField : IPrimitiveField, IInternalField
     /// user perspective.
     /// </summary>
     bool SetValueFromCalculation(object? value, IFormUpdateContext context);
+}
+
+/// <summary>
+/// An internal primitive field typed by its value, which it also offers as a value source.
+/// </summary>
+public interface IInternalPrimitiveField<out TValue> : IInternalPrimitiveField, IPrimitiveField<TValue>, IValueSource<TValue>
+{
 }

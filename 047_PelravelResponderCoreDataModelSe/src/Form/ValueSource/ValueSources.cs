@@ -8,12 +8,11 @@
  * can create the sources it needs. PrintValueFormatter is the shape of a function that renders a
  * typed value with a pattern.
  */
-using Pelravel.Responder.Core.Configuration.Models.Shared.Expression;
-using Pelravel.Responder.Core.Configuration.Models.Shared.Literal;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
+using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
 using System;
 using System.Collections.Generic;
 
@@ -165,7 +164,14 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource
         /// </summary>
         /// <param name="responderFormat">Format to apply to the value.</param>
         /// <returns>The formatted value.</returns>
-        string ToFormattedString(string responderFormat);
+        string? ToFormattedString(string? responderFormat = null);
+    }
+
+    /// <summary>
+    /// A value source whose current value is typed; the typed factory methods return it.
+    /// </summary>
+    public interface IValueSource<out T> : IValueSource, ISimpleValueSource<T>
+    {
     }
 
     /// <summary>

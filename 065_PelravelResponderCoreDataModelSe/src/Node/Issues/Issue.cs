@@ -85,24 +85,24 @@ public class Issue : IIssue
             isStale: isStale);
 
     /// <summary>
-    /// Works like OnlineErrorRule, but produces a warning that blocks no stage.
+    /// Works like OnlineErrorRule, but produces an information issue that blocks no stage.
     /// </summary>
     public static Issue OnlineWarningRule(IDynamicLabel msg, bool isStale = false)
         => new Issue(
             msg,
-            ValidationSeverity.Warning,
+            ValidationSeverity.Information,
             IssueSource.ValidationRule,
             blockedStages: CompletenessStage.None,
             isOnline: true,
             isStale: isStale);
 
     /// <summary>
-    /// Takes a single combined stage value, none by default, and uses the Required severity.
+    /// Takes a single combined stage value, none by default, and uses the Incomplete severity.
     /// </summary>
     public static Issue RequiredIncomplete(
         IDynamicLabel msg,
         CompletenessStage blockedStages = CompletenessStage.None)
-        => new Issue(msg, ValidationSeverity.Required, IssueSource.IncompleteRequiredValue, blockedStages);
+        => new Issue(msg, ValidationSeverity.Incomplete, IssueSource.IncompleteRequiredValue, blockedStages);
 
     public IDynamicLabel Message { get; }
     public ValidationSeverity Severity { get; }

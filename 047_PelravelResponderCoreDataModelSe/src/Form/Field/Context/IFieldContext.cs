@@ -12,14 +12,11 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Converters;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Predicate;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Section;
 using Pelravel.Responder.Core.DataModel.Services.Base.Json;
-using Pelravel.Responder.Infrastructure.Util.Signature;
 using Pelravel.Responder.Infrastructure.System.Culture;
 using Pelravel.Responder.Infrastructure.System.Timers;
-using Pelravel.Responder.Infrastructure.LocationServices.Here;
 using Pelravel.Responder.Infrastructure.Util.Text;
 using System.Collections.Generic;
 using Pelravel.Responder.Infrastructure.Identity.User;
-using Pelravel.Responder.Infrastructure.PendingTask.Http;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context
 {

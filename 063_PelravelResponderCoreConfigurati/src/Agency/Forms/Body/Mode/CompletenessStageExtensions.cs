@@ -10,6 +10,11 @@ public static class CompletenessStageExtensions
         return s_componentStages.Where(s => stageFlags.HasFlag(s));
     }
 
+    public static bool HasAnyFlag(this CompletenessStage stageFlags, CompletenessStage flags)
+    {
+        return (stageFlags & flags) != 0;
+    }
+
     public static List<CompletenessStage> ListStages(this CompletenessStage stageFlags)
     {
         return EnumerateStages(stageFlags).ToList();

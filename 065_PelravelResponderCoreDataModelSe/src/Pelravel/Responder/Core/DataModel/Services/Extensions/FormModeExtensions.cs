@@ -1,7 +1,7 @@
 /*
- * Maps each FormMode to the flags a field exposes. Only Edit is required; Edit and Read are
- * editable; Edit, Read and Masked are visible. Every mode except LinkedMasked is available, and
- * every mode except LinkedMasked and MaskedNuanced is retained. Modes not named in a switch fall
+ * Maps each FormMode to the flags a field exposes. Only Required is required; Required and Optional
+ * are editable; Required, Optional and ReadOnly are visible. Every mode except Removed is available,
+ * and every mode except Removed and ValueOnly is retained. Modes not named in a switch fall
  * to its default arm, so a newly added mode is not required, editable or visible, but is available
  * and retained.
  */
@@ -13,22 +13,22 @@ public static class FormModeExtensions
 {
     public static bool IsRequired(this FormMode mode) => mode switch
     {
-        FormMode.Edit => true,
+        FormMode.Required => true,
         _ => false,
     };
 
     public static bool IsEditable(this FormMode mode) => mode switch
     {
-        FormMode.Edit => true,
-        FormMode.Read => true,
+        FormMode.Required => true,
+        FormMode.Optional => true,
         _ => false
     };
 
     public static bool IsVisible(this FormMode mode) => mode switch
     {
-        FormMode.Edit => true,
-        FormMode.Read => true,
-        FormMode.Masked => true,
+        FormMode.Required => true,
+        FormMode.Optional => true,
+        FormMode.ReadOnly => true,
         _ => false
     };
 
@@ -39,14 +39,14 @@ public static class FormModeExtensions
     /// <returns>True if a field is not adhering to the ontology of linked records, false if field should not be available.</returns>
     public static bool IsAvailable(this FormMode mode) => mode switch
     {
-        FormMode.LinkedMasked => false,
+        FormMode.Removed => false,
         _ => true
     };
     
     public static bool IsRetained(this FormMode mode) => mode switch
     {
-        FormMode.LinkedMasked => false,
-        FormMode.MaskedNuanced => false,
+        FormMode.Removed => false,
+        FormMode.ValueOnly => false,
         _ => true
     };
 }

@@ -1,8 +1,0 @@
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
-
-namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
-
-public interface IDependentPrimitiveFieldConfig : ICodePrimitiveFieldConfig
-{
-    IDependentChoiceFilter DependentFilter { get; }
-}

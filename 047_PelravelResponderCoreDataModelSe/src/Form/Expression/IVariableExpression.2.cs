@@ -1,6 +1,0 @@
-namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
-
-public interface IVariableExpression : IExpression
-{
-    string VariableName { get; }
-}
