@@ -8,7 +8,6 @@
  * and clears the remembered user.
  */
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.Core.GatewayClients.Session.Model.Request;
 using Pelravel.Responder.Core.Login.Internal.Authentication.Oidc;
 using Pelravel.Responder.Core.Login.Internal.Authentication.Pin;
 using Pelravel.Responder.Core.Login.Internal.Authentication.UserInfo;
@@ -114,7 +113,7 @@ public class AuthenticationService : IAuthenticationService, IIdentitySource, IU
         // agency changed, the failed attempts and the PIN are left untouched.
         if (authResult.Success && !authResult.UserUpdated)
         {
-            if (authenticateType is OnlineAuthenticateType.Login or OnlineAuthenticateType.ForgottenPin)
+            if (authenticateType is OnlineAuthenticateType.Authenticate or OnlineAuthenticateType.ForgottenPin)
             {
                 // Reset lock count so we don't soft lock unless the online authentication failed.
                 await _pinAuthenticationService.ResetFailedPinAttemptsAsync(User?.Id);
@@ -206,17 +205,17 @@ public class AuthenticationService : IAuthenticationService, IIdentitySource, IU
                 return result;
             }
 
-            // Comms errors map to LoginErrorType.Comms with no message; any other error becomes
-            // Unknown and carries the provider's error text.
+            // Comms errors map to LoginErrorType.CommsError with no message; any other error becomes
+            // AuthenticationError and carries the provider's error text.
             if (oidcResult.IsError)
             {
                 if (oidcResult.ErrorType == IOidcResult.ResultErrorType.CommsError)
                 {
-                    result.ErrorType = LoginErrorType.Comms;
+                    result.ErrorType = LoginErrorType.CommsError;
                     return result;
                 }
 
-                result.ErrorType = LoginErrorType.Unknown;
+                result.ErrorType = LoginErrorType.AuthenticationError;
                 result.ErrorMessage = oidcResult.Error;
                 return result;
             }
@@ -236,7 +235,7 @@ public class AuthenticationService : IAuthenticationService, IIdentitySource, IU
             // Exceptions from the client or from updating user info are not rethrown. They are
             // reported as an unexpected comms outcome and logged, and the result built so far is
             // returned.
-            _commsStatusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.UnexpectedError);
+            _commsStatusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.Error);
 
             _logger.LogEndOperationFailure(e, "Authentication failed");
         }

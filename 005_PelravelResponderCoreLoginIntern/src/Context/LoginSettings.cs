@@ -9,6 +9,11 @@ namespace Pelravel.Responder.Core.Login.Internal.Context;
 public class LoginSettings
 {
     /// <summary>
+    /// Address of the gateway that the login and agency clients call
+    /// </summary>
+    public string BaseUrl { get; set; }
+
+    /// <summary>
     /// Provisioning timeout duration
     /// </summary>
     public string ProvisioningTimeoutDuration { get; set; }

@@ -10,12 +10,12 @@ namespace Pelravel.Responder.Core.Login.Internal.Logging;
 public static class ILogScopeExtensions
 {
     /// <summary>
-    /// Tags the scope as a Function operation and records which login operation it is.
+    /// Tags the scope as an Application operation and records which login operation it is.
     /// </summary>
     public static ILogScope Operation(this ILogScope scope, LoginOperation operation)
     {
         return scope
-            .OperationCategory(OperationCategory.Function)
+            .OperationCategory(OperationCategory.Application)
             .AddProperty("operation", operation);
     }
 

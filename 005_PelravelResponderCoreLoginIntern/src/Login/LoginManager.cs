@@ -24,9 +24,7 @@ using Pelravel.Responder.Core.Login.ServerProvisioning;
 using Pelravel.Responder.Core.Preferences.Models;
 using Pelravel.Responder.Core.Preferences.Services;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Update;
-using Pelravel.Responder.Infrastructure.Comms.Browser;
 using Pelravel.Responder.Infrastructure.Logging.Logger;
-using Pelravel.Responder.Infrastructure.Logging.Logger.Extensions;
 using Pelravel.Responder.Infrastructure.Storage.Database;
 using Pelravel.Responder.Infrastructure.Util.Factory;
 using Pelravel.Responder.Infrastructure.ViewModels.Threading;
@@ -105,7 +103,7 @@ public class LoginManager : ILoginManager
 
     public LoginState State => _state;
     /// <summary>
-    /// Set only when a forced local logout throws, together with the Faulted state; nothing in this
+    /// Set only when a forced local logout throws, together with the RestartRequired state; nothing in this
     /// class clears it again.
     /// </summary>
     public bool RestartRequired { get; private set; }
@@ -172,8 +170,8 @@ public class LoginManager : ILoginManager
     }
 
     /// <summary>
-    /// Uses the LogIn rule of ResetStateToStartStateAsync, so the result is ReadyForUse when
-    /// offline authentication is available and LoggedOut otherwise, without going through the queue
+    /// Uses the LogIn rule of ResetStateToStartStateAsync, so the result is LoggedOutPinAvailable when
+    /// offline authentication is available and LoggedOutPinUnavailable otherwise, without going through the queue
     /// or touching the session.
     /// </summary>
     public async Task<LoginState> SetLoggedOutStateAsync()
@@ -193,7 +191,7 @@ public class LoginManager : ILoginManager
         // The queued pipeline, and every UpdateState it makes, is entered from the UI thread.
         await _uiDispatchService.SwitchToUiAsync();
         // Offline sign-in passes false for permissions and is not run through the agency retry, so
-        // a PermissionDeniedRetryAvailable result reaches the caller unchanged.
+        // a ChangeAgencyRetryableFailure result reaches the caller unchanged.
         return await AuthenticateAndLoginAsync(
             (operation, token) => StartOfflineLoginAsync(operation, pin, token), 
             () => GetLoginOperationForStartState(State),
@@ -209,7 +207,7 @@ public class LoginManager : ILoginManager
     {
         await _uiDispatchService.SwitchToUiAsync();
         var result = await _authenticationService.AuthenticateOfflineAsync(pin);
-        if (result.ErrorType == LoginErrorType.PinLocked)
+        if (result.ErrorType == LoginErrorType.TooManyPinAttempts)
         {
             await ResetToLoggedOutAsync();
         }
@@ -251,9 +249,9 @@ public class LoginManager : ILoginManager
     
     private async Task<LoginResult> LoginOnlineAsync(BrowserType browserType, bool forgottenPin)
     {
-        // Default means reuse the stored choice; an explicit browser is stored, and the agency
+        // Unspecified means reuse the stored choice; an explicit browser is stored, and the agency
         // change and retry paths later read that stored value.
-        if (browserType == BrowserType.Default)
+        if (browserType == BrowserType.Unspecified)
         {
             browserType = _globalPreferencesService.LoginBrowserType;
         }
@@ -268,7 +266,7 @@ public class LoginManager : ILoginManager
             (operation, token) => StartOnlineLoginAsync(operation, browserType, forgottenPin, token),
             () => GetLoginOperationForStartState(State),
             true);
-        // A PermissionDeniedRetryAvailable result triggers one further attempt.
+        // A ChangeAgencyRetryableFailure result triggers one further attempt.
         return await RetryLoginIfRetryableFailure(result);
     }
 
@@ -366,7 +364,7 @@ public class LoginManager : ILoginManager
             var newState = operation switch
             {
                 LoginOperation.Unlock => LoginState.Unlocking,
-                LoginOperation.ReAuthenticate => LoginState.ReAuthenticating,
+                LoginOperation.ReAuthenticate => LoginState.Reauthenticating,
                 LoginOperation.RetryLogInChangingAgency => LoginState.ChangingAgency,
                 _ => LoginState.LoggingIn
             };
@@ -455,8 +453,8 @@ public class LoginManager : ILoginManager
                 var resetSuccessful = await TryResetToLoggedOutAsync();
 
                 var errorType = operation == LoginOperation.Unlock
-                    ? LoginErrorType.UnlockFailed
-                    : LoginErrorType.LoginFailed;
+                    ? LoginErrorType.UnlockFailure
+                    : LoginErrorType.LogInFailure;
                 return LoginResult.CreateLoginWithError(errorType, resetSuccessful);
             }
         }
@@ -476,7 +474,7 @@ public class LoginManager : ILoginManager
                 await ResetToLoggedOutAsync();
                 break;
             case LoginOperation.LogIn:
-                UpdateState(offlineAvailable ? LoginState.ReadyForUse : LoginState.LoggedOut);
+                UpdateState(offlineAvailable ? LoginState.LoggedOutPinAvailable : LoginState.LoggedOutPinUnavailable);
                 break;
             // Unlock without offline authentication falls to the default arm and a full local
             // logout, as does any operation not listed, such as LogOut.
@@ -501,7 +499,7 @@ public class LoginManager : ILoginManager
     {
         // A logout already in progress is left to finish and counted as success. A failing reset
         // passes through the finally of ResetToLoggedOutAsync first, so listeners see LoggingOut,
-        // LoggedOut and then Faulted.
+        // LoggedOutPinUnavailable and then RestartRequired.
         if (State != LoginState.LoggingOut)
         {
             try
@@ -512,7 +510,7 @@ public class LoginManager : ILoginManager
             {
                 _logger.LogCritical(ex, "Could not reset to logged out state");
                 RestartRequired = true;
-                UpdateState(LoginState.Faulted);
+                UpdateState(LoginState.RestartRequired);
                 return false;
             }
         }
@@ -531,7 +529,7 @@ public class LoginManager : ILoginManager
         {
             // Runs even when the local logout throws, so this method does not leave the state at
             // LoggingOut; the exception still propagates to the caller.
-            UpdateState(LoginState.LoggedOut);
+            UpdateState(LoginState.LoggedOutPinUnavailable);
         }
     }
 
@@ -551,11 +549,11 @@ public class LoginManager : ILoginManager
         // refreshed.
         var endExistingSessionFirst = !isNewLogin && authResult.UserUpdated;
         var startNewSession = isNewLogin || endExistingSessionFirst;
-        // UserMismatch makes the public LogoutAsync refuse until another state replaces it; a
+        // SwitchingUser makes the public LogoutAsync refuse until another state replaces it; a
         // ChangingAgency operation does not enter it.
         if (endExistingSessionFirst && operation != LoginOperation.ChangingAgency)
         {
-            UpdateState(LoginState.UserMismatch);
+            UpdateState(LoginState.SwitchingUser);
         }
 
         if (endExistingSessionFirst)
@@ -609,7 +607,7 @@ public class LoginManager : ILoginManager
                     case PermissionCheckException permissionCheckException:
                         _logger.LogEndOperationFailure(permissionCheckException, "Unable to check permissions for new session");
                         await ResetToLoggedOutAsync();
-                        return LoginResult.CreateLoginWithError(LoginErrorType.PermissionCheckFailed);
+                        return LoginResult.CreateLoginWithError(LoginErrorType.PermissionCheckError);
                     
                     case DeviceSetupException deviceSetupException:
                         _logger.LogEndOperationFailure(deviceSetupException, "Device setup failed");
@@ -630,14 +628,14 @@ public class LoginManager : ILoginManager
                 {
                     _logger.LogEndOperationFailure(ex, "Unable to check permissions for existing session");
                     await ResetStateToStartStateAndResetTokensAsync(operation);
-                    return LoginResult.CreateLoginWithError(LoginErrorType.PermissionCheckFailed);
+                    return LoginResult.CreateLoginWithError(LoginErrorType.PermissionCheckError);
                 }
             }
         }
         catch (PermissionDeniedException ex)
         {
             // Covers both start and refresh; the refusal goes to the agency switch, and its
-            // result, such as PermissionDeniedRetryAvailable, is returned unchanged through the
+            // result, such as ChangeAgencyRetryableFailure, is returned unchanged through the
             // pipeline.
             _logger.LogEndOperationFailure(ex, "Not permitted to login");
             return await ChangeAgencyFromPermissionFailureAsync(ex, token);
@@ -645,7 +643,7 @@ public class LoginManager : ILoginManager
         
         // A token cancelled during session work, for example by the login timeout, rolls the state
         // back and reports a cancellation even though the session calls returned; a LogIn goes
-        // back to ReadyForUse or LoggedOut.
+        // back to LoggedOutPinAvailable or LoggedOutPinUnavailable.
         if (token.IsCancellationRequested)
         {
             _logger.LogEndOperationWarning("Login cancelled");
@@ -660,9 +658,9 @@ public class LoginManager : ILoginManager
 
     public async Task<LogoutResult> LogoutAsync()
     {
-        // UserMismatch is set while a session is replaced for a different user, and a logout
+        // SwitchingUser is set while a session is replaced for a different user, and a logout
         // during it is refused outright rather than queued.
-        if (State != LoginState.UserMismatch)
+        if (State != LoginState.SwitchingUser)
         {
             // Queuing a logout cancels the pending login, and its token is armed with the logout
             // timeout.
@@ -671,14 +669,14 @@ public class LoginManager : ILoginManager
         }
 
         _logger.LogWarning("Not logging out - switching user");
-        return LogoutResult.Failure(LogoutErrorType.ChangingAgency);
+        return LogoutResult.Failure(LogoutErrorType.SwitchingUser);
     }
 
     private async Task<LogoutResult> LogoutAsync(CancellationToken token)
     {
         // Already signed out returns success with no logging scope and no state change; every
-        // other state, Locked and ReadyForUse included, goes through the full service logout.
-        if (State == LoginState.LoggedOut)
+        // other state, Locked and LoggedOutPinAvailable included, goes through the full service logout.
+        if (State == LoginState.LoggedOutPinUnavailable)
         {
             _logger.LogInformation("Not logging out - already logged out");
             return LogoutResult.Success;
@@ -709,12 +707,12 @@ public class LoginManager : ILoginManager
         catch(Exception ex)
         {
             _logger.LogEndOperationFailure(ex, "Unexpected exception while logging out");
-            return LogoutResult.Failure(LogoutErrorType.Failed);
+            return LogoutResult.Failure(LogoutErrorType.Local);
         }
         finally
         {
-            // Whatever the outcome, an exception or timeout included, the state ends at LoggedOut.
-            UpdateState(LoginState.LoggedOut);
+            // Whatever the outcome, an exception or timeout included, the state ends at LoggedOutPinUnavailable.
+            UpdateState(LoginState.LoggedOutPinUnavailable);
         }
     }
 
@@ -741,7 +739,7 @@ public class LoginManager : ILoginManager
         {
             await _uiDispatchService.SwitchToUiAsync();
             // The agency lookup and the gateway call both sit inside the try, so a failure in
-            // either returns ChangeAgencyFailed.
+            // either returns AgencyChangeFailure.
             var agencySwitchInfo = new AgencySwitchInfo(_authenticationService.User, _availableAgencies[agencyId]);
             UpdateState(LoginState.ChangingAgency, agencySwitchInfo);
             var agencyClient = _agencyClientFactory.Create();
@@ -752,7 +750,7 @@ public class LoginManager : ILoginManager
             // Restores LoggedIn whatever the state was when the change began.
             UpdateState(LoginState.LoggedIn);
             _logger.LogError(ex, "Caught exception trying to change agency");
-            return new LoginResult(LoginErrorType.ChangeAgencyFailed,
+            return new LoginResult(LoginErrorType.AgencyChangeFailure,
                 "Failed to change agency", null, null, null);
         }
      
@@ -799,7 +797,7 @@ public class LoginManager : ILoginManager
                 // RetryLoginIfRetryableFailure looks for this result; where an entry point does
                 // not call it, the result reaches the caller with the state left at
                 // ChangingAgency.
-                return new LoginResult(LoginErrorType.PermissionDeniedRetryAvailable,
+                return new LoginResult(LoginErrorType.ChangeAgencyRetryableFailure,
                     "Failed to login but retry available", null, null, null);
             }
             else
@@ -826,10 +824,10 @@ public class LoginManager : ILoginManager
         // Codes without their own mapping fall back to NotPermitted.
         var errorType = ex.ErrorCode switch
         {
-            PermissionErrorCode.AgencyMissing => LoginErrorType.AgencyMissing,
-            PermissionErrorCode.NoPermissions => LoginErrorType.NoPermissions,
-            PermissionErrorCode.Cancelled => LoginErrorType.PermissionCancelled,
-            PermissionErrorCode.TimedOut => LoginErrorType.PermissionTimedOut,
+            PermissionErrorCode.InvalidNetwork => LoginErrorType.InvalidNetwork,
+            PermissionErrorCode.InvalidAgency => LoginErrorType.InvalidAgency,
+            PermissionErrorCode.InvalidAccount => LoginErrorType.InvalidAccount,
+            PermissionErrorCode.InvalidSoftwareVersion => LoginErrorType.InvalidSoftwareVersion,
             _ => LoginErrorType.NotPermitted
         };
         
@@ -839,10 +837,10 @@ public class LoginManager : ILoginManager
     private async Task<LoginResult> RetryLoginIfRetryableFailure(LoginResult result)
     {
         // If we failed to authenticate and retry is available, then try again, this time without expecting a user change
-        if (result.Error == LoginErrorType.PermissionDeniedRetryAvailable)
+        if (result.Error == LoginErrorType.ChangeAgencyRetryableFailure)
         {
             // Called directly rather than recursively, so a retry that again returns
-            // PermissionDeniedRetryAvailable is handed back without a third attempt.
+            // ChangeAgencyRetryableFailure is handed back without a third attempt.
             result = await AuthenticateAndLoginAsync(
                 (operation, token) =>
                     StartOnlineLoginAsync(operation, _globalPreferencesService.LoginBrowserType, false, token),
@@ -856,10 +854,10 @@ public class LoginManager : ILoginManager
     private void OnIsUpdatingChanged(object? sender, bool isUpdating)
     {
         // Reads the service property rather than the event argument; a false value changes nothing
-        // here, so the state leaves UpdatingApplication only through a later transition.
+        // here, so the state leaves Updating only through a later transition.
         if (_updateService.IsUpdating)
         {
-            UpdateState(LoginState.UpdatingApplication);
+            UpdateState(LoginState.Updating);
         }
     }
 

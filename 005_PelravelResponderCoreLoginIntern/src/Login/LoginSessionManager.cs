@@ -216,10 +216,10 @@ public class LoginSessionManager : ILoginSessionManager
         if (await _userProvisioningChecker.RequireUserProvisioningAsync())
         {
             // updateLoginState is called only when provisioning is required, once before the wait
-            // and once after it; a cancelled wait throws before Finalising is reported.
-            updateLoginState(LoginState.MandatoryUpdatesRequired);
+            // and once after it; a cancelled wait throws before LoggingIn is reported.
+            updateLoginState(LoginState.UserProvisioning);
             await _userProvisioningChecker.WaitUntilUserProvisioningCompleteAsync(cancellationToken);
-            updateLoginState(LoginState.Finalising);
+            updateLoginState(LoginState.LoggingIn);
         }
     }
 

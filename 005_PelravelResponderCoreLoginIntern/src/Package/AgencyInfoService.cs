@@ -18,7 +18,7 @@ using Pelravel.Responder.Infrastructure.Util.Extensions;
 
 namespace Pelravel.Responder.Core.Login.Internal.Package;
 
-public class AgencyInfoService : IAgencyInfoService
+public class AgencyInfoService : IAgencyInfoService, ISessionAware, IGlobalStorageComponent
 {
     /// <summary>
     /// Raised with empty args after a save has finished, outside the lock, and only when an update
@@ -91,14 +91,14 @@ public class AgencyInfoService : IAgencyInfoService
     }
 
     /// <summary>
-    /// Resets to fixed values (Online, Police, biometrics off). These are saved, and
+    /// Resets to fixed values (Live, Unknown, biometrics off). These are saved, and
     /// AgencyInfoChanged fires if they differ from the current ones.
     /// </summary>
     public Task LoggingOutAsync()
     {
         return _updateSemaphore.RunAsync(() =>
         {
-            return UpdateAgencyInfoAsync(AgencyLiveness.Online, AgencyType.Police, false);
+            return UpdateAgencyInfoAsync(AgencyLiveness.Live, AgencyType.Unknown, false);
         });
     }
 
@@ -119,7 +119,7 @@ public class AgencyInfoService : IAgencyInfoService
 
     /// <summary>
     /// Compares and assigns under the lock, then saves and notifies outside it. Example: current
-    /// Online/Police/false updated to Online/Police/true makes valueChanged true, so the record is
+    /// Live/Unknown/false updated to Live/Unknown/true makes valueChanged true, so the record is
     /// saved and the event fires. Passing the same values again still saves but raises nothing.
     /// </summary>
     private async Task UpdateAgencyInfoAsync(AgencyLiveness agencyLiveness, AgencyType agencyType, bool allowsBiometricUnlock, bool attemptSave = true)

@@ -83,11 +83,7 @@ public class Permissions
 
     private static Agency CreateAgency(LoginAgency agency)
     {
-        return new()
-        {
-            Id = agency.Id,
-            Name = agency.Name,
-        };
+        return new(agency);
     }
 
     private static PermissionErrorCode? CreateErrorCode(V2LoginErrorResponseErrorCode errorCode)
@@ -97,16 +93,16 @@ public class Permissions
         return errorCode switch
         {
             V2LoginErrorResponseErrorCode.AgencyNotAuthorized
-                => PermissionErrorCode.AgencyNotAuthorized,
+                => PermissionErrorCode.InvalidAgency,
 
             V2LoginErrorResponseErrorCode.AppInstallExpired
-                => PermissionErrorCode.AppInstallExpired,
+                => PermissionErrorCode.InvalidSoftwareVersion,
 
             V2LoginErrorResponseErrorCode.AppInstallNotFound
-                => PermissionErrorCode.AppInstallNotFound,
+                => PermissionErrorCode.InvalidNetwork,
 
             V2LoginErrorResponseErrorCode.AuthFailed
-                => PermissionErrorCode.AuthFailed,
+                => PermissionErrorCode.InvalidAccount,
 
             _ => null
         };

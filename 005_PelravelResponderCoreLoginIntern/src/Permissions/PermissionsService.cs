@@ -8,14 +8,18 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Configuration.Services;
+using Pelravel.Responder.Core.Configuration.Services.Permissions;
+using Pelravel.Responder.Core.Configuration.Services.Permissions.Cad;
 using Pelravel.Responder.Core.GatewayClients.Generated.Login;
 using Pelravel.Responder.Core.Login.Internal.Models.Permissions;
 using Pelravel.Responder.Core.Login.Permissions;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Info;
+using Pelravel.Responder.Infrastructure.Comms.GatewayResponse;
 using Pelravel.Responder.Infrastructure.Identity.Device;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.Identity.User;
@@ -136,6 +140,30 @@ public partial class PermissionsService
 
     public Task RequestPermissionsAsync() => _sessionService.RunInSessionAsync(RequestPermissionsAsync);
 
+    /// <summary>
+    /// Asks the gateway for the signed-in user's permissions in the current agency. A refusal
+    /// (403 or 401) carries the allowed agencies and a reason, and replaces the snapshot with an
+    /// unauthorised one; any other failure propagates.
+    /// </summary>
+    private async Task RequestPermissionsAsync(CancellationToken cancellationToken)
+    {
+        try
+        {
+            var request = new LoginRequest
+            {
+                DeviceId = _deviceService.DeviceInfo.Id,
+                AppInstallId = _appInstallInfoService.AppInstallationInfo.AppInstallId,
+                Agency = _identity.User?.Agency
+            };
+            var response = await Client.LoginV2Async(request, cancellationToken);
+            await UpdateModelAsync(response, cancellationToken);
+        }
+        catch (ApiException<V2LoginErrorResponse> e) when (e.StatusCode is HttpStatusCode.Forbidden or HttpStatusCode.Unauthorized)
+        {
+            await UpdateModelFromErrorAsync(e.Result, cancellationToken);
+        }
+    }
+
     private async Task UpdateModelAsync(LoginV2Response response, CancellationToken cancellationToken)
     {
         // The save comes before the in-memory swap, so if the save throws, the previous snapshot
@@ -251,10 +279,10 @@ internal static class StateLinkAuthenticationExtensions
                 => Configuration.Models.Permissions.StateLinkAuthenticationType.None,
 
             StateAuthAuthType.NameAndPhoneNumber
-                => Configuration.Models.Permissions.StateLinkAuthenticationType.NameAndPhoneNumber,
+                => Configuration.Models.Permissions.StateLinkAuthenticationType.PinAndToken,
 
             StateAuthAuthType.PhoneNumber
-                => Configuration.Models.Permissions.StateLinkAuthenticationType.PhoneNumber,
+                => Configuration.Models.Permissions.StateLinkAuthenticationType.Password,
 
             _ => throw new ArgumentOutOfRangeException(nameof(authType), authType, null)
         };

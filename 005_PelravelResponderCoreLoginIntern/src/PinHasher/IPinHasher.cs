@@ -6,6 +6,6 @@ namespace Pelravel.Responder.Core.Login.Internal.PinHasher
     public interface IPinHasher
     {
         string Hash(string pin);
-        (bool, bool) Check(string hash, string pin);
+        (bool validPin, bool rehashNeeded) Check(string hash, string pin);
     }
 }

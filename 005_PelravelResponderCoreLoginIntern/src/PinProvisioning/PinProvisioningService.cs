@@ -25,7 +25,7 @@ using System.Threading.Tasks;
 public class PinProvisioningService : IPinProvisioningService, ISessionAware
 {
     /// <summary>
-    /// Fewest characters the Length rule accepts: a five-digit PIN fails it and a six-digit PIN
+    /// Fewest characters the MinimumLength rule accepts: a five-digit PIN fails it and a six-digit PIN
     /// passes.
     /// </summary>
     private const int MinimumLength = 6;
@@ -54,21 +54,21 @@ public class PinProvisioningService : IPinProvisioningService, ISessionAware
         _timeProvider = timeProvider;
 
         // Each rule is checked on its own, and the error list keeps this order, so one PIN can
-        // fail several rules. A null PIN passes Numeric and every helper-based rule, so only
-        // Required and Length report it.
+        // fail several rules. A null PIN passes OnlyDigits and every helper-based rule, so only
+        // EmptyFields and MinimumLength report it.
         PinValidators = [
-            new(ValidationType.Required, pin => !string.IsNullOrEmpty(pin)),
-            new(ValidationType.Numeric, pin => pin?.All(char.IsDigit) ?? true),
-            new(ValidationType.Length, pin => !string.IsNullOrEmpty(pin) && pin.Length >= MinimumLength),
+            new(ValidationType.EmptyFields, pin => !string.IsNullOrEmpty(pin)),
+            new(ValidationType.OnlyDigits, pin => pin?.All(char.IsDigit) ?? true),
+            new(ValidationType.MinimumLength, pin => !string.IsNullOrEmpty(pin) && pin.Length >= MinimumLength),
             new(ValidationType.RepeatingDigits, pin => !PinHasRepeatingDigits(pin)),
-            new(ValidationType.Sequence, pin => !PinHasSequence(pin)),
-            new(ValidationType.Username, pin => !PinMatchesUsername(pin)),
+            new(ValidationType.SequenceDigits, pin => !PinHasSequence(pin)),
+            new(ValidationType.MatchesUsername, pin => !PinMatchesUsername(pin)),
             new(ValidationType.MatchesPreviousPin, pin => !PinMatchesPreviousPin(pin))
         ];
         // Equals binds here to the static object.Equals(object, object), so two nulls count as a
         // match and strings are compared ordinally, with case mattering.
         ConfirmPinValidators = [
-            new(ValidationType.Confirmation, Equals)
+            new(ValidationType.MatchingPins, Equals)
         ];
     }
 

@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace Pelravel.Responder.Core.Login.Internal.ServerProvisioning;
 
-public class ServerProvisioningService : IServerProvisioningService
+public class ServerProvisioningService : IServerProvisioningService, ISessionAware
 {
     private readonly ILogger<ServerProvisioningService> _logger;
     private readonly IEnumerable<IServerProvisioningComponent> _serverProvisioningComponents;
@@ -69,7 +69,7 @@ public class ServerProvisioningService : IServerProvisioningService
                 }
                 catch (Exception e)
                 {
-                    throw new ServerProvisioningException(e, GetFailureType());
+                    throw new ServerProvisioningException(e, GetFailureType(), ProvisioningFailureReason.Error);
                 }
             
                 _logger.LogEndOperationSuccess("Successfully provisioned from server");
@@ -105,15 +105,15 @@ public class ServerProvisioningService : IServerProvisioningService
     {
         if (_specService.HasFormatNotSupportedByServer())
         {
-            return ProvisionExceptionType.ServerFormatMismatch;
+            return ProvisionExceptionType.NotSupportedSpec;
         }
 
         if (!_specService.HasSpec())
         {
-            return ProvisionExceptionType.Generic;
+            return ProvisionExceptionType.NoSpec;
         }
         
-        return ProvisionExceptionType.LoadingDataFailed;
+        return ProvisionExceptionType.Loading;
     }
 
     private async Task CheckProvisioningAsync(CancellationToken token)
@@ -187,11 +187,11 @@ public class ServerProvisioningService : IServerProvisioningService
     {
         switch (e.NewStatus)
         {
-            case CommsStatus.Failure:
-            case CommsStatus.Uninitialised:
-                _commsAvailableCondition.TryFail(new ServerProvisioningException(GetFailureType(), ProvisioningFailureReason.Communication));
+            case CommsStatus.ConnectionFailing:
+            case CommsStatus.NotLoggedIn:
+                _commsAvailableCondition.TryFail(new ServerProvisioningException(GetFailureType(), ProvisioningFailureReason.NoComms));
                 break;
-            case CommsStatus.Success:
+            case CommsStatus.Connected:
                 _commsAvailableCondition.TrySet();
                 break;
         }

@@ -19,7 +19,7 @@ using System.Threading.Tasks;
 
 namespace Pelravel.Responder.Core.Login.Internal.SessionTimer;
 
-public class SessionTimerService : IInternalSessionTimerService
+public class SessionTimerService : IInternalSessionTimerService, ISessionAware, IGlobalStorageComponent
 {
     private readonly TimeSpan _defaultSessionDuration;
     private readonly TimeSpan _defaultWarningOffset;
@@ -340,11 +340,11 @@ public class SessionTimerService : IInternalSessionTimerService
             }
             else if (warningTime < _timeProvider.GetLocalNow())
             {
-                _currentStatus = SessionTimerStatus.Expiring;
+                _currentStatus = SessionTimerStatus.ExpiringSoon;
             }
             else
             {
-                _currentStatus = SessionTimerStatus.Ok;
+                _currentStatus = SessionTimerStatus.Valid;
             }
 
             // This is ok because we get a new instance for changes (e.g. we don't set a property on the status enum)

@@ -4,12 +4,11 @@ using Pelravel.Responder.Core.Login.PinProvisioning;
 using Pelravel.Responder.Core.Login.UserProvisioning;
 using Pelravel.Responder.Infrastructure.Identity;
 using Pelravel.Responder.Infrastructure.Identity.Session;
-using Pelravel.Responder.Infrastructure.Platform.Persistence.Files;
 using Pelravel.Responder.Infrastructure.Util.AwaitableItem;
 
 namespace Pelravel.Responder.Core.Login.Internal.UserProvisioning;
 
-public class UserProvisioningService(IPinProvisioningService pinProvisioningService) : IUserProvisioningService
+public class UserProvisioningService(IPinProvisioningService pinProvisioningService) : IUserProvisioningService, IUserProvisioningChecker, ISessionAware
 {
     private readonly AwaitableCondition _isUserProvisioningComplete = new();
 
@@ -46,11 +45,11 @@ public class UserProvisioningService(IPinProvisioningService pinProvisioningServ
         return !(await IsPinProvisionedAsync());
     }
 
-    public async Task WaitUntilUserProvisioningCompleteAsync()
+    public async Task WaitUntilUserProvisioningCompleteAsync(CancellationToken cancellationToken)
     {
         if (!_isUserProvisioningComplete.IsSet)
         {
-            await _isUserProvisioningComplete.WaitUntilCompleteAsync();
+            await _isUserProvisioningComplete.WaitUntilCompleteAsync(cancellationToken);
         }
     }
 

@@ -54,6 +54,7 @@ public class HostConfiguration
             .AddMapViewModelArcGisComponents()
             .AddMediaComponents()
             .AddLogUploadComponents()
+            .AddLoginComponents()
             .AddPreferencesViewModelComponents();
     }
 
@@ -63,6 +64,7 @@ public class HostConfiguration
     private static void ConfigureWpfServices(IServiceCollection services)
     {
         services
-            .AddViewModelWindowsInfrastructureComponents();
+            .AddViewModelWindowsInfrastructureComponents()
+            .AddMediaWindowsComponents();
     }
 }

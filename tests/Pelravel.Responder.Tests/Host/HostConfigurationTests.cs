@@ -5,6 +5,8 @@ using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.Distribution.Services;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 using Pelravel.Responder.Core.GatewayClients.Streaming;
+using Pelravel.Responder.Core.Logging.Internal.Upload.LogSender;
+using Pelravel.Responder.Core.Login.Login;
 using Pelravel.Responder.Core.Mapping.Services.Basemap;
 using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
 using Pelravel.Responder.Core.Preferences.Services;
@@ -86,6 +88,9 @@ public class HostConfigurationTests
     [InlineData(typeof(ICodeTableService))]
     [InlineData(typeof(IBasemapService))]
     [InlineData(typeof(IMapContext))]
+    [InlineData(typeof(ILoginManager))]
+    [InlineData(typeof(IPermissionService))]
+    [InlineData(typeof(ILogUploadService))]
     [InlineData(typeof(IFeatureService))]
     public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
     {

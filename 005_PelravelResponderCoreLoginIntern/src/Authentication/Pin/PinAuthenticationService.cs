@@ -102,7 +102,7 @@ public class PinAuthenticationService : IPinAuthenticationService {
 
         // Validate pin
         if (string.IsNullOrWhiteSpace(pin)) {
-            result.ErrorType = LoginErrorType.InvalidPin;
+            result.ErrorType = LoginErrorType.EmptyPin;
             result.Success = false;
             return result;
         }
@@ -116,12 +116,12 @@ public class PinAuthenticationService : IPinAuthenticationService {
         else {
             userPinInfo.FailedAttempts++;
             if (userPinInfo.FailedAttempts >= MaxFailures) {
-                result.ErrorType = LoginErrorType.NoMoreAttempts;
+                result.ErrorType = LoginErrorType.TooManyPinAttempts;
                 userPinInfo.ResetCurrentPin();
                 await SaveUserPinInfoAsync(userPinInfo);
             }
             else {
-                result.ErrorType = LoginErrorType.LockedOut;
+                result.ErrorType = LoginErrorType.IncorrectPin;
                 if (userPinInfo.FailedAttempts % LockFailures == 0) {
                     userPinInfo.UnlockDate = (_timeProvider.GetLocalNow() + _lockTime).DateTime;
                 }

@@ -2,11 +2,9 @@
  * Contract for a store of the latest user and tokens, itself an identity source, which can replace
  * that pair or clear it.
  */
-using Pelravel.Responder.Core.Login.PersistedState;
 using Pelravel.Responder.Infrastructure.Comms.Identity;
 using Pelravel.Responder.Infrastructure.Identity.User;
 using Pelravel.Responder.Infrastructure.Storage;
-using Pelravel.Responder.Infrastructure.Util.State;
 using System.Threading.Tasks;
 
 namespace Pelravel.Responder.Core.Login.Internal.Authentication.UserInfo

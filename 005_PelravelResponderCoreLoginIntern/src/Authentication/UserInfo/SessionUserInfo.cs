@@ -134,6 +134,8 @@ public class SessionUserInfo : ISessionUserInfo {
         }
     }
 
+    public string CurrentIdentityToken => Tokens?.IdentityToken;
+
     /// <summary>
     ///     Constructor
     /// </summary>
@@ -248,12 +250,12 @@ public class SessionUserInfo : ISessionUserInfo {
                     _logger.LogError("Error refreshing token {refreshError}, {refreshErrorType}", refreshResult!.Error, refreshResult.ErrorType);
 
                     // Handle invalid token error
-                    if (refreshResult.ErrorType == OidcErrorType.InvalidToken) {
+                    if (refreshResult.ErrorType == IOidcResult.ResultErrorType.Failure) {
                         await InvalidateTokensUnsafeAsync(cancellationToken);
                     }
                     // Refresh failed because of connectivity - say comms is offline
                     else {
-                        _commsStatusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.SuccessOffline);
+                        _commsStatusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.Error);
                     }
 
                     return existingTokens;
@@ -277,7 +279,7 @@ public class SessionUserInfo : ISessionUserInfo {
 
             // Refresh is not valid - do nothing, return existing tokens
             _logger.LogInformation("Refresh token expired: {tokenCorrelationId}", existingTokens.CorrelationId);
-            _commsStatusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.RefreshExpired);
+            _commsStatusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.AuthenticationFailure);
             return existingTokens;
         }
     }
@@ -313,7 +315,7 @@ public class SessionUserInfo : ISessionUserInfo {
                 _logger.LogInformation("Invalidated tokens: new tokens {newTokenCorrelationId} obtained using {oldTokenCorrelationId}", newTokens.CorrelationId,
                     existingTokens.CorrelationId);
                 Tokens = newTokens;
-                _commsStatusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.RefreshExpired);
+                _commsStatusManager.NotifyCommsOperationOutcome(CommsOperationOutcome.AuthenticationFailure);
                 await SaveStateToStorageAsync();
                 return newTokens;
             }

@@ -41,7 +41,7 @@ public class CadPermissions : ICadPermissions
 
     /// <summary>
     /// A null argument is tolerated through the null-conditional reads: the flags become false, the
-    /// link mode becomes Never, the sets become null and the agency map becomes empty.
+    /// link mode becomes Prohibited, the sets become null and the agency map becomes empty.
     /// </summary>
     public CadPermissions(ILogger<CadPermissions> logger, CADPermissionsV2 cadPermissions)
     {
@@ -72,7 +72,7 @@ public class CadPermissions : ICadPermissions
     /// </summary>
     public bool IsOperationAvailable(CadIncidentOperation operation, ICadIncidentInfo incidentInfo)
     {
-        using (_logger.NewScope(incidentInfo.AddIncidentInfoProperties))
+        using (_logger.NewScope(s => incidentInfo.AddIncidentInfoProperties(s)))
         {
             if (!IsCadAllowed)
             {
@@ -160,15 +160,15 @@ public class CadPermissions : ICadPermissions
     {
         if (linkQueries is null)
         {
-            // Defaults to Never, so if permission for linkQueries is not present, then Never
-            return LinkQueriesToCadIncidentsPermission.Never;
+            // Defaults to Prohibited, so if permission for linkQueries is not present, then Prohibited
+            return LinkQueriesToCadIncidentsPermission.Prohibited;
         }
         
         return linkQueries switch
         {
-            CADPermissionsV2LinkQueries.Never => LinkQueriesToCadIncidentsPermission.Never,
-            CADPermissionsV2LinkQueries.CreateOnly => LinkQueriesToCadIncidentsPermission.CreateOnly,
-            CADPermissionsV2LinkQueries.Always => LinkQueriesToCadIncidentsPermission.Always,
+            CADPermissionsV2LinkQueries.Never => LinkQueriesToCadIncidentsPermission.Prohibited,
+            CADPermissionsV2LinkQueries.CreateOnly => LinkQueriesToCadIncidentsPermission.Allowed,
+            CADPermissionsV2LinkQueries.Always => LinkQueriesToCadIncidentsPermission.Required,
             _ => throw new ArgumentOutOfRangeException(nameof(linkQueries), linkQueries, null)
         };
     }

@@ -5,14 +5,14 @@
 using Pelravel.Responder.Infrastructure.Storage.Database;
 using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.Infrastructure.Logging;
+using Pelravel.Responder.Infrastructure.Logging.Scope;
 
 namespace Pelravel.Responder.Core.Login.Internal.Models.Permissions;
 
 public class SavedPermissionsRepository : BaseItemRepositoryVersioned<SavedPermissions>, ISavedPermissionsRepository
 {
     public SavedPermissionsRepository(IObjectDatabase database, ILogger<SavedPermissionsRepository> logger)
-        : base(RepositoryScope.User, database, logger, Scope.ItemType.Core, "Core", "Permissions", true)
+        : base(RepositoryScope.UserOnly, database, logger, ItemType.Permissions, "Core", "Permissions", true)
     {
     }
 }

@@ -1,5 +1,5 @@
 /*
- * Keeps one UserPinInfo per user in a global, versioned collection under the UserPins item type.
+ * Keeps one UserPinInfo per user in a global, versioned collection under the UserPinInfo item type.
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
@@ -11,7 +11,7 @@ namespace Pelravel.Responder.Core.Login.Internal.Models.PinInfo;
 public class GlobalUserPinInfoRepository : BaseCollectionRepositoryVersioned<UserPinInfo>, IUserPinInfoRepository
 {
     public GlobalUserPinInfoRepository(IObjectDatabase database, ILogger<GlobalUserPinInfoRepository> logger)
-        : base(RepositoryScope.Global, database, logger, ItemType.UserPins, "Core", "Pins", true)
+        : base(RepositoryScope.Global, database, logger, ItemType.UserPinInfo, "Core", "Pins", true)
     {
     }
 

@@ -1,5 +1,5 @@
 /*
- * Persists SavedSessionInfo in global scope under the User item type, through the versioned,
+ * Persists SavedSessionInfo in global scope under the SessionInfo item type, through the versioned,
  * non-cached base repository. The class adds nothing beyond this configuration.
  */
 using Microsoft.Extensions.Logging;
@@ -15,7 +15,7 @@ public class SessionInfoRepository : BaseItemRepositoryVersioned<SavedSessionInf
         : base(RepositoryScope.Global,
                database,
                logger,
-               ItemType.User,
+               ItemType.SessionInfo,
                "Core",
                "SessionInfo",
                true)

@@ -1,8 +1,8 @@
 /*
- * A mutable storage shape for a user's tokens, copied field by field from IUserTokens so that
+ * A mutable storage shape for a user's tokens, copied field by field from the OIDC tokens so that
  * UserTokensRepository can persist it.
  */
-using Pelravel.Responder.Infrastructure.Comms.Identity;
+using Pelravel.Responder.Core.Login.Internal.Authentication.UserInfo;
 
 namespace Pelravel.Responder.Core.Login.Internal.Models.Tokens;
 
@@ -16,7 +16,7 @@ public class SavedUserTokens
     {
     }
 
-    public SavedUserTokens(IUserTokens tokens)
+    public SavedUserTokens(OidcUserTokens tokens)
     {
         CorrelationId = tokens.CorrelationId;
         AccessToken = tokens.AccessToken;

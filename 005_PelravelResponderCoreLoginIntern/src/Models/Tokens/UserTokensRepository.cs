@@ -1,5 +1,5 @@
 /*
- * Stores the signed-in user's saved tokens in user-data scope. ConfigureUpgrades marks version 2
+ * Stores the signed-in user's saved tokens in user-in-agency scope. ConfigureUpgrades marks version 2
  * as current and registers UpgradeV1 as the step that brings version 1 records up to it, filling
  * the fields those records lack.
  */
@@ -17,7 +17,7 @@ public class UserTokensRepository : BaseItemRepositoryUpgradable<SavedUserTokens
 	private static readonly Version s_v1 = new(1, 0, 0, 0);
 
 	public UserTokensRepository(IObjectDatabase database, ILogger<UserTokensRepository> logger)
-            : base(RepositoryScope.UserData,
+            : base(RepositoryScope.UserInAgency,
                    database,
                    logger,
                    ItemType.UserTokens,

@@ -18,7 +18,7 @@ using Windows.Storage;
 
 namespace Pelravel.Responder.Core.Media.Internal.Windows.Capture.File;
 
-public class FileEvidenceMediaCapture : IEvidenceMediaRecording
+public class FileEvidenceMediaCapture : IEvidenceMediaRecording, IFileMediaCapture
 {
     private const          double                                 MaxFileSizeGb = 2;
     private readonly       ILogger<FileEvidenceMediaCapture>      _logger;
@@ -75,7 +75,7 @@ public class FileEvidenceMediaCapture : IEvidenceMediaRecording
             _fileSize = FileSize.FromBytes(fileProperties.Size);
             if (_fileSize.Gigabytes > MaxFileSizeGb)
             {
-                _error = FileMediaCaptureError.LargeFile;
+                _error = FileMediaCaptureError.ExceedsFileSize;
             }
 
             _contentType = _storageFile.GetContentTypeWithFallbacks();
@@ -91,7 +91,7 @@ public class FileEvidenceMediaCapture : IEvidenceMediaRecording
         catch (Exception e)
         {
             _logger.LogError(e, "Error loading info for file {file}", _path);
-            _error = FileMediaCaptureError.GeneralError;
+            _error = FileMediaCaptureError.Unknown;
         }
     }
 
@@ -100,7 +100,7 @@ public class FileEvidenceMediaCapture : IEvidenceMediaRecording
         var item = _evidenceService.GetOrCreateInternalItem(_id, _evidenceType);
         item.StartTime = CreationDate;
         if (_duration != null) item.EndTime = item.StartTime + _duration.Value;
-        item.SetImportProperties(_fileName, _timeProvider.GetLocalNow());
+        item.SetImportProperties(_fileName, _timeProvider.GetLocalNow(), FileAttachmentSource.FILE_IMPORT);
 
         var lastKnownLocation = _locationService.GetLastKnownLocation();
         item.Locations = lastKnownLocation == null ? new List<ILocation>() : new List<ILocation> {lastKnownLocation};
@@ -125,7 +125,7 @@ public class FileEvidenceMediaCapture : IEvidenceMediaRecording
     {
         try
         {
-            await using var stream = await _storageFile.GetThumbnailStream();
+            await using var stream = await _storageFile.GetThumbnailStream(true);
             return ImageUtil.CreateBitmapImage(stream);
         }
         catch (Exception e)
@@ -144,7 +144,7 @@ public class FileEvidenceMediaCapture : IEvidenceMediaRecording
 
     public void NotifyCaptureError()
     {
-        _error = FileMediaCaptureError.GeneralError;
+        _error = FileMediaCaptureError.Unknown;
     }
 
 }

@@ -80,7 +80,7 @@ public class FileMediaCaptureService : IFileMediaCaptureService, ISessionAware
     {
         var evidenceItem = capture.CreateAndInitializeEvidenceItem();
 
-        if (evidenceItem.EvidenceType is EvidenceType.MovingMedia or EvidenceType.StillMedia)
+        if (evidenceItem.EvidenceType is EvidenceType.Video or EvidenceType.Photo)
         {
             var pendingTask = _thumbnailTaskFactory.Create(capture.StorageFile, evidenceItem);
             _thumbnailTaskRunner.Add(pendingTask);

@@ -5,6 +5,7 @@ using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Media.Evidence;
 using Pelravel.Responder.Core.Media.Internal.Evidence.Models;
 using Pelravel.Responder.Core.Media.Internal.Logging;
+using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.PendingTask.PendingTask;
 using Pelravel.Responder.Infrastructure.Util.Factory;
 using Windows.Storage;
@@ -37,7 +38,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows.Capture.Media
             _evidenceItem = evidenceItem;
 
             _evidenceItem.StateChanged += OnStatusChanged;
-            SetPending(true);
+            SetPending();
         }
 
         protected virtual void OnStatusChanged(object sender, EventArgs e)
@@ -50,7 +51,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows.Capture.Media
 
             if (
                 _evidenceItem.RepresentationAvailable(EvidenceRepresentation.Thumbnail)
-                && _evidenceItem.RepresentationAvailable(EvidenceRepresentation.Preview)
+                && _evidenceItem.RepresentationAvailable(EvidenceRepresentation.Placeholder)
             )
             {
                 Finish();
@@ -67,24 +68,24 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows.Capture.Media
             {
                 if (
                     await GeneratePreview(EvidenceRepresentation.Thumbnail, cancellationToken)
-                    && await GeneratePreview(EvidenceRepresentation.Preview, cancellationToken)
+                    && await GeneratePreview(EvidenceRepresentation.Placeholder, cancellationToken)
                 )
                 {
                     return ExecutionResult.Success;
                 }
 
                 _logger.LogWarning("Unable to generate preview for evidence item");
-                return ExecutionResult.Error;
+                return ExecutionResult.PermanentFailure;
             }
             catch (OperationCanceledException)
             {
                 _logger.LogWarning("Preview generation cancelled");
-                return ExecutionResult.Aborted;
+                return ExecutionResult.Failure;
             }
             catch (Exception e)
             {
                 _logger.LogError(e, "Unable to generate preview for evidence item");
-                return ExecutionResult.Error;
+                return ExecutionResult.PermanentFailure;
             }
             finally
             {

@@ -34,7 +34,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows.Presentation.Audio
 
         private async Task<IMediaPlaybackSource> CreateMediaSourceAsync(string id, string contentType)
         {
-            var stream = await _evidenceRepository.OpenReadStreamAsync(EvidenceRepresentation.File, id);
+            var stream = await _evidenceRepository.OpenReadStreamAsync(EvidenceRepresentation.Full, id);
             return MediaSource.CreateFromStream(stream.AsRandomAccessStream(), contentType);
         }
     }

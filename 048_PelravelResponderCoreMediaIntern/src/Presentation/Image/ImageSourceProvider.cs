@@ -26,7 +26,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows.Presentation.Image
             {
                 await using var  stream = await _evidenceRepository.OpenReadStreamAsync(representation,
                     evidenceItem.Id);
-                return stream.CreateBitmapImage();
+                return ImageUtil.CreateBitmapImage(stream);
             }
             catch (Exception e)
             {

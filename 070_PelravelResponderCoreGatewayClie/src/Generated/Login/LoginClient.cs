@@ -1,7 +1,7 @@
 /*
  * The generated login client: sign-in in both reply shapes, CAD permissions, state query sign-in
- * and its status, and sign-out. A refusal (401, 403) carries a LoginErrorResponse; other failures
- * throw ApiException with the body.
+ * and its status, and sign-out. A refusal (401, 403) carries a LoginErrorResponse (a
+ * V2LoginErrorResponse for the v2 sign-in); other failures throw ApiException with the body.
  */
 using System.Net.Http;
 using System.Threading;
@@ -35,8 +35,8 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Login
 
         public virtual Task<LoginV2Response> LoginV2Async(LoginRequest body) => LoginV2Async(body, CancellationToken.None);
 
-        public virtual Task<LoginV2Response> LoginV2Async(LoginRequest body, CancellationToken cancellationToken) =>
-            SendAsync<LoginV2Response>("POST", "v2/login", body, cancellationToken);
+        public virtual async Task<LoginV2Response> LoginV2Async(LoginRequest body, CancellationToken cancellationToken) =>
+            (await SendAsync<LoginV2Response, V2LoginErrorResponse>(_httpClient, CreateRequest("POST", "v2/login", body), cancellationToken, s_errorResultStatuses).ConfigureAwait(false)).Result;
 
         public virtual Task<StateQueryLoginResponse> StateQueryLoginAsync(StateQueryLoginRequest body) => StateQueryLoginAsync(body, CancellationToken.None);
 

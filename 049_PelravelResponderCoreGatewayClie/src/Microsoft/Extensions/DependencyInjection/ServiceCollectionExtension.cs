@@ -1,7 +1,8 @@
 /*
  * Registers the gateway clients: each generated client as a typed HTTP client through the standard
  * comms handlers, at the base address that the part owning its settings configures for the client's
- * interface, and behind its logging wrapper, which the interface and its factory serve. Evidence
+ * interface, and behind its logging wrapper, which the interface and its factory serve (the agency
+ * client has no wrapper: they serve the client itself). Evidence
  * chunks go to the links the server hands out, so that client has no base address and sends no
  * token. The streaming channel gets its dispatcher, the processor of the web socket's responses,
  * the service that sends requests and tracks the state, and the component that registers the
@@ -15,6 +16,7 @@ using Pelravel.Responder.Core.GatewayClients.Generated.Distribution;
 using Pelravel.Responder.Core.GatewayClients.Generated.Drive;
 using Pelravel.Responder.Core.GatewayClients.Generated.Evidence;
 using Pelravel.Responder.Core.GatewayClients.Generated.Location;
+using Pelravel.Responder.Core.GatewayClients.Generated.Agency;
 using Pelravel.Responder.Core.GatewayClients.Generated.Login;
 using Pelravel.Responder.Core.GatewayClients.Generated.Notes;
 using Pelravel.Responder.Core.GatewayClients.Generated.Records;
@@ -49,6 +51,10 @@ public static class ServiceCollectionExtension
         services.AddGatewayClient<ISearchClient, SearchClient, LoggingSearchClient>();
         services.AddGatewayClient<ISerialNumbersClient, SerialNumbersClient, LoggingSerialNumbersClient>();
         services.AddGatewayClient<ISpecClient, SpecClient, LoggingSpecClient>();
+
+        services.AddHttpClient<AgencyClient>().SetBaseAddress<IAgencyClient>().AddStandardHandlers();
+        services.AddTransient<IAgencyClient>(p => p.GetRequiredService<AgencyClient>());
+        services.AddServiceFactory<IAgencyClient>(true);
 
         services.AddHttpClient<IEvidenceStreamClient, EvidenceStreamClient>().AddStandardHandlers(authenticate: false);
         services.AddServiceFactory<IEvidenceStreamClient>(true);
