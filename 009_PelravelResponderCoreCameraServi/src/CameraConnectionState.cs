@@ -1,19 +1,19 @@
 /*
- * Connection lifecycle states; the extension counts Disconnected, Disconnecting and Error as
- * disconnected, while Connecting and Connected are not.
+ * Connection lifecycle states; the extension counts NotInitialized, DisconnectingUserRequested and
+ * DisconnectedWithError as disconnected, while Connecting and Connected are not.
  */
 namespace Pelravel.Responder.Core.Camera.Services;
 
 public enum CameraConnectionState
 {
-    Disconnected,
+    NotInitialized,
     Connecting,
     Connected,
-    Disconnecting,
-    Error,
+    DisconnectingUserRequested,
+    DisconnectedWithError,
 }
 
 public static class CameraConnectionStateExtensions
 {
-    public static bool IsDiconnectedState(this CameraConnectionState state) => state is CameraConnectionState.Disconnected or CameraConnectionState.Error or CameraConnectionState.Disconnecting;
+    public static bool IsDiconnectedState(this CameraConnectionState state) => state is CameraConnectionState.NotInitialized or CameraConnectionState.DisconnectedWithError or CameraConnectionState.DisconnectingUserRequested;
 }

@@ -7,12 +7,12 @@ namespace Pelravel.Responder.Core.Camera.Services;
 
 public enum LivestreamState
 {
-    Disconnected,
+    Idle,
 
-    Connecting,
-    NegotiationAvailable,
+    Starting,
+    Started,
 
-    Connected
+    Livestreaming
 }
 
 public struct LiveStreamInfo

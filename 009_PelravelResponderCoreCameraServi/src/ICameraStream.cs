@@ -1,5 +1,5 @@
 /*
- * A recording's video stream, with its camera position, address and DASH or HLS type.
+ * A recording's video stream, with its camera position, address and live or DVR type.
  */
 namespace Pelravel.Responder.Core.Camera.Services;
 
@@ -17,6 +17,6 @@ public interface ICameraStream
 
 public enum CameraStreamMediaType
 {
-    Dash,
-    Hls
+    Live,
+    DVR
 }

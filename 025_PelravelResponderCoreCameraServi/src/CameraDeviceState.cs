@@ -8,6 +8,13 @@ namespace Pelravel.Responder.Core.Camera.Services.Internal.Services;
 
 public partial struct CameraDeviceState : ICameraDeviceState
 {
+    public CameraDeviceState(DeviceState deviceState)
+    {
+        IsRecording = deviceState.IsRecording;
+        IsLiveStreamActive = deviceState.IsLiveStreamActive;
+        LoggedInOfficerId = deviceState.LoggedInOfficerId;
+    }
+
     public bool IsRecording { get; }
     public bool IsLiveStreamActive { get; }
     public string LoggedInOfficerId { get; }

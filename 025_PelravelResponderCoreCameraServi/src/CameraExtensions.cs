@@ -59,7 +59,7 @@ public static class CameraExtensions
         };
     }
 
-    public static (string serviceUrl, string websocketUrl) GenerateUrls(string hostOrServiceUrl)
+    public static (string serviceUrl, string websocketUrl) GenerateUrls(this string hostOrServiceUrl)
     {
         if (string.IsNullOrEmpty(hostOrServiceUrl))
         {

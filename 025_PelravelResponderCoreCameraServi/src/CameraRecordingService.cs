@@ -192,7 +192,7 @@ public class CameraRecordingService : ICameraRecordingService
         // always wins over a placeholder.
         placeholders.ForEach(p => recordings.TryAdd(p.EventId, p));
 
-        _recordings.AddRemoveOrUpdate(recordings.Values);
+        _recordings.AddRemoveOrUpdate(recordings.Values, null!);
     }
 
     private void AddPlaceholderRecording(String eventId)

@@ -41,7 +41,7 @@ public class CameraService : ICameraService, ISessionAware
     /// Set only when a connect attempt is accepted. Disconnect never clears it, so it still shows
     /// the last request afterwards.
     /// </summary>
-    private CameraConnectionRequest? _lastConnectionRequest;
+    private CameraConnectionRequest _lastConnectionRequest;
     /// <summary>
     /// Connect and disconnect bodies, the methods suffixed Unsafe, are run through this semaphore's
     /// RunAsync so they don't overlap.
@@ -106,7 +106,7 @@ public class CameraService : ICameraService, ISessionAware
         }
     }
 
-    public CameraConnectionRequest? LastConnectionRequest
+    public CameraConnectionRequest LastConnectionRequest
     {
         get
         {

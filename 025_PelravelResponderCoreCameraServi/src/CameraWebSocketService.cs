@@ -243,7 +243,7 @@ public class CameraWebSocketService(
         }
     }
 
-    private async Task ProcessResponseAsync(Stream ms, CancellationToken token)
+    private async Task ProcessResponseAsync(System.IO.Stream ms, CancellationToken token)
     {
         // The writes left the stream's position at the end, so it is rewound before reading.
         ms.Seek(0, SeekOrigin.Begin);

@@ -10,7 +10,7 @@
  */
 using System.Collections.Generic;
 using System.Linq;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Definitions.Fields.Composite;
+using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Field;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Validation;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.CalculatedValue;
@@ -22,7 +22,6 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
 using Pelravel.Responder.Core.DataModel.Services.Base.Extensions;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.Driver;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
@@ -307,6 +306,14 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form
                 return ModeBehaviour.New(_predicateFactory, defaultMode, dynamicFormCodeConditionSpecs);
 
             return new StaticModeBehaviour(defaultMode.ToFieldMode());
+        }
+
+        /// <summary>
+        /// Only lists hosted in a form get the behaviour; search input and result lists get null.
+        /// </summary>
+        public IBehaviour<IInternalListField>? CreateListAtLeastOneItemBehaviour(IListFieldSpec fieldSpec)
+        {
+            return fieldSpec is not IFormFieldSpec ? null : new AtLeastOneListItemBehaviour();
         }
 
         /// <summary>

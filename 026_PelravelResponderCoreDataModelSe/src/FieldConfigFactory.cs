@@ -7,7 +7,6 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Composite;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Primitive;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
-using Pelravel.Responder.Core.Configuration.Models.Shared.Validation;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Codes;
@@ -18,7 +17,6 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Form.Codes;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
-using Pelravel.Responder.Core.DataModel.Services.Form.Group;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field.Filter;
@@ -79,6 +77,7 @@ public class FieldConfigFactory : IFieldConfigFactory
         spec switch
         {
             ITextFieldSpec textFieldSpec => PopulatePrimitiveConfig(new TextFieldConfig(), textFieldSpec, GetFieldType<ITextFieldTypeSpec>(textFieldSpec)),
+            IRichTextFieldSpec richTextFieldSpec => PopulatePrimitiveConfig(new RichTextFieldConfig(), richTextFieldSpec, GetFieldType<IRichTextFieldTypeSpec>(richTextFieldSpec)),
             ITimeFieldSpec timeFieldSpec => PopulatePrimitiveConfig(new TimeFieldConfig(), timeFieldSpec, GetFieldType<ITimeFieldTypeSpec>(timeFieldSpec)),
             ITimestampFieldSpec timestampFieldSpec => PopulatePrimitiveConfig(new TimestampFieldConfig(), timestampFieldSpec, GetFieldType<ITimestampFieldTypeSpec>(timestampFieldSpec)),
             IIntegerFieldSpec integerFieldSpec => PopulatePrimitiveConfig(new IntegerFieldConfig(), integerFieldSpec, GetFieldType<IIntegerFieldTypeSpec>(integerFieldSpec)),
@@ -142,10 +141,11 @@ public class FieldConfigFactory : IFieldConfigFactory
             CustomValidators = _behaviourFactory.CreateCustomFieldValidators(spec),
             AtLeastOneListItemBehaviour = _behaviourFactory.CreateListAtLeastOneItemBehaviour(spec),
 
-            ItemConfigFactory = () =>
+            ItemConfigFactory = itemType =>
                 new ListItemFieldConfig
                 {
                     Name = spec.Name + "_item",
+                    ItemType = itemType,
                     Label = _fieldContext.CreateLabel(spec.ItemLabel, spec.ItemLabelTranslations),
 
                     DataBinding = spec.DataBinding.ToItemRecordBinding(),

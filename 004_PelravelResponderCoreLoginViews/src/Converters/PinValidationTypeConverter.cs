@@ -39,8 +39,7 @@ public class PinValidationTypeConverter : IValueConverter
     {
         if (value is ValidationType validationType)
         {
-            // For example, ValidationType.MinimumLength returns the MinimumLength object, and
-            // SequentialDigits returns SequenceDigits.
+            // For example, ValidationType.MinimumLength returns the MinimumLength object.
             return validationType switch
             {
                 ValidationType.EmptyFields => EmptyFields,
@@ -48,7 +47,7 @@ public class PinValidationTypeConverter : IValueConverter
                 ValidationType.MinimumLength => MinimumLength,
                 ValidationType.OnlyDigits => OnlyDigits,
                 ValidationType.RepeatingDigits => RepeatingDigits,
-                ValidationType.SequentialDigits => SequenceDigits,
+                ValidationType.SequenceDigits => SequenceDigits,
                 ValidationType.MatchesUsername => MatchesUsername,
                 ValidationType.MatchesPreviousPin => MatchesPreviousPin,
                 _ => Unknown

@@ -19,7 +19,7 @@ public class LocationPolicyDistributionChangeProcessor
     public LocationPolicyDistributionChangeProcessor(
         ILogger<LocationPolicyDistributionChangeProcessor> logger,
         ILocationPolicyHandler locationPolicyHandler)
-        : base(logger, ResourceType.Location, ItemType.Distribution)
+        : base(logger, ResourceType.Location, ItemType.LocationPolicy)
     {
         _locationPolicyHandler = locationPolicyHandler;
     }

@@ -25,7 +25,7 @@ namespace Pelravel.Responder.Core.LocationServices.Internal.Extensions
             positionSource switch
             {
                 PositionSource.Cached => Location2Source.Cache,
-                PositionSource.Satellite or PositionSource.Unknown or PositionSource.WiFi => Location2Source.Gps,
+                PositionSource.Satellite or PositionSource.Unknown or PositionSource.WiFi or PositionSource.NmeaParser => Location2Source.Gps,
                 PositionSource.Cellular or PositionSource.IpAddress or PositionSource.NetworkProvider => Location2Source.Network,
                 _ => throw new ArgumentOutOfRangeException(nameof(positionSource), positionSource, null)
             };

@@ -8,10 +8,10 @@ namespace Pelravel.Responder.Core.LocationServices.Internal.Extensions
         public static TriggerType ConvertToStreamingDto(this SubscriptionTrigger triggerType) =>
             triggerType switch
             {
-                SubscriptionTrigger.PassiveCellSectorManagement => TriggerType.PassiveCellSectorManagement,
-                SubscriptionTrigger.PassiveNetworkSectorManagement => TriggerType.PassiveNetworkSectorManagement,
-                SubscriptionTrigger.PassiveWifiSectorManagement => TriggerType.PassiveWifiSectorManagement,
-                SubscriptionTrigger.Manual => TriggerType.Manual,
+                SubscriptionTrigger.ManualHere => TriggerType.Connect,
+                SubscriptionTrigger.Cadence => TriggerType.Cadence,
+                SubscriptionTrigger.Distance => TriggerType.Distance,
+                SubscriptionTrigger.LastKnown => TriggerType.Immediate,
                 _ => throw new ArgumentOutOfRangeException(nameof(triggerType), triggerType, null)
             };
     }

@@ -6,7 +6,6 @@ using Pelravel.Responder.Core.GatewayClients.Generated.Location;
 using Pelravel.Responder.Core.LocationServices.Gis;
 using Pelravel.Responder.Infrastructure.LocationServices.Service;
 using Pelravel.Responder.Infrastructure.Util.Factory;
-using Pelravel.Responder.Infrastructure.Util.Result;
 
 namespace Pelravel.Responder.Core.LocationServices.Internal.Gis
 {

@@ -1,5 +1,4 @@
 using Pelravel.Responder.Core.LocationServices.Gis;
-using Pelravel.Responder.Infrastructure.Util.Result;
 
 namespace Pelravel.Responder.Core.LocationServices.Internal.Gis
 {

@@ -75,18 +75,18 @@ namespace Pelravel.Responder.Core.LocationServices.Internal.Gis
         private static Proximity ToProximity(this Configuration.Models.Shared.FieldTypes.Impl.AddressFieldTypeProximity proximity) =>
             proximity switch
             {
-                Configuration.Models.Shared.FieldTypes.Impl.AddressFieldTypeProximity.CallerLocation => Proximity.CallerLocation,
-                Configuration.Models.Shared.FieldTypes.Impl.AddressFieldTypeProximity.IncidentCenter => Proximity.IncidentCenter,
-                Configuration.Models.Shared.FieldTypes.Impl.AddressFieldTypeProximity.None => Proximity.None,
+                Configuration.Models.Shared.FieldTypes.Impl.AddressFieldTypeProximity.Here => Proximity.CallerLocation,
+                Configuration.Models.Shared.FieldTypes.Impl.AddressFieldTypeProximity.Near => Proximity.CallerLocation,
+                Configuration.Models.Shared.FieldTypes.Impl.AddressFieldTypeProximity.Far => Proximity.None,
                 _ => throw new ArgumentOutOfRangeException(nameof(proximity), proximity, null)
             };
         
         private static Geocoders ToGeoCoder(this DataSource? dataSource) =>
             dataSource switch
             {
-                DataSource.Local => Geocoders.Local,
-                DataSource.Intrado => Geocoders.Intrado,
-                DataSource.Esri => Geocoders.Esri,
+                DataSource.PelravelGeocoder => Geocoders.Local,
+                DataSource.UtahGeocoder => Geocoders.Intrado,
+                DataSource.EsriOnline => Geocoders.Esri,
                 _ => throw new ArgumentOutOfRangeException(nameof(dataSource), dataSource, null)
             };
         
@@ -99,8 +99,8 @@ namespace Pelravel.Responder.Core.LocationServices.Internal.Gis
         public static LookupRequestLookupType ToAddressLookupType(this GisLocationRequestLookupType locationRequestLookupType) =>
             locationRequestLookupType switch
             {
-                GisLocationRequestLookupType.Reverse => LookupRequestLookupType.Reverse,
-                GisLocationRequestLookupType.Street => LookupRequestLookupType.Street,
+                GisLocationRequestLookupType.Address => LookupRequestLookupType.Reverse,
+                GisLocationRequestLookupType.Intersection => LookupRequestLookupType.Street,
                 _ => throw new ArgumentOutOfRangeException(nameof(locationRequestLookupType), locationRequestLookupType, null)
             };
 

@@ -18,6 +18,7 @@ using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 using Pelravel.Responder.Infrastructure.Util.Concurrency;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
+using ImmediateLocationRequest = Pelravel.Responder.Core.GatewayClients.Generated.Streaming.ImmediateLocationRequest;
 
 namespace Pelravel.Responder.Core.LocationServices.Internal.Policy;
 
@@ -146,11 +147,11 @@ public class LocationPolicyService :
     {
         switch (state)
         {
-            case StreamingState.NotReady:
+            case StreamingState.Disconnected:
                 _logger.LogDebug("Streaming service disconnected - pausing policy service");
                 EndSubscrption();
                 break;
-            case StreamingState.Ready:
+            case StreamingState.FullyConnected:
                 _logger.LogInformation(
                     "Streaming service connected - setting up policy");
                 SetUp();
@@ -209,7 +210,7 @@ public class LocationPolicyService :
             LocationPolicy = locationPolicy;
             await _policyRepository.PutAsync(LocationPolicy);
             _locationPolicyUpdatables.ForEach(x => x.UpdateWithNewPolicy(LocationPolicy));
-            if (_streamingService.State == StreamingState.Ready)
+            if (_streamingService.State == StreamingState.FullyConnected)
             {
                 StartSubscription();
             }
@@ -247,7 +248,7 @@ public class LocationPolicyService :
     /// <inheritdoc />
     public Task SendLogoutAsync()
     {
-        return SendLocationTimeoutAsync(TriggerType.DriverLogout);
+        return SendLocationTimeoutAsync(TriggerType.Logout);
     }
 
     /// <inheritdoc />

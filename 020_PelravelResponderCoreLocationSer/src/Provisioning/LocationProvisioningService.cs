@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Configuration.Services;
+using Pelravel.Responder.Core.LocationServices.Provisioning;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.LocationServices.Service;
 
@@ -10,7 +11,7 @@ namespace Pelravel.Responder.Core.LocationServices.Internal.Provisioning;
 /// <summary>
 /// Service used to accept provisioning changes with regard to position source.
 /// </summary>
-public class LocationProvisioningService : ISessionAware
+public class LocationProvisioningService : ILocationProvisioningService, ISessionAware
 {
     private readonly ILogger<LocationProvisioningService> _logger;
     private readonly ILocationService _locationService;
@@ -36,6 +37,9 @@ public class LocationProvisioningService : ISessionAware
         _specService = specService;
     }
 
+    /// <inheritdoc />
+    public LocationSourceType ProvisionedSourceType { get; private set; }
+
     /// <summary>
     /// Loads location services based on location provisioning settings in available cached spec
     /// </summary>
@@ -56,11 +60,13 @@ public class LocationProvisioningService : ISessionAware
             _logger.LogInformation(
                 "Spec contains external GPS with port {listenPort}. Setting location source to IotNmea.", listenPort);
             _nmeaLocationSource.ListenPort = listenPort;
+            ProvisionedSourceType = LocationSourceType.IotNmea;
             await _locationService.SetSourceAsync(LocationSourceType.IotNmea);
         }
         else
         {
             _logger.LogInformation("Setting location source to Os.");
+            ProvisionedSourceType = LocationSourceType.Os;
             await _locationService.SetSourceAsync(LocationSourceType.Os);
         }
     }

@@ -15,7 +15,7 @@ public class LocationPolicyRepository : BaseItemRepositoryVersioned<LocationTrig
     /// <param name="database">Database in which Location Policy resides.</param>
     /// <param name="logger">Logger used to log location policy operations</param>
     public LocationPolicyRepository(IObjectDatabase database, ILogger<LocationPolicyRepository> logger) 
-        : base(RepositoryScope.Session, database, logger, ItemType.LocationPolicy,
+        : base(RepositoryScope.UserInAgency, database, logger, ItemType.LocationPolicy,
             "Core", "LocationPolicy")  
     {
     }

@@ -108,7 +108,7 @@ public class LocationSendService : ILocationSendService, ILocationPolicyUpdatabl
         {
             _logger.LogStartOperation("Starting update send");
             var locationUpdate = CreateLocationUpdate(location, triggerType);
-            if (_streamingService.State == StreamingState.Ready)
+            if (_streamingService.State == StreamingState.FullyConnected)
             {
                 await _streamingService.SendRequestAsync(locationUpdate, cancellationToken);
                 _logger.LogEndOperationSuccess("Successfully sent update via websocket");

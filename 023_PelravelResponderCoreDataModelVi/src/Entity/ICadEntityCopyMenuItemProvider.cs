@@ -1,5 +1,4 @@
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
-using Pelravel.Responder.Core.DataModel.ViewModels.Entity.MenuItem;
 using Pelravel.Responder.Infrastructure.ViewModels.Menu;
 
 namespace Pelravel.Responder.Core.DataModel.ViewModels.Entity

@@ -9,6 +9,7 @@
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.DataModel.Services.Form;
+using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Form.Section;
 using Pelravel.Responder.Core.DataModel.ViewModels.ChangeTracking;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
@@ -46,6 +47,9 @@ public abstract partial class BaseSimpleFormViewModel<T> : BaseLoggingViewModel,
 
     public T Form { get; private set; }
     public string AutomationId => Form?.Label;
+    public string Name => Form?.Name;
+    public bool IsVisible => true;
+    public bool IsVisibleForReadOnly => true;
 
     public IMagicModeViewModel MagicMode => Context.FormMagicMode;
     public IFieldChangeTrackerViewModel FieldChangeTracker => Context.FieldChangeTracker;
@@ -116,6 +120,43 @@ public abstract partial class BaseSimpleFormViewModel<T> : BaseLoggingViewModel,
     }
 
     protected abstract IEnumerable<IField> GetFormFields(T form);
+
+    /// <summary>
+    /// Takes the new form, activates it for editing when asked, and builds its error info and
+    /// field view models.
+    /// </summary>
+    protected virtual void OnInitialiseForm(T form, bool activate)
+    {
+        Form = form;
+        if (activate)
+        {
+            form.Activate(ActivationReason.Edit);
+        }
+
+        ErrorInfo = BaseNodeDataErrorViewModel.CreateFormDataError(Context, form, this);
+        Fields = GenerateFields(form);
+        RaisePropertyChanged(nameof(Form));
+    }
+
+    /// <summary>
+    /// Destroys the field view models and the error info, and deactivates the form when asked.
+    /// </summary>
+    protected virtual void OnCloseForm(bool deactivate = true)
+    {
+        Fields?.ForEach(x => x.Destroy());
+        Fields = null;
+        ErrorInfo?.Destroy();
+        ErrorInfo = null;
+        if (deactivate)
+        {
+            Form?.Deactivate();
+        }
+
+        Form = default;
+        RaisePropertyChanged(nameof(Form));
+    }
+
+    private bool IsFormMessage(BaseFormMessage message) => Equals(Form, message.RootNode);
 
     private IBaseFieldViewModel CreateAndInitializeFieldViewModel(IField field)
     {

@@ -4,6 +4,7 @@
  * subclass overrides it.
  */
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
@@ -41,6 +42,11 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form
         public IList<IBaseFieldViewModel> Fields { get; private set; }
 
         public virtual IEnumerable<IFormContentViewModel> DisplayableContent => Fields;
+
+        /// <summary>
+        /// One child view model per child field, in the field's order.
+        /// </summary>
+        protected virtual IList<IBaseFieldViewModel> CreateFields() => Field.Children.Select(bf).ToList();
 
         public override void CommitToModel()
         {

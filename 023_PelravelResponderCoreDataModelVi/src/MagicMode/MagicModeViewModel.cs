@@ -17,8 +17,6 @@ using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Data;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Errors;
-using Pelravel.Responder.Core.DataModel.ViewModels.MagicMode.Validation;
-using Pelravel.Responder.Core.DataModel.ViewModels.Preferences;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Factories;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;

@@ -9,7 +9,6 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Cad;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
-using Pelravel.Responder.Core.DataModel.Services.Util.Classmaker;
 
 namespace Pelravel.Responder.Core.Camera.Services.Internal.Services.Tagging;
 
@@ -69,9 +68,9 @@ public class IncidentReportNumberCalculationBehaviour : BaseCalculationBehaviour
     private void TrySetValue(IFormUpdateContext context)
     {
         // Both checks run on every attempt, so any existing value is never overwritten.
-        if (!string.IsNullOrEmpty(_availabilityService.FirstReportNumber) && !Node.IsPopulated)
+        if (!string.IsNullOrEmpty(_availabilityService.FirstCaseNumber) && !Node.IsPopulated)
         {
-            Node.SetValueFromCalculation(_availabilityService.FirstReportNumber, context);
+            Node.SetValueFromCalculation(_availabilityService.FirstCaseNumber, context);
         }
     }
 }

@@ -95,7 +95,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
         {
             // The type is fixed whatever the contents, so callers can branch on it without
             // inspecting any field.
-            return BarcodeType.DriversLicense;
+            return BarcodeType.DriverLicense;
         }
 
         /// <inheritdoc />

@@ -95,10 +95,10 @@ public class BarcodeVehicleDocument(IEntityBarcodeDataConverter entityDataConver
     public override BarcodeType GetBarcodeType() => BarcodeType.VehicleDocument;
 
     /// <summary>
-    /// Every vehicle document maps to the vehicle registration entity, whatever the source document
+    /// Every vehicle document maps to the vehicle entity, whatever the source document
     /// was.
     /// </summary>
-    public override MasterEntity? GetMasterEntity() => MasterEntity.VehicleRegistration;
+    public override MasterEntity? GetMasterEntity() => MasterEntity.Vehicle;
 
     /// <summary>
     /// A 1D barcode always returns itself. Otherwise the converter's typed display barcode is used,

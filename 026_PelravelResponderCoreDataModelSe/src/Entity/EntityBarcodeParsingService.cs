@@ -1,4 +1,4 @@
-using BarcodeParser;
+using BarcodeParser.Documents.Identification;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Configuration.Models.Product.Barcodes;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
@@ -13,14 +13,14 @@ public class EntityBarcodeParsingService : IEntityBarcodeParsingService
   private readonly IEntityBarcodeDataConverter _entityBarcodeDataConverter;
   private readonly ISpecService _specService;
   private readonly IFeatureService _featureService;
-  private readonly Barcode _barcode;
+  private readonly BarcodeParser.Barcode _barcode;
 
   public EntityBarcodeParsingService(
     ILogger<EntityBarcodeParsingService> logger,
     IEntityBarcodeDataConverter entityBarcodeDataConverter,
     ISpecService specService,
     IFeatureService featureService,
-    Barcode barcode
+    BarcodeParser.Barcode barcode
   )
   {
     _logger = logger;
@@ -34,7 +34,7 @@ public class EntityBarcodeParsingService : IEntityBarcodeParsingService
   {
     return
       _featureService.IsBarcodeScanningEnabled()
-      && (masterEntity is MasterEntity.Driver
+      && (masterEntity is MasterEntity.Person
         ? _specService.AvailableSpec?.Barcodes?.ContainsKey(BarcodeType.DriverLicense) ?? false
         : masterEntity is MasterEntity.Vehicle
           ? _specService.AvailableSpec?.Barcodes?.ContainsKey(BarcodeType.VehicleDocument) ?? false
@@ -45,7 +45,7 @@ public class EntityBarcodeParsingService : IEntityBarcodeParsingService
   {
     return masterEntity switch
     {
-      MasterEntity.Driver => TryParseDriverLicense(barcodeData),
+      MasterEntity.Person => TryParseDriverLicense(barcodeData),
       MasterEntity.Vehicle => TryParseVehicleDocument(barcodeData),
       _ => throw new NotSupportedException()
     };
@@ -59,8 +59,8 @@ public class EntityBarcodeParsingService : IEntityBarcodeParsingService
     {
       if (barcodeData != null)
       {
-        license = _barcode
-          .TryParse(barcodeData)
+        license = ((IdentificationCardDocument)_barcode
+          .TryParse(barcodeData)!)
           .ToDriversLicense(_entityBarcodeDataConverter);
       }
     }

@@ -5,6 +5,7 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
+using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node.Issues;
@@ -43,7 +44,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
             _logger = logger;
             _searchService = searchService;
             _searchableEntityBindings = searchableEntityBindings;
-            _linkState = EntityLinkState.Detached;
+            _linkState = EntityLinkState.Unlinked;
             _errorMessage = new LocaleAwareResource(cultureService, () => Resources.DataModel_EntitySearchErrorMessage);
         }
 
@@ -105,10 +106,10 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
         }
 
         private bool IsStateSearchable =>
-            State is EntitySearchState.NoResults or EntitySearchState.PendingEntityLink ? false : true;
+            State is EntitySearchState.Linked or EntitySearchState.Dismissed ? false : true;
 
-        private bool IsFieldSearchable => _field.IsEditable && _field.IsPopulated && !_field.IsDefault &&
-                                          _field.RootNodeInternal.ActivationReason == ActivationReason.UserInput;
+        private bool IsFieldSearchable => ((IField)_field).IsEditable && _field.IsPopulated && !_field.IsDefault &&
+                                          _field.RootNodeInternal.ActivationReason == ActivationReason.Edit;
 
         private object Lock => (object)_field?.RootNodeInternal.Lock ?? this;
 
@@ -117,7 +118,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
             try
             {
                 // No longer priority
-                SetPriority(0);
+                SetPriority(SchedulePriority.Normal);
 
                 // Try to create query
                 var data = _field.GetEntityData();
@@ -130,7 +131,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
                         if (!query.Equals(_query))
                         {
                             queryChanged = true;
-                            SetState(EntitySearchState.SearchPending, context);
+                            SetState(EntitySearchState.Searching, context);
                         }
                     });
 
@@ -145,9 +146,9 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
                         {
                             _query = query;
                             _results = results;
-                            if (State is EntitySearchState.SearchPending or EntitySearchState.Error)
+                            if (State is EntitySearchState.Searching or EntitySearchState.Failed)
                             {
-                                SetState(EntitySearchState.Results, context);
+                                SetState(EntitySearchState.SearchComplete, context);
                             }
                         });
                     }
@@ -167,8 +168,8 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
             }
             catch (Exception)
             {
-                SetState(EntitySearchState.Error);
-                return ExecutionResult.Error;
+                SetState(EntitySearchState.Failed);
+                return ExecutionResult.Failure;
             }
         }
 
@@ -209,7 +210,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
         private void MetaDataOnInternalUpdated(IFormUpdateContext context)
         {
             var metaData = _metaData.GetEntityMetadata(_field.ID);
-            SetEntityLinkState(metaData?.LinkedState ?? EntityLinkState.Detached, context);
+            SetEntityLinkState(metaData?.LinkedState ?? EntityLinkState.Unlinked, context);
         }
 
         private void SetEntityLinkState(EntityLinkState state, IFormUpdateContext context)
@@ -220,16 +221,16 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
                 switch (state)
                 {
                     case EntityLinkState.Linked:
-                        SetState(EntitySearchState.NoResults, context);
+                        SetState(EntitySearchState.Linked, context);
                         CancelExecutingAndSetNotPending();
                         break;
-                    case EntityLinkState.Detached:
-                        SetState(Results == null ? EntitySearchState.None : EntitySearchState.Results, context);
+                    case EntityLinkState.Unlinked:
+                        SetState(Results == null ? EntitySearchState.None : EntitySearchState.SearchComplete, context);
                         StartSearchIfRequired(context, true);
                         break;
-                    case EntityLinkState.Pending:
+                    case EntityLinkState.Dismissed:
                         CancelExecutingAndSetNotPending();
-                        SetState(EntitySearchState.PendingEntityLink, context);
+                        SetState(EntitySearchState.Dismissed, context);
                         break;
                     default:
                         throw new ArgumentOutOfRangeException(nameof(state), state, null);
@@ -251,7 +252,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
                 {
                     if (isPriority)
                     {
-                        SetPriority(1);
+                        SetPriority(SchedulePriority.High);
                     }
                     CancelExecutingAndSetPending(true);
                 }
@@ -291,35 +292,15 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
 
         private Configuration.Models.Agency.Forms.Body.Mode.CompletenessStage GetBlockedStageForForm()
         {
-            switch (_field.RootNodeInternal.FormCategory)
-            {
-                case Configuration.Models.Agency.Forms.Header.FormCategory.OfficerSafety:
-                    return Configuration.Models.Agency.Forms.Body.Mode.CompletenessStage.OfficerSafety;
-                case Configuration.Models.Agency.Forms.Header.FormCategory.VictimReceipt:
-                    return Configuration.Models.Agency.Forms.Body.Mode.CompletenessStage.VictimReceipt;
-                case Configuration.Models.Agency.Forms.Header.FormCategory.Town:
-                case Configuration.Models.Agency.Forms.Header.FormCategory.Military:
-                case Configuration.Models.Agency.Forms.Header.FormCategory.Contingency:
-                case Configuration.Models.Agency.Forms.Header.FormCategory.ProcessEvent:
-                case Configuration.Models.Agency.Forms.Header.FormCategory.Service:
-                case Configuration.Models.Agency.Forms.Header.FormCategory.Site:
-                case Configuration.Models.Agency.Forms.Header.FormCategory.Wanted:
-                case Configuration.Models.Agency.Forms.Header.FormCategory.EventQuickForm:
-                case Configuration.Models.Agency.Forms.Header.FormCategory.Location:
-                case Configuration.Models.Agency.Forms.Header.FormCategory.History:
-                    _logger.LogWarning("Unexpected form category for EntitySearch {category}", _field.RootNodeInternal.FormCategory);
-                    return Configuration.Models.Agency.Forms.Body.Mode.CompletenessStage.OfficerSafety;
-                default:
-                    throw new ArgumentOutOfRangeException();
-            }
+            return _field.RootNodeInternal.FormInfo.BlockedStagesForIncompleteEntitySearch;
         }
 
         private bool CalculateIsComplete()
         {
             switch (_state)
             {
-                case EntitySearchState.NoResults:
-                case EntitySearchState.PendingEntityLink:
+                case EntitySearchState.Linked:
+                case EntitySearchState.Dismissed:
                     return true;
                 default:
                     return _results is not { TotalCount: > 0 };

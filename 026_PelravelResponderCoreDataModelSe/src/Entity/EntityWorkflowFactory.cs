@@ -36,15 +36,17 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
 
             switch (masterEntity.Value)
             {
-                case MasterEntity.Master:
+                case MasterEntity.Narrative:
+                case MasterEntity.Note:
                 case MasterEntity.Incident:
                 case MasterEntity.Location:
                     return null;
-                case MasterEntity.Subject:
+                case MasterEntity.Person:
                     IInternalEntitySearch search = CreateEntitySearch();
                     IInternalVictimReceiptWorkflow victimReceipt = _victimReceiptFactory.Create();
                     return new EntityWorkflow(search, victimReceipt);
-                case MasterEntity.Warrant:
+                case MasterEntity.Vehicle:
+                case MasterEntity.Organization:
                     IInternalEntitySearch warrantSearch = CreateEntitySearch();
                     return new EntityWorkflow(warrantSearch, null);
                 case MasterEntity.Property:

@@ -8,7 +8,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pelravel.Responder.Core.Configuration.Models.Service.Spec;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 

@@ -53,28 +53,28 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Expression
         {
             // All suffix handlers call SetSuffix, which replaces the previous suffix. If several
             // suffix rules exit, the last one wins. The value is the suffix's matched text.
-            _builder.SetSuffix(PathSuffix.SuffixType.Choice, context.GetText());
+            _builder.SetSuffix(PathSuffix.SuffixType.ChoiceComponent, context.GetText());
         }
 
         public override void ExitListComponentSuffix(ExpressionParser.ListComponentSuffixContext context)
         {
-            _builder.SetSuffix(PathSuffix.SuffixType.List, context.GetText());
+            _builder.SetSuffix(PathSuffix.SuffixType.ListComponent, context.GetText());
         }
 
 
         public override void ExitAddressComponentSuffix(ExpressionParser.AddressComponentSuffixContext context)
         {
-            _builder.SetSuffix(PathSuffix.SuffixType.Address, context.GetText());
+            _builder.SetSuffix(PathSuffix.SuffixType.AddressComponent, context.GetText());
         }
 
         public override void ExitRangeComponentSuffix(ExpressionParser.RangeComponentSuffixContext context)
         {
-            _builder.SetSuffix(PathSuffix.SuffixType.Range, context.GetText());
+            _builder.SetSuffix(PathSuffix.SuffixType.RangeComponent, context.GetText());
         }
 
         public override void ExitSealedComponentSuffix(ExpressionParser.SealedComponentSuffixContext context)
         {
-            _builder.SetSuffix(PathSuffix.SuffixType.Sealed, context.GetText());
+            _builder.SetSuffix(PathSuffix.SuffixType.SealedComponent, context.GetText());
         }
     }
 }

@@ -54,7 +54,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Expression
                     case PathComponent.ComponentType.Parent:
                         current = current.ParentNode;
                         break;
-                    case PathComponent.ComponentType.Child:
+                    case PathComponent.ComponentType.Field:
                         // If an earlier step produced null, such as a missing child or a missing
                         // parent, this type test fails and InvalidOperationException is thrown. A
                         // null at the last step is returned as is.

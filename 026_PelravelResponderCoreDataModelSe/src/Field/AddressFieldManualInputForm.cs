@@ -33,8 +33,8 @@ public class AddressFieldManualInputForm : BaseEditableForm<IInternalField, IFie
         IFormBehaviours behaviours = null)
             : base(identifier, children, expressionEvaluator, logger, behaviours)
     {
-        // The form always starts in normal mode, whatever behaviours were passed.
-        EffectiveMode = new FieldMode(FormMode.Normal);
+        // The form always starts in optional mode, whatever behaviours were passed.
+        EffectiveMode = new FieldMode(FormMode.Optional);
     }
 
     /// <summary>
@@ -47,7 +47,7 @@ public class AddressFieldManualInputForm : BaseEditableForm<IInternalField, IFie
         var json = new JObject();
         string GetString(string name) => json[name]?.ToString();
 
-        SaveValue(json);
+        SaveValue(json, BindingType.Data);
 
         return new AddressValue(GetString("StreetFullText"), GetString("City"), GetString("State"), GetString("Zip"),
             GetString("LocationName"),
@@ -59,7 +59,7 @@ public class AddressFieldManualInputForm : BaseEditableForm<IInternalField, IFie
         // Serialized with Newtonsoft's default serializer, so the children load from the value's
         // public properties under their own names.
         var json = GetJson(value);
-        LoadValue(json);
+        LoadValue(json, BindingType.Data);
     }
 
     private JToken GetJson(AddressValue value)

@@ -12,7 +12,6 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Extensions;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Impl;
 using Pelravel.Responder.Core.DataModel.Services.Base.Structure;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Properties;

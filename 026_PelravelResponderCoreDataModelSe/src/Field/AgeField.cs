@@ -14,6 +14,7 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Value;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Value;
 using Pelravel.Responder.Core.DataModel.Services.Properties;
 using Newtonsoft.Json.Linq;
+using Pelravel.Responder.Infrastructure.Util.Date;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field;
 
@@ -122,7 +123,7 @@ public class AgeField : BaseBoundRangeField<IAgeFieldTypeSpec>, IInternalAgeFiel
     }
 
     public override Boolean SetValueFromCalculation(Object? value, IFormUpdateContext context) =>
-            value is System.Age age && AgeRangeValue.FromAge(age, this.IsRange, out AgeRangeValue? rangeValue)
+            value is Age age && AgeRangeValue.FromAge(age, this.IsRange, out AgeRangeValue? rangeValue)
                     ? base.SetValueFromCalculation(rangeValue, context)
                     : base.SetValueFromCalculation(value, context);
 }

@@ -16,6 +16,7 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 using Pelravel.Responder.Core.Configuration.Models.Shared.BoundItems;
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
 using Newtonsoft.Json.Linq;
+using Pelravel.Responder.Infrastructure.Util.Date;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field;
 
@@ -87,10 +88,10 @@ public abstract class BaseBoundPrimitiveField<TData, TFieldTypeSpec, TBindingSpe
 
         TData? newValue = loadOptions.OverwriteMode switch
         {
-            OverwriteMode.Overwrite => nodeIsDefaultOrHasNoValue ? valueOrDefault : Value,
-            OverwriteMode.OverwriteCurrentValuePrefix => nodeIsDefaultOrHasNoValue ? valueOrDefault :
+            OverwriteMode.Default => nodeIsDefaultOrHasNoValue ? valueOrDefault : Value,
+            OverwriteMode.DefaultOrPrefix => nodeIsDefaultOrHasNoValue ? valueOrDefault :
                 IsCurrentValuePrefix(loadedValue) ? loadedValue : Value,
-            OverwriteMode.AlwaysUseFallback => valueOrDefault,
+            OverwriteMode.Always => valueOrDefault,
             _ => throw new ArgumentOutOfRangeException()
         };
 
@@ -101,7 +102,7 @@ public abstract class BaseBoundPrimitiveField<TData, TFieldTypeSpec, TBindingSpe
 
     public override void SaveValue(JToken root, BindingType bindingType, NodeSaveOptions nodeSaveOptions)
     {
-        if (IsRetained && (nodeSaveOptions != NodeSaveOptions.OnlyDisplayElements || _fieldTypeSpec.Copyable))
+        if (IsRetained && (!nodeSaveOptions.OnlyCopyable || _fieldTypeSpec.Copyable))
         {
             var binding = bindingType.ChooseBinding(DataBinding, EntityBinding);
             if (binding != null)

@@ -17,6 +17,8 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field;
 public abstract class BaseBoundRangeField<TFieldTypeSpec> : BaseBoundPrimitiveField<IRangeValue, TFieldTypeSpec, IRangePrimitiveBinding>, IInternalRangeField
     where TFieldTypeSpec : IFieldTypeSpec
 {
+    private string? _path;
+
     // RangeField Members
     public abstract bool IsRange { get; }
 
@@ -36,6 +38,11 @@ public abstract class BaseBoundRangeField<TFieldTypeSpec> : BaseBoundPrimitiveFi
     public override bool IsBoundToPath(string path)
     {
         return Equals(DataBinding.ExactOrMinPath, path) || Equals(DataBinding.MaxPath, path);
+    }
+
+    public override void AddSelfToPathDictionary(IDictionary<string, IInternalNode> dictionary)
+    {
+        AddSelfToPathDictionary(dictionary, ref _path, DataBinding.ExactOrMinPath);
     }
 
     public override bool HasBindingMatchingPath(ISet<string> paths, out string? matchingPath)

@@ -48,9 +48,21 @@ public abstract class BaseCodeField<TValue, TTypeSpec, TCodeBinding, TBinding> :
         }
     }
 
-    public ChoiceRestrictionOperator RestrictionOperator => FieldTypeSpec.Restriction?.Operator ?? ChoiceRestrictionOperator.Unknown;
+    public ChoiceRestrictionOperator RestrictionOperator => FieldTypeSpec.Restriction?.Operator ?? ChoiceRestrictionOperator.Eq;
     public ICollection<string>? Restrictions => FieldTypeSpec.Restriction?.Values;
     public string? RestrictionProperty => CodeBinding.Restriction;
+
+    /// <summary>
+    /// With "=" a code is restricted unless its restriction property holds one of the values, with
+    /// "!=" when it does; a field without a restriction property or values restricts nothing.
+    /// </summary>
+    public bool IsCodeRestricted(Code code)
+    {
+        if (string.IsNullOrEmpty(RestrictionProperty) || Restrictions == null || Restrictions.Count == 0) return false;
+
+        var isListed = Restrictions.Contains(code.GetCodeProperty(RestrictionProperty));
+        return RestrictionOperator == ChoiceRestrictionOperator.Eq ? !isListed : isListed;
+    }
 
     // Code Formatting
     public CodeTable? CodeTable

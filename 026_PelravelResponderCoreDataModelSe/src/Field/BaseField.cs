@@ -38,8 +38,8 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
         /// Both modes are assigned only through SetIntrinsicMode and SetEffectiveMode; readers and
         /// the Is* properties see the effective mode.
         /// </summary>
-        private FieldMode _intrinsicMode = null!;
-        private FieldMode _effectiveMode = null!;
+        private FieldMode _intrinsicMode;
+        private FieldMode _effectiveMode;
         private string? _unrepresentableValue;
         private readonly UnrepresentableValueValidator _unrepresentableValueValidator;
 

@@ -9,7 +9,6 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable.Impl;
 using Pelravel.Responder.Core.DataModel.Services.Base.Util;
 using Newtonsoft.Json.Linq;
 
@@ -21,7 +20,7 @@ public abstract class BaseMultiselectChoiceField<TFieldTypeSpec> :
 {
 	private List<Code> _defaultCodes;
 
-	protected BaseMultiselectChoiceField(ILogger<BaseMultiselectChoiceField<TFieldTypeSpec>> logger, IFieldContext context, ICodePrimitiveFieldConfig<TFieldTypeSpec, IChoicePrimitiveBinding, IChoiceFieldTypeCodeBinding> fieldConfig) : base(logger, context, fieldConfig, DataType.Multiselect)
+	protected BaseMultiselectChoiceField(ILogger<BaseMultiselectChoiceField<TFieldTypeSpec>> logger, IFieldContext context, ICodePrimitiveFieldConfig<TFieldTypeSpec, IChoicePrimitiveBinding, IChoiceFieldTypeCodeBinding> fieldConfig) : base(logger, context, fieldConfig, DataType.CodedValueCollection)
 	{
 	}
 

@@ -6,7 +6,7 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable.Impl;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Newtonsoft.Json.Linq;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
@@ -16,7 +16,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
 			ISuggestingTextCodeFieldTypeBinding, ISimplePrimitiveBinding>
 		where TTypeFieldSpec : IMultiselectSuggestingTextFieldTypeSpec
 	{
-		protected BaseMultiselectSuggestingTextField(ILogger<BaseMultiselectSuggestingTextField<TTypeFieldSpec>> logger, IFieldContext context, ICodePrimitiveFieldConfig<TTypeFieldSpec, ISimplePrimitiveBinding, ISuggestingTextCodeFieldTypeBinding> fieldConfig) : base(logger, context, fieldConfig, DataType.MultiselectSuggestingText)
+		protected BaseMultiselectSuggestingTextField(ILogger<BaseMultiselectSuggestingTextField<TTypeFieldSpec>> logger, IFieldContext context, ICodePrimitiveFieldConfig<TTypeFieldSpec, ISimplePrimitiveBinding, ISuggestingTextCodeFieldTypeBinding> fieldConfig) : base(logger, context, fieldConfig, DataType.StringCollection)
 		{
 			Select = CodeBinding.Select;
 		}

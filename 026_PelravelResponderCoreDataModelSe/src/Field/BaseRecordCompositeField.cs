@@ -1,7 +1,7 @@
 /*
  * Groups a configured set of child fields into one record section and adds entity metadata and an
  * optional entity workflow on top of them. The constructor chooses a rich-text meta for
- * MaltreatmentSection and Participant sections and a standard meta for every other case. Only the
+ * Narrative and Note sections and a standard meta for every other case. Only the
  * standard meta carries master-index ids, sealing and link state, so those members return null or
  * false for rich-text sections. Load, save, default and reset calls reach every child first and
  * then the meta, while Activate and Deactivate add and remove the completeness subscriptions in
@@ -63,8 +63,8 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
       // non-null value.
       switch (MasterEntity)
       {
-        case MasterEntity.MaltreatmentSection:
-        case MasterEntity.Participant:
+        case Configuration.Models.Shared.MasterEntity.Narrative:
+        case Configuration.Models.Shared.MasterEntity.Note:
           _richTextMeta = new RichTextCompositeFieldMeta(
             FieldContext,
             MasterEntity.Value,
@@ -101,7 +101,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
 
     public MasterEntity? MasterEntity { get; }
 
-    public MasterEntity? GetMasterEntity() => MasterEntity;
+    public virtual MasterEntity? GetMasterEntity() => MasterEntity;
 
     public string ID => _meta.Id;
 
@@ -389,6 +389,10 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
     }
 
 
+    public override void AddSelfToPathDictionary(IDictionary<string, IInternalNode> dictionary)
+    {
+    }
+
     public override bool ContainsText(string textFilter)
     {
       return ChildrenInternal.Any(child => child.ContainsText(textFilter));
@@ -419,7 +423,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
       // The entity metadata is set first, then the entity's data is loaded through the master
       // binding. The section ID is returned.
       _standardMeta?.SetEntityData(entity, context);
-      LoadValue(entity.Data, BindingType.MasterBinding, loadOptions, context);
+      LoadValue(entity.Data, BindingType.Entity, loadOptions, context);
       return ID;
     }
 

@@ -25,7 +25,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
       ILogger<BaseSingleChoiceField<TFieldTypeSpec>> logger,
       IFieldContext context,
       ICodePrimitiveFieldConfig<TFieldTypeSpec, IChoicePrimitiveBinding, IChoiceFieldTypeCodeBinding> fieldConfig)
-      : base(logger, context, fieldConfig, DataType.SingleChoice)
+      : base(logger, context, fieldConfig, DataType.CodedValue)
     {
 
     }
@@ -48,16 +48,9 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
     }
 
 
-    protected override string? GetUnrepresentableValue(JToken root, IChoicePrimitiveBinding binding, Code? value)
-    {
-      // Raw text is read only when no code was resolved, so a single load never yields both a Code
-      // and unrepresentable text.
-      return value != null
-        ? null
-        : LoadUnrepresentableValue(root, binding);
-    }
-
-    protected override string? LoadUnrepresentableValue(
+    // Called only when no code was resolved, so a single load never yields both a Code and
+    // unrepresentable text.
+    protected override string? GetUnrepresentableValue(
       JToken root,
       IChoicePrimitiveBinding binding)
     {

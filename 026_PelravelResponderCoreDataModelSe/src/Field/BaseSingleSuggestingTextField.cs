@@ -19,7 +19,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
         protected BaseSingleSuggestingTextField(
             ILogger<BaseSingleSuggestingTextField<TFieldSpec>> logger, IFieldContext context,
             ICodePrimitiveFieldConfig<TFieldSpec, ISimplePrimitiveBinding, ISuggestingTextCodeFieldTypeBinding> fieldConfig)
-            : base(logger, context, fieldConfig, DataType.Text)
+            : base(logger, context, fieldConfig, DataType.String)
         {
             Select = FieldTypeSpec.CodeBinding?.Select;
         }

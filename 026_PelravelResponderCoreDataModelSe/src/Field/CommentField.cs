@@ -16,7 +16,7 @@ public class CommentField : BaseSimpleBoundPrimitiveField<CommentValue?, ICommen
     ICommentField
 {
     public CommentField(IFieldContext context, ICommentFieldConfig fieldConfig)
-        : base(context.LoggerFactory.CreateLogger<CommentField>(), context, fieldConfig, DataType.Comments)
+        : base(context.LoggerFactory.CreateLogger<CommentField>(), context, fieldConfig, DataType.Comment)
     {
     }
     

@@ -35,10 +35,18 @@ public class CompositeFieldMeta : IInternalCompositeFieldMeta
         _pathUtils = pathUtils;
     }
 
-    public void InitializeParent(ICompositeField parent)
+    public void InitializeParent(IInternalCompositeField parent)
     {
         _parent = parent;
         InitializeIds();
+    }
+
+    public void Activate(IFormUpdateContext context)
+    {
+    }
+
+    public void Deactivate(IFormUpdateContext context)
+    {
     }
 
     public string? Id => _id;
@@ -63,12 +71,12 @@ public class CompositeFieldMeta : IInternalCompositeFieldMeta
     public void ResetToDefaultValue(IFormUpdateContext context)
     {
         SetMasterIndexId(null, context);
-        SetEntityLinkState(EntityLinkState.NotLinked, context);
+        SetEntityLinkState(EntityLinkState.Unlinked, context);
     }
 
     public void LoadDefaultValue(IFormUpdateContext context)
     {
-        SetEntityLinkState(EntityLinkState.NotLinked, context);
+        SetEntityLinkState(EntityLinkState.Unlinked, context);
     }
 
     public void LoadValues(JToken root, IRecordBinding binding, IFormUpdateContext context)
@@ -128,7 +136,7 @@ public class CompositeFieldMeta : IInternalCompositeFieldMeta
             MasterIndexId = _masterIndexId,
             IsSealed = _isSealed,
         };
-        if (saveOptions == NodeSaveOptions.LocalOnly)
+        if (!saveOptions.OnlyCopyable)
         {
             dto.AddCentralIndexId(_centralIndexId);
             dto.AddOtherIds(_otherIds);
@@ -146,7 +154,7 @@ public class CompositeFieldMeta : IInternalCompositeFieldMeta
         }
         else if (GetEntityMetadata() == null)
         {
-            SetEntityLinkState(EntityLinkState.NotLinked, context);
+            SetEntityLinkState(EntityLinkState.Unlinked, context);
         }
     }
 
@@ -156,7 +164,7 @@ public class CompositeFieldMeta : IInternalCompositeFieldMeta
         {
             RemoveEntityLinkState(context);
             _id = id;
-            SetEntityLinkState(EntityLinkState.NotLinked, context);
+            SetEntityLinkState(EntityLinkState.Unlinked, context);
             context.RecordChange();
         }
     }
@@ -248,6 +256,27 @@ public class CompositeFieldMetaDto
     
     [JsonProperty(PropertyName = OtherIdsName)]
     public List<OtherIdDto>? OtherIds { get; set; }
+
+    [JsonProperty(PropertyName = "author")]
+    public string? Author { get; set; }
+
+    [JsonProperty(PropertyName = "whenCreated")]
+    public DateTimeOffset? WhenCreated { get; set; }
+
+    [JsonProperty(PropertyName = "whenUpdated")]
+    public DateTimeOffset? WhenUpdated { get; set; }
+
+    [JsonProperty(PropertyName = "isPrimary")]
+    public bool? IsPrimary { get; set; }
+
+    [JsonProperty(PropertyName = "narrativeType")]
+    public string? NarrativeType { get; set; }
+
+    [JsonProperty(PropertyName = "narrativeSources")]
+    public List<JObject>? NarrativeSources { get; set; }
+
+    [JsonProperty(PropertyName = "signature")]
+    public JObject? Signature { get; set; }
 
     public void AddOtherIds(Dictionary<string, string>? ids)
     {

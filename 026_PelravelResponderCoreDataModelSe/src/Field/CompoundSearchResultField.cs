@@ -20,7 +20,7 @@ public class CompoundSearchResultField : BasePrimitiveField<object>
     private readonly IDictionary<string, IInternalPrimitiveField> _summaryFields;
 
     public CompoundSearchResultField(IFieldContext context, ICompoundResultFieldConfig fieldConfig)
-        : base(context.LoggerFactory.CreateLogger<CompoundSearchResultField>(), context, fieldConfig, DataType.Undefined,
+        : base(context.LoggerFactory.CreateLogger<CompoundSearchResultField>(), context, fieldConfig, DataType.String,
             CreateValidationBehaviour(context, fieldConfig))
     {
         _display = fieldConfig.Display;
@@ -49,6 +49,16 @@ public class CompoundSearchResultField : BasePrimitiveField<object>
             childField.LoadValue(root, bindingType, loadOptions, context);
         }
     }
+
+    public override void SaveValue(JToken root, BindingType bindingType, NodeSaveOptions nodeSaveOptions)
+    {
+    }
+
+    public override void AddSelfToPathDictionary(IDictionary<string, IInternalNode> dictionary)
+    {
+    }
+
+    protected override object GetDefaultValue() => null!;
 
     protected override string ToDisplayString(object value)
     {

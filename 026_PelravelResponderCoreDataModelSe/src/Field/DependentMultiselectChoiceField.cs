@@ -20,7 +20,6 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
-using IField = Pelravel.Responder.Core.DataModel.Services.Form.Field.IField;
 using IInternalDependentMultiselectChoiceField = Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.IInternalDependentMultiselectChoiceField;
 using ICodeField = Pelravel.Responder.Core.DataModel.Services.Form.Field.ICodeField;
 using IValueSource = Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource.IValueSource;

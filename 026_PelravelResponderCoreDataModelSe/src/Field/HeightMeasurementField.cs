@@ -8,7 +8,6 @@ using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
-using Pelravel.Responder.Core.DataModel.Services.Base.Binding.Json;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
@@ -59,8 +58,8 @@ public class HeightMeasurementField :
 
         // Without a stored maximum, the upper part repeats the lower one and the last flag is
         // false. For example, 180 with no max gives 180 and 180 with the flag false, while 180
-        // with max 190 gives 180 and 190 with the flag true. Both loaded parts are marked decimal.
-        return new HeightMeasurementValue(new HeightParsedValue(exactOrMin.Value, IsDecimal: true),
-            new HeightParsedValue(max ?? exactOrMin.Value, IsDecimal: true), IsRange, max != null);
+        // with max 190 gives 180 and 190 with the flag true. Both loaded parts are read as total inches.
+        return new HeightMeasurementValue(new HeightParsedValue(exactOrMin.Value, allowShorthand: false),
+            new HeightParsedValue(max ?? exactOrMin.Value, allowShorthand: false), IsRange, max != null);
     }
 }

@@ -19,7 +19,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
   {
     public IntegerField(
       IFieldContext context,
-      IIntegerFieldConfig fieldConfig) : base(context.LoggerFactory.CreateLogger<IntegerField>(), context, fieldConfig, DataType.Integer)
+      IIntegerFieldConfig fieldConfig) : base(context.LoggerFactory.CreateLogger<IntegerField>(), context, fieldConfig, DataType.Number)
     {
     }
     
@@ -70,23 +70,23 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
       
       switch (Unit)
       {
-        case IntegerFieldTypeUnit.Feet:
-          return new Length(value.Value, Length.UnitType.Feet).ToStringFeetAndInches();
+        case IntegerFieldTypeUnit.Inches:
+          return new Length(value.Value, Length.UnitType.Inches).ToStringFeetAndInches();
         
-        case IntegerFieldTypeUnit.Meter:
+        case IntegerFieldTypeUnit.Meters:
           return new Length(value.Value, Length.UnitType.Meters).ToStringMeters();
         
-        case IntegerFieldTypeUnit.Pound:
+        case IntegerFieldTypeUnit.Pounds:
           return new Mass(value.Value, Mass.UnitType.Pounds).ToStringPounds();
         
-        case IntegerFieldTypeUnit.Kilogram:
+        case IntegerFieldTypeUnit.Kilograms:
           return new Mass(value.Value, Mass.UnitType.Kilograms).ToStringKilograms();
         
-        case IntegerFieldTypeUnit.MPH:
-          return new Speed(value.Value, Speed.UnitType.Mph).ToStringMph();
+        case IntegerFieldTypeUnit.MilesPerHour:
+          return new Speed(value.Value, Speed.UnitType.MilesPerHour).ToStringMph();
         
-        case IntegerFieldTypeUnit.KPH:
-          return new Speed(value.Value, Speed.UnitType.Kph).ToStringKph();
+        case IntegerFieldTypeUnit.KilometersPerHour:
+          return new Speed(value.Value, Speed.UnitType.KilometersPerHour).ToStringKph();
         
         case null:
           return value.ToString();

@@ -9,6 +9,7 @@
  * _hasPopulatedItems. Public entry points take RootLock or go through Edit, while the overloads
  * that take a context run inside an existing update.
  */
+using Microsoft.Extensions.Logging;
 using DynamicData;
 
 using Pelravel.Responder.Core.Configuration.Models.Shared;
@@ -133,10 +134,10 @@ public class ListField : BaseBoundCompositeField<IInternalListFieldItem, IListFi
         // When the path holds no array, nothing changes and OnValueChanged is not raised.
         if (FieldContext.PathUtils.LoadJToken(root, binding.ListContentsPath) is JArray itemsArray)
         {
-            // With Overwrite, items whose ID is missing from the array are unhooked and removed;
+            // With Default, items whose ID is missing from the array are unhooked and removed;
             // otherwise they are kept. Example: contents A,B and array B,C give B,C under
-            // Overwrite (B updated, C created, A unhooked) and A,B,C otherwise.
-            if (nodeLoadOptions.OverwriteMode == OverwriteMode.Overwrite)
+            // Default (B updated, C created, A unhooked) and A,B,C otherwise.
+            if (nodeLoadOptions.OverwriteMode == OverwriteMode.Default)
             {
                 _contents.CreateUpdateOrRemove(
                     itemsArray,

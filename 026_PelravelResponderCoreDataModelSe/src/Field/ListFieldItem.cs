@@ -63,7 +63,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
 
             InternalEntitySearch?.Delete(context);
 
-            Meta.RemoveEntityLinkState(context);
+            StandardMeta?.RemoveEntityLinkState(context);
 
             UnRegisterWorkflowBindingsWithParent();
         }
@@ -118,7 +118,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
                     if (parentListField.MasterEntity.HasValue)
                     {
                         var jObject = new JObject();
-                        SaveValue(jObject, BindingType.Master);
+                        SaveValue(jObject, BindingType.Entity);
 
                         bool isAssociation = ContainsRmsEntity();
                         return new EntityData(isAssociation ? MasterIndexId : ID, parentListField.MasterEntity.Value,

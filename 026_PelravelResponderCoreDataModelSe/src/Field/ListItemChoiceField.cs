@@ -6,6 +6,7 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Newtonsoft.Json.Linq;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field

@@ -4,7 +4,9 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Newtonsoft.Json.Linq;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
@@ -12,15 +14,24 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
     public class LocationField : BaseBoundPrimitiveField<GeoCoordinate?, ILocationFieldTypeSpec,
         ILocationPrimitiveBinding>, Responder.Core.DataModel.Services.Form.Field.ILocationField
     {
+        private string? _latitudePath;
+        private string? _longitudePath;
+
         public LocationField(IFieldContext context, ILocationFieldConfig fieldConfig)
             : base(context.LoggerFactory.CreateLogger<LocationField>(), context, fieldConfig,
-                DataType.Location)
+                DataType.Coordinate)
         {
         }
         
         public override bool IsBoundToPath(string path)
         {
             return DataBinding.LatitudePath.Equals(path) || DataBinding.LongitudePath.Equals(path);
+        }
+
+        public override void AddSelfToPathDictionary(IDictionary<string, IInternalNode> dictionary)
+        {
+            AddSelfToPathDictionary(dictionary, ref _latitudePath, DataBinding.LatitudePath);
+            AddSelfToPathDictionary(dictionary, ref _longitudePath, DataBinding.LongitudePath);
         }
 
         public override bool HasBindingMatchingPath(ISet<string> paths, out string matchingPath)

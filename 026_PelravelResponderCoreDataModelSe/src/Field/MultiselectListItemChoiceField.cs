@@ -11,6 +11,7 @@ using Pelravel.Responder.Infrastructure.Util.Text;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Newtonsoft.Json.Linq;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
 {
@@ -21,7 +22,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
 
         public MultiselectListItemChoiceField(IFieldContext context, IMultiselectListItemChoiceFieldConfig fieldConfig)
             : base(context.LoggerFactory.CreateLogger<MultiselectListItemChoiceField>(), context, fieldConfig,
-                DataType.StringMultiSelect)
+                DataType.StringCollection)
         {
         }
 

@@ -16,7 +16,7 @@ public class MultiselectTextField(
     IFieldContext context,
     IMultiselectTextFieldConfig fieldConfig) : 
     BaseSimpleBoundPrimitiveField<ICollection<string>?, IMultiselectTextFieldTypeSpec, ISimplePrimitiveBinding>(
-        context.LoggerFactory.CreateLogger<MultiselectTextField>(), context, fieldConfig, DataType.MultiText),
+        context.LoggerFactory.CreateLogger<MultiselectTextField>(), context, fieldConfig, DataType.StringCollection),
     IMultiselectTextField
 {
     public TextFieldTypeCase TextFieldTypeCase => FieldTypeSpec.Case;

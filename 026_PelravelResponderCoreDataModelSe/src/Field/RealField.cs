@@ -75,23 +75,23 @@ public class RealField(
         {
             switch (unit)
             {
-                case RealFieldTypeUnit.Feet:
-                    Length feet = new(value.Value, Length.UnitType.Feet);
+                case RealFieldTypeUnit.Inches:
+                    Length feet = new(value.Value, Length.UnitType.Inches);
                     return feet.ToStringFeetAndInches();
-                case RealFieldTypeUnit.Metre:
-                    Length metre = new(value.Value, Length.UnitType.Metre);
+                case RealFieldTypeUnit.Meters:
+                    Length metre = new(value.Value, Length.UnitType.Meters);
                     return metre.ToStringMeters();
-                case RealFieldTypeUnit.Pound:
-                    Mass pound = new(value.Value, Mass.UnitType.Pound);
+                case RealFieldTypeUnit.Pounds:
+                    Mass pound = new(value.Value, Mass.UnitType.Pounds);
                     return pound.ToStringPounds();
-                case RealFieldTypeUnit.Kilogram:
-                    Mass kilogram = new(value.Value, Mass.UnitType.Kilogram);
+                case RealFieldTypeUnit.Kilograms:
+                    Mass kilogram = new(value.Value, Mass.UnitType.Kilograms);
                     return kilogram.ToStringKilograms();
-                case RealFieldTypeUnit.Mph:
-                    Speed mph = new(value.Value, Speed.UnitType.Mph);
+                case RealFieldTypeUnit.MilesPerHour:
+                    Speed mph = new(value.Value, Speed.UnitType.MilesPerHour);
                     return mph.ToStringMph();
-                case RealFieldTypeUnit.Kph:
-                    Speed kph = new(value.Value, Speed.UnitType.Kph);
+                case RealFieldTypeUnit.KilometersPerHour:
+                    Speed kph = new(value.Value, Speed.UnitType.KilometersPerHour);
                     return kph.ToStringKph();
                 default:
                     throw new ArgumentOutOfRangeException();

@@ -10,6 +10,7 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Infrastructure.Util.Text;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field;
 
@@ -49,7 +50,7 @@ public class RecordField :
             if (MasterEntity.HasValue)
             {
                 Newtonsoft.Json.Linq.JToken json = new Newtonsoft.Json.Linq.JObject();
-                base.SaveValue(json, BindingType.RelativeRecord);
+                base.SaveValue(json, BindingType.Entity);
                 bool containsRmsEntity = ContainsRmsEntity();
                 return new EntityData(containsRmsEntity ? MasterIndexId : ID, MasterEntity.Value, containsRmsEntity, json, false);
             }

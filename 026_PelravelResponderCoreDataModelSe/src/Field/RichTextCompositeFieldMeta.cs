@@ -71,9 +71,9 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
             _currentUserId = currentUserCode?.Id;
         }
 
-        public bool IsNarrative => MasterEntity == MasterEntity.NARRATIVE;
+        public bool IsNarrative => MasterEntity == Configuration.Models.Shared.MasterEntity.Narrative;
 
-        public bool IsNote => MasterEntity == MasterEntity.NOTE;
+        public bool IsNote => MasterEntity == Configuration.Models.Shared.MasterEntity.Note;
 
         public IDynamicLabel DisplayTitle => _displayTitle;
 

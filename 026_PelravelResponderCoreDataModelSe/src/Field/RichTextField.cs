@@ -14,6 +14,7 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Value;
 using Pelravel.Responder.Infrastructure.Util.RichText.Model;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Newtonsoft.Json.Linq;
 using System;
 
@@ -30,7 +31,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
             context.LoggerFactory.CreateLogger<RichTextField>(),
             context,
             fieldConfig,
-            Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource.DataType.RICH_TEXT
+            Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource.DataType.RichText
         ) { }
 
         protected override RichTextValue GetDefaultValue()

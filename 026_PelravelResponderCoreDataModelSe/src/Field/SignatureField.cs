@@ -13,6 +13,7 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Value;
 using Pelravel.Responder.Infrastructure.Util.Text;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Newtonsoft.Json.Linq;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
@@ -28,7 +29,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
             context.LoggerFactory.CreateLogger<SignatureField>(),
             context,
             fieldConfig,
-            Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource.DataType.SIGNATURE
+            Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource.DataType.Signature
         )
         {
             PromptLabel = context.CreateLabel(fieldConfig.FieldType.PromptLabel, fieldConfig.FieldType.PromptLabelTranslations);
@@ -41,7 +42,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
 
         protected override SignatureValue? GetLoadedValue(JToken root, ISimplePrimitiveBinding binding)
         {
-            return LoadObject<SignatureValue?>(root, binding.FieldPath);
+            return LoadObject(root, binding.FieldPath);
         }
 
         protected override void SaveValue(JToken root, ISimplePrimitiveBinding binding)

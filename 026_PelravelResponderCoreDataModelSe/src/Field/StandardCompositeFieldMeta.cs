@@ -2,8 +2,8 @@
  * Metadata for standard entity sections: it keeps a master index id, a central index id, other
  * external ids and a sealed flag. For master-index entities it also reports the section's link
  * state into the form's entity metadata collection, keyed by the section Id. InitializeParent
- * assigns a fresh central index id, which a loaded DTO may replace. The link becomes QUALIFIED
- * once a master index id is known, from stored data or from RMS entity data, and is UNQUALIFIED
+ * assigns a fresh central index id, which a loaded DTO may replace. The link becomes Linked
+ * once a master index id is known, from stored data or from RMS entity data, and is Unlinked
  * otherwise.
  */
 using Pelravel.Responder.Core.Configuration.Models.Shared;
@@ -74,14 +74,14 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
             // Unlinks the section from the index record but keeps its Id, central index id and
             // other ids.
             SetMasterIndexId(null, context);
-            SetEntityLinkState(EntityLinkState.UNQUALIFIED, context);
+            SetEntityLinkState(EntityLinkState.Unlinked, context);
         }
 
         public override void LoadDefaultValue(IFormUpdateContext context)
         {
             // Only registers the link state; the ids keep whatever InitializeParent or earlier
             // loading set.
-            SetEntityLinkState(EntityLinkState.UNQUALIFIED, context);
+            SetEntityLinkState(EntityLinkState.Unlinked, context);
         }
 
         protected override void FromDto(CompositeFieldMetaDto dto, IFormUpdateContext context)
@@ -99,7 +99,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
             // a master index id keeps the state it already had.
             if (IsMasterIndexEntity && HasMasterIndexId)
             {
-                SetEntityLinkState(EntityLinkState.QUALIFIED, context);
+                SetEntityLinkState(EntityLinkState.Linked, context);
             }
         }
 
@@ -127,23 +127,23 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
             if (IsMasterIndexEntity && entity.IsRmsData)
             {
                 SetMasterIndexId(entity.Id, context);
-                SetEntityLinkState(EntityLinkState.QUALIFIED, context);
+                SetEntityLinkState(EntityLinkState.Linked, context);
             }
             else if (GetEntityMetadata() == null)
             {
-                SetEntityLinkState(EntityLinkState.UNQUALIFIED, context);
+                SetEntityLinkState(EntityLinkState.Unlinked, context);
             }
         }
 
         protected override void SetId(string id, IFormUpdateContext context)
         {
             // Metadata is keyed by Id, so the old entry is removed before the Id changes and a new
-            // UNQUALIFIED entry is added under the new one; passing the same Id does nothing.
+            // Unlinked entry is added under the new one; passing the same Id does nothing.
             if (!Equals(Id, id))
             {
                 RemoveEntityLinkState(context);
                 base.SetId(id, context);
-                SetEntityLinkState(EntityLinkState.UNQUALIFIED, context);
+                SetEntityLinkState(EntityLinkState.Unlinked, context);
                 context.RecordChange();
             }
         }

@@ -27,12 +27,12 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
             context.LoggerFactory.CreateLogger<TextField>(),
             context,
             fieldConfig,
-            DataType.TEXT
+            DataType.String
         ) { }
 
-        public bool IsMultiline => FieldTypeSpec.Variant == TextFieldTypeVariant.MULTILINE;
+        public bool IsMultiline => FieldTypeSpec.Variant == TextFieldTypeVariant.Multiline;
 
-        public bool IsCredential => FieldTypeSpec.Variant == TextFieldTypeVariant.CREDENTIAL;
+        public bool IsCredential => FieldTypeSpec.Variant == TextFieldTypeVariant.Credential;
 
         public TextFieldTypeCase TextFieldTypeCase => FieldTypeSpec.Case;
 

@@ -17,7 +17,6 @@ using Pelravel.Responder.Core.DataModel.Services.Properties;
 using Pelravel.Responder.Infrastructure.Util.Parsing;
 using Newtonsoft.Json.Linq;
 using System;
-using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field.Content;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field;
 
@@ -40,7 +39,7 @@ public class TimeField(IFieldContext context, ITimeFieldConfig fieldConfig)
     /// Reads the entry stored at the same field path as plain text rather than as a time, so the
     /// base field has the stored text as well as the typed value.
     /// </summary>
-    protected override string LoadUnrepresentableValue(JToken root, ISimplePrimitiveBinding binding)
+    protected override string GetUnrepresentableValue(JToken root, ISimplePrimitiveBinding binding)
     {
         return LoadString(root, binding.FieldPath);
     }

@@ -17,7 +17,6 @@ using Pelravel.Responder.Core.DataModel.Services.Properties;
 using Pelravel.Responder.Infrastructure.Util.Parsing;
 using Newtonsoft.Json.Linq;
 using System;
-using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field.Content;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field;
 
@@ -26,7 +25,7 @@ public class TimestampField(IFieldContext context, ITimestampFieldConfig fieldCo
             context.LoggerFactory.CreateLogger<TimestampField>(),
             context,
             fieldConfig,
-            DataType.DateTimeOffset),
+            DataType.Timestamp),
         ITimestampField
 {
     protected override DateTimeOffset? GetDefaultValue() => null;

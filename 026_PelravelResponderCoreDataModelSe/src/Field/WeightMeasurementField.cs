@@ -11,12 +11,11 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.WeightMeasurement;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Value;
-using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field.Content;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Value;
 using Pelravel.Responder.Core.DataModel.Services.Properties;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Newtonsoft.Json.Linq;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field;
@@ -25,7 +24,7 @@ public class WeightMeasurementField(IFieldContext context, IPrimitiveFieldConfig
     : BaseBoundRangeField<IMeasurementFieldTypeSpec>(context.LoggerFactory.CreateLogger<WeightMeasurementField>(),
             context,
             fieldConfig,
-            DataType.WeightMeasurement),
+            DataType.Weight),
         IInternalWeightMeasurementField,
         IWeightMeasurementField
 {

@@ -7,9 +7,11 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Predicate;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
+using Pelravel.Responder.Core.DataModel.Services.Cad;
 using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Predicate.Comparison;
+using Pelravel.Responder.Infrastructure.Util.Date;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Predicate
 {
@@ -18,12 +20,17 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Predicate
         private readonly IExpressionEvaluator _expressionEvaluator;
         private readonly IValueSourceFactory _valueSourceFactory;
         private readonly IFeatureService _featureService;
+        private readonly ICadAvailabilityService _cadAvailabilityService;
+        private readonly IPermissionService _permissionService;
 
-        public PredicateFactory(IExpressionEvaluator expressionEvaluator, IValueSourceFactory valueSourceFactory, IFeatureService featureService)
+        public PredicateFactory(IExpressionEvaluator expressionEvaluator, IValueSourceFactory valueSourceFactory, IFeatureService featureService,
+            ICadAvailabilityService cadAvailabilityService, IPermissionService permissionService)
         {
             _expressionEvaluator = expressionEvaluator;
             _valueSourceFactory = valueSourceFactory;
             _featureService = featureService;
+            _cadAvailabilityService = cadAvailabilityService;
+            _permissionService = permissionService;
         }
 
         public ICondition CreatePredicate(IConditionSpec conditionSpec, INode sourceNode)
@@ -45,6 +52,8 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Predicate
                 InConditionSpec inConditionSpec => CreateInConditionPredicate(inConditionSpec, sourceNode),
                 SearchDestinationPermittedConditionSpec searchDestinationPermittedConditionSpec => CreateSearchDestinationPermittedConditionPredicate(searchDestinationPermittedConditionSpec, sourceNode),
                 FromBarcodeConditionSpec => CreateFromBarcodeConditionPredicate(sourceNode),
+                HasCurrentCadIncidentConditionSpec => new HasCurrentCadIncidentCondition(sourceNode, _cadAvailabilityService),
+                LinkQueriesToCadIncidentsPermissionConditionSpec spec => new LinkQueriesToCadIncidentsPermissionCondition(sourceNode, spec.Permission, _featureService, _permissionService),
                 TrueConditionSpec => TrueCondition.Default,
                 FalseConditionSpec => FalseCondition.Default,
                 _ => throw new InvalidOperationException($"Unable to create predicate for condition type={conditionSpec.GetType()}"),

@@ -8,7 +8,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.ValueSource
 {
    public abstract class BaseWrappingValueSource<TValue, TChildSource> :
       BaseValueSource,
-      ISimpleValueSource<TValue> where TChildSource : IValueSource
+      IValueSource<TValue> where TChildSource : IValueSource
    {
       private readonly TChildSource _childSource;
 

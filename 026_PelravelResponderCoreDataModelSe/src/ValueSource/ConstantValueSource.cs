@@ -3,7 +3,7 @@ using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.ValueSource
 {
-   public class ConstantValueSource<TValue> : BaseValueSource, ISimpleValueSource<TValue>
+   public class ConstantValueSource<TValue> : BaseValueSource, IValueSource<TValue>
    {
       public ConstantValueSource(TValue value, DataType dataType) : base(dataType)
       {

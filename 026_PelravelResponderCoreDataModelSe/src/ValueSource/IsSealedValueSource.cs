@@ -10,7 +10,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.ValueSource
    {
       public IsSealedValueSource(ISealableInternalField field) : base(
          field,
-         DataType.Bool,
+         DataType.Boolean,
          LiteralFormatter.PrintBoolean)
       {
       }

@@ -3,7 +3,7 @@ using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.ValueSource
 {
-   public class LiteralValueSource<TValue> : BaseValueSource, ISimpleValueSource<TValue>
+   public class LiteralValueSource<TValue> : BaseValueSource, IValueSource<TValue>
    {
       private readonly PrintValueFormatter<TValue> _printFormatter;
 

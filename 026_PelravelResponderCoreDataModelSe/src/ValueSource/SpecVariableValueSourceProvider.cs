@@ -17,7 +17,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.ValueSource {
             IValueSourceFactory factory
         ) {
             IValueSource StringSource(string? value) {
-                return factory.CreateConstantValueSource(DataType.Text, value);
+                return factory.CreateConstantValueSource(DataType.String, value);
             }
             return variableExpression.VariableName switch {
                 "$agencyCountry" => StringSource(_specService.AvailableSpec.PackageInfo?.Properties["country"]),

@@ -13,7 +13,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.ValueSource {
 
         public IValueSource? CreateVariableValueSource(INode startNode, IVariableExpression variableExpression, IValueSourceFactory factory) {
             IValueSource StringSource(string? value) {
-                return factory.CreateConstantValueSource(DataType.Text, value);
+                return factory.CreateConstantValueSource(DataType.String, value);
             }
             return variableExpression.VariableName switch {
                 "$currentUserTitle" => StringSource(_identity.User.Title),

@@ -9,6 +9,7 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Value;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Extensions;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Util;
 using Pelravel.Responder.Core.DataModel.Services.Base.Util;
+using Pelravel.Responder.Infrastructure.Util.Date;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.ValueSource;
 
@@ -31,7 +32,7 @@ public class ValueSourceFactory : IValueSourceFactory
         _variableValueSourceProviders = variableValueSourceProviders;
 
         RegisterLiteralValueSource(Base.Form.ValueSource.DataType.String, literal => literal, LiteralFormatter.PrintString);
-        RegisterLiteralValueSource<double?>(Base.Form.ValueSource.DataType.Double, LiteralParser.ParseNumber, LiteralFormatter.PrintNumber);
+        RegisterLiteralValueSource<double?>(Base.Form.ValueSource.DataType.Number, LiteralParser.ParseNumber, LiteralFormatter.PrintNumber);
         RegisterLiteralValueSource<bool?>(Base.Form.ValueSource.DataType.Boolean, LiteralParser.ParseBoolean, LiteralFormatter.PrintBoolean);
         RegisterLiteralValueSource<DateTimeOffset?>(Base.Form.ValueSource.DataType.Timestamp, LiteralParser.ParseTimestamp, LiteralFormatter.PrintTimestamp);
         RegisterLiteralValueSource<DateOnly?>(Base.Form.ValueSource.DataType.Date, LiteralParser.ParseDate, LiteralFormatter.PrintDate);
@@ -187,11 +188,11 @@ public class ValueSourceFactory : IValueSourceFactory
         IValueSource valueSource =
             (valueNode, suffix.Type) switch
             {
-                (ISealableInternalField, Base.Form.Expression.PathSuffix.SuffixType.IsSealed) => new IsSealedValueSource((ISealableInternalField)valueNode),
-                (IInternalListField, Base.Form.Expression.PathSuffix.SuffixType.Count) => ExtractCountFromList((IInternalListField)valueNode),
-                (IValueSource<Code>, Base.Form.Expression.PathSuffix.SuffixType.Code) when suffix.Name != null => ExtractFromCode((IValueSource<Code>)valueNode, suffix.Name),
-                (IValueSource<IRangeValue?>, Base.Form.Expression.PathSuffix.SuffixType.ValueRange) when suffix.Name != null => ExtractFromRange((IValueSource<IRangeValue?>)valueNode, suffix.Name),
-                (IValueSource<AddressValue>, Base.Form.Expression.PathSuffix.SuffixType.Address) when suffix.Name != null => ExtractFromAddress((IValueSource<AddressValue>)valueNode, suffix.Name),
+                (ISealableInternalField, Base.Form.Expression.PathSuffix.SuffixType.SealedComponent) => new IsSealedValueSource((ISealableInternalField)valueNode),
+                (IInternalListField, Base.Form.Expression.PathSuffix.SuffixType.ListComponent) => ExtractCountFromList((IInternalListField)valueNode),
+                (IValueSource<Code>, Base.Form.Expression.PathSuffix.SuffixType.ChoiceComponent) when suffix.Name != null => ExtractFromCode((IValueSource<Code>)valueNode, suffix.Name),
+                (IValueSource<IRangeValue?>, Base.Form.Expression.PathSuffix.SuffixType.RangeComponent) when suffix.Name != null => ExtractFromRange((IValueSource<IRangeValue?>)valueNode, suffix.Name),
+                (IValueSource<AddressValue>, Base.Form.Expression.PathSuffix.SuffixType.AddressComponent) when suffix.Name != null => ExtractFromAddress((IValueSource<AddressValue>)valueNode, suffix.Name),
                 _ => throw new ArgumentException(
                     $"Path suffix {suffix} not supported for node {valueNode.Name}")
             };

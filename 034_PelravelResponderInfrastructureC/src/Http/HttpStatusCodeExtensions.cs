@@ -15,6 +15,12 @@ namespace Pelravel.Responder.Infrastructure.Comms.Http
         {
             return statusCode >= 400;
         }
+
+        public static bool IsSuccess(this int statusCode)
+        {
+            return statusCode is >= 200 and <= 299;
+        }
+
         public static bool IsError(this HttpStatusCode statusCode)
         {
             return IsError((int)statusCode);

@@ -60,12 +60,12 @@ public abstract class BaseLoginViewModel : BaseLoggingViewModel, INavigationAwar
 
     /// <summary>
     /// Primary and secondary are always opposite choices: with the preference set to Internal,
-    /// primary is Internal and secondary is Credential; any other preference gives Credential then
+    /// primary is Internal and secondary is External; any other preference gives External then
     /// Internal.
     /// </summary>
-    public BrowserType PrimaryLogin => _internalPreferred ? BrowserType.Internal : BrowserType.Credential;
+    public BrowserType PrimaryLogin => _internalPreferred ? BrowserType.Internal : BrowserType.External;
 
-    public BrowserType SecondaryLogin => _internalPreferred ? BrowserType.Credential : BrowserType.Internal;
+    public BrowserType SecondaryLogin => _internalPreferred ? BrowserType.External : BrowserType.Internal;
 
     public string PrimaryLoginText => Resources.Login_PinEntryUsername;
 

@@ -2,7 +2,7 @@
  * Backs the offline PIN unlock screen. On navigation and after every unlock attempt it applies the
  * login manager's lock info: when access is locked with an unlock time, it clears the error and
  * exposes that time through UnlockDate. Typing into Pin clears the shared error. Forgot PIN goes
- * to the navigation manager with the Pin browser type.
+ * to the navigation manager with the Unspecified browser type, so the stored choice is used.
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Login.Login;
@@ -118,7 +118,7 @@ public class LoginOfflineViewModel : BaseUpdateCheckingLoginViewModel
 
     private async void ForgotPin()
     {
-        await LoginViewModelManager.ForgotPinAsync(BrowserType.Pin);
+        await LoginViewModelManager.ForgotPinAsync(BrowserType.Unspecified);
     }
 
     private void OnPinChanged()

@@ -55,12 +55,12 @@ public class LoginResumeExpiredSessionViewModel : BaseUpdateCheckingLoginViewMod
     }
 
     /// <summary>
-    /// Only Expiring selects the expiring text; every other status shows the expired banner and
+    /// Only ExpiringSoon selects the expiring text; every other status shows the expired banner and
     /// prompt.
     /// </summary>
     private void UpdateText(SessionTimerStatus status)
     {
-        if (status == SessionTimerStatus.Expiring)
+        if (status == SessionTimerStatus.ExpiringSoon)
         {
             SessionBannerText = Resources.Login_SessionExpiringBanner;
             PinLoginPrompt = Resources.Login_SessionExpiringPinEntryContinue;

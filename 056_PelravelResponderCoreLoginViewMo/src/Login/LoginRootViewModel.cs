@@ -1,8 +1,8 @@
 /*
  * Backs the sign-in window that hosts the sign-in screens. It creates a named navigation region
  * for them, exposes the shared navigation and state managers, and lists an update status bar item.
- * The window may close only while the login manager is signed in or in a PIN or biometric unlock
- * state. Destroy removes the region again.
+ * The window may close only while the login manager is signed in or unlocking with a PIN or
+ * biometrics. Destroy removes the region again.
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Login.Login;
@@ -58,8 +58,8 @@ public class LoginRootViewModel : BaseDialogViewModel, IDestructible
 
     public override bool CanClose()
     {
-        // Any state other than Authenticated, UnlockPin or UnlockHello keeps the window open.
-        return _loginManager.State is LoginState.Authenticated or LoginState.UnlockPin or LoginState.UnlockHello;
+        // Any state other than LoggedIn or Unlocking keeps the window open.
+        return _loginManager.State is LoginState.LoggedIn or LoginState.Unlocking;
     }
 
     public void Destroy()

@@ -50,6 +50,8 @@ public interface ILoginViewModelNavigationManager
     /// <returns>The login result.</returns>
     Task<LoginResult> UnlockAsync(string pin);
 
+    Task<LoginResult> AuthenticatePin(string pin);
+
     /// <summary>
     ///     Provisions a PIN.
     /// </summary>

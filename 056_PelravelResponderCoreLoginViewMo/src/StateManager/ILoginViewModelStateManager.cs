@@ -1,5 +1,4 @@
 using Pelravel.Responder.Core.Login.ViewModels.Login;
-using Pelravel.Responder.Infrastructure.Identity.Exceptions;
 
 namespace Pelravel.Responder.Core.Login.ViewModels.StateManager;
 
@@ -22,4 +21,9 @@ public interface ILoginViewModelStateManager
     ///     Gets a value indicating whether there is currently an error.
     /// </summary>
     bool HasError { get; }
+
+    /// <summary>
+    ///     Gets a value indicating whether signing in is possible, which it is not once a restart is required.
+    /// </summary>
+    bool CanLogIn { get; }
 }

@@ -20,7 +20,7 @@ public static class LoginViewModelErrorExtensions
 {
     public static LoginViewModelError? ToLoginError(this LogoutResult logoutResult)
     {
-        // Only LogoutErrorType.Success counts as no error; every other value, including unlisted
+        // Only LogoutErrorType.None counts as no error; every other value, including unlisted
         // ones, yields an error whose text may be empty.
         if (!logoutResult.IsError())
         {
@@ -30,16 +30,16 @@ public static class LoginViewModelErrorExtensions
         return new LoginViewModelError(logoutResult.Error.ToErrorString());
     }
 
-    private static bool IsError(this LogoutResult logoutResult) => logoutResult.Error != LogoutErrorType.Success;
+    private static bool IsError(this LogoutResult logoutResult) => logoutResult.Error != LogoutErrorType.None;
     
     public static string ToErrorString(this LogoutErrorType loginErrorType)
     {
         return loginErrorType switch
         {
-            LogoutErrorType.Success => string.Empty,
-            LogoutErrorType.OnlineConnectivityError => Resources.Logout_OnlineConnectivityErrorMessage,
-            LogoutErrorType.OnlineUnknownError => Resources.Logout_OnlineUnknownError,
-            LogoutErrorType.LocalLogoutError => Resources.Logout_LocalError,
+            LogoutErrorType.None => string.Empty,
+            LogoutErrorType.OnlineConnectivity => Resources.Logout_OnlineConnectivityErrorMessage,
+            LogoutErrorType.OnlineOther => Resources.Logout_OnlineUnknownError,
+            LogoutErrorType.Local => Resources.Logout_LocalError,
             _ => string.Empty
         };
     }
@@ -48,7 +48,7 @@ public static class LoginViewModelErrorExtensions
     {
         if (!attemptResult.IsError())
         {
-            // Success and the three cancel kinds return null, so a cancelled login shows nothing
+            // Success and a cancellation return null, so a cancelled login shows nothing
             // even though ToErrorString has a text for Cancelled.
             return null;
         }
@@ -84,25 +84,24 @@ public static class LoginViewModelErrorExtensions
         // errors.
         return provisioningFailureReason switch
         {
-            ProvisioningFailureReason.CommunicationFailure => Resources.Login_ProvisioningFailureNoComms,
+            ProvisioningFailureReason.NoComms => Resources.Login_ProvisioningFailureNoComms,
             ProvisioningFailureReason.Timeout => Resources.Login_ProvisioningFailureNoTimeout,
-            ProvisioningFailureReason.ParseError => Resources.Login_ProvisioningFailureError,
+            ProvisioningFailureReason.Error => Resources.Login_ProvisioningFailureError,
             _ => throw new ArgumentOutOfRangeException(nameof(provisioningFailureReason), provisioningFailureReason, null)
         };
     }
     
     /// <summary>
-    /// Wraps a ready-made message as a non-fatal error with no detail or parameters; this overload
-    /// is a plain static call, not an extension.
+    /// Wraps a ready-made message as a non-fatal error with no detail or parameters.
     /// </summary>
-    public static LoginViewModelError ToLoginError(string error)
+    public static LoginViewModelError ToLoginError(this string error)
     {
         return new LoginViewModelError(error);
     }
 
     private static bool IsSuccess(this LoginResult loginResult)
     {
-        return loginResult.Error == LoginErrorType.Success;
+        return loginResult.Error == LoginErrorType.None;
     }
 
     private static bool IsCancelled(this LoginResult loginResult)
@@ -110,8 +109,6 @@ public static class LoginViewModelErrorExtensions
         return loginResult.Error switch
         {
             LoginErrorType.Cancelled => true,
-            LoginErrorType.OnlineCancelled => true,
-            LoginErrorType.OnlineLocalCancelled => true,
             _ => false
         };
     }
@@ -133,9 +130,9 @@ public static class LoginViewModelErrorExtensions
         {
             LoginErrorType.IncorrectPin => attemptResult.LockInfo!.ToLoginErrorParameters(),
             LoginErrorType.UnexpectedDatabaseFormat => attemptResult.DatabaseFormatException!.ToLoginErrorParameters(),
-            LoginErrorType.StorageSpecProvisioningError => attemptResult.ServerProvisioningException!.ToLoginErrorParameters(),
-            LoginErrorType.StorageLoginProvisioningError => attemptResult.ServerProvisioningException!.ToLoginErrorParameters(),
-            LoginErrorType.ServerProvisioningError => attemptResult.ServerProvisioningException!.ToLoginErrorParameters(),
+            LoginErrorType.SpecProvisioningIncomplete => attemptResult.ServerProvisioningException!.ToLoginErrorParameters(),
+            LoginErrorType.LoadProvisioningDependentIncomplete => attemptResult.ServerProvisioningException!.ToLoginErrorParameters(),
+            LoginErrorType.CodeTablesProvisioningIncomplete => attemptResult.ServerProvisioningException!.ToLoginErrorParameters(),
             
             _ => []
         };
@@ -229,32 +226,32 @@ public static class LoginViewModelErrorExtensions
 
     public static string ToErrorString(this LoginErrorType loginErrorType)
     {
-        // OnlineCommsError is the only kind whose text comes from the infrastructure resources
+        // CommsError is the only kind whose text comes from the infrastructure resources
         // rather than this project's. Unlisted values return an empty string, so an unmapped kind
         // yields an error with empty text.
         return loginErrorType switch
         {
-            LoginErrorType.Success => string.Empty,
+            LoginErrorType.None => string.Empty,
             LoginErrorType.Cancelled => Resources.Login_Cancelled, 
-            LoginErrorType.AuthenticationInvalid => Resources.Login_AuthenticationError,
+            LoginErrorType.AuthenticationError => Resources.Login_AuthenticationError,
             LoginErrorType.NotPermitted => Resources.Login_NotPermitted,
-            LoginErrorType.PermissionInvalidNetwork => Resources.Login_InvalidNetwork,
-            LoginErrorType.PermissionInvalidAgency => Resources.Login_InvalidAgency,
-            LoginErrorType.PermissionInvalidAccount => Resources.Login_InvalidAccount,
-            LoginErrorType.PermissionInvalidSoftwareVersion => Resources.Login_InvalidSoftwareVersion,
+            LoginErrorType.InvalidNetwork => Resources.Login_InvalidNetwork,
+            LoginErrorType.InvalidAgency => Resources.Login_InvalidAgency,
+            LoginErrorType.InvalidAccount => Resources.Login_InvalidAccount,
+            LoginErrorType.InvalidSoftwareVersion => Resources.Login_InvalidSoftwareVersion,
             LoginErrorType.PermissionCheckError => Resources.Login_PermissionCheckError,
             LoginErrorType.IncorrectPin => Resources.Login_IncorrectPin,
             LoginErrorType.EmptyPin => Resources.Login_EmptyPin,
-            LoginErrorType.UnlockFailure => Resources.Login_Failure,
-            LoginErrorType.OnlineCommsError => Infrastructure.ViewModels.Properties.Resources.Infrastructure_CommsError,
-            LoginErrorType.LockedOut => Resources.Login_TooManyPinAttempts,
+            LoginErrorType.LogInFailure => Resources.Login_Failure,
+            LoginErrorType.CommsError => Infrastructure.ViewModels.Properties.Resources.Infrastructure_CommsError,
+            LoginErrorType.TooManyPinAttempts => Resources.Login_TooManyPinAttempts,
             LoginErrorType.UnexpectedDatabaseFormat => Resources.Login_UnexpectedDatabaseFormat,
-            LoginErrorType.StorageSpecProvisioningError => Resources.Login_SpecProvisioningError,
-            LoginErrorType.StorageSpecSpecFormatNotSupported => Resources.Login_NotSupportedSpecFormat,
-            LoginErrorType.ServerProvisioningError => Resources.Login_ServerProvisioningError,
-            LoginErrorType.StorageLoginProvisioningError => Resources.Login_LoadDependentProvisioningError,
-            LoginErrorType.OnlineServerError => Resources.Login_UnlockFailure,
-            LoginErrorType.ModuleError => Resources.Login_CriticalError,
+            LoginErrorType.SpecProvisioningIncomplete => Resources.Login_SpecProvisioningError,
+            LoginErrorType.NotSupportedSpecFormat => Resources.Login_NotSupportedSpecFormat,
+            LoginErrorType.CodeTablesProvisioningIncomplete => Resources.Login_ServerProvisioningError,
+            LoginErrorType.LoadProvisioningDependentIncomplete => Resources.Login_LoadDependentProvisioningError,
+            LoginErrorType.UnlockFailure => Resources.Login_UnlockFailure,
+            LoginErrorType.Critical => Resources.Login_CriticalError,
             LoginErrorType.DeviceSetupDenied => Resources.Login_DeviceSetupDenied,
             _ => string.Empty
         };

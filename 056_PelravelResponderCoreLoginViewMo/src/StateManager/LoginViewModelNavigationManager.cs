@@ -96,7 +96,7 @@ public class LoginViewModelNavigationManager : ILoginViewModelNavigationManager
 
     /// <summary>
     /// Raised on timer changes. It pairs the new status with the login manager's current state and
-    /// allows the resume prompt. For example, Offline plus InSession leads to
+    /// allows the resume prompt. For example, LoggedOutPinAvailable plus Expired leads to
     /// LoginResumeExpiredSessionViewModel.
     /// </summary>
     private void SessionTimerServiceOnSessionTimerStatusChanged(object? sender, SessionTimerStatus e)
@@ -121,27 +121,27 @@ public class LoginViewModelNavigationManager : ILoginViewModelNavigationManager
     {
         switch (loginState)
         {
-            case LoginState.LoggedOut:
-            case LoginState.AccessDenied:
+            case LoginState.LoggedOutPinUnavailable:
+            case LoginState.RestartRequired:
                 await NavigateToLoginAsync<LoginOnlineViewModel>();
                 StateManager.IsLoading = false;
                 break;
-            case LoginState.Offline:
+            case LoginState.LoggedOutPinAvailable:
                 await NavigateToOfflineOrExpiredSessionAsync(sessionTimerStatus, allowOnlineLoginPrompt);
                 StateManager.IsLoading = false;
                 break;
             // Sign-in is in progress, so nothing navigates. The previous error is cleared and
             // loading stays on until a later state navigates.
-            case LoginState.LoggingInOnline:
-            case LoginState.LoggingInOffline:
+            case LoginState.LoggingIn:
+            case LoginState.Unlocking:
                 StateManager.Error = null;
                 StateManager.IsLoading = true;
                 break;
             // Only the error is cleared; IsLoading keeps whatever value it had.
-            case LoginState.SwitchingOffline:
+            case LoginState.Reauthenticating:
                 StateManager.Error = null;
                 break;
-            case LoginState.ProvisionPin:
+            case LoginState.UserProvisioning:
                 await NavigateToLoginAsync<LoginProvisioningViewModel>();
                 StateManager.IsLoading = false;
                 break;
@@ -151,7 +151,7 @@ public class LoginViewModelNavigationManager : ILoginViewModelNavigationManager
                 await NavigateToMainAsync();
                 break;
             case LoginState.LoggingOut:
-            case LoginState.LogOutFailed:
+            case LoginState.SwitchingUser:
                 //Navigate to transition view
                 // This will be triggered when the user logs out, but not in the base case because we're starting up in the logged out state
                 StateManager.IsLoading = true;
@@ -163,11 +163,11 @@ public class LoginViewModelNavigationManager : ILoginViewModelNavigationManager
                 //Navigate to update transition
                 await NavigateToUpdateTransitionAsync();
                 break;
-            case LoginState.LoggedInOfflineAuthenticating:
+            case LoginState.Locked:
                 await NavigateToOfflineOrExpiredSessionAsync(sessionTimerStatus, allowOnlineLoginPrompt);
                 StateManager.IsLoading = false;
                 break;
-            case LoginState.SwitchingAgency:
+            case LoginState.ChangingAgency:
                 StateManager.IsLoading = true;
                 await NavigateToAgencySwitchTransitionAsync(agencySwitchInfo);
                 break;
@@ -330,7 +330,7 @@ public class LoginViewModelNavigationManager : ILoginViewModelNavigationManager
     }
 
     /// <summary>
-    /// SessionExpired always shows the online view. AboutToExpire or InSession shows the resume
+    /// OfflineAccessExpired always shows the online view. ExpiringSoon or Expired shows the resume
     /// prompt only when allowOnlineLoginPrompt is true, and otherwise the PIN unlock view. Any
     /// other status also shows the PIN unlock view.
     /// </summary>
@@ -339,15 +339,15 @@ public class LoginViewModelNavigationManager : ILoginViewModelNavigationManager
     {
         switch (sessionTimerStatus)
         {
-            case SessionTimerStatus.SessionExpired:
+            case SessionTimerStatus.OfflineAccessExpired:
                 await NavigateToLoginAsync<LoginOnlineViewModel>();
                 break;
-            case SessionTimerStatus.AboutToExpire when allowOnlineLoginPrompt:
-            case SessionTimerStatus.InSession when allowOnlineLoginPrompt:
+            case SessionTimerStatus.ExpiringSoon when allowOnlineLoginPrompt:
+            case SessionTimerStatus.Expired when allowOnlineLoginPrompt:
                 await NavigateToLoginAsync<LoginResumeExpiredSessionViewModel>();
                 break;
-            case SessionTimerStatus.AboutToExpire:
-            case SessionTimerStatus.InSession:
+            case SessionTimerStatus.ExpiringSoon:
+            case SessionTimerStatus.Expired:
             default:
                 await NavigateToLoginAsync<LoginOfflineViewModel>();
                 break;

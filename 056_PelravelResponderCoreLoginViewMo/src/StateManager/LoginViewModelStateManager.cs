@@ -38,7 +38,7 @@ public class LoginViewModelStateManager : BaseLoggingViewModel, ILoginViewModelS
         {
             if (SetProperty(ref _error, value))
             {
-                OnPropertyChanged(nameof(HasError));
+                RaisePropertyChanged(nameof(HasError));
             }
         }
     }

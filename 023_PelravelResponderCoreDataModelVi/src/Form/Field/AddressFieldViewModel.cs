@@ -11,7 +11,6 @@ using System.Windows.Input;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Value;
-using Pelravel.Responder.Core.DataModel.ViewModels.Map;
 using Pelravel.Responder.Core.DataModel.ViewModels.Navigation;
 using Pelravel.Responder.Core.Mapping.ViewModels.Icons;
 using Pelravel.Responder.Core.Mapping.ViewModels.Layers;

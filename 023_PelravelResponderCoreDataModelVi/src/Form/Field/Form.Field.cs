@@ -309,6 +309,10 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         /// Example: codes A shown as x, null, and B shown as an empty string give a collection with
         /// only x.
         /// </summary>
+        protected virtual IEnumerable<Code> GetCodes(TField field) => field.Codes;
+
+        private string GetDisplayValue(Code code) => code.GetDisplayValue(this._primitiveField.Select);
+
         protected void GenerateCodes()
         {
             IEnumerable<Code> nonNull = this.GetCodes(this._primitiveField).ToNonNull<Code>();
@@ -398,6 +402,27 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
 
         public override void CommitToModel() => this.SetModelValue((object)this.Value);
 
+        /// <summary>
+        /// Takes the value and its display strings from the field. The value is set without a
+        /// commit, so loading never writes back to the model; an empty display value reads as the
+        /// read-only configuration's empty-field text.
+        /// </summary>
+        protected virtual void LoadFromModel()
+        {
+            this.SetProperty<TValue>(ref this._value, this.Field.Value, nameof(Value));
+            this._fieldDisplayValue = this.Field.ToFieldDisplayValue();
+            this._displayValue = this._fieldDisplayValue.GetDisplayValue();
+            this._readOnlyDisplayValue = string.IsNullOrEmpty(this._displayValue) ? this.Context.ReadOnlyFormConfig?.EmptyFieldDisplayValue : this._displayValue;
+            this.UnrepresentableValue = this._fieldDisplayValue.UnrepresentableValue;
+            this.RaisePropertyChanged(nameof(DisplayValue));
+            this.RaisePropertyChanged(nameof(ReadOnlyDisplayValue));
+        }
+
+        /// <summary>
+        /// Writes a value, or text typed by the user, into the field, which parses and validates it.
+        /// </summary>
+        protected void SetModelValue(object value) => this.Field.SetValueFromEdit(value);
+
         protected override void OnFieldValueChanged()
         {
             base.OnFieldValueChanged();
@@ -484,6 +509,11 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
               this.RaisePropertyChanged("Text");
           }));
         }
+
+        /// <summary>
+        /// The field's value as text for editing.
+        /// </summary>
+        protected virtual string GetTextToDisplay() => this.Field.ToEditString();
 
         protected void RefreshTextDisplay()
         {

@@ -5,7 +5,6 @@ using Pelravel.Responder.Core.DataModel.ViewModels.Properties;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Dialogs;
-using Pelravel.Responder.Infrastructure.ViewModels.Misc;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.MessageDialog;

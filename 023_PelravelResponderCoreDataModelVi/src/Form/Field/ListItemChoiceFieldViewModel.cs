@@ -11,8 +11,6 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
     using Microsoft.Extensions.Logging;
     using Pelravel.Responder.Core.DataModel.Services.Form.Field;
     using Pelravel.Responder.Core.DataModel.ViewModels.Navigation;
-    using Pelravel.Responder.Core.DataModel.ViewModels.Navigation.ModalSearch;
-    using Pelravel.Responder.Core.DataModel.ViewModels.Navigation.Search.Providers;
     using Pelravel.Responder.Infrastructure.ViewModels.AutoCompleteBox;
     using Pelravel.Responder.Infrastructure.ViewModels.Context;
 

@@ -9,7 +9,6 @@ using System.Linq;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Decorators;
-using Pelravel.Responder.Core.Preferences.Configuration;
 
 namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
 

@@ -47,7 +47,7 @@ public class FilterByChoiceFilter(
         if(_dependentField == null)
         {
             _dependentField = dependentField;
-            _filterValueSource = _valueSourceFactory.CreateExpressionValueSource<string?>(_dependentField, _filteredByFieldSpec.FilteredBy.Path);
+            _filterValueSource = _valueSourceFactory.CreateExpressionValueSource<string?>(_dependentField, _filteredByFieldSpec.FilteredBy);
             _filterValueSource.InternalValueChanged += FilterValueSourceOnInternalValueChanged;
         }
     }
@@ -83,7 +83,7 @@ public class FilterByChoiceFilter(
             return [];
         }
         var filterByValue = _filterValueSource.Value ?? string.Empty;
-        return _dependentField.Codes.Where(code => IsValidChoice(_codeBinding.Filter, code, filterByValue, _filteredByFieldSpec.FilteredBy.SplitValues));
+        return _dependentField.Codes.Where(code => IsValidChoice(_codeBinding.Filter, code, filterByValue, false));
     }
 
     /// <summary>

@@ -37,7 +37,7 @@ public class BasicCodeComparer(string binding, SortDirection direction, SortComp
         var primary1 = GetComponent(code1);
         var primary2 = GetComponent(code2);
         
-        var compare = string.Compare(primary1, primary2, _comparison == SortComparison.OrdinalStringComparison ? StringComparison.CurrentCultureIgnoreCase : StringComparison.CurrentCulture);
+        var compare = string.Compare(primary1, primary2, _comparison == SortComparison.CaseInsensitive ? StringComparison.CurrentCultureIgnoreCase : StringComparison.CurrentCulture);
         if (_direction == SortDirection.Descending)
         {
             compare = -compare;

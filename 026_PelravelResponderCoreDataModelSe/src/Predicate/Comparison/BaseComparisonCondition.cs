@@ -38,12 +38,12 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Predicate.Com
 
                 return op switch
                 {
-                    ComparisonConditionOperator.Equals => bothNull,
-                    ComparisonConditionOperator.NotEquals => !bothNull,
-                    ComparisonConditionOperator.GreaterThan => false,
-                    ComparisonConditionOperator.GreaterThanOrEquals => bothNull,
-                    ComparisonConditionOperator.LessThan => false,
-                    ComparisonConditionOperator.LessThanOrEquals => bothNull,
+                    ComparisonConditionOperator.Eq => bothNull,
+                    ComparisonConditionOperator.Ne => !bothNull,
+                    ComparisonConditionOperator.Gt => false,
+                    ComparisonConditionOperator.Ge => bothNull,
+                    ComparisonConditionOperator.Lt => false,
+                    ComparisonConditionOperator.Le => bothNull,
                     _ => throw new ArgumentOutOfRangeException(nameof(op), op, null)
                 };
             }
@@ -52,12 +52,12 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Predicate.Com
 
             return op switch
             {
-                ComparisonConditionOperator.Equals => compareResult == 0,
-                ComparisonConditionOperator.NotEquals => compareResult != 0,
-                ComparisonConditionOperator.GreaterThan => compareResult < 0,
-                ComparisonConditionOperator.GreaterThanOrEquals => compareResult <= 0,
-                ComparisonConditionOperator.LessThan => compareResult > 0,
-                ComparisonConditionOperator.LessThanOrEquals => compareResult >= 0,
+                ComparisonConditionOperator.Eq => compareResult == 0,
+                ComparisonConditionOperator.Ne => compareResult != 0,
+                ComparisonConditionOperator.Gt => compareResult < 0,
+                ComparisonConditionOperator.Ge => compareResult <= 0,
+                ComparisonConditionOperator.Lt => compareResult > 0,
+                ComparisonConditionOperator.Le => compareResult >= 0,
                 _ => throw new ArgumentOutOfRangeException(nameof(op), op, null)
             };
         }

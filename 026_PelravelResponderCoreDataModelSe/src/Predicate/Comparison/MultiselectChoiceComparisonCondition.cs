@@ -44,9 +44,9 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Predicate.Com
             {
                 switch (_op)
                 {
-                    case MultiselectChoiceComparisonConditionOperator.Equals:
+                    case MultiselectChoiceComparisonConditionOperator.Eq:
                         return sourceList == null;
-                    case MultiselectChoiceComparisonConditionOperator.NotEquals:
+                    case MultiselectChoiceComparisonConditionOperator.Ne:
                     default:
                         return sourceList != null;
                 }
@@ -54,14 +54,14 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Predicate.Com
 
             if (sourceList == null)
             {
-                return _op == MultiselectChoiceComparisonConditionOperator.NotEquals;
+                return _op == MultiselectChoiceComparisonConditionOperator.Ne;
             }
 
             switch (_op)
             {
-                case MultiselectChoiceComparisonConditionOperator.Equals:
+                case MultiselectChoiceComparisonConditionOperator.Eq:
                     return sourceList.Any(x => x.GetCodeProperty(_binding) == comparisonValue);
-                case MultiselectChoiceComparisonConditionOperator.NotEquals:
+                case MultiselectChoiceComparisonConditionOperator.Ne:
                 default:
                     return sourceList.Any(x => x.GetCodeProperty(_binding) != comparisonValue);
             }

@@ -7,7 +7,7 @@ namespace Pelravel.Responder.App.Services.Cad.Models;
 
 public static class CadBookedOnUnitStatusExtensions
 {
-	public static CadBookedOnUnitStatus? ToBookedOnUnitStatus(this Unit unit, ICollection<string?> monitorAreas)
+	public static CadBookedOnUnitStatus? ToBookedOnUnitStatus(this Pelravel.Responder.Core.GatewayClients.Generated.Cad.Unit unit, ICollection<string?> monitorAreas)
 	{
 		// A null unit gives null instead of throwing.
 		if (unit is null)

@@ -5,7 +5,7 @@
  */
 using Pelravel.Responder.App.Services.Cad.Models.Forms;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
-using Pelravel.Responder.App.Services.Cad.Models.PropertyChanged;
+using Pelravel.Responder.App.Services.Cad.Models.Unit;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using System;
 using System.Threading.Tasks;

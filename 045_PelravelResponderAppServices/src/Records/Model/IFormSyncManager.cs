@@ -5,7 +5,7 @@
  * methods decide whether the form needs saving, sending or validation, or deletion.
  */
 using Pelravel.Responder.App.Services.Records.Model.Workflow.Submission;
-using Pelravel.Responder.Infrastructure.PendingTask;
+using PendingTask = Pelravel.Responder.Infrastructure.PendingTask.PendingTask;
 using Pelravel.Responder.Core.Media.Syncing;
 using System;
 

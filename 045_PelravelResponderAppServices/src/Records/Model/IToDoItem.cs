@@ -2,7 +2,6 @@
  * Marks an item as to-do, with a change event and a user override whose availability
  * IsToDoOverridable reports.
  */
-using Pelravel.Responder.Infrastructure.PendingTask.Notifications;
 using System;
 
 namespace Pelravel.Responder.App.Services.Records.Model;

@@ -1,54 +1,43 @@
-using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Logging;
-using Pelravel.Responder.Core.Configuration;
+/*
+ * Registers the core location part: the settings of the "Location" section (the location client's
+ * base address), the GIS address search, verification and lookup, and the location policy: its
+ * repository, the service that sends location updates on the stream, the policy service that turns
+ * the policy into a location subscription (one instance for logout, shutdown, the distribution
+ * processor and the session), the processor of the policies the server distributes, and the
+ * service that picks the location source from the agency's spec when a session loads.
+ */
 using Pelravel.Responder.Core.Distribution.Processor;
+using Pelravel.Responder.Core.GatewayClients.Generated.Location;
+using Pelravel.Responder.Core.LocationServices.Gis;
 using Pelravel.Responder.Core.LocationServices.Internal.Context;
 using Pelravel.Responder.Core.LocationServices.Internal.Distribution;
-using Pelravel.Responder.Core.LocationServices.Internal.Geofence;
+using Pelravel.Responder.Core.LocationServices.Internal.Gis;
 using Pelravel.Responder.Core.LocationServices.Internal.Policy;
+using Pelravel.Responder.Core.LocationServices.Internal.Provisioning;
+using Pelravel.Responder.Core.LocationServices.Internal.Repository;
 using Pelravel.Responder.Core.LocationServices.Internal.Send;
-using Pelravel.Responder.Infrastructure.LocationServices.Location;
-using Pelravel.Responder.Infrastructure.LocationServices.Location.Band;
-using Pelravel.Responder.Infrastructure.LocationServices.Location.Device;
+using Pelravel.Responder.Core.LocationServices.Policy;
+using Pelravel.Responder.Core.LocationServices.Provisioning;
+using Pelravel.Responder.Infrastructure.Identity.Session;
 
 namespace Microsoft.Extensions.DependencyInjection;
 
 public static class ServiceCollectionExtension
 {
-    public static IConfigurationBuilder AddLocationSettings(this IConfigurationBuilder builder)
+    public static IServiceCollection AddLocationServicesComponents(this IServiceCollection services)
     {
-        builder.AddJsonSubFile("configuration/location.json", false);
-        return builder;
-    }
+        services.AddOptions<LocationSettings>().BindConfiguration("Location");
+        services.AddBaseAddressConfig<ILocationClient, LocationSettings>(settings => settings.BaseUrl);
 
-    public static IServiceCollection AddLocationService(this IServiceCollection services, IConfiguration configuration)
-    {
-         services.AddTransient<IGeofenceChecker, GeofenceChecker>();
+        services.AddTransient<IGisService, GisService>();
+        services.AddTransient<IGisServiceAddressSearch, GisServiceAddressSearch>();
+        services.AddTransient<IGisServiceAddressVerification, GisServiceAddressVerification>();
 
-         services.AddSingleton<IUriCollectionProvider, ConfigurationUriCollectionProvider>(
-             sp => new ConfigurationUriCollectionProvider(
-                 sp.GetRequiredService<ILogger<ConfigurationUriCollectionProvider>>(),
-                 configuration.GetSection<LocationSettings>(settings => settings.BaseUrl)));
-
-         services.AddSingleton<ISendLocationStateCache, SendLocationStateCache>();
-         services.AddSingleton<IContinuousLocationSenderConfiguration, ContinuousLocationSenderConfiguration>();
-
-        try
-        {
-            services.AddTransient<ILocationSendService, LocationSendService>();
-            services.AddTransient<ILocationPolicyHandler, LocationPolicyHandler>();
-
-
-            services.AddDistributionTransient<IDistributionChangeProcessor, LocationPolicyDistributionChangeProcessor>();
-
-            services.AddPlatformSpecificLocationService(configuration);
-            services.AddPlatformSpecificGeofenceService();
-
-            services.AddPlatformSpecificContinuousLocationSettings();
-            services.AddFakeLocationService(configuration);
-        }
-        catch  { }
+        services.AddSingleton<ILocationPolicyRepository, LocationPolicyRepository>();
+        services.AddSingleton<ILocationSendService, ILocationPolicyUpdatable, LocationSendService>();
+        services.AddSingleton<ILocationPolicyService, ILocationPolicyHandler, ISessionAware, LocationPolicyService>();
+        services.AddTransient<IDistributionChangeProcessor, LocationPolicyDistributionChangeProcessor>();
+        services.AddSingleton<ILocationProvisioningService, ISessionAware, LocationProvisioningService>();
 
         return services;
     }

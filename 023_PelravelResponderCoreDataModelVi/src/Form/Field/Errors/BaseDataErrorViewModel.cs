@@ -16,9 +16,7 @@ using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node.Issues;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Data;
 using Pelravel.Responder.Core.DataModel.ViewModels.MagicMode;
-using Pelravel.Responder.Infrastructure.Util.Helpers;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
-using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Collections;
 
 namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Errors
 {

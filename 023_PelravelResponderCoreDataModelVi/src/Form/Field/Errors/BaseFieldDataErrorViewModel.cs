@@ -15,8 +15,6 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Mode;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node.Issues;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Data;
-using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.ImpactCollection;
-using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Collections;
 
 namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Errors
 {

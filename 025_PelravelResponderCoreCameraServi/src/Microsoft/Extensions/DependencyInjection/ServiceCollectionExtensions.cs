@@ -39,13 +39,14 @@ namespace Microsoft.Extensions.DependencyInjection
                 .AddHttpMessageHandler(GetStandardLoggingDelegatingHandler)
                 .AddHttpMessageHandler<CameraTraceLoggingDelegatingHttpHandler>()
                 .ConfigurePrimaryHttpMessageHandler<NoCertificateValidationHttpClientHandler>();
+            services.AddServiceFactory<ISyriRioG3Client>(true);
             return services;
         }
 
         private static DelegatingHandler GetStandardLoggingDelegatingHandler(IServiceProvider serviceProvider)
         {
             return serviceProvider.GetRequiredService<IHttpHandlerFactory>()
-                .CreateLoggingHandler(HttpLoggingOption.RequestAndResponse);
+                .CreateLoggingHandler(HttpLoggingOption.Full);
         }
     }
 }

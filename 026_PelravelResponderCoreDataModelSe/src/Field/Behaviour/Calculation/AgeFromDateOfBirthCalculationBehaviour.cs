@@ -5,6 +5,7 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Properties;
+using Pelravel.Responder.Infrastructure.Util.Date;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field.Behaviour.Calculation;
 

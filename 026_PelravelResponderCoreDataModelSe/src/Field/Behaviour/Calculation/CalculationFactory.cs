@@ -92,6 +92,10 @@ public class CalculationFactory : ICalculationFactory
                 chooseSpec,
                 this,
                 this._predicateFactory),
+            SumCalculatedValueSpec sumSpec => new SumCalculationBehaviour(
+                this._loggerFactory.CreateLogger<SumCalculationBehaviour>(),
+                sumSpec,
+                this._valueSourceFactory),
             ToStringCalculatedValueSpec toStringSpec => new ToStringCalculationBehaviour(
                 this._loggerFactory.CreateLogger<ToStringCalculationBehaviour>(),
                 toStringSpec,

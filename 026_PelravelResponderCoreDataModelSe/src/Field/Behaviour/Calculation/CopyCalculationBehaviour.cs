@@ -8,6 +8,7 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Form.Value;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
+using Pelravel.Responder.Infrastructure.Util.Date;
 
 /// <summary>
 /// Copy calculation behaviour, copies the value source value to the target field calculation

@@ -5,7 +5,6 @@
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.CalculatedValue;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.FieldBehaviour;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 

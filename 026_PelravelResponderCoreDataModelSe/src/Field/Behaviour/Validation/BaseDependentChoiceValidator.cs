@@ -9,13 +9,12 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Primitive;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Predicate;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
-using Pelravel.Responder.Core.DataModel.Services.Form.Field.Group;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node.Issues;
-using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Node.Reference.Lookup;
 using Pelravel.Responder.Infrastructure.System.Culture;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field.Behaviour.Validation;
@@ -52,7 +51,7 @@ public abstract class BaseDependentChoiceValidator<TField> : BaseSingleIssueVali
 		// colon, so a filter path such as 'incident/type:code' resolves 'incident/type'. A filter
 		// path with no colon is used whole.
 		var parentPath = _dependentChoiceConditionSpec.DependsOnPath ??
-		                 _dependentChoiceConditionSpec.FilteredBy.Path.Split(':')[0];
+		                 _dependentChoiceConditionSpec.FilteredBy.Split(':')[0];
 		return _expressionEvaluator.FindNode(field, parentPath)!;
 	}
 }

@@ -3,6 +3,7 @@
  * GetIssue wraps a failure message in an invalid-for-type issue.
  */
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node.Issues;
 using Pelravel.Responder.Infrastructure.Util.Extensions;

@@ -5,6 +5,7 @@
  * most recently captured value to the subclass's three-argument GetIssue.
  */
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node.Issues;

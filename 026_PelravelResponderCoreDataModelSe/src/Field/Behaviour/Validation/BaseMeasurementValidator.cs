@@ -27,6 +27,20 @@ public abstract class BaseMeasurementValidator<T> : BaseFieldTypeValidator<T>
 		_maxRange = maxRange;
 	}
 	
+	protected override bool IsValidForType(T field, IFormUpdateContext context, out IDynamicLabel? errorMessage)
+	{
+		// An empty field passes; otherwise the value's own range flag picks the check.
+		if (field.Value is not { } value)
+		{
+			errorMessage = null;
+			return true;
+		}
+
+		return value.IsRange
+			? ValidateAsRange(value, out errorMessage)
+			: ValidateSingleValue(value, out errorMessage);
+	}
+
 	private bool ValidateAsRange(IRangeValue value, out IDynamicLabel? errorMessage)
 	{
 		// A range is reported as inverted only when both ends are set and Max is not greater than

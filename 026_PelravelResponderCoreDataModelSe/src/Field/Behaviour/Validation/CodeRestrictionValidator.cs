@@ -6,6 +6,7 @@
  */
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node.Issues;
@@ -58,6 +59,6 @@ public class CodeRestrictionValidator : BaseSingleIssueValidator<IInternalCodeFi
 		// use the default display value.
 		return node is IChoiceFieldShared choiceField
 			? code.GetPrimaryDisplayValue(choiceField.PrimaryDisplay)
-			: code.GetPrimaryDisplayValue();
+			: code.GetPrimaryDisplayValue(string.Empty);
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using Pelravel.Responder.Core.Configuration.Models.Shared.Field.Impl;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;

@@ -3,7 +3,6 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Util;
-using Pelravel.Responder.Core.DataModel.Services.Form.Issues;
 using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Properties;
 using Pelravel.Responder.Infrastructure.System.Culture;

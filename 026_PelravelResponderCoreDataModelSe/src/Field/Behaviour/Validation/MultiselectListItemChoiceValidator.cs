@@ -1,6 +1,5 @@
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
-using Pelravel.Responder.Core.DataModel.Services.Form.Issues;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node.Issues;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Title;
 using Pelravel.Responder.Core.DataModel.Services.Properties;

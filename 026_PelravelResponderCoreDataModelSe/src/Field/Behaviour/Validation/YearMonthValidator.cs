@@ -4,6 +4,7 @@ using Pelravel.Responder.Infrastructure.System.Culture;
 using Pelravel.Responder.Infrastructure.System.Timers;
 using Pelravel.Responder.Infrastructure.Util.Comparisons;
 using Pelravel.Responder.Infrastructure.Util.Parsing;
+using Pelravel.Responder.Infrastructure.Util.Date;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field.Behaviour.Validation;
 

@@ -16,6 +16,35 @@ namespace Microsoft.Extensions.DependencyInjection
 
             return services;
         }
+
+        /// <summary>
+        /// Registers the typed HTTP client at the base address that the settings give for its
+        /// interface.
+        /// </summary>
+        public static IHttpClientBuilder AddHttpClient<TClientInterface, TClient, TSettings>(
+            this IServiceCollection services,
+            Func<TSettings, string> urlExtractor)
+            where TClientInterface : class where TClient : class, TClientInterface where TSettings : class, new()
+        {
+            services.AddBaseAddressConfig<TClientInterface, TSettings>(urlExtractor);
+
+            return services.AddRestClient<TClientInterface, TClient>(false);
+        }
+
+        /// <summary>
+        /// Registers the typed HTTP client at the base address configured for its interface, with
+        /// the standard handlers unless the caller adds its own.
+        /// </summary>
+        public static IHttpClientBuilder AddRestClient<TClientInterface, TClient>(
+            this IServiceCollection services,
+            bool addStandardHandlers)
+            where TClientInterface : class where TClient : class, TClientInterface
+        {
+            var builder = services.AddHttpClient<TClientInterface, TClient>().SetBaseAddress<TClientInterface>();
+
+            return addStandardHandlers ? builder.AddStandardHandlers() : builder;
+        }
+
         public static IHttpClientBuilder AddStandardHandlers(this IHttpClientBuilder builder,
             bool configureMessageHandler = true,
             bool retry = true,

@@ -13,6 +13,7 @@ using Pelravel.Responder.Core.Login.Internal.IdentityModelOidc.Logout;
 using Pelravel.Responder.Core.Preferences.Models;
 using Pelravel.Responder.Infrastructure.Comms.Http;
 using Pelravel.Responder.Infrastructure.Comms.Identity;
+using System.Net.Http;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
 using OidcClient = IdentityModel.OidcClient.OidcClient;
 
@@ -39,8 +40,9 @@ public class IdentityModelClient : IOidcClient
         IOptions<OidcSettings> oidcSettings,
         IOidcBrowserFactory browserFactory,
         ILogoutClient logoutClient, 
-        ILogger<IdentityModelClient> logger) :
-        this(CreateInitialOptions(baseAddressSource, oidcSettings.Value), browserFactory, logger)
+        ILogger<IdentityModelClient> logger,
+        HttpClient httpClient) :
+        this(CreateInitialOptions(baseAddressSource, oidcSettings.Value, httpClient), browserFactory, logger)
     {
         _logoutClient = logoutClient;
     }
@@ -55,7 +57,7 @@ public class IdentityModelClient : IOidcClient
         _logger = logger;
     }
     
-    private static OidcClientOptions CreateInitialOptions(IBaseAddressSource baseAddressSource, OidcSettings settings)
+    private static OidcClientOptions CreateInitialOptions(IBaseAddressSource baseAddressSource, OidcSettings settings, HttpClient httpClient)
     {
         return new OidcClientOptions
         {
@@ -70,7 +72,7 @@ public class IdentityModelClient : IOidcClient
             },
             RefreshDiscoveryDocumentForLogin = false,
             ClockSkew = settings.MaxClockSkewPeriod,
-            DisablePushedAuthorization = settings.DisablePushedAuthorization
+            HttpClientFactory = _ => httpClient
         };
     }
     
@@ -99,7 +101,7 @@ public class IdentityModelClient : IOidcClient
             return new OidcLoginResult
             {
                 IsError = true,
-                ErrorType = IOidcResult.ResultErrorType.ClientError
+                ErrorType = IOidcResult.ResultErrorType.CommsError
             };
         }
         catch (Exception exception)

@@ -86,6 +86,6 @@ public static class ValueSourceExtensions
     public static IValueSource<DateOnly?> ExtractingDate<TChildValue>(
         this IValueSource<TChildValue> valueSource, Func<TChildValue, DateOnly?> valueExtractor)
     {
-        return valueSource.ExtractingValue(DataType.DateOnly, LiteralFormatter.PrintDate, valueExtractor);
+        return valueSource.ExtractingValue(DataType.Date, LiteralFormatter.PrintDate, valueExtractor);
     }
 }

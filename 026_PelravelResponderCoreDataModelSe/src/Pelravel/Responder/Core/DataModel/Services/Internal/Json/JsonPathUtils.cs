@@ -4,6 +4,7 @@ using Pelravel.Responder.Infrastructure.Util.Json;
 using Pelravel.Responder.Infrastructure.Util.Parsing;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Pelravel.Responder.Infrastructure.Util.Date;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Json;
 

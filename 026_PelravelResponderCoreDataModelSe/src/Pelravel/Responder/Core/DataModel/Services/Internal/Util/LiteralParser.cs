@@ -1,3 +1,5 @@
+using Pelravel.Responder.Infrastructure.Util.Date;
+
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Util;
 
 public class LiteralParser

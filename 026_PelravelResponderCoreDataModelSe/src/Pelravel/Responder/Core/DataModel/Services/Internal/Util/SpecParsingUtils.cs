@@ -1,6 +1,7 @@
 using Pelravel.Responder.Infrastructure.Util.Duration;
+using Pelravel.Responder.Infrastructure.Util.Date;
 
-namespace Pelravel.Responder.Core.DataModel.Services.Internal.Util;
+namespace Pelravel.Responder.Core.DataModel.Services.Internal.Json;
 
 public class SpecParsingUtils
 {

@@ -2,8 +2,6 @@ namespace Pelravel.Responder.Core.Camera.Services.Internal.Generated.SyriRioG3
 {
     using Pelravel.Responder.Core.Camera.Services.Properties;
 
-    using CameraPositionEnum = Pelravel.Responder.Core.Camera.Services.Internal.Generated.SyriRioG3.CameraPositionEnum;
-
     public static class CameraPositionExtensions
     {
         public static string GetPositionLabel(this CameraPositionEnum? position)
