@@ -55,6 +55,7 @@ public class HostConfiguration
             .AddMediaComponents()
             .AddLogUploadComponents()
             .AddLoginComponents()
+            .AddCameraServiceComponents()
             .AddPreferencesViewModelComponents();
     }
 

@@ -1,6 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Pelravel.Responder.App.Host.Context;
+using Pelravel.Responder.Core.Camera.Services;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.Distribution.Services;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
@@ -91,6 +92,7 @@ public class HostConfigurationTests
     [InlineData(typeof(ILoginManager))]
     [InlineData(typeof(IPermissionService))]
     [InlineData(typeof(ILogUploadService))]
+    [InlineData(typeof(ICameraService))]
     [InlineData(typeof(IFeatureService))]
     public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
     {

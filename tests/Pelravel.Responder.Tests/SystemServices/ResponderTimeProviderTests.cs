@@ -4,7 +4,7 @@ using Pelravel.Responder.Infrastructure.System.Internal.Timers;
 using Pelravel.Responder.Infrastructure.System.Timers;
 using Xunit;
 
-namespace Pelravel.Responder.Tests.System;
+namespace Pelravel.Responder.Tests.SystemServices;
 
 public class ResponderTimeProviderTests
 {

@@ -3,7 +3,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Pelravel.Responder.Infrastructure.System.Culture;
 using Xunit;
 
-namespace Pelravel.Responder.Tests.System;
+namespace Pelravel.Responder.Tests.SystemServices;
 
 [CollectionDefinition(nameof(CultureServiceTests), DisableParallelization = true)]
 public class ProcessCultureCollection
