@@ -55,8 +55,11 @@ public class HostConfiguration
             .AddMediaComponents()
             .AddLogUploadComponents()
             .AddLoginComponents()
+            .AddLoginViewModelComponents()
             .AddCameraServiceComponents()
             .AddPreferencesViewModelComponents();
+
+        services.AddIdentityModelOidc();
     }
 
     /// <summary>

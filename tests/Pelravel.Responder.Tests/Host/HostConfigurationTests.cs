@@ -7,7 +7,9 @@ using Pelravel.Responder.Core.Distribution.Services;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 using Pelravel.Responder.Core.GatewayClients.Streaming;
 using Pelravel.Responder.Core.Logging.Internal.Upload.LogSender;
+using Pelravel.Responder.Core.Login.Internal.Authentication.Oidc.Client;
 using Pelravel.Responder.Core.Login.Login;
+using Pelravel.Responder.Core.Login.ViewModels.StateManager;
 using Pelravel.Responder.Core.Mapping.Services.Basemap;
 using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
 using Pelravel.Responder.Core.Preferences.Services;
@@ -93,6 +95,8 @@ public class HostConfigurationTests
     [InlineData(typeof(IPermissionService))]
     [InlineData(typeof(ILogUploadService))]
     [InlineData(typeof(ICameraService))]
+    [InlineData(typeof(IOidcClient))]
+    [InlineData(typeof(ILoginViewModelNavigationManager))]
     [InlineData(typeof(IFeatureService))]
     public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
     {
