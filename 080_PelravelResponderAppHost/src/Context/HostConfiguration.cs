@@ -57,6 +57,7 @@ public class HostConfiguration
             .AddLoginComponents()
             .AddLoginViewModelComponents()
             .AddCameraServiceComponents()
+            .AddDataModelComponents()
             .AddPreferencesViewModelComponents();
 
         services.AddIdentityModelOidc();

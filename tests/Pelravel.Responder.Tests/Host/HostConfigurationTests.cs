@@ -3,6 +3,9 @@ using Microsoft.Extensions.Hosting;
 using Pelravel.Responder.App.Host.Context;
 using Pelravel.Responder.Core.Camera.Services;
 using Pelravel.Responder.Core.Configuration.Services;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
+using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.Distribution.Services;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 using Pelravel.Responder.Core.GatewayClients.Streaming;
@@ -70,6 +73,7 @@ public class HostConfigurationTests
     [InlineData(typeof(IDemoLocationSource))]
     [InlineData(typeof(IBiometricsService))]
     [InlineData(typeof(IStreamingResponseRegister))]
+    [InlineData(typeof(IExpressionEvaluator))]
     public void Host_ServesTheJoinedParts(Type serviceType)
     {
         using IHost host = new HostConfiguration().CreateHostBuilder().Build();
@@ -97,6 +101,8 @@ public class HostConfigurationTests
     [InlineData(typeof(ICameraService))]
     [InlineData(typeof(IOidcClient))]
     [InlineData(typeof(ILoginViewModelNavigationManager))]
+    [InlineData(typeof(IFieldContext))]
+    [InlineData(typeof(IEntityBarcodeParsingService))]
     [InlineData(typeof(IFeatureService))]
     public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
     {

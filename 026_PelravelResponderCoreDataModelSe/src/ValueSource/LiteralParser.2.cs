@@ -1,3 +1,0 @@
-namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.ValueSource;
-
-public delegate T LiteralParser<T>(string value);

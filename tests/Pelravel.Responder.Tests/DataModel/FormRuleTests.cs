@@ -1,0 +1,137 @@
+using Newtonsoft.Json.Linq;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
+using Pelravel.Responder.Core.DataModel.Services.Form;
+using Pelravel.Responder.Core.DataModel.Services.Form.Field;
+using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Expression;
+using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Value;
+using Xunit;
+
+namespace Pelravel.Responder.Tests.DataModel;
+
+public class FormRuleTests
+{
+    [Theory]
+    [InlineData("../dob", "Parent,Field:dob", null, null)]
+    [InlineData("/main/surname", "Root,Field:main,Field:surname", null, null)]
+    [InlineData(".", "Current", null, null)]
+    [InlineData("../make:code", "Parent,Field:make", PathSuffix.SuffixType.ChoiceComponent, "code")]
+    [InlineData("weight:max", "Field:weight", PathSuffix.SuffixType.RangeComponent, "max")]
+    [InlineData("place:city", "Field:place", PathSuffix.SuffixType.AddressComponent, "city")]
+    [InlineData("../vehicles:count", "Parent,Field:vehicles", PathSuffix.SuffixType.ListComponent, "count")]
+    [InlineData("subject:isSealed", "Field:subject", PathSuffix.SuffixType.SealedComponent, "isSealed")]
+    public async Task Expressions_ParseIntoPathsAndSuffixes(string text, string components, PathSuffix.SuffixType? suffixType, string? suffixName)
+    {
+        await using var host = new DataModelTestHost();
+
+        var expression = Assert.IsAssignableFrom<IPathExpression>(host.Get<IExpressionFactory>().ParseExpression(text));
+
+        Assert.Equal(components, string.Join(",", expression.Path.Components.Select(c => c.Type + (c.FieldName == null ? "" : ":" + c.FieldName))));
+        Assert.Equal(suffixType, expression.PathSuffix?.Type);
+        Assert.Equal(suffixName, expression.PathSuffix?.Name);
+    }
+
+    [Theory]
+    [InlineData("$agencyState")]
+    [InlineData("$currentUserLastName")]
+    public async Task Expressions_ParseVariables(string text)
+    {
+        await using var host = new DataModelTestHost();
+
+        Assert.Equal(text, Assert.IsAssignableFrom<IVariableExpression>(host.Get<IExpressionFactory>().ParseExpression(text)).VariableName);
+    }
+
+    [Theory]
+    [InlineData("surname name")]
+    [InlineData("../")]
+    [InlineData("$")]
+    [InlineData("dob:")]
+    [InlineData("$agencyState/surname")]
+    public async Task Expressions_RejectWhatTheGrammarDoesNotHold(string text)
+    {
+        await using var host = new DataModelTestHost();
+
+        Assert.Throws<ExpressionParseException>(() => host.Get<IExpressionFactory>().ParseExpression(text));
+    }
+
+    [Theory]
+    [InlineData("34", true, 34L, null, false)]
+    [InlineData(" 20-40 ", true, 20L, 40L, true)]
+    [InlineData("NB", true, null, null, false)]
+    [InlineData("0", false, 0L, null, false)]
+    [InlineData("-3", false, -3L, null, false)]
+    [InlineData("XX", false, null, null, false)]
+    public void Ages_ParseNumbersSymbolsAndRanges(string text, bool valid, long? min, long? max, bool isRange)
+    {
+        Assert.Equal(valid, AgeRangeValue.TryParseValid(text, true, out var age));
+        Assert.Equal(min, age.Min);
+        Assert.Equal(isRange ? max : min, age.Max);
+        Assert.Equal(isRange, age.IsRange);
+        if (text == "NB")
+            Assert.Equal(AgeType.NewBorn, age.MinValue.AgeType);
+    }
+
+    [Theory]
+    [InlineData("5'11\"", 71L)]
+    [InlineData("511", 71L)]
+    [InlineData("71", 71L)]
+    [InlineData("6'", 72L)]
+    public void Heights_ParseFeetAndInchesShorthandAndInches(string text, long inches)
+    {
+        Assert.True(HeightMeasurementValue.TryParseValid(text, false, out var height));
+        Assert.Equal(inches, height.Min);
+    }
+
+    [Fact]
+    public async Task Heights_LoadFromJsonAsTotalInchesAndSaveBack()
+    {
+        await using var host = new DataModelTestHost(FormSpecJson.Spec.Replace(
+            """{ "type": "measurement", "name": "weight", "copyable": true, "variant": "weightInPoundsExact", "minValue": 50, "maxValue": 500 }""",
+            """{ "type": "measurement", "name": "weight", "copyable": true, "variant": "heightInInchesExact" }"""));
+        var form = host.CreateForm(data: JObject.Parse("""{ "weight": 130 }"""));
+
+        var height = form.Field<IRangeField>("main/weight");
+        Assert.Equal(130L, height.Value!.Min);
+        Assert.Equal(130, (int?)form.ConvertToJson()["weight"]);
+    }
+
+    [Fact]
+    public async Task Modes_TakeTheFirstConditionThatHoldsElseTheDefault()
+    {
+        await using var host = new DataModelTestHost(FormSpecJson.Spec.Replace(
+            "\"mode\": { \"value\": \"optional\", \"blocksOnly\": null } }],",
+            "\"mode\": { \"value\": \"optional\", \"blocksOnly\": null } }, { \"condition\": { \"type\": \"populated\", " +
+            "\"path\": \"../dob\" }, \"mode\": { \"value\": \"readOnly\", \"blocksOnly\": null } }],"));
+        var form = host.CreateForm();
+        var alias = form.Field<IField>("main/alias");
+
+        form.Field<IPrimitiveField>("main/dob").SetValueFromEdit("1990-06-16");
+        Assert.True(alias.IsVisible);
+        Assert.False(alias.IsEditable);
+
+        form.Field<IPrimitiveField>("main/surname").SetValueFromEdit("Smith");
+        Assert.True(alias.IsEditable);
+
+        form.Field<IPrimitiveField>("main/dob").SetValueFromEdit("");
+        form.Field<IPrimitiveField>("main/surname").SetValueFromEdit("");
+        Assert.False(alias.IsVisible);
+    }
+
+    [Fact]
+    public async Task Calculation_FollowsItsSourceUntilTheUserTakesTheFieldOver()
+    {
+        await using var host = new DataModelTestHost();
+        var stored = host.CreateForm(data: JObject.Parse("""{ "surname": "Smith", "displayName": "Jo Smith" }"""));
+        Assert.Equal("Jo Smith", stored.Field<ITextField>("main/displayName").Value);
+
+        var form = host.CreateForm();
+        var surname = form.Field<ITextField>("main/surname");
+        var displayName = form.Field<ITextField>("main/displayName");
+        surname.SetValueFromEdit("Smith");
+        surname.SetValueFromEdit("Smyth");
+        Assert.Equal("Smyth", displayName.Value);
+
+        displayName.SetValueFromEdit("Jo");
+        surname.SetValueFromEdit("Jones");
+        Assert.Equal("Jo", displayName.Value);
+    }
+}
