@@ -32,6 +32,7 @@ public class HostConfiguration
         services
             .AddUtilInfrastructureComponents()
             .AddLoggingInfrastructureComponents()
+            .AddSerilogComponents()
             .AddSystemInfrastructureComponents()
             .AddIdentityInfrastructureComponents()
             .AddIdentityWindowsInfrastructureComponents()

@@ -41,6 +41,7 @@ using Xunit;
 
 namespace Pelravel.Responder.Tests.Host;
 
+[Collection("Serilog's static logger")]
 public class HostConfigurationTests
 {
     /// <summary>

@@ -11,6 +11,7 @@ using Xunit;
 
 namespace Pelravel.Responder.Tests.Logging;
 
+[Collection("Serilog's static logger")]
 public class LogScopeTests
 {
     private readonly ScopeCaptureProvider _capture = new();

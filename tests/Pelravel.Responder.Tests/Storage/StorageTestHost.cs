@@ -88,7 +88,12 @@ internal sealed class StorageTestHost : IDisposable
 
         public IAwaitableCondition GlobalEncryptionAvailable { get; } = new AwaitableCondition();
         public IEncryptionKey GetKeyForScope(RepositoryScope scope) => _keys[scope];
-        public Task LoadGlobalRepository() => Load(RepositoryScope.Global, "Global");
+        public async Task LoadGlobalRepository()
+        {
+            await Load(RepositoryScope.Global, "Global");
+            GlobalEncryptionAvailable.Set();
+        }
+
         public Task LoadAgencyRepository(string agency) => Load(RepositoryScope.Agency, agency);
         public Task LoadUserOnlyRepository(string user) => Load(RepositoryScope.UserOnly, user);
         public Task LoadUserInAgencyRepository(string agency, string user) => Load(RepositoryScope.UserInAgency, agency + "/" + user);
