@@ -59,6 +59,7 @@ public class HostConfiguration
             .AddLoginViewModelComponents()
             .AddCameraServiceComponents()
             .AddDataModelComponents()
+            .AddLocationServicesComponents()
             .AddPreferencesViewModelComponents();
 
         services.AddIdentityModelOidc();

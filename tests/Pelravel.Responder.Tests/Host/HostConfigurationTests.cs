@@ -9,6 +9,8 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.Distribution.Services;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 using Pelravel.Responder.Core.GatewayClients.Streaming;
+using Pelravel.Responder.Core.LocationServices.Gis;
+using Pelravel.Responder.Core.LocationServices.Policy;
 using Pelravel.Responder.Core.Logging.Internal.Upload.LogSender;
 using Pelravel.Responder.Core.Login.Internal.Authentication.Oidc.Client;
 using Pelravel.Responder.Core.Login.Login;
@@ -104,6 +106,8 @@ public class HostConfigurationTests
     [InlineData(typeof(ILoginViewModelNavigationManager))]
     [InlineData(typeof(IFieldContext))]
     [InlineData(typeof(IEntityBarcodeParsingService))]
+    [InlineData(typeof(ILocationPolicyService))]
+    [InlineData(typeof(IGisServiceAddressSearch))]
     [InlineData(typeof(IFeatureService))]
     public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
     {
