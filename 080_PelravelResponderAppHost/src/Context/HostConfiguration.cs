@@ -60,6 +60,7 @@ public class HostConfiguration
             .AddCameraServiceComponents()
             .AddDataModelComponents()
             .AddLocationServicesComponents()
+            .AddAppServiceComponents()
             .AddPreferencesViewModelComponents();
 
         services.AddIdentityModelOidc();

@@ -1,6 +1,8 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Pelravel.Responder.App.Host.Context;
+using Pelravel.Responder.App.Services.Global.LifeCycle;
+using Pelravel.Responder.App.Services.Internal.Global.Logging;
 using Pelravel.Responder.Core.Camera.Services;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
@@ -77,6 +79,7 @@ public class HostConfigurationTests
     [InlineData(typeof(IBiometricsService))]
     [InlineData(typeof(IStreamingResponseRegister))]
     [InlineData(typeof(IExpressionEvaluator))]
+    [InlineData(typeof(IStartupLogWriter))]
     public void Host_ServesTheJoinedParts(Type serviceType)
     {
         using IHost host = new HostConfiguration().CreateHostBuilder().Build();
@@ -108,6 +111,8 @@ public class HostConfigurationTests
     [InlineData(typeof(IEntityBarcodeParsingService))]
     [InlineData(typeof(ILocationPolicyService))]
     [InlineData(typeof(IGisServiceAddressSearch))]
+    [InlineData(typeof(IStartupService))]
+    [InlineData(typeof(IShutdownService))]
     [InlineData(typeof(IFeatureService))]
     public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
     {

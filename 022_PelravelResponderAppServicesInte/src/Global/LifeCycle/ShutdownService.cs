@@ -94,18 +94,18 @@ public class ShutdownService : IShutdownService, IHostAware
                     cancel = true;
                     if (_loginManager.State.IsFullyLoggedIn())
                     {
-                        // In the Active or Blocked sign-out states the user first chooses between
-                        // signing out and exiting only; every other state goes straight to the
-                        // sign-out dialog.
+                        // While a sign-out is in progress or has failed, the user first chooses
+                        // between signing out and exiting only; every other state goes straight
+                        // to the sign-out dialog.
                         switch (_signOutAwareService.State)
                         {
-                            case SignOutState.Active:
-                            case SignOutState.Blocked:
+                            case SignOutState.InProgress:
+                            case SignOutState.Error:
                                 ShowSignOutOrExitOnlyDialog(mainWindow);
                                 break;
 
-                            case SignOutState.None:
-                            case SignOutState.Ready:
+                            case SignOutState.Pending:
+                            case SignOutState.Complete:
                             default:
                                 ShowSignOutDialog(mainWindow);
                                 break;

@@ -19,11 +19,10 @@ using Pelravel.Responder.Core.Login.ViewModels.Startup;
 using Pelravel.Responder.Infrastructure.Identity.HostInfo;
 using Pelravel.Responder.Infrastructure.Logging;
 using Pelravel.Responder.Infrastructure.Logging.Identity;
-using Pelravel.Responder.Infrastructure.Platform.Extensions;
+using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.Storage;
 using Pelravel.Responder.Infrastructure.Storage.Database;
 using Pelravel.Responder.Infrastructure.Storage.Manager;
-using Pelravel.Responder.Infrastructure.Storage.Security;
 using Pelravel.Responder.Infrastructure.System.Culture;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.Infrastructure.Util.LifeCycle;
@@ -84,6 +83,39 @@ public partial class StartupService : IStartupService
 	public void Startup()
 	{
 		StartupAsync();
+	}
+
+	/// <summary>
+	/// Hooks the error handlers, resolves the host name that the startup log and components read,
+	/// runs the startup work, then opens the first login screen for its result and shows the main
+	/// window. Not awaited by Startup, so the caller returns at the first await.
+	/// </summary>
+	private async Task StartupAsync()
+	{
+		TaskScheduler.UnobservedTaskException += LogUnobservedTaskException;
+		_exceptionHelper.DisplayException += _errorDisplayer.DisplayException;
+		if (OperatingSystem.IsWindows())
+		{
+			HandleUiThreadExceptions();
+		}
+
+		await _hostInfoService.Initialise();
+
+		using (_logger.NewScope(s => s.Operation(ApplicationOperation.Startup).StartupProperties(_startupLogWriter)))
+		{
+			StartupResult result = await InitialiseStartupServices();
+
+			await _loginViewModelManager.ShowInitialLoginViewModelAsync(result);
+			_mainWindow.Show();
+		}
+	}
+
+	/// <summary>
+	/// The UI thread's dispatcher exists only where WPF runs.
+	/// </summary>
+	private void HandleUiThreadExceptions()
+	{
+		Dispatcher.CurrentDispatcher.UnhandledException += OnDispatcherUnhandledException;
 	}
 
 	private void LogUnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs args)

@@ -11,7 +11,7 @@ public static class ILogScopeExtensions
     public static ILogScope Operation(this ILogScope scope, ApplicationOperation operation)
     {
         return scope
-            .OperationCategory(Infrastructure.Logging.Scope.OperationCategory.Operation)
+            .OperationCategory(Infrastructure.Logging.Scope.OperationCategory.Application)
             .AddProperty("operation", operation);
     }
 

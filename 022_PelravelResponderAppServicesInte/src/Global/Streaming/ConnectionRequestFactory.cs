@@ -112,9 +112,9 @@ public class ConnectionRequestFactory : IConnectionRequestFactory
                 SubSectionId = presence.Value.SubSectionId,
                 DocumentMode = presence.Value.Mode switch
                 {
-                    PresenceMode.Arrow => DocumentPresenceDocumentMode.Arrow,
-                    PresenceMode.Chevron => DocumentPresenceDocumentMode.Chevron,
-                    PresenceMode.LeftChevron => DocumentPresenceDocumentMode.LeftChevron,
+                    PresenceMode.Editing => DocumentPresenceDocumentMode.Arrow,
+                    PresenceMode.Redacting => DocumentPresenceDocumentMode.Chevron,
+                    PresenceMode.Viewing => DocumentPresenceDocumentMode.LeftChevron,
                     _ => DocumentPresenceDocumentMode.None
                 }
             });
@@ -162,7 +162,7 @@ public class ConnectionRequestFactory : IConnectionRequestFactory
             out IReadOnlyCollection<ICadUnit> units);
         return new Events
         {
-            Cad = new Cad
+            Cad = new Core.GatewayClients.Generated.Streaming.Cad
             {
                 AdditionalSubscriptions = new CadSubscription
                 {

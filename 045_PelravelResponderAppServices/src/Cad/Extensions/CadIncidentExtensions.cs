@@ -47,7 +47,7 @@ namespace Pelravel.Responder.App.Services.Cad.Extensions
         public static bool IsCurrentOrStacked(this ICadIncident incident)
         {
             return incident.Relationship is
-                CadIncidentRelationship.My or
+                CadIncidentRelationship.MyCurrent or
                 CadIncidentRelationship.MyStacked;
         }
 

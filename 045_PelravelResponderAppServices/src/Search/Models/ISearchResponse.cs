@@ -4,7 +4,6 @@
  * the entity gateway and an IsNew flag.
  */
 using System.Collections.Generic;
-using Pelravel.Responder.Core.GatewayClients.Generated.Entity;
 
 namespace Pelravel.Responder.App.Services.Search.Models;
 

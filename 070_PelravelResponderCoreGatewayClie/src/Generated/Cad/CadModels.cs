@@ -901,7 +901,7 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Cad
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
-    public partial class AgencyPriorities
+    public partial class TrustedAgencyConfiguration
     {
         [Newtonsoft.Json.JsonProperty("agencyKey", Required = Newtonsoft.Json.Required.Always)]
         public string AgencyKey { get; set; }
@@ -948,7 +948,7 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Cad
         public CADProvisioningV2CadType CadType { get; set; }
 
         [Newtonsoft.Json.JsonProperty("agencies", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public System.Collections.Generic.ICollection<AgencyPriorities> Agencies { get; set; }
+        public System.Collections.Generic.ICollection<TrustedAgencyConfiguration> Agencies { get; set; }
 
         [Newtonsoft.Json.JsonProperty("defaults", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public CADDefaults Defaults { get; set; }

@@ -1,6 +1,6 @@
 /*
  * Converts the optional hazard priority from the streaming gateway into the app's three-level
- * priority. Normal, special attention and priority all become Normal, and so does a missing value.
+ * priority. Unset, low and medium all become Normal, and so does a missing value.
  * Only high and critical keep levels of their own.
  */
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
@@ -15,11 +15,11 @@ namespace Pelravel.Responder.App.Services.Cad.Models.Hazards
             // a number cast to the enum that has no name.
             return dto switch
             {
-                V2PremiseHazardPriorityType.V3NORMAL => CadPremiseHazardPriority.Normal,
-                V2PremiseHazardPriorityType.V3SPECIALATTENTION => CadPremiseHazardPriority.Normal,
-                V2PremiseHazardPriorityType.V3PRIORITY => CadPremiseHazardPriority.Normal,
-                V2PremiseHazardPriorityType.V3HIGH => CadPremiseHazardPriority.High,
-                V2PremiseHazardPriorityType.V3CRITICAL => CadPremiseHazardPriority.Critical,
+                V2PremiseHazardPriorityType.Unset => CadPremiseHazardPriority.Normal,
+                V2PremiseHazardPriorityType.Low => CadPremiseHazardPriority.Normal,
+                V2PremiseHazardPriorityType.Medium => CadPremiseHazardPriority.Normal,
+                V2PremiseHazardPriorityType.High => CadPremiseHazardPriority.High,
+                V2PremiseHazardPriorityType.Critical => CadPremiseHazardPriority.Critical,
                 null => CadPremiseHazardPriority.Normal,
                 _ => throw new ArgumentOutOfRangeException(nameof(dto), dto, null)
             };

@@ -8,7 +8,7 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Extensions;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
 
-namespace Pelravel.Responder.Records.Services.Model.Workflow;
+namespace Pelravel.Responder.App.Services.Records.Model.Workflow;
 
 public class VictimReceiptData : IVictimReceiptData
 {
@@ -22,11 +22,11 @@ public class VictimReceiptData : IVictimReceiptData
         Victim = victim;
         Form = victim.RootNode as IForm;
 
-        RequiresChoiceOrSelectOnly(WorkflowBindingItem.CommunicationEmailAddress,
+        RequiresChoiceOrSelectOnly(WorkflowBindingItem.VictimEmail,
             field => field.ContainsValidEmail(),
             out _emailField,
             out _requiresEmailChoice);
-        RequiresChoiceOrSelectOnly(WorkflowBindingItem.CommunicationTelephoneNumber,
+        RequiresChoiceOrSelectOnly(WorkflowBindingItem.VictimTelephone,
             field => field.ContainsValidTelephone(),
             out _telephoneField,
             out _requiresTelephoneChoice);
@@ -38,13 +38,13 @@ public class VictimReceiptData : IVictimReceiptData
     public ITextField? EmailField => _emailField;
     public bool RequiresTelephoneChoice => _requiresTelephoneChoice;
     public ITextField? TelephoneField => _telephoneField;
-    public IReadOnlyList<IPrimitiveField> VictimFields => Victim.GetChildWorkflowFields(WorkflowBindingItem.PersonName);
+    public IReadOnlyList<IPrimitiveField> VictimFields => Victim.GetChildWorkflowFields(WorkflowBindingItem.ReceiptVictimData);
 
-    public IPrimitiveField? CaseNumberField => Form.GetWorkflowField(WorkflowBindingItem.RecordCaseNumber);
+    public IPrimitiveField? CaseNumberField => Form.GetWorkflowField(WorkflowBindingItem.CaseNumber);
 
-    public IPrimitiveField? IncidentNumber => Form.GetWorkflowField(WorkflowBindingItem.RecordIncidentNumber);
+    public IPrimitiveField? IncidentNumber => Form.GetWorkflowField(WorkflowBindingItem.IncidentNumber);
 
-    public IReadOnlyList<IPrimitiveField> IncidentFields => Form.GetWorkflowFields(WorkflowBindingItem.RecordIncidentNumbers);
+    public IReadOnlyList<IPrimitiveField> IncidentFields => Form.GetWorkflowFields(WorkflowBindingItem.ReceiptFormData);
 
     public bool IsWebPortalReceiptAllowed => DetermineIfWebPortalReceiptAllowed();
     public string? CaseNumber => CaseNumberField?.ToDisplayValue();
@@ -70,10 +70,10 @@ public class VictimReceiptData : IVictimReceiptData
 
     private bool DetermineIfWebPortalReceiptAllowed()
     {
-        var receiptAllowedField = Victim.GetChildWorkflowFields(WorkflowBindingItem.AllowCommunicationWebPortal)
+        var receiptAllowedField = Victim.GetChildWorkflowFields(WorkflowBindingItem.IsWebPortalReceiptAllowed)
                                   .OfType<IBooleanField>()
                                   .FirstOrDefault()
-                                  ?? Form.GetWorkflowFields(WorkflowBindingItem.AllowCommunicationWebPortal)
+                                  ?? Form.GetWorkflowFields(WorkflowBindingItem.IsWebPortalReceiptAllowed)
                                       .OfType<IBooleanField>()
                                       .FirstOrDefault();
         return receiptAllowedField?.Value == true;

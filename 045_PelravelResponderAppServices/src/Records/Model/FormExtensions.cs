@@ -6,26 +6,26 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.DataModel.Services.Form.Extensions;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
-using Pelravel.Responder.Records.Services.Model.Workflow;
+using Pelravel.Responder.App.Services.Records.Model.Workflow;
 
-namespace Pelravel.Responder.Records.Services.Model;
+namespace Pelravel.Responder.App.Services.Records.Model;
 
 public static class FormExtensions
 {
     public static void RegisterVictimWorkflowMonitor(this IForm form, IEntityWorkflowChangeListener listener)
     {
-        form.FormEntityWorkflowMonitor.RegisterListener(listener, new[] { MasterEntity.Complainant, MasterEntity.Person });
+        form.FormEntityWorkflowMonitor.RegisterListener(listener, new[] { MasterEntity.Person });
     }
 
     public static void UnRegisterVictimWorkflowMonitor(this IForm form, IEntityWorkflowChangeListener listener)
     {
-        form.FormEntityWorkflowMonitor.UnRegisterListener(listener, new[] { MasterEntity.Complainant, MasterEntity.Person });
+        form.FormEntityWorkflowMonitor.UnRegisterListener(listener, new[] { MasterEntity.Person });
     }
 
     public static IReadOnlyList<IEntityWorkflow> VictimEntityWorkflows(this IForm form)
     {
         return form.FormEntityWorkflowMonitor
-            .GetMonitoredEntityWorkflows(new[] { MasterEntity.Complainant, MasterEntity.Person })
+            .GetMonitoredEntityWorkflows(new[] { MasterEntity.Person })
             .Where(x => x.RequiresVictimReceipt())
             .ToList();
     }

@@ -3,7 +3,7 @@ using Pelravel.Responder.Core.Preferences.Services;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.ViewModels.Scaling;
 
-namespace Pelravel.Responder.App.Services.Internal.UI;
+namespace Pelravel.Responder.App.Services.Internal.Global.UI;
 
 public class AppScaleManager : IAppScaleManager, ISessionAware
 {

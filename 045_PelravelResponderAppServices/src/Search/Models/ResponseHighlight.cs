@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Pelravel.Responder.Core.GatewayClients.Generated.Search;
 using Pelravel.Responder.Infrastructure.ViewModels.Properties;
 
-namespace Pelravel.Responder.Search.Services.Models;
+namespace Pelravel.Responder.App.Services.Search.Models;
 
 public class ResponseHighlight
 {
@@ -12,9 +12,9 @@ public class ResponseHighlight
 
         AlertLevel = Level switch
         {
-            HighlightLevel.Rms => SearchAlertLevel.High,
-            HighlightLevel.Priority => SearchAlertLevel.Low,
-            HighlightLevel.LowPriority => SearchAlertLevel.Low,
+            HighlightLevel.Critical => SearchAlertLevel.High,
+            HighlightLevel.High => SearchAlertLevel.Low,
+            HighlightLevel.Medium => SearchAlertLevel.Low,
             _ => SearchAlertLevel.None
         };
     }

@@ -1,6 +1,6 @@
 using System;
 
-namespace Pelravel.Responder.Records.Services.Events;
+namespace Pelravel.Responder.App.Services.Records.Events;
 
 public class ServerUpdateEventArgs : EventArgs
 {

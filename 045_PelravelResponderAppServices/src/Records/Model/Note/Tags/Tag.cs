@@ -1,6 +1,6 @@
 using System;
 
-namespace Pelravel.Responder.Records.Services.Model.Note.Tags;
+namespace Pelravel.Responder.App.Services.Records.Model.Note.Tags;
 
 public class Tag : IEquatable<Tag>,IComparable<Tag>
 {

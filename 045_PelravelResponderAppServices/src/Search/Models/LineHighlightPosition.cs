@@ -1,4 +1,4 @@
-namespace Pelravel.Responder.Search.Services.Models;
+namespace Pelravel.Responder.App.Services.Search.Models;
 
 public class LineHighlightPosition
 {

@@ -1,7 +1,7 @@
 using System;
-using Pelravel.Responder.Search.Services.Factories;
+using Pelravel.Responder.App.Services.Search.Factories;
 
-namespace Pelravel.Responder.Search.Services.Models;
+namespace Pelravel.Responder.App.Services.Search.Models;
 
 public class Height
 {

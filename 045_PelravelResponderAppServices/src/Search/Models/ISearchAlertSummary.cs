@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Pelravel.Responder.Search.Services.Models;
+namespace Pelravel.Responder.App.Services.Search.Models;
 
 public interface ISearchAlertSummary
 {

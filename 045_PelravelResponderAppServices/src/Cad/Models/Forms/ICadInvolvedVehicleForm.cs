@@ -1,0 +1,8 @@
+/*
+ * The form that adds or edits a vehicle involved in an incident.
+ */
+using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
+
+namespace Pelravel.Responder.App.Services.Cad.Models.Forms;
+
+public interface ICadInvolvedVehicleForm : ICadEntityForm<InvolvedVehicle>;
