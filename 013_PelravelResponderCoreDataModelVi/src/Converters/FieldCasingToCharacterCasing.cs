@@ -22,7 +22,7 @@ public class FieldCasingToCharacterCasing : IValueConverter
         return value is TextFieldTypeCase textCase
             ? textCase switch
             {
-                TextFieldTypeCase.AsInput => CharacterCasing.Normal,
+                TextFieldTypeCase.Mixed => CharacterCasing.Normal,
                 TextFieldTypeCase.Lower => CharacterCasing.Lower,
                 TextFieldTypeCase.Upper => CharacterCasing.Upper,
                 _ => throw new ArgumentOutOfRangeException(),

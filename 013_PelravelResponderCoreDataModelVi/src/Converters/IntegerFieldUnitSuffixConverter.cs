@@ -20,13 +20,13 @@ public class IntegerFieldUnitSuffixConverter : IValueConverter
         return value is IntegerFieldTypeUnit unit
             ? unit switch
             {
-                IntegerFieldTypeUnit.Mile => Length.GetAbbreviation(LengthUnit.Mile, CultureInfo.CurrentCulture),
-                IntegerFieldTypeUnit.Kilometer => Length.GetAbbreviation(
-                    LengthUnit.Kilometer,
+                IntegerFieldTypeUnit.Inches => Length.GetAbbreviation(LengthUnit.Inch, CultureInfo.CurrentCulture),
+                IntegerFieldTypeUnit.Meters => Length.GetAbbreviation(
+                    LengthUnit.Meter,
                     CultureInfo.CurrentCulture),
-                IntegerFieldTypeUnit.Pound => Mass.GetAbbreviation(MassUnit.Pound, CultureInfo.CurrentCulture),
-                IntegerFieldTypeUnit.Kilogram => Mass.GetAbbreviation(MassUnit.Kilogram, CultureInfo.CurrentCulture),
-                IntegerFieldTypeUnit.MilePerHour => Speed.GetAbbreviation(
+                IntegerFieldTypeUnit.Pounds => Mass.GetAbbreviation(MassUnit.Pound, CultureInfo.CurrentCulture),
+                IntegerFieldTypeUnit.Kilograms => Mass.GetAbbreviation(MassUnit.Kilogram, CultureInfo.CurrentCulture),
+                IntegerFieldTypeUnit.MilesPerHour => Speed.GetAbbreviation(
                     SpeedUnit.MilePerHour,
                     CultureInfo.CurrentCulture),
                 IntegerFieldTypeUnit.KilometersPerHour => Speed.GetAbbreviation(

@@ -22,8 +22,8 @@ public class IssueSeverityToIconConverter : IValueConverter
             ? severity switch
             {
                 ValidationSeverity.Error => ErrorIcon,
-                ValidationSeverity.Required => IncompleteIcon,
-                ValidationSeverity.Advisory => InformationIcon,
+                ValidationSeverity.Incomplete => IncompleteIcon,
+                ValidationSeverity.Information => InformationIcon,
                 _ => Default
             }
             : Default;

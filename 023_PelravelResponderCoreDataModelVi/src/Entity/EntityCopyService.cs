@@ -171,7 +171,7 @@ public class EntityCopyService : IEntityCopyService
         EntityCopyCounter counter)
     {
         // All fields implement IEntitySink - so we'll always have an entity sink to access, despite not always setting RMS data.
-        IEntitySink sink = field;
+        IEntitySink sink = (IEntitySink)field;
 
         // Determine if prior to the setting the data there is already an RMS entity (GIS) data
         var rmsEntity = sink.ContainsRmsEntity();

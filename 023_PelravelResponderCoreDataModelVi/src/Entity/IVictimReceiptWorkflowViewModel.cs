@@ -10,7 +10,7 @@ using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 
 namespace Pelravel.Responder.Core.DataModel.ViewModels.Entity
 {
-    public interface IVictimReceiptWorkflowViewModel : IMagicModeCompleteAction
+    public interface IVictimReceiptWorkflowViewModel : IMagicModeCompleteAction, IDestructible
     {
         bool IsIssueAvailable { get; }
         

@@ -28,9 +28,9 @@ public static class MasterEntityExtensions
 
         public bool IsRichTextEntity()
         {
-            // Matches the report kinds, which the label switches below do not list, so these kinds
-            // get the unknown label.
-            return masterEntity is MasterEntity.PersonReport or MasterEntity.OrganizationReport;
+            // Matches the narrative and note kinds, which the label switches below do not list, so
+            // these kinds get the unknown label.
+            return masterEntity is MasterEntity.Narrative or MasterEntity.Note;
         }
 
         public string ToLabel()

@@ -55,7 +55,7 @@ public abstract class BaseSimpleFormDialogViewModel<TSimpleFormViewModel, TForm>
     public BusyIndicatorViewModel BusyIndicator { get; }
 
     public virtual IEnumerable<MenuItemViewModel> Commands => [];
-    public virtual DialogType DialogType => DialogType.Ok;
+    public virtual DialogType DialogType => DialogType.AutoHeight;
     public virtual string SubmitButtonLabel => Resources.DataModel_Submit;
 
     public ICommand SubmitCommand => _submitCommand ??= CreateCommand(SubmitAction, FormCompleteSubmit, CanSubmitForm);

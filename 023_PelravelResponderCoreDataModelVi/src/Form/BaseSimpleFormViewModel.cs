@@ -50,6 +50,7 @@ public abstract partial class BaseSimpleFormViewModel<T> : BaseLoggingViewModel,
     public string Name => Form?.Name;
     public bool IsVisible => true;
     public bool IsVisibleForReadOnly => true;
+    public bool IsComplete => Form?.IsComplete == true;
 
     public IMagicModeViewModel MagicMode => Context.FormMagicMode;
     public IFieldChangeTrackerViewModel FieldChangeTracker => Context.FieldChangeTracker;

@@ -85,7 +85,7 @@ public class FieldViewModelFactory : IFieldViewModelFactory
     private IBaseFieldViewModel CreateListViewModel(IListField listField, ICompositeNodeViewModel parentViewModel, IFormViewModelContext formViewModelContext)
     {
         // List fields built here always allow child fields.
-        return new ListFieldViewModel(listField, CreateLogger<ListFieldViewModel>(), parentViewModel, formViewModelContext, allowChildFields: true);
+        return new ListFieldViewModel(listField, CreateLogger<ListFieldViewModel>(), parentViewModel, formViewModelContext, createChildFields: true);
     }
 
     private RecordFieldViewModel CreateRecordViewModel(IRecordField recordField, ICompositeNodeViewModel parentViewModel, IFormViewModelContext formViewModelContext)

@@ -6,6 +6,7 @@
 namespace Pelravel.Responder.Core.DataModel.ViewModels.Form;
 
 using Microsoft.Extensions.Logging;
+using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Section;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
 

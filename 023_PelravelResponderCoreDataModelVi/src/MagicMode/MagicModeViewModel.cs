@@ -35,7 +35,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.MagicMode
         /// </summary>
         protected readonly Dictionary<string, IBaseDataError> _nodesWithIssues = new Dictionary<string, IBaseDataError>();
         private readonly List<Action<IFocusableIssue>> _focusListeners = [];
-        private CompletenessStage _fixingIssuesForStage = CompletenessStage.Editable;
+        private CompletenessStage _fixingIssuesForStage = CompletenessStage.None;
         private bool _isOpen;
         private int _numIssues;
         private IssueViewModel _focusedIssue;
@@ -169,7 +169,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.MagicMode
 
         public virtual void Close()
         {
-            FixingIssuesForStage = CompletenessStage.Editable;
+            FixingIssuesForStage = CompletenessStage.None;
             IsOpen = false;
         }
 

@@ -302,12 +302,12 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Navigation
         /// <param name="navigationContext">The navigation context</param>
         public static void PopulateForm(this IUiContext uiContext, IEntityFormCopyService copyService, Func<string> targetFormIdSource, IFormImportData importData, INavigationContext navigationContext)
         {
-            // The target id is read before ExitToRoot runs, so the func is evaluated against the
+            // The target id is read before ResetToRoot runs, so the func is evaluated against the
             // navigation state as it was when PopulateForm was called.
             string targetFormId = targetFormIdSource();
             // The region is returned to its root before any data is written. This is the only step
             // that distinguishes the import overload from the copy overload.
-            navigationContext.Region.ExitToRoot();
+            navigationContext.Region.ResetToRoot();
             // Hands the import data to the copy service for the form identified by targetFormId.
             copyService.SetEntityData(targetFormId, importData);
             // The wizard is closed last, after the data has been set. If SetEntityData throws, the

@@ -18,7 +18,7 @@ public static class TextHelper
         return text.IndexOf(keyword, comparison) >= 0;
     }
 
-    public static IEnumerable<int> GetIndexesOfKeyword(string? text, string keyword, StringComparison comparison = StringComparison.OrdinalIgnoreCase)
+    public static IEnumerable<int> GetIndexesOfKeyword(this string? text, string keyword, StringComparison comparison = StringComparison.OrdinalIgnoreCase)
     {
         if (string.IsNullOrWhiteSpace(text) || string.IsNullOrEmpty(keyword))
         {

@@ -59,6 +59,7 @@ public class HostConfiguration
             .AddLoginViewModelComponents()
             .AddCameraServiceComponents()
             .AddDataModelComponents()
+            .AddDataModelViewModelComponents()
             .AddLocationServicesComponents()
             .AddAppServiceComponents()
             .AddPreferencesViewModelComponents();

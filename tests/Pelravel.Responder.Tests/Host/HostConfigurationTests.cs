@@ -6,6 +6,7 @@ using Pelravel.Responder.App.Services.Internal.Global.Logging;
 using Pelravel.Responder.Core.Camera.Services;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
+using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.Distribution.Services;
@@ -80,6 +81,7 @@ public class HostConfigurationTests
     [InlineData(typeof(IStreamingResponseRegister))]
     [InlineData(typeof(IExpressionEvaluator))]
     [InlineData(typeof(IStartupLogWriter))]
+    [InlineData(typeof(IFieldViewModelFactory))]
     public void Host_ServesTheJoinedParts(Type serviceType)
     {
         using IHost host = new HostConfiguration().CreateHostBuilder().Build();

@@ -47,7 +47,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Entity.Selection
         /// The key selector passed to the base is what makes Id the lookup key used by TryGetValue
         /// in AddOrUpdateEntity.
         /// </summary>
-        public SelectableDataViewModelCollection(IUiContext uiContext) : base(keySelector: x => x.Id)
+        public SelectableDataViewModelCollection(IUiContext uiContext) : base(idExtractor: x => x.Id)
         {
             _groups = new List<SelectableDataGroupViewModel>();
             

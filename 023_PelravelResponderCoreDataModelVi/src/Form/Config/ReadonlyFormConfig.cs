@@ -86,7 +86,6 @@ public class ReadonlyFormConfig : IReadonlyFormConfig
         PrimitiveFieldDisplayMode = DisplayFieldsWithValidValues,
         ShowEmptyWorkflowFields = new HashSet<WorkflowBindingItem>()
         {
-           WorkflowBindingItem.Longitude
         },
         EmptyFieldDisplayValue = CommonEmptyFieldDisplayValue
     };

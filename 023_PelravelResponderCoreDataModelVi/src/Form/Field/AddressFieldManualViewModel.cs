@@ -79,7 +79,7 @@ public class AddressFieldManualViewModel
             // The form is loaded before the form handler is attached, so this load does not come
             // straight back as a manual entry.
             UpdateFormFromValue();
-            Form.Activate(ActivationReason.FormActive);
+            Form.Activate(ActivationReason.Edit);
             Form.AddressValueChanged += FormOnAddressValueChanged;
         }
         else
@@ -160,7 +160,7 @@ public class AddressFieldManualViewModel
         UpdateValueFromForm();
         if (!IsComplete)
         {
-            MagicMode?.Open(CompletenessStage.AttempSubmitInComplete);
+            MagicMode?.Open(CompletenessStage.Complete);
         }
 
         return IsComplete;

@@ -60,7 +60,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
     public AddressFieldSearchViewModel(ILogger<AddressFieldSearchViewModel> logger,
                                        IGisServiceAddressSearch addressSearch,
                                        ISpecService specService)
-      : base(Resources.DataModel_Search, "IconSearch")
+      : base(Resources.DataModel_Search, "IconSearch", 1)
     {
       _logger        = logger;
       _addressSearch = addressSearch;
@@ -121,9 +121,9 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
       get
       {
         // Read on every get, so the answer follows the currently available spec; City is only
-        // shown, and only passed to each result, when the GIS data source is Full.
+        // shown, and only passed to each result, when the GIS data source is the online one.
         GisSpec gis = _specService.AvailableSpec.Gis;
-        return gis != null && gis.DataSource == DataSource.Full;
+        return gis != null && gis.DataSource == DataSource.EsriOnline;
       }
     }
 
@@ -174,7 +174,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
     public bool NoAddresses => (Results == null) || (Results.Count == 0);
 
     /// <inheritdoc/>
-    public override void Initialize(AddressFieldValueViewModel value, AddressFieldDialogParameter parameter)
+    public override void Initialize(AddressFieldValueViewModel value, AddressFieldDialogParameter parameter = null)
     {
       base.Initialize(value, parameter);
 

@@ -127,12 +127,12 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
     {
       get
       {
-        // Only Exact and Range give a point worth previewing; any other proximity turns the map
+        // Only Here and Near give a point worth previewing; any other proximity turns the map
         // preview off.
         switch (Field.Proximity)
         {
-          case AddressFieldTypeProximity.Exact:
-          case AddressFieldTypeProximity.Range:
+          case AddressFieldTypeProximity.Here:
+          case AddressFieldTypeProximity.Near:
             return true;
 
           default:

@@ -56,7 +56,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
 			// The old collection is emptied before being replaced, so anything still bound to it
 			// sees no codes.
 			_codes?.Clear();
-			Codes = new KeyedObservableCollection<CodeViewModel>(x => x.Code.ResponderId);
+			Codes = new KeyedObservableCollection<CodeViewModel>(x => x.Code.Id);
 			// Codes whose conversion returns null are dropped.
 			Codes.AddRange(codes.ToNonNull().Select(x => ToCodeViewModel(x, Field)).Where(vm => vm != null));
 			UpdateCollectionView();

@@ -43,9 +43,9 @@ public class EntityListFieldItemViewModel : ListSectionItemViewModel, IEntitySea
                 yield return ErrorInfo;
             }
 
-            foreach (var field in Fields)
+            foreach (var item in Fields)
             {
-                yield return field;
+                yield return item;
             }
 
             // When this is null, the sequence ends with the fields.

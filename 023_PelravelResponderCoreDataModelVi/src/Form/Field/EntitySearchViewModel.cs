@@ -173,7 +173,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         public bool ShowUnDismiss =>
             IsEditable &&
             _searchState == EntitySearchState.Dismissed;
-        public bool HasError => _searchState == EntitySearchState.Error;
+        public bool HasError => _searchState == EntitySearchState.Failed;
         public string Error => string.Empty;
 
         public string DisplayValue => DisplayText;

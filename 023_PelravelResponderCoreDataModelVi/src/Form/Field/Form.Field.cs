@@ -413,7 +413,6 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             this._fieldDisplayValue = this.Field.ToFieldDisplayValue();
             this._displayValue = this._fieldDisplayValue.GetDisplayValue();
             this._readOnlyDisplayValue = string.IsNullOrEmpty(this._displayValue) ? this.Context.ReadOnlyFormConfig?.EmptyFieldDisplayValue : this._displayValue;
-            this.UnrepresentableValue = this._fieldDisplayValue.UnrepresentableValue;
             this.RaisePropertyChanged(nameof(DisplayValue));
             this.RaisePropertyChanged(nameof(ReadOnlyDisplayValue));
         }
@@ -436,7 +435,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             // FormMagicMode is skipped.
             if (!this.HasFocus)
                 return;
-            this.Context.FormMagicMode?.NotifyFieldFocusChanged((IBaseFieldViewModel)this);
+            this.Context.FormMagicMode?.NotifyFieldFocusChanged((IPrimitiveBaseFieldViewModel)this);
         }
 
         /// <summary>
@@ -665,7 +664,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             base.GenerateCodes();
             // Computed from the view's item count and the codes after the rebuild; HookCodes below
             // then uses this new variant.
-            this.Variant = CodeExtensions.CalculateChoiceFieldVariant(this.CodesCollectionView.Count, this.Codes);
+            this.Variant = Data.CodeExtensions.CalculateChoiceFieldVariant(this.CodesCollectionView.Count, this.Codes);
             this.HookCodes();
         }
 

@@ -32,12 +32,12 @@ public class MultiselectChoiceFieldViewModel : BaseMultiSelectChoiceFieldViewMod
         RunUpdateAction(() =>
         {
             // Every code is cleared first so that a code no longer in SelectedCodes does not stay
-            // ticked. Matches are looked up by ResponderId, and a selected code with no entry in
+            // ticked. Matches are looked up by Id, and a selected code with no entry in
             // Codes is skipped.
             Codes?.ForEach(x => x.SetIsSelectedWithoutRaiseToModel(false));
             SelectedCodes.ForEach(x =>
             {
-                if (Codes?.TryGetValue(x.Code.ResponderId, out var code) ?? false)
+                if (Codes?.TryGetValue(x.Code.Id, out var code) ?? false)
                 {
                     code.IsSelected = true;
                 }
@@ -58,7 +58,7 @@ public class MultiselectChoiceFieldViewModel : BaseMultiSelectChoiceFieldViewMod
 
         // UnHookCodes above ran under the old Variant. Recomputing it only after base
         // regeneration, and before hooking, means the new codes are hooked under the new variant.
-        Variant = CodeExtensions.CalculateChoiceFieldVariant(this.CodesCollectionView.Count, Codes);
+        Variant = Data.CodeExtensions.CalculateChoiceFieldVariant(this.CodesCollectionView.Count, Codes);
         this.HookCodes();
     }
 

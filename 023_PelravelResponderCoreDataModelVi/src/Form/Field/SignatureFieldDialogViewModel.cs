@@ -197,16 +197,16 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
                 var workflowBinding = boundField.WorkflowBinding;
 
                 // if _field is signature field, extract the value of the workflow fields from it
-                if (workflowBinding?.Item == WorkflowBindingItem.Signature)
+                if (workflowBinding?.Item == WorkflowBindingItem.RecipientSignature)
                 {
                     // The workflow fields are looked up from the root node. If the root is not an
                     // IWorkflowBoundForm, CourtName becomes null and SetDate leaves the date and
                     // time texts unchanged.
                     var workFlowBoundForm = ((INode)_field).RootNode as IWorkflowBoundForm;
-                    var showNameField = workFlowBoundForm?.GetWorkflowField(WorkflowBindingItem.ShowName);
-                    var showDateField = workFlowBoundForm?.GetWorkflowField(WorkflowBindingItem.ShowDate);
+                    var showNameField = workFlowBoundForm?.GetWorkflowField(WorkflowBindingItem.Court);
+                    var showDateField = workFlowBoundForm?.GetWorkflowField(WorkflowBindingItem.CourtDate);
                     var showWarningDateField =
-                        workFlowBoundForm?.GetWorkflowField(WorkflowBindingItem.ShowWarningDate);
+                        workFlowBoundForm?.GetWorkflowField(WorkflowBindingItem.ResponseDate);
 
                     CourtName = showNameField?.ToDisplayValue();
                     SetDate(ref _courtDate, ref _courtTime, nameof(CourtDate), nameof(CourtTime), showDateField);

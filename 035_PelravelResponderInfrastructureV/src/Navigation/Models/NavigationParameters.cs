@@ -3,6 +3,7 @@
  * Get<T> casts the value it reads. Keys use the dictionary's default ordinal, case-sensitive
  * comparison, so "Id" and "id" are different keys.
  */
+using System.Collections;
 using System.Collections.Generic;
 
 namespace Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models
@@ -12,7 +13,7 @@ namespace Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models
 	/// In its simplest usage, a string can be used as the key, and any object passed as the value. The data
 	/// is stored as a dictionary and the appropriate type is read using the Get method.
 	/// </summary>
-	public class NavigationParameters
+	public class NavigationParameters : IEnumerable<KeyValuePair<string, object>>
 	{
 		private readonly Dictionary<string, object> _items;
 
@@ -56,6 +57,16 @@ namespace Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models
 			// is kept.
 			set => _items[key] = value;
 		}
+
+		/// <summary>
+		/// Adds the key or overwrites it, like the indexer, so parameters can be written as a
+		/// collection initializer.
+		/// </summary>
+		public void Add(string key, object value) => this[key] = value;
+
+		public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _items.GetEnumerator();
+
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
 		/// <summary>
 		/// Gets the value for the given key.

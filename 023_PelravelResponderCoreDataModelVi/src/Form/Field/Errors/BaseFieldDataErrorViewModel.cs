@@ -1,9 +1,9 @@
 /*
  * Specialises the node error view for one form field. It tracks the field's effective and
  * intrinsic modes. For fields that are neither composite nor list fields, it shows at most one
- * issue and hides item-status issues unless they block the magic-mode stage. Mode changes arrive
- * through the field's ModeChanged event and are copied through the UI dispatcher, and Destroy
- * removes that subscription.
+ * issue and hides incomplete-required-value issues unless they block the magic-mode stage. Mode
+ * changes arrive through the field's ModeChanged event and are copied through the UI dispatcher,
+ * and Destroy removes that subscription.
  */
 using System;
 using System.Collections.Generic;
@@ -79,7 +79,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Errors
                 return base.IsVisibleIssue(issueVm);
             }
 
-            return issueVm.Issue.Source != IssueSource.ItemStatus;
+            return issueVm.Issue.Source != IssueSource.IncompleteRequiredValue;
         }
 
         private void OnFieldModeChanged(object sender, EventArgs e)

@@ -69,9 +69,9 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Errors
                 return;
             }
 
-            // An offline issue counts here when its blocked stages include any OfflineSave flag.
-            // Other offline issues add to none of the online or offline counts.
-            if (issue.Issue.BlockedStages.HasAnyFlag(CompletenessStage.OfflineSave))
+            // An offline issue counts here when it blocks completing or submitting. Other offline
+            // issues add to none of the online or offline counts.
+            if (issue.Issue.BlockedStages.HasAnyFlag(CompletenessStage.CompleteOrSubmit))
             {
                 OfflineSubmitCount++;
             }

@@ -15,13 +15,13 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Extensions
 {
     public static class EntitySearchExtensions
     {
-        public static string GenerateDisplayText(EntitySearchState state, MasterEntity? masterEntity,
+        public static string GenerateDisplayText(this EntitySearchState state, MasterEntity? masterEntity,
             IEntitySearchResults results)
         {
             return GenerateDisplayText(state, masterEntity, results, false);
         }
 
-        public static string GenerateDisplayTextShort(EntitySearchState state, MasterEntity? masterEntity,
+        public static string GenerateDisplayTextShort(this EntitySearchState state, MasterEntity? masterEntity,
             IEntitySearchResults results)
         {
             return GenerateDisplayText(state, masterEntity, results, true);
@@ -43,7 +43,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Extensions
             switch (state)
             {
                 // Returns null, not an empty string, when there is nothing to count.
-                case EntitySearchState.NoResults:
+                case EntitySearchState.None:
                     text = HasResults(results) ? GenerateResultCountText(results) : null;
                     break;
 
@@ -53,7 +53,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Extensions
                         : Resources.DataModel_RmsSearchSearching;
                     break;
 
-                case EntitySearchState.Results:
+                case EntitySearchState.SearchComplete:
                     text = GenerateResultCountText(results);
                     break;
 
@@ -67,7 +67,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Extensions
                         : Resources.DataModel_RmsSearchDismissed;
                     break;
 
-                case EntitySearchState.Error:
+                case EntitySearchState.Failed:
                     text = Resources.DataModel_RmsSearchError;
                     break;
 
@@ -80,11 +80,11 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Extensions
         }
 
         /// <summary>
-        /// Linked and Dismissed have fixed descriptions. Every other state, Error included,
+        /// Linked and Dismissed have fixed descriptions. Every other state, Failed included,
         /// describes the result count.
         /// </summary>
         public static string GenerateDescriptionText(
-            EntitySearchState state,
+            this EntitySearchState state,
             MasterEntity? masterEntity,
             IEntitySearchResults results)
         {
@@ -92,7 +92,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Extensions
 
             switch (state)
             {
-                case EntitySearchState.NoResults:
+                case EntitySearchState.None:
                     text = GenerateResultCountDescription(results);
                     break;
 
@@ -100,7 +100,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Extensions
                     text = GenerateResultCountDescription(results);
                     break;
 
-                case EntitySearchState.Results:
+                case EntitySearchState.SearchComplete:
                     text = GenerateResultCountDescription(results);
                     break;
 
@@ -112,7 +112,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Extensions
                     text = Resources.DataModel_RmsSearchDismissed;
                     break;
 
-                case EntitySearchState.Error:
+                case EntitySearchState.Failed:
                     text = GenerateResultCountDescription(results);
                     break;
 
@@ -179,13 +179,13 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Extensions
         }
 
         /// <summary>
-        /// Alerts are ranked only for Searching or Results when results exist and all are loaded;
+        /// Alerts are ranked only for Searching or SearchComplete when results exist and all are loaded;
         /// any other case gives Low. The highest converted level wins by the enum's underlying
         /// value, and results with no alerts give Low.
         /// </summary>
-        public static EntitySearchAlertLevel GenerateAlertLevel(EntitySearchState state, IEntitySearchResults results)
+        public static EntitySearchAlertLevel GenerateAlertLevel(this EntitySearchState state, IEntitySearchResults results)
         {
-            if (IsValidForDisplayingResults(state) && state != EntitySearchState.Error && HasResults(results) && !HasManyResults(results))
+            if (IsValidForDisplayingResults(state) && state != EntitySearchState.Failed && HasResults(results) && !HasManyResults(results))
             {
                 var entityAlerts = results.Results.SelectMany(x => x.Alerts);
 
@@ -227,8 +227,8 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Extensions
         public static bool IsValidForDisplayingResults(this EntitySearchState searchState)
         {
             return searchState == EntitySearchState.Searching ||
-                   searchState == EntitySearchState.Results ||
-                   searchState == EntitySearchState.Error;
+                   searchState == EntitySearchState.SearchComplete ||
+                   searchState == EntitySearchState.Failed;
         }
 
         public static bool HasResults(this IEntitySearchResults results)

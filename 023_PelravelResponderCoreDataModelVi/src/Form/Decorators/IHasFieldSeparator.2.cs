@@ -1,7 +1,0 @@
-namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Decorators
-{
-    public interface IHasFieldSeparator
-    {
-        bool IsSeparatorVisible { get; }
-    }
-}

@@ -1,0 +1,11 @@
+/*
+ * The wizard's entity barcode scan result step, which the entity search navigation opens by this
+ * type.
+ */
+using Pelravel.Responder.Infrastructure.ViewModels.Wizard;
+
+namespace Pelravel.Responder.Core.DataModel.ViewModels.Search;
+
+public interface IEntityBarcodeScanResultViewModel : IWizardItemViewModel
+{
+}

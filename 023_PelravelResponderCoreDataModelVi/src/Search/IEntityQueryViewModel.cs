@@ -1,0 +1,11 @@
+/*
+ * The wizard's entity query (search input) step, which the entity search navigation opens by this
+ * type.
+ */
+using Pelravel.Responder.Infrastructure.ViewModels.Wizard;
+
+namespace Pelravel.Responder.Core.DataModel.ViewModels.Search;
+
+public interface IEntityQueryViewModel : IWizardItemViewModel
+{
+}

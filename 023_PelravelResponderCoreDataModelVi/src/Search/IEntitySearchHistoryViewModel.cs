@@ -1,0 +1,10 @@
+/*
+ * The wizard's entity search history step, which the entity search navigation opens by this type.
+ */
+using Pelravel.Responder.Infrastructure.ViewModels.Wizard;
+
+namespace Pelravel.Responder.Core.DataModel.ViewModels.Search;
+
+public interface IEntitySearchHistoryViewModel : IWizardItemViewModel
+{
+}

@@ -1,0 +1,10 @@
+/*
+ * The wizard's entity search results step, which the entity search navigation opens by this type.
+ */
+using Pelravel.Responder.Infrastructure.ViewModels.Wizard;
+
+namespace Pelravel.Responder.Core.DataModel.ViewModels.Search;
+
+public interface IEntitySearchResultsViewModel : IWizardItemViewModel
+{
+}

@@ -1,0 +1,56 @@
+using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
+using Pelravel.Responder.Infrastructure.LocationServices.Location;
+using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
+using Xunit;
+
+namespace Pelravel.Responder.Tests.DataModel;
+
+/// <summary>
+/// The address field as the program shows it: its dialog, opened from the field, with the search,
+/// manual and map inputs the registration hands it, over the GIS of the test.
+/// </summary>
+public sealed class AddressFieldViewModelTests
+{
+    [Fact]
+    public void The_address_field_takes_the_address_of_the_suggestion_the_user_picks_and_an_edit_drops_its_verification()
+    {
+        using var run = new DataModelViewModelTestHost();
+        run.Gis.Addresses.Add(new("12 Main St", "Olympia", "WA", "98501", 47.04, -122.9));
+        run.Gis.Addresses.Add(new("1200 Capitol Way", "Olympia", "WA", "98501", 47.03, -122.9));
+        var (form, view) = run.OpenForm();
+        var place = view.Field<AddressFieldViewModel>("place");
+
+        place.ShowInputDialogCommand.Execute(null);
+        var dialogs = run.Get<IDialogService>();
+        var dialog = Assert.Single(dialogs.Region.OpenDialogs.OfType<AddressFieldDialogViewModel>());
+        Assert.Equal(["Search", "Map", "Manually"], dialog.Inputs.Select(i => i.Label));
+        var search = Assert.IsType<AddressFieldSearchViewModel>(dialog.Inputs.Single(i => i.IsSelected));
+
+        search.Street = "12 main";
+        var suggestion = Assert.Single(search.Results);
+        Assert.Equal("12 Main St, Olympia", suggestion.AddressMatch);
+        search.SelectedResult = suggestion;
+        Assert.True(dialog.Value.IsVerified);
+
+        dialog.OkCommand.Execute(null);
+        Assert.Empty(dialogs.Region.OpenDialogs);
+        Assert.Equal("12 Main St", place.Value.StreetFullText);
+        Assert.Equal("Olympia", place.Value.City);
+        Assert.Equal(new GeoCoordinate(47.04, -122.9), place.Value.Location);
+        Assert.True(place.IsVerified);
+        Assert.True(place.ShowMapSnapshot);
+        Assert.Equal("12 Main St", (string?)form.ConvertToJson()["place"]?["street"]);
+
+        // Opened again, the dialog holds the field's address; a change to it is no longer the
+        // verified address, so its point goes too.
+        place.ShowInputDialogCommand.Execute(null);
+        dialog = Assert.Single(dialogs.Region.OpenDialogs.OfType<AddressFieldDialogViewModel>());
+        Assert.Equal("12 Main St, Olympia, WA, 98501", dialog.Value.FullAddress);
+        dialog.Value.StreetFullText = "14 Main St";
+        dialog.OkCommand.Execute(null);
+        Assert.Equal("14 Main St", place.Value.StreetFullText);
+        Assert.Null(place.Value.Location);
+        Assert.False(place.IsVerified);
+        Assert.False(place.ShowMapSnapshot);
+    }
+}
