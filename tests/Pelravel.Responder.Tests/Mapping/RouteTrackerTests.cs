@@ -44,10 +44,11 @@ public class RouteTrackerTests
     {
         await using var drive = await Drive.StartAsync(TrackerType.ArcGis);
         Assert.IsType<ArcGisRouteTracker>(drive.Tracker);
+        var route = drive.Tracker.Route;
 
         var halfway = await drive.MoveToAsync(new GeoCoordinate(51.5050, -0.1200));
 
-        Assert.Equal(drive.Tracker.Route.LengthInMeters / 2, halfway.RouteProgress.RemainingDistanceMeters, 1);
+        Assert.Equal(route.LengthInMeters / 2, halfway.RouteProgress.RemainingDistanceMeters, 1);
         Assert.Equal(RouteDirectionStatus.NotReached, halfway.DestinationStatus);
     }
 
