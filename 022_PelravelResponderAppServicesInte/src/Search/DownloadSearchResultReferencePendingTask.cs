@@ -9,6 +9,8 @@ using Pelravel.Responder.App.Services.Internal.Search.Logging;
 using Pelravel.Responder.App.Services.Internal.Search.Models;
 using Pelravel.Responder.App.Services.Internal.Search.Repositories;
 using Pelravel.Responder.Core.GatewayClients.Generated.Search;
+using SearchResponse = Pelravel.Responder.Core.GatewayClients.Generated.Search.SearchResponse;
+using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 using Pelravel.Responder.Infrastructure.PendingTask.PendingTask;
 using Pelravel.Responder.Infrastructure.Util.Factory;
@@ -73,7 +75,7 @@ public class DownloadSearchResultReferencePendingTask :
 			return ExecutionResult.Success;
 		}
 
-		using (Logger.LogScope(scope => { ILogScopeExtensions.SearchResultReference(scope, _reference); }))
+		using (Logger.NewScope(scope => { ILogScopeExtensions.SearchResultReference(scope, _reference); }))
 		{
 			await DownloadAsync(cancellationToken);
 		}

@@ -8,6 +8,7 @@ using DynamicData;
 using Pelravel.Responder.App.Services.Internal.Search.Models;
 using Pelravel.Responder.App.Services.Search.Models;
 using Pelravel.Responder.Core.GatewayClients.Generated.Search;
+using SearchResponse = Pelravel.Responder.Core.GatewayClients.Generated.Search.SearchResponse;
 using Pelravel.Responder.Infrastructure.Util.Event;
 
 namespace Pelravel.Responder.App.Services.Internal.Search;

@@ -6,6 +6,7 @@
 using Pelravel.Responder.App.Services.Internal.Search.Models;
 using Pelravel.Responder.App.Services.Search;
 using Pelravel.Responder.Core.GatewayClients.Generated.Search;
+using SearchResponse = Pelravel.Responder.Core.GatewayClients.Generated.Search.SearchResponse;
 
 namespace Pelravel.Responder.App.Services.Internal.Search;
 

@@ -5,9 +5,7 @@
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Internal.Search.Factories;
 using Pelravel.Responder.Core.Configuration.Services;
-using Pelravel.Responder.Core.GatewayClients.Generated.Log;
 using Pelravel.Responder.Core.GatewayClients.Generated.Search;
-using Pelravel.Responder.Core.GatewayClients.Generated.Search.ValueTypes;
 using Pelravel.Responder.Infrastructure.Identity.User;
 using Pelravel.Responder.Infrastructure.Logging;
 using Pelravel.Responder.Infrastructure.System.Timers;

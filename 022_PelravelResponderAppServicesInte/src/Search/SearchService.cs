@@ -15,10 +15,9 @@ using Pelravel.Responder.App.Services.Internal.Search.Models;
 using Pelravel.Responder.App.Services.Internal.Search.Repositories;
 using Pelravel.Responder.App.Services.Search;
 using Pelravel.Responder.App.Services.Search.Models;
-using Pelravel.Responder.App.Services.Search.Models.Response;
 using Pelravel.Responder.Core.Configuration.Services;
-using Pelravel.Responder.Core.GatewayClients.Generated.Log;
 using Pelravel.Responder.Core.GatewayClients.Generated.Search;
+using SearchResponse = Pelravel.Responder.Core.GatewayClients.Generated.Search.SearchResponse;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.Logging;
 using Pelravel.Responder.Infrastructure.Util.Event;
@@ -137,7 +136,7 @@ namespace Pelravel.Responder.App.Services.Internal.Search
                 case SearchExpiryType.Search:
                     OnSearchExpired(search);
                     break;
-                case SearchExpiryType.SearchResults:
+                case SearchExpiryType.SearchResponses:
                     OnSearchResponsesExpired(search);
                     break;
                 default:

@@ -2,8 +2,8 @@
  * Polls the login server, using this device's id, to learn whether a state link login was
  * approved, and reports each outcome through the supplied callback. Check and
  * NotifyAuthenticationAttempted only mark the task pending, and the base class then runs
- * TryExecuteAsync. Statuses that are not final keep the task going until the base class's failure
- * count reaches four.
+ * TryExecuteAsync. Statuses that are not final return Failure, which keeps the task going until
+ * the base class's failure count reaches four; final ones return Success.
  */
 using System;
 using System.Threading;
@@ -68,17 +68,17 @@ public class StateLinkAuthenticationCheckPendingTask : BasePendingTask
         switch (result?.State)
         {
             case StateQueryLoginState.Approved:
-                _updater(StateLinkAuthenticationStatus.Approved);
-                // An approval after a notified attempt returns Complete. An approval found by a
-                // plain Check returns Finish.
-                return _isAuthenticationAttempted ? ExecutionResult.Complete : ExecutionResult.Finish;
+                _updater(StateLinkAuthenticationStatus.Authenticated);
+                // An approval after a notified attempt returns Failure, so polling goes on. An
+                // approval found by a plain Check returns Success.
+                return _isAuthenticationAttempted ? ExecutionResult.Failure : ExecutionResult.Success;
             case StateQueryLoginState.NotApproved:
-                _updater(StateLinkAuthenticationStatus.NoStateLinkLogin);
-                return ExecutionResult.Finish;
+                _updater(StateLinkAuthenticationStatus.NotAuthenticated);
+                return ExecutionResult.Success;
             case StateQueryLoginState.Expired:
             case StateQueryLoginState.Unknown:
                 _updater(StateLinkAuthenticationStatus.Error);
-                return ExecutionResult.Finish;
+                return ExecutionResult.Success;
             case StateQueryLoginState.Unauthorized:
             case StateQueryLoginState.NoAccess:
                 // For example, with a failure count of 3 this breaks to the in-progress report,
@@ -86,25 +86,25 @@ public class StateLinkAuthenticationCheckPendingTask : BasePendingTask
                 if (IsTimedOut())
                 {
                     _updater(StateLinkAuthenticationStatus.Error);
-                    return ExecutionResult.Finish;
+                    return ExecutionResult.Success;
                 }
 
                 break;
-            // Any enum value not listed above is logged and, unless timed out, returns Complete
+            // Any enum value not listed above is logged and, unless timed out, returns Failure
             // without sending any status.
             case not null:
                 Logger.LogError("Unknown value {state} received from server", result.State);
                 if (IsTimedOut())
                 {
                     _updater(StateLinkAuthenticationStatus.Error);
-                    return ExecutionResult.Finish;
+                    return ExecutionResult.Success;
                 }
 
-                return ExecutionResult.Complete;
+                return ExecutionResult.Failure;
         }
 
         _updater(StateLinkAuthenticationStatus.InProgress);
-        return ExecutionResult.Complete;
+        return ExecutionResult.Failure;
     }
 
     private bool IsTimedOut() => State.FailureCount >= TimeOutAfterAttempts;

@@ -13,7 +13,6 @@ using Pelravel.Responder.App.Services.Internal.Search.Context;
 using Pelravel.Responder.App.Services.Internal.Search.Factories;
 using Pelravel.Responder.App.Services.Search;
 using Pelravel.Responder.App.Services.Search.Models;
-using Pelravel.Responder.Core.Configuration.Exceptions;
 using Pelravel.Responder.Core.Configuration.Models.Permissions;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.GatewayClients.Generated.Login;
@@ -99,9 +98,9 @@ public class StateLinkAuthenticationService : IStateLinkAuthenticationService, I
         {
             StateLinkAuthenticationType.None => throw new ResponderException(
                 "Cannot create authentication form for StateLinkAuthenticationType.None"),
-            StateLinkAuthenticationType.PasswordOnly => _formFactory.CreatePasswordOnlyForm(
+            StateLinkAuthenticationType.Password => _formFactory.CreatePasswordOnlyForm(
                 authenticationInfo.InterfaceName),
-            StateLinkAuthenticationType.TokenAndPassword =>
+            StateLinkAuthenticationType.PinAndToken =>
                 _formFactory.CreateTokenAndPasswordForm(authenticationInfo.InterfaceName),
             _ => throw new ResponderException($"Unknown value {authenticationInfo.Type}")
         };
@@ -119,7 +118,7 @@ public class StateLinkAuthenticationService : IStateLinkAuthenticationService, I
         {
             // The status is set before the network call, so listeners see progress while the
             // request is awaited.
-            UpdateAuthenticationStatus(StateLinkAuthenticationStatus.AuthenticationInProgress);
+            UpdateAuthenticationStatus(StateLinkAuthenticationStatus.InProgress);
 
             await _loginClient.StateQueryLoginAsync(request, cancellationToken);
 
@@ -131,9 +130,9 @@ public class StateLinkAuthenticationService : IStateLinkAuthenticationService, I
         catch (Exception ex)
         {
             // The catch takes every exception, cancellation included, so a cancelled session also
-            // ends in AuthenticationFailed.
+            // ends in Error.
             _logger.LogError(ex, "Failed to send statelink authentication request");
-            UpdateAuthenticationStatus(StateLinkAuthenticationStatus.AuthenticationFailed);
+            UpdateAuthenticationStatus(StateLinkAuthenticationStatus.Error);
         }
     }
 
@@ -144,7 +143,7 @@ public class StateLinkAuthenticationService : IStateLinkAuthenticationService, I
         lock (_lock)
         {
             // If the new value equals the current one, nothing changes and no event is raised. For
-            // example, two AuthenticationFailed updates in a row give only one event.
+            // example, two Error updates in a row give only one event.
             if (!value.Equals(_authenticationStatus))
             {
                 updated = true;
@@ -174,9 +173,9 @@ public class StateLinkAuthenticationService : IStateLinkAuthenticationService, I
     {
         _permissionService.PermissionsUpdated -= CheckStateLinkAuthenticationOnPermissionsUpdated;
 
-        // The status is reset before the runner is cleared. Listeners get a None event unless the
-        // status was already None.
-        UpdateAuthenticationStatus(StateLinkAuthenticationStatus.None);
+        // The status is reset before the runner is cleared. Listeners get a NotAuthenticated event
+        // unless the status was already NotAuthenticated.
+        UpdateAuthenticationStatus(StateLinkAuthenticationStatus.NotAuthenticated);
         _checkRunner.Clear();
         _checkPendingTask.Reset();
     }

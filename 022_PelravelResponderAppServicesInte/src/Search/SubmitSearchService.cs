@@ -12,7 +12,6 @@ using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Internal.Search.Logging;
 using Pelravel.Responder.App.Services.Internal.Search.Models;
 using Pelravel.Responder.App.Services.Search.Models;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Callwords;
 using Pelravel.Responder.Core.Configuration.Models.Product.SearchableCollections.OneSearch;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Services;
@@ -130,6 +129,24 @@ public partial class SubmitSearchService : ISubmitSearchService
     {
         // The body builder is called only through the form's InspectWhileActivate, never directly.
         return searchInputForm.InspectWhileActivate(CreateSearchQueryBodyUnsafe);
+    }
+
+    /// <summary>
+    /// The content is the form's values with a header naming the form, the destinations that the
+    /// values select and the CAD incident the search is linked to, if any.
+    /// </summary>
+    private QueryV2Body CreateSearchQueryBodyUnsafe(ISearchInputForm searchInputForm)
+    {
+        var content = searchInputForm.ConvertToJson().ToObject<QueryV2Content>() ?? new QueryV2Content();
+        content.Header = new QueryV2Header
+        {
+            SearchInputForm = searchInputForm.Name,
+            Destinations = searchInputForm.EvaluateSearchDestinations().Select(LookupAndConvertDestination).ToList(),
+            CadIncident = searchInputForm.IncidentKey is { } key
+                ? new QueryCadIncident { IncidentId = key.IncidentId, DispatchId = key.DispatchId }
+                : null,
+        };
+        return new QueryV2Body { Content = content };
     }
 
     private QueryV2Destination LookupAndConvertDestination(string destinationName)

@@ -266,9 +266,9 @@ public abstract class BaseRootNode<TChildInternal, TChildExternal>
   protected T? Update<T>(Func<IFormUpdateContext, T> update)
   {
     var result = default(T);
-    // The result is captured through the closure. It stays default only if the update never
-    // assigns it.
-    Update(context => result = update(context));
+    // The result is captured through the closure. The block body makes the lambda an action, so
+    // this calls the Update below rather than itself.
+    Update(context => { result = update(context); });
     return result;
   }
 

@@ -62,6 +62,8 @@ public class HostConfiguration
             .AddDataModelViewModelComponents()
             .AddLocationServicesComponents()
             .AddAppServiceComponents()
+            .AddSearchServiceComponents()
+            .AddBoloServiceComponents()
             .AddPreferencesViewModelComponents();
 
         services.AddIdentityModelOidc();

@@ -1,7 +1,9 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Pelravel.Responder.App.Host.Context;
+using Pelravel.Responder.App.Services.Bolo.Services;
 using Pelravel.Responder.App.Services.Global.LifeCycle;
+using Pelravel.Responder.App.Services.Search;
 using Pelravel.Responder.App.Services.Internal.Global.Logging;
 using Pelravel.Responder.Core.Camera.Services;
 using Pelravel.Responder.Core.Configuration.Services;
@@ -115,6 +117,8 @@ public class HostConfigurationTests
     [InlineData(typeof(IGisServiceAddressSearch))]
     [InlineData(typeof(IStartupService))]
     [InlineData(typeof(IShutdownService))]
+    [InlineData(typeof(ISearchService))]
+    [InlineData(typeof(IBoloService))]
     [InlineData(typeof(IFeatureService))]
     public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
     {

@@ -15,10 +15,10 @@ public static class BoloExtensions
         // integer cast into the enum, throws ArgumentOutOfRangeException carrying that value.
         return boloDataPriority switch
         {
-            BoloDataPriority.Normal => BoloPriority.Normal,
-            BoloDataPriority.Important => BoloPriority.Important,
-            BoloDataPriority.Urgent => BoloPriority.Urgent,
-            BoloDataPriority.FieldInterviewCard => BoloPriority.FieldInterviewCard,
+            BoloDataPriority.Low => BoloPriority.Low,
+            BoloDataPriority.Medium => BoloPriority.Medium,
+            BoloDataPriority.High => BoloPriority.High,
+            BoloDataPriority.Administrative => BoloPriority.Administrative,
             _ => throw new ArgumentOutOfRangeException(nameof(boloDataPriority), boloDataPriority, null),
         };
     }
@@ -28,10 +28,10 @@ public static class BoloExtensions
         // Status works the same way: the four known values map by name, and anything else throws.
         return boloDataStatus switch
         {
-            BoloDataStatus.New => BoloStatus.New,
-            BoloDataStatus.Cancelled => BoloStatus.Cancelled,
-            BoloDataStatus.PendingReview => BoloStatus.PendingReview,
-            BoloDataStatus.Updated => BoloStatus.Updated,
+            BoloDataStatus.Active => BoloStatus.Active,
+            BoloDataStatus.Closed => BoloStatus.Closed,
+            BoloDataStatus.Canceled => BoloStatus.Canceled,
+            BoloDataStatus.Scheduled => BoloStatus.Scheduled,
             _ => throw new ArgumentOutOfRangeException(nameof(boloDataStatus), boloDataStatus, null),
         };
     }

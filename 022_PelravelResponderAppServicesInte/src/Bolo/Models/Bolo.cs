@@ -9,7 +9,6 @@
 using System;
 using System.Threading;
 using MoreLinq.Extensions;
-using Pelravel.Responder.App.Services.Bolo;
 using Pelravel.Responder.App.Services.Bolo.Models;
 using Pelravel.Responder.App.Services.Internal.Bolo.Dtos;
 using Pelravel.Responder.App.Services.Internal.Bolo.Extensions;

@@ -5,7 +5,6 @@
  * owned by the parent subject.
  */
 using System.Collections.Generic;
-using Pelravel.Responder.App.Services.Bolo;
 using Pelravel.Responder.App.Services.Bolo.Models;
 using Pelravel.Responder.App.Services.Internal.Shared.Models.SubModelCollection;
 using Pelravel.Responder.App.Services.Shared.Models.SubModelCollection;

@@ -7,7 +7,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pelravel.Responder.App.Services.Bolo;
 using Pelravel.Responder.App.Services.Bolo.Models;
 using Pelravel.Responder.App.Services.Internal.Shared.Models.SubModelCollection;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;

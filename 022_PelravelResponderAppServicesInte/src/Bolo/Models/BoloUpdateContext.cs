@@ -2,7 +2,6 @@
  * Update context for Bolo models. Both FireEvent overloads invoke the given handler with this
  * context as its first argument, and a null handler is skipped.
  */
-using Pelravel.Responder.App.Services.Bolo;
 using Pelravel.Responder.App.Services.Bolo.Models;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 

@@ -3,10 +3,11 @@
  */
 using Pelravel.Responder.App.Services.Bolo.Models;
 using Pelravel.Responder.App.Services.Internal.Bolo.Dtos;
+using Pelravel.Responder.App.Services.Shared.Models.SubModelCollection;
 
 namespace Pelravel.Responder.App.Services.Internal.Bolo.Models;
 
-public interface IBoloInternal : IBolo
+public interface IBoloInternal : IBolo, IRootModel
 {
     void UpdateFromDto(AnnotatedBolo dto);
 }

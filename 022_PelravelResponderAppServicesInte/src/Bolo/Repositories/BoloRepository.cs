@@ -13,7 +13,7 @@ namespace Pelravel.Responder.App.Services.Internal.Bolo.Repositories
     public class BoloRepository : BaseCollectionRepositorySimple<AnnotatedBolo>, IBoloRepository
     {
         public BoloRepository(IObjectDatabase database, ILogger<BoloRepository> logger)
-            : base(RepositoryScope.User, database, logger, ItemType.Bolo, "Bolos", "BoloItems")
+            : base(RepositoryScope.UserInAgency, database, logger, ItemType.Bolo, "Bolos", "BoloItems")
         { }
 
         protected override string GetId(AnnotatedBolo value)

@@ -88,7 +88,7 @@ namespace Pelravel.Responder.App.Services.Internal.Bolo.Services
         /// </summary>
         public async Task LoadAsync()
         {
-            var annotatedBolos = await _repository.GetAllAsListAsync();
+            var annotatedBolos = (await _repository.GetAllAsync()).ToList();
             var now = _timeProvider.GetUtcNow();
             // This query is lazy and only runs when the removal tasks are built below. It still
             // uses the same "now" value.

@@ -29,7 +29,7 @@ public class SearchQueryDistributionChangeProcessor :
     ) : base(
         logger,
         ResourceType.SearchQuery,
-        ItemType.SearchQuery
+        ItemType.SearchRequest
     )
     {
         _searchClientFactory = searchClientFactory;

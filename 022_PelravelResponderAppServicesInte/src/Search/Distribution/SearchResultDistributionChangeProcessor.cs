@@ -30,7 +30,7 @@ public class SearchResultDistributionChangeProcessor :
     ) : base(
         logger,
         ResourceType.SearchV3Response,
-        ItemType.SearchResult
+        ItemType.SearchResponse
     )
     {
         _searchClientFactory = searchClientFactory;

@@ -9,16 +9,15 @@ namespace Pelravel.Responder.App.Services.Internal.Search.Extensions;
 public static class HeaderCategoryExtensions
 {
     /// <summary>
-    /// WLAN and PMAPS map to Rms, and CJIS and NHTSA map to None. Any other value, including a null
-    /// category, falls through to Nlets.
+    /// Rms maps to Rms, and CommonQuery and Statelink map to CommonQuery. Any other value, including
+    /// a null category, falls through to Other.
     /// </summary>
     public static SearchDatabaseCategory ToSearchDatabaseCategory(this HeaderCategory? category) =>
         category switch
         {
-            HeaderCategory.WLAN => SearchDatabaseCategory.Rms,
-            HeaderCategory.PMAPS => SearchDatabaseCategory.Rms,
-            HeaderCategory.CJIS => SearchDatabaseCategory.None,
-            HeaderCategory.NHTSA => SearchDatabaseCategory.None,
-            _ => SearchDatabaseCategory.Nlets
+            HeaderCategory.Rms => SearchDatabaseCategory.Rms,
+            HeaderCategory.CommonQuery => SearchDatabaseCategory.CommonQuery,
+            HeaderCategory.Statelink => SearchDatabaseCategory.CommonQuery,
+            _ => SearchDatabaseCategory.Other
         };
 }

@@ -8,10 +8,9 @@ namespace Pelravel.Responder.App.Services.Internal.Search.Extensions;
 public static class SearchAlertLevelExtensions
 {
     /// <summary>
-    /// Missing ranks above Alert, and Alert above None. Missing returns at once, Alert is
-    /// remembered, and None changes nothing. Null or empty input yields None, and any other enum
-    /// value throws. Example: [None, Alert, None] gives Alert, while [Alert, Missing, x] returns
-    /// Missing without reading x.
+    /// High ranks above Low, and Low above None. High returns at once, Low is remembered, and None
+    /// changes nothing. Null or empty input yields None, and any other enum value throws. Example:
+    /// [None, Low, None] gives Low, while [Low, High, x] returns High without reading x.
     /// </summary>
     public static SearchAlertLevel ToMaxAlertLevel(this IEnumerable<SearchAlertLevel> alertLevels)
     {
@@ -25,10 +24,10 @@ public static class SearchAlertLevelExtensions
         {
             switch (level)
             {
-                case SearchAlertLevel.Missing:
-                    return SearchAlertLevel.Missing;
-                case SearchAlertLevel.Alert:
-                    maxLevel = SearchAlertLevel.Alert;
+                case SearchAlertLevel.High:
+                    return SearchAlertLevel.High;
+                case SearchAlertLevel.Low:
+                    maxLevel = SearchAlertLevel.Low;
                     break;
                 case SearchAlertLevel.None:
                     break;

@@ -9,15 +9,15 @@ namespace Pelravel.Responder.App.Services.Internal.Search.Extensions;
 public static class SearchDatabaseCategoryExtensions
 {
     /// <summary>
-    /// Only Rms has its own counterpart, WantedCategory. None, Nlets and any other value all become
-    /// None, so they share the result mappings configured under None.
+    /// Only Rms has its own counterpart, Rms. CommonQuery, Other and any other value all become
+    /// CommonQuery, so they share the result mappings configured under CommonQuery.
     /// </summary>
     public static SearchCategory ToSearchCategory(this SearchDatabaseCategory category) => 
         category switch
         {
-            SearchDatabaseCategory.None => SearchCategory.None,
-            SearchDatabaseCategory.Rms => SearchCategory.WantedCategory,
-            _ => SearchCategory.None
+            SearchDatabaseCategory.CommonQuery => SearchCategory.CommonQuery,
+            SearchDatabaseCategory.Rms => SearchCategory.Rms,
+            _ => SearchCategory.CommonQuery
         };
 
     public static bool IsRms(this SearchDatabaseCategory category) => 

@@ -10,12 +10,12 @@ public static class SearchDestinationExtensions
 {
     /// <summary>
     /// A RecordsQueryDestination, or any subtype of it, gives Rms. Every other destination,
-    /// including null, gives None.
+    /// including null, gives CommonQuery.
     /// </summary>
     public static SearchDatabaseCategory ToDatabaseCategory(this QueryV2Destination destination) =>
         destination switch
         {
             RecordsQueryDestination => SearchDatabaseCategory.Rms,
-            _ => SearchDatabaseCategory.None
+            _ => SearchDatabaseCategory.CommonQuery
         };
 }

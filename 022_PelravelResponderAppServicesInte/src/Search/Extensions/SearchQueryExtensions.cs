@@ -1,6 +1,8 @@
 /*
- * Tests whether a search query has passed its expiry time.
+ * Tests whether a search query has passed its expiry time, and whether it goes to records
+ * destinations alone.
  */
+using Pelravel.Responder.App.Services.Search.Models;
 using Pelravel.Responder.Core.GatewayClients.Generated.Search;
 
 namespace Pelravel.Responder.App.Services.Internal.Search.Extensions;
@@ -13,4 +15,11 @@ public static class SearchQueryExtensions
     /// </summary>
     public static bool IsExpired(this QueryV2 query) => 
         query.Expires.HasValue && query.Expires.Value < DateTimeOffset.Now;
+
+    /// <summary>
+    /// True when the query has destinations and every one of them is a records destination.
+    /// </summary>
+    public static bool IsRmsOnly(this QueryV2 query) =>
+        query.Content?.Header?.Destinations is { Count: > 0 } destinations
+        && destinations.All(x => x.ToDatabaseCategory() == SearchDatabaseCategory.Rms);
 }

@@ -9,7 +9,7 @@ namespace Pelravel.Responder.App.Services.Internal.Search.Extensions;
 public static class SearchResponseExtensions
 {
     /// <summary>
-    /// A missing header gives a null category, which the HeaderCategory mapping turns into Nlets.
+    /// A missing header gives a null category, which the HeaderCategory mapping turns into Other.
     /// </summary>
     public static SearchDatabaseCategory ToSearchDatabaseCategory(this SearchResponse searchResponse) =>
         (searchResponse.Header?.Category).ToSearchDatabaseCategory();

@@ -8,7 +8,6 @@
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Internal.Search.Models;
 using Pelravel.Responder.App.Services.Search.Models;
-using Pelravel.Responder.Core.Configuration.Models.Shared.Agency;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.Configuration.Extensions;
 
@@ -88,7 +87,7 @@ namespace Pelravel.Responder.App.Services.Internal.Search.Factories
             if (isDocument) return RecordType.Document;
 
             // Matching is exact and case-sensitive: "vehicle" gives Vehicle, but "Vehicle" logs a
-            // warning and gives Unknown.
+            // warning and gives None.
             switch (ccRmsName)
             {
                 case "person": return RecordType.Person;
@@ -97,7 +96,7 @@ namespace Pelravel.Responder.App.Services.Internal.Search.Factories
                 case "property": return RecordType.Property;
                 default:
                     _logger.LogWarning("Unknown CcRmsName {ccRmsName} for rmsEntity", ccRmsName);
-                    return RecordType.Unknown;
+                    return RecordType.None;
             }
         }
     }

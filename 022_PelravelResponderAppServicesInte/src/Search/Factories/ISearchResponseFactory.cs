@@ -3,6 +3,7 @@
  */
 using Pelravel.Responder.App.Services.Internal.Search.Models;
 using Pelravel.Responder.Core.GatewayClients.Generated.Search;
+using SearchResponse = Pelravel.Responder.Core.GatewayClients.Generated.Search.SearchResponse;
 
 namespace Pelravel.Responder.App.Services.Internal.Search.Factories;
 

@@ -10,7 +10,6 @@ using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Internal.Search.Models;
 using Pelravel.Responder.App.Services.Search.Models;
 using Pelravel.Responder.Core.Configuration.Extensions;
-using Pelravel.Responder.Core.Configuration.Models.Product.Field;
 using Pelravel.Responder.Core.Configuration.Models.Product.SearchInputs;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
 using Pelravel.Responder.Core.Configuration.Services;
@@ -23,7 +22,6 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Json;
 using Pelravel.Responder.Core.DataModel.Services.Base.Structure;
 using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
-using Pelravel.Responder.Core.DataModel.Services.Form.Predicate;
 using Pelravel.Responder.Core.GatewayClients.Generated.Search;
 using Pelravel.Responder.Core.Login.ViewModels;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
@@ -80,7 +78,7 @@ public class SearchFormFactory : BaseEditableFormFactory, ISearchFormFactoryInte
         // the serialised query content, read with UI binding.
         var query = JToken.FromObject(searchQuery.Content);
         var searchInputForm = CreateSearchInputFormInternal(inputFormName);
-        searchInputForm.LoadValue(query, BindingType.UI);
+        searchInputForm.LoadValue(query, BindingType.Data);
 
         return searchInputForm;
     }
@@ -155,7 +153,7 @@ public class SearchFormFactory : BaseEditableFormFactory, ISearchFormFactoryInte
         // A duplicate is a new form built from the same spec name and then filled from the source
         // form's JSON with UI binding; no defaults are loaded first.
         var duplicate = CreateSearchInputFormInternal(form.Name);
-        duplicate.LoadValue(form.ConvertToJson(), BindingType.UI);
+        duplicate.LoadValue(form.ConvertToJson(), BindingType.Data);
         return duplicate;
     }
 

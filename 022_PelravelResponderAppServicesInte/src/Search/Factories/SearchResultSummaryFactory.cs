@@ -5,6 +5,7 @@
  */
 using Pelravel.Responder.App.Services.Internal.Search.Models;
 using Pelravel.Responder.Core.Configuration.Models.Product.SearchResults.Summary;
+using Pelravel.Responder.Core.Configuration.Models.Product.SearchResults.Summary.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form;

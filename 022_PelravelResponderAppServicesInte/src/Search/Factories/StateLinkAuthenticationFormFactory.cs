@@ -94,8 +94,8 @@ public class StateLinkAuthenticationFormFactory : IStateLinkAuthenticationFormFa
         {
             Name = "ContainerRecord",
             StaticLabel = "Container",
-            StaticMode = FormMode.Offline,
-            GroupingType = GroupingType.NonCollapsible,
+            StaticMode = FormMode.Optional,
+            GroupingType = GroupingType.Inline,
             DataBinding = new RecordBinding(),
             ChildFields = fieldConfigCreators.Select(CreateField)
         };
@@ -116,11 +116,11 @@ public class StateLinkAuthenticationFormFactory : IStateLinkAuthenticationFormFa
     {
         Name = "Password",
         StaticLabel = label,
-        StaticMode = FormMode.Offline,
+        StaticMode = FormMode.Optional,
         DataBinding = new SimplePrimitiveBinding { FieldPath = "$.password" },
         FieldType = new TextFieldTypeSpec
         {
-            Variant = TextFieldTypeVariant.Password,
+            Variant = TextFieldTypeVariant.Credential,
         },
     };
 
@@ -131,7 +131,7 @@ public class StateLinkAuthenticationFormFactory : IStateLinkAuthenticationFormFa
     {
         Name = "Token",
         StaticLabel = Pelravel.Responder.App.Services.Search.Properties.Resources.StateLinkAuthenticationForm_TokenLabel,
-        StaticMode = FormMode.Offline,
+        StaticMode = FormMode.Optional,
         DataBinding = new SimplePrimitiveBinding { FieldPath = "$.token" },
     };
 
@@ -143,13 +143,13 @@ public class StateLinkAuthenticationFormFactory : IStateLinkAuthenticationFormFa
     {
         Name = "DeviceId",
         StaticLabel = "DeviceId",
-        StaticMode = FormMode.HiddenPermanent,
+        StaticMode = FormMode.Hidden,
         DataBinding = new SimplePrimitiveBinding { FieldPath = "$.deviceId" },
         FieldType = new TextFieldTypeSpec
         {
             Case = TextFieldTypeCase.Mixed,
-            Category = TextFieldTypeCategory.Text,
-            Type = FieldTypeType.String,
+            Category = TextFieldTypeCategory.Generic,
+            Type = FieldTypeType.Text,
             Default = _deviceService.DeviceInfo.Id,
         },
     };
@@ -161,13 +161,13 @@ public class StateLinkAuthenticationFormFactory : IStateLinkAuthenticationFormFa
     {
         Name = "InterfaceName",
         StaticLabel = "InterfaceName",
-        StaticMode = FormMode.HiddenPermanent,
+        StaticMode = FormMode.Hidden,
         DataBinding = new SimplePrimitiveBinding { FieldPath = "$.interfaceName" },
         FieldType = new TextFieldTypeSpec
         {
             Case = TextFieldTypeCase.Mixed,
-            Category = TextFieldTypeCategory.Text,
-            Type = FieldTypeType.String,
+            Category = TextFieldTypeCategory.Generic,
+            Type = FieldTypeType.Text,
             Default = _interfaceName,
         },
     };

@@ -5,6 +5,7 @@
  */
 using Pelravel.Responder.App.Services.Internal.Search.Models;
 using Pelravel.Responder.Core.GatewayClients.Generated.Search;
+using SearchResponse = Pelravel.Responder.Core.GatewayClients.Generated.Search.SearchResponse;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 
 namespace Pelravel.Responder.App.Services.Internal.Search.Logging
@@ -53,8 +54,8 @@ namespace Pelravel.Responder.App.Services.Internal.Search.Logging
         /// </summary>
         public static ILogScope Operation(this ILogScope scope, SearchOperation operation)
         {
-            // Always sets the DataObject category alongside the operation.
-            return scope.OperationCategory(OperationCategory.DataObject).AddProperty("operation", operation);
+            // Always sets the Application category alongside the operation.
+            return scope.OperationCategory(OperationCategory.Application).AddProperty("operation", operation);
         }
     }
 }

@@ -52,7 +52,7 @@ public abstract class BaseSearchResult<TChildInternal, TChildExternal>(ILogger<B
             // only after LoadValue returns, so if LoadValue throws, a later call tries again.
             if (_hasLoaded || Data == null) return;
 
-            LoadValue(Data, BindingType.None);
+            LoadValue(Data, BindingType.Data);
 
             _hasLoaded = true;
         }

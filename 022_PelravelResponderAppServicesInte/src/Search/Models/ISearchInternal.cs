@@ -10,7 +10,7 @@ using Pelravel.Responder.Infrastructure.Util.Filtering;
 
 namespace Pelravel.Responder.App.Services.Internal.Search.Models;
 
-public interface ISearchInternal : ISearch, IAssociateIncident, IFilterable
+public interface ISearchInternal : ISearch, IAssociateIncident, IFilterable, IDisposable
 {
     object Lock { get; }
     

@@ -8,7 +8,7 @@ namespace Pelravel.Responder.App.Services.Internal.Search.Models;
 
 public interface ISearchResponseInternal : ISearchResponse
 {
-    SearchResponse ResponseDto { get; }
+    Core.GatewayClients.Generated.Search.SearchResponse ResponseDto { get; }
 
     void MarkAsRead();
 }

@@ -444,7 +444,7 @@ public class Search : ISearchInternal
         Update(c =>
         {
             _errorMessage = message;
-            UpdateSearchStateUnsafe(SearchState.SubmitFailure);
+            UpdateSearchStateUnsafe(SearchState.FailedToSubmit);
             c.FireEventPostUpdate(StateUpdated, this);
         });
     }
@@ -488,15 +488,14 @@ public class Search : ISearchInternal
             }
 
             var dataSource = response.DataSource ?? "";
-            // A whitespace-only source on a History response with Unknown category is filed under
+            // A whitespace-only source on a History response with Other category is filed under
             // an empty source. Otherwise the source is used as given. For example, a DataSource of
-            // " " files under (Unknown, "") for History but under (Unknown, " ") for any other
-            // type.
+            // " " files under (Other, "") for History but under (Other, " ") for any other type.
             if (string.IsNullOrWhiteSpace(dataSource) &&
                 response is
                 {
                     ResponseType: SearchResponseType.History,
-                    DatabaseCategory: SearchDatabaseCategory.Unknown
+                    DatabaseCategory: SearchDatabaseCategory.Other
                 })
             {
                 GetOrCreateDatabase(response.DatabaseCategory, string.Empty, c)
@@ -573,27 +572,27 @@ public class Search : ISearchInternal
                 .CreateForegroundTimer(
                     callback,
                     remaining,
-                    TimerPriority.Normal);
+                    TimerPriority.High);
         }
         return default;
     }
 
     /// <summary>
-    /// Disposes only the results timer and raises ExpiryTimeExceeded with Results; the search state
-    /// is left unchanged.
+    /// Disposes only the results timer and raises ExpiryTimeExceeded with SearchResponses; the
+    /// search state is left unchanged.
     /// </summary>
     private void OnResponsesExpired(object? state)
     {
-        UpdateExpiry(DestroyResultsTimerUnsafe, SearchExpiryType.Results);
+        UpdateExpiry(DestroyResultsTimerUnsafe, SearchExpiryType.SearchResponses);
     }
 
     /// <summary>
-    /// Disposes only the query expiry timer and raises ExpiryTimeExceeded with Query; the state is
+    /// Disposes only the query expiry timer and raises ExpiryTimeExceeded with Search; the state is
     /// untouched.
     /// </summary>
     private void OnQueryExpired(object? state)
     {
-        UpdateExpiry(DestroyExpiryTimerUnsafe, SearchExpiryType.Query);
+        UpdateExpiry(DestroyExpiryTimerUnsafe, SearchExpiryType.Search);
     }
 
     /// <summary>

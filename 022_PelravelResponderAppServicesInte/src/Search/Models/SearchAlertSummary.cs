@@ -43,6 +43,32 @@ public readonly partial struct SearchAlertSummary : ISearchAlertSummary
         return new(null, 0, 0, true, error, null, errorTitle);
     }
 
+    /// <summary>
+    /// Each alert becomes a search alert labelled with its additional information, followed by one
+    /// for each highlight; those above None are the priority alerts, and the first of them at the
+    /// highest level gives the priority summary.
+    /// </summary>
+    private SearchAlertSummary(IEnumerable<Alert>? alerts, int numOfParsedResults, int numOfUnparsedResults,
+        bool hasError, string? errorSummary, IEnumerable<ResponseHighlight>? highlights, string? errorTitle)
+    {
+        Alerts = alerts?.ToList() ?? [];
+        var responseHighlights = highlights?.ToList() ?? [];
+        SearchAlerts = Alerts
+            .Select(x => new SearchAlert(x.Id, x.AdditionalInformation, ToAlertLevel(x.Level)))
+            .Concat(responseHighlights.Select(x => new SearchAlert(x.Text, x.Text, x.AlertLevel)))
+            .ToList();
+        var priorityAlerts = SearchAlerts.Where(x => x.AlertLevel != SearchAlertLevel.None).ToList();
+        NumOfParsedResults = numOfParsedResults;
+        NumOfUnparsedResults = numOfUnparsedResults;
+        NumOfPriorityAlerts = priorityAlerts.Count;
+        var alertLevel = ToMaxAlertLevel(Alerts, responseHighlights);
+        AlertLevel = alertLevel;
+        PriorityAlertSummary = priorityAlerts.Where(x => x.AlertLevel == alertLevel).Select(x => x.Label).FirstOrDefault();
+        HasError = hasError;
+        ErrorTitle = errorTitle;
+        ErrorSummary = errorSummary;
+    }
+
     public List<Alert>? Alerts { get; }
     public IEnumerable<SearchAlert> SearchAlerts { get; }
     public int NumOfParsedResults { get; }
@@ -56,8 +82,7 @@ public readonly partial struct SearchAlertSummary : ISearchAlertSummary
     #region Helpers
     /// <summary>
     /// Converts each alert's level, appends the highlights' levels and takes the highest. For
-    /// example, alert levels 1 and 3 with a MediumPriority highlight give HighPriority, Standard
-    /// and MediumPriority.
+    /// example, alert levels 1 and 3 with a Low highlight give High, None and Low, so High.
     /// </summary>
     public static SearchAlertLevel ToMaxAlertLevel(
         List<Alert> alerts,
@@ -71,19 +96,19 @@ public readonly partial struct SearchAlertSummary : ISearchAlertSummary
     }
 
     /// <summary>
-    /// A missing value counts as HighPriority. The cast truncates, so 1.9 gives HighPriority, 2.5
-    /// gives MediumPriority, and 0, 3 or negatives give Standard.
+    /// A missing value counts as High. The cast truncates, so 1.9 gives High, 2.5 gives Low, and 0,
+    /// 3 or negatives give None.
     /// </summary>
     public static SearchAlertLevel ToAlertLevel(double? alertValue)
     {
         return alertValue.HasValue
             ? (int)alertValue.Value switch
             {
-                1 => SearchAlertLevel.HighPriority,
-                2 => SearchAlertLevel.MediumPriority,
-                _ => SearchAlertLevel.Standard,
+                1 => SearchAlertLevel.High,
+                2 => SearchAlertLevel.Low,
+                _ => SearchAlertLevel.None,
             }
-            : SearchAlertLevel.HighPriority;
+            : SearchAlertLevel.High;
     }
 
     #endregion

@@ -13,7 +13,6 @@ using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.Configuration.Models.Product.Search;
 using Pelravel.Responder.Core.Configuration.Models.Product.SearchInputs;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
-using Pelravel.Responder.Core.Configuration.Models.Shared.Validation;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
@@ -23,7 +22,6 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Predicate;
 using Pelravel.Responder.Core.DataModel.Services.Base.Structure;
 using Pelravel.Responder.Core.DataModel.Services.Cad;
 using Pelravel.Responder.Core.DataModel.Services.Form;
-using Pelravel.Responder.Core.DataModel.Services.Form.Behaviours;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.DataModel.Services.Form.Mode;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
@@ -51,7 +49,7 @@ public partial class SearchInputForm : BaseEditableForm<IInternalField, IField>,
         _destinationConfigEvaluator = new(predicateFactory, formSpec, this);
         SearchType = searchType;
         MasterEntity = formSpec.MasterEntity;
-        EffectiveMode = new FieldMode(FormMode.DataEntry);
+        EffectiveMode = new FieldMode(FormMode.Optional);
         // Computed once from every destination in every destination group, whatever their
         // conditions. By contrast, RequiresStateLinkAuthenticatedDestination below is evaluated
         // again on each read.
@@ -71,6 +69,12 @@ public partial class SearchInputForm : BaseEditableForm<IInternalField, IField>,
     public bool RequiresStateLinkAuthenticatedDestination => EvaluateRequiresRequiresStateLinkAuthenticated();
 
     public MasterEntity? GetMasterEntity() => MasterEntity;
+
+    /// <summary>
+    /// True when any destination that the current values select needs state link authentication.
+    /// </summary>
+    private bool EvaluateRequiresRequiresStateLinkAuthenticated() =>
+        EvaluateSearchDestinations().Any(_featureService.RequiresStateLinkAuthentication);
 
     public MasterEntity? MasterEntity { get; }
 
@@ -100,7 +104,7 @@ public partial class SearchInputForm : BaseEditableForm<IInternalField, IField>,
             if (MasterEntity != null)
             {
                 var entityDataContent = new JObject();
-                SaveValue(entityDataContent, BindingType.IncidentData);
+                SaveValue(entityDataContent, BindingType.Entity);
 
                 var id = Guid.NewGuid();
                 return new EntityData(id.ToString(), MasterEntity.GetValueOrDefault(), false, entityDataContent, false);

@@ -42,43 +42,42 @@ public class SearchResponse : ISearchResponseInternal
             }).ToList()
         }).ToList();
 
-        // Only an explicit status other than Success enters the switch. A null Data, a null
+        // Only an explicit status other than SUCCESS enters the switch. A null Data, a null
         // status, or a status not listed in the cases falls through to the text search path.
-        if (dto.Data?.MessageStatus?.Status is { } status and not ResponseMessageStatusStatus.Success)
+        if (dto.Data?.MessageStatus?.Status is { } status and not ResponseMessageStatusStatus.SUCCESS)
         {
             switch (status)
             {
-                case ResponseMessageStatusStatus.NoContent:
-                    ResponseType = SearchResponseType.NoResults;
+                case ResponseMessageStatusStatus.SUCCESS_NO_RECORD:
+                    ResponseType = SearchResponseType.NoMatch;
                     AlertSummary = SearchAlertSummary.CreateNoResultsSummary();
                     return;
 
-                case ResponseMessageStatusStatus.Unparsed:
+                case ResponseMessageStatusStatus.TEXT_ONLY:
                     ResponseType = SearchResponseType.Unparsed;
                     AlertSummary = SearchAlertSummary.CreateUnparsedSummary(Highlights);
                     return;
 
-                case ResponseMessageStatusStatus.Error:
-                // Error, BadFormat and Unspecified all show the server's error message under one
-                // error label. LinkNotAuthenticated uses a separate label for state link
-                // authentication.
-                case ResponseMessageStatusStatus.BadFormat:
-                case ResponseMessageStatusStatus.Unspecified:
+                case ResponseMessageStatusStatus.ERROR:
+                // ERROR, BAD_REQUEST and FAILURE all show the server's error message under one
+                // error label. LOGIN_REQUIRED uses a separate label for state link authentication.
+                case ResponseMessageStatusStatus.BAD_REQUEST:
+                case ResponseMessageStatusStatus.FAILURE:
                     ResponseType = SearchResponseType.Error;
                     AlertSummary = SearchAlertSummary.CreateErrorSummary(dto.Data.MessageStatus.ErrorMessage, Resources.Search_ErrorIndicator);
                     return;
 
-                case ResponseMessageStatusStatus.LinkNotAuthenticated:
-                    ResponseType = SearchResponseType.LinkAuthenticationError;
+                case ResponseMessageStatusStatus.LOGIN_REQUIRED:
+                    ResponseType = SearchResponseType.NotAuthenticated;
                     AlertSummary = SearchAlertSummary.CreateErrorSummary(dto.Data.MessageStatus.ErrorMessage, Resources.Search_StateAuthenticationRequired);
                     return;
             }
         }
 
-        ResponseType = SearchResponseType.TextSearch;
+        ResponseType = SearchResponseType.Parsed;
         // Highlights feed the combined summary as one extra member. With two results this gives a
         // collection of three summaries.
-        var recordOfInterestSummaries = new[] { SearchAlertSummary.CreateParsedTextHighlights(Highlights) };
+        var recordOfInterestSummaries = new ISearchAlertSummary[] { SearchAlertSummary.CreateParsedTextHighlights(Highlights) };
         AlertSummary = new SearchAlertSummaryCollection(results.Select(x => x.AlertSummary).Concat(recordOfInterestSummaries));
     }
 

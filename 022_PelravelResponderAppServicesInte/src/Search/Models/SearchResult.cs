@@ -20,7 +20,6 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Section;
 using Pelravel.Responder.Core.GatewayClients.Generated.Search;
 using Pelravel.Responder.Infrastructure.PendingTask;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
-using Pelravel.Responder.Infrastructure.Util.Lists;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json.Linq;
 
@@ -133,7 +132,7 @@ namespace Pelravel.Responder.App.Services.Internal.Search.Models
                     var data = new JObject();
                     // Each call writes into a fresh object using Storage bindings, so callers
                     // never share the returned JSON.
-                    SaveValue(data, BindingType.Storage);
+                    SaveValue(data, BindingType.Entity);
 
                     // Pairs the snapshot with the result's Id and the RMS flag fixed at
                     // construction.

@@ -55,9 +55,9 @@ namespace Pelravel.Responder.App.Services.Internal.Search.Models
         {
             // Title, subtitles and then fields each read their own value from the same root with
             // Display binding, in that order.
-            _title?.LoadValue(root, BindingType.Display, context);
-            _subtitles?.ForEach(x => x.LoadValue(root, BindingType.Display, context));
-            _fields?.ForEach(x => x.LoadValue(root, BindingType.Display, context));
+            _title?.LoadValue(root, BindingType.Data, context);
+            _subtitles?.ForEach(x => x.LoadValue(root, BindingType.Data, context));
+            _fields?.ForEach(x => x.LoadValue(root, BindingType.Data, context));
         }
     }
 }

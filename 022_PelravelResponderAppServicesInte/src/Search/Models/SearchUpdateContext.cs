@@ -2,7 +2,6 @@
  * Collects actions and event raises during an update so they all run afterwards when
  * RunPostUpdateActions is called.
  */
-using Pelravel.Responder.Infrastructure.Util.Lists;
 
 namespace Pelravel.Responder.App.Services.Internal.Search.Models
 {

@@ -7,7 +7,6 @@
  * outside it.
  */
 using Pelravel.Responder.App.Services.Internal.Search.Factories;
-using Pelravel.Responder.Infrastructure.Util.Lists;
 
 namespace Pelravel.Responder.App.Services.Internal.Search.Models
 {

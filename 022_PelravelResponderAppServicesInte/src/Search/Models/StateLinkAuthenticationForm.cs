@@ -41,7 +41,7 @@ namespace Pelravel.Responder.App.Services.Internal.Search.Models
         {
             // Set after the base constructor runs, so it replaces whatever mode the base assigned
             // and the form starts editable.
-            EffectiveMode = new FieldMode(FormMode.Updateable);
+            EffectiveMode = new FieldMode(FormMode.Optional);
         }
 
         /// <inheritdoc />

@@ -11,7 +11,7 @@ using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
 namespace Pelravel.Responder.App.Services.Internal.Search.Repositories;
 
     public class SearchRequestRepository(IObjectDatabase database, ILogger<SearchRequestRepository> logger)
-        : BaseCollectionRepositoryVersioned<QueryV2>(RepositoryScope.User, database, logger, ItemType.SearchRequestV2, "Search", "RequestsV2", true), ISearchRequestRepository
+        : BaseCollectionRepositoryVersioned<QueryV2>(RepositoryScope.UserInAgency, database, logger, ItemType.SearchRequest, "Search", "RequestsV2", true), ISearchRequestRepository
     {
         /// <summary>
         /// Supplies the key the base repository uses for each stored query.

@@ -11,7 +11,7 @@ using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
 namespace Pelravel.Responder.App.Services.Internal.Search.Repositories;
 
 public class SearchResultReferenceRepository(IObjectDatabase database, ILogger<SearchResultReferenceRepository> logger)
-    : BaseCollectionRepositoryVersioned<SearchResultReference>(RepositoryScope.User, database, logger, ItemType.SearchReference, "Search", "ResultReferences", true), ISearchResultReferenceRepository
+    : BaseCollectionRepositoryVersioned<SearchResultReference>(RepositoryScope.UserInAgency, database, logger, ItemType.SearchResultReference, "Search", "ResultReferences", true), ISearchResultReferenceRepository
 {
     /// <summary>
     /// References are keyed by ResultId, so two references with the same ResultId share one key.

@@ -1,6 +1,6 @@
 /*
  * Lists the outcome kinds of one search response, from no match through parsed results to errors
- * and sign-in failures.
+ * and sign-in failures, and a response from the history of searches.
  */
 namespace Pelravel.Responder.App.Services.Search.Models;
 
@@ -11,4 +11,5 @@ public enum SearchResponseType
     Unparsed,
     Error,
     NotAuthenticated,
+    History,
 }

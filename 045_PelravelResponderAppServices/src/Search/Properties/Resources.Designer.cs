@@ -1,5 +1,6 @@
 /*
- * The search services' strings: the error summaries of a search response.
+ * The search services' strings: the error summaries of a search response and the labels of the
+ * state link sign-in form.
  */
 namespace Pelravel.Responder.App.Services.Search.Properties {
 
@@ -45,6 +46,24 @@ namespace Pelravel.Responder.App.Services.Search.Properties {
         public static string Search_StateAuthenticationRequired {
             get {
                 return ResourceManager.GetString("Search_StateAuthenticationRequired", resourceCulture);
+            }
+        }
+
+        public static string StateLinkAuthenticationForm_OperatorPinLabel {
+            get {
+                return ResourceManager.GetString("StateLinkAuthenticationForm_OperatorPinLabel", resourceCulture);
+            }
+        }
+
+        public static string StateLinkAuthenticationForm_PasswordLabel {
+            get {
+                return ResourceManager.GetString("StateLinkAuthenticationForm_PasswordLabel", resourceCulture);
+            }
+        }
+
+        public static string StateLinkAuthenticationForm_TokenLabel {
+            get {
+                return ResourceManager.GetString("StateLinkAuthenticationForm_TokenLabel", resourceCulture);
             }
         }
     }

@@ -9,4 +9,5 @@ public enum SearchType {
     Property,
     Organization,
     Mobile,
+    SearchResultsAllSources,
 }

@@ -21,6 +21,6 @@ namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchResults.Sum
 [JsonSubtypes.KnownSubType(typeof(TimeSummaryFieldSpec), "time")]
 [JsonSubtypes.KnownSubType(typeof(TimestampSummaryFieldSpec), "timestamp")]
 [JsonSubtypes.KnownSubType(typeof(YearMonthSummaryFieldSpec), "yearMonth")]
-public interface ISearchResultSummaryFieldSpec : IFieldSpec
+public interface ISearchResultSummaryFieldSpec : IPrimitiveProducingFieldSpec
 {
 }
