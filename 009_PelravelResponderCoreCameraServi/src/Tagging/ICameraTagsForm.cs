@@ -6,7 +6,7 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 
 namespace Pelravel.Responder.Core.Camera.Services.Tagging;
 
-public interface ICameraTagsForm : IEditableForm, IRootNode
+public interface ICameraTagsForm : IEditableForm, IRootNode<IField>
 {
     IEnumerable<CameraTag> GetTags();
 }

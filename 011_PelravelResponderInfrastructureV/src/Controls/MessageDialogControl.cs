@@ -1,6 +1,7 @@
 using System.Windows;
 using System;
 using System.Collections;
+using Pelravel.Responder.Infrastructure.Views.Helpers;
 
 namespace Pelravel.Responder.Infrastructure.Views.Controls;
 
@@ -96,5 +97,18 @@ public class MessageDialogControl : DialogControl
         DefaultStyleKeyProperty.OverrideMetadata(
             typeof(MessageDialogControl),
             new FrameworkPropertyMetadata(typeof(MessageDialogControl)));
+    }
+
+    /// <summary>
+    /// Runs the cancel button of the first visible, enabled message dialog under the element whose
+    /// footer has a cancel button that can run now.
+    /// </summary>
+    public static void ExecuteVisibleCancelCommand(FrameworkElement relativeElement)
+    {
+        var footer = relativeElement.FindVisualChildren<MessageDialogControl>()
+            .Where(x => x.IsVisible && x.IsEnabled)
+            .SelectMany(x => x.FindVisualChildren<DialogControlButtonFooter>())
+            .FirstOrDefault(x => x.HasExecutableCancelButton());
+        footer?.Cancel();
     }
 }

@@ -23,7 +23,6 @@ using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
-using static Pelravel.Responder.App.ViewModels.Logging.ViewNames;
 
 namespace Pelravel.Responder.App.ViewModels.Bolo
 {

@@ -4,13 +4,11 @@
  * Destroy removes the region by the same name, so both name strings must match.
  */
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.Core.Configuration.MenuDefinition;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Menu;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
-using static Pelravel.Responder.App.ViewModels.Logging.ViewNames;
 
 namespace Pelravel.Responder.App.ViewModels.Bolo
 {

@@ -4,6 +4,7 @@
  */
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Pelravel.Responder.App.ViewModels.Global.Context;
 using Pelravel.Responder.Core.Logging.Internal.Upload.Context;
 
 namespace Pelravel.Responder.App.Host.Context;
@@ -64,6 +65,9 @@ public class HostConfiguration
             .AddAppServiceComponents()
             .AddSearchServiceComponents()
             .AddBoloServiceComponents()
+            .AddAppViewModelComponents()
+            .AddCameraViewModelComponents()
+            .AddBoloViewModelComponents()
             .AddPreferencesViewModelComponents();
 
         services.AddIdentityModelOidc();
@@ -76,6 +80,7 @@ public class HostConfiguration
     {
         services
             .AddViewModelWindowsInfrastructureComponents()
-            .AddMediaWindowsComponents();
+            .AddMediaWindowsComponents()
+            .AddAppViewComponents();
     }
 }

@@ -42,7 +42,7 @@ public class GatewayClientTests
         await using var host = new GatewayClientsTestHost(typeof(ICadClient));
         host.Gateway.Reply(HttpStatusCode.Accepted, "{\"correlationId\":\"c-1\"}");
         var client = await host.StartAsync<ICadClient>();
-        var subject = new Subject { RoleKey = "witness", Person = new Person { FirstName = "Ann" } };
+        var subject = new Subject { Person = new Person { FirstName = "Ann" } };
 
         var response = await client.AddSubjectAsync("customer-1", "session-1", "incident 1", "d-1", subject);
 

@@ -40,7 +40,9 @@ using Pelravel.Responder.Infrastructure.System.Culture;
 using Pelravel.Responder.Infrastructure.System.Files;
 using Pelravel.Responder.Infrastructure.System.Timers;
 using Pelravel.Responder.Infrastructure.Util.Factory;
+using Pelravel.Responder.Infrastructure.ViewModels.Banners;
 using Pelravel.Responder.Infrastructure.ViewModels.Factories;
+using Pelravel.Responder.Infrastructure.ViewModels.Main;
 using Pelravel.Responder.Infrastructure.ViewModels.Messaging;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 using Pelravel.Responder.Infrastructure.ViewModels.Sync;
@@ -119,6 +121,8 @@ public class HostConfigurationTests
     [InlineData(typeof(IShutdownService))]
     [InlineData(typeof(ISearchService))]
     [InlineData(typeof(IBoloService))]
+    [InlineData(typeof(IMainViewModel))]
+    [InlineData(typeof(IOfflineBannerViewModel))]
     [InlineData(typeof(IFeatureService))]
     public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
     {

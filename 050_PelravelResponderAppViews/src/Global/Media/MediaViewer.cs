@@ -163,12 +163,12 @@ public class MediaViewer : System.Windows.Controls.ListBox
 
     private void MoveToPrevMediaItem()
     {
-        SelectRoundRobin(ListMoveDirection.Previous);
+        SelectRoundRobin(ListMoveDirection.Backward);
     }
 
     private void MoveToNextMediaItem()
     {
-        SelectRoundRobin(ListMoveDirection.Next);
+        SelectRoundRobin(ListMoveDirection.Forward);
     }
 
     /// <summary>

@@ -113,7 +113,7 @@ public class BoloMediaPreviewViewModel : BaseNavigationViewModel
 
         // Add new entries
         var items = _bolo!.Subjects.Values.SelectMany(x => x.Attachments.Values)
-            .Where(x => x.EvidenceItem is { EvidenceType: Core.Media.Evidence.EvidenceType.Image })
+            .Where(x => x.EvidenceItem is { EvidenceType: Core.Media.Evidence.EvidenceType.Photo })
             .Select(x => _uiContext.CreateBoloEvidenceItemViewModel(_bolo, x));
 
         // The list holds only attachments whose evidence item is an image, gathered across all

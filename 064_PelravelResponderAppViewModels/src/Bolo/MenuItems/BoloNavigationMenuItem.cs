@@ -11,7 +11,6 @@ using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Menu;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
-using Pelravel.Responder.Infrastructure.ViewModels.Responsiveness;
 
 namespace Pelravel.Responder.App.ViewModels.Bolo.MenuItems;
 

@@ -80,8 +80,7 @@ public class CameraConnectionViewModel : BaseNavigationViewModel
     /// </summary>
     public ICommand ConnectCommand => _connectCommand ??= CreateCommand(UserAction.ConnectCamera,
                                                                         Connect,
-                                                                        CanConnect,
-                                                                        addToMostRecentlyUsed: true);
+                                                                        CanConnect);
 
     public override void OnNavigatedTo(IRegion region,
                                        NavigationParameters p)
@@ -105,9 +104,10 @@ public class CameraConnectionViewModel : BaseNavigationViewModel
     private void UpdateState()
     {
         CameraConnectionState connectionState = _cameraService.State;
-        // For example, Offline or Connecting shows the busy overlay and disables connect, while
-        // any other state hides it and leaves CanConnect depending on the address alone.
-        BusyIndicator.IsBusy = connectionState is CameraConnectionState.Offline or CameraConnectionState.Connecting;
+        // For example, Connecting or DisconnectingUserRequested shows the busy overlay and disables
+        // connect, while any other state hides it and leaves CanConnect depending on the address
+        // alone.
+        BusyIndicator.IsBusy = connectionState is CameraConnectionState.Connecting or CameraConnectionState.DisconnectingUserRequested;
         _connectCommand?.RaiseCanExecuteChanged();
     }
 

@@ -1,9 +1,9 @@
 /*
  * Drives the live video panel for the active camera device: it keeps a list of that device's
  * cameras and translates between the player's VideoPlayerState and the live stream service's
- * LivestreamState. Setting VideoPlayerState to Started or Stopped asks the service to start or
+ * LivestreamState. Setting VideoPlayerState to Playing or Paused asks the service to start or
  * stop streaming. The service then raises LiveStreamStateChanged, which is mapped back onto the
- * player state; at PendingAnswer this also fetches the stream offer into SdpOffer. When the view
+ * player state; at Started this also fetches the stream offer into SdpOffer. When the view
  * sets SdpAnswer, the answer is sent back to the service. Service events are marshalled to the UI
  * thread, and Destroy detaches them.
  */
@@ -32,7 +32,7 @@ public class LiveViewModel : BaseLoggingViewModel, IDestructible
     /// UpdateHasError and OnLivestreamStateChangedUnsafe write this field directly rather than
     /// through the setter, so their updates never trigger start or stop requests.
     /// </summary>
-    private VideoPlayerState _videoPlayerState = VideoPlayerState.Stopped;
+    private VideoPlayerState _videoPlayerState = VideoPlayerState.Paused;
     private bool _hasError;
 
     public ObservableCollection<ICamera> Cameras { get; } = [];
@@ -64,7 +64,7 @@ public class LiveViewModel : BaseLoggingViewModel, IDestructible
         set
         {
             // Only a changed, non-empty answer is sent. Resetting the answer to null, as happens
-            // on NotStreaming and before a new offer, sends nothing.
+            // on Idle and before a new offer, sends nothing.
             if (SetProperty(ref _sdpAnswer, value) && !string.IsNullOrEmpty(value))
             {
                 // The lambda reads the field rather than value, so it sends whatever answer is
@@ -110,13 +110,13 @@ public class LiveViewModel : BaseLoggingViewModel, IDestructible
     {
         switch (VideoPlayerState)
         {
-            case VideoPlayerState.Stopped:
+            case VideoPlayerState.Paused:
                 _sessionService.FireAndForgetInSession(StopLivestreamAsync);
                 break;
-            case VideoPlayerState.Started:
-                // A start is requested only from NotStreaming, so moving to Started while the
+            case VideoPlayerState.Playing:
+                // A start is requested only from Idle, so moving to Playing while the
                 // service is already pending or streaming does not issue a second start.
-                if (_cameraService.LiveStreamService.LivestreamState == LivestreamState.NotStreaming)
+                if (_cameraService.LiveStreamService.LivestreamState == LivestreamState.Idle)
                 {
                     _sessionService.FireAndForgetInSession(StartLivestreamAsync);
                 }
@@ -152,7 +152,7 @@ public class LiveViewModel : BaseLoggingViewModel, IDestructible
     }
 
     /// <summary>
-    /// Runs on the UI thread. On an error it first forces the player to Stopped through the field,
+    /// Runs on the UI thread. On an error it first forces the player to Paused through the field,
     /// so no StopLivestreamAsync is triggered, and then sets HasError. Clearing the error leaves
     /// the player state unchanged.
     /// </summary>
@@ -162,7 +162,7 @@ public class LiveViewModel : BaseLoggingViewModel, IDestructible
         {
             if (hasError)
             {
-                SetProperty(ref _videoPlayerState, VideoPlayerState.Stopped);
+                SetProperty(ref _videoPlayerState, VideoPlayerState.Paused);
             }
             HasError = hasError;
         });
@@ -204,27 +204,27 @@ public class LiveViewModel : BaseLoggingViewModel, IDestructible
 
     private void OnLivestreamStateChangedUnsafe()
     {
-        // PendingOffer and PendingAnswer map to Started, Streaming to Latent and NotStreaming to
-        // Stopped. For example, a move to PendingAnswer keeps the player Started and starts
-        // fetching the offer, while NotStreaming also clears both SDP values. An unknown state is
+        // Starting, Started and Livestreaming map to Playing, and Idle to Paused. For example, a
+        // move to Started keeps the player Playing and starts fetching the offer, while Idle
+        // also clears both SDP values. An unknown state is
         // logged and leaves the player state unchanged.
         LivestreamState state = _cameraService.LiveStreamService.LivestreamState;
         VideoPlayerState playerState;
 
         switch (state)
         {
-            case LivestreamState.PendingOffer:
-                playerState = VideoPlayerState.Started;
+            case LivestreamState.Starting:
+                playerState = VideoPlayerState.Playing;
                 break;
-            case LivestreamState.PendingAnswer:
-                playerState = VideoPlayerState.Started;
+            case LivestreamState.Started:
+                playerState = VideoPlayerState.Playing;
                 _sessionService.FireAndForgetInSession(GetLivestreamInfoAsync);
                 break;
-            case LivestreamState.Streaming:
-                playerState = VideoPlayerState.Latent;
+            case LivestreamState.Livestreaming:
+                playerState = VideoPlayerState.Playing;
                 break;
-            case LivestreamState.NotStreaming:
-                playerState = VideoPlayerState.Stopped;
+            case LivestreamState.Idle:
+                playerState = VideoPlayerState.Paused;
                 SdpAnswer = null;
                 SdpOffer = null;
                 break;

@@ -1,8 +1,7 @@
 /*
  * Turns one camera stream into a playable media source, passing its URI, its media type and an
- * auth token to MediaSource. Only an audio stream maps to an audio source; every other media type
- * is played as video, and ToString returns the stream's position so lists that show items by
- * ToString display it.
+ * auth token to MediaSource. Every stream, live or DVR, is played as a DASH source, and ToString
+ * returns the stream's position so lists that show items by ToString display it.
  */
 using Pelravel.Responder.Core.Camera.Services;
 using Pelravel.Responder.Infrastructure.ViewModels.Media;
@@ -30,9 +29,7 @@ namespace Pelravel.Responder.App.ViewModels.Camera.Recordings
 
         private static MediaSourceType GenerateMediaType(CameraStreamMediaType mediaType)
         {
-            return mediaType == CameraStreamMediaType.Audio
-                ? MediaSourceType.Audio
-                : MediaSourceType.Video;
+            return MediaSourceType.Dash;
         }
     }
 }

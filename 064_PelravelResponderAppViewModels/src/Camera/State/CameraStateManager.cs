@@ -49,8 +49,8 @@ namespace Pelravel.Responder.App.ViewModels.Camera.State
 
         public void DisplayInitialView()
         {
-            // Passes false so a Failed state found at start-up shows no toast and triggers no
-            // navigation; the returned task is not awaited.
+            // Passes false so a DisconnectedWithError state found at start-up shows no toast and
+            // triggers no navigation; the returned task is not awaited.
             OnStateChangedAsync(false);
         }
 
@@ -79,11 +79,11 @@ namespace Pelravel.Responder.App.ViewModels.Camera.State
 
             switch (_cameraService.State)
             {
-                // Every state other than Connected and Failed lands on the connection page,
-                // including the transitional Connecting and Disconnecting states.
-                case CameraConnectionState.NotConnected:
+                // Every state other than Connected and DisconnectedWithError lands on the connection
+                // page, including the transitional Connecting and DisconnectingUserRequested states.
+                case CameraConnectionState.NotInitialized:
                 case CameraConnectionState.Connecting:
-                case CameraConnectionState.Disconnecting:
+                case CameraConnectionState.DisconnectingUserRequested:
                     await NavigateCameraConnectionAsync();
                     break;
                 case CameraConnectionState.Connected:
@@ -92,9 +92,9 @@ namespace Pelravel.Responder.App.ViewModels.Camera.State
                     SaveLastUsedUrl();
                     await NavigateCameraDashboardAsync();
                     break;
-                case CameraConnectionState.Failed:
-                    // With allowErrors false a Failed state is ignored entirely, leaving the
-                    // current view in place.
+                case CameraConnectionState.DisconnectedWithError:
+                    // With allowErrors false a DisconnectedWithError state is ignored entirely,
+                    // leaving the current view in place.
                     if (allowErrors)
                     {
                         ShowErrorToast();

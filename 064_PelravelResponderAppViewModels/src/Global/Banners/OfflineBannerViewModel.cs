@@ -1,9 +1,9 @@
 /*
  * Decides when the offline banner is visible, using the shared comms state, the CAD status and a
- * timer. Every comms state change goes through UpdateState. Leaving Offline hides the banner and
- * stops the timer. Entering Offline either shows it at once or schedules the timer for the rest of
- * a one-minute wait counted from DisconnectedAt. The timer callback is dispatched to the UI thread
- * and ends in UpdateVisibility, which checks the state again and stops the timer.
+ * timer. Every comms state change goes through UpdateState. Leaving Disconnected hides the banner
+ * and stops the timer. Entering Disconnected either shows it at once or schedules the timer for the
+ * rest of a one-minute wait counted from DisconnectedAt. The timer callback is dispatched to the UI
+ * thread and ends in UpdateVisibility, which checks the state again and stops the timer.
  */
 using System;
 using Microsoft.Extensions.Logging;
@@ -71,9 +71,9 @@ public class OfflineBannerViewModel : BaseLoggingViewModel, IOfflineBannerViewMo
 
     private TimeSpan CalculateTimeUntilBannerVisibility()
     {
-        // While the CAD status is Available or Busy there is no wait, so the banner shows as soon
-        // as the state is Offline.
-        if (_statusService.Status is CadStatus.Available or CadStatus.Busy)
+        // While the CAD status is Connected or Reconnecting there is no wait, so the banner shows
+        // as soon as the state is Disconnected.
+        if (_statusService.Status is CadStatus.Connected or CadStatus.Reconnecting)
         {
             return TimeSpan.Zero;
         }
@@ -106,7 +106,7 @@ public class OfflineBannerViewModel : BaseLoggingViewModel, IOfflineBannerViewMo
 
     private void UpdateState()
     {
-        if (CommsState.State == global::Pelravel.Responder.Infrastructure.ViewModels.Comms.CommsState.Offline)
+        if (CommsState.State == global::Pelravel.Responder.Infrastructure.ViewModels.Comms.CommsState.Disconnected)
         {
             StartTimerOrUpdateVisibility();
         }
@@ -121,7 +121,7 @@ public class OfflineBannerViewModel : BaseLoggingViewModel, IOfflineBannerViewMo
     {
         // Re-checks the state, which may have changed while the timer was pending. Stopping the
         // timer here makes the periodic schedule fire only once.
-        IsVisible = CommsState.State == global::Pelravel.Responder.Infrastructure.ViewModels.Comms.CommsState.Offline;
+        IsVisible = CommsState.State == global::Pelravel.Responder.Infrastructure.ViewModels.Comms.CommsState.Disconnected;
         StopTimer();
     }
 }

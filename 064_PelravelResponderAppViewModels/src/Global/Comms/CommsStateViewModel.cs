@@ -33,10 +33,10 @@ public static class CommsStateExtensions
     {
         return status switch
         {
-            CommsStatus.Starting => CommsState.Starting,
-            CommsStatus.Ready => CommsState.Ready,
-            CommsStatus.Offline => CommsState.Offline,
-            CommsStatus.NeedAuthentication => CommsState.NeedAuthentication,
+            CommsStatus.NotLoggedIn => CommsState.None,
+            CommsStatus.Connected => CommsState.Connected,
+            CommsStatus.ConnectionFailing => CommsState.Disconnected,
+            CommsStatus.AuthenticationFailing => CommsState.NotAuthenticated,
             _ => throw new ArgumentOutOfRangeException(nameof(status), status, null)
         };
     }
@@ -91,10 +91,10 @@ public class CommsStateViewModel : BaseLoggingViewModel,
         private set => SetProperty(ref _disconnectedAt, value);
     }
 
-    public bool NotAuthenticated => State == CommsState.NeedAuthentication;
+    public bool NotAuthenticated => State == CommsState.NotAuthenticated;
 
     /// <summary>
-    /// Created once on first read. It can only execute while the state is NeedAuthentication, and
+    /// Created once on first read. It can only execute while the state is NotAuthenticated, and
     /// the State setter re-evaluates that.
     /// </summary>
     public ICommand AuthenticateCommand =>
@@ -103,7 +103,7 @@ public class CommsStateViewModel : BaseLoggingViewModel,
 
     private async Task AuthenticateAsync()
     {
-        using var _ = BeginUserActionScope();
+        using var _ = BeginUserActionScope(UserAction.CommsStateViewModelAuthenticate);
         _logger.LogInformation("Re-Authenticating user credentials");
 
         var error = (await _loginManager.ReAuthenticateAsync(BrowserType.Internal)).ToLoginError();

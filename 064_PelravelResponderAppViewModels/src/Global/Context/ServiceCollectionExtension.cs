@@ -20,7 +20,6 @@ using Pelravel.Responder.App.ViewModels.Global.MenuItems;
 using Pelravel.Responder.App.ViewModels.Global.MenuItems.DevTools;
 using Pelravel.Responder.App.ViewModels.Global.MenuItems.Demo;
 using Pelravel.Responder.App.ViewModels.Global.StatusBarItems;
-using Pelravel.Responder.App.ViewModels.Search.Searching.SearchHistory;
 using Pelravel.Responder.Core.Login.ViewModels.Update;
 using Pelravel.Responder.Infrastructure.ViewModels.Banners;
 using Pelravel.Responder.Infrastructure.ViewModels.Comms;
@@ -57,7 +56,6 @@ public static class ServiceCollectionExtension
         services.AddTransient<ICreateMenuItemProvider, DefaultCreateMenuItemProvider>();
         services.AddTransient<CreateDialogViewModel>();
         services.AddTransient<MainNavigationCreateMenuItem>();
-        services.AddTransient<SearchHistoryViewModel>();
         services.AddTransient<ShortcutCommandsViewModel>();
         services.AddTransient<AppUpdateStatusBarItem>();
         services.AddTransient<ErrorDialogViewModel>();

@@ -67,25 +67,25 @@ namespace Pelravel.Responder.App.ViewModels.Global.Dialogs
         private static readonly ServiceShortcut[] CoreNavigationFeatureShortcuts =
         [
             ServiceShortcut.Logout,
-            ServiceShortcut.CreateItem,
+            ServiceShortcut.Create,
             ServiceShortcut.Cad,
             ServiceShortcut.Search,
-            ServiceShortcut.Records,
+            ServiceShortcut.Workspace,
             ServiceShortcut.Camera
         ];
 
         private static readonly ServiceShortcut[] CadFeatureShortcuts =
         [
-            ServiceShortcut.ViewAssignedIncident,
-            ServiceShortcut.EndSession,
-            ServiceShortcut.ChangeUnitStatus,
-            ServiceShortcut.NewSuggestedUnitStatus
+            ServiceShortcut.CadCurrentIncident,
+            ServiceShortcut.CadEndSession,
+            ServiceShortcut.CadStartSessionOrChangeStatus,
+            ServiceShortcut.CadSuggestedStatus
         ];
 
         private static readonly ServiceShortcut[] MediaFeatureShortcuts =
         [
-            ServiceShortcut.GoToPreviousMediaItem,
-            ServiceShortcut.GoToNextMediaItem,
+            ServiceShortcut.PreviousItem,
+            ServiceShortcut.NextItem,
         ];
 
         private static readonly ServiceShortcut[] DisplayFeatureShortcuts =
@@ -128,11 +128,6 @@ namespace Pelravel.Responder.App.ViewModels.Global.Dialogs
                 AddFeatureShortcut(group, shortcut, gesture);
             }
 
-            // Common shortcuts go through the CommonShortcut overload, which supplies both the
-            // description and the gesture itself.
-            AddShortcut(group, CommonShortcut.QuickMenu);
-            AddShortcut(group, CommonShortcut.Help);
-
             _shortcutGroups.Add(group);
         }
 
@@ -167,9 +162,8 @@ namespace Pelravel.Responder.App.ViewModels.Global.Dialogs
             }
 
             AddShortcut(group, CommonShortcut.PlayPause);
-            AddShortcut(group, CommonShortcut.FastForward);
-            AddShortcut(group, CommonShortcut.Rewind);
-            AddShortcut(group, CommonShortcut.GoToEvidenceStart);
+            AddShortcut(group, CommonShortcut.SeekForwards);
+            AddShortcut(group, CommonShortcut.SeekBackwards);
 
             _shortcutGroups.Add(group);
         }
@@ -271,26 +265,27 @@ namespace Pelravel.Responder.App.ViewModels.Global.Dialogs
 
         private string GetFeatureShortcutDescription(ServiceShortcut shortcut)
         {
-            // Maps each service shortcut to its localized text; ChangeUnitStatus yields two joined
-            // action names, and any value without an arm falls through to the throwing helper.
+            // Maps each service shortcut to its localized text; CadStartSessionOrChangeStatus yields
+            // two joined action names, and any value without an arm falls through to the throwing
+            // helper.
             return shortcut switch
             {
                 ServiceShortcut.Logout => Resources.App_ShortcutLogout,
-                ServiceShortcut.CreateItem => Resources.App_Create,
+                ServiceShortcut.Create => Resources.App_Create,
                 ServiceShortcut.Cad => Cad.Properties.Resources.Cad_MenuItem,
                 ServiceShortcut.Search => Search.Properties.Resources.Search_MenuItem,
-                ServiceShortcut.Records => Records.Properties.Resources.Records_MenuItem,
+                ServiceShortcut.Workspace => Records.Properties.Resources.Records_MenuItem,
                 ServiceShortcut.Camera => Camera.Properties.Resources.Camera_MenuLabel,
-                ServiceShortcut.ToggleDevActions => "Dev tools",
-                ServiceShortcut.ChangeUnitStatus => FormatMultipleActionDescription(Cad.Properties.Resources.Cad_ChangeUnitStatus, Cad.Properties.Resources.Cad_StartSession),
-                ServiceShortcut.EndSession => Cad.Properties.Resources.Cad_EndSession,
-                ServiceShortcut.NewSuggestedUnitStatus => Cad.Properties.Resources.Cad_SuggestedStatus,
-                ServiceShortcut.ViewAssignedIncident => Cad.Properties.Resources.Cad_ViewAssignedIncident,
+                ServiceShortcut.Dev => "Dev tools",
+                ServiceShortcut.CadStartSessionOrChangeStatus => FormatMultipleActionDescription(Cad.Properties.Resources.Cad_ChangeUnitStatus, Cad.Properties.Resources.Cad_StartSession),
+                ServiceShortcut.CadEndSession => Cad.Properties.Resources.Cad_EndSession,
+                ServiceShortcut.CadSuggestedStatus => Cad.Properties.Resources.Cad_SuggestedStatus,
+                ServiceShortcut.CadCurrentIncident => Cad.Properties.Resources.Cad_ViewAssignedIncident,
                 ServiceShortcut.ZoomIn => Resources.App_ZoomIn,
                 ServiceShortcut.ZoomOut => Resources.App_ZoomOut,
                 ServiceShortcut.ResetZoom => Resources.App_ResetZoom,
-                ServiceShortcut.GoToPreviousMediaItem => Resources.App_PreviousItem,
-                ServiceShortcut.GoToNextMediaItem => Resources.App_NextItem,
+                ServiceShortcut.PreviousItem => Resources.App_PreviousItem,
+                ServiceShortcut.NextItem => Resources.App_NextItem,
                 _ => ThrowUnknownShortcutKey(shortcut)
             };
         }

@@ -2,7 +2,7 @@
  * Drives a sign-out dialog whose progress follows the state of a sign-out-aware service.
  * StartSignOut or ExitWithoutSignOut sets IsSigningOut, and that setter notifies the service. The
  * service's StateChanged events are dispatched back to CheckState, which mirrors the state. When
- * the state reaches ReadyToClose, FinishSignOut closes the dialog and runs either the end
+ * the state is Complete while signing out, FinishSignOut closes the dialog and runs either the end
  * operation or the exit-only operation from the options. The skip command forces that finish
  * without waiting.
  */
@@ -106,7 +106,7 @@ public class SignOutDialogViewModel : BaseDialogViewModel, ISignOutDialog
         Options = p.Get<SignOutDialogOptions>("Options");
         var action = p.Get<SignOutDialogAction>("Action");
         // Refreshes labels and buttons for the new options, then syncs with the current service
-        // state. CheckState can finish immediately if the service is already ReadyToClose.
+        // state.
         RaiseChanges();
         CheckState();
         RunAction(action);
@@ -133,12 +133,12 @@ public class SignOutDialogViewModel : BaseDialogViewModel, ISignOutDialog
     {
         switch (action)
         {
-            case SignOutDialogAction.SignIn:
+            case SignOutDialogAction.None:
                 break;
-            case SignOutDialogAction.SignOut:
-                // For a SignOut action, a state other than ReadyToClose runs the skip command,
+            case SignOutDialogAction.Skip:
+                // For a Skip action, a state other than Complete runs the skip command,
                 // which finishes straight away through FinishSignOut.
-                if (SignOutAwareService.State != SignOutState.ReadyToClose)
+                if (SignOutAwareService.State != SignOutState.Complete)
                 {
                     SkipSigningOutCommand.TryExecute();
                 }
@@ -204,20 +204,22 @@ public class SignOutDialogViewModel : BaseDialogViewModel, ISignOutDialog
 
     private void CheckState()
     {
-        // Blocked and Inactive both clear IsSigningOut, which notifies the service to stop. An
-        // unrecognised state throws.
+        // Error and Pending both clear IsSigningOut, which notifies the service to stop. Complete
+        // finishes only once the sign-out has started: before that it means nothing is left to
+        // wait for, and the user still chooses. An unrecognised state throws.
         switch (SignOutAwareService.State)
         {
-            case SignOutState.Inactive:
+            case SignOutState.Pending:
+            case SignOutState.Complete when !IsSigningOut:
                 IsSigningOut = false;
                 break;
-            case SignOutState.SigningOut:
+            case SignOutState.InProgress:
                 IsSigningOut = true;
                 break;
-            case SignOutState.ReadyToClose:
+            case SignOutState.Complete:
                 FinishSignOut();
                 break;
-            case SignOutState.Blocked:
+            case SignOutState.Error:
                 IsSigningOut = false;
                 break;
             default:

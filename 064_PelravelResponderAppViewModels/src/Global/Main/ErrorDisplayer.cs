@@ -6,6 +6,7 @@
 using Pelravel.Responder.App.Services.Global.UI;
 using Pelravel.Responder.Infrastructure.ViewModels.Error;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
+using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
 using Pelravel.Responder.Infrastructure.ViewModels.Threading;
 
 namespace Pelravel.Responder.App.ViewModels.Global.Main;

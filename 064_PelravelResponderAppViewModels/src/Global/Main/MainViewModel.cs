@@ -1,13 +1,12 @@
 /*
  * Backs the main page: it registers the multi-region named MainRegion with the navigation service
  * and gives it to the navigation bar so section changes are tracked. It exposes the banner, status
- * bar, bottom bar and media dialog state for binding. On its first arrival it opens the first
- * available section, or marks itself empty when there is none. It mirrors the print service's
- * printing flag and shows an error toast on print failures, and Destroy reverses this setup.
+ * bar and bottom bar for binding. On its first arrival it opens the first available section, or
+ * marks itself empty when there is none. It mirrors the print service's printing flag and shows an
+ * error toast on print failures, and Destroy reverses this setup.
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.ViewModels.Global.Properties;
-using Pelravel.Responder.App.ViewModels.Records.Notes.Media;
 using Pelravel.Responder.Infrastructure.Platform.Printing;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Main;
@@ -18,7 +17,7 @@ using System;
 
 namespace Pelravel.Responder.App.ViewModels.Global.Main
 {
-    public class MainViewModel : BaseLoggingViewModel, IMainViewModel
+    public class MainViewModel : BaseLoggingViewModel, IMainViewModel, INavigationAware, IDestructible
     {
         private readonly INavigationService _navigationService;
         private readonly IPrintService _printService;
@@ -38,8 +37,7 @@ namespace Pelravel.Responder.App.ViewModels.Global.Main
             MainNavigationViewModel mainNavigation,
             AuthBannerViewModel authBannerViewModel,
             StatusBarViewModel statusBarViewModel,
-            BottomBarRegionViewModel bottomBarRegionViewModel,
-            MediaDialogState mediaDialogState)
+            BottomBarRegionViewModel bottomBarRegionViewModel)
             : base(logger, uiContext)
         {
             _navigationService = uiContext.NavigationService;
@@ -50,7 +48,6 @@ namespace Pelravel.Responder.App.ViewModels.Global.Main
             _authBannerViewModel = authBannerViewModel;
             _statusBarViewModel = statusBarViewModel;
             _printService = printService;
-            MediaDialogState = mediaDialogState;
 
             // Subscribed for the page's lifetime and detached only in Destroy.
             _printService.IsPrintingChanged += PrintServiceOnIsPrintingChanged;
@@ -61,8 +58,6 @@ namespace Pelravel.Responder.App.ViewModels.Global.Main
             // the start.
             _navigationViewModel.InitialiseRegion(Region);
         }
-
-        public MediaDialogState MediaDialogState { get; }
 
         public MainNavigationViewModel NavigationViewModel
         {

@@ -9,7 +9,6 @@
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Global;
-using Pelravel.Responder.App.Services.Shared.Logging.Scope;
 using Pelravel.Responder.App.ViewModels.Global.Properties;
 using Pelravel.Responder.Core.Login.Login;
 using Pelravel.Responder.Core.Login.Login.Result;
@@ -19,7 +18,6 @@ using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.Menu;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
-using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Interfaces;
 using Pelravel.Responder.Infrastructure.ViewModels.Notifications;
 using Pelravel.Responder.Infrastructure.ViewModels.Sync;
 using Pelravel.Responder.Infrastructure.Util.Extensions;

@@ -19,7 +19,7 @@ public class NavBarPositionSubMenuItem: CheckableMenuItem
         string label,
         NavBarPosition position,
         bool isChecked = false)
-        : base(logger, uiContext, label, position: (int)position, isChecked: isChecked)
+        : base(logger, uiContext, label, index: (int)position, isChecked: isChecked)
     {
         Position = position;
     }

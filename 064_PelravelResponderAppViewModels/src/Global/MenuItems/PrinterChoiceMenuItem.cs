@@ -133,7 +133,7 @@ public class PrinterChoiceMenuItem: MainMenuItemViewModel
             string label,
             int position,
             bool isChecked)
-            : base(logger, uiContext, label, position: position, isChecked: isChecked)
+            : base(logger, uiContext, label, index: position, isChecked: isChecked)
         {
             // The command only sets IsChecked to true, and the parent's IsCheckedChanged handler
             // clears the siblings and saves the preference.

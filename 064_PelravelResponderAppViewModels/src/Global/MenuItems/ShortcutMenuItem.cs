@@ -1,7 +1,7 @@
 /*
  * Provides the main-menu entry that opens the keyboard shortcuts dialog, either by click or
- * through the global key bound to Shortcut.Shortcuts. The key action is registered on Activate and
- * removed on Deactivate, so the key works only while the item is active. The menu shows the bound
+ * through the global key bound to Shortcut.ShortcutHelp. The key action is registered on Activate
+ * and removed on Deactivate, so the key works only while the item is active. The menu shows the bound
  * key as a readable string.
  */
 using System;
@@ -38,14 +38,14 @@ public class ShortcutMenuItem: MainMenuItemViewModel
 
         // Goes through Command.TryExecute rather than calling OpenShortcutDialog directly, so a
         // key press takes the same command path as a click.
-        _featureShortcutService.RegisterShortcutAction(Shortcut.Shortcuts, _ => Command.TryExecute());
+        _featureShortcutService.RegisterShortcutAction(Shortcut.ShortcutHelp, _ => Command.TryExecute());
     }
 
     public override void Deactivate()
     {
         base.Deactivate();
 
-        _featureShortcutService.UnRegisterShortcutAction(Shortcut.Shortcuts);
+        _featureShortcutService.UnRegisterShortcutAction(Shortcut.ShortcutHelp);
     }
 
     public override void ExecuteCommand() => OpenShortcutDialog();
@@ -53,7 +53,7 @@ public class ShortcutMenuItem: MainMenuItemViewModel
     /// <summary>
     /// Null when the service returns no shortcut for this action.
     /// </summary>
-    public override string? ShortcutLabel => _featureShortcutService.GetShortcut(Shortcut.Shortcuts)?.GetFriendlyShortcutString();
+    public override string? ShortcutLabel => _featureShortcutService.GetShortcut(Shortcut.ShortcutHelp)?.GetFriendlyShortcutString();
     
 
 

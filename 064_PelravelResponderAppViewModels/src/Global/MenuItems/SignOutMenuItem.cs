@@ -1,5 +1,5 @@
 /*
- * Provides the sign-out menu entry, reachable by click or by the Shortcut.SignOut key. It is
+ * Provides the sign-out menu entry, reachable by click or by the Shortcut.Logout key. It is
  * enabled only while the login manager reports LoggedIn, and it re-checks that on every login
  * state change while it is active. Choosing it does not log out directly. It opens a sign-out
  * dialog whose end operation starts the logout without awaiting it.
@@ -44,7 +44,7 @@ public class SignOutMenuItem : MainMenuItemViewModel
         // Subscribed together with the shortcut and removed together with it on Deactivate, so an
         // inactive item neither reacts to state changes nor answers the key.
         _loginManager.StateChanged += LoginManagerOnStateChanged;
-        _featureShortcutService.RegisterShortcutAction(Shortcut.SignOut, _ => Command.TryExecute());
+        _featureShortcutService.RegisterShortcutAction(Shortcut.Logout, _ => Command.TryExecute());
     }
 
     public override void Deactivate()
@@ -52,10 +52,10 @@ public class SignOutMenuItem : MainMenuItemViewModel
         base.Deactivate();
 
         _loginManager.StateChanged -= LoginManagerOnStateChanged;
-        _featureShortcutService.UnRegisterShortcutAction(Shortcut.SignOut);
+        _featureShortcutService.UnRegisterShortcutAction(Shortcut.Logout);
     }
 
-    public override string? ShortcutLabel => _featureShortcutService.GetShortcut(Shortcut.SignOut);
+    public override string? ShortcutLabel => _featureShortcutService.GetShortcut(Shortcut.Logout);
     
     public override void ExecuteCommand()
     {

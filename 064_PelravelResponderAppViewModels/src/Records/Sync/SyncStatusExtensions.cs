@@ -46,10 +46,10 @@ public static class SyncStatusExtensions
 
     public static string ToSyncStatusText(this SyncStatus syncStatus, int uploadCount)
     {
-        // Example: InProgress with 3 uploads gives the plural uploading text formatted with 3, and
+        // Example: Syncing with 3 uploads gives the plural uploading text formatted with 3, and
         // with 1 upload gives the singular text; a count of 0, or any other status, gives the
         // plain status text.
-        if (uploadCount <= 0 || syncStatus != SyncStatus.InProgress)
+        if (uploadCount <= 0 || syncStatus != SyncStatus.Syncing)
         {
             return syncStatus.ToSyncStatusText();
         }

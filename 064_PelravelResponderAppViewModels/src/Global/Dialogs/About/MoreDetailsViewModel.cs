@@ -374,7 +374,7 @@ namespace Pelravel.Responder.App.ViewModels.Global.Dialogs.About
                     yield return GenerateOsLocationServicesField();
                     break;
 
-                case LocationSourceType.OsLocationServices or LocationSourceType.Nmea:
+                case LocationSourceType.Os or LocationSourceType.IotNmea:
                     // The port and received-data rows appear only when the current source
                     // implements INmeaLocationSource. Otherwise these source types add no rows
                     // after the source name.
@@ -406,8 +406,8 @@ namespace Pelravel.Responder.App.ViewModels.Global.Dialogs.About
             // Both buttons are passed the negated IsAvailable flag, and the open button also
             // carries the status text. The buttons are rebuilt on every refresh but share the
             // lazily created commands.
-            ActionDisplayFieldCommandViewModel openCommand = new(GoToLocationSettingsCommand, locationSource.Status, "IconOpen", Resources.App_AboutOpenLocationSettings, !locationSource.IsAvailable, ActionDisplayType.Button);
-            ActionDisplayFieldCommandViewModel refreshCommand = new(RefreshLocationAccessCommand, null, "IconRefresh", Resources.App_AboutLocationAccessRefresh, !locationSource.IsAvailable, ActionDisplayType.Button);
+            ActionDisplayFieldCommandViewModel openCommand = new(GoToLocationSettingsCommand, locationSource.Status, "IconOpen", Resources.App_AboutOpenLocationSettings, !locationSource.IsAvailable, ActionDisplayType.ActionCompact);
+            ActionDisplayFieldCommandViewModel refreshCommand = new(RefreshLocationAccessCommand, null, "IconRefresh", Resources.App_AboutLocationAccessRefresh, !locationSource.IsAvailable, ActionDisplayType.ActionCompact);
 
             return new ActionDisplayFieldViewModel(Pelravel.Responder.Infrastructure.ViewModels.Properties.Resources.Infrastructure_Status, locationSource.Status, new[] { openCommand, refreshCommand });
         }

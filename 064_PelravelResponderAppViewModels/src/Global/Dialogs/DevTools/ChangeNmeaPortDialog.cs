@@ -63,7 +63,7 @@ public class ChangeNmeaPortDialog : BaseDialogViewModel
         new(
             InfrastructureResources.Infrastructure_Ok,
             OkCommand,
-            MessageButtonStyle.Default),
+            MessageButtonStyle.Primary),
         new(
             InfrastructureResources.Infrastructure_Cancel,
             CancelCommand,

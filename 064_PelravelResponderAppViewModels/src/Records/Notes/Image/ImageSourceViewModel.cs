@@ -63,7 +63,7 @@ public class ImageSourceViewModel : BaseViewModel, IImageSource, IDestructible
     {
         // The representation is requested on every registration, even when the image is already
         // loaded.
-        _evidenceItem.RequestRepresentation(_representation, DownloadPriority.UserInitiated);
+        _evidenceItem.RequestRepresentation(_representation, DownloadPriority.UserRequested);
         _lock.Run(() => RegisterForImageSourceAsyncUnsafe(reference));
     }
 

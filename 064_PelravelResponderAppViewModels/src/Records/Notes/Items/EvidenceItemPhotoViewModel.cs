@@ -26,7 +26,7 @@ public class EvidenceItemPhotoViewModel : BaseEvidenceItemViewModel
 
         // All three wrap the same evidence item with a different representation, so a view can
         // bind to whichever size it needs.
-        FullSource = CreateImageSourceViewModel(EvidenceRepresentation.Original);
+        FullSource = CreateImageSourceViewModel(EvidenceRepresentation.Full);
         PlaceholderSource = CreateImageSourceViewModel(EvidenceRepresentation.Placeholder);
         ThumbnailSource = CreateImageSourceViewModel(EvidenceRepresentation.Thumbnail);
     }

@@ -149,9 +149,9 @@ public class EvidenceItemSyncViewModel : BaseViewModel, ISyncStatusSummaryListen
         var uploadStage = UploadStage;
         
         // Upload-stage text is used only while syncing with an active upload. For example, Syncing
-        // with stage Waiting or Complete falls to the else branch and shows the plain sync status
+        // with stage New or Complete falls to the else branch and shows the plain sync status
         // text.
-        if (syncStatus == SyncStatus.Syncing && uploadStage is not EvidenceUploadStage.Waiting and not EvidenceUploadStage.Complete)
+        if (syncStatus == SyncStatus.Syncing && uploadStage is not EvidenceUploadStage.New and not EvidenceUploadStage.Complete)
         {
             SyncStatusText = uploadStage.ToUploadSyncStatusText();
             // The expanded text takes the sizes stored by the last size updates, which is why both

@@ -4,7 +4,7 @@ using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.System.Timers;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 
-namespace Pelravel.Responder.App.ViewModels.Dialogs
+namespace Pelravel.Responder.App.ViewModels.Global.Dialogs
 {
     public class DelayedUpdaterViewModel<T>: ViewModelBase, IDestructible
     {
