@@ -1,7 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Pelravel.Responder.App.Host.Context;
-using Pelravel.Responder.App.Services.LifeCycle;
+using Pelravel.Responder.App.Services.Global.LifeCycle;
 using System.Windows;
 using System;
 
