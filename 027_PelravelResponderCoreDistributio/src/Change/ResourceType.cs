@@ -27,6 +27,7 @@ namespace Pelravel.Responder.Core.Distribution.Change
         [EnumMember(Value = "CAD_STATUS_CHANGE")] CadSessionContents,
         [EnumMember(Value = "PREFERENCES")] Preferences,
         [EnumMember(Value = "EVIDENCE_DESCRIPTION")] EvidenceDistribution,
+        [EnumMember(Value = "CAD_ACTIVE_PLANS")] CadActivePlans,
         [EnumMember(Value = "CAD_PREMISE_HAZARDS")] CadPremiseHazards = 1000,
     }
 }

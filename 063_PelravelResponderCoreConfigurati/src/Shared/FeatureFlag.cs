@@ -1,5 +1,5 @@
 /*
- * Lists the twelve feature flags, each with the camel-case JSON string its EnumMember attribute
+ * Lists the thirteen feature flags, each with the camel-case JSON string its EnumMember attribute
  * gives it, for example "ccRms" for CcRms.
  */
 using System.Runtime.Serialization;
@@ -23,5 +23,6 @@ public enum FeatureFlag
 	[EnumMember(Value = "notes")] Notes,
 	[EnumMember(Value = "p1Rms")] P1Rms,
 	[EnumMember(Value = "recordsSearch")] RecordsSearch,
-	[EnumMember(Value = "timelineForms")] TimelineForms
+	[EnumMember(Value = "timelineForms")] TimelineForms,
+	[EnumMember(Value = "cadProvisioningRequired")] CadProvisioningRequired
 }

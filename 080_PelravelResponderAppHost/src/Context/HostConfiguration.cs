@@ -65,6 +65,8 @@ public class HostConfiguration
             .AddAppServiceComponents()
             .AddSearchServiceComponents()
             .AddBoloServiceComponents()
+            .AddCadServiceComponents()
+            .AddRecordsServiceComponents()
             .AddAppViewModelComponents()
             .AddCameraViewModelComponents()
             .AddBoloViewModelComponents()

@@ -42,7 +42,7 @@ public class GatewayClientTests
         await using var host = new GatewayClientsTestHost(typeof(ICadClient));
         host.Gateway.Reply(HttpStatusCode.Accepted, "{\"correlationId\":\"c-1\"}");
         var client = await host.StartAsync<ICadClient>();
-        var subject = new Subject { Person = new Person { FirstName = "Ann" } };
+        var subject = new Subject { RoleKey = ["witness"], Person = new Person { FirstName = "Ann" } };
 
         var response = await client.AddSubjectAsync("customer-1", "session-1", "incident 1", "d-1", subject);
 
@@ -101,15 +101,15 @@ public class GatewayClientTests
     public async Task RecordsFormSentAgainstAnotherVersion_IsRefusedWithTheServersForm()
     {
         await using var host = new GatewayClientsTestHost(typeof(IRecordsClient));
-        host.Gateway.Reply(HttpStatusCode.Conflict, "{\"historicId\":\"h-2\",\"form\":{\"meta\":{\"documentId\":\"form-1\"}}}");
+        host.Gateway.Reply(HttpStatusCode.Conflict, "{\"form\":{\"historicId\":\"h-2\",\"form\":{\"meta\":{\"documentId\":\"form-1\"}}}}");
         var client = await host.StartAsync<IRecordsClient>();
         var request = new FormSendRequestV3 { Form = new FormV3 { Meta = new MetaV3 { DocumentId = "form-1" } } };
 
-        var refused = await Assert.ThrowsAsync<ApiException<FormSendResponseV3>>(() => client.SendFormV3Async(request.Form.GetId(), request));
+        var refused = await Assert.ThrowsAsync<ApiException<Conflict409ResponseBody>>(() => client.SendFormV3Async(request.Form.GetId(), request));
 
         Assert.Equal("https://gateway.test/v3/forms/form-1", host.Gateway.Received.Single().Request.RequestUri!.AbsoluteUri);
-        Assert.Equal("h-2", refused.Result.HistoricId);
-        Assert.Equal("form-1", refused.Result.Form.GetId());
+        Assert.Equal("h-2", refused.Result.Form.HistoricId);
+        Assert.Equal("form-1", refused.Result.Form.Form.GetId());
     }
 
     [Fact]

@@ -2,7 +2,10 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Pelravel.Responder.App.Host.Context;
 using Pelravel.Responder.App.Services.Bolo.Services;
+using Pelravel.Responder.App.Services.Cad.Services;
 using Pelravel.Responder.App.Services.Global.LifeCycle;
+using Pelravel.Responder.App.Services.Records;
+using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.App.Services.Search;
 using Pelravel.Responder.App.Services.Internal.Global.Logging;
 using Pelravel.Responder.Core.Camera.Services;
@@ -121,6 +124,9 @@ public class HostConfigurationTests
     [InlineData(typeof(IShutdownService))]
     [InlineData(typeof(ISearchService))]
     [InlineData(typeof(IBoloService))]
+    [InlineData(typeof(ICadService))]
+    [InlineData(typeof(IFormsService))]
+    [InlineData(typeof(INotesService))]
     [InlineData(typeof(IMainViewModel))]
     [InlineData(typeof(IOfflineBannerViewModel))]
     [InlineData(typeof(IFeatureService))]

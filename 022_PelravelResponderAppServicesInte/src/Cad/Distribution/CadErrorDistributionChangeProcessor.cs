@@ -23,7 +23,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Distribution
 
         public CadErrorDistributionChangeProcessor(
             ILogger<CadErrorDistributionChangeProcessor> logger, IDownloadCadHandler downloadCadHandler)
-            : base(logger, ResourceType.CadError, ItemType.CadError)
+            : base(logger, ResourceType.CadError, ItemType.CadResponse)
         {
             _downloadCadHandler = downloadCadHandler;
         }
@@ -66,7 +66,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Distribution
                     details.GetErrorCode());
             }
 
-            return errorCode ?? ApiErrorErrorCode.FailedProcessingMessage;
+            return errorCode ?? ApiErrorErrorCode.UnknownError;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Distribution
         /// </summary>
         public CadProvisioningDistributionChangeProcessor(ILogger<CadProvisioningDistributionChangeProcessor> logger,
             ICadProvisioningServiceInternal provisioningService, ISimpleCadClient client) 
-            : base(logger, ResourceType.CadProvisioning, ItemType.CadProvisioning)
+            : base(logger, ResourceType.CadProvisioning, ItemType.CadConfiguration)
         {
             _provisioningService = provisioningService;
             _client = client;

@@ -21,7 +21,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Distribution
         public CadSuccessDistributionChangeProcessor(
             ILogger<CadSuccessDistributionChangeProcessor> logger,
             IDownloadCadHandler downloadCadHandler) 
-            : base(logger, ResourceType.CadSuccess, ItemType.CadError)
+            : base(logger, ResourceType.CadSuccess, ItemType.CadResponse)
         {
             _downloadCadHandler = downloadCadHandler;
         }

@@ -6,6 +6,7 @@
 using Pelravel.Responder.App.Services.Internal.Cad.Dtos;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
+using V2PremiseHazards = Pelravel.Responder.Core.GatewayClients.Generated.Streaming.V2PremiseHazards;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Distribution;
 

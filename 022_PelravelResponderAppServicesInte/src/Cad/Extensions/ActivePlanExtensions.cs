@@ -2,6 +2,10 @@
  * Filters a code field's codes down to those whose Id matches the key of a valid jurisdiction in
  * one of the given areas, keeping the field's order.
  */
+using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
+using Pelravel.Responder.Core.DataModel.Services.Form.Field;
+using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
+
 namespace Pelravel.Responder.App.Services.Internal.Cad.Extensions;
 
 public static class ActivePlanExtensions

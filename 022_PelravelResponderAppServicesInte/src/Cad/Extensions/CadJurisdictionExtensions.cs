@@ -2,6 +2,9 @@
  * Jurisdiction predicates: a sector is valid when it has a sector key, and a beat is valid when it
  * has a beat key and agrees with the current sector selection.
  */
+using Pelravel.Responder.Core.DataModel.Services.Form.Field;
+using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
+
 namespace Pelravel.Responder.App.Services.Internal.Cad.Extensions;
 
 public static class CadJurisdictionExtensions

@@ -35,7 +35,7 @@ public static class ILogScopeExtensions
         // The event component reflects which parts the incident payload carried. A null Data
         // counts as having neither part and logs "none".
         return scope.CadEventResponseShared(incident)
-            .ItemType(ItemType.Incident)
+            .ItemType(ItemType.CadIncident)
             .IncidentAlias(incidentData)
             .EventComponents(incidentData?.IncidentDetail != null, incidentData?.IncidentSummary != null);
     }
@@ -47,7 +47,7 @@ public static class ILogScopeExtensions
         var unitData = unit.Data;
 
         return scope.CadEventResponseShared(unit)
-            .ItemType(ItemType.Unit)
+            .ItemType(ItemType.CadUnit)
             .CallSign(unitData)
             .EventComponents(unitData?.UnitDetail != null, unitData?.UnitSummary != null);
     }
@@ -59,7 +59,7 @@ public static class ILogScopeExtensions
         // Unit location events get a call sign but no event component, because their payload has
         // no detail or summary parts.
         return scope.CadEventResponseShared(unitLocation)
-            .ItemType(ItemType.UnitLocation)
+            .ItemType(ItemType.CadUnitLocation)
             .CallSign(unitLocation?.Data);
     }
 
@@ -83,10 +83,10 @@ public static class ILogScopeExtensions
         return scope.ItemType(
             responseType switch
             {
-                RemoveEventResponseType.Incident => ItemType.Incident,
-                RemoveEventResponseType.Unit => ItemType.Unit,
-                RemoveEventResponseType.UnitLocation => ItemType.UnitLocation,
-                _ => ItemType.Unspecified
+                RemoveEventResponseType.Incident => ItemType.CadIncident,
+                RemoveEventResponseType.Unit => ItemType.CadUnit,
+                RemoveEventResponseType.UnitLocation => ItemType.CadUnitLocation,
+                _ => ItemType.Unknown
             });
     }
 

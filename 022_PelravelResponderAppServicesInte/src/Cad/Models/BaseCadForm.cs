@@ -60,6 +60,6 @@ public abstract class BaseCadForm<T> : BaseEditableForm<IInternalField, IField>,
         // null throws here.
         var jToken = JObject.Parse(json);
 
-        LoadValue(jToken, BindingType.Original);
+        LoadValue(jToken, BindingType.Data);
     }
 }

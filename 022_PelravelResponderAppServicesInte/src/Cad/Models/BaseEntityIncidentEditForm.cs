@@ -55,7 +55,7 @@ public abstract class BaseEntityIncidentEditForm<T> : BaseIncidentEditForm<T>, I
             var data = new JObject();
 
             // Only values under the modified binding are written into the new object.
-            SaveValue(data, BindingType.Modified);
+            SaveValue(data, BindingType.Entity);
 
             return new EntityData(Id, masterEntity, false, data);
         }
@@ -67,7 +67,7 @@ public abstract class BaseEntityIncidentEditForm<T> : BaseIncidentEditForm<T>, I
     {
         // The load runs inside Edit, which passes in the update context. This variant always
         // overwrites the current field values.
-        Edit(context => LoadValue(entity.Data, BindingType.Modified, NodeLoadOptions.EntityLoadAlwaysOverwrite, context));
+        Edit(context => LoadValue(entity.Data, BindingType.Entity, NodeLoadOptions.EntityLoadAlwaysOverwrite, context));
 
         return Id;
     }
@@ -76,7 +76,7 @@ public abstract class BaseEntityIncidentEditForm<T> : BaseIncidentEditForm<T>, I
     {
         // Same as SetEntityData, except that the standard overwrite option decides which existing
         // values are kept.
-        Edit(context => LoadValue(entity.Data, BindingType.Modified, NodeLoadOptions.EntityLoadStandardOverwrite, context));
+        Edit(context => LoadValue(entity.Data, BindingType.Entity, NodeLoadOptions.EntityLoadStandardOverwrite, context));
 
         return Id;
     }

@@ -11,7 +11,6 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
-using Pelravel.Responder.Core.GatewayClients.Generated.Incident;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models;

@@ -119,11 +119,13 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
 
     /// <summary>
     /// Last session status reported by the server. The default DeactivatedUnchangedLocation falls
-    /// into ToCadState's default arm and maps to Unknown. A failed book-on or book-off reverts
+    /// into ToCadState's default arm and maps to Unloaded. A failed book-on or book-off reverts
     /// CadState to this value.
     /// </summary>
     private SessionStatusAndContentsSessionStatus _serverState = SessionStatusAndContentsSessionStatus.DeactivatedUnchangedLocation;
-    private CadState _cadState = CadState.NotBookedOn;
+    private CadState _cadState = CadState.BookedOff;
+    private readonly CadSessionPendingTransaction<CadBookOnParams> _cadBookOnPendingTransaction;
+    private readonly CadSessionPendingTransaction<bool> _cadBookOffPendingTransaction;
 
     /// <summary>
     /// Null means no transaction has finished since the last Unload, and GetLastResult then reports
@@ -338,7 +340,7 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
     private async Task BookOnAsyncUnsafe(CadBookOnUserParams bookOnUserParams, bool removePreviousSession, CancellationToken cancellationToken)
     {
         _bookingOnState.StartBookingOn(bookOnUserParams);
-        CadState = CadState.BookedOnPendingConfirmation;
+        CadState = CadState.BookingOn;
 
         _currentBookOnParams = new CadBookOnParams { UserParams = bookOnUserParams, RemovePreviousSession = removePreviousSession };
 
@@ -396,7 +398,7 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
     /// </summary>
     private async Task<CadResult> BookOffAsyncUnsafe(string sessionId, bool keepUnitActive, CancellationToken cancellationToken)
     {
-        CadState = CadState.BookedOffPendingConfirmation;
+        CadState = CadState.BookingOff;
         var result = await RunBookOffTransactionAsync(sessionId, keepUnitActive, cancellationToken);
 
         SetLastResult(result);
@@ -448,7 +450,7 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
                 .AddProperty("newSessionId", sessionDto?.SessionId));
 
         // A null DTO or null status becomes DeactivatedUnchangedLocation, which maps to
-        // CadState.Unknown.
+        // CadState.Unloaded.
         _serverState = currentSessionDto?.SessionStatus ?? SessionStatusAndContentsSessionStatus.DeactivatedUnchangedLocation;
 
         UpdateState(_serverState, updateContext);
@@ -548,7 +550,7 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
     private void Unload(ICadUpdateContext updateContext)
     {
         _awaitableSession.Reset();
-        UpdateState(CadState.NotBookedOn, updateContext);
+        UpdateState(CadState.BookedOff, updateContext);
         _serverState = SessionStatusAndContentsSessionStatus.DeactivatedUnchangedLocation;
         _lastResult = null;
         _pendingMonitorAreasTransaction.Reset(updateContext);
@@ -603,16 +605,16 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
     }
 
     /// <summary>
-    /// DeactivatedUnchangedLocation, and any status not listed, maps to Unknown.
+    /// DeactivatedUnchangedLocation, and any status not listed, maps to Unloaded.
     /// </summary>
     private CadState ToCadState(SessionStatusAndContentsSessionStatus sessionStatus)
     {
         return sessionStatus switch
         {
             SessionStatusAndContentsSessionStatus.Activated => CadState.BookedOn,
-            SessionStatusAndContentsSessionStatus.Activating => CadState.BookedOnPendingConfirmation,
-            SessionStatusAndContentsSessionStatus.Deactivated => CadState.BookedOffPendingConfirmation,
-            _ => CadState.Unknown,
+            SessionStatusAndContentsSessionStatus.Activating => CadState.BookingOn,
+            SessionStatusAndContentsSessionStatus.Deactivated => CadState.BookingOff,
+            _ => CadState.Unloaded,
         };
     }
 

@@ -10,7 +10,6 @@ using Pelravel.Responder.App.Services.Cad.Services;
 using Pelravel.Responder.App.Services.Internal.Cad.Dtos;
 using Pelravel.Responder.App.Services.Internal.Cad.Services;
 using Pelravel.Responder.Infrastructure.Util.AwaitableItem;
-using Pelravel.Responder.Infrastructure.Util.AwaitableItem.Extensions;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models;
 

@@ -12,7 +12,6 @@ using Pelravel.Responder.Core.DataModel.Services.Extensions;
 using Pelravel.Responder.App.Services.Cad.Models;
 using Pelravel.Responder.App.Services.Internal.Cad.Dtos;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
-using Pelravel.Responder.Infrastructure.Util.AwaitableItem.Extensions;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models;
 

@@ -13,7 +13,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Repositories
         private static readonly Version s_currentVersion = new(1, 0, 0, 0);
 
         public CadIncidentCommentsRepository(IObjectDatabase database, ILogger<CadIncidentCommentsRepository> logger) :
-            base(RepositoryScope.Impl, database, logger, ItemType.CadIncidentComments, "Cad", "Comments")
+            base(RepositoryScope.UserInAgency, database, logger, ItemType.CadIncidentComment, "Cad", "Comments")
         {
         }
 

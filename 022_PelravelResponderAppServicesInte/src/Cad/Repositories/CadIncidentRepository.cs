@@ -1,6 +1,7 @@
 using Pelravel.Responder.App.Services.Internal.Cad.Dtos;
 using Pelravel.Responder.Core.DataModel.Services.Base.Json;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
+using Version = System.Version;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 using Pelravel.Responder.Infrastructure.Storage.Database;
 using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
@@ -18,7 +19,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Repositories
         private static readonly Version s_eventResponseIncidentVersion = new(1, 0, 0, 0);
 
         public CadIncidentRepository(IObjectDatabase database, ILogger<CadIncidentRepository> logger, IJsonPathUtils utils) : 
-            base(RepositoryScope.Impl, database, logger, ItemType.CadIncidents, "Cad", "Incidents")
+            base(RepositoryScope.UserInAgency, database, logger, ItemType.CadIncident, "Cad", "Incidents")
         {
             _utils = utils;
         }

@@ -13,7 +13,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Repositories
         private static readonly Version s_currentVersion = new(2, 0, 0, 0);
 
         public CadPremiseHazardRepository(IObjectDatabase database, ILogger<CadPremiseHazardRepository> logger) :
-            base(RepositoryScope.Impl, database, logger, ItemType.CadPremiseHazards, "Cad", "V2PremiseHazards")
+            base(RepositoryScope.UserInAgency, database, logger, ItemType.CadPremiseHazards, "Cad", "V2PremiseHazards")
         { 
         }
 

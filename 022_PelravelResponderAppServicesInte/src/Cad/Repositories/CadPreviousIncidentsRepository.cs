@@ -13,7 +13,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Repositories
         private static readonly Version s_currentVersion = new(1, 0, 0, 0);
 
         public CadPreviousIncidentsRepository(IObjectDatabase database, ILogger<CadPreviousIncidentsRepository> logger) :
-            base(RepositoryScope.Impl, database, logger, ItemType.CadPreviousIncidents, "Cad", "PreviousIncidents")
+            base(RepositoryScope.UserInAgency, database, logger, ItemType.CadPreviousIncidents, "Cad", "PreviousIncidents")
         {
         }
 

@@ -16,7 +16,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Repositories
         private static readonly Version s_notWrappedVersion = new(1, 0, 0, 0);
 
         public CadProvisioningRepository(IObjectDatabase database, ILogger<CadProvisioningRepository> logger) : 
-            base(RepositoryScope.Global, database, logger, ItemType.CadProvisioning, "Cad", "Provisioning")
+            base(RepositoryScope.Global, database, logger, ItemType.CadConfiguration, "Cad", "Provisioning")
         {
         }
 

@@ -14,7 +14,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Repositories;
 public class CadSessionRepository : BaseItemRepositoryVersioned<SessionStatusAndContents>, ICadSessionRepository
 {
     public CadSessionRepository(IObjectDatabase database, ILogger<CadSessionRepository> logger)
-        : base(RepositoryScope.Device, database, logger, ItemType.Session, "Cad", "Session", true)
+        : base(RepositoryScope.Agency, database, logger, ItemType.CadSession, "Cad", "Session", true)
     {
     }
 }

@@ -5,6 +5,7 @@
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
+using Version = System.Version;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 using Pelravel.Responder.Infrastructure.Storage.Database;
 using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
@@ -15,7 +16,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Repositories;
 public class CadUnitLocationRepository : BaseCollectionRepositoryUpgradable<EventResponseUnitLocation>, ICadUnitLocationRepository
 {
     public CadUnitLocationRepository(IObjectDatabase database, ILogger<CadUnitLocationRepository> logger)
-        : base(RepositoryScope.Device, database, logger, ItemType.UnitLocation, "Cad", "UnitLocation")
+        : base(RepositoryScope.Agency, database, logger, ItemType.CadUnitLocation, "Cad", "UnitLocation")
     {
     }
 

@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Internal.Cad.Dtos;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
+using Version = System.Version;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 using Pelravel.Responder.Infrastructure.Storage.Database;
 using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
@@ -12,7 +13,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Repositories;
 public class CadUnitRepository : BaseCollectionRepositoryUpgradable<AnnotatedUnit>, ICadUnitRepository
 {
     public CadUnitRepository(IObjectDatabase database, ILogger<CadUnitRepository> logger)
-        : base(RepositoryScope.Device, database, logger, ItemType.Unit, "Cad", "Units")
+        : base(RepositoryScope.Agency, database, logger, ItemType.CadUnit, "Cad", "Units")
     {
     }
 

@@ -68,7 +68,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Services
 
         /// <inheritdoc cref="ICadIncidentCreationService"/>
         public bool CanCreateIncident => _featureService.IsCadSelfInitiateEnabled() &&
-                                            _currentSession.CadState == CadState.LoggedInWithUnit &&
+                                            _currentSession.CadState == CadState.BookedOn &&
                                             _provisioningService.HasIncidentCreationProvisioning();
 
         /// <summary>

@@ -127,7 +127,7 @@ public class CadProvisioningService : ICadProvisioningServiceInternal
             // PutAsync leaves the new setup active but not stored. An already cancelled token
             // skips both steps.
             UpdateProvisioningModel(dto);
-            await _repository.PutAsync(new SavedCadProvisioning(dto, version: "2.0.0", isSignalR: true));
+            await _repository.PutAsync(new SavedCadProvisioning(dto, format: "2.0.0", isUpToDate: true));
         }
     }
 

@@ -13,7 +13,7 @@ using System.Diagnostics.CodeAnalysis;
 namespace Pelravel.Responder.App.Services.Internal.Cad.Services;
 
 /// <inheritdoc />
-public class CadResponsesService : ICadResponsesService
+public class CadResponsesService : ICadResponsesService, IDownloadCadHandler
 {
     private readonly ILogger<CadResponsesService> _logger;
     private readonly Dictionary<string, ICadResponseHandler> _pendingTransactions = [];
@@ -40,7 +40,7 @@ public class CadResponsesService : ICadResponsesService
     {
         HandleCompletion(correlationId,
             transaction => transaction.HandleCadFailure(message, token),
-            () => CadResult.Failure(message.Message));
+            () => message);
     }
 
     private void HandleCompletion(string correlationId, Action<ICadResponseHandler> updateAction, Func<CadResult> unhandledResult)

@@ -125,7 +125,7 @@ public class CadService : ICadServiceInternal
 
         lock (_lock)
         {
-            if (e == CadState.Connected)
+            if (e == CadState.BookedOn)
             {
                 // Assumes a connected session always has a current unit. Added args carry no
                 // entity, so listeners read CurrentUnit.

@@ -68,7 +68,7 @@ public class CadStatusService : ICadStatusService, ISessionAware
 
     private void OnCadStateChanged(object? sender, CadState state)
     {
-        if (state is CadState.NotConnected or CadState.Connecting)
+        if (state is CadState.BookedOff or CadState.BookingOn)
         {
             Reset();
         }
@@ -132,7 +132,7 @@ public class CadStatusService : ICadStatusService, ISessionAware
         // later FullyConnected stamps the current time.
         _disconnectedAt = newStatus switch
         {
-            CadStatus.FullyConnected => _disconnectedAt ?? DateTimeOffset.Now,
+            CadStatus.Connected => _disconnectedAt ?? DateTimeOffset.Now,
             CadStatus.Disconnected => DateTimeOffset.Now,
             _ => null,
         };
@@ -145,8 +145,8 @@ public class CadStatusService : ICadStatusService, ISessionAware
         // Any other value maps to Unknown, which clears DisconnectedAt to null.
         return status switch
         {
-            EventSubscriptionStatusResponsePayloadStatus.SubscriptionStarting => CadStatus.PartiallyConnected,
-            EventSubscriptionStatusResponsePayloadStatus.SubscriptionActive => CadStatus.FullyConnected,
+            EventSubscriptionStatusResponsePayloadStatus.SubscriptionStarting => CadStatus.Reconnecting,
+            EventSubscriptionStatusResponsePayloadStatus.SubscriptionActive => CadStatus.Connected,
             EventSubscriptionStatusResponsePayloadStatus.SubscriptionClosed => CadStatus.Disconnected,
             _ => CadStatus.Unknown,
         };

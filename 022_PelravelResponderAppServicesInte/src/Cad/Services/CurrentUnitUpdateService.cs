@@ -26,6 +26,7 @@ public partial class CurrentUnitUpdateService : ICurrentUnitUpdateService, ISess
 {
     private readonly ICadServiceInternal _cadService;
     private readonly ICadContextInternal _context;
+    private readonly CadUnitPendingTransaction _pendingTransaction;
 
     /// <summary>
     /// At most one of these three values is non-null at a time, because each Initialize method sets
@@ -157,9 +158,9 @@ public partial class CurrentUnitUpdateService : ICurrentUnitUpdateService, ISess
         // On Remove, the old unit is unhooked so its contents changes no longer complete
         // transactions. On New, the unit that is now current is hooked. Other change types leave
         // the subscriptions unchanged.
-        if (e.Type == EntityChangeType.Remove && e.OldValue is CadUnit cu)
+        if (e.Type == EntityChangeType.Removed && e.OldValue is CadUnit cu)
             cu.ContentsChanged -= CurrentUnitOnContentsChanged;
-        else if (e.Type == EntityChangeType.New)
+        else if (e.Type == EntityChangeType.Added)
             CurrentUnit.ContentsChanged += CurrentUnitOnContentsChanged;
     }
 
@@ -169,7 +170,7 @@ public partial class CurrentUnitUpdateService : ICurrentUnitUpdateService, ISess
         // After a create request starts, the first incident to become current, whether new or
         // locally loaded, is taken as the created incident. Once CreatedIncident is set, later
         // incident changes are ignored here.
-        if (e.Type is EntityChangeType.New or EntityChangeType.LocalLoad)
+        if (e.Type is EntityChangeType.Added or EntityChangeType.Replaced)
         {
             if (_cadUnitSelfInitiateTransactionValue is { CreatedIncident: null })
             {
@@ -207,7 +208,7 @@ public partial class CurrentUnitUpdateService : ICurrentUnitUpdateService, ISess
     private void CurrentUnitOnContentsChanged(object sender, EventArgs e)
     {
         // This will be handled after the create new incident call instead
-        if (CurrentTransactionType != CadUnitPendingTransactionType.CreateIncident)
+        if (CurrentTransactionType != CadUnitPendingTransactionType.SelfInitiateIncident)
             _pendingTransaction.NotifyTransactionUpdateComplete();
     }
 
@@ -243,7 +244,7 @@ public partial class CurrentUnitUpdateService : ICurrentUnitUpdateService, ISess
     private void InitializeSelfInitiateTransaction(CadUnitSelfInitiateTransactionValue value)
     {
         UnhookIncident();
-        CurrentTransactionType = CadUnitPendingTransactionType.CreateIncident;
+        CurrentTransactionType = CadUnitPendingTransactionType.SelfInitiateIncident;
         _cadUnitSelfInitiateTransactionValue = value;
         _cadUnitAssignToIncidentTransactionValue = null;
         _cadUnitStatusTransactionValue = null;

@@ -438,7 +438,7 @@ if(_incidentAssociations.Associations.TryGetValue(changedIncident.IncidentId, ou
         private void ConnectNoteChanges()
 		{
 			// Notes are connected for every note type except Disabled.
-			if (_featureService.GetEnabledNoteType() == NoteType.Disabled)
+			if (_featureService.GetEnabledNoteType() == NoteType.None)
 				return;
 
 			_noteChanges = _notesService.ConnectToNoteChanges()

@@ -145,11 +145,11 @@ public class SimpleCadClient : ISimpleCadClient
 	/// Wraps a plain unit ID in the handle type the dispatch request expects, with only the unit
 	/// key set.
 	/// </summary>
-	private ETaggedUnitHandle ToUnitHandle(string unitId)
+	private UnitHandle ToUnitHandle(string unitId)
 	{
-		return new ETaggedUnitHandle
+		return new UnitHandle
 		{
-			UnitKey = unitId
+			Key = unitId
 		};
 	}
 

@@ -37,7 +37,7 @@ public class FormDistributionChangeProcessor : BaseKeyedDownloadDistributionChan
       IDownloadFormHandler handler,
       IFormCommsConcurrencyService commsConcurrencyService,
       IFactory<IRecordsClient> clientFactory) :
-      base(logger, Core.Distribution.Change.ResourceType.Form, ItemType.FormDownload)
+      base(logger, Core.Distribution.Change.ResourceType.Form, ItemType.Form)
    {
       _logger = logger;
       _handler = handler;

@@ -12,7 +12,6 @@ using Pelravel.Responder.Infrastructure.Logging.Scope;
 using Pelravel.Responder.Infrastructure.Util.Factory;
 using Pelravel.Responder.Core.Distribution.Processor;
 using Pelravel.Responder.Core.Distribution.Change;
-using Pelravel.Responder.Core.Distribution.Processor.Concurrency.Concrete;
 using Note = Pelravel.Responder.Core.GatewayClients.Generated.Notes.Note;
 
 namespace Pelravel.Responder.App.Services.Internal.Records.Distribution;
@@ -28,7 +27,7 @@ public class NoteDistributionChangeProcessor : BaseKeyedDownloadDistributionChan
 
    public NoteDistributionChangeProcessor(ILogger<NoteDistributionChangeProcessor> logger,
       IFactory<INotesClient> clientFactory,
-      IDownloadedNoteHandler downloadedNoteHandler) : base(logger, ResourceType.Note, ItemType.NoteDownload)
+      IDownloadedNoteHandler downloadedNoteHandler) : base(logger, ResourceType.Note, ItemType.Note)
    {
       _clientFactory = clientFactory;
       _downloadedNoteHandler = downloadedNoteHandler;

@@ -28,8 +28,8 @@ public static class ILogScopeExtensions
       // IMediaNoteItem. Any other item type throws ArgumentOutOfRangeException.
       return noteItem.Type switch
       {
-         NoteItemType.Text => scope.RemoveNoteItem(note, ItemType.NoteTextItem),
-         NoteItemType.Media => scope.RemoveNoteItem(note, ItemType.NoteMediaItem, ((IMediaNoteItem)noteItem).Id),
+         NoteItemType.Text => scope.RemoveNoteItem(note, ItemType.TextNoteItem),
+         NoteItemType.Media => scope.RemoveNoteItem(note, ItemType.MediaNoteItem, ((IMediaNoteItem)noteItem).Id),
          _ => throw new ArgumentOutOfRangeException(nameof(noteItem.Type), noteItem.Type, null)
       };
    }
@@ -44,12 +44,12 @@ public static class ILogScopeExtensions
 
    public static ILogScope PhotoNoteItem(this ILogScope scope, string id)
    {
-      return scope.Item(ItemType.NoteMediaPhotoItem, id);
+      return scope.Item(ItemType.PhotoNoteItem, id);
    }
 
    public static ILogScope MediaNoteItem(this ILogScope scope, string id)
    {
-      return scope.Item(ItemType.NoteMediaItem, id);
+      return scope.Item(ItemType.MediaNoteItem, id);
    }
 
    /// <summary>
@@ -57,7 +57,7 @@ public static class ILogScopeExtensions
    /// </summary>
    public static ILogScope TextNoteItem(this ILogScope scope)
    {
-      return scope.ItemType(ItemType.NoteTextItem);
+      return scope.ItemType(ItemType.TextNoteItem);
    }
 
    public static ILogScope IncidentRecordReferenceId(this ILogScope scope, string id)

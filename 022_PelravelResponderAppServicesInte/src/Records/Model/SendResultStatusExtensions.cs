@@ -1,5 +1,5 @@
 /*
- * Decides whether a send result counts as a finished attempt: every known status except Exception
+ * Decides whether a send result counts as a finished attempt: every known status except Failed
  * and Cancelled does.
  */
 using System;
@@ -12,14 +12,14 @@ public static class SendResultStatusExtensions
     {
         switch (status)
         {
-            case SendResultStatus.Success:
-            case SendResultStatus.PostNoResponse:
-            case SendResultStatus.FailRetryLater:
-            case SendResultStatus.Blocked:
-            case SendResultStatus.CriticalFailure:
+            case SendResultStatus.Sent:
+            case SendResultStatus.Deleted:
+            case SendResultStatus.Conflicted:
+            case SendResultStatus.Missing:
+            case SendResultStatus.TooLarge:
                 return true;
 
-            case SendResultStatus.Exception:
+            case SendResultStatus.Failed:
             case SendResultStatus.Cancelled:
                 return false;
 

@@ -58,11 +58,11 @@ public class SaveFormPendingTask : BasePendingTask, IParameterized<IFormInternal
 	{
 		var result = await _form.SaveAsync();
 
-		// Rejections map to not required rather than to a failure, and any other status throws.
+		// A cancelled save counts as done rather than as a failure, and any other status throws.
 		return result switch
 		{
-			SaveResultStatus.Success or SaveResultStatus.NotRequired => ExecutionResult.Success,
-			SaveResultStatus.RejectedNoLongerPending or SaveResultStatus.RejectedWithConflicts => ExecutionResult.NotRequired,
+			SaveResultStatus.Saved or SaveResultStatus.Deleted => ExecutionResult.Success,
+			SaveResultStatus.Cancelled => ExecutionResult.Success,
 			_ => throw new ArgumentOutOfRangeException(),
 		};
 	}

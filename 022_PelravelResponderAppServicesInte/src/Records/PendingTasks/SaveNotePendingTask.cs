@@ -64,11 +64,11 @@ public class SaveNotePendingTask : BasePendingTask, IParameterized<INoteInternal
 		// injected saver.
 		var result = await _note.SaveAsync(_saver, cancellationToken);
 
-		// Any status outside these four throws ArgumentOutOfRangeException.
+		// Any status outside these three throws ArgumentOutOfRangeException.
 		return result switch
 		{
-			SaveResultStatus.Success or SaveResultStatus.NotRequired => ExecutionResult.Success,
-			SaveResultStatus.RejectedNoLongerPending or SaveResultStatus.RejectedWithConflicts => ExecutionResult.NotRequired,
+			SaveResultStatus.Saved or SaveResultStatus.Deleted => ExecutionResult.Success,
+			SaveResultStatus.Cancelled => ExecutionResult.Success,
 			_ => throw new ArgumentOutOfRangeException(),
 		};
 	}

@@ -43,7 +43,7 @@ public class FormPrintable : IPrintable, IWebContent, IParameterized<FormPrintIn
 
     public async Task<Stream> GetInitialHtmlAsync()
     {
-        var templateStream = await _printItemRepository.FindAndOpenReadStreamAsync(PrintItemType.PrintTemplate, _input.PrintTemplate);
+        var templateStream = await _printItemRepository.FindAndOpenReadStreamAsync(PrintItemType.Template, _input.PrintTemplate);
         return _parser.PopulateTemplate(templateStream, _input.Form);
     }
 
@@ -52,7 +52,7 @@ public class FormPrintable : IPrintable, IWebContent, IParameterized<FormPrintIn
     /// </summary>
     public Task<Stream> GetResourceAsync(string resourcePath)
     {
-        return _printItemRepository.FindAndOpenReadStreamAsync(PrintItemType.PrintResource, resourcePath);
+        return _printItemRepository.FindAndOpenReadStreamAsync(PrintItemType.Resource, resourcePath);
     }
     
 }

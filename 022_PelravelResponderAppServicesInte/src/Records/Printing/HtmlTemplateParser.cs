@@ -354,17 +354,17 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Printing
 		{
 			if (string.IsNullOrEmpty(str))
 			{
-				return ComparisonConditionOperator.EqualTo;
+				return ComparisonConditionOperator.Eq;
 			}
 
 			return str switch
 			{
-				"eq" => ComparisonConditionOperator.EqualTo,
-				"ne" => ComparisonConditionOperator.NotEqualTo,
-				"le" => ComparisonConditionOperator.LessThanOrEqual,
-				"lt" => ComparisonConditionOperator.LessThan,
-				"ge" => ComparisonConditionOperator.GreaterThanOrEqual,
-				"gt" => ComparisonConditionOperator.GreaterThan,
+				"eq" => ComparisonConditionOperator.Eq,
+				"ne" => ComparisonConditionOperator.Ne,
+				"le" => ComparisonConditionOperator.Le,
+				"lt" => ComparisonConditionOperator.Lt,
+				"ge" => ComparisonConditionOperator.Ge,
+				"gt" => ComparisonConditionOperator.Gt,
 				_ => throw new ArgumentException(@"Invalid argument for ComparisonConditionOperator, received=" + str),
 			};
 		}

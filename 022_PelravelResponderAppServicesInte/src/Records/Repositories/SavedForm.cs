@@ -142,7 +142,7 @@ public class SavedForm
 public class SavedFormRepository : BaseCollectionRepositoryUpgradable<SavedForm>, ISavedFormRepository
 {
     public SavedFormRepository(ILogger<SavedFormRepository> logger, IObjectDatabase objectDatabase)
-        : base(RepositoryScope.GlobalUser, objectDatabase, logger, ItemType.Records, "Records", "Forms")
+        : base(RepositoryScope.UserInAgency, objectDatabase, logger, ItemType.Form, "Records", "Forms")
     {
     }
 

@@ -24,7 +24,7 @@ public class SavedNote
     }
 
     /// <summary>
-    /// DeleteStatus defaults to NoAction, and the attachment ids and description default to null,
+    /// DeleteStatus defaults to Valid, and the attachment ids and description default to null,
     /// so callers can omit them.
     /// </summary>
     public SavedNote(
@@ -37,7 +37,7 @@ public class SavedNote
         List<NoteTag> lastKnownServerTags,
         string lastKnownServerBodyHash, 
         WorkspaceState workspaceState,
-        DeleteStatus deleteStatus = DeleteStatus.NoAction,
+        DeleteStatus deleteStatus = DeleteStatus.Valid,
         List<string>? lastKnownServerAttachmentIds = null,
         string? lastKnownServerDescription = null)
     {
@@ -134,7 +134,7 @@ public class SavedNoteLink
 public class SavedNoteRepository : BaseCollectionRepositoryVersioned<SavedNote>, ISavedNoteRepository
 {
     public SavedNoteRepository(IObjectDatabase database, ILogger<SavedNoteRepository> logger)
-        : base(RepositoryScope.GlobalUser, database, logger, ItemType.RecordsNotes, "Records", "Notes", true)
+        : base(RepositoryScope.UserInAgency, database, logger, ItemType.SavedNote, "Records", "Notes", true)
     {
     }
 

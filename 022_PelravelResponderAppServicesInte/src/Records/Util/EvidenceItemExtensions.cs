@@ -36,7 +36,7 @@ public static class EvidenceItemExtensions
 
         // This branch runs before the switch so that each ??= below keeps the FileAttachment
         // rather than replacing it; for example, an imported photo stays a FileAttachment.
-        if (evidenceItem.IsImported || evidenceItem.EvidenceType is EvidenceType.ImportedAudio or EvidenceType.ImportedVideo)
+        if (evidenceItem.IsImported || evidenceItem.EvidenceType is EvidenceType.File or EvidenceType.Pdf)
         {
             if (evidenceItem.Source is { } source && evidenceItem.ImportTime is { } importTime)
             {
@@ -68,8 +68,8 @@ public static class EvidenceItemExtensions
                 break;
             // Imported audio and video only reach this point with a FileAttachment already set,
             // because the branch above returns null otherwise.
-            case EvidenceType.ImportedAudio:
-            case EvidenceType.ImportedVideo:
+            case EvidenceType.File:
+            case EvidenceType.Pdf:
                 break;
             default:
                 throw new ArgumentOutOfRangeException();

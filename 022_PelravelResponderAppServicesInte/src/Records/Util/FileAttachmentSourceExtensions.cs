@@ -1,6 +1,6 @@
 /*
  * Maps the file attachment source enum between the media evidence model and the note gateway DTO
- * in both directions. Device and External each map to the member of the same name.
+ * in both directions. A gallery import comes from the device and a file import from outside it.
  */
 using System;
 using Pelravel.Responder.Core.GatewayClients.Generated.Notes;
@@ -11,14 +11,14 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Util;
 public static class FileAttachmentSourceExtensions
 {
     /// <summary>
-    /// Any value other than Device or External throws ArgumentOutOfRangeException, so a member
+    /// Any value other than the two listed throws ArgumentOutOfRangeException, so a member
     /// added to either enum needs a case here.
     /// </summary>
     public static FileAttachmentSource ConvertToNoteDto(this Media.Evidence.FileAttachmentSource evidenceItemSource) =>
         evidenceItemSource switch
         {
-            Media.Evidence.FileAttachmentSource.Device => FileAttachmentSource.Device,
-            Media.Evidence.FileAttachmentSource.External => FileAttachmentSource.External,
+            Media.Evidence.FileAttachmentSource.GALLERY_IMPORT => FileAttachmentSource.Device,
+            Media.Evidence.FileAttachmentSource.FILE_IMPORT => FileAttachmentSource.External,
             _ => throw new ArgumentOutOfRangeException(nameof(evidenceItemSource), evidenceItemSource, null)
         };
 
@@ -29,8 +29,8 @@ public static class FileAttachmentSourceExtensions
     public static Media.Evidence.FileAttachmentSource ConvertFromNoteDto(this FileAttachmentSource evidenceItemSource) =>
         evidenceItemSource switch
         {
-            FileAttachmentSource.Device => Media.Evidence.FileAttachmentSource.Device,
-            FileAttachmentSource.External => Media.Evidence.FileAttachmentSource.External,
+            FileAttachmentSource.Device => Media.Evidence.FileAttachmentSource.GALLERY_IMPORT,
+            FileAttachmentSource.External => Media.Evidence.FileAttachmentSource.FILE_IMPORT,
             _ => throw new ArgumentOutOfRangeException(nameof(evidenceItemSource), evidenceItemSource, null)
         };
 }

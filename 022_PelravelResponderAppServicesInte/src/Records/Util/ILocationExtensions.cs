@@ -25,8 +25,9 @@ public static class ILocationExtensions
     };
 
     /// <summary>
-    /// Only GPS fixes keep their own source. Unknown, status bar, geocoded, network, dummy and
-    /// wave-out-device positions all become Computed. A PositionSource value not listed throws, so
+    /// Only GPS fixes (a satellite fix, or one read from NMEA sentences) keep their own source.
+    /// Unknown, status bar, geocoded, network, dummy, wave-out-device and the device's other
+    /// positions all become Computed. A PositionSource value not listed throws, so
     /// new members need a case here.
     /// </summary>
     private static NoteLocationSource ConvertSource(PositionSource positionSource) =>
@@ -39,6 +40,9 @@ public static class ILocationExtensions
             PositionSource.Network => NoteLocationSource.Computed,
             PositionSource.Dummy => NoteLocationSource.Computed,
             PositionSource.WaveOutDevice => NoteLocationSource.Computed,
+            PositionSource.Satellite or PositionSource.NmeaParser => NoteLocationSource.Gps,
+            PositionSource.Captured or PositionSource.Cellular or PositionSource.WiFi or PositionSource.IpAddress
+                or PositionSource.Default or PositionSource.Obfuscated => NoteLocationSource.Computed,
             _ => throw new ArgumentOutOfRangeException(nameof(positionSource), positionSource, null)
         };
 }

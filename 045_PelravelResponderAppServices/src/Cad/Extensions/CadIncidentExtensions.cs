@@ -24,7 +24,7 @@ namespace Pelravel.Responder.App.Services.Cad.Extensions
         /// <summary>
         /// Uses ordinal ignore-case comparison, so "closed" and "CLOSED" both match.
         /// </summary>
-        public static bool IsClosedStatusKey(string statusCategory)
+        public static bool IsClosedStatusKey(this string statusCategory)
         {
             return string.Equals(statusCategory, ClosedCategory, StringComparison.OrdinalIgnoreCase);
         }

@@ -172,6 +172,11 @@ namespace Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable
                 string.Empty;
         }
 
+        public string DisplayStringPreferDisplayValue()
+        {
+            return !string.IsNullOrWhiteSpace(DisplayValue) ? DisplayValue : DisplayString();
+        }
+
         private T GetValueOrDefault<T>(string value)
         {
             return !string.IsNullOrEmpty(value) ? (T)Convert.ChangeType(value, typeof(T)) : default;

@@ -102,13 +102,13 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Cad
         public Jurisdiction Jurisdiction { get; set; }
 
         [Newtonsoft.Json.JsonProperty("latitude", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public double? Latitude { get; set; }
+        public string Latitude { get; set; }
 
         [Newtonsoft.Json.JsonProperty("longitude", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public double? Longitude { get; set; }
+        public string Longitude { get; set; }
 
         [Newtonsoft.Json.JsonProperty("isVerified", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public bool? IsVerified { get; set; }
+        public bool IsVerified { get; set; }
 
         [Newtonsoft.Json.JsonProperty("geoverificationLevel", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public string GeoverificationLevel { get; set; }
@@ -271,7 +271,7 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Cad
         public string Role { get; set; }
 
         [Newtonsoft.Json.JsonProperty("roleKey", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public string RoleKey { get; set; }
+        public System.Collections.Generic.ICollection<string> RoleKey { get; set; }
 
         [Newtonsoft.Json.JsonProperty("contactRequested", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public bool? ContactRequested { get; set; }
@@ -549,6 +549,10 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Cad
 
         [Newtonsoft.Json.JsonProperty("whenIncidentStarted", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public System.DateTimeOffset? WhenIncidentStarted { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("preempt", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        [Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
+        public PreemptFlag Preempt { get; set; }
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
@@ -723,13 +727,16 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Cad
         public string CadUserAgencyKey { get; set; }
 
         [Newtonsoft.Json.JsonProperty("unit", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public Unit Unit { get; set; }
+        public UnitHandle Unit { get; set; }
 
         [Newtonsoft.Json.JsonProperty("assignments", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public JurisdictionalAssignment Assignments { get; set; }
 
         [Newtonsoft.Json.JsonProperty("monitorAreas", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public MonitorAreas MonitorAreas { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("cadUser", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public PersonnelHandle CadUser { get; set; }
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
@@ -860,6 +867,12 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Cad
     {
         [Newtonsoft.Json.JsonProperty("vehicle", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public VehicleDefaults Vehicle { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("incidentInitiation", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public System.Collections.Generic.ICollection<IncidentInitiate> IncidentInitiation { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("person", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public PersonDefaults Person { get; set; }
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
@@ -907,17 +920,38 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Cad
         public string AgencyKey { get; set; }
 
         [Newtonsoft.Json.JsonProperty("priorities", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public System.Collections.Generic.ICollection<Priority> Priorities { get; set; }
+        public System.Collections.Generic.ICollection<IncidentPriority> Priorities { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("reportNumbers", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        [Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
+        public TrustedAgencyConfigurationReportNumbers? ReportNumbers { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("caseNumber", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        [Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
+        public TrustedAgencyConfigurationCaseNumber? CaseNumber { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("displayReportNumbers", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public bool? DisplayReportNumbers { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("dispositionRequired", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        [Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
+        public TrustedAgencyConfigurationDispositionRequired DispositionRequired { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("dispositionsCreatingReport", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public System.Collections.Generic.ICollection<DispositionCreatingReport> DispositionsCreatingReport { get; set; }
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
-    public partial class Priority
+    public partial class IncidentPriority
     {
         [Newtonsoft.Json.JsonProperty("priorityValue", Required = Newtonsoft.Json.Required.Always)]
         public string PriorityValue { get; set; }
 
         [Newtonsoft.Json.JsonProperty("description", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public string Description { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("order", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public int? Order { get; set; }
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
@@ -1035,5 +1069,84 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Cad
 
         [Newtonsoft.Json.JsonProperty("url", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public string Url { get; set; }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
+    public partial class DispositionCreatingReport
+    {
+        [Newtonsoft.Json.JsonProperty("id", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string Id { get; set; }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
+    public partial class PersonnelHandle
+    {
+        [Newtonsoft.Json.JsonProperty("key", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string Key { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("alias", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string Alias { get; set; }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
+    public enum TrustedAgencyConfigurationReportNumbers
+    {
+        [System.Runtime.Serialization.EnumMember(Value = @"NoReportNumbers")]
+        NoReportNumbers = 0,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"ReportNumbers")]
+        ReportNumbers = 1,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"ReportNumbersAreCaseNumbers")]
+        ReportNumbersAreCaseNumbers = 2,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"IncidentNumberIsReportNumber")]
+        IncidentNumberIsReportNumber = 3,
+    }
+
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
+    public enum TrustedAgencyConfigurationCaseNumber
+    {
+        [System.Runtime.Serialization.EnumMember(Value = @"None")]
+        None = 0,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"ReportNumbers")]
+        ReportNumbers = 1,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"IncidentNumber")]
+        IncidentNumber = 2,
+    }
+
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
+    public enum TrustedAgencyConfigurationDispositionRequired
+    {
+        [System.Runtime.Serialization.EnumMember(Value = @"Never")]
+        Never = 0,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"Always")]
+        Always = 1,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"AnyUnits")]
+        AnyUnits = 2,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"OnlyCurrentUnit")]
+        OnlyCurrentUnit = 3,
+    }
+
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
+    public partial class PersonDefaults
+    {
+        [Newtonsoft.Json.JsonProperty("defaultDriverLicenseStateKey", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string DefaultDriverLicenseStateKey { get; set; }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
+    public enum PreemptFlag
+    {
+        [System.Runtime.Serialization.EnumMember(Value = @"No")]
+        No = 0,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"Yes")]
+        Yes = 1,
     }
 }

@@ -1,8 +1,9 @@
 /*
  * The generated records client: sending, uploading and reading forms in their v2 and v3 shapes,
  * incident record searches, workflow updates, and the RMS person, vehicle, property and
- * organization searches. A form the server refuses to take (409) carries its send response; other
- * failures throw ApiException with the body.
+ * organization searches. A form the server refuses to take (409) throws ApiException with its
+ * conflict body, which carries the server's send response; other failures throw ApiException with
+ * the body.
  */
 using System.Collections.Generic;
 using System.Net.Http;
@@ -92,7 +93,7 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Records
         public virtual Task<SwaggerResponse<FormSendResponseV3>> SendFormV3Async(string formId, FormSendRequestV3 body) => SendFormV3Async(formId, body, CancellationToken.None);
 
         public virtual Task<SwaggerResponse<FormSendResponseV3>> SendFormV3Async(string formId, FormSendRequestV3 body, CancellationToken cancellationToken) =>
-            SendAsync<FormSendResponseV3, FormSendResponseV3>(_httpClient, CreateRequest("POST", "v3/forms/" + Escape(formId), body), cancellationToken, 409);
+            SendAsync<FormSendResponseV3, Conflict409ResponseBody>(_httpClient, CreateRequest("POST", "v3/forms/" + Escape(formId), body), cancellationToken, 409);
 
         public virtual Task<SwaggerResponse> HeadIncidentRecordByCaseNumberV3Async(string caseNumber, string ccRmsName) => HeadIncidentRecordByCaseNumberV3Async(caseNumber, ccRmsName, CancellationToken.None);
 

@@ -106,6 +106,9 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Streaming
         [Newtonsoft.Json.JsonPropertyAttribute("whenUpdated", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public System.DateTimeOffset? WhenUpdated { get; set; }
 
+        [Newtonsoft.Json.JsonPropertyAttribute("historicUnits", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public System.Collections.Generic.ICollection<UnitFeed>? HistoricUnits { get; set; }
+
         [Newtonsoft.Json.JsonExtensionData]
         public System.Collections.Generic.IDictionary<string, object> AdditionalProperties
         { 

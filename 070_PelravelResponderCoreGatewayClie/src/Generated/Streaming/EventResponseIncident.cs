@@ -25,5 +25,8 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Streaming {
     
         [Newtonsoft.Json.JsonProperty("comments", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore, PropertyName="comments")]
         public EventResponseIncidentCommentsData Comments { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("isMyRecent", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public bool? IsMyRecent { get; set; }
     }
 }

@@ -123,6 +123,10 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Streaming
 
         [Newtonsoft.Json.JsonProperty("cad", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public CadSubscription Cad { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("status", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        [Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
+        public EventSubscriptionStatusResponsePayloadStatus Status { get; set; }
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
@@ -236,5 +240,18 @@ namespace Pelravel.Responder.Core.GatewayClients.Generated.Streaming
 
         [Newtonsoft.Json.JsonProperty("timestamp", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public System.DateTimeOffset? Timestamp { get; set; }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.2.0.0 (NJsonSchema v11.1.0.0 (Newtonsoft.Json v13.0.0.0))")]
+    public enum EventSubscriptionStatusResponsePayloadStatus
+    {
+        [System.Runtime.Serialization.EnumMember(Value = @"SubscriptionStarting")]
+        SubscriptionStarting = 0,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"SubscriptionActive")]
+        SubscriptionActive = 1,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"SubscriptionClosed")]
+        SubscriptionClosed = 2,
     }
 }

@@ -8,6 +8,20 @@
  */
 using Pelravel.Responder.App.Services.Internal.Cad.Distribution;
 using Pelravel.Responder.Infrastructure.Identity.Session;
+using Microsoft.Extensions.Logging;
+using Pelravel.Responder.App.Services.Cad.Models.Session;
+using Pelravel.Responder.App.Services.Internal.Cad.Dtos;
+using Pelravel.Responder.App.Services.Internal.Cad.Models.Incident;
+using Pelravel.Responder.App.Services.Internal.Cad.Models.Unit;
+using Pelravel.Responder.App.Services.Internal.Cad.Services;
+using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
+using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
+using V2PremiseHazards = Pelravel.Responder.Core.GatewayClients.Generated.Streaming.V2PremiseHazards;
+using Pelravel.Responder.Core.Preferences.Services;
+using Pelravel.Responder.Infrastructure.Util.Extensions;
+using DynamicData;
+using System.Diagnostics.CodeAnalysis;
+using Pelravel.Responder.App.Services.Internal.Cad.Repositories;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Collection;
 

@@ -2,6 +2,8 @@
  * Counts references per key. A missing key counts as zero, and a key is dropped once its count
  * falls to zero, so only referenced keys are stored.
  */
+using System.Diagnostics.CodeAnalysis;
+
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Collection;
 
 [ExcludeFromCodeCoverage]

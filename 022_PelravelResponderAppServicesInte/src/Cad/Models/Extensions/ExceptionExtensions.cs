@@ -6,6 +6,7 @@
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 using Pelravel.Responder.Infrastructure.Comms.GatewayResponse;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
+using Pelravel.Responder.App.Services.Cad.Cad;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Extensions;
 

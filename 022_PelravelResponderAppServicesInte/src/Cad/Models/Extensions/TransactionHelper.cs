@@ -9,6 +9,7 @@ using Pelravel.Responder.Core.GatewayClients.Extensions;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.Infrastructure.Util.Text;
+using Pelravel.Responder.App.Services.Cad.Models.Incident;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Extensions;
 

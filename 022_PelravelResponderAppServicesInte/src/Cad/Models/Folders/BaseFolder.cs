@@ -5,6 +5,13 @@
  * and works out Id on every read through the function it was given, so a folder's Id follows its
  * incident.
  */
+using DynamicData;
+using Pelravel.Responder.App.Services.Cad.Models.Folder;
+using Pelravel.Responder.App.Services.Internal.Cad.Models.Incident;
+using Pelravel.Responder.App.Services.Records.Model;
+using Pelravel.Responder.App.Services.Records.Model.Note;
+using Pelravel.Responder.App.Services.Search.Models;
+
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Folders;
 
 public abstract class BaseFolder : BaseIncidentAssociation<ICadIncidentInternal>, IBaseFolder

@@ -3,6 +3,8 @@
  * add forms to, or remove them from, a folder's Forms cache by that key; a null item list does
  * nothing.
  */
+using DynamicData;
+using Pelravel.Responder.App.Services.Internal.Records.Model.Form;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Folders;

@@ -1,6 +1,10 @@
 /*
  * Folder tied to one CAD incident, which it exposes as CadIncident.
  */
+using Pelravel.Responder.App.Services.Cad.Models.Folder;
+using Pelravel.Responder.App.Services.Cad.Models.Incident;
+using Pelravel.Responder.App.Services.Internal.Cad.Models.Incident;
+
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Folders;
 
 public class IncidentFolder : BaseFolder, IIncidentFolder

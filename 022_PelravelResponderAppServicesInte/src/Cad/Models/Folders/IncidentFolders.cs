@@ -5,6 +5,12 @@
  * RemoveFromFolders do the matching against the three lookups kept by the base collection, and
  * GetFolders runs the same matching to return the folders themselves.
  */
+using DynamicData;
+using Pelravel.Responder.App.Services.Internal.Records.Model.Form;
+using Pelravel.Responder.App.Services.Cad.Models.Folder;
+using Pelravel.Responder.App.Services.Internal.Cad.Models.Incident;
+using Pelravel.Responder.App.Services.Search.Models;
+
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Folders;
 
 public class IncidentFolders : BaseAssociationsCollection<IncidentFolder, ICadIncidentInternal>

@@ -4,6 +4,8 @@
  * null batch does nothing.
  */
 using Pelravel.Responder.Infrastructure.Util.Extensions;
+using Pelravel.Responder.App.Services.Search.Models;
+using DynamicData;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Folders;
 

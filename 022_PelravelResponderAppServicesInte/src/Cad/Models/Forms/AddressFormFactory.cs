@@ -81,8 +81,8 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
             // extra binding.
             yield return CreateAddressConfig(AddressFormBindings.AddressObjectName, Resources.CAD_Address,
                 AddressFormBindings.AddressBinding, Spec?.Address?.CreateBinding(), irfBehaviour.AgencyKey,
-                isCadAutocompleteEnabled: irfBehaviour.AgencyKey != null, FormMode.Standard,
-                AddressFieldTypeProximity.ThreeMiles,
+                lookupBoundaries: irfBehaviour.AgencyKey != null, FormMode.Optional,
+                AddressFieldTypeProximity.Near,
                 () => _cadJurisdictionManualFieldProvider.GetFields(irfBehaviour.AgencyKey));
         }
 

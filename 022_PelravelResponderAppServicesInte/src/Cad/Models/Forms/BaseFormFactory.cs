@@ -43,7 +43,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
     {
         // No entity binding is passed, and the field is fixed to View mode, so the user cannot
         // edit it.
-        var fieldConfig = CreateTextFieldConfig(name, label, dataBinding, null, FormMode.View);
+        var fieldConfig = CreateTextFieldConfig(name, label, dataBinding, null, FormMode.ReadOnly);
         // Replaces the calculated-value behaviour that CreateTextFieldConfig leaves unset, so the
         // field's value comes from IdCalculationBehaviour rather than from user input.
         fieldConfig.CalculatedValueBehaviour = new IdCalculationBehaviour();
@@ -54,7 +54,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         string name,
         string label,
         ISimplePrimitiveBinding dataBinding,
-        FormMode formMode = FormMode.Edit)
+        FormMode formMode = FormMode.Optional)
     {
         // Only the name, label, binding and mode are set: no entity binding or field type spec is
         // attached to a real-number field.
@@ -73,7 +73,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         IRangePrimitiveBinding dataBinding,
         MeasurementFieldTypeVariant variant,
         IRangePrimitiveBinding entityBinding = null,
-        FormMode formMode = FormMode.Edit,
+        FormMode formMode = FormMode.Optional,
         int? minValue = null,
         int? maxValue = null)
     {
@@ -99,7 +99,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         string label,
         ISimplePrimitiveBinding dataBinding,
         ISimplePrimitiveBinding entityBinding = null,
-        FormMode formMode = FormMode.Edit,
+        FormMode formMode = FormMode.Optional,
         int? minValue = null,
         int? maxValue = null)
     {
@@ -123,8 +123,8 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         IAddressPrimitiveBinding entityBinding = null,
         string cadAgencyKey = null,
         bool lookupBoundaries = false,
-        FormMode formMode = FormMode.Edit,
-        AddressFieldTypeProximity proximity = AddressFieldTypeProximity.None,
+        FormMode formMode = FormMode.Optional,
+        AddressFieldTypeProximity proximity = AddressFieldTypeProximity.Far,
         Func<IEnumerable<IInternalField>> cadJurisdictionManualFieldProvider = null)
     {
         // Boundary lookup and proximity go into the type spec, while the agency key and the
@@ -141,7 +141,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
                 Proximity = proximity,
                 LookupBoundaries = lookupBoundaries
             },
-            CalculatedValueBehaviour = proximity == AddressFieldTypeProximity.CadHere
+            CalculatedValueBehaviour = proximity == AddressFieldTypeProximity.Here
                 ? new CadHereAddressBehaviour(_formContext)
                 : null,
             StaticMode = formMode,
@@ -164,7 +164,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         string label,
         ISimplePrimitiveBinding dataBinding,
         ISimplePrimitiveBinding entityBinding = null,
-        FormMode formMode = FormMode.Edit,
+        FormMode formMode = FormMode.Optional,
         string minValue = null,
         string maxValue = null)
     {
@@ -189,7 +189,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         string label,
         ISimplePrimitiveBinding dataBinding,
         ISimplePrimitiveBinding entityBinding = null,
-        FormMode formMode = FormMode.Edit,
+        FormMode formMode = FormMode.Optional,
         string minValue = null,
         string maxValue = null)
     {
@@ -215,8 +215,8 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         string label,
         ISimplePrimitiveBinding dataBinding,
         ISimplePrimitiveBinding entityBinding = null,
-        FormMode formMode = FormMode.Edit,
-        TextFieldTypeVariant variant = TextFieldTypeVariant.Text)
+        FormMode formMode = FormMode.Optional,
+        TextFieldTypeVariant variant = TextFieldTypeVariant.Sentence)
     {
         // The variant defaults to Text. Callers such as CreateHiddenIdFieldConfig change the
         // returned config after this call.
@@ -238,7 +238,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         ChoicePrimitiveBinding binding,
         ChoicePrimitiveBinding entityBinding = null,
         string defaultValue = null,
-        FormMode formMode = FormMode.Edit,
+        FormMode formMode = FormMode.Optional,
         string primaryDisplay = "description",
         ChoiceRestrictionParam restrictionParam = null)
     {
@@ -274,7 +274,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         string codeTable,
         ChoicePrimitiveBinding binding,
         ChoicePrimitiveBinding entityBinding = null,
-        FormMode formMode = FormMode.Edit,
+        FormMode formMode = FormMode.Optional,
         string primaryDisplay = "description",
         ICollection<string> defaults = null,
         ChoiceRestrictionParam restrictionParam = null)
@@ -312,7 +312,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         ChoicePrimitiveBinding binding,
         IActivePlanDependentFilter activePlanFilter,
         ChoicePrimitiveBinding entityBinding = null,
-        FormMode formMode = FormMode.Edit,
+        FormMode formMode = FormMode.Optional,
         string primaryDisplay = "description",
         ICollection<string> defaults = null,
         ChoiceRestrictionParam restrictionParam = null
@@ -354,7 +354,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         ChoicePrimitiveBinding binding,
         IActivePlanDependentFilter activePlanFilter,
         ChoicePrimitiveBinding entityBinding = null,
-        FormMode formMode = FormMode.Edit,
+        FormMode formMode = FormMode.Optional,
         string primaryDisplay = "description",
         string defaultValue = null,
         ChoiceRestrictionParam restrictionParam = null)
@@ -413,7 +413,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         IEnumerable<IFieldConfig> childConfigs,
         ListBinding binding = null,
         ListBinding entityBinding = null,
-        FormMode formMode = FormMode.Edit,
+        FormMode formMode = FormMode.Optional,
         IListFieldItemType creationChoice = null)
     {
         // Null bindings are replaced with empty ListBinding instances, so ToItemRecordBinding
@@ -460,7 +460,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
             {
                 Restriction = new ChoiceRestriction
                 {
-                    Operator = ChoiceRestrictionOperator.OneOf,
+                    Operator = ChoiceRestrictionOperator.Eq,
                     Values = plan.Jurisdictions.Select(x => x.AreaKey).ToList()
                 },
                 RestrictBy = "id"
@@ -474,7 +474,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
         {
             Restriction = new ChoiceRestriction
             {
-                Operator = ChoiceRestrictionOperator.OneOf,
+                Operator = ChoiceRestrictionOperator.Eq,
                 Values =
                 [
                     agencyKey,

@@ -4,7 +4,6 @@
  * Everything else comes from BaseFormFactory through the shared form context and field context.
  */
 using Pelravel.Responder.App.Services.Cad.Properties;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Field.Spec.Restrictions;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
@@ -53,7 +52,7 @@ public class BaseMasterEntityFormFactory(ICadFormContextInternal formContext, Co
                 TrueLabel = Resources.CAD_Yes,
                 FalseLabel = Resources.CAD_No
             },
-            StaticMode = mode == RunSearchMode.Hide ? FormMode.Hidden : FormMode.Editable
+            StaticMode = mode == RunSearchMode.Hide ? FormMode.Hidden : FormMode.Optional
         };
     }
 }

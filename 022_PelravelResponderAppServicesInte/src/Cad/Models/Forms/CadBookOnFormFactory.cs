@@ -78,7 +78,7 @@ public class CadBookOnFormFactory(ICadFormContextInternal formContext, IFieldCon
             CadBookOnFormBindings.IncidentFieldName,
             CadBookOnFormBindings.IncidentFieldName,
             CadBookOnFormBindings.IncidentBinding,
-            defaultMode: FormMode.Hidden
+            formMode: FormMode.Hidden
         );
     }
 
@@ -100,7 +100,7 @@ public class CadBookOnFormFactory(ICadFormContextInternal formContext, IFieldCon
             CadBookOnFormBindings.CallsignFieldName,
             Resources.CAD_UnitNumber,
             CadBookOnFormBindings.CallsignBinding
-        ).WithModeBehaviour(new BookedOnWithIncidentModeBehaviour(FormMode.Enabled));
+        ).WithModeBehaviour(new BookedOnWithIncidentModeBehaviour(FormMode.Optional));
     }
 
     private ChoiceFieldConfig CreateVehicleIdFieldConfig()
@@ -114,9 +114,9 @@ public class CadBookOnFormFactory(ICadFormContextInternal formContext, IFieldCon
             CadBookOnFormBindings.VehicleIdBinding,
             null,
             null,
-            FormMode.Editable,
+            FormMode.Optional,
             "code"
-        ).WithModeBehaviour(new BookedOnWithIncidentModeBehaviour(FormMode.Editable));
+        ).WithModeBehaviour(new BookedOnWithIncidentModeBehaviour(FormMode.Optional));
     }
 
     private MultiselectChoiceFieldConfig CreateCoverageAreaFieldConfig()
@@ -129,13 +129,13 @@ public class CadBookOnFormFactory(ICadFormContextInternal formContext, IFieldCon
             _formContext.CadCodedValueSource.TrustedAreaName,
             CadBookOnFormBindings.CoverageAreaBinding,
             null,
-            FormMode.Editable,
+            FormMode.Optional,
             "code",
             null,
             CreateAreaRestriction(_formContext.IdentityService.GetUnitAgencyKey())
         )
         .WithCalculationBehaviour(new MultiselectChoiceSingleValueBehaviour(_formContext.IdentityService.GetUnitAgencyKey()))
-        .WithModeBehaviour(new BookedOnWithIncidentModeBehaviour(FormMode.Enabled));
+        .WithModeBehaviour(new BookedOnWithIncidentModeBehaviour(FormMode.Optional));
     }
 
     private MultiselectChoiceFieldConfig CreateMonitorAreaFieldConfig()
@@ -148,7 +148,7 @@ public class CadBookOnFormFactory(ICadFormContextInternal formContext, IFieldCon
             _formContext.CadCodedValueSource.TrustedAreaName,
             CadBookOnFormBindings.MonitorAreaBinding,
             null,
-            FormMode.Editable,
+            FormMode.Optional,
             "code"
         ).WithValidation(new MonitorAreaValidator(
             _formContext,
@@ -168,7 +168,7 @@ public class CadBookOnFormFactory(ICadFormContextInternal formContext, IFieldCon
             var filter = new ActivePlanDependentSectorFilter<IInternalMultiselectChoiceField>(
                 activePlan,
                 CadBookOnFormBindings.CoverageAreaFieldName,
-                ValidateChoiceIfMissingDependentProperty: false
+                clearInvalidValues: false
             );
 
             return CreateActivePlanDependentMultiSelectChoiceFieldConfig(
@@ -186,8 +186,8 @@ public class CadBookOnFormFactory(ICadFormContextInternal formContext, IFieldCon
             )
             .WithModeBehaviour(new BookOnHiddenWhenNoValidActivePlanCodesBehaviour(
                 activePlan,
-                GetCode: j => j.SectorKey,
-                DefaultModeBehaviour: FormMode.Editable)
+                keyExtractor: j => j.SectorKey,
+                initialState: FormMode.Optional)
             );
         }
 
@@ -198,10 +198,10 @@ public class CadBookOnFormFactory(ICadFormContextInternal formContext, IFieldCon
             Resources.CAD_Sector,
             _formContext.CadCodedValueSource.SectorName,
             CadBookOnFormBindings.SectorBinding,
-            restriction: CreateAgencyRestriction(_formContext.IdentityService.GetUnitAgencyKey())
+            restrictionParam: CreateAgencyRestriction(_formContext.IdentityService.GetUnitAgencyKey())
         ).WithModeBehaviour(new BookOnHiddenWhenNoValidAgencyCodesBehaviour(
             _formContext.IdentityService.GetUnitAgencyKey(),
-            FormMode.Editable)
+            FormMode.Optional)
         );
     }
 
@@ -218,7 +218,7 @@ public class CadBookOnFormFactory(ICadFormContextInternal formContext, IFieldCon
                 activePlan,
                 CadBookOnFormBindings.CoverageAreaFieldName,
                 CadBookOnFormBindings.SectorFieldName,
-                ValidateChoiceIfMissingDependentProperty: false
+                clearInvalidValues: false
             );
 
             return CreateActivePlanDependentMultiSelectChoiceFieldConfig(
@@ -238,8 +238,8 @@ public class CadBookOnFormFactory(ICadFormContextInternal formContext, IFieldCon
             )
             .WithModeBehaviour(new BookOnHiddenWhenNoValidActivePlanCodesBehaviour(
                 activePlan,
-                GetCode: j => j.BeatKey,
-                DefaultModeBehaviour: FormMode.Editable)
+                keyExtractor: j => j.BeatKey,
+                initialState: FormMode.Optional)
             );
         }
 
@@ -248,10 +248,10 @@ public class CadBookOnFormFactory(ICadFormContextInternal formContext, IFieldCon
             Resources.CAD_Beat,
             _formContext.CadCodedValueSource.BeatName,
             CadBookOnFormBindings.BeatBinding,
-            restriction: CreateAgencyRestriction(_formContext.IdentityService.GetUnitAgencyKey())
+            restrictionParam: CreateAgencyRestriction(_formContext.IdentityService.GetUnitAgencyKey())
         ).WithModeBehaviour(new BookOnHiddenWhenNoValidAgencyCodesBehaviour(
             _formContext.IdentityService.GetUnitAgencyKey(),
-            FormMode.Editable)
+            FormMode.Optional)
         );
     }
 

@@ -8,7 +8,6 @@
  */
 using System.Collections.Generic;
 using Pelravel.Responder.App.Services.Cad.Models;
-using Pelravel.Responder.App.Services.Cad.Models.Form.Field;
 using Pelravel.Responder.App.Services.Cad.Models.Forms;
 using Pelravel.Responder.App.Services.Cad.Properties;
 using Pelravel.Responder.App.Services.Internal.Cad.Models.Forms.Filters;
@@ -39,6 +38,11 @@ public class CadJurisdictionManualFieldProvider : BaseFormFactory, ICadJurisdict
     /// only then, and again on every enumeration. The configs always come out in the order area,
     /// sector, beat.
     /// </summary>
+    public IEnumerable<IInternalField> GetFields(string agencyKey = null)
+    {
+        return _fieldFactory.CreateFields(GetConfigs(agencyKey));
+    }
+
     private IEnumerable<IFieldConfig> GetConfigs(string? agencyKey)
     {
         agencyKey ??= DefaultAgencyKey();
@@ -59,7 +63,7 @@ public class CadJurisdictionManualFieldProvider : BaseFormFactory, ICadJurisdict
         return CreateChoiceFieldConfig(
             "CadAreaKey", Resources.CAD_Area, trustedAreaName,
             AddressFieldManualInputFormBindings.CoverageAreaBinding,
-            null, defaultAreaKey, FormMode.Edit, "code",
+            null, defaultAreaKey, FormMode.Optional, "code",
             CreateAreaRestriction(agencyKey));
     }
 

@@ -25,6 +25,13 @@ public static class FormFactoryExtensions
         config.ModeBehaviour = modeBehaviour;
         return config;
     }
+
+    public static T WithCalculationBehaviour<T>(this T config, ICalculationBehaviour calculationBehaviour)
+        where T : IPrimitiveProducingFieldConfig
+    {
+        config.CalculatedValueBehaviour = calculationBehaviour;
+        return config;
+    }
 }
 
 public class ChoiceRestrictionParam

@@ -25,13 +25,11 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Codes;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.Models;
 using Pelravel.Responder.Core.DataModel.Services.Base.Structure;
 using Pelravel.Responder.Core.DataModel.Services.Form.Codes;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
-using Pelravel.Responder.Core.Configuration.Models.Shared.Field.LookupBoundaries;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Sort;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Field;
@@ -70,7 +68,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
 
         /// <summary>
         /// Builds a form for reporting a new incident. When vehicleData is null the vehicle section
-        /// runs with RunSearchMode.None; otherwise it uses VehicleOnly and the vehicle values are
+        /// runs with RunSearchMode.New; otherwise it uses Edit and the vehicle values are
         /// loaded into the form. Defaults are loaded first and the vehicle data after them, so the
         /// vehicle load sees a form already holding its defaults.
         /// </summary>
@@ -84,8 +82,8 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
             };
             var irfBehaviour = FormIRFBehaviour.CreateIncidentBehaviour(_formContext);
             var searchMode = vehicleData is null
-                ? RunSearchMode.None
-                : RunSearchMode.VehicleOnly;
+                ? RunSearchMode.New
+                : RunSearchMode.Edit;
             // Nothing is built here yet: the summary and vehicle configs are produced while
             // CreateFields enumerates this sequence.
             IEnumerable<ICompositeFieldConfig> formSectionConfigs = CreateFormSectionConfigs(
@@ -149,7 +147,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
             {
                 Name = "summary",
                 StaticLabel = Resources.CAD_IncidentSummary,
-                StaticMode = FormMode.Edit,
+                StaticMode = FormMode.Optional,
                 DataBinding = new RecordBinding(),
                 ChildFields = CreateIncidentSummaryFields(irfBehaviour),
             };
@@ -324,7 +322,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
                         OrderBy = CreateOrderBy("@order", SortDirection.Ascending),
                     }
                 ),
-                ModeBehaviour = new IncidentSelectionModeBehaviour(irfBehaviour, FormMode.Edit),
+                ModeBehaviour = new IncidentSelectionModeBehaviour(irfBehaviour, FormMode.Optional),
                 CalculatedValueBehaviour = new DefaultPriorityBehaviour(irfBehaviour),
                 CodeTableOverride = irfBehaviour.Provisioning.GetPriorityCodeTable(
                     irfBehaviour.AgencyKey
@@ -360,11 +358,11 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
                 EntityBinding = Spec?.Dispatch?.Location?.Address?.CreateBinding(),
                 FieldType = new AddressFieldTypeSpec
                 {
-                    Proximity = AddressFieldTypeProximity.Advanced,
+                    Proximity = AddressFieldTypeProximity.Far,
                     LookupBoundaries = irfBehaviour.AgencyKey is not null,
                 },
                 CalculatedValueBehaviour = new CadHereAddressBehaviour(_formContext),
-                StaticMode = FormMode.Edit,
+                StaticMode = FormMode.Optional,
                 CadAgencyKey = irfBehaviour.AgencyKey,
                 CadJurisdictionManualFieldProvider = () =>
                     _cadJurisdictionManualFieldProvider.GetFields(null),

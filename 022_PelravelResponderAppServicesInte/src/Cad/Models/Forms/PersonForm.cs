@@ -90,12 +90,12 @@ public class PersonForm(
         // A missing date of birth adds no date string, so the form field stays empty.
         if (person.DateOfBirth is { } dateOfBirth)
         {
-            string formattedDate = DateParsing.ToJsonFormattedValue(dateOfBirth.ToDateOnlyIgnoringTime());
+            string formattedDate = DateParsing.ToJsonFormattedValue(dateOfBirth.DateTime.ToDateOnly());
             person.AdditionalProperties[PersonFormBindings.DateOfBirthFieldName] = formattedDate;
         }
     }
 
-    public override MasterEntity? GetMasterEntity() => MasterEntity.Subject;
+    public override MasterEntity? GetMasterEntity() => MasterEntity.Person;
 
     protected override string IdFieldName => PersonFormBindings.IdFieldName;
 }

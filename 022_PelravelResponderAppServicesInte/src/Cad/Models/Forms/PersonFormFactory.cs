@@ -9,7 +9,6 @@
  */
 using System.Collections.Generic;
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.App.Services.Cad.Models.CodeTables;
 using Pelravel.Responder.App.Services.Cad.Models.Forms;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.Services.Cad.Properties;
@@ -67,7 +66,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
 
             // The config list is lazy, so nothing is built until CreateFields enumerates it below;
             // the run search mode depends only on whether a subject was passed.
-            var fieldConfigs = CreatePersonFields(irfBehaviour, subject != null ? RunSearchMode.NoRecord : RunSearchMode.RecordFound);
+            var fieldConfigs = CreatePersonFields(irfBehaviour, subject != null ? RunSearchMode.Edit : RunSearchMode.New);
 
             var logger = _fieldContext.LoggerFactory.CreateLogger<PersonForm>();
 
@@ -183,8 +182,8 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         private ITextFieldConfig CreateIdConfig()
         {
             return CreateHiddenIdFieldConfig(name: "key",
-                                             staticLabel: Resources.CAD_Key,
-                                             binding: PersonFormBindings.IdBinding);
+                                             label: Resources.CAD_Key,
+                                             dataBinding: PersonFormBindings.IdBinding);
         }
 
         /// <summary>
@@ -194,12 +193,12 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         private IMultiselectChoiceFieldConfig CreateSubjectRoleConfig(FormIRFBehaviour irfBehaviour)
         {
             return CreateMultiSelectChoiceFieldConfig(name: "roleKey",
-                                                      staticLabel: Resources.CAD_Role,
-                                                      source: _formContext.CadCodedValueSource.SubjectRolesName,
+                                                      label: Resources.CAD_Role,
+                                                      codeTable: _formContext.CadCodedValueSource.SubjectRolesName,
                                                       binding: PersonFormBindings.SubjectRoleBinding,
-                                                      staticMode: FormMode.Required,
-                                                      displayFieldName: "displayValue",
-                                                      agencyRestriction: CreateAgencyRestriction(irfBehaviour.AgencyKey));
+                                                      formMode: FormMode.Required,
+                                                      primaryDisplay: "displayValue",
+                                                      restrictionParam: CreateAgencyRestriction(irfBehaviour.AgencyKey));
         }
 
         /// <summary>
@@ -209,24 +208,24 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         private ITextFieldConfig CreateFirstNameConfig()
         {
             return CreateTextFieldConfig(name: "firstName",
-                                         staticLabel: Resources.CAD_FirstName,
-                                         binding: PersonFormBindings.FirstNameBinding,
+                                         label: Resources.CAD_FirstName,
+                                         dataBinding: PersonFormBindings.FirstNameBinding,
                                          entityBinding: CreateEntitySimpleBinding(Spec?.FirstName));
         }
 
         private ITextFieldConfig CreateMiddleNameConfig()
         {
             return CreateTextFieldConfig(name: "middleName",
-                                         staticLabel: Resources.CAD_MiddleName,
-                                         binding: PersonFormBindings.MiddleNameBinding,
+                                         label: Resources.CAD_MiddleName,
+                                         dataBinding: PersonFormBindings.MiddleNameBinding,
                                          entityBinding: CreateEntitySimpleBinding(Spec?.MiddleName));
         }
 
         private ITextFieldConfig CreateLastNameConfig()
         {
             return CreateTextFieldConfig(name: "lastName",
-                                         staticLabel: Resources.CAD_LastName,
-                                         binding: PersonFormBindings.LastNameBinding,
+                                         label: Resources.CAD_LastName,
+                                         dataBinding: PersonFormBindings.LastNameBinding,
                                          entityBinding: CreateEntitySimpleBinding(Spec?.LastName));
         }
 
@@ -238,12 +237,12 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         private IDateFieldConfig CreateDateOfBirthConfig()
         {
             return CreateDateFieldConfig(name: "dateOfBirthDate",
-                                         staticLabel: Resources.CAD_DateOfBirth,
-                                         binding: PersonFormBindings.DateOfBirthBinding,
+                                         label: Resources.CAD_DateOfBirth,
+                                         dataBinding: PersonFormBindings.DateOfBirthBinding,
                                          entityBinding: CreateEntitySimpleBinding(Spec?.DateOfBirth),
-                                         staticMode: FormMode.Editable,
-                                         maximum: "P0D")
-                .WithCalculationBehaviour(new DateOfBirthBehaviour(_formContext, relativeAge: "../age"));
+                                         formMode: FormMode.Optional,
+                                         maxValue: "P0D")
+                .WithCalculationBehaviour(new DateOfBirthBehaviour(_formContext, agePath: "../age"));
         }
 
         /// <summary>
@@ -253,8 +252,8 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         private ITextFieldConfig CreateCallbackNumberConfig()
         {
             return CreateTextFieldConfig(name: "phone",
-                                         staticLabel: Resources.CAD_CallbackNumber,
-                                         binding: PersonFormBindings.CallbackNumberBinding,
+                                         label: Resources.CAD_CallbackNumber,
+                                         dataBinding: PersonFormBindings.CallbackNumberBinding,
                                          entityBinding: CreateEntitySimpleBinding("phone"));
         }
 
@@ -265,8 +264,8 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         private IFieldConfig CreateAddressIdConfig()
         {
             return CreateHiddenIdFieldConfig(name: "key",
-                                             staticLabel: Resources.CAD_Key,
-                                             binding: PersonFormBindings.AddressIdBinding);
+                                             label: Resources.CAD_Key,
+                                             dataBinding: PersonFormBindings.AddressIdBinding);
         }
 
         /// <summary>
@@ -276,16 +275,16 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         private AddressFieldConfig CreateAddressConfig()
         {
             return CreateAddressConfig(name: "address",
-                                       staticLabel: Resources.CAD_Address,
-                                       binding: PersonFormBindings.AddressBinding,
+                                       label: Resources.CAD_Address,
+                                       dataBinding: PersonFormBindings.AddressBinding,
                                        entityBinding: Spec?.Locations?.Location?.Address?.CreateBinding());
         }
 
         private ITextFieldConfig CreateDriverLicenseConfig()
         {
             return CreateTextFieldConfig(name: "driverLicenseNumber",
-                                         staticLabel: Resources.CAD_DriverLicense,
-                                         binding: PersonFormBindings.DriverLicenceBinding,
+                                         label: Resources.CAD_DriverLicense,
+                                         dataBinding: PersonFormBindings.DriverLicenceBinding,
                                          entityBinding: CreateEntitySimpleBinding(Spec?.DriverLicenseNumber));
         }
 
@@ -297,14 +296,14 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         private IChoiceFieldConfig CreateDriversLicenseStateConfig(FormIRFBehaviour irfBehaviour)
         {
             return CreateChoiceFieldConfig(name: "driverLicenseStateKey",
-                                           staticLabel: Resources.CAD_DriverState,
-                                           source: _formContext.CadCodedValueSource.VehicleLicensePlateStateName,
+                                           label: Resources.CAD_DriverState,
+                                           codeTable: _formContext.CadCodedValueSource.VehicleLicensePlateStateName,
                                            binding: PersonFormBindings.DriversLicenceStateBinding,
                                            entityBinding: CreateEntityChoiceBinding(Spec?.DriverLicenseState),
-                                           staticValue: irfBehaviour.Provisioning.Defaults?.Person?.DefaultDriverLicenseStateKey ?? string.Empty,
-                                           staticMode: FormMode.Editable,
-                                           displayFieldName: nameof(IHasDescription.description),
-                                           agencyRestriction: null);
+                                           defaultValue: irfBehaviour.Provisioning.Defaults?.Person?.DefaultDriverLicenseStateKey ?? string.Empty,
+                                           formMode: FormMode.Optional,
+                                           primaryDisplay: "description",
+                                           restrictionParam: null);
         }
 
         /// <summary>
@@ -315,13 +314,13 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         {
             string raceName = "raceKey";
             return CreateChoiceFieldConfig(name: raceName,
-                                           staticLabel: Resources.CAD_Race,
-                                           source: _formContext.CadCodedValueSource.PersonRaceName,
+                                           label: Resources.CAD_Race,
+                                           codeTable: _formContext.CadCodedValueSource.PersonRaceName,
                                            binding: PersonFormBindings.RaceBinding,
                                            entityBinding: CreateEntityChoiceBinding(raceName),
-                                           staticMode: FormMode.Editable,
-                                           displayFieldName: nameof(IHasDescription.description),
-                                           agencyRestriction: CreateAgencyRestriction(irfBehaviour.AgencyKey));
+                                           formMode: FormMode.Optional,
+                                           primaryDisplay: "description",
+                                           restrictionParam: CreateAgencyRestriction(irfBehaviour.AgencyKey));
         }
 
         /// <summary>
@@ -331,13 +330,13 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         private IChoiceFieldConfig CreateSexConfig(FormIRFBehaviour irfBehaviour)
         {
             return CreateChoiceFieldConfig(name: "genderKey",
-                                           staticLabel: Resources.CAD_Sex,
-                                           source: _formContext.CadCodedValueSource.PersonGenderName,
+                                           label: Resources.CAD_Sex,
+                                           codeTable: _formContext.CadCodedValueSource.PersonGenderName,
                                            binding: PersonFormBindings.SexBinding,
                                            entityBinding: CreateEntityChoiceBinding(Spec?.Gender),
-                                           staticMode: FormMode.Editable,
-                                           displayFieldName: nameof(IHasDescription.description),
-                                           agencyRestriction: CreateAgencyRestriction(irfBehaviour.AgencyKey));
+                                           formMode: FormMode.Optional,
+                                           primaryDisplay: "description",
+                                           restrictionParam: CreateAgencyRestriction(irfBehaviour.AgencyKey));
         }
 
         /// <summary>
@@ -348,18 +347,18 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         private IIntegerFieldConfig CreateAgeConfig()
         {
             return CreateIntegerFieldConfig(name: "age",
-                                            staticLabel: Resources.CAD_Age,
-                                            binding: PersonFormBindings.AgeBinding,
+                                            label: Resources.CAD_Age,
+                                            dataBinding: PersonFormBindings.AgeBinding,
                                             entityBinding: CreateEntitySimpleBinding("age"),
-                                            staticMode: FormMode.Required,
-                                            minimum: 0)
+                                            formMode: FormMode.Required,
+                                            minValue: 0)
                 .WithCalculationBehaviour(_calculationFactory.CreateCalculationBehaviour(new AgeFromDateOfBirthCalculatedValueSpec
                                                                                              {
                                                                                                  DateOfBirth = new ParameterSpec
                                                                                                                    {
                                                                                                                        Path = "../dateOfBirthDate"
                                                                                                                    },
-                                                                                                 Overwrite = CalculatedValueOverwrite.OverwriteUnchanged
+                                                                                                 Overwrite = CalculatedValueOverwrite.Default
                                                                                              }))
                 .WithModeBehaviour(new CadAgeModeBehaviour(_formContext, "../dateOfBirthDate"));
         }
@@ -371,23 +370,23 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         private IMeasurementFieldConfig CreateHeightConfig()
         {
             return CreateMeasurementFieldConfig(name: "height",
-                                                staticLabel: Resources.Cad_Height,
-                                                binding: PersonFormBindings.HeightBinding,
-                                                measurementUnit: CadMessageDataServiceExtensions.INCH_KEY,
+                                                label: Resources.Cad_Height,
+                                                dataBinding: PersonFormBindings.HeightBinding,
+                                                variant: MeasurementFieldTypeVariant.HeightInInchesExact,
                                                 entityBinding: CreateEntityRangeBinding(Spec?.Height),
-                                                staticMode: FormMode.Editable);
+                                                formMode: FormMode.Optional);
         }
 
         private IChoiceFieldConfig CreateBuildConfig(FormIRFBehaviour irfBehaviour)
         {
             return CreateChoiceFieldConfig(name: "buildKey",
-                                           staticLabel: Resources.Cad_Build,
-                                           source: _formContext.CadCodedValueSource.PersonBuildName,
+                                           label: Resources.Cad_Build,
+                                           codeTable: _formContext.CadCodedValueSource.PersonBuildName,
                                            binding: PersonFormBindings.BuildBinding,
                                            entityBinding: CreateEntityChoiceBinding(Spec?.Build),
-                                           staticMode: FormMode.Editable,
-                                           displayFieldName: nameof(IHasDescription.description),
-                                           agencyRestriction: CreateAgencyRestriction(irfBehaviour.AgencyKey));
+                                           formMode: FormMode.Optional,
+                                           primaryDisplay: "description",
+                                           restrictionParam: CreateAgencyRestriction(irfBehaviour.AgencyKey));
         }
 
         /// <summary>
@@ -397,10 +396,10 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         private ITextFieldConfig CreateAdditionalDetailsConfig()
         {
             return CreateTextFieldConfig(name: "comment",
-                                         staticLabel: Resources.CAD_AdditionalDetails,
-                                         binding: PersonFormBindings.AdditionalDetailsBinding,
-                                         staticMode: FormMode.Editable,
-                                         type: TextFieldTypeVariant.MultiLineTextArea);
+                                         label: Resources.CAD_AdditionalDetails,
+                                         dataBinding: PersonFormBindings.AdditionalDetailsBinding,
+                                         formMode: FormMode.Optional,
+                                         variant: TextFieldTypeVariant.Multiline);
         }
 
         /// <summary>

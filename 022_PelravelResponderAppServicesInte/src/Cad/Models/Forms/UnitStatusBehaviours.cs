@@ -31,7 +31,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
                                                             if (selectedStatus is not null && selectedStatus.IsLocationRequired())
                                                                 return FormMode.Required;
 
-                                                            return FormMode.Editable;
+                                                            return FormMode.Optional;
                                                         });
         }
 
@@ -42,7 +42,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
                                                             if (selectedStatus is not null && selectedStatus.IsDestinationRequired())
                                                                 return FormMode.Required;
 
-                                                            return FormMode.Editable;
+                                                            return FormMode.Optional;
                                                         });
         }
 
@@ -53,7 +53,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
                                                         if (selectedStatus is not null && selectedStatus.IsOdometerRequired())
                                                             return FormMode.Required;
 
-                                                        return FormMode.Editable;
+                                                        return FormMode.Optional;
                                                     });
         }
 
@@ -64,7 +64,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
                                                             if (selectedStatus is not null && selectedStatus.IsCommentRequired())
                                                                 return FormMode.Required;
 
-                                                            return FormMode.Editable;
+                                                            return FormMode.Optional;
                                                         });
         }
 
@@ -120,17 +120,17 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
                     // Editable.
                     mode = agencyConfig.DispositionRequired switch
                                {
-                                   Core.GatewayClients.Generated.Cad.TrustedAgencyConfigurationDispositionRequired.Never => FormMode.Editable,
-                                   Core.GatewayClients.Generated.Cad.TrustedAgencyConfigurationDispositionRequired.Always => numUnitsOnIncident == 1 ? FormMode.Required : FormMode.Editable,
+                                   Core.GatewayClients.Generated.Cad.TrustedAgencyConfigurationDispositionRequired.Never => FormMode.Optional,
+                                   Core.GatewayClients.Generated.Cad.TrustedAgencyConfigurationDispositionRequired.Always => numUnitsOnIncident == 1 ? FormMode.Required : FormMode.Optional,
                                    Core.GatewayClients.Generated.Cad.TrustedAgencyConfigurationDispositionRequired.AnyUnits => FormMode.Required,
-                                   Core.GatewayClients.Generated.Cad.TrustedAgencyConfigurationDispositionRequired.OnlyCurrentUnit => isCurrentUnit ? FormMode.Required : FormMode.Editable,
-                                   _ => FormMode.Editable,
+                                   Core.GatewayClients.Generated.Cad.TrustedAgencyConfigurationDispositionRequired.OnlyCurrentUnit => isCurrentUnit ? FormMode.Required : FormMode.Optional,
+                                   _ => FormMode.Optional,
                                };
                 }
                 else
                 {
                     logger.LogWarning("Trusted agency config not found for agency {AgencyKey}", agencyKey);
-                    mode = FormMode.Editable;
+                    mode = FormMode.Optional;
                 }
             }
             else

@@ -82,7 +82,7 @@ public class UnitStatusFormFactory : BaseFormFactory, IUnitStatusFormFactoryInte
 		{
 			Name = UnitStatusFormBindings.AdditionalInfoRecordName,
 			StaticLabel = Resources.CAD_AdditionalInfo,
-			StaticMode = FormMode.Create,
+			StaticMode = FormMode.Optional,
 			DataBinding = new RecordBinding(),
 			ChildFields = _fieldFactory.CreateFields(CreateAdditionalInfoFields())
 		};
@@ -101,27 +101,23 @@ public class UnitStatusFormFactory : BaseFormFactory, IUnitStatusFormFactoryInte
 		// No default code is set here, and the code table name is taken from the current agency's
 		// unit status table through CadCodedValueSource.
 		return CreateChoiceFieldConfig(
-			fieldName: UnitStatusFormBindings.StatusFieldName,
+			name: UnitStatusFormBindings.StatusFieldName,
 			label: Resources.CAD_Status,
-			tableName: _formContext.CadCodedValueSource.CurrentAgencyUnitStatusName,
+			codeTable: _formContext.CadCodedValueSource.CurrentAgencyUnitStatusName,
 			binding: UnitStatusFormBindings.StatusBinding,
-			defaultCode: null,
-			orderBy: null,
-			mode: FormMode.Create,
-			primaryDisplay: "description",
-			tableRestriction: null
+			formMode: FormMode.Optional,
+			primaryDisplay: "description"
 		);
 	}
 
 	private IFieldConfig CreateCommentConfig()
 	{
 		var config = CreateTextFieldConfig(
-			fieldName: UnitStatusFormBindings.CommentFieldName,
+			name: UnitStatusFormBindings.CommentFieldName,
 			label: Resources.CAD_Comment,
-			binding: UnitStatusFormBindings.CommentBinding,
-			defaultValue: null,
-			mode: FormMode.Update,
-			textFieldTypeVariant: TextFieldTypeVariant.Textarea
+			dataBinding: UnitStatusFormBindings.CommentBinding,
+			formMode: FormMode.Optional,
+			variant: TextFieldTypeVariant.Multiline
 		);
 
 		return config.WithModeBehaviour(UnitStatusBehaviours.CommentModeBehaviour());
@@ -130,14 +126,11 @@ public class UnitStatusFormFactory : BaseFormFactory, IUnitStatusFormFactoryInte
 	private IFieldConfig CreateLocationConfig()
 	{
 		var config = CreateAddressConfig(
-			fieldName: UnitStatusFormBindings.LocationFieldName,
+			name: UnitStatusFormBindings.LocationFieldName,
 			label: Resources.CAD_Location,
-			binding: UnitStatusFormBindings.LocationBinding,
-			defaultAddress: null,
-			defaultAddressSourceField: null,
-			addWhere: false,
-			mode: FormMode.Update,
-			proximity: AddressFieldTypeProximity.NearestIntersection
+			dataBinding: UnitStatusFormBindings.LocationBinding,
+			formMode: FormMode.Optional,
+			proximity: AddressFieldTypeProximity.Near
 		);
 
 		return config.WithModeBehaviour(UnitStatusBehaviours.LocationModeBehaviour());
@@ -146,14 +139,11 @@ public class UnitStatusFormFactory : BaseFormFactory, IUnitStatusFormFactoryInte
 	private IFieldConfig CreateDestinationConfig()
 	{
 		var config = CreateAddressConfig(
-			fieldName: UnitStatusFormBindings.DestinationFieldName,
+			name: UnitStatusFormBindings.DestinationFieldName,
 			label: Resources.CAD_Destination,
-			binding: UnitStatusFormBindings.DestinationBinding,
-			defaultAddress: null,
-			defaultAddressSourceField: null,
-			addWhere: false,
-			mode: FormMode.Update,
-			proximity: AddressFieldTypeProximity.NearestIntersection
+			dataBinding: UnitStatusFormBindings.DestinationBinding,
+			formMode: FormMode.Optional,
+			proximity: AddressFieldTypeProximity.Near
 		);
 
 		return config.WithModeBehaviour(UnitStatusBehaviours.DestinationModeBehaviour());
@@ -162,10 +152,10 @@ public class UnitStatusFormFactory : BaseFormFactory, IUnitStatusFormFactoryInte
 	private IFieldConfig CreateOdometerConfig()
 	{
 		var config = CreateRealFieldConfig(
-			fieldName: UnitStatusFormBindings.OdometerFieldName,
+			name: UnitStatusFormBindings.OdometerFieldName,
 			label: Resources.CAD_Odometer,
-			binding: UnitStatusFormBindings.OdometerBinding,
-			mode: FormMode.Update
+			dataBinding: UnitStatusFormBindings.OdometerBinding,
+			formMode: FormMode.Optional
 		);
 
 		return config.WithModeBehaviour(UnitStatusBehaviours.OdometerModeBehaviour());
@@ -174,12 +164,11 @@ public class UnitStatusFormFactory : BaseFormFactory, IUnitStatusFormFactoryInte
 	private IFieldConfig CreateDispositionsConfig()
 	{
 		var config = CreateListFieldConfig(
-			fieldName: UnitStatusFormBindings.DispositionsFieldName,
+			name: UnitStatusFormBindings.DispositionsFieldName,
 			label: Resources.CAD_Dispositions,
 			itemLabel: Resources.CAD_Disposition,
-			createFieldConfigRecord: CreateDispositionsItemConfig,
-			binding: UnitStatusFormBindings.DispositionsBinding,
-			mode: null
+			itemConfigFactory: CreateDispositionsItemConfig,
+			binding: UnitStatusFormBindings.DispositionsBinding
 		);
 
 		// The behaviour receives the incident and provisioning values read when this config is
@@ -200,13 +189,11 @@ public class UnitStatusFormFactory : BaseFormFactory, IUnitStatusFormFactoryInte
 	private IListItemFieldConfig CreateDispositionsItemConfig(IListFieldItemType? creationChoice = null)
 	{
 		return CreateListItemFieldConfig(
-			fieldName: UnitStatusFormBindings.DispositionsFieldName,
+			listName: UnitStatusFormBindings.DispositionsFieldName,
 			label: Resources.CAD_Disposition,
-			subFieldRefs: CreateDispositionsFieldConfigs(),
-			fieldValueTemplate: null,
-			fieldFilter: null,
-			mode: FormMode.Create,
-			subFieldTemplate: creationChoice
+			childConfigs: CreateDispositionsFieldConfigs(),
+			formMode: FormMode.Optional,
+			creationChoice: creationChoice
 		);
 	}
 
@@ -229,7 +216,7 @@ public class UnitStatusFormFactory : BaseFormFactory, IUnitStatusFormFactoryInte
 			_cadService.CurrentIncident?.CurrentIrf?.Dispositions?.Count ?? 0;
 		var dynamicCodeRestriction = new ChoiceRestriction
 		{
-			Operator = ChoiceRestrictionOperator.In
+			Operator = ChoiceRestrictionOperator.Eq
 		};
 
 		var fieldSpec = new SimpleChoiceFieldTypeSpec
@@ -283,19 +270,18 @@ public class UnitStatusFormFactory : BaseFormFactory, IUnitStatusFormFactoryInte
 			DataBinding = UnitStatusFormBindings.DispositionBinding,
 			FieldType = fieldSpec,
 			DynamicCodeBinding = codeBinding,
-			StaticMode = FormMode.Create
+			StaticMode = FormMode.Optional
 		};
 	}
 
 	private IFieldConfig CreateDispositionCommentConfig()
 	{
 		return CreateTextFieldConfig(
-			fieldName: UnitStatusFormBindings.DispositionCommentFieldName,
+			name: UnitStatusFormBindings.DispositionCommentFieldName,
 			label: Resources.CAD_DispositionComments,
-			binding: UnitStatusFormBindings.DispositionCommentBinding,
-			defaultValue: null,
-			mode: FormMode.Update,
-			textFieldTypeVariant: TextFieldTypeVariant.Textarea
+			dataBinding: UnitStatusFormBindings.DispositionCommentBinding,
+			formMode: FormMode.Optional,
+			variant: TextFieldTypeVariant.Multiline
 		);
 	}
 }

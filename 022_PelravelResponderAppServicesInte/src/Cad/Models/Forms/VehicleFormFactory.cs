@@ -40,8 +40,8 @@ public class VehicleFormFactory : BaseMasterEntityFormFactory, IVehicleFormFacto
     public ICadInvolvedVehicleForm CreateVehicleForm(ICadIncident incident, InvolvedVehicle? vehicle = null)
     {
         var irfBehaviour = FormIRFBehaviour.CreateEditIncidentBehaviour(_formContext, incident);
-        // No vehicle means a new entry and Create search mode; an existing vehicle means Edit.
-        var fieldConfigs = CreateVehicleFieldConfigs(irfBehaviour, vehicle == null ? RunSearchMode.Create : RunSearchMode.Edit);
+        // No vehicle means a new entry and New search mode; an existing vehicle means Edit.
+        var fieldConfigs = CreateVehicleFieldConfigs(irfBehaviour, vehicle == null ? RunSearchMode.New : RunSearchMode.Edit);
         var logger = _fieldContext.LoggerFactory.CreateLogger<VehicleForm>();
         // Name and Label both use the incident resource string.
         var spec = new IdentifiableSpec
@@ -71,7 +71,7 @@ public class VehicleFormFactory : BaseMasterEntityFormFactory, IVehicleFormFacto
         {
             Name = "vehicle",
             StaticLabel = Resources.CAD_InvolvedVehicle,
-            ModeBehaviour = new VehicleSectionModeBehaviour(irfBehaviour, FormMode.Edit),
+            ModeBehaviour = new VehicleSectionModeBehaviour(irfBehaviour, FormMode.Optional),
             DataBinding = new RecordBinding(),
             EntityBinding = new RecordBinding(),
             MasterEntity = Core.Configuration.Models.Shared.MasterEntity.Incident,
@@ -120,7 +120,7 @@ public class VehicleFormFactory : BaseMasterEntityFormFactory, IVehicleFormFacto
         {
             Name = "vehicleInfo",
             StaticLabel = Resources.CAD_VehicleInfo,
-            StaticMode = FormMode.Edit,
+            StaticMode = FormMode.Optional,
             DataBinding = new RecordBinding(),
             EntityBinding = new RecordBinding(),
             ChildFields = _fieldFactory.CreateFields(CreateVehicleInfoFieldConfigs(irfBehaviour)),
@@ -164,66 +164,66 @@ public class VehicleFormFactory : BaseMasterEntityFormFactory, IVehicleFormFacto
         // one.
         return CreateVehicleRoleConfig(irfBehaviour, defaults: [defaultRoleCode]);
     }
-    private IMultiselectChoiceFieldConfig CreateVehicleRoleConfig(FormIRFBehaviour irfBehaviour, FormMode formMode = FormMode.Edit, ICollection<string>? defaults = null)
+    private IMultiselectChoiceFieldConfig CreateVehicleRoleConfig(FormIRFBehaviour irfBehaviour, FormMode formMode = FormMode.Optional, ICollection<string>? defaults = null)
     {
         // Role values use "displayValue", while the single-choice fields below use "description".
-        return CreateMultiSelectChoiceFieldConfig("roleKeys", Resources.CAD_VehicleRoles, _formContext.CadCodedValueSource.VehicleRoleName, VehicleFormBindings.VehicleRoleBinding, formMode : formMode, valueType : "displayValue", defaults : defaults, restrictTo : CreateAgencyRestriction(irfBehaviour.AgencyKey));
+        return CreateMultiSelectChoiceFieldConfig("roleKeys", Resources.CAD_VehicleRoles, _formContext.CadCodedValueSource.VehicleRoleName, VehicleFormBindings.VehicleRoleBinding, formMode : formMode, primaryDisplay : "displayValue", defaults : defaults, restrictionParam : CreateAgencyRestriction(irfBehaviour.AgencyKey));
     }
 
     private IYearMonthFieldConfig CreateLicenseExpirationDateConfig()
     {
         // The selectable range is given as ISO 8601 durations, 100 years back and 100 years
         // forward.
-        return CreateYearMonthFieldConfig("licenseExpiration", Resources.CAD_ExpirationDate, VehicleFormBindings.LicenseExpirationBinding, CreateEntitySimpleBinding(Spec?.LicenseExpirationDate), formMode : FormMode.Details, minValueIso : "-P100Y", maxValueIso : "P100Y");
+        return CreateYearMonthFieldConfig("licenseExpiration", Resources.CAD_ExpirationDate, VehicleFormBindings.LicenseExpirationBinding, CreateEntitySimpleBinding(Spec?.LicenseExpirationDate), formMode : FormMode.Optional, minValue : "-P100Y", maxValue : "P100Y");
     }
 
     private IChoiceFieldConfig CreateVehicleMakeConfig(FormIRFBehaviour irfBehaviour)
     {
-        return CreateChoiceFieldConfig("makeAlias", Resources.CAD_VehicleMake, _formContext.CadCodedValueSource.VehicleMakeName, VehicleFormBindings.VehicleMakeBinding, CreateEntityChoiceBinding(Spec?.Make), formMode : FormMode.Details, valueType: "description", restrictTo : CreateAgencyRestriction(irfBehaviour.AgencyKey));
+        return CreateChoiceFieldConfig("makeAlias", Resources.CAD_VehicleMake, _formContext.CadCodedValueSource.VehicleMakeName, VehicleFormBindings.VehicleMakeBinding, CreateEntityChoiceBinding(Spec?.Make), formMode : FormMode.Optional, primaryDisplay: "description", restrictionParam : CreateAgencyRestriction(irfBehaviour.AgencyKey));
     }
 
     private IChoiceFieldConfig CreateVehicleColorConfig(FormIRFBehaviour irfBehaviour)
     {
-        return CreateChoiceFieldConfig("primaryColorKey", Resources.CAD_VehicleColor, _formContext.CadCodedValueSource.VehicleColorName, VehicleFormBindings.VehiclePrimaryColorBinding, CreateEntityChoiceBinding(Spec?.PrimaryColor), formMode: FormMode.Details, valueType: "description", restrictTo: CreateAgencyRestriction(irfBehaviour.AgencyKey));
+        return CreateChoiceFieldConfig("primaryColorKey", Resources.CAD_VehicleColor, _formContext.CadCodedValueSource.VehicleColorName, VehicleFormBindings.VehiclePrimaryColorBinding, CreateEntityChoiceBinding(Spec?.PrimaryColor), formMode: FormMode.Optional, primaryDisplay: "description", restrictionParam: CreateAgencyRestriction(irfBehaviour.AgencyKey));
     }
 
     private IChoiceFieldConfig CreateVehicleStyleConfig(FormIRFBehaviour irfBehaviour)
     {
-        return CreateChoiceFieldConfig("styleKey", Resources.CAD_VehicleStyle, _formContext.CadCodedValueSource.VehicleStyleName, VehicleFormBindings.VehicleStyleBinding, CreateEntityChoiceBinding(Spec?.Style), formMode: FormMode.Details, valueType: "description", restrictTo: CreateAgencyRestriction(irfBehaviour.AgencyKey));
+        return CreateChoiceFieldConfig("styleKey", Resources.CAD_VehicleStyle, _formContext.CadCodedValueSource.VehicleStyleName, VehicleFormBindings.VehicleStyleBinding, CreateEntityChoiceBinding(Spec?.Style), formMode: FormMode.Optional, primaryDisplay: "description", restrictionParam: CreateAgencyRestriction(irfBehaviour.AgencyKey));
     }
 
     private ITextFieldConfig CreateVehicleVinConfig()
     {
-        return CreateTextFieldConfig("vin", Resources.CAD_VehicleVin, VehicleFormBindings.VehicleVinBinding, CreateEntitySimpleBinding(Spec?.Vin), formMode : FormMode.Details, TextFieldTypeVariant.Default);
+        return CreateTextFieldConfig("vin", Resources.CAD_VehicleVin, VehicleFormBindings.VehicleVinBinding, CreateEntitySimpleBinding(Spec?.Vin), formMode : FormMode.Optional, TextFieldTypeVariant.Sentence);
     }
 
     private ITextFieldConfig CreateVehicleOwnerConfig()
     {
         // Owner and comment bind to fixed entity names rather than to properties of Spec.
-        return CreateTextFieldConfig("owner", Resources.CAD_VehicleOwner, VehicleFormBindings.VehicleOwnerBinding, CreateEntitySimpleBinding("owner"), formMode : FormMode.Details, TextFieldTypeVariant.Default);
+        return CreateTextFieldConfig("owner", Resources.CAD_VehicleOwner, VehicleFormBindings.VehicleOwnerBinding, CreateEntitySimpleBinding("owner"), formMode : FormMode.Optional, TextFieldTypeVariant.Sentence);
     }
 
     private ITextFieldConfig CreateVehicleCommentConfig()
     {
-        return CreateTextFieldConfig("comment", Resources.CAD_AdditionalDetails, VehicleFormBindings.VehicleAdditionalDetailsBinding, CreateEntitySimpleBinding("comment"), formMode : FormMode.Details, TextFieldTypeVariant.Multiline);
+        return CreateTextFieldConfig("comment", Resources.CAD_AdditionalDetails, VehicleFormBindings.VehicleAdditionalDetailsBinding, CreateEntitySimpleBinding("comment"), formMode : FormMode.Optional, TextFieldTypeVariant.Multiline);
     }
 
     private ITextFieldConfig CreateLicensePlateConfig()
     {
-        return CreateTextFieldConfig("licensePlate", Resources.CAD_LicensePlate, VehicleFormBindings.LicensePlateBinding, CreateEntitySimpleBinding(Spec?.LicensePlate), formMode: FormMode.Details, TextFieldTypeVariant.Default);
+        return CreateTextFieldConfig("licensePlate", Resources.CAD_LicensePlate, VehicleFormBindings.LicensePlateBinding, CreateEntitySimpleBinding(Spec?.LicensePlate), formMode: FormMode.Optional, TextFieldTypeVariant.Sentence);
     }
 
     private IChoiceFieldConfig CreateLicensePlateTypeConfig(FormIRFBehaviour irfBehaviour)
     {
         // The default plate type comes from the provisioning defaults for vehicles.
-        return CreateChoiceFieldConfig("licenseTypeKey", Resources.CAD_LicensePlateType, _formContext.CadCodedValueSource.VehicleLicensePlateTypeName, VehicleFormBindings.LicensePlateTypeBinding, CreateEntityChoiceBinding(Spec?.LicenseType), defaultValue: irfBehaviour.Provisioning.Defaults.Vehicle.DefaultLicenseTypeKey, formMode: FormMode.Details, valueType: "description", restrictTo: CreateAgencyRestriction(irfBehaviour.AgencyKey));
+        return CreateChoiceFieldConfig("licenseTypeKey", Resources.CAD_LicensePlateType, _formContext.CadCodedValueSource.VehicleLicensePlateTypeName, VehicleFormBindings.LicensePlateTypeBinding, CreateEntityChoiceBinding(Spec?.LicenseType), defaultValue: irfBehaviour.Provisioning.Defaults.Vehicle.DefaultLicenseTypeKey, formMode: FormMode.Optional, primaryDisplay: "description", restrictionParam: CreateAgencyRestriction(irfBehaviour.AgencyKey));
     }
 
     private IChoiceFieldConfig CreateLicensePlateStateConfig(FormIRFBehaviour irfBehaviour)
     {
         // restrictTo is null, so unlike the other coded fields, plate states are not limited by
         // agency.
-        return CreateChoiceFieldConfig("licenseStateKey", Resources.CAD_LicensePlateState, _formContext.CadCodedValueSource.VehicleLicensePlateStateName, VehicleFormBindings.LicensePlateStateBinding, CreateEntityChoiceBinding(Spec?.LicenseState), defaultValue: irfBehaviour.Provisioning.Defaults.Vehicle.DefaultLicenseStateKey, formMode: FormMode.Details, valueType: "description", restrictTo: null);
+        return CreateChoiceFieldConfig("licenseStateKey", Resources.CAD_LicensePlateState, _formContext.CadCodedValueSource.VehicleLicensePlateStateName, VehicleFormBindings.LicensePlateStateBinding, CreateEntityChoiceBinding(Spec?.LicenseState), defaultValue: irfBehaviour.Provisioning.Defaults.Vehicle.DefaultLicenseStateKey, formMode: FormMode.Optional, primaryDisplay: "description", restrictionParam: null);
     }
 
     /// <summary>

@@ -14,7 +14,6 @@ using Pelravel.Responder.App.Services.Cad.Logging;
 using Pelravel.Responder.App.Services.Cad.Models;
 using Pelravel.Responder.App.Services.Cad.UnitLocations;
 using Pelravel.Responder.App.Services.Internal.Cad.Dtos;
-using Pelravel.Responder.App.Services.Internal.Cad.Models.Folder;
 using Pelravel.Responder.App.Services.Internal.Cad.Models.Hazards;
 using Pelravel.Responder.App.Services.Internal.Cad.Models.Incident.Transactions;
 using Pelravel.Responder.App.Services.Internal.Cad.Models.MasterEntityConverter;
@@ -153,7 +152,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident
             _priority = new CadIncidentPriority(this, context);
             _units = new CadIncidentUnits(this);
             // A new incident is not tied to the user's unit until a caller sets `Relationship`.
-            _relationship = CadIncidentRelationship.NotCurrent;
+            _relationship = CadIncidentRelationship.Other;
 
             // `_incidentInfo` must exist before `_permissions`, which is built from it.
             _incidentInfo = new CadIncidentInfo(context.CadIdentityService, this);
@@ -224,7 +223,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident
         /// An incident counts here if the user has subscribed to it or it is the unit's current
         /// incident, even with no subscription.
         /// </summary>
-        public bool IsSubscribedOrCurrent => SubscriptionState == SubscriptionState.Subscribed || Relationship == CadIncidentRelationship.Current;
+        public bool IsSubscribedOrCurrent => SubscriptionState == SubscriptionState.Subscribed || Relationship == CadIncidentRelationship.MyCurrent;
 
         public DateTimeOffset? Created
         {
@@ -296,9 +295,9 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident
         /// These three read `Relationship`, which takes the lock itself; `IsMyIncident` treats a
         /// stacked incident as belonging to the unit just as the current one does.
         /// </summary>
-        public bool IsMyCurrent => Relationship == CadIncidentRelationship.Current;
-        public bool IsMyStacked => Relationship == CadIncidentRelationship.Stacked;
-        public bool IsMyIncident => Relationship is CadIncidentRelationship.Current or CadIncidentRelationship.Stacked;
+        public bool IsMyCurrent => Relationship == CadIncidentRelationship.MyCurrent;
+        public bool IsMyStacked => Relationship == CadIncidentRelationship.MyStacked;
+        public bool IsMyIncident => Relationship is CadIncidentRelationship.MyCurrent or CadIncidentRelationship.MyStacked;
 
         public bool IsMyRecent
         {
@@ -1176,7 +1175,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident
             using (Lock.EnterScope())
             {
                 return _reportNumbers.ContainsText(textFilter)
-                       || textFilter.ContainsAnyFilterText(new string?[]
+                       || FilterUtil.ContainsAnyFilterText(textFilter, new string?[]
                        {
                            IncidentNumber,
                            this.GetShortIncidentNumber(),

@@ -17,7 +17,6 @@ using Pelravel.Responder.App.Services.Internal.Cad.Models.Unit;
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
-using Pelravel.Responder.Infrastructure.Logging.Extensions;
 using Pelravel.Responder.Infrastructure.Util.Filtering;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident

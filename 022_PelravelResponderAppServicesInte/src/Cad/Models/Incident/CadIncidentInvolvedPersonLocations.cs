@@ -4,7 +4,6 @@
  * an in-place updater and a factory for new entries.
  */
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
-using Pelravel.Responder.App.Services.Internal.Cad.Models.InvolvedPerson;
 using Pelravel.Responder.App.Services.Internal.Cad.Services;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 

@@ -18,9 +18,9 @@ public readonly struct CadIncidentPermissions(
     private readonly IFeatureService _featureService = featureService;
     private readonly ICadIncidentInfo _incidentInfo = incidentInfo;
     
-    public bool CanEdit => IsOperationAvailable(CadIncidentOperation.EditIncident);
-    public bool CanComment => IsOperationAvailable(CadIncidentOperation.AddComment);
-    public bool CanSelfAssign => IsOperationAvailable(CadIncidentOperation.SelfAssignItem);
+    public bool CanEdit => IsOperationAvailable(CadIncidentOperation.Edit);
+    public bool CanComment => IsOperationAvailable(CadIncidentOperation.Comment);
+    public bool CanSelfAssign => IsOperationAvailable(CadIncidentOperation.SelfAssign);
     public bool CanSearch => !_incidentInfo.IsClosed && _featureService.IsSearchEnabled();
 
     private bool IsOperationAvailable(CadIncidentOperation operation)

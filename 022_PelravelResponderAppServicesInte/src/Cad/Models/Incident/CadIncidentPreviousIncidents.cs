@@ -63,7 +63,7 @@ public class CadIncidentPreviousIncidents(
         Clear(updateContext);
     }
     
-    public override void Clear(ICadUpdateContext updateContext)
+    public new void Clear(ICadUpdateContext updateContext)
     {
         base.Clear(updateContext);
         _etag = null;

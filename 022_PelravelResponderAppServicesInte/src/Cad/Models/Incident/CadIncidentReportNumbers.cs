@@ -14,6 +14,7 @@ using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.Infrastructure.Util.Filtering;
+using Pelravel.Responder.App.Services.Internal.Cad.Services;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident;
 

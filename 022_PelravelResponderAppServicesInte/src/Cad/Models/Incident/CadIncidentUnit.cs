@@ -31,7 +31,7 @@ public class CadIncidentUnit : BaseIncidentSubModel, ICadIncidentUnit
     /// <summary>
     /// Update accepts a null status and stores it as it is.
     /// </summary>
-    public CadIncidentUnitStatus? Status { get; private set; }
+    public CadIncidentUnitStatus Status { get; private set; }
     public bool IsPrimary { get; private set; }
     public DateTimeOffset? LastUpdatedTime { get; private set; }
     
@@ -40,12 +40,12 @@ public class CadIncidentUnit : BaseIncidentSubModel, ICadIncidentUnit
         IsPrimary = isPrimary;
     }
 
-    public void Update(UnitFeed unitFeed, CadIncidentUnitStatus? status, ICadUpdateContext context)
+    public void Update(UnitFeed unitFeed, CadIncidentUnitStatus status, ICadUpdateContext context)
     {
         UpdateUnsafe(unitFeed, status);
     }
 
-    private void UpdateUnsafe(UnitFeed unitFeed, CadIncidentUnitStatus? status)
+    private void UpdateUnsafe(UnitFeed unitFeed, CadIncidentUnitStatus status)
     {
         _unitFeed = unitFeed;
         Key = _unitFeed.Key;

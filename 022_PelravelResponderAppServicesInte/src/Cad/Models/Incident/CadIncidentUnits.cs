@@ -36,7 +36,7 @@ public class CadIncidentUnits : BaseIncidentSubModel, ICadIncidentUnits
             {
                 // ToList copies the filtered values while the lock is held, so callers can
                 // enumerate the result after a later update changes the dictionary.
-                return _allUnits.Values.Where(x => x.Status == CadIncidentUnitStatus.Active).ToList();
+                return _allUnits.Values.Where(x => x.Status == CadIncidentUnitStatus.Assigned).ToList();
             }
         }
     }
@@ -80,7 +80,7 @@ public class CadIncidentUnits : BaseIncidentSubModel, ICadIncidentUnits
         // dropped by RemoveUnused.
         HashSet<string> usedKeys = new HashSet<string>();
 
-        AddOrUpdate(detailsDto.AssignedUnits, CadIncidentUnitStatus.Active, usedKeys, updateContext);
+        AddOrUpdate(detailsDto.AssignedUnits, CadIncidentUnitStatus.Assigned, usedKeys, updateContext);
         // Historic runs second, so a key listed in both ends with Update called with Historic
         // status: key U1 in both is created Active by the first call, then updated as Historic
         // here.
@@ -118,7 +118,7 @@ public class CadIncidentUnits : BaseIncidentSubModel, ICadIncidentUnits
             // A primary absent from both lists is created as Active and stored, so it shows in
             // AssignedUnits and AllUnits. On every later update RemoveUnused drops it again, and
             // it is re-created here as a new object while it stays primary.
-            _primaryUnit = new CadIncidentUnit(Incident, primaryUnitFeed, status: CadIncidentUnitStatus.Active);
+            _primaryUnit = new CadIncidentUnit(Incident, primaryUnitFeed, status: CadIncidentUnitStatus.Assigned);
             _primaryUnit.UpdateIsPrimary(isPrimary: true, updateContext);
             _allUnits[_primaryUnit.Key] = _primaryUnit;
         }

@@ -2,13 +2,14 @@
  * Internal incident model that applies edits from gateway objects and manages involved vehicles
  * and persons. Every change carries an update context.
  */
+using Pelravel.Responder.App.Services.Cad.Models.Folder;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
-using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
+using IncidentTypeUpdate = Pelravel.Responder.Core.GatewayClients.Generated.Cad.IncidentTypeUpdate;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident;
 
-public interface ICadIncidentInternal : ICadIncident
+public interface ICadIncidentInternal : ICadIncident, ICadRootEntity, IAssociateIncident
 {
     void UpdateFromIncidentEditDto(IncidentTypeUpdate editDto, ICadUpdateContext updateContext);
 

@@ -84,6 +84,6 @@ public class PendingIncidentReportNumberGeneration : BasePendingResponseTransact
         // earlier one has been marked resolved.
         updateContext.RunActionPostUpdate(() =>
             _context.IncidentNotificationService.NotifyErrorResolved(_incident,
-                IncidentTransactionType.PendingIncidentReportNumberGeneration));
+                IncidentTransactionType.GenerateReportNumber));
     }
 }

@@ -15,6 +15,7 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Json;
 using Pelravel.Responder.Infrastructure.Identity.User;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Newtonsoft.Json.Linq;
+using Pelravel.Responder.App.Services.Cad.Models.Unit;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.MasterEntityConverter;
 
@@ -29,7 +30,7 @@ public class IncidentCadMasterEntityConverter(
     : BaseCadMasterEntityConverter<ICadIncident>(
         jsonPathUtils,
         specService,
-        MasterEntity.CadIncident,
+        MasterEntity.Incident,
         (x) => x.IncidentId)
 {
     protected override void Serialize(ICadIncident incident, JObject entityRoot)

@@ -103,7 +103,7 @@ public class CadSession(
     /// Returns true only when the DTO is non-null and carries this session's id; any other input, a
     /// null DTO included, invalidates the session and returns false.
     /// </summary>
-    public bool TryUpdateFromDto(Session? session, ICadUpdateContext updateContext)
+    public bool TryUpdateFromDto(Core.GatewayClients.Generated.Cad.Session? session, ICadUpdateContext updateContext)
     {
         bool successful;
         if (session != null && _id == session.SessionId)
@@ -129,7 +129,7 @@ public class CadSession(
         return successful;
     }
 
-    private void UpdateFromDtoUnsafe(Session session)
+    private void UpdateFromDtoUnsafe(Core.GatewayClients.Generated.Cad.Session session)
     {
         _cadCurrentUser = new CadCurrentUser(session.CadUser);
         // A DTO without area lists gives empty sets, so these properties are null only before the

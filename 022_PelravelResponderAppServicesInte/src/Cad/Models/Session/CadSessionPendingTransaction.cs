@@ -13,6 +13,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Session;
 
 public partial class CadSessionPendingTransaction<T> : BasePendingResponseTransaction<ICadCurrentSessionInternal, T>
 {
+    private TaskCompletionSource<CadResult> _taskCompletionSource = new();
     public CadSessionPendingTransaction(ICadResponsesService responsesService, ICadCurrentSessionInternal cadCurrentSession) 
         : base(responsesService, cadCurrentSession)
     {
@@ -59,7 +60,7 @@ public partial class CadSessionPendingTransaction<T> : BasePendingResponseTransa
     {
         base.SetEndTransactionErrorUnsafe(error, updateContext);
         // A plain string error has no error code, so it is reported as Unknown with no extra data.
-        _taskCompletionSource?.TrySetResult(CadResult.Failure(error, Core.GatewayClients.Generated.Cad.ApiErrorErrorCode.Unknown, null));
+        _taskCompletionSource?.TrySetResult(CadResult.Failure(error, Core.GatewayClients.Generated.Cad.ApiErrorErrorCode.UnknownError, null));
     }
     
     public void NotifyEndTransactionError(Exception ex)

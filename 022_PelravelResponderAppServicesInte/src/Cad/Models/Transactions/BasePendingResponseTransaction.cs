@@ -15,6 +15,8 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Transactions;
 public abstract partial class BasePendingResponseTransaction<TRoot, TValue> : BasePendingTransaction<TRoot, TValue>, ICadResponseHandler
     where TRoot : IRootModel
 {
+    private readonly ICadResponsesService _responsesService;
+    private string? _correlationId;
     protected BasePendingResponseTransaction(ICadResponsesService responsesService, TRoot root) : base(root)
     {
         _responsesService = responsesService;

@@ -12,3 +12,7 @@ public interface IPendingTransactionInternal : IPendingTransaction
 
     void Reset(ICadUpdateContext updateContext);
 }
+
+public interface IPendingTransactionInternal<out TValue> : IPendingTransactionInternal, IPendingTransaction<TValue>
+{
+}

@@ -15,14 +15,11 @@ using Pelravel.Responder.App.Services.Cad.UnitLocations;
 using Pelravel.Responder.App.Services.Internal.Cad.Dtos;
 using Pelravel.Responder.App.Services.Internal.Cad.Models.Collection;
 using Pelravel.Responder.App.Services.Internal.Cad.Models.Incident;
-using Pelravel.Responder.App.Services.Internal.Cad.Models.Unit.Dtos;
-using Pelravel.Responder.App.Services.Internal.Cad.Models.Unit.UnitLocations;
 using Pelravel.Responder.App.Services.Internal.Cad.Services;
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
-using Pelravel.Responder.Infrastructure.Util.Disposables;
 using Pelravel.Responder.Infrastructure.Util.Filtering;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Unit;

@@ -10,6 +10,7 @@ using Pelravel.Responder.App.Services.Internal.Cad.Models.Collection;
 using Pelravel.Responder.App.Services.Internal.Cad.Services;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 using Pelravel.Responder.Infrastructure.Util.Filtering;
+using Pelravel.Responder.App.Services.Internal.Cad.Models.Incident;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Unit;
 

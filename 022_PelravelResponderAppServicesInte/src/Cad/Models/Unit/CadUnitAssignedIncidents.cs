@@ -49,7 +49,7 @@ public class CadUnitAssignedIncidents : BaseUnitSubModel, ICadUnitAssignedIncide
         UpdateFromInfo(summaryDto.AssignedIncident, summaryDto.StackedIncidents, updateContext);
     }
 
-    public void UpdateFromDetails(Unit detailsDto, ICadUpdateContext updateContext)
+    public void UpdateFromDetails(Core.GatewayClients.Generated.Streaming.Unit detailsDto, ICadUpdateContext updateContext)
     {
         UpdateFromInfo(detailsDto.AssignedIncident, detailsDto.StackedIncidents, updateContext);
     }
@@ -109,7 +109,7 @@ public class CadUnitAssignedIncidents : BaseUnitSubModel, ICadUnitAssignedIncide
             
             foreach (CadUnitAssignedIncident incident in prevAllInc.Where(i => removedIncidentIds.Contains(i.IncidentId)))
             {
-                incident.SetRelationship(CadIncidentRelationship.SimilarIncident, updateContext);
+                incident.SetRelationship(CadIncidentRelationship.Other, updateContext);
             }
 
             // This also raises AssignmentsUpdated, so a data update on a unit that is not current
@@ -144,9 +144,9 @@ public class CadUnitAssignedIncidents : BaseUnitSubModel, ICadUnitAssignedIncide
         {
             foreach (CadUnitAssignedIncident incident in _stackedIncidents)
             {
-                incident.SetRelationship(CadIncidentRelationship.StackedIncident, updateContext);
+                incident.SetRelationship(CadIncidentRelationship.MyStacked, updateContext);
             }
-            _assignedIncident?.SetRelationship(CadIncidentRelationship.AssignedIncident, updateContext);
+            _assignedIncident?.SetRelationship(CadIncidentRelationship.MyCurrent, updateContext);
         }
         else
         {
@@ -154,7 +154,7 @@ public class CadUnitAssignedIncidents : BaseUnitSubModel, ICadUnitAssignedIncide
             // similar.
             foreach (CadUnitAssignedIncident incident in _allIncidents)
             {
-                incident.SetRelationship(CadIncidentRelationship.SimilarIncident, updateContext);
+                incident.SetRelationship(CadIncidentRelationship.Other, updateContext);
             }
         }
 

@@ -18,8 +18,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Cad.Models.Folder;
-using Pelravel.Responder.App.Services.Internal.Cad.Repositories;
-using Pelravel.Responder.App.Services.Internal.Media;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Attachments;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Duplication;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.History;
@@ -28,7 +26,6 @@ using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Internal;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.OnlineValidation;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Submission;
-using Pelravel.Responder.App.Services.Internal.Records.Model.Printing;
 using Pelravel.Responder.App.Services.Internal.Records.Printing;
 using Pelravel.Responder.App.Services.Internal.Records.Repositories;
 using Pelravel.Responder.App.Services.Internal.Records.Util;
@@ -36,15 +33,10 @@ using Pelravel.Responder.App.Services.Records;
 using Pelravel.Responder.App.Services.Records.Events;
 using Pelravel.Responder.App.Services.Records.Logging;
 using Pelravel.Responder.App.Services.Records.Model;
-using Pelravel.Responder.App.Services.Records.Model.DTO;
-using Pelravel.Responder.App.Services.Records.Model.Printing;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
 using Pelravel.Responder.App.Services.Records.Model.Workflow.Submission;
 using Pelravel.Responder.App.Services.Records.Notifications;
-using Pelravel.Responder.App.Services.Records.Search;
-using Pelravel.Responder.App.Services.Records.Serial;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Layout;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Header.Workflow;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Header.Workflow.Issue;
@@ -113,9 +105,9 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         public static readonly IReadOnlyCollection<string> ImmediatePrioritySendStates =
             new[]
             {
-                ClientFormState.readyToSend.GetEnumMemberValue(),
-                ClientFormState.readyForReview.GetEnumMemberValue(),
-                ClientFormState.draftCheckedIn.GetEnumMemberValue()
+                ClientFormState.Completed.GetEnumMemberValue(),
+                ClientFormState.Shared.GetEnumMemberValue(),
+                ClientFormState.Issued.GetEnumMemberValue()
             };
 
         private readonly FormSpec _formSpec;
@@ -159,7 +151,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
 
         /// <summary>
         /// To-do or monitor choice used only by forms that are not completable on the client. It is
-        /// saved with the form, restored from storage and changed by OverrideToDo.
+        /// saved with the form, restored from storage and changed by UserToDo.
         /// </summary>
         private WorkspaceState _workspaceState;
 
@@ -272,7 +264,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
             {
                 Update(context =>
                 {
-                    var newState = setToDo ? WorkspaceState.ToDo : WorkspaceState.Monitor;
+                    var newState = setToDo ? WorkspaceState.UserToDo : WorkspaceState.UserArchive;
                     if (newState != _workspaceState)
                     {
                         _workspaceState = newState;
@@ -285,8 +277,8 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
 
         /// <summary>
         /// Without read permission a form is never to-do. A client-completable form is to-do unless
-        /// it is waiting assignment, or it is committed with a discarded sent status: committed and
-        /// discarded gives false, while committed with any other sent status gives true. Any other
+        /// it is cancelled, or it is completed and received by the records system: completed and
+        /// received gives false, while completed with any other sent status gives true. Any other
         /// form asks the workspace state using the creation time, and gives false when no creation
         /// time is known.
         /// </summary>
@@ -303,9 +295,9 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
 
                     if (FormInfo.IsCompletableOnClient)
                     {
-                        return MetaData.FormState is not ClientFormState.waitingAssignment
-                               && (MetaData.FormState != ClientFormState.committed
-                                   || _metaData.SentStatus != CurrentStateV3SentStatus.discarded);
+                        return MetaData.FormState is not ClientFormState.Cancelled
+                               && (MetaData.FormState != ClientFormState.Completed
+                                   || _metaData.SentStatus != CurrentStateV3SentStatus.Received);
                     }
                     else
                     {
@@ -452,7 +444,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
 
             if (!IsActive)
             {
-                base.Activate(ActivationReason.Inspect, context);
+                base.Activate(Core.DataModel.Services.Form.Node.ActivationReason.Inspect, context);
                 base.Deactivate();
             }
         }
@@ -512,7 +504,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
                         _clientId,
                         dto,
                         SendStatus.Sent,
-                        DeleteStatus.NotDeleted,
+                        DeleteStatus.Valid,
                         _syncManager.IsManagedByDistribution,
                         _syncManager.IsRequiredForConflictResolution,
                         _syncManager.IsOnServer,
@@ -548,12 +540,12 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         }
 
         /// <summary>
-        /// Storage is applied only while SaveStatus is NotSaved. In any other save status the
+        /// Storage is applied only while SaveStatus is New. In any other save status the
         /// stored copy is ignored with a warning.
         /// </summary>
         private void LoadFromStorageUnsafe(SavedForm savedForm, IFormUpdateContext context)
         {
-            if (_syncManager.SaveStatus == SaveStatus.NotSaved)
+            if (_syncManager.SaveStatus == SaveStatus.New)
             {
                 _clientId = !string.IsNullOrWhiteSpace(savedForm.ClientId)
                     ? savedForm.ClientId
@@ -590,7 +582,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         {
             JToken jToken = JToken.FromObject(dto);
 
-            LoadValue(jToken, BindingType.None, context);
+            LoadValue(jToken, BindingType.Data, context);
             _metaData.LoadFromDto(dto.Meta, amsPaths, context);
             _attachments.LoadFromDtoUnsafe(dto.Meta.Attachments);
 
@@ -610,7 +602,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
             var jToken = new JObject();
             var dataJToken = new JObject();
             jToken["data"] = dataJToken;
-            SaveValue(jToken, BindingType.None);
+            SaveValue(jToken, BindingType.Data);
 
             return new FormV3
             {
@@ -620,14 +612,12 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         }
 
         /// <summary>
-        /// PrepareSavedForm runs before the lock. The snapshot then captures the tree, sync flags,
-        /// workspace state, a copy of AmsPaths, the expiry date and unsent history together. The
-        /// server workflow state is stored only when FormState is committed; otherwise null is
-        /// stored.
+        /// The snapshot captures the tree, sync flags, workspace state, a copy of AmsPaths, the expiry
+        /// date and unsent history together. The server workflow state is stored only when FormState
+        /// is Completed; otherwise null is stored.
         /// </summary>
         private SavedForm ToSavedForm()
         {
-            PrepareSavedForm();
             lock (Lock)
             {
                 return new SavedForm(_clientId,
@@ -643,7 +633,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
                                      _syncManager.IsLocallyCreated)
                 {
                     IdWrappedUnsentHistory = _formRecentHistory.ToSaved(),
-                    ServerWorkflowState = _metaData.FormState == ClientFormState.committed
+                    ServerWorkflowState = _metaData.FormState == ClientFormState.Completed
                         ? _serverWorkflowState
                         : null
                 };
@@ -928,12 +918,12 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
             if (result.FailedToSubmit)
             {
                 context.RunActionPostUpdate(
-                    () => _context.FormNotificationService.NotifyError(Id, FormTransactionType.Submit));
+                    () => _context.FormNotificationService.NotifyError(Id, FormTransactionType.FailedToSubmit));
             }
             else if (result.FailedToSubmitDueToValidationErrors)
             {
                 context.RunActionPostUpdate(() =>
-                    _context.FormNotificationService.NotifyError(Id, FormTransactionType.Validate));
+                    _context.FormNotificationService.NotifyError(Id, FormTransactionType.FailedToSubmitDueToValidationErrors));
             }
             else
             {
@@ -947,8 +937,8 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         /// </summary>
         private void RaiseSubmissionResolvedNotifications()
         {
-            _context.FormNotificationService.NotifyErrorResolved(Id, FormTransactionType.Submit);
-            _context.FormNotificationService.NotifyErrorResolved(Id, FormTransactionType.Validate);
+            _context.FormNotificationService.NotifyErrorResolved(Id, FormTransactionType.FailedToSubmit);
+            _context.FormNotificationService.NotifyErrorResolved(Id, FormTransactionType.FailedToSubmitDueToValidationErrors);
         }
 
         /// <summary>
@@ -1137,26 +1127,26 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
             _revertValue = null;
             base.Deactivate(context);
 
-            if (activationReason == ActivationReason.UserRequest)
+            if (activationReason == Core.DataModel.Services.Form.Node.ActivationReason.Edit)
             {
                 context.FireEventPostUpdate(EditingComplete, this);
             }
         }
 
         /// <summary>
-        /// Readonly when the form spec or the current workflow state says so, and Editable
-        /// otherwise. Children then recompute their own modes, and completeness is refreshed
+        /// Readonly when the form spec or the current workflow state says so, and Required otherwise,
+        /// so that each field's own mode decides what it requires. Children then recompute their own modes, and completeness is refreshed
         /// afterwards.
         /// </summary>
         private void RecalculateEffectiveMode(IFormUpdateContext context)
         {
             if (IsReadOnly())
             {
-                EffectiveMode = new FieldMode(FormMode.Readonly, null);
+                EffectiveMode = new FieldMode(FormMode.ReadOnly, null);
             }
             else
             {
-                EffectiveMode = new FieldMode(FormMode.Editable, null);
+                EffectiveMode = new FieldMode(FormMode.Required, null);
             }
 
             ChildrenInternal.ForEach(x => x.RecalculateEffectiveMode(context));
@@ -1388,7 +1378,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         public IssuedSerialNumber SetSerialNumberUnsafe(IFormUpdateContext updateContext)
         {
             using var _ = _logger.NewScope(s => s.Form(this));
-            if (WorkflowFields.TryGetValue(WorkflowBindingItem.Ticket, out var fields))
+            if (WorkflowFields.TryGetValue(WorkflowBindingItem.TicketNumber, out var fields))
             {
                 if (fields.Count > 1)
                 {
@@ -1447,7 +1437,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
                         .FirstOrDefault(x => x.Name == sectionInfo.Name);
                     if (section != null)
                     {
-                        section.LoadValue(sectionInfo.Json, BindingType.None, NodeLoadOptions.FormDuplicate, c);
+                        section.LoadValue(sectionInfo.Json, BindingType.Data, NodeLoadOptions.FormDuplicate, c);
                         sectionInfo.EntityMetadata.ForEach(
                             x => entityMetadataCollection.SetEntityMetadata(x.Id, x.Entity, x.LinkedState, c));
                     }

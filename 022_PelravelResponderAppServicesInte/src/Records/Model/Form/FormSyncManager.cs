@@ -15,6 +15,7 @@ using Pelravel.Responder.App.Services.Records.Model.Workflow;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Infrastructure.PendingTask;
+using Pelravel.Responder.Infrastructure.PendingTask.PendingTask;
 using Pelravel.Responder.Infrastructure.Util.Factory;
 using System;
 using System.Collections.Generic;
@@ -31,9 +32,9 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         /// </summary>
         public static readonly List<ClientFormState> ImmediatePrioritySendStates =
         [
-            ClientFormState.ValidationException,
-            ClientFormState.ValidationWarning,
-            ClientFormState.QueuedForSending
+            ClientFormState.Completed,
+            ClientFormState.Shared,
+            ClientFormState.Issued
         ];
 
         private readonly ILogger<FormSyncManager> _logger;
@@ -229,12 +230,12 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
             _onlineValidation = form.InternalOnlineValidationManager;
 
             bool uploadToCcRms = form.FormInfo.UploadToCcRms;
-            _saveStatus = SaveStatus.Clean;
-            // Forms whose info sets UploadToCcRms start with send status Deleted, all others with
-            // Clean. Save status starts as Clean, which RequiresSaveUnsafe counts as needing a
+            _saveStatus = SaveStatus.New;
+            // Forms whose info sets UploadToCcRms start with send status New, all others with
+            // Sent. Save status starts as New, which RequiresSaveUnsafe counts as needing a
             // save until a save or storage load changes it.
-            _sendStatus = uploadToCcRms ? SendStatus.Deleted : SendStatus.Clean;
-            _deleteStatus = DeleteStatus.NotDeleted;
+            _sendStatus = uploadToCcRms ? SendStatus.New : SendStatus.Sent;
+            _deleteStatus = DeleteStatus.Valid;
 
             // Created after the statuses are set and handed this manager.
             _syncStatusSummary = new FormSyncStatusSummary(form, this);
@@ -320,14 +321,14 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         }
 
         /// <summary>
-        /// Applies the stored send status, marks the save status Valid so RequiresSendUnsafe can
+        /// Applies the stored send status, marks the save status Saved so RequiresSendUnsafe can
         /// report a pending send, then restores the stored flags. Conflict resolution and
         /// IsOnServer go through setters that raise no event.
         /// </summary>
         public void InitializeFromStorage(SavedForm savedForm, IFormUpdateContext context)
         {
             SetSendStatusInternal(savedForm.SendStatus, context);
-            SetSaveStatus(SaveStatus.Valid, context);
+            SetSaveStatus(SaveStatus.Saved, context);
             SetIsManagedByDistributionInternal(savedForm.IsManagedByDistribution);
             SetIsLocallyCreatedInternal(savedForm.IsLocallyCreated);
             MarkConflictResolutionRequired(savedForm.IsRequiredForConflictResolution, context);
@@ -344,12 +345,12 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
 
         public void NotifyReceivePending(IFormUpdateContext context)
         {
-            SetReceiveStatusInternal(ReceiveStatus.ReceivePending, context);
+            SetReceiveStatusInternal(ReceiveStatus.Receiving, context);
         }
 
         public void NotifyReceiveError(IFormUpdateContext context)
         {
-            SetReceiveStatusInternal(ReceiveStatus.ReceiveError, context);
+            SetReceiveStatusInternal(ReceiveStatus.Error, context);
         }
 
         /// <summary>
@@ -359,18 +360,18 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         public void NotifyServerLoadComplete(IFormUpdateContext context)
         {
             SetIsOnServerInternal(true);
-            SetDeleteStatusInternal(DeleteStatus.NotDeleted, context);
+            SetDeleteStatusInternal(DeleteStatus.Valid, context);
             SetReceiveStatusInternal(ReceiveStatus.Received, context);
         }
 
         /// <summary>
-        /// Server content leaves the local copy needing a save and resets send status to Clean, so
+        /// Server content leaves the local copy needing a save and resets send status to Sent, so
         /// nothing stays queued for sending.
         /// </summary>
         public void NotifyContentUpdatedFromServer(IFormUpdateContext context)
         {
-            SetSaveStatus(SaveStatus.DirtyRequiresSave, context);
-            SetSendStatusInternal(SendStatus.Clean, context);
+            SetSaveStatus(SaveStatus.Unsaved, context);
+            SetSendStatusInternal(SendStatus.Sent, context);
         }
 
         public void NotifyPlacedOnServer(bool isManagedByDistribution, IFormUpdateContext context)
@@ -406,20 +407,20 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
 
         public void MarkLocallyModified(IFormUpdateContext context)
         {
-            SetSaveStatus(SaveStatus.DirtyRequiresSave, context);
+            SetSaveStatus(SaveStatus.Unsaved, context);
         }
 
         /// <summary>
-        /// Every edit needs a save. Only edits that need sending set the send status to Queued, and
-        /// that is sent once a save makes the save status Valid.
+        /// Every edit needs a save. Only edits that need sending set the send status to Unsent, and
+        /// that is sent once a save makes the save status Saved.
         /// </summary>
         public void MarkEdited(bool requiresSend, IFormUpdateContext context)
         {
-            SetSaveStatus(SaveStatus.DirtyRequiresSave, context);
+            SetSaveStatus(SaveStatus.Unsaved, context);
 
             if (requiresSend)
             {
-                SetSendStatusInternal(SendStatus.Queued, context);
+                SetSendStatusInternal(SendStatus.Unsent, context);
             }
         }
 
@@ -492,33 +493,33 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         }
 
         /// <summary>
-        /// Sets the send status to Clean and leaves the form needing a save, so RequiresSaveUnsafe
+        /// Sets the send status to Sent and leaves the form needing a save, so RequiresSaveUnsafe
         /// reports true afterwards.
         /// </summary>
         public void MarkSendSucceeded(IFormUpdateContext context)
         {
-            SetSendStatusInternal(SendStatus.Clean, context);
-            SetSaveStatus(SaveStatus.DirtyRequiresSave, context);
+            SetSendStatusInternal(SendStatus.Sent, context);
+            SetSaveStatus(SaveStatus.Unsaved, context);
         }
 
         public void MarkSendFailed(IFormUpdateContext context)
         {
-            SetSendStatusInternal(SendStatus.SendFailed, context);
+            SetSendStatusInternal(SendStatus.Error, context);
         }
 
         /// <summary>
-        /// Puts the form back to Queued, so RequiresSendUnsafe reports it again while the save
-        /// status is Valid.
+        /// Puts the form back to Unsent, so RequiresSendUnsafe reports it again while the save
+        /// status is Saved.
         /// </summary>
         public void MarkSendCancelled(IFormUpdateContext context)
         {
-            SetSendStatusInternal(SendStatus.Queued, context);
+            SetSendStatusInternal(SendStatus.Unsent, context);
         }
 
         public void MarkConflicted(IFormUpdateContext context)
         {
             SetSendStatusInternal(SendStatus.Conflicted, context);
-            SetSaveStatus(SaveStatus.DirtyRequiresSave, context);
+            SetSaveStatus(SaveStatus.Unsaved, context);
         }
 
         /// <summary>
@@ -544,27 +545,27 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
 
         /// <summary>
         /// Once the delete status is Deleted, RequiresSaveUnsafe and RequiresSendUnsafe both return
-        /// false, even though the save status is set to DirtyRequiresSave.
+        /// false, even though the save status is set to Unsaved.
         /// </summary>
         public void MarkDiscarded(IFormUpdateContext context)
         {
             SetDeleteStatusInternal(DeleteStatus.Deleted, context);
-            SetSendStatusInternal(SendStatus.Clean, context);
-            SetSaveStatus(SaveStatus.DirtyRequiresSave, context);
+            SetSendStatusInternal(SendStatus.Sent, context);
+            SetSaveStatus(SaveStatus.Unsaved, context);
         }
 
         /// <summary>
-        /// DeletedByConflictResolution differs from Deleted, so IsDeleted returns false for this
+        /// DeletedServer differs from Deleted, so IsDeleted returns false for this
         /// form and the save status is left as it was.
         /// </summary>
         public void MarkLocalCopyDeleted(IFormUpdateContext context)
         {
-            SetDeleteStatusInternal(DeleteStatus.DeletedByConflictResolution, context);
-            SetSendStatusInternal(SendStatus.Clean, context);
+            SetDeleteStatusInternal(DeleteStatus.DeletedServer, context);
+            SetSendStatusInternal(SendStatus.Sent, context);
         }
 
         /// <summary>
-        /// Results apply only while the status is Saving. If an edit set DirtyRequiresSave during
+        /// Results apply only while the status is Saving. If an edit set Unsaved during
         /// the save, a late Saved result is ignored and the newer status stays. An unknown result
         /// throws.
         /// </summary>
@@ -575,16 +576,16 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
                 switch (resultStatus)
                 {
                     case SaveResultStatus.Saved:
-                        SetSaveStatus(SaveStatus.Valid, context);
+                        SetSaveStatus(SaveStatus.Saved, context);
                         // Clears the revert-save flag directly, without the logging setter.
                         _shouldSaveRevertValue = false;
                         break;
                     case SaveResultStatus.Deleted:
-                        SetSaveStatus(SaveStatus.Valid, context);
+                        SetSaveStatus(SaveStatus.Saved, context);
                         SetDeleteStatusInternal(DeleteStatus.Deleted, context);
                         break;
                     case SaveResultStatus.Failed:
-                        SetSaveStatus(SaveStatus.SaveFailed, context);
+                        SetSaveStatus(SaveStatus.Error, context);
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -594,7 +595,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
 
         /// <summary>
         /// With revert, the stored send status is restored. The save status becomes
-        /// DirtyRequiresSave if the revert value must be saved, otherwise Valid. Transient and
+        /// Unsaved if the revert value must be saved, otherwise Saved. Transient and
         /// revert-save flags are then cleared in every case.
         /// </summary>
         public void MarkTransientStateEnded(bool revert, SavedForm revertValue, IFormUpdateContext context)
@@ -602,9 +603,9 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
             if (revert)
             {
                 SetSendStatusInternal(revertValue.SendStatus, context);
-                // Reads the flag before it is cleared below: true gives DirtyRequiresSave, false
-                // gives Valid.
-                SaveStatus revertSaveStatus = ShouldSaveRevertValue ? SaveStatus.DirtyRequiresSave : SaveStatus.Valid;
+                // Reads the flag before it is cleared below: true gives Unsaved, false
+                // gives Saved.
+                SaveStatus revertSaveStatus = ShouldSaveRevertValue ? SaveStatus.Unsaved : SaveStatus.Saved;
                 SetSaveStatus(revertSaveStatus, context);
             }
 
@@ -626,8 +627,8 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         }
 
         /// <summary>
-        /// Completes when the save status is Valid. It returns at once if the status is already
-        /// Valid; otherwise it waits for a SaveStatusChanged that finds Valid.
+        /// Completes when the save status is Saved. It returns at once if the status is already
+        /// Saved; otherwise it waits for a SaveStatusChanged that finds Saved.
         /// </summary>
         public async Task WaitUntilSavedAsync(CancellationToken cancellationToken)
         {
@@ -641,7 +642,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
 
             EventHandler saveStatusChangedHandler = (_, _) =>
             {
-                if (SaveStatus == SaveStatus.Valid)
+                if (SaveStatus == SaveStatus.Saved)
                 {
                     saveCompletionSource.TrySetResult(null);
                 }
@@ -653,7 +654,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
                 // under the same lock cannot fall between them unnoticed.
                 lock (Lock)
                 {
-                    requireWait = SaveStatus != SaveStatus.Valid;
+                    requireWait = SaveStatus != SaveStatus.Saved;
                     if (requireWait)
                     {
                         SaveStatusChanged += saveStatusChangedHandler;
@@ -679,7 +680,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         /// Fills both out values even when it returns false, all under one lock so they describe
         /// the same state.
         /// </summary>
-        public bool RequiresSendOrValidate(out PendingTask.SchedulePriority priority, out bool isErrorRetry)
+        public bool RequiresSendOrValidate(out SchedulePriority priority, out bool isErrorRetry)
         {
             lock (Lock)
             {
@@ -687,49 +688,49 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
                 priority = GetSendPriorityUnsafe();
                 // Counts as an error retry when the last send failed or when online validation
                 // retrieval ended in error.
-                isErrorRetry = _sendStatus == SendStatus.SendFailed || _onlineValidation.RetrievalStatus == ValidationRetrievalStatus.Error;
+                isErrorRetry = _sendStatus == SendStatus.Error || _onlineValidation.RetrievalStatus == ValidationRetrievalStatus.Error;
                 return requiresSend;
             }
         }
 
         /// <summary>
-        /// The caller must hold Lock. A send waits for save status Valid and never happens for a
+        /// The caller must hold Lock. A send waits for save status Saved and never happens for a
         /// form whose delete status is Deleted. Which send statuses count is decided by
         /// WillRequireSend.
         /// </summary>
         public bool RequiresSendUnsafe()
         {
-            return _saveStatus == SaveStatus.Valid && _sendStatus.WillRequireSend() && _deleteStatus != DeleteStatus.Deleted;
+            return _saveStatus == SaveStatus.Saved && _sendStatus.WillRequireSend() && _deleteStatus != DeleteStatus.Deleted;
         }
 
         /// <summary>
-        /// Considered only when the send status is Clean, so a form with any other send status
+        /// Considered only when the send status is Sent, so a form with any other send status
         /// never asks for validation alone.
         /// </summary>
         public bool RequiresValidateOnlyUnsafe()
         {
-            return _sendStatus == SendStatus.Clean && _onlineValidation.RetrievalStatus.WillRequireValidate();
+            return _sendStatus == SendStatus.Sent && _onlineValidation.RetrievalStatus.WillRequireValidate();
         }
 
         /// <summary>
-        /// Checks in order. For example, form state QueuedForSending or a pending immediate request
-        /// gives Immediate; otherwise active online validation gives PreviewPermission; anything
-        /// else gives BackgroundSync.
+        /// Checks in order. For example, form state Completed, Shared or Issued, or a pending immediate request
+        /// gives Immediate; otherwise active online validation gives High; anything else gives
+        /// Normal.
         /// </summary>
-        private PendingTask.SchedulePriority GetSendPriorityUnsafe()
+        private SchedulePriority GetSendPriorityUnsafe()
         {
             ClientFormState? formState = _form.MetaData.FormState;
             if ((formState != null && ImmediatePrioritySendStates.Contains(formState.Value)) || _isNextSendOrValidateImmediate)
             {
-                return PendingTask.SchedulePriority.Immediate;
+                return SchedulePriority.Immediate;
             }
 
             if (_onlineValidation.IsOnlineValidationActive)
             {
-                return PendingTask.SchedulePriority.PreviewPermission;
+                return SchedulePriority.High;
             }
 
-            return PendingTask.SchedulePriority.BackgroundSync;
+            return SchedulePriority.Normal;
         }
 
         public bool RequiresSave()
@@ -741,17 +742,17 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         }
 
         /// <summary>
-        /// For example, DirtyRequiresSave on a transient form without a pending revert save gives
-        /// false, and SaveFailed on a non-transient, non-deleted form gives true. Saving and Valid
+        /// For example, Unsaved on a transient form without a pending revert save gives
+        /// false, and Error on a non-transient, non-deleted form gives true. Saving and Saved
         /// always give false.
         /// </summary>
         public bool RequiresSaveUnsafe()
         {
             switch (_saveStatus)
             {
-                case SaveStatus.Clean:
-                case SaveStatus.DirtyRequiresSave:
-                case SaveStatus.SaveFailed:
+                case SaveStatus.New:
+                case SaveStatus.Unsaved:
+                case SaveStatus.Error:
                     return (!_isTransient || _shouldSaveRevertValue) && _deleteStatus != DeleteStatus.Deleted;
             }
 
@@ -772,7 +773,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         }
 
         /// <summary>
-        /// Only Clean and Deleted send statuses accept server content; Queued, Sending, SendFailed
+        /// Only Sent and New send statuses accept server content; Unsent, Sending, Error
         /// and Conflicted refuse it, so local changes that are unsent or in flight are not
         /// overwritten.
         /// </summary>
@@ -780,8 +781,8 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         {
             switch (_sendStatus)
             {
-                case SendStatus.Clean:
-                case SendStatus.Deleted:
+                case SendStatus.Sent:
+                case SendStatus.New:
                     return true;
                 default:
                     return false;

@@ -8,8 +8,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form;
 
 using Core.DataModel.Services.Base.Form.Node;
 using Core.Media.Syncing;
-using Services.Records.Model;
-using Syncing.Internal;
+using Pelravel.Responder.App.Services.Records.Model;
 using Workflow.OnlineValidation;
 
 public class FormSyncStatusSummary : SyncStatusSummary, IFormSyncStatusSummaryInternal
@@ -44,17 +43,17 @@ public class FormSyncStatusSummary : SyncStatusSummary, IFormSyncStatusSummaryIn
 
     protected override SyncStatus CalculateUploadSyncStatusUnsafe()
     {
-        // NotYetSent and PendingGeotag both count as awaiting send; any status not listed here
+        // Unsent and New both count as awaiting send; any status not listed here
         // falls through to None.
         return _syncManager.SendStatus switch
         {
-            SendStatus.NotYetSent => SyncStatus.AwaitingSend,
-            SendStatus.PendingGeotag => SyncStatus.AwaitingSend,
+            SendStatus.Unsent => SyncStatus.Pending,
+            SendStatus.New => SyncStatus.Pending,
             SendStatus.Sending => SyncStatus.Syncing,
             SendStatus.Error => SyncStatus.Error,
-            SendStatus.SubmissionFailed => SyncStatus.Error,
-            SendStatus.ValidationFailed => SyncStatus.Error,
-            _ => SyncStatus.None
+            SendStatus.TooLarge => SyncStatus.Error,
+            SendStatus.Conflicted => SyncStatus.Error,
+            _ => SyncStatus.Synced
         };
     }
 
@@ -78,9 +77,9 @@ public class FormSyncStatusSummary : SyncStatusSummary, IFormSyncStatusSummaryIn
 
         if (validationStatus == ValidationRetrievalStatus.AwaitingRetrieval)
         {
-            return SyncStatus.AwaitingSend;
+            return SyncStatus.Pending;
         }
 
-        return SyncStatus.None;
+        return SyncStatus.Synced;
     }
 }

@@ -4,9 +4,7 @@
  * retrieval is described by the same result type as a send.
  */
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms;
-using Pelravel.Responder.Core.Distribution.Receive;
 using Pelravel.Responder.Core.DataModel.Services.Form.Import;
-using Pelravel.Responder.Core.Distribution.Send;
 using Pelravel.Responder.Core.GatewayClients.Generated.Records;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
 using System.Threading;

@@ -121,7 +121,7 @@ public class CaseIncidentRecords : ICaseIncidentRecords
             scope => scope.IncidentRecordClientId(updateRecord.FormClientId)
                 .AddProperty("updateDescription", updateDescription)
                 .CaseNumber(_caseNumber),
-            asDefault: true);
+            ensureTraceId: true);
 
         Boolean primaryChanged;
         lock (_lock)
@@ -172,7 +172,7 @@ public class CaseIncidentRecords : ICaseIncidentRecords
 
     public void AddReference()
     {
-        using var _ = _logger.NewScope(scope => scope.CaseNumber(_caseNumber), asDefault: true);
+        using var _ = _logger.NewScope(scope => scope.CaseNumber(_caseNumber), ensureTraceId: true);
         lock (_lock)
         {
             var oldReferenceCount = _referenceCount;
@@ -183,7 +183,7 @@ public class CaseIncidentRecords : ICaseIncidentRecords
 
     public void RemoveReference()
     {
-        using var _ = _logger.NewScope(scope => scope.CaseNumber(_caseNumber), asDefault: true);
+        using var _ = _logger.NewScope(scope => scope.CaseNumber(_caseNumber), ensureTraceId: true);
         lock (_lock)
         {
             var oldReferenceCount = _referenceCount;
@@ -193,7 +193,7 @@ public class CaseIncidentRecords : ICaseIncidentRecords
     }
     public void AddPendingNewReference()
     {
-        using var _ = _logger.NewScope(scope => scope.CaseNumber(_caseNumber), asDefault: true);
+        using var _ = _logger.NewScope(scope => scope.CaseNumber(_caseNumber), ensureTraceId: true);
         lock (_lock)
         {
             var oldReferenceCount = _pendingNewReferenceCount;
@@ -205,7 +205,7 @@ public class CaseIncidentRecords : ICaseIncidentRecords
 
     public void RemovePendingNewReference()
     {
-        using var _ = _logger.NewScope(scope => scope.CaseNumber(_caseNumber), asDefault: true);
+        using var _ = _logger.NewScope(scope => scope.CaseNumber(_caseNumber), ensureTraceId: true);
         List<IEditableIncidentRecord> recordsToResolve;
         lock (_lock)
         {

@@ -8,6 +8,7 @@
  */
 namespace Pelravel.Responder.App.Services.Internal.Records.Model.IncidentRecord;
 
+using Pelravel.Responder.App.Services.Records.Model.IncidentRecord;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form;
 using Pelravel.Responder.App.Services.Internal.Records.Model.IncidentRecord.Validation;
 using Pelravel.Responder.App.Services.Records.Model;

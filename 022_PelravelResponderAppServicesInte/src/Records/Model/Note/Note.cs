@@ -131,12 +131,12 @@ public class Note : INoteInternal, IDisposable
 
     /// <summary>
     /// Reported by RequiresSend as a priority send. Deletion and EditHighPriority set it, and it is
-    /// cleared only when a send leaves the note at SendNotRequired.
+    /// cleared only when a send leaves the note at Sent.
     /// </summary>
     private bool _highPrioritySendRequested;
 
     /// <summary>
-    /// Persisted with the note and read by IsToDo. OverrideToDo changes it.
+    /// Persisted with the note and read by IsToDo. UserToDo changes it.
     /// </summary>
     private WorkspaceState _workspaceState;
 
@@ -145,13 +145,13 @@ public class Note : INoteInternal, IDisposable
         NoteLocation creationLocation) : this(logger, noteContext, noteType)
     {
         // Both ids are new GUIDs and no server hash exists yet. The send status here is None, not
-        // SendNotRequired, so a server update arriving before the first send reaches
+        // Sent, so a server update arriving before the first send reaches
         // CanMergeUnsafe, fails on the null hash, and is handled as a conflict.
         _serverId = Guid.NewGuid().ToString();
         _clientId = Guid.NewGuid().ToString();
-        _saveStatus = SaveStatus.None;
-        _sendStatus = SendStatus.None;
-        _deleteStatus = DeleteStatus.None;
+        _saveStatus = SaveStatus.New;
+        _sendStatus = SendStatus.New;
+        _deleteStatus = DeleteStatus.Valid;
         _metaData = new NoteMetaData(this, noteContext, creationLocation);
         _statusSyncSummary.Initialise();
     }
@@ -173,10 +173,10 @@ public class Note : INoteInternal, IDisposable
         _lastKnownServerDescription = savedNote.LastKnownServerDescription;
         _workspaceState = savedNote.WorkspaceState;
 
-        // Only a SendRequired snapshot becomes pending. ToSavedNote stores SendInProgress as
-        // SendRequired, so a send cut short before the snapshot was written is started again from
+        // Only a Unsent snapshot becomes pending. ToSavedNote stores Sending as
+        // Unsent, so a send cut short before the snapshot was written is started again from
         // this snapshot after a reload.
-        if (_sendStatus == SendStatus.SendRequired)
+        if (_sendStatus == SendStatus.Unsent)
         {
             _lastSavedPendingSend = savedNote;
         }
@@ -245,7 +245,7 @@ public class Note : INoteInternal, IDisposable
     
     public event EventHandler? DescriptionChanged;
 
-    public IncidentAssociation IncidentAssociation => _links.IncidentAssociation;
+    public IncidentAssociation IncidentAssociation => _links.IncidentAssociation ?? IncidentAssociation.Empty;
     
     public string ServerId
     {
@@ -275,9 +275,9 @@ public class Note : INoteInternal, IDisposable
         {
             lock (_lock)
             {
-                // Only BodyCam notes expose the description; other types return null here.
+                // Only MediaCollection notes expose the description; other types return null here.
                 // ContainsText and IsEmpty still read the field directly.
-                return _noteType == NoteType.BodyCam ? _description : null;
+                return _noteType == NoteType.MediaCollection ? _description : null;
             }
         }
     }
@@ -410,7 +410,7 @@ public class Note : INoteInternal, IDisposable
     /// workspace state, or when the workspace state itself reports to-do for the creation time. It
     /// reads state without taking the lock.
     /// </summary>
-    public bool IsToDo => !Links.HasLinks && _workspaceState == WorkspaceState.None || _workspaceState.IsToDo(MetaData.CreationTime);
+    public bool IsToDo => !Links.HasLinks && _workspaceState == WorkspaceState.Default || _workspaceState.IsToDo(MetaData.CreationTime);
 
     public bool IsToDoOverridable => true;
 
@@ -425,7 +425,7 @@ public class Note : INoteInternal, IDisposable
             // for a save but leaves the send status and modification time alone, unless something
             // else in the same update recorded a change. Setting the current value again records
             // nothing and fires no event.
-            var workspaceState = setToDo ? WorkspaceState.OverrideToDo : WorkspaceState.OverrideNotToDo;
+            var workspaceState = setToDo ? WorkspaceState.UserToDo : WorkspaceState.UserArchive;
             if (workspaceState != _workspaceState)
             {
                 _workspaceState = workspaceState;
@@ -464,7 +464,7 @@ public class Note : INoteInternal, IDisposable
     public IIncidentRecordReference GetIncidentRecordReference(string caseNumber)
     {
         // The scope tags this lookup's log entries with the note and the case number.
-        using var scope = _logger.NewScope(s => s.Note(this).CaseNumber(caseNumber), applyImmediately: true);
+        using var scope = _logger.NewScope(s => s.Note(this).CaseNumber(caseNumber), ensureTraceId: true);
 
         return _noteContext.IncidentRecordsService.GetReferenceByCaseNumber(caseNumber);
     }
@@ -488,7 +488,7 @@ public class Note : INoteInternal, IDisposable
     {
         lock (_lock)
         {
-            var sendStatus = _sendStatus == SendStatus.SendInProgress ? SendStatus.SendRequired : _sendStatus;
+            var sendStatus = _sendStatus == SendStatus.Sending ? SendStatus.Unsent : _sendStatus;
             
             return new SavedNote(ToDtoUnsafe(), _clientId, sendStatus, _expiryDate, ETag, _links.ToSavedLinks(), _tags.ToSavedServerTags(),
                 _lastKnownServerBodyHash, _workspaceState, _deleteStatus, _evidenceItems.ToSavedServerAttachmentIds(),
@@ -522,18 +522,18 @@ public class Note : INoteInternal, IDisposable
         {
             // A second call does nothing, as does a call on a note that is already deleted, so the
             // modification stamp and the status change happen only once.
-            if (_deleteStatus == DeleteStatus.None)
+            if (_deleteStatus == DeleteStatus.Valid)
             {
                 _highPrioritySendRequested = true;
                 _deleteStatus = DeleteStatus.MarkedForDeletion;
                 _metaData.RecordModification();
-                _saveStatus = SaveStatus.SaveRequired;
+                _saveStatus = SaveStatus.Unsaved;
                 
-                // A conflicted note stays at FailConflict, so marking it for deletion does not
+                // A conflicted note stays at Conflicted, so marking it for deletion does not
                 // trigger a send. TryUpdateFromServer then accepts the next server version for it.
-                if (_sendStatus != SendStatus.FailConflict)
+                if (_sendStatus != SendStatus.Conflicted)
                 {
-                    _sendStatus = SendStatus.SendRequired;
+                    _sendStatus = SendStatus.Unsent;
                 }
             }
         });
@@ -552,14 +552,14 @@ public class Note : INoteInternal, IDisposable
 
     private void DeleteOrDuplicateIfModified()
     {
-        // Example: if everything was sent (SendNotRequired), or a deletion was pending, the note
-        // simply becomes DeletedFromServer. If local edits are unsent (say SendRequired), they are
+        // Example: if everything was sent (Sent), or a deletion was pending, the note
+        // simply becomes DeletedServer. If local edits are unsent (say Unsent), they are
         // kept by moving the note to a new server id and sending it as a new note.
-        if (SendStatus == SendStatus.SendNotRequired || DeleteStatus == DeleteStatus.MarkedForDeletion)
+        if (SendStatus == SendStatus.Sent || DeleteStatus == DeleteStatus.MarkedForDeletion)
         {
-            _deleteStatus = DeleteStatus.DeletedFromServer;
-            _sendStatus = SendStatus.SendNotRequired; // We  do this to stop sending
-            _saveStatus = SaveStatus.SaveRequired;
+            _deleteStatus = DeleteStatus.DeletedServer;
+            _sendStatus = SendStatus.Sent; // We  do this to stop sending
+            _saveStatus = SaveStatus.Unsaved;
         }
         else
         {
@@ -581,9 +581,9 @@ public class Note : INoteInternal, IDisposable
             lock (_lock)
             {
                 // The check and the subscription happen under the lock, and status changes also
-                // happen under the lock, so a change to SaveNotRequired cannot fall between them
+                // happen under the lock, so a change to Saved cannot fall between them
                 // unnoticed.
-                requireWait = _saveStatus != SaveStatus.SaveNotRequired;
+                requireWait = _saveStatus != SaveStatus.Saved;
                 if (requireWait)
                 {
                     SaveStatusChanged += HandleSaveStatusChanged;
@@ -605,8 +605,8 @@ public class Note : INoteInternal, IDisposable
         void HandleSaveStatusChanged(object? sender, EventArgs args)
         {
             // The handler reads the current status rather than trusting the event, because
-            // SaveStatusChanged also fires for other transitions such as SaveInProgress.
-            if (SaveStatus == SaveStatus.SaveNotRequired)
+            // SaveStatusChanged also fires for other transitions such as Saving.
+            if (SaveStatus == SaveStatus.Saved)
             {
                 saveCompletionSource.TrySetResult();
             }
@@ -623,21 +623,21 @@ public class Note : INoteInternal, IDisposable
         {
             // Take the server version outright when nothing local is waiting to be sent, or when a
             // conflicted note was marked for deletion, which drops that deletion.
-            if (SendStatus == SendStatus.SendNotRequired || 
-                (SendStatus == SendStatus.FailConflict && DeleteStatus == DeleteStatus.MarkedForDeletion))
+            if (SendStatus == SendStatus.Sent || 
+                (SendStatus == SendStatus.Conflicted && DeleteStatus == DeleteStatus.MarkedForDeletion))
             {
                 _logger.LogInformation("Updating from server");
                 UpdateFromDtoUnsafe(dto, c);
                 _links.UpdateFromServer(dto, c);
                 _tags.UpdateFromServer(dto, c);
-                if (_noteType == NoteType.BodyCam)
+                if (_noteType == NoteType.MediaCollection)
                 {
                     _evidenceItems.UpdateFromServer(dto, c);
                 }
                 
                 _eTag = eTag;
-                _saveStatus = SaveStatus.SaveRequired;
-                _deleteStatus = DeleteStatus.None;
+                _saveStatus = SaveStatus.Unsaved;
+                _deleteStatus = DeleteStatus.Valid;
                 // From now on the received version is the merge baseline.
                 _lastKnownServerBodyHash = dto.GetBodyHash();
                 _lastKnownServerDescription = dto.Description;
@@ -651,16 +651,16 @@ public class Note : INoteInternal, IDisposable
                 MergeFromDtoUnsafe(dto, acceptServerChanges, c);
                 _links.UpdateFromServer(dto, c);
                 _tags.MergeFromServer(dto, c);
-                if (_noteType == NoteType.BodyCam)
+                if (_noteType == NoteType.MediaCollection)
                 {
                     _evidenceItems.MergeFromServer(dto, c);
                 }
                 
                 _eTag = eTag;
-                _saveStatus = SaveStatus.SaveRequired;
-                _deleteStatus = DeleteStatus.None;
+                _saveStatus = SaveStatus.Unsaved;
+                _deleteStatus = DeleteStatus.Valid;
                 // A merged note may differ from both sides, so it must be sent back to the server.
-                _sendStatus = SendStatus.SendRequired;
+                _sendStatus = SendStatus.Unsent;
                 _lastKnownServerBodyHash = dto.GetBodyHash();
                 _lastKnownServerDescription = dto.Description;
                 
@@ -674,7 +674,7 @@ public class Note : INoteInternal, IDisposable
             }
             
             // Any pending or failed download state ends here, whatever branch ran.
-            _receiveStatus = ReceiveStatus.None;
+            _receiveStatus = ReceiveStatus.Received;
         });
 
         // Raised after the lock is released, with the flag telling listeners whether the server
@@ -743,8 +743,8 @@ public class Note : INoteInternal, IDisposable
         _eTag = null;
         _lastKnownServerBodyHash = null;
         _lastKnownServerDescription = null;
-        _sendStatus = SendStatus.SendRequired;
-        _saveStatus = SaveStatus.SaveRequired;
+        _sendStatus = SendStatus.Unsent;
+        _saveStatus = SaveStatus.Unsaved;
         _lastSavedPendingSend = null;
         _hasMergedUpdateToSend = false;
     }
@@ -776,9 +776,9 @@ public class Note : INoteInternal, IDisposable
     private void RemoveAndReplaceItemsUnsafe(GatewayNoteDto? dto, IDictionary<string, MediaAttachment> attachments, 
         INoteUpdateContext context)
     {
-        if (_noteType == NoteType.BodyCam)
+        if (_noteType == NoteType.MediaCollection)
         {
-            // For BodyCam notes, this is done by _evidenceItems.PopulateFromAttachments, which handles
+            // For MediaCollection notes, this is done by _evidenceItems.PopulateFromAttachments, which handles
             // updating it as items are removed or added to it.
             // Note, however, that it has been passed an empty list of items in the context of the Body Cam
             // note type, and so the DTO items will be not be balanced by corresponding generated items
@@ -828,7 +828,7 @@ public class Note : INoteInternal, IDisposable
 
     public async Task<SaveResultStatus> SaveAsync(INoteSaver saver, CancellationToken cancellationToken)
     {
-        using var scope = _logger.NewScope(s => s.Note(this), applyImmediately: true);
+        using var scope = _logger.NewScope(s => s.Note(this), ensureTraceId: true);
         
         SavedNote? savedNote = null;
         
@@ -837,7 +837,7 @@ public class Note : INoteInternal, IDisposable
             _logger.LogInformation("Starting save");
             // The snapshot is taken under the same lock as the status change, so it matches the
             // state that is marked as being saved.
-            _saveStatus = SaveStatus.SaveInProgress;
+            _saveStatus = SaveStatus.Saving;
             savedNote = ToSavedNote();
         });
         
@@ -847,14 +847,14 @@ public class Note : INoteInternal, IDisposable
         UpdateStatusAndFire(() =>
         {
             _logger.LogInformation("Finished save {result}", resultStatus);
-            // An edit during the save has set SaveRequired, so the result is for stale data; the
+            // An edit during the save has set Unsaved, so the result is for stale data; the
             // status is left for the next save.
-            if (_saveStatus != SaveStatus.SaveInProgress) return;
+            if (_saveStatus != SaveStatus.Saving) return;
 
             switch (resultStatus)
             {
                 case SaveResultStatus.Saved:
-                    _saveStatus = SaveStatus.SaveNotRequired;
+                    _saveStatus = SaveStatus.Saved;
                     // If the ETag changed during the save, a send or server update finished
                     // meanwhile, and this snapshot is not made pending.
                     if (Equals(_eTag, savedNote!.ETag))
@@ -867,15 +867,15 @@ public class Note : INoteInternal, IDisposable
                     }
                     break;
                 case SaveResultStatus.Deleted:
-                    _saveStatus = SaveStatus.SaveNotRequired;
+                    _saveStatus = SaveStatus.Saved;
                     // The saver reported the note deleted, so RequiresSave stops offering it.
-                    _deleteStatus = DeleteStatus.DeletedLocally;
+                    _deleteStatus = DeleteStatus.Deleted;
                     break;
                 case SaveResultStatus.Cancelled:
-                    _saveStatus = SaveStatus.SaveRequired;
+                    _saveStatus = SaveStatus.Unsaved;
                     break;
                 case SaveResultStatus.Failed:
-                    _saveStatus = SaveStatus.SaveErrorOccurred;
+                    _saveStatus = SaveStatus.Error;
                     break;
             }
         });
@@ -885,7 +885,7 @@ public class Note : INoteInternal, IDisposable
 
     public async Task<SendResultStatus> SendAsync(INoteSender sender, CancellationToken cancellationToken)
     {
-        using var scope = _logger.NewScope(s => s.Note(this), applyImmediately: true);
+        using var scope = _logger.NewScope(s => s.Note(this), ensureTraceId: true);
 
         var sendingLatest = false;
         SavedNote? savedNote = null;
@@ -894,14 +894,14 @@ public class Note : INoteInternal, IDisposable
         UpdateStatusAndFire(() =>
         {
             _logger.LogInformation("Start send");
-            _sendStatus = SendStatus.SendInProgress;
+            _sendStatus = SendStatus.Sending;
             // Null when no saved snapshot is pending; the result is then ignored below and the
-            // note goes back to SendRequired.
+            // note goes back to Unsent.
             savedNote = _lastSavedPendingSend;
             serverId = _serverId;
             // True when the snapshot being sent is the latest state; this decides whether a
             // successful send leaves anything to send.
-            sendingLatest = _saveStatus == SaveStatus.SaveNotRequired;
+            sendingLatest = _saveStatus == SaveStatus.Saved;
         });
 
         var sendResult = await sender.SendAsync(savedNote, cancellationToken);
@@ -917,7 +917,7 @@ public class Note : INoteInternal, IDisposable
             {
                 // This will be the case if the server id changed since sending occurred (the data that was pending
                 // to be sent is from the old server id)
-                _sendStatus = SendStatus.SendRequired;
+                _sendStatus = SendStatus.Unsent;
             }
             else
             {
@@ -934,16 +934,16 @@ public class Note : INoteInternal, IDisposable
                         _tags.UpdateFromSuccessfulSend(savedNote.Note, c);
                         _evidenceItems.UpdateFromSuccessfulSend(savedNote.Note, c);
                         // Set so the new ETag, expiry and baseline get saved to the device.
-                        _saveStatus = SaveStatus.SaveRequired;
+                        _saveStatus = SaveStatus.Unsaved;
                         // Example: an edit made during the send marks the note unsaved, so
-                        // sendingLatest was false and SendRequired remains; with no edit it
-                        // becomes SendNotRequired. A status changed during the send by other code
+                        // sendingLatest was false and Unsent remains; with no edit it
+                        // becomes Sent. A status changed during the send by other code
                         // is kept.
-                        if (_sendStatus == SendStatus.SendInProgress)
+                        if (_sendStatus == SendStatus.Sending)
                         {
                             // If the latest save was sent there is nothing more to send,
                             // otherwise there are more changes yet to be submitted
-                            _sendStatus = sendingLatest ? SendStatus.SendNotRequired : SendStatus.SendRequired;
+                            _sendStatus = sendingLatest ? SendStatus.Sent : SendStatus.Unsent;
                         }
 
                         _hasMergedUpdateToSend = false;
@@ -955,9 +955,9 @@ public class Note : INoteInternal, IDisposable
                             // a deletion - if we weren't then the note probably wasn't seen by the user anyway
                             // so we'll just delete it if we're ever in conflict in the future
                             _lastSavedPendingSend = null;
-                            _sendStatus = SendStatus.SendNotRequired; // We  do this to stop sending
-                            _saveStatus = SaveStatus.SaveRequired;
-                            _deleteStatus = DeleteStatus.DeletedFromServer;
+                            _sendStatus = SendStatus.Sent; // We  do this to stop sending
+                            _saveStatus = SaveStatus.Unsaved;
+                            _deleteStatus = DeleteStatus.DeletedServer;
                         }
                         else
                         {
@@ -968,7 +968,7 @@ public class Note : INoteInternal, IDisposable
                         break;
                     case SendResultStatus.Missing:
                         // The send is retried on a later pass.
-                        _sendStatus = SendStatus.SendRequired;
+                        _sendStatus = SendStatus.Unsent;
                         break;
                     case SendResultStatus.Conflicted:
                         if (_hasMergedUpdateToSend)
@@ -978,30 +978,30 @@ public class Note : INoteInternal, IDisposable
                             break;
                         }
 
-                        // The pending snapshot is dropped and the note waits at FailConflict,
+                        // The pending snapshot is dropped and the note waits at Conflicted,
                         // which Edit and MarkForDeletion leave unchanged.
                         _lastSavedPendingSend = null;
-                        _sendStatus = SendStatus.FailConflict;
+                        _sendStatus = SendStatus.Conflicted;
                         break;
                     case SendResultStatus.Cancelled:
-                        _sendStatus = SendStatus.SendRequired;
+                        _sendStatus = SendStatus.Unsent;
                         break;
                     case SendResultStatus.TooLarge:
                         // If the note is too large it's unlikely to ever change so we leave it at fail
                         _lastSavedPendingSend = null;
-                        if (_sendStatus == SendStatus.SendInProgress)
+                        if (_sendStatus == SendStatus.Sending)
                         {
                             // Example: if the latest state was too large, the note stops at
-                            // FailTooLarge; if newer edits were saved meanwhile, SendRequired
+                            // TooLarge; if newer edits were saved meanwhile, Unsent
                             // allows them to be tried.
-                            _sendStatus = sendingLatest ? SendStatus.FailTooLarge : SendStatus.SendRequired;
+                            _sendStatus = sendingLatest ? SendStatus.TooLarge : SendStatus.Unsent;
                         }
-                        _saveStatus = SaveStatus.SaveRequired;
+                        _saveStatus = SaveStatus.Unsaved;
                         break;
                     case SendResultStatus.Failed:
-                        // FailError is reported as an error retry by RequiresSend and can be sent
+                        // Error is reported as an error retry by RequiresSend and can be sent
                         // again.
-                        if (_sendStatus == SendStatus.SendInProgress) _sendStatus = SendStatus.FailError;
+                        if (_sendStatus == SendStatus.Sending) _sendStatus = SendStatus.Error;
                         break;
                 }
             }
@@ -1010,7 +1010,7 @@ public class Note : INoteInternal, IDisposable
             // ensures updates to the note will continue to be high priority, but we don't have
             // to keep track of server vs local updates that would have to distinguish between the
             // back to back changes of server update/local dirty event.
-            if (_sendStatus == SendStatus.SendNotRequired)
+            if (_sendStatus == SendStatus.Sent)
             {
                 _highPrioritySendRequested = false;
             }
@@ -1029,16 +1029,16 @@ public class Note : INoteInternal, IDisposable
     
     /// <summary>
     /// Example: a note with unsaved edits returns false, so only saved snapshots are sent. A note
-    /// at FailConflict, FailTooLarge or SendInProgress, a deleted one, or one whose links are not
+    /// at Conflicted, TooLarge or Sending, a deleted one, or one whose links are not
     /// yet initialised also returns false.
     /// </summary>
     private bool RequiresSendUnsafe(out bool isPrioritySend, out bool isErrorRetry)
     {
         isPrioritySend = _highPrioritySendRequested;
-        isErrorRetry = _sendStatus == SendStatus.FailError;
-        var requireSend = _saveStatus == SaveStatus.SaveNotRequired
-                    && _sendStatus is SendStatus.None or SendStatus.SendRequired or SendStatus.FailError
-                    && _deleteStatus is DeleteStatus.None or DeleteStatus.MarkedForDeletion
+        isErrorRetry = _sendStatus == SendStatus.Error;
+        var requireSend = _saveStatus == SaveStatus.Saved
+                    && _sendStatus is SendStatus.New or SendStatus.Unsent or SendStatus.Error
+                    && _deleteStatus is DeleteStatus.Valid or DeleteStatus.MarkedForDeletion
                     && _links.Initialized;
         return requireSend;
     }
@@ -1054,15 +1054,15 @@ public class Note : INoteInternal, IDisposable
     private bool RequiresSaveUnsafe()
     {
         // A locally deleted note is never saved again, whatever its save status.
-        return _saveStatus is SaveStatus.None or SaveStatus.SaveRequired or SaveStatus.SaveErrorOccurred 
-               && _deleteStatus != DeleteStatus.DeletedLocally;
+        return _saveStatus is SaveStatus.New or SaveStatus.Unsaved or SaveStatus.Error 
+               && _deleteStatus != DeleteStatus.Deleted;
     }
 
     public bool IsDeleted()
     {
         lock (_lock)
         {
-            return _deleteStatus is DeleteStatus.DeletedFromServer or DeleteStatus.DeletedLocally;
+            return _deleteStatus is DeleteStatus.DeletedServer or DeleteStatus.Deleted;
         }
     }
 
@@ -1074,7 +1074,7 @@ public class Note : INoteInternal, IDisposable
     {
         var dto = JsonConvert.DeserializeObject<MediaNoteItemDto>(json);
         var item = NoteItemHelper.ToMediaNoteItem(dto, this, _noteContext.EvidenceService);
-        return AddNoteItem(item, _ => item, ItemType.Photo, item.Id, index);
+        return AddNoteItem(item, _ => item, ItemType.PhotoNoteItem, item.Id, index);
     }
 
     private IMediaNoteItem AddExistingAudioItemJsonDto(string json, int index = -1)
@@ -1088,7 +1088,7 @@ public class Note : INoteInternal, IDisposable
     {
         var dto = JsonConvert.DeserializeObject<MediaNoteItemDto>(json);
         var item = NoteItemHelper.ToMediaNoteItem(dto, this, _noteContext.EvidenceService);
-        return AddNoteItem(item, _ => item, ItemType.Video, item.Id, index);
+        return AddNoteItem(item, _ => item, ItemType.VideoNoteItem, item.Id, index);
     }
 
     private IMediaNoteItem AddExistingFileItemJsonDto(string json, int index = -1)
@@ -1100,15 +1100,15 @@ public class Note : INoteInternal, IDisposable
 
     public IMediaNoteItem? AddExistingMediaItemJsonDto(string json, EvidenceType evidenceType, int index = -1)
     {
-        // Binary, Placeholder and Unknown evidence all become file items; other types add nothing
+        // File, Pdf and Unknown evidence all become file items; other types add nothing
         // and return null.
         return evidenceType switch
         {
             EvidenceType.Audio => AddExistingAudioItemJsonDto(json, index),
             EvidenceType.Photo => AddExistingPhotoItemJsonDto(json, index),
             EvidenceType.Video => AddExistingVideoItemJsonDto(json, index),
-            EvidenceType.Binary => AddExistingFileItemJsonDto(json, index),
-            EvidenceType.Placeholder => AddExistingFileItemJsonDto(json, index),
+            EvidenceType.File => AddExistingFileItemJsonDto(json, index),
+            EvidenceType.Pdf => AddExistingFileItemJsonDto(json, index),
             EvidenceType.Unknown => AddExistingFileItemJsonDto(json, index),
             _ => null
         };
@@ -1117,12 +1117,12 @@ public class Note : INoteInternal, IDisposable
     public ITextNoteItem AddTextItem(string text, int index = -1)
     {
         // A negative index appends; otherwise the item is inserted at that position.
-        return AddNoteItem(text, NewTextItem, ItemType.Text, index:index);
+        return AddNoteItem(text, NewTextItem, ItemType.TextNoteItem, index:index);
     }
 
     public IMediaNoteItem AddPhotoItem(IEvidenceItem item, int index = -1)
     {
-        return AddNoteItem(item, NewPhotoItem, ItemType.Photo, item.Id, index);
+        return AddNoteItem(item, NewPhotoItem, ItemType.PhotoNoteItem, item.Id, index);
     }
     
     public IMediaNoteItem AddAudioItem(IEvidenceItem item, int index = -1)
@@ -1132,7 +1132,7 @@ public class Note : INoteInternal, IDisposable
 
     public IMediaNoteItem AddVideoItem(IEvidenceItem item, int index = -1)
     {
-        return AddNoteItem(item, NewVideoItem, ItemType.Video, item.Id, index);
+        return AddNoteItem(item, NewVideoItem, ItemType.VideoNoteItem, item.Id, index);
     }
 
     public IMediaNoteItem AddFileItem(IEvidenceItem item, int index = -1)
@@ -1159,7 +1159,7 @@ public class Note : INoteInternal, IDisposable
 
     public void AddAttachment(IEvidenceItem item)
     {
-        using var scope = _logger.NewScope(s => s.Note(this), applyImmediately: true);
+        using var scope = _logger.NewScope(s => s.Note(this), ensureTraceId: true);
         _logger.LogStartOperation($"Adding {item.EvidenceType} evidence item to MediaCollection note");
         try
         {
@@ -1187,14 +1187,14 @@ public class Note : INoteInternal, IDisposable
             // media counts as text.
             return mediaItem.EvidenceItem.EvidenceType switch
             {
-                EvidenceType.Photo => ItemType.Photo,
+                EvidenceType.Photo => ItemType.PhotoNoteItem,
                 EvidenceType.Audio => ItemType.Audio,
-                EvidenceType.Video => ItemType.Video,
+                EvidenceType.Video => ItemType.VideoNoteItem,
                 _ => throw new ArgumentOutOfRangeException()
             };
         }
 
-        return ItemType.Text;
+        return ItemType.TextNoteItem;
     }
 
     private TextNoteItem NewTextItem(string text) => new(this, text);
@@ -1210,7 +1210,7 @@ public class Note : INoteInternal, IDisposable
     private TItem AddNoteItem<TItem, TParam>(TParam param, Func<TParam, TItem> noteItemSource, 
         ItemType itemType, string? id = null, int index = -1) where TItem : BaseNoteItem
     {
-        using var scope = _logger.NewScope(s => s.AddNoteItem(this, itemType, id), applyImmediately: true);
+        using var scope = _logger.NewScope(s => s.AddNoteItem(this, itemType, id), ensureTraceId: true);
         _logger.LogStartOperation($"Adding {itemType} to note");
         try
         {
@@ -1243,7 +1243,7 @@ public class Note : INoteInternal, IDisposable
 
     public void RemoveItem(INoteItem noteItem)
     {
-        using var scope = _logger.NewScope(s => s.RemoveNoteItem(this, noteItem), applyImmediately: true);
+        using var scope = _logger.NewScope(s => s.RemoveNoteItem(this, noteItem), ensureTraceId: true);
         _logger.LogStartOperation($"Removing item from note");
         try
         {
@@ -1324,18 +1324,18 @@ public class Note : INoteInternal, IDisposable
         {
             update(c);
             // Link or workspace changes need only a save; content changes also need a send and a
-            // new modification time, unless the note is at FailConflict.
+            // new modification time, unless the note is at Conflicted.
             if (c.IsPendingLinksChanged || c.IsWorkspaceStateChanged || c.HasChanges)
             {
-                _saveStatus = SaveStatus.SaveRequired;
+                _saveStatus = SaveStatus.Unsaved;
             }
 
             if (c.HasChanges)
             {
                 _metaData.RecordModification();
-                if (_sendStatus != SendStatus.FailConflict)
+                if (_sendStatus != SendStatus.Conflicted)
                 {
-                    _sendStatus = SendStatus.SendRequired;
+                    _sendStatus = SendStatus.Unsent;
                 }
             }
         });
@@ -1468,7 +1468,7 @@ public class Note : INoteInternal, IDisposable
     {
         lock (_lock)
         {
-            // _items.Count and _evidenceItems.EvidenceCount are counted separately because BodyCam
+            // _items.Count and _evidenceItems.EvidenceCount are counted separately because MediaCollection
             // notes keep their media in the evidence collection.
             return _items.Count == 0 && _evidenceItems.EvidenceCount == 0 && !_links.HasLinks && _tags.Values.Count == 0
                 && string.IsNullOrWhiteSpace(_description);
@@ -1479,7 +1479,7 @@ public class Note : INoteInternal, IDisposable
     {
         UpdateStatusAndFire(() =>
         {
-            _receiveStatus = ReceiveStatus.PendingStatus;
+            _receiveStatus = ReceiveStatus.Receiving;
         });
     }
 
@@ -1489,7 +1489,7 @@ public class Note : INoteInternal, IDisposable
         {
             // Only a pending receive turns into an error; a receive already finished by
             // TryUpdateFromServer, which resets to None, stays as it is.
-            if (_receiveStatus == ReceiveStatus.PendingStatus)
+            if (_receiveStatus == ReceiveStatus.Receiving)
             {
                 _receiveStatus = ReceiveStatus.Error;
             }

@@ -6,7 +6,6 @@
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Records;
 using Pelravel.Responder.App.Services.Internal.Records.Services.Notes;
-using Pelravel.Responder.Core.DataModel.Services.Repository;
 using Pelravel.Responder.Core.Media.Evidence;
 using Pelravel.Responder.Infrastructure.System.Timers;
 

@@ -365,7 +365,7 @@ public class NoteEvidenceItemCollection : SyncStatusAggregator, INoteEvidenceIte
         var evidenceItem = _evidenceService.GetOrCreateItem(attachmentId, evidenceType);
         evidenceItem.UpdateFromAttachmentDto(attachment);
         evidenceItem.RequestRepresentationIfSupported(
-            EvidenceRepresentation.Thumbnail, DownloadPriority.Foreground);
+            EvidenceRepresentation.Thumbnail, DownloadPriority.UserRequested);
         AddAttachment(evidenceItem);
     }
 

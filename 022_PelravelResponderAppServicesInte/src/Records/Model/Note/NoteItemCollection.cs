@@ -131,6 +131,16 @@ public class NoteItemCollection : INoteItemCollection
     /// change only for an attachment that no item showed. For example, [Text "a", Media X, Text
     /// "b"] with X removed becomes one text item "a", newline, "b".
     /// </summary>
+    /// <summary>
+    /// Appends the items built from a server copy; a null sequence adds nothing. Listeners hear of
+    /// it once the update has run.
+    /// </summary>
+    public void UpdateFromDto(IEnumerable<BaseNoteItem>? items, INoteUpdateContext context)
+    {
+        items?.ForEach(Add);
+        context.FireEventPostUpdate(Updated, this);
+    }
+
     public void RemoveMediaItemsWithAttachmentId(string attachmentId, INoteUpdateContext noteUpdateContext)
     {
         if (_evidenceReferences.TryGetValue(attachmentId, out var references))

@@ -93,7 +93,7 @@ public static class NoteItemHelper
                 mediaDto.AttachmentId, evidenceType);
             evidenceItem.UpdateFromAttachmentDto(mediaAttachment);
             evidenceItem.RequestRepresentationIfSupported(
-                EvidenceRepresentation.Thumbnail, DownloadPriority.Foreground);
+                EvidenceRepresentation.Thumbnail, DownloadPriority.UserRequested);
             return new MediaNoteItem(note, evidenceItem);
         }
         

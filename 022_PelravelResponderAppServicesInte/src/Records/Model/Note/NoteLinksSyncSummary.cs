@@ -3,7 +3,6 @@
  * links, using the links' lock and rebuilding its tracked items from scratch on each refresh.
  */
 using Pelravel.Responder.Core.Media.Syncing;
-using Pelravel.Responder.App.Services.Records.Model.IncidentRecord.Form;
 using Pelravel.Responder.App.Services.Records.Model.Note.Links;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 
@@ -14,11 +13,10 @@ public class NoteLinksSyncSummary : SyncStatusAggregator
     private readonly INoteLinksInternal _noteLinks;
     private static readonly SyncStatus[] s_syncStatusAggregationOrder =
     [
-        SyncStatus.SendFailure,
-        SyncStatus.Sending,
-        SyncStatus.ReceptionFailure,
-        SyncStatus.Receiving,
-        SyncStatus.Success
+        SyncStatus.Error,
+        SyncStatus.Syncing,
+        SyncStatus.Pending,
+        SyncStatus.Synced
     ];
 
     /// <summary>
@@ -43,6 +41,16 @@ public class NoteLinksSyncSummary : SyncStatusAggregator
             .ForEach(x => TrackItemStateChangeUnsafe(x.LocalIncidentRecord!.Form!.SyncStatusSummary));
         CalculateAndUpdateSyncStatusUnsafe();
         UpdateActiveCountUnsafe();
+    }
+
+    /// <summary>
+    /// Rebuilds the tracked records after the links changed; listeners hear of it once the update
+    /// has run.
+    /// </summary>
+    public void Refresh(INoteUpdateContext context)
+    {
+        RefreshUnsafe();
+        context.RunActionPostUpdate(InformListenersStateChange);
     }
 
     protected override IEnumerable<SyncStatus> SyncStatusAggregationOrder() => s_syncStatusAggregationOrder;

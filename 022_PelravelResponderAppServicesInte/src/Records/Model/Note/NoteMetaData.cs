@@ -6,6 +6,7 @@
  * values. The stored values are turned back into gateway records through the context's source
  * provider.
  */
+using Pelravel.Responder.App.Services.Records.Model.Note;
 using GatewayNoteSource = Pelravel.Responder.Core.GatewayClients.Generated.Notes.NoteLocation;
 using GatewayNoteSourceLastModified = Pelravel.Responder.Core.GatewayClients.Generated.Notes.LastModifiedMetadata;
 using GatewayNoteSourceCreated = Pelravel.Responder.Core.GatewayClients.Generated.Notes.CreationMetadata;

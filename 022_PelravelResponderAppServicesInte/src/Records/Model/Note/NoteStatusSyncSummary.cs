@@ -3,6 +3,7 @@
  * note's lock with its base summary.
  */
 using Pelravel.Responder.Core.Media.Syncing;
+using Pelravel.Responder.App.Services.Records.Model;
 
 namespace Pelravel.Responder.App.Services.Internal.Records.Model.Note;
 
@@ -36,10 +37,10 @@ public class NoteStatusSyncSummary : SyncStatusSummary
     {
         return _noteInternal.SendStatus switch
         {
-            SendStatus.Sending => SyncStatus.Active,
-            SendStatus.NotSent or SendStatus.Pending => SyncStatus.NotSynced,
-            SendStatus.Failed or SendStatus.NotUploading or SendStatus.SentExternally => SyncStatus.Error,
-            _ => SyncStatus.Unknown
+            SendStatus.Sending => SyncStatus.Syncing,
+            SendStatus.New or SendStatus.Unsent => SyncStatus.Pending,
+            SendStatus.Error or SendStatus.TooLarge or SendStatus.Conflicted => SyncStatus.Error,
+            _ => SyncStatus.Synced
         };
     }
 
@@ -47,9 +48,9 @@ public class NoteStatusSyncSummary : SyncStatusSummary
     {
         return _noteInternal.ReceiveStatus switch
         {
-            ReceiveStatus.Waiting => SyncStatus.Active,
-            ReceiveStatus.Failed => SyncStatus.Error,
-            _ => SyncStatus.Unknown
+            ReceiveStatus.Receiving => SyncStatus.Syncing,
+            ReceiveStatus.Error => SyncStatus.Error,
+            _ => SyncStatus.Synced
         };
     }
 }

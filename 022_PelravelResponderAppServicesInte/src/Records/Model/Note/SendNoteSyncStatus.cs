@@ -33,22 +33,22 @@ public class SendNoteSyncStatus : SyncStatusSummary
             // The checks run in order, so an executing task counts as Active even if it is also
             // flagged pending or failing. A missing state, or none of the three flags, gives
             // Unknown.
-            if (taskState.IsExecuting) return SyncStatus.Active;
+            if (taskState.IsExecuting) return SyncStatus.Syncing;
 
-            if (taskState.IsPending) return SyncStatus.NotSynced;
+            if (taskState.IsPending) return SyncStatus.Pending;
 
             if (taskState.IsFailing) return SyncStatus.Error;
         }
 
-        return SyncStatus.Unknown;
+        return SyncStatus.Synced;
     }
 
     protected override SyncStatus CalculateDownloadSyncStatusUnsafe()
     {
-        return SyncStatus.Unknown;
+        return SyncStatus.Synced;
     }
 
-    private void PendingTaskOnStateChanged(object? sender, PendingTask.PendingTaskStateChange e)
+    private void PendingTaskOnStateChanged(object? sender, PendingTaskStateChange e)
     {
         Refresh();
     }

@@ -256,10 +256,10 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
             CurrentStateV3SentStatus res;
             if (currentStateSentStatus != null) res = currentStateSentStatus switch
                                                       {
-                                                          CurrentStateSentStatus.EVIDENCE_PENDING => CurrentStateV3SentStatus.EVIDENCE_PENDING,
-                                                          CurrentStateSentStatus.SENDING          => CurrentStateV3SentStatus.SENDING,
-                                                          CurrentStateSentStatus.SENT_TO_CCRECORDS      => CurrentStateV3SentStatus.SENT_TO_CCRECORDS,
-                                                          CurrentStateSentStatus.SENT             => CurrentStateV3SentStatus.SENT,
+                                                          CurrentStateSentStatus.EVIDENCE_PENDING => CurrentStateV3SentStatus.Unknown,
+                                                          CurrentStateSentStatus.SENDING          => CurrentStateV3SentStatus.Queued,
+                                                          CurrentStateSentStatus.SENT_TO_CCRECORDS      => CurrentStateV3SentStatus.Sent,
+                                                          CurrentStateSentStatus.SENT             => CurrentStateV3SentStatus.Received,
                                                           _                                       => throw new ArgumentOutOfRangeException(nameof(currentStateSentStatus), currentStateSentStatus, null)
                                                       };
             else throw new ArgumentOutOfRangeException(nameof(currentStateSentStatus), currentStateSentStatus, null);
@@ -315,8 +315,8 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
             GatewayRecords.CreatedLocationSource res;
             if (createdLocationSource != null) res = createdLocationSource switch
                                                      {
-                                                         V2Forms.CreatedLocationSource.Gps     => GatewayRecords.CreatedLocationSource.Gps,
-                                                         V2Forms.CreatedLocationSource.Network => GatewayRecords.CreatedLocationSource.Network,
+                                                         V2Forms.CreatedLocationSource.Gps     => GatewayRecords.CreatedLocationSource.System,
+                                                         V2Forms.CreatedLocationSource.Network => GatewayRecords.CreatedLocationSource.System,
                                                          _                  => throw new ArgumentOutOfRangeException(nameof(createdLocationSource), createdLocationSource, null)
                                                      };
             else throw new ArgumentOutOfRangeException(nameof(createdLocationSource), createdLocationSource, null);

@@ -4,6 +4,7 @@
  * stream. Each path first builds a FormPrintable through the typed factory. The printer name is
  * read from user preferences on every print.
  */
+using System.IO;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Internal.Records.Printing;
@@ -52,11 +53,11 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Services.Form
         {
             var printable = _printableFactory.Create(input);
             var printableType = printable.PageLayout.Type;
-            // Fit-to-page and multi-page layouts are shown as an embedded PDF wrapped in simple
+            // Continuous and paginated layouts are shown as an embedded PDF wrapped in simple
             // HTML content; any other layout is returned as the printable itself. This method has
             // no catch, so any failure reaches the caller.
-            if (printableType == PageLayoutType.FitToPage ||
-                printableType == PageLayoutType.PrintMultiPage)
+            if (printableType == PageLayoutType.Continuous ||
+                printableType == PageLayoutType.Paginated)
             {
                 var pdfString = await _printService.HtmlToEmbeddedPdfAsync(printable);
                 return _parameterizedFactory.Create<ISimpleHtmlContent, string>(pdfString);

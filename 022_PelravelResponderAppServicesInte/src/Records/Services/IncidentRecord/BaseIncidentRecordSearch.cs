@@ -17,10 +17,8 @@ using Pelravel.Responder.App.Services.Records.Model.IncidentRecord;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Info.Incident;
 using Pelravel.Responder.Core.GatewayClients.Generated.Records;
-using Pelravel.Responder.Infrastructure.Comms.Extensions;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.PendingTask;
-using Pelravel.Responder.Infrastructure.PendingTask.Extensions;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.Infrastructure.Util.Factory;
 
@@ -195,7 +193,7 @@ public abstract class BaseIncidentRecordSearch : BaseCancellableTask<string>
 
         lock (Lock)
         {
-            _state = IncidentRecordSearchState.Loading;
+            _state = IncidentRecordSearchState.Searching;
             _additionalResults = false;
         }
 
@@ -208,7 +206,7 @@ public abstract class BaseIncidentRecordSearch : BaseCancellableTask<string>
             SetResult(_deviceRecords!.Items);
 
             lock (Lock)
-                _state = IncidentRecordSearchState.Idle;
+                _state = IncidentRecordSearchState.NoFilter;
 
             RaiseIfStateChanged(oldState);
 
@@ -256,7 +254,7 @@ public abstract class BaseIncidentRecordSearch : BaseCancellableTask<string>
         lock (Lock)
         {
             _additionalResults = response.GetAdditionalResults();
-            _state = IncidentRecordSearchState.Online;
+            _state = IncidentRecordSearchState.SearchComplete;
         }
 
         RaiseIfStateChanged(oldState);
@@ -280,7 +278,7 @@ public abstract class BaseIncidentRecordSearch : BaseCancellableTask<string>
         var oldState = State;
 
         lock (Lock)
-            _state = IncidentRecordSearchState.Offline;
+            _state = IncidentRecordSearchState.SearchCompleteLocal;
 
         RaiseIfStateChanged(oldState);
     }

@@ -5,7 +5,7 @@
  */
 using Pelravel.Responder.App.Services.Internal.Records.Model.Note;
 using Pelravel.Responder.App.Services.Internal.Records.Repositories;
-using Pelravel.Responder.Infrastructure.PendingTask;
+using Pelravel.Responder.Infrastructure.PendingTask.PendingTask;
 
 namespace Pelravel.Responder.App.Services.Internal.Records.Services.Notes;
 
@@ -17,7 +17,7 @@ public interface INoteFactory
 
     Note CreateFromDownloaded(Pelravel.Responder.Core.GatewayClients.Generated.Notes.Note downloaded, DateTimeOffset? dateTimeOffset, string eTag);
 
-    PendingTask.IPendingTask CreateSavePendingTask(Note note);
+    IPendingTask CreateSavePendingTask(Note note);
 
-    PendingTask.IPendingTask CreateSendPendingTask(Note note);
+    IPendingTask CreateSendPendingTask(Note note);
 }

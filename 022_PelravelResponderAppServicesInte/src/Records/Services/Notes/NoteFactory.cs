@@ -59,8 +59,8 @@ public class NoteFactory : INoteFactory
 
     public Note CreateFromSaved(SavedNote saved)
     {
-        // Notes rebuilt from a saved record start as SavedToCloud.
-        return new Note(_noteContext.LoggerFactory.CreateLogger<Note>(), _noteContext, _featureService.GetEnabledNoteType(), saved, SaveStatus.SavedToCloud);
+        // Notes rebuilt from a saved record start as Saved.
+        return new Note(_noteContext.LoggerFactory.CreateLogger<Note>(), _noteContext, _featureService.GetEnabledNoteType(), saved, SaveStatus.Saved);
     }
 
     /**
@@ -69,8 +69,8 @@ public class NoteFactory : INoteFactory
     public Note CreateFromDownloaded(NoteDto downloaded, DateTimeOffset? expiryDate, string? eTag)
     {
         // The downloaded DTO is wrapped as a SavedNote with a fresh random local id, Sent status,
-        // the given expiry and ETag, an empty list, the DTO's tags, the hash of its items, Inbox,
-        // NotDeleted and its attachment ids. Null tags or attachments stay null through the ?.
+        // the given expiry and ETag, an empty list, the DTO's tags, the hash of its items, Default,
+        // Valid and its attachment ids. Null tags or attachments stay null through the ?.
         // operators.
         var saved = new SavedNote(
             downloaded,
@@ -81,13 +81,13 @@ public class NoteFactory : INoteFactory
             [],
             downloaded.Tags?.ToList(),
             downloaded.GetBodyHash(),
-            WorkspaceState.Inbox,
-            DeleteStatus.NotDeleted,
+            WorkspaceState.Default,
+            DeleteStatus.Valid,
             downloaded.Attachments?.Select(a => a.AttachmentId).ToList()
             );
         
-        // Unlike restored notes, downloaded notes start as SavedLocally.
-        var note = new Note(_noteContext.LoggerFactory.CreateLogger<Note>(), _noteContext, _featureService.GetEnabledNoteType(), saved, SaveStatus.SavedLocally);
+        // Unlike restored notes, downloaded notes start as Saved.
+        var note = new Note(_noteContext.LoggerFactory.CreateLogger<Note>(), _noteContext, _featureService.GetEnabledNoteType(), saved, SaveStatus.Saved);
         note.InitializeLinkStates();
         return note;
     }

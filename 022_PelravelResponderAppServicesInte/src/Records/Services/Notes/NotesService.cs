@@ -17,7 +17,6 @@ using Pelravel.Responder.App.Services.Internal.Records.Repositories;
 using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.App.Services.Records.Model.Note;
 using Pelravel.Responder.Core.Configuration.Services;
-using Pelravel.Responder.Core.GatewayClients.Generated.Notes;
 using Pelravel.Responder.Core.Media.Syncing;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.PendingTask.Runner;
@@ -179,7 +178,7 @@ public class NotesService : INotesService, IDownloadedNoteHandler, ISessionAware
   {
     // A note that is already deleted is kept out of both caches and gets no delete handler, yet it
     // can still become LatestNote and still gets its save and send tasks queued below.
-    if (note.DeleteStatus == DeleteStatus.NotDeleted)
+    if (note.DeleteStatus == DeleteStatus.Valid)
     {
       _notesById[note.ServerId] = note;
       _notesByClientId.Edit(updater => { updater.AddOrUpdate(note); });
@@ -274,7 +273,7 @@ public class NotesService : INotesService, IDownloadedNoteHandler, ISessionAware
 
   public async Task LoadProvisioningAwareAsync(CancellationToken token)
   {
-    var savedNotes = await _repository.GetAllAsListAsync();
+    var savedNotes = (await _repository.GetAllAsync()).ToList();
 
     var now = _timeProvider.GetUtcNow();
 
@@ -333,7 +332,7 @@ public class NotesService : INotesService, IDownloadedNoteHandler, ISessionAware
     // Locally or remotely deleted notes leave both caches but keep their handler. A later Deleted
     // status therefore still reaches this method, which then calls OnDeleted and disposes the
     // note.
-    if (note.DeleteStatus == DeleteStatus.DeletedLocally || note.DeleteStatus == DeleteStatus.DeletedRemotely)
+    if (note.DeleteStatus == DeleteStatus.Deleted || note.DeleteStatus == DeleteStatus.DeletedServer)
     {
       //Cleanup local cache but leave local storage. cleanup in the send/save methods
       _notesById.Remove(note.ServerId);

@@ -8,7 +8,7 @@ using System;
 
 namespace Pelravel.Responder.App.Services.Records.Model.IncidentRecord
 {
-    public interface IIncidentRecordReference : IIncidentRecordAvailabilityReference
+    public interface IIncidentRecordReference : IIncidentRecordAvailabilityReference, IDisposable
     {
         event EventHandler PrimaryIdentityChanged;
         event EventHandler PrimaryStateChanged;

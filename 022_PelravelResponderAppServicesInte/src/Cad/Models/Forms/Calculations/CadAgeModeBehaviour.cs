@@ -9,7 +9,6 @@ using Pelravel.Responder.App.Services.Internal.Cad.Models.Forms.Modes;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.ModeBinding;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Form.Mode;
@@ -63,7 +62,7 @@ public class CadAgeModeBehaviour : BaseBehaviour<IInternalField>, IModeBehaviour
             // A non-null date gives Visible, which lets the user edit; a null date gives
             // VisibleReadOnly, which shows the field without allowing edits. The mode is applied
             // through the same update context.
-            _ageField.SetIntrinsicMode(_dateOfBirthValueSource.Value != null ? new FieldMode(FormMode.Visible) : new FieldMode(FormMode.VisibleReadOnly), context);
+            _ageField.SetIntrinsicMode(_dateOfBirthValueSource.Value != null ? new FieldMode(FormMode.Optional) : new FieldMode(FormMode.ReadOnly), context);
         }
     }
 }

@@ -152,7 +152,7 @@ public class CadHereAddressBehaviour : BaseCalculationBehaviour
             if (location.HasValue)
             {
                 _logger.LogInformation("Starting cad here address lookup");
-                var request = new GisLookupRequest(location.Value.Latitude, location.Value.Longitude, true, GisLocationRequestLookupType.NotSpecified, _cadAgencyKey);
+                var request = new GisLookupRequest(location.Value.Latitude, location.Value.Longitude, true, GisLocationRequestLookupType.Address, _cadAgencyKey);
                 var result = await _formContext.GisService.LookupAddressForLocationAsync(request, cancellationToken);
 
                 // With zero boundaries, or two or more, the coordinate written in Activate stays

@@ -61,7 +61,7 @@ public class DateOfBirthBehaviour : BaseCalculationBehaviour
         if (_ageValueSource.Value.HasValue && !_field.IsPopulated)
         {
             _field.SetValueFromCalculation(null, context);
-            _field.SetIntrinsicMode(new FieldMode(FormMode.Editing, null), context);
+            _field.SetIntrinsicMode(new FieldMode(FormMode.Optional, null), context);
         }
         else
         {

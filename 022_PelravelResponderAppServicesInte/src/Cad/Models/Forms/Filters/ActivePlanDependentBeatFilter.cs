@@ -9,7 +9,6 @@
 using System.Linq;
 using Pelravel.Responder.App.Services.Internal.Cad.Extensions;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.ModeBinding;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;

@@ -13,7 +13,6 @@ using System.Linq;
 using Pelravel.Responder.App.Services.Internal.Cad.Extensions;
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.ModeBinding;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.DataModel.Services.Form;

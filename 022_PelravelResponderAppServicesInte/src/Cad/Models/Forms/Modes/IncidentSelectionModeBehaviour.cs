@@ -17,7 +17,7 @@ public class IncidentSelectionModeBehaviour : BaseIncidentTypeSelectionModeBehav
 {
     private readonly FormMode _selectedMode;
 
-    public IncidentSelectionModeBehaviour(IFormIRFBehaviourInternal irfBehaviour, FormMode selectedMode = FormMode.Mandatory)
+    public IncidentSelectionModeBehaviour(IFormIRFBehaviourInternal irfBehaviour, FormMode selectedMode = FormMode.Required)
         : base(irfBehaviour)
     {
         _selectedMode = selectedMode;
@@ -29,7 +29,7 @@ public class IncidentSelectionModeBehaviour : BaseIncidentTypeSelectionModeBehav
         // simple incident type field also triggers this evaluation.
         Field.SetIntrinsicMode(
             IRFBehaviour.IncidentTypeField.Value is null
-                ? new FieldMode(FormMode.Disabled)
+                ? new FieldMode(FormMode.ReadOnly)
                 : new FieldMode(_selectedMode),
             context);
     }

@@ -75,9 +75,9 @@ public class IncidentTypeModeBehaviour : BaseBehaviour<IInternalField>, IModeBeh
 
             // logic is opposite to usual as these are drop down choices (PresetType == null) INCLUDES the null option:
             return (presetType != Core.GatewayClients.Generated.Cad.IncidentInitiatePresetType.AddToExisting)
-                ? FormMode.Disabled : FormMode.Visible;
+                ? FormMode.ReadOnly : FormMode.Optional;
         }
 
-        return FormMode.Visible;
+        return FormMode.Optional;
     }
 }

@@ -24,7 +24,7 @@ public class SimpleIncidentModeBehaviour : BaseBehaviour<IInternalField>, IModeB
     {
         // The flag is read once, at construction, and nothing here re-evaluates the mode after
         // activation.
-        _formMode = irfBehaviour.ShowSimpleIncidentTypeChoice ? FormMode.Visible : FormMode.Disabled;
+        _formMode = irfBehaviour.ShowSimpleIncidentTypeChoice ? FormMode.Optional : FormMode.Hidden;
     }
 
     public override void Activate(IInternalField field, IFormUpdateContext context)

@@ -18,7 +18,7 @@ public class VehicleSectionModeBehaviour : BaseIncidentTypeSelectionModeBehaviou
 {
     private readonly FormMode _selectedMode;
 
-    public VehicleSectionModeBehaviour(IFormIRFBehaviourInternal irfBehaviour, FormMode selectedMode = FormMode.Mandatory)
+    public VehicleSectionModeBehaviour(IFormIRFBehaviourInternal irfBehaviour, FormMode selectedMode = FormMode.Required)
         : base(irfBehaviour)
     {
         _selectedMode = selectedMode;

@@ -10,14 +10,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.Services.Cad.Services;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Incidents.Contained;
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
-using Pelravel.Responder.Core.DataModel.Services.Form.Update;
 using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 

@@ -15,10 +15,10 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Mode;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
-using Pelravel.Responder.Core.DataModel.Services.Form.Update;
 using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms.Shared;
 
@@ -136,7 +136,7 @@ public class ModCircSharedBehaviour : IModCircSharedBehaviourInternal
                     // leaving it empty still matches an IRF. Without that keyless IRF the field is
                     // Required.
                     FieldMode = containsNull
-                        ? new FieldMode(FormMode.Editable)
+                        ? new FieldMode(FormMode.Optional)
                         : new FieldMode(FormMode.Required);
                     Value = null;
                 }

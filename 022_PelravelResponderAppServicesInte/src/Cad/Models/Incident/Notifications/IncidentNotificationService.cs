@@ -23,7 +23,7 @@ public class IncidentNotificationService : IIncidentNotificationServiceInternal
     public void NotifyErrorResolved(ICadIncident incident, IncidentTransactionType transactionType)
     {
         // Carries only the incident, transaction type and Info kind, with no summary or callbacks.
-        var args = new IncidentNotificationEventArgs(incident, transactionType, NotificationType.Info);
+        var args = new IncidentNotificationEventArgs(incident, transactionType, NotificationType.Resolved);
         NotificationReceived?.Invoke(this, args);
     }
 }

@@ -25,7 +25,7 @@ public class AddCommentTransaction : BaseIncidentEditTransaction<CommentTransact
     /// </summary>
     public override string TransactionKey => "Comment";
     
-    public override IncidentTransactionType TransactionType => IncidentTransactionType.AddCommentTransaction;
+    public override IncidentTransactionType TransactionType => IncidentTransactionType.AddComment;
 
     /// <summary>
     /// No local change is made, because DisplayUpdate does nothing, so no revert state needs to be

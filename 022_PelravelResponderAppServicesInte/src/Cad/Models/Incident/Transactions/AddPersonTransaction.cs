@@ -15,6 +15,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident.Transacti
 
 public partial class AddPersonTransaction : BaseIncidentEditTransaction<Subject>, IAddPersonTransaction
 {
+    private string _key;
     public AddPersonTransaction(ICadContextInternal context, ICadIncidentInternal incident) : base(context, incident)
     {
     }
@@ -25,7 +26,7 @@ public partial class AddPersonTransaction : BaseIncidentEditTransaction<Subject>
     /// </summary>
     public override string TransactionKey => _key;
     
-    public override IncidentTransactionType TransactionType => IncidentTransactionType.AddPersonTransaction;
+    public override IncidentTransactionType TransactionType => IncidentTransactionType.AddPerson;
     
     /// <summary>
     /// Null when no value is set, because of the null-conditional call.

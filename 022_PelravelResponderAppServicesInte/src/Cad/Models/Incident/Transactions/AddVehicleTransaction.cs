@@ -19,6 +19,7 @@ using System.Threading.Tasks;
 using ICadIncidentKey = Pelravel.Responder.Core.DataModel.Services.Cad.ICadIncidentKey;
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident.Transactions;
 public partial class AddVehicleTransaction(ICadContextInternal context, ICadIncidentInternal incident) : BaseIncidentEditTransaction<InvolvedVehicle>(context, incident), IAddVehicleTransaction {
+    private string _key;
     /// <summary>
     /// This is null until PrepareRevert has run for the first time, because _key is set only there.
     /// </summary>

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.Services.Cad.Models.Incident.Transactions;
-using Pelravel.Responder.App.Services.Cad.Models.Shared;
 using Pelravel.Responder.App.Services.Cad.Models.Transaction;
 using Pelravel.Responder.App.Services.Internal.Cad.Models.Transactions;
 using Pelravel.Responder.App.Services.Internal.Cad.Services;

@@ -10,9 +10,9 @@
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Cad.Models;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
+using Pelravel.Responder.App.Services.Cad.Models.Incident.Notifications;
 using Pelravel.Responder.App.Services.Cad.Models.Incident.Transactions;
 using Pelravel.Responder.App.Services.Cad.Models.Transaction;
-using Pelravel.Responder.App.Services.Cad.Services.Incident.Errors;
 using Pelravel.Responder.App.Services.Internal.Cad.Models.Transactions;
 using Pelravel.Responder.App.Services.Internal.Cad.Services;
 using Pelravel.Responder.App.Services.Internal.Cad.SimpleClient;
@@ -33,6 +33,16 @@ public abstract partial class BaseIncidentEditTransaction<TDto> : BasePendingRes
         _incident = incident;
         _logger = context.LoggerFactory.CreateLogger<BaseIncidentEditTransaction<TDto>>();
     }
+    private readonly ICadContextInternal _context;
+    private readonly ICadIncidentInternal _incident;
+    private readonly ILogger _logger;
+    private bool _canRevert;
+    public abstract string TransactionKey { get; }
+    public abstract IncidentTransactionType TransactionType { get; }
+    protected abstract void PrepareRevert(TDto dto, ICadIncidentInternal incident, ICadUpdateContext updateContext);
+    protected abstract void Revert(ICadIncidentInternal incident, ICadUpdateContext updateContext);
+    protected abstract Task<string> SendUpdateToServerAsync(ISimpleCadClient cadClient, ICadIncidentKey incidentKey, TDto dto, CancellationToken token);
+    protected abstract void DisplayUpdate(TDto dto, ICadIncidentInternal incident, ICadUpdateContext updateContext);
     public ICadContextInternal Context => _context;
     public ILogger Logger => _logger;
     public ICadIncident Incident => _incident;

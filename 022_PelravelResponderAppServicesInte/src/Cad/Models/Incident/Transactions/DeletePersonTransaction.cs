@@ -17,6 +17,7 @@ using ICadIncidentKey = Pelravel.Responder.Core.DataModel.Services.Cad.ICadIncid
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident.Transactions;
 public partial class DeletePersonTransaction(ICadContextInternal context, ICadIncidentInternal incident) : BaseIncidentEditTransaction<ICadIncidentInvolvedPerson>(context, incident), IDeletePersonTransaction {
+    private Core.GatewayClients.Generated.Streaming.Subject _revertDto;
     /// <summary>
     /// This is null while Value is null.
     /// </summary>

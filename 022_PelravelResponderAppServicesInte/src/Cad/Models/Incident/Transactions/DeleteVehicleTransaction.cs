@@ -17,6 +17,7 @@ using ICadIncidentKey = Pelravel.Responder.Core.DataModel.Services.Cad.ICadIncid
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident.Transactions;
 public partial class DeleteVehicleTransaction(ICadContextInternal context, ICadIncidentInternal incident) : BaseIncidentEditTransaction<ICadIncidentInvolvedVehicle>(context, incident), IDeleteVehicleTransaction {
+    private Core.GatewayClients.Generated.Streaming.InvolvedVehicle _revertDto;
     public override string TransactionKey => Value?.Key;
     public override IncidentTransactionType TransactionType => IncidentTransactionType.DeleteVehicle;
     public override string TransactionSummary => Value?.GetTransactionSummary(Context);

@@ -10,6 +10,7 @@ using Pelravel.Responder.App.Services.Cad.Models.Incident.Transactions;
 using Pelravel.Responder.App.Services.Internal.Cad.Models.Transactions;
 using Pelravel.Responder.App.Services.Internal.Cad.Services;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
+using Pelravel.Responder.App.Services.Cad.Models.Incident;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident.Transactions;
 
@@ -24,6 +25,14 @@ public partial class PendingIncidentTransactionsInternal : BaseIncidentSubModel,
     /// </summary>
     readonly GroupedUpdatePersonTransaction _updatePersonTransactions;
     readonly GroupedUpdateVehicleTransaction _updateVehicleTransactions;
+    readonly AddCommentTransaction _addCommentTransaction;
+    readonly PendingIncidentReportNumberGeneration _generateReportNumberTransaction;
+    readonly UpdateDetailsTransaction _updateDetailsTransaction;
+    readonly UpdateAddressTransaction _updateAddressTransaction;
+    readonly AddPersonTransaction _addPersonTransaction;
+    readonly DeletePersonTransaction _deletePersonTransaction;
+    readonly AddVehicleTransaction _addVehicleTransaction;
+    readonly DeleteVehicleTransaction _deleteVehicleTransaction;
 
     /// <summary>
     /// Every transaction receives the same context and incident, so all of them stay bound to this

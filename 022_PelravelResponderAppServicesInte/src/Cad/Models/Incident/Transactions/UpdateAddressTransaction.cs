@@ -9,7 +9,6 @@ using Pelravel.Responder.App.Services.Cad.Models.Incident.Transactions;
 using Pelravel.Responder.App.Services.Cad.Models.Transaction;
 using Pelravel.Responder.App.Services.Internal.Cad.Extensions;
 using Pelravel.Responder.App.Services.Internal.Cad.Models.Extensions;
-using Pelravel.Responder.App.Services.Internal.Cad.Models.ModelEditableAccessor;
 using Pelravel.Responder.App.Services.Internal.Cad.Services;
 using Pelravel.Responder.App.Services.Internal.Cad.SimpleClient;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
@@ -21,6 +20,7 @@ using System.Threading.Tasks;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident.Transactions;
 public partial class UpdateAddressTransaction(ICadContextInternal context, ICadIncidentInternal incident) : BaseIncidentEditTransaction<Address>(context, incident), IUpdateAddressTransaction {
+    private Address _revertDto;
     /// <summary>
     /// TransactionSummary is not overridden, so error notifications for this edit carry the base's
     /// empty summary.

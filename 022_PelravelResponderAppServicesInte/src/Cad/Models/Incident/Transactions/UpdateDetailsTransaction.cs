@@ -20,6 +20,7 @@ using System.Threading.Tasks;
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident.Transactions;
 public partial class UpdateDetailsTransaction(ICadContextInternal context, ICadIncidentInternal incident) 
     : BaseIncidentEditTransaction<IncidentTypeUpdate>(context, incident), IUpdateDetailsTransaction {
+    private IncidentTypeUpdate _revertDto;
     /// <summary>
     /// This is a fixed key rather than one taken from Value, so every details edit on the incident
     /// reports the same key.

@@ -21,6 +21,7 @@ using System.Threading.Tasks;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident.Transactions;
 public partial class UpdatePersonTransaction(ICadContextInternal context, ICadIncidentInternal incident) : BaseIncidentEditTransaction<Subject>(context, incident), IUpdatePersonTransactionInternal {
+    private Subject? _revertDto;
     public override string TransactionKey => Value?.Key;
     public override IncidentTransactionType TransactionType => IncidentTransactionType.UpdatePerson;
     public override string TransactionSummary => Value?.GetTransactionSummary(Context);

@@ -21,6 +21,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident.Transacti
 {
     public class UpdateVehicleTransaction : BaseIncidentEditTransaction<InvolvedVehicle>, IUpdateVehicleTransactionInternal
     {
+        private InvolvedVehicle? _revertDto;
         public UpdateVehicleTransaction(ICadContextInternal context, ICadIncidentInternal incident)
             : base(context, incident)
         {
@@ -31,7 +32,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident.Transacti
         /// </summary>
         public override string TransactionKey => Value?.Key;
 
-        public override IncidentTransactionType TransactionType => IncidentTransactionType.Vehicle;
+        public override IncidentTransactionType TransactionType => IncidentTransactionType.UpdateVehicle;
 
         public override string TransactionSummary => Value?.GetTransactionSummary(Context);
 

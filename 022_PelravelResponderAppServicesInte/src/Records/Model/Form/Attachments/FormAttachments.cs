@@ -14,16 +14,13 @@ using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Header.Workflow;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Section;
 using Pelravel.Responder.Core.Media;
-using Pelravel.Responder.Core.Media.Capture.Data.File;
 using Pelravel.Responder.Core.Media.Capture.Generated;
 using Pelravel.Responder.Core.Media.Evidence;
 using Pelravel.Responder.Core.GatewayClients.Generated.Records;
-using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Fields.Data;
 using Pelravel.Responder.App.Services.Internal.Records.Printing;
 using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.App.Services.Internal.Records.Util;
-using Pelravel.Responder.App.Services.Internal.Records.Util.Extensions;
 
 namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Attachments;
 
@@ -145,7 +142,7 @@ public class FormAttachments : IFormAttachments
 
       // An unfinished attachment gets the evidence item with the same id, fetched or created as an
       // asset. The item is given the DTO's evidence id and content type and is then listened to.
-      var item = _evidenceService.GetOrCreateItem(dto.AttachmentId, EvidenceType.Asset);
+      var item = _evidenceService.GetOrCreateItem(dto.AttachmentId, EvidenceType.File);
       // An evidence key is built only when the DTO has an evidence id.
       var evidenceKey = dto.EvidenceId == null
          ? null

@@ -37,7 +37,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Duplicatio
             var json = new JObject();
             // Standard binding with FormDuplicate options controls what SaveValue writes for a
             // copy.
-            section.SaveValue(json, Core.Configuration.Models.Shared.Binding.BindingType.Standard, NodeSaveOptions.FormDuplicate);
+            section.SaveValue(json, Core.Configuration.Models.Shared.Binding.BindingType.Data, NodeSaveOptions.FormDuplicate);
             return json;
         }
 

@@ -47,12 +47,12 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.MetaData
 
         /// <summary>
         /// If no timestamp is passed, the provider's local current time is used. The system is
-        /// always set to CV, and the user comes from the current identity.
+        /// always set to CCResponder, and the user comes from the current identity.
         /// </summary>
         public virtual void Record(IFormUpdateContext context, DateTimeOffset? timestamp = null)
         {
             _timestamp.SetValue(timestamp ?? _timeProvider.GetLocalNow(), context);
-            _system = SystemName.CV;
+            _system = SystemName.CCResponder;
             _user = _currentUser.Username;
             _userId = _currentUser.Id;
 

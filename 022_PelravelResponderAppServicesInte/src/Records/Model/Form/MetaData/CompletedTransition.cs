@@ -41,7 +41,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.MetaData
             {
                 Timestamp = Timestamp.Value,
                 User = User,
-                System = System.GetValueOrDefault(SystemName.Unknown),
+                System = System.GetValueOrDefault(SystemName.UNKNOWN),
                 SentToCcRecordsTimestamp = SentToCcRecordsTimestamp,
                 AcknowledgedTimestamp = AcknowledgedTimestamp,
                 OnPremWorkflow = _onPremWorkflow,

@@ -12,6 +12,8 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Form.Value;
 using Pelravel.Responder.Core.GatewayClients.Generated.Records;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
+using Pelravel.Responder.Core.DataModel.Services.Base.Util;
+using Pelravel.Responder.Infrastructure.Identity.User;
 
 namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.MetaData
 {
@@ -24,6 +26,14 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.MetaData
         private readonly LookupAddressValueSource _creationAddress;
         public IValueSource<GeoCoordinate?> CreationLocationValueSource => _creationLocation;
         public IValueSource<AddressValue?> CreationAddressValueSource => _creationAddress;
+
+        public CreatedTransition(IUser currentUser, IFormInternal form, IFormContext formContext, bool usesLookupBoundaries)
+            : base(currentUser, formContext.TimeProvider)
+        {
+            _formContext = formContext;
+            _creationLocation = new FormVariableValueSource<GeoCoordinate?>(DataType.Coordinate, LiteralFormatter.PrintLocationValue);
+            _creationAddress = new LookupAddressValueSource(form, formContext, usesLookupBoundaries);
+        }
 
         /// <summary>
         /// If no location is known, both the creation location and the address stay unset.
@@ -56,7 +66,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.MetaData
                 Timestamp = Timestamp.Value.GetValueOrDefault(),
                 User = User,
                 UserId = UserId,
-                System = System.GetValueOrDefault(SystemName.Unknown),
+                System = System.GetValueOrDefault(SystemName.UNKNOWN),
                 Location = _locationDto
             };
         }

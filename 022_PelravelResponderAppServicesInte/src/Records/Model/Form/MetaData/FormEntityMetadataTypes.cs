@@ -30,9 +30,9 @@ public static class FormEntityMetadataExtensions
     {
         return state switch
         {
-            EntityFormMetaV3LinkState.None => EntityLinkState.None,
+            EntityFormMetaV3LinkState.Unlinked => EntityLinkState.Unlinked,
             EntityFormMetaV3LinkState.Linked => EntityLinkState.Linked,
-            EntityFormMetaV3LinkState.Possible => EntityLinkState.Possible,
+            EntityFormMetaV3LinkState.Discarded => EntityLinkState.Dismissed,
             _ => throw new ArgumentOutOfRangeException(nameof(state), state, null)
         };
     }
@@ -40,26 +40,25 @@ public static class FormEntityMetadataExtensions
     {
         return state switch
         {
-            EntityLinkState.None => EntityFormMetaV3LinkState.None,
+            EntityLinkState.Unlinked => EntityFormMetaV3LinkState.Unlinked,
             EntityLinkState.Linked => EntityFormMetaV3LinkState.Linked,
-            EntityLinkState.Possible => EntityFormMetaV3LinkState.Possible,
+            EntityLinkState.Dismissed => EntityFormMetaV3LinkState.Discarded,
             _ => throw new ArgumentOutOfRangeException(nameof(state), state, null)
         };
     }
     
     /// <summary>
-    /// CitizenComplaint is the one kind whose name differs between the two sides: it is sent as
-    /// VictimEvent, and ToMasterEntity maps VictimEvent back to it, so the two switches round-trip.
-    /// Any other value throws ArgumentOutOfRangeException.
+    /// Person, vehicle, property and organization keep their names on both sides, so the two
+    /// switches round-trip. Any other value throws ArgumentOutOfRangeException.
     /// </summary>
     public static EntityFormMetaV3EntityType ToEntityType(this MasterEntity masterEntity)
     {
         return masterEntity switch
         {
-            MasterEntity.AddressVictimEvent => EntityFormMetaV3EntityType.AddressVictimEvent,
-            MasterEntity.Business => EntityFormMetaV3EntityType.Business,
-            MasterEntity.CitizenComplaint => EntityFormMetaV3EntityType.VictimEvent,
-            MasterEntity.FieldInterview => EntityFormMetaV3EntityType.FieldInterview,
+            MasterEntity.Person => EntityFormMetaV3EntityType.Person,
+            MasterEntity.Vehicle => EntityFormMetaV3EntityType.Vehicle,
+            MasterEntity.Property => EntityFormMetaV3EntityType.Property,
+            MasterEntity.Organization => EntityFormMetaV3EntityType.Organization,
             _ => throw new ArgumentOutOfRangeException(nameof(masterEntity), masterEntity, null)
         };
     }
@@ -68,21 +67,20 @@ public static class FormEntityMetadataExtensions
     {
         return entityType switch
         {
-            EntityFormMetaV3EntityType.AddressVictimEvent => MasterEntity.AddressVictimEvent,
-            EntityFormMetaV3EntityType.Business => MasterEntity.Business,
-            EntityFormMetaV3EntityType.VictimEvent => MasterEntity.CitizenComplaint,
-            EntityFormMetaV3EntityType.FieldInterview => MasterEntity.FieldInterview,
+            EntityFormMetaV3EntityType.Person => MasterEntity.Person,
+            EntityFormMetaV3EntityType.Vehicle => MasterEntity.Vehicle,
+            EntityFormMetaV3EntityType.Property => MasterEntity.Property,
+            EntityFormMetaV3EntityType.Organization => MasterEntity.Organization,
             _ => throw new ArgumentOutOfRangeException(nameof(entityType), entityType, null)
         };
     }
 
     /// <summary>
-    /// Only ADHOC and NONE are rejected. Any other value passes, even one that ToEntityType would
-    /// throw on.
+    /// Only the kinds ToEntityType maps are supported.
     /// </summary>
     public static bool IsSupportedMetaEntityType(this MasterEntity masterEntity)
     {
-        return masterEntity != MasterEntity.ADHOC && masterEntity != MasterEntity.NONE;
+        return masterEntity is MasterEntity.Person or MasterEntity.Vehicle or MasterEntity.Property or MasterEntity.Organization;
     }
     
 }

@@ -28,8 +28,9 @@ public static class FormLocationExtensions
     }
     
     /// <summary>
-    /// Maps every automatic source, including NONE, to System, and only OPERATOR becomes Operator,
-    /// so hand-entered positions stay distinguishable. For example, GPS and GEOCODE both become
+    /// Maps every automatic source, including NONE and the kinds the device's location sources
+    /// report, to System, and OPERATOR and the hand-entered or looked-up kinds to Operator, so
+    /// hand-entered positions stay distinguishable. For example, GPS and GEOCODE both become
     /// System. A PositionSource value not listed throws ArgumentOutOfRangeException, which aborts
     /// the whole ToCreationLocation call.
     /// </summary>
@@ -44,6 +45,10 @@ public static class FormLocationExtensions
             PositionSource.GEOCODE => CreatedLocationSource.System,
             PositionSource.HOTSPOT => CreatedLocationSource.System,
             PositionSource.LINK => CreatedLocationSource.System,
+            PositionSource.Captured or PositionSource.Cellular or PositionSource.Satellite or PositionSource.WiFi or PositionSource.IpAddress
+                or PositionSource.Unknown or PositionSource.Default or PositionSource.Obfuscated or PositionSource.NmeaParser => CreatedLocationSource.System,
+            PositionSource.Manual or PositionSource.MapPin or PositionSource.Search or PositionSource.LocationSearch
+                or PositionSource.Incident or PositionSource.IncidentEvent => CreatedLocationSource.Operator,
             _ => throw new ArgumentOutOfRangeException(nameof(source), source, null)
         };
     }

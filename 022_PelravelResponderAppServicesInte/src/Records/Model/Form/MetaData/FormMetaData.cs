@@ -237,16 +237,16 @@ public class FormMetaData : IInternalFormMetaData, IDisposable
 	/// stores the optional serial number on it.
 	/// </summary>
 	public void UpdateFormStateToIssued(IFormUpdateContext formUpdateContext, IssuedSerialNumber? serialNumber)
-		=> UpdateFormStateInternal(ClientFormState.Issued, RecentStatusChangeHistoryAction.Issue, formUpdateContext, null, serialNumber);
+		=> UpdateFormStateInternal(ClientFormState.Issued, RecentStatusChangeHistoryAction.ISSUE, formUpdateContext, null, serialNumber);
 
 	/// <summary>
 	/// The workflow request is written to history before the state changes. Moving to
-	/// SubmittedForCompletion also records the completed transition.
+	/// Completed also records the completed transition.
 	/// </summary>
 	public void UpdateFromSubmitRequest(WorkflowUpdateRequestProperties properties, CurrentStateV3SentStatus sentStatus, IFormUpdateContext formUpdateContext)
 	{
 		_recentHistory.RecordWorkflowRequest(properties);
-		UpdateFormStateInternal(ClientFormState.SubmittedForCompletion, RecentStatusChangeHistoryAction.WorkflowRequest, formUpdateContext, sentStatus);
+		UpdateFormStateInternal(ClientFormState.Completed, RecentStatusChangeHistoryAction.COMPLETE, formUpdateContext, sentStatus);
 	}
 
 	/// <summary>
@@ -338,13 +338,13 @@ public class FormMetaData : IInternalFormMetaData, IDisposable
 	}
 
 	/// <summary>
-	/// A missing stored state maps to New. The sent status is copied only when one is set.
+	/// A missing stored state maps to DRAFT. The sent status is copied only when one is set.
 	/// </summary>
 	private CurrentStateV3 CreateCurrentStateDto()
 	{
 		var dto = new CurrentStateV3
 		          {
-			          State = _formState.Value?.GetEnumMemberFromValue<CurrentStateV3State>() ?? CurrentStateV3State.New
+			          State = _formState.Value?.GetEnumMemberFromValue<CurrentStateV3State>() ?? CurrentStateV3State.DRAFT
 		          };
 		if (SentStatus.HasValue)
 			dto.SentStatus = SentStatus;
@@ -365,7 +365,7 @@ public class FormMetaData : IInternalFormMetaData, IDisposable
 		_formState.SetValue(state.GetEnumMemberValue(), formUpdateContext);
 		if (state == ClientFormState.Issued)
 			_issued.Record(formUpdateContext, _lastModified.Timestamp.Value, serialNumber);
-		if (state == ClientFormState.SubmittedForCompletion)
+		if (state == ClientFormState.Completed)
 			_completed.Record(formUpdateContext, _lastModified.Timestamp.Value);
 		// History reads the clock separately, so its entry can differ slightly from the
 		// last-modified stamp.
@@ -395,22 +395,22 @@ public class FormMetaData : IInternalFormMetaData, IDisposable
 }
 
 /// <summary>
-/// Maps each client state one to one onto the history state. All, and any value without a case,
-/// throws ArgumentOutOfRangeException.
+/// Maps each client state one to one onto the history state. Unknown and Creating, and any value
+/// without a case, throw ArgumentOutOfRangeException.
 /// </summary>
 public static class FormStateExtensions
 {
 	public static RecentStatusChangeHistoryNewState ToRecentStatusChangeHistoryNewState(this ClientFormState state)
 		=> state switch
 		   {
-				   ClientFormState.New         => RecentStatusChangeHistoryNewState.New,
-				   ClientFormState.Issued      => RecentStatusChangeHistoryNewState.Issued,
-				   ClientFormState.InProgress  => RecentStatusChangeHistoryNewState.InProgress,
-				   ClientFormState.SubmittedForCompletion  => RecentStatusChangeHistoryNewState.SubmittedForCompletion,
-				   ClientFormState.Completed    => RecentStatusChangeHistoryNewState.Completed,
-				   ClientFormState.CompleteOnDevice  => RecentStatusChangeHistoryNewState.CompleteOnDevice,
-				   ClientFormState.CompleteBySupervisor => RecentStatusChangeHistoryNewState.CompleteBySupervisor,
-				   ClientFormState.All                  => throw new ArgumentOutOfRangeException(nameof(state), state,
+				   ClientFormState.Draft       => RecentStatusChangeHistoryNewState.DRAFT,
+				   ClientFormState.Created     => RecentStatusChangeHistoryNewState.CREATED,
+				   ClientFormState.Shared      => RecentStatusChangeHistoryNewState.SHARED,
+				   ClientFormState.Cancelled   => RecentStatusChangeHistoryNewState.CANCELLED,
+				   ClientFormState.Issued      => RecentStatusChangeHistoryNewState.ISSUED,
+				   ClientFormState.Completed   => RecentStatusChangeHistoryNewState.COMPLETED,
+				   ClientFormState.Editing     => RecentStatusChangeHistoryNewState.EDITING,
+				   ClientFormState.Unknown or ClientFormState.Creating => throw new ArgumentOutOfRangeException(nameof(state), state,
 			                   "Invalid conversion attempted"),
 				   _                                    => throw new ArgumentOutOfRangeException(nameof(state), state, null),
 		   };

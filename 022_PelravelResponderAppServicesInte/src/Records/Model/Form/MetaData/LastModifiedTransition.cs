@@ -43,7 +43,7 @@ public class LastModifiedTransition : BaseTimestampedTransition<LastModifiedV3>
 	{
 		var dto = new LastModifiedV3
 			{
-				System = System ?? SystemName.MobileUi,
+				System = System ?? SystemName.CCResponder,
 				DeviceId = _deviceId,
 				AppInstallId = _appInstallId,
 				User = User,

@@ -26,7 +26,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Notificati
         /// </summary>
         public void NotifyErrorResolved(string? formId, FormTransactionType type)
         {
-            var eventArgs = new FormNotificationEventArgs(formId, type, NotificationType.Success);
+            var eventArgs = new FormNotificationEventArgs(formId, type, NotificationType.Resolved);
             NotificationReceived?.Invoke(this, eventArgs);
         }
     }

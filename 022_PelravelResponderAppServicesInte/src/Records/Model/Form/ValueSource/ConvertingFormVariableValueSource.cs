@@ -4,6 +4,7 @@
  * every read, with no caching, so the converter runs each time. Dispose unsubscribes from the
  * source.
  */
+using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
@@ -11,7 +12,7 @@ using System;
 
 namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.ValueSource
 {
-  public class ConvertingFormVariableValueSource<TOrigin, TValue> : BaseValueSource, ISimpleValueSource<TValue>
+  public class ConvertingFormVariableValueSource<TOrigin, TValue> : BaseValueSource, IValueSource<TValue>
   {
     private readonly IValueSource<TOrigin> _source;
     private readonly Func<TOrigin, TValue> _converter;

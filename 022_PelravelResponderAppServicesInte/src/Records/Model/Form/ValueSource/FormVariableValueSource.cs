@@ -2,13 +2,14 @@
  * Holds a settable form variable value, raises a change event only when the value actually
  * differs, and formats the value for print through the supplied formatter.
  */
+using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
 
 namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.ValueSource
 {
-  public class FormVariableValueSource<TValue> : BaseValueSource, ISimpleValueSource<TValue>
+  public class FormVariableValueSource<TValue> : BaseValueSource, IValueSource<TValue>
   {
     private readonly PrintValueFormatter<TValue> _formatter;
     private TValue _lastValue;

@@ -7,7 +7,6 @@
  * with the matching formatter. Any name not in the table, or a start node whose root is not an
  * internal form, gets null.
  */
-using Pelravel.Responder.App.Services.Base.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Base.Util;
@@ -28,7 +27,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.ValueSourc
                 // but "$FormCreateDate" or "$formCreated" fall through to null.
                 var preExistingValueSource = variableExpression.VariableName switch
                 {
-                    "$formState" => form.InternalFormMetaData.FormStateValueSource,
+                    "$formState" => (IValueSource)form.InternalFormMetaData.FormStateValueSource,
 
                     "$formCreateLocation" => form.InternalFormMetaData.CreationLocationValueSource,
                     "$formCreateAddress" => form.InternalFormMetaData.CreationAddressValueSource,

@@ -40,7 +40,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.ValueSourc
         private bool _addressRequired;
 
         public LookupAddressValueSource(IFormInternal form, IFormContext formContext, bool includeBoundaryInformation) : base(
-            DataTypeExtensions.FormLocationAddress, PrintFormatter)
+            Core.DataModel.Services.Base.Form.ValueSource.DataType.Address, PrintFormatter)
         {
             _form = form;
             _formContext = formContext;
@@ -145,7 +145,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.ValueSourc
             if (requestLocation.HasValue)
             {
                 var location = requestLocation.Value;
-                var request = new GisLookupRequest(location.Latitude, location.Longitude, includeBoundaryInformation, GisLocationRequestLookupType.Location, null);
+                var request = new GisLookupRequest(location.Latitude, location.Longitude, includeBoundaryInformation, GisLocationRequestLookupType.Address, null);
                 var result = await _formContext.GisService.LookupAddressForLocationAsync(request, cancellationToken);
 
                 return result?.ToAddressValue();

@@ -7,13 +7,13 @@
  */
 namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow;
 
+using Pelravel.Responder.App.Services.Records.Model.Workflow;
 using Core.Configuration.Models.Shared;
 using Core.DataModel.Services.Base.Form.Node;
 using Core.DataModel.Services.Base.Updates;
 using Core.DataModel.Services.Form.Entity;
 using Infrastructure.Util.Extensions;
 using Internal;
-using Services.Records.Model.Workflow;
 
 public class FormEntityWorkflowMonitor : IInternalFormEntityWorkflowMonitor
 {

@@ -35,16 +35,16 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow
 
         public IInternalWorkflow GenerateWorkflow(IFormInfo formInfo)
         {
-            // IRReport incidents get the incident record workflow whatever their issue type; every
+            // LightweightEvidencePlaceholder incidents get the incident record workflow whatever their issue type; every
             // other kind falls through to the issue-type switch.
-            return formInfo.IncidentInfo.IncidentKind == IncidentKind.IRReport ? GenerateLightweightIncidentRecordWorkflow() : GenerateStandardFormWorkflow(formInfo);
+            return formInfo.IncidentInfo.IncidentKind == IncidentKind.LightweightEvidencePlaceholder ? GenerateLightweightIncidentRecordWorkflow() : GenerateStandardFormWorkflow(formInfo);
         }
 
         public IInternalWorkflow GenerateReviewWorkflow(IFormInfo formInfo)
         {
-            // A ticket review uses IssuedTicketReview as its review state; any other issue type,
+            // A ticket review uses Issued as its review state; any other issue type,
             // including Receipt and None, reviews from Draft.
-            return formInfo.IssueType == IssueType.Ticket ? new StandardReviewWorkflow(CreateLogger<StandardReviewWorkflow>(), formInfo, ClientFormState.IssuedTicketReview) :
+            return formInfo.IssueType == IssueType.PrintedTicket ? new StandardReviewWorkflow(CreateLogger<StandardReviewWorkflow>(), formInfo, ClientFormState.Issued) :
                 new StandardReviewWorkflow(CreateLogger<StandardReviewWorkflow>(), formInfo, ClientFormState.Draft);
         }
 
@@ -57,9 +57,9 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow
         {
             switch (formInfo.IssueType)
             {
-                case IssueType.Ticket:
+                case IssueType.PrintedTicket:
                     return new IssuePrintedTicketWorkflow(CreateLogger<IssuePrintedTicketWorkflow>(), _featureService, _entitiesProvider, formInfo);
-                case IssueType.Receipt:
+                case IssueType.VictimReceipt:
                     return new IssueVictimReceiptWorkflow(CreateLogger<IssueVictimReceiptWorkflow>(), _featureService, _entitiesProvider, formInfo);
                 default:
                     // The default branch covers None and any issue type not listed above. Only

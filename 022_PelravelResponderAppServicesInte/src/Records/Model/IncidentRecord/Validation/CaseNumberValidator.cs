@@ -33,7 +33,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.IncidentRecord.
   /// <summary>
   /// Validates the case numbers of records.
   /// </summary>
-  public class CaseNumberValidator : IncidentRecordSearch, ICaseNumberValidator
+  public class CaseNumberValidator : IncidentRecordSearch, ICaseNumberValidator, IParameterized<IFormInternal, IInternalPrimitiveField<string>>
   {
     private readonly ICultureService _cultureService;
 

@@ -21,7 +21,7 @@ public class NoteSaver(
         {
             cancellationToken.ThrowIfCancellationRequested();
             // A note marked for pending deletion is removed by its client id rather than written.
-            if (saved.DeleteStatus == DeleteStatus.Pending)
+            if (saved.DeleteStatus == DeleteStatus.DeletedServer)
             {
                 await repository.RemoveAsync(saved.ClientId);
                 return SaveResultStatus.Deleted;

@@ -34,7 +34,7 @@ public class NoteSender : INoteSender
         }
         
         // A note marked for deletion is sent as a delete; any other delete status uploads it.
-        return await SendAsync(saved.DeleteStatus == Pelravel.Responder.App.Services.Records.Model.DeleteStatus.True, saved.Note, saved.ETag, cancellationToken);
+        return await SendAsync(saved.DeleteStatus == Pelravel.Responder.App.Services.Records.Model.DeleteStatus.MarkedForDeletion, saved.Note, saved.ETag, cancellationToken);
     }
 
     private async Task<SendResult> SendAsync(bool delete, GatewayNote dto, string? eTag, CancellationToken cancellationToken)

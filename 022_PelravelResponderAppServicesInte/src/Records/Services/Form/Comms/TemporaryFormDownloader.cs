@@ -55,7 +55,7 @@ public class TemporaryFormDownloader : ITemporaryFormDownloader
         // The workflow argument is left at its default, and the cancellation token comes from the
         // session service rather than from the caller.
         var response = await _sessionService.RunInSessionAsync(
-            token => Client.GetFormV3Async(ccRmsName, id, default, "3.0.0", token), ensureOnline: true);
+            token => Client.GetFormV3Async(ccRmsName, id, default, "3.0.0", token));
 
         return response.Result;
     }

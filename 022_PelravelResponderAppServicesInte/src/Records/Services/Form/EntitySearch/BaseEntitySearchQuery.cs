@@ -24,7 +24,7 @@ using Newtonsoft.Json.Linq;
 namespace Pelravel.Responder.App.Services.Internal.Records.Services.Form.EntitySearch;
 
 public abstract class BaseEntitySearchQuery<TQueryDto> :
-    IInternalEntitySearchQuery
+    IInternalEntitySearchQuery, IParameterized<IEntityData>
     where TQueryDto : class
 {
     private readonly IFactory<IRecordsClient> _clientFactory;
@@ -60,7 +60,7 @@ public abstract class BaseEntitySearchQuery<TQueryDto> :
     public void Initialize(IEntityData entityData)
     {
         _masterEntity = entityData.MasterEntity;
-        _queryDto = CreateQueryFromEntity(entityData.Data, _masterEntity);
+        _queryDto = CreateQueryFromEntity(entityData.Data, _masterEntity.Value);
         _isSufficientForSearch = CalculateIsSufficientForSearch(_queryDto);
     }
 
@@ -79,7 +79,7 @@ public abstract class BaseEntitySearchQuery<TQueryDto> :
         var client = _clientFactory.Create();
         var searchResult = await SearchAsync(client, _queryDto, cancellationToken);
 
-        return new EntitySearchResults(_masterEntity!, searchResult.Result);
+        return new EntitySearchResults(_masterEntity!.Value, searchResult.Result);
     }
 
     protected abstract Task<SwaggerResponse<SearchResults>> SearchAsync(IRecordsClient client, TQueryDto queryDto,

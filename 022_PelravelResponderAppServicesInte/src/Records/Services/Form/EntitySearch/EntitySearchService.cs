@@ -12,7 +12,6 @@ using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Entity;
 using Pelravel.Responder.Core.DataModel.Services.Base.Json;
-using Pelravel.Responder.Core.DataModel.Services.Base.Person.Header.Image;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.GatewayClients.Generated.Records;
 using Pelravel.Responder.Infrastructure.Util.Factory;

@@ -2,7 +2,6 @@
  * Searches organisations through the records gateway's organisation search endpoint. A query
  * counts as sufficient when it has either a name or a full street address.
  */
-using Pelravel.Responder.App.Services.Internal.Records.Extensions;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.DataModel.Services.Base.Json;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;

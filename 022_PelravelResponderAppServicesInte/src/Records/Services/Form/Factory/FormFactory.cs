@@ -82,7 +82,7 @@ public class FormFactory :
 
         return CreateAndPopulate(
             formSpec,
-            form => { form.LoadFromServer(formResponse, shouldMergeAttachments: true); }
+            form => { form.LoadFromServer(formResponse, true); }
         );
     }
 

@@ -145,12 +145,12 @@ public class FormRepository : IFormRepository
 
   public Task DeletedFromServerAsync(string id, CancellationToken cancellationToken)
   {
-    // The returned flag decides removal: the form is removed only if, after DeletedFromServer
-    // runs, its status is DeletedFromServer or DeletedLocally.
+    // The returned flag decides removal: the form is removed only if, after DeletedServer
+    // runs, its status is DeletedServer or Deleted.
     return _formCollection.UpdateAndRemoveAsync(id, form =>
     {
       form.DeletedFromServer();
-      return form.SyncManager.DeleteStatus is DeleteStatus.DeletedFromServer or DeleteStatus.DeletedLocally;
+      return form.SyncManager.DeleteStatus is DeleteStatus.DeletedServer or DeleteStatus.Deleted;
     }, cancellationToken);
   }
 

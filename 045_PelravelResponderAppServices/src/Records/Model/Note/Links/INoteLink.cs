@@ -1,6 +1,6 @@
 /*
- * Defines one link from a note to a case number. The link moves through creating, linking, linked
- * and unlinking states, and can enter a conflicted state in which a second incident record
+ * Defines one link from a note to a case number. The link moves through pending, linked, orphan
+ * and removed states, and can enter a conflicted state in which a second incident record
  * competes. CanUndoRemove tells whether UndoRemove may follow Remove.
  */
 using Pelravel.Responder.App.Services.Records.Model.IncidentRecord;
@@ -9,15 +9,15 @@ namespace Pelravel.Responder.App.Services.Records.Model.Note.Links;
 
 public enum NoteLinkState
 {
-    CreatingNew,
+    PendingNew,
+    PendingNewOnServer,
+    PendingNewOrphan,
+    PendingOnServer,
+    PendingOrphan,
     Conflicted,
-    LinkingConflictResponse,
-    LinkingNew,
-    LinkingLocal,
-    LinkingRemote,
     Linked,
-    Unlinking,
-    Unlinked,
+    Orphan,
+    Removed,
 }
 
 public interface INoteLink

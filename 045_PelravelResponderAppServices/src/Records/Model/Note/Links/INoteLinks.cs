@@ -11,10 +11,10 @@ namespace Pelravel.Responder.App.Services.Records.Model.Note.Links;
 public enum NoteLinkType
 {
     PendingNew,
-    PendingLocal,
-    PendingRemote,
+    PendingOnServer,
+    PendingOrphan,
     Linked,
-    Removing,
+    Orphan,
     Removed,
 }
 

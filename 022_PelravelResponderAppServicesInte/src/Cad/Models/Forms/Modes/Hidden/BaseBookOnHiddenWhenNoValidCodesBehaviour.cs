@@ -56,7 +56,7 @@ public abstract class BaseBookOnHiddenWhenNoValidCodesBehaviour : BookedOnWithIn
             // The value is cleared first so that no selection remains on a field that offers no
             // valid codes.
             _choiceField.SetValueFromCalculation(null, context);
-            _choiceField.SetIntrinsicMode(new FieldMode(FormMode.Disabled), context);
+            _choiceField.SetIntrinsicMode(new FieldMode(FormMode.Hidden), context);
             return;
         }
 

@@ -49,8 +49,8 @@ public abstract class BaseHiddenWhenNoValidCodesBehaviour : BaseBehaviour<IInter
         // For example, a list where no code passes IsValidCode, including an empty list, gives
         // Disabled. A single valid code is enough for Mandatory.
         var mode = choiceField.Codes.Any(IsValidCode)
-            ? new FieldMode(FormMode.Mandatory)
-            : new FieldMode(FormMode.Disabled);
+            ? new FieldMode(FormMode.Required)
+            : new FieldMode(FormMode.Hidden);
 
         choiceField.SetIntrinsicMode(mode, context);
     }

@@ -5,7 +5,6 @@
  * at most once per state entry. Leaving the state unsubscribes, which has no effect if the handler
  * was already removed.
  */
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Header.Workflow.Actions;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
 

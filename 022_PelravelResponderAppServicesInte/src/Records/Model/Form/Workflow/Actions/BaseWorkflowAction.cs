@@ -4,6 +4,7 @@
  * reports success; conditional subclasses override that overload to return false when their check
  * fails. The action type also decides how the action is shown to the user.
  */
+using Pelravel.Responder.App.Services.Records.Model;
 using System;
 using Pelravel.Responder.App.Services.Records.Model.FormAction;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
@@ -55,18 +56,18 @@ public abstract class BaseWorkflowAction : BaseFormAction, IWorkflowAction
     public virtual FormActionDisplayType GetDisplayType(IForm form)
     {
         // Unlisted action types throw ArgumentOutOfRangeException, so a new WorkflowActionType
-        // needs an entry here or an override; for example Cancel and ReopenFromSent show as
-        // DangerWarning, Delete as Danger, and the rest as Neutral.
+        // needs an entry here or an override; for example Cancel and Recall show in the overflow,
+        // Restore and Reprint as secondary, and the rest as primary.
         return ActionType switch
         {
-            WorkflowActionType.Cancel => FormActionDisplayType.DangerWarning,
-            WorkflowActionType.Archive => FormActionDisplayType.Neutral,
-            WorkflowActionType.Delete => FormActionDisplayType.Danger,
-            WorkflowActionType.Transmit => FormActionDisplayType.Neutral,
-            WorkflowActionType.SaveDraft => FormActionDisplayType.Neutral,
-            WorkflowActionType.SaveComplete => FormActionDisplayType.Neutral,
-            WorkflowActionType.ReopenFromSent => FormActionDisplayType.DangerWarning,
-            WorkflowActionType.Close => FormActionDisplayType.Neutral,
+            WorkflowActionType.Cancel => FormActionDisplayType.Overflow,
+            WorkflowActionType.Recall => FormActionDisplayType.Overflow,
+            WorkflowActionType.Restore => FormActionDisplayType.Secondary,
+            WorkflowActionType.Reprint => FormActionDisplayType.Secondary,
+            WorkflowActionType.Issue => FormActionDisplayType.Primary,
+            WorkflowActionType.Complete => FormActionDisplayType.Primary,
+            WorkflowActionType.Share => FormActionDisplayType.Primary,
+            WorkflowActionType.Submit => FormActionDisplayType.Primary,
             _ => throw new ArgumentOutOfRangeException(),
         };
     }

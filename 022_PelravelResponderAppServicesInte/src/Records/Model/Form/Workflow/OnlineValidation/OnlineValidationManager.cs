@@ -2,7 +2,7 @@
  * Tracks online (server) validation for one form, whether it is off, awaiting a request,
  * retrieving, failed or up to date, and attaches the server's validation issues to the fields they
  * point at. Start and stop run inside a form update and only take effect for forms whose submit
- * spec is SubmitAndValidate. The sync manager reports retrieval starting, cancelled or failed
+ * spec is Online. The sync manager reports retrieval starting, cancelled or failed
  * through the Notify methods and delivers results through UpdateFromServer, while form edits push
  * the status back to AwaitingRetrieval. A status change raises both state events and recalculates
  * the form's sync status summary; a change in the error flag raises the events only. Initialize
@@ -17,7 +17,6 @@ using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Header.Workflow.Submit;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.MirrorTree;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Base.Structure;
 using Pelravel.Responder.Core.DataModel.Services.Base.Updates;
@@ -123,8 +122,8 @@ public class OnlineValidationManager : IOnlineValidationManagerInternal, IParame
     private void UpdateOnlineValidation(bool isValidationActive)
     {
         // Forms with a null FormInfo or SubmitSpec, or any submit type other than
-        // SubmitAndValidate, ignore start and stop entirely and keep their current status.
-        if (_form.FormInfo?.SubmitSpec?.Type != SubmitType.SubmitAndValidate)
+        // Online, ignore start and stop entirely and keep their current status.
+        if (_form.FormInfo?.SubmitSpec?.Type != SubmitType.Online)
         {
             return;
         }

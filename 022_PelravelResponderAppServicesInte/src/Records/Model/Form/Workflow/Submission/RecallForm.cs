@@ -6,7 +6,6 @@
  */
 using System.Collections.Generic;
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.App.Services.Records.Model.Form.Workflow;
 using Pelravel.Responder.App.Services.Records.Model.Workflow.Submission;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form;
@@ -36,7 +35,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.S
             _workflowControl = workflowControl;
             // The form-level mode is fixed to editable whatever identifier or children are passed
             // in. Each field still carries the static mode set by the factory.
-            EffectiveMode = new FieldMode(FormMode.Editable, null);
+            EffectiveMode = new FieldMode(FormMode.Required, null);
         }
 
         public WorkflowUpdateRequestProperties ToDto()

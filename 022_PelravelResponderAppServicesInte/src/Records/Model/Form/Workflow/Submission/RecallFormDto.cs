@@ -4,11 +4,9 @@
  */
 using Pelravel.Responder.App.Services.Records.Properties;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode.Layout;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
-using Pelravel.Responder.Core.Configuration.Models.Shared.Validation;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Config;
 using Pelravel.Responder.Core.DataModel.Services.Form.Mode;
 using Pelravel.Responder.Core.GatewayClients.Generated.Records;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Records.Model.Workflow.Submission;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode.Layout;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
@@ -45,7 +44,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.S
             // SubmissionFormConfig maps the value to a mode.
             if (workflowControl.CanAddComment is null)
             {
-                yield return CreateCommentField(FormMode.Editable);
+                yield return CreateCommentField(FormMode.Optional);
             }
             else
             {
@@ -66,7 +65,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.S
             config.StaticMode = formMode;
             config.FieldType = new TextFieldTypeSpec
             {
-                Variant = Core.Configuration.Models.Shared.FieldTypes.Impl.TextFieldTypeVariant.TextArea
+                Variant = Core.Configuration.Models.Shared.FieldTypes.Impl.TextFieldTypeVariant.Multiline
             };
 
             return config;

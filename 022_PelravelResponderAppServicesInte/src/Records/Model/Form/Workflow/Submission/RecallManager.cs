@@ -95,12 +95,12 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.S
             // On a normal run Status moves Sending, then Approved or Error, then Idle. Each step
             // differs from the one before, so subscribers get three events in a row and the method
             // always ends at Idle.
-            Status = RecallStatus.Sending;
-            _formNotificationService.NotifyErrorResolved(_form.Id, FormTransactionType.SubmitRecall);
+            Status = RecallStatus.Recalling;
+            _formNotificationService.NotifyErrorResolved(_form.Id, FormTransactionType.FailedToRecall);
 
             var success = false;
             var response = await _commsConcurrencyService.RunSynchronisationAsync(_form.Id,
-                async token => await UpdateWorkflowStateUnsafeAsync(properties, token));
+                async token => await UpdateWorkflowStateUnsafeAsync(properties, token), CancellationToken.None);
 
             // A null response, which UpdateWorkflowStateUnsafeAsync returns after catching an
             // exception, counts as a failure.
@@ -115,14 +115,14 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.S
                 }
             }
 
-            Status = success ? RecallStatus.Approved : RecallStatus.Error;
+            Status = success ? RecallStatus.Success : RecallStatus.Error;
 
             if (!success)
             {
                 // The retry delegate repeats the whole request with the same properties, starting
                 // again from Sending.
                 _formNotificationService.NotifyError(_form.Id,
-                    FormTransactionType.SubmitRecall,
+                    FormTransactionType.FailedToRecall,
                     () => RequestRecallAsync(properties));
             }
 
@@ -169,7 +169,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.S
         {
             // Disposing clears any outstanding recall error notification for the form, which again
             // needs Initialize to have run.
-            _formNotificationService.NotifyErrorResolved(_form.Id, FormTransactionType.SubmitRecall);
+            _formNotificationService.NotifyErrorResolved(_form.Id, FormTransactionType.FailedToRecall);
         }
     }
 }

@@ -8,10 +8,8 @@
  */
 using JetBrains.Annotations;
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.Configuration;
 using Pelravel.Responder.Core.Configuration.Models.Agency;
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
-using Pelravel.Responder.Core.DataModel.Services.Base.Expression;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;

@@ -5,7 +5,6 @@
  * matches the current step.
  */
 using JetBrains.Annotations;
-using Pelravel.Responder.Configuration;
 using Pelravel.Responder.Core.Configuration.Models.Agency;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form;
@@ -66,11 +65,11 @@ public class RecipientModeBehaviour : IModeBehaviour
             selectedStep.AssignmentType == NextWorkflowStepAssignmentType.SelectableAssignmentType
             && _filter.HasCodes)
         {
-            _field.SetIntrinsicMode(new FieldMode(FormMode.Editable), context);
+            _field.SetIntrinsicMode(new FieldMode(FormMode.Optional), context);
         }
         else
         {
-            _field.SetIntrinsicMode(new FieldMode(FormMode.Readonly), context);
+            _field.SetIntrinsicMode(new FieldMode(FormMode.ReadOnly), context);
         }
     }
 

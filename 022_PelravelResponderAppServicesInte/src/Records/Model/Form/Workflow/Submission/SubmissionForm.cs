@@ -10,13 +10,11 @@ using JetBrains.Annotations;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Records.Model.Workflow.Submission;
 using Pelravel.Responder.App.Services.Records.Properties;
-using Pelravel.Responder.Configuration;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
-using Pelravel.Responder.Core.DataModel.Services.Base.Expression;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Codes;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
@@ -24,7 +22,6 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Behaviour;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Form;
-using Pelravel.Responder.Core.DataModel.Services.Form.Factory.TargetBinding;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Mode;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
@@ -37,12 +34,8 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
-using Pelravel.Responder.App.Services.Controls.Model.Markdown;
 using Pelravel.Responder.Core.DataModel.Services.Base.Structure;
-using Pelravel.Responder.Core.DataModel.Services.Base.TargetBinding;
-using Pelravel.Responder.Core.DataModel.Services.Base.ValidationSource;
 using Pelravel.Responder.Core.DataModel.Services.Form.ValueSource;
-using Pelravel.Responder.Core.Media.Model.Max;
 using Pelravel.Responder.Core.GatewayClients.Generated;
 using Pelravel.Responder.Infrastructure.Logging;
 
@@ -61,7 +54,7 @@ public class SubmissionForm : BaseEditableForm<IInternalField, IField>, ISubmiss
     {
         _workflowControl = workflowControl;
         
-        EffectiveMode = new FieldMode(FormMode.Editable);
+        EffectiveMode = new FieldMode(FormMode.Required);
     }
 
     public WorkflowUpdateRequestProperties ToDto()
@@ -238,9 +231,9 @@ public static class SubmissionFormConfig
     /// </summary>
     public static FormMode ToFormMode(this WorkflowControlCanAddComment? canAddComment) => canAddComment switch
     {
-        WorkflowControlCanAddComment.True=> FormMode.Editable,
+        WorkflowControlCanAddComment.True=> FormMode.Optional,
         WorkflowControlCanAddComment.RequiredWhenRouting => FormMode.Required,
-        WorkflowControlCanAddComment.Never => FormMode.Readonly,
-        _ => FormMode.Readonly,
+        WorkflowControlCanAddComment.Never => FormMode.ReadOnly,
+        _ => FormMode.ReadOnly,
     };
 }

@@ -9,11 +9,7 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Pelravel.Responder.App.Services.Records.Model.Workflow.Submission;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Codes.Selector;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Context.Source;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Field.Base;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Field.Base.Shared;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
@@ -24,7 +20,6 @@ using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
 using Pelravel.Responder.Core.DataModel.Services.Form.Codes;
 using Pelravel.Responder.Core.GatewayClients.Generated.Records;
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.Infrastructure.Comms.GatewayClients;
 using Pelravel.Responder.Infrastructure.Identity;
 
 namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Submission;
@@ -122,7 +117,7 @@ public class SubmissionFormFactory : ISubmissionFormFactory
         StaticMode = formMode,
         FieldType = new TextFieldTypeSpec
         {
-            Variant = TextFieldTypeVariant.TextArea
+            Variant = TextFieldTypeVariant.Multiline
         }
     };
 

@@ -14,6 +14,7 @@ using Pelravel.Responder.App.Services.Records.Model.FormAction;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.GatewayClients.Generated.Records;
+using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 /*
  * Drives the lightweight incident record. A new record starts in Creating through a transient
- * initial-state action. Creating and Editing offer share and cancel actions, EditPending offers
- * none, Submitted runs an auto action, and Completed is read-only.
+ * initial-state action. Creating and Editing offer share and cancel actions, Created offers
+ * none, Shared runs an auto action, and Completed is read-only.
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Actions.IncidentRecord;
@@ -19,11 +19,11 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.W
             DefineState(ClientFormState.Creating)
                 .WithAction(new ShareIrCreateAction())
                 .WithAction(new CancelIrCreateAction());
-            DefineState(ClientFormState.EditPending);
+            DefineState(ClientFormState.Created);
             DefineState(ClientFormState.Editing)
                 .WithAction(new ShareIrEditAction())
                 .WithAction(new CancelIrEditAction());
-            DefineState(ClientFormState.Submitted)
+            DefineState(ClientFormState.Shared)
                 .WithAutoAction(new StartIrEditAutoExecuteAction());
             DefineState(ClientFormState.Completed, true);
         }

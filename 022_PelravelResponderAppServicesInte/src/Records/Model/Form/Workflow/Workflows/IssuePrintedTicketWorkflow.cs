@@ -7,7 +7,6 @@
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Actions.Citation;
-using Pelravel.Responder.App.Services.Records.Model.Form.Workflow;
 using Pelravel.Responder.App.Services.Records.Model.FormAction;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Info;
@@ -28,7 +27,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.W
             // such as cancel, and the issue action is added alongside them.
             DraftState.WithAction(new CitationIssueWorkflowAction());
 
-            var issuedState = DefineState(ClientFormState.FilingIssued);
+            var issuedState = DefineState(ClientFormState.Issued);
             var captureAction = new CaptureSignatureAction();
             var reviewAction = new CitationReviewAction(formInfo);
             // The same capture and review instances go into the controller and onto the issued

@@ -5,7 +5,6 @@
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Actions.CaseReport;
-using Pelravel.Responder.App.Services.Records.Model.Form.Workflow;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Info;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.App.Services.Records.Model;

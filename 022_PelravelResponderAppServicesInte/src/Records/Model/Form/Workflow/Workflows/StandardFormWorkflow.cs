@@ -7,7 +7,6 @@
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Actions.StandardForm;
-using Pelravel.Responder.App.Services.Records.Model.Form.Workflow;
 using Pelravel.Responder.App.Services.Records.Model.FormAction;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Info;
@@ -26,14 +25,14 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.W
             : base(logger)
         {
             // The initial state is defined before any state is given actions.
-            DefineInitialState(ClientFormState.Pending);
+            DefineInitialState(ClientFormState.Draft);
 
-            WithGeneralAction(new UIFormAction(UIActionType.RenderFormPreview));
+            WithGeneralAction(new UIFormAction(UIActionType.Info));
             WithGeneralAction(new DuplicateFormAction(featureService));
 
             if (featureService.IsDevToolsEnabled())
             {
-                WithGeneralAction(new UIFormAction(UIActionType.RenderFormPreview2));
+                WithGeneralAction(new UIFormAction(UIActionType.DevTools));
             }
 
             if (featureService.IsCopyFromIncidentFormEnabled())

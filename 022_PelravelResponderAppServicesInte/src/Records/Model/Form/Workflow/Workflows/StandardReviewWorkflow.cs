@@ -5,9 +5,7 @@
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Actions.StandardForm;
-using Pelravel.Responder.App.Services.Records.Model.Form.Workflow;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Workflow.Approval;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Info;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Header.Workflow.Submit;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Internal;
@@ -18,16 +16,16 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.W
     {
         public StandardReviewWorkflow(ILogger<StandardReviewWorkflow> logger,
             IFormInfo formInfo,
-            ClientFormState reviewState = ClientFormState.Pending)
+            ClientFormState reviewState = ClientFormState.Draft)
             : base(logger, reviewState)
         {
             var completeAction = CreateCompleteAction(formInfo);
 
-            // With SubmitMode.Manual the review state ends up holding both a SubmitFormAction and
+            // With SubmitMode.Optional the review state ends up holding both a SubmitFormAction and
             // a CompleteSubmitAwareFormAction.
             ReviewState.WithAction(completeAction);
 
-            if (formInfo.SubmitSpec?.Mode == SubmitMode.Manual)
+            if (formInfo.SubmitSpec?.Mode == SubmitMode.Optional)
             {
                 ReviewState.WithAction(new CompleteSubmitAwareFormAction());
             }
@@ -43,7 +41,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.W
             // anything else yields a plain complete action.
             return formInfo.SubmitSpec?.Mode switch
             {
-                SubmitMode.Auto or SubmitMode.Manual => new SubmitFormAction(formInfo.SubmitSpec),
+                SubmitMode.Required or SubmitMode.Optional => new SubmitFormAction(formInfo.SubmitSpec),
                 _ => new CompleteFormAction()
             };
         }

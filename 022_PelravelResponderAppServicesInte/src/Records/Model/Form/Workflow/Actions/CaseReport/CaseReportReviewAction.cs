@@ -5,10 +5,8 @@
  * so the review control refreshes.
  */
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Actions.Complete;
-using Pelravel.Responder.App.Services.Internal.Records.Model.Internal;
 using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.App.Services.Records.Model.FormAction;
-using Pelravel.Responder.App.Services.Records.Model.Internal;
 using Pelravel.Responder.App.Services.Records.Model.Workflow.CaseReport;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Info;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
@@ -28,11 +26,11 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.A
     public override bool CanExecute() => IsReviewable;
 
     /// <summary>
-    /// For example, MissingAll gives false, while AnyMissing and NoneMissing give true.
+    /// For example, NoneIssuable gives false, while ReceiptIssuingRequired and AllReceiptsIssued give true.
     /// </summary>
     private bool IsReviewable =>
-      _formVictimReceiptState == CaseReportReceiptState.AnyMissing ||
-      _formVictimReceiptState == CaseReportReceiptState.NoneMissing;
+      _formVictimReceiptState == CaseReportReceiptState.ReceiptIssuingRequired ||
+      _formVictimReceiptState == CaseReportReceiptState.AllReceiptsIssued;
 
 
     public void UpdateState( CaseReportReceiptState state, IFormUpdateContext context )

@@ -4,10 +4,8 @@
  * post-update state change so the button refreshes within the same update context.
  */
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Actions.Complete;
-using Pelravel.Responder.App.Services.Internal.Records.Model.Internal;
 using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.App.Services.Records.Model.FormAction;
-using Pelravel.Responder.App.Services.Records.Model.Internal;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
 using Pelravel.Responder.App.Services.Records.Model.Workflow.CaseReport;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
@@ -17,7 +15,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.A
   public class CaseReportVictimReceiptAction : UIFormAction, ICaseReportReceiptAction, ICaseReportActionInternal
   {
     public CaseReportVictimReceiptAction()
-      : base( UIActionType.SubmitButton )
+      : base( UIActionType.IssueVictimReceipt )
     {
     }
 
@@ -26,11 +24,11 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.A
     public override bool CanExecute() => ExistsIssuedOrIssuableEntities;
 
     /// <summary>
-    /// MissingAll and AnyMissing enable it and NoneMissing disables it. This is the reverse of
-    /// review for NoneMissing, so with nothing missing only review is available.
+    /// NoneIssuable and ReceiptIssuingRequired enable it and AllReceiptsIssued disables it. This is
+    /// the reverse of review for AllReceiptsIssued, so with nothing missing only review is available.
     /// </summary>
     private bool ExistsIssuedOrIssuableEntities =>
-      FormVictimReceiptState != CaseReportReceiptState.NoneMissing;
+      FormVictimReceiptState != CaseReportReceiptState.AllReceiptsIssued;
 
     public void UpdateState( CaseReportReceiptState state, IFormUpdateContext context )
     {

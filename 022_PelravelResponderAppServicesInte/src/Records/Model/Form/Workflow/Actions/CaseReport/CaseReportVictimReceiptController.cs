@@ -7,7 +7,6 @@
  */
 using System.Collections.Generic;
 using System.Linq;
-using Pelravel.Responder.App.Services.Internal.Records.Model.Workflow.Actions;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Internal;
 using Pelravel.Responder.App.Services.Records.Model.Workflow.CaseReport;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
@@ -69,22 +68,23 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.A
         .InternalFormEntityWorkflowMonitor
         .GetMonitoredEntityWorkflows( s_entities );
 
-      // Precedence: any New receipt gives MissingAll even if others are Issuable; otherwise any
-      // Issuable gives AnyMissing; otherwise NoneMissing. For example, one New person and one
-      // Issuable organization give MissingAll, and no monitored workflows give NoneMissing.
+      // Precedence: any Invalid receipt gives NoneIssuable even if others are NotIssued; otherwise
+      // any NotIssued gives ReceiptIssuingRequired; otherwise AllReceiptsIssued. For example, one
+      // Invalid person and one NotIssued organization give NoneIssuable, and no monitored
+      // workflows give AllReceiptsIssued.
       if( workflows.Any( x =>
         x.VictimReceipt.VictimReceiptState ==
-        Pelravel.Responder.Core.DataModel.Services.Form.Entity.VictimReceiptState.New ) )
+        Pelravel.Responder.Core.DataModel.Services.Form.Entity.VictimReceiptState.Invalid ) )
       {
-        UpdateState( CaseReportReceiptState.MissingAll, context );
+        UpdateState( CaseReportReceiptState.NoneIssuable, context );
       } else if( workflows.Any( x =>
                    x.VictimReceipt.VictimReceiptState ==
-                   Pelravel.Responder.Core.DataModel.Services.Form.Entity.VictimReceiptState.Issuable ) )
+                   Pelravel.Responder.Core.DataModel.Services.Form.Entity.VictimReceiptState.NotIssued ) )
       {
-        UpdateState( CaseReportReceiptState.AnyMissing, context );
+        UpdateState( CaseReportReceiptState.ReceiptIssuingRequired, context );
       } else
       {
-        UpdateState( CaseReportReceiptState.NoneMissing, context );
+        UpdateState( CaseReportReceiptState.AllReceiptsIssued, context );
       }
     }
 

@@ -5,10 +5,8 @@
  * same update context.
  */
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Actions.Complete;
-using Pelravel.Responder.App.Services.Internal.Records.Model.Internal;
 using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.App.Services.Records.Model.FormAction;
-using Pelravel.Responder.App.Services.Records.Model.Internal;
 using Pelravel.Responder.App.Services.Records.Model.Workflow.Citation;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Form;
@@ -22,7 +20,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.A
     private ISignatureField _signatureField;
 
     public CaptureSignatureAction()
-      : base( UIActionType.Inline )
+      : base( UIActionType.CaptureSignature )
     {
     }
 

@@ -1,12 +1,11 @@
 /*
  * Issues a citation: running it assigns the form's serial number, then moves the form metadata to
  * the issued state using the metadata that call returned. It can execute unless the form's blocked
- * stages include PeekOnly. It subscribes to the form's effective-issue changes in Initialize and
+ * stages include Issue. It subscribes to the form's effective-issue changes in Initialize and
  * unsubscribes in Dispose, re-raising its own state change so availability is re-evaluated.
  * CanPrint reports whether the form has print.
  */
 using System;
-using Pelravel.Responder.App.Services.Internal.Records.Model.Workflow.Actions;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Internal;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
 using Pelravel.Responder.App.Services.Records.Model.Workflow.Citation;
@@ -36,10 +35,10 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.A
 
     protected override bool CanExecute( IFormInternal form, IFormUpdateContext context )
     {
-      // HasFlag tests bits, so PeekOnly combined with other blocked stages still blocks; with no
+      // HasFlag tests bits, so Issue combined with other blocked stages still blocks; with no
       // blocked stages the result is true.
       bool canExecute = !form.BlockedStages.HasFlag( CompletenessStage
-        .PeekOnly );
+        .Issue );
       return canExecute;
     }
 

@@ -5,10 +5,8 @@
  * receive the same flag from one controller, so exactly one of them is runnable at a time.
  */
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Actions.Complete;
-using Pelravel.Responder.App.Services.Internal.Records.Model.Internal;
 using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.App.Services.Records.Model.FormAction;
-using Pelravel.Responder.App.Services.Records.Model.Internal;
 using Pelravel.Responder.App.Services.Records.Model.Workflow.Citation;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Info;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;

@@ -5,8 +5,6 @@
  * events, and entering the workflow state, recomputes whether a signature is required. The result
  * is forwarded with the field to every review action. Dispose removes the same handlers.
  */
-using Pelravel.Responder.App.Services.Internal.Records.Model.Workflow.Actions;
-using Pelravel.Responder.App.Services.Records.Model.Internal;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
@@ -39,7 +37,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.A
       // If the bound field is missing or is not a signature field, the as cast yields null; then
       // no field events are hooked and a signature is never required.
       _signatureField = Form
-        .GetWorkflowField( WorkflowBindingItem.CitationSignature ) as ISignatureField;
+        .GetWorkflowField( WorkflowBindingItem.RecipientSignature ) as ISignatureField;
 
       if( _signatureField is IInternalField internalField )
       {

@@ -17,7 +17,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.A
 
     protected override void Execute( IFormUpdateContext context )
     {
-      Form.InternalFormMetaData.UpdateSentStatus( CurrentStateV3SentStatus.InProgress, context );
+      Form.InternalFormMetaData.UpdateSentStatus( CurrentStateV3SentStatus.Queued, context );
     }
   }
 }

@@ -10,7 +10,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.A
   public class PrintPreviewAction : UIFormAction, IDevToolsFormAction
   {
     public PrintPreviewAction()
-      : base( UIActionType.StandardIcon )
+      : base( UIActionType.PrintPreview )
     {
     }
 

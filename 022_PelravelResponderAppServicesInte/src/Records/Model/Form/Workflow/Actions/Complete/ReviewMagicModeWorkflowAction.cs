@@ -25,14 +25,14 @@ public class ReviewMagicModeWorkflowAction : MagicModeWorkflowAction, IReviewMag
     private static UIFormAction ReviewActionFromSpec(IFormInfo formInfo)
     {
         // Any submit spec leads to a review action; only its absence gives close-form.
-        return (formInfo.SubmitSpec != null) ? new UIFormAction(UIActionType.LifecycleReview) : new UIFormAction(UIActionType.LifecycleCloseForm);
+        return (formInfo.SubmitSpec != null) ? new UIFormAction(UIActionType.ReviewForSubmit) : new UIFormAction(UIActionType.ReviewForComplete);
     }
 
     private static CompletenessStage CompletenessStageFromSpec(IFormInfo formInfo)
     {
         // Review mode covers both stages; for example, an offline spec in Review mode gives
         // Complete | Submit. Any other mode, or a null spec, gives Complete alone.
-        return (formInfo.SubmitSpec?.Mode == SubmitMode.Review) ? (CompletenessStage.Complete | CompletenessStage.Submit) : CompletenessStage.Complete;
+        return (formInfo.SubmitSpec?.Mode == SubmitMode.Required) ? (CompletenessStage.Complete | CompletenessStage.Submit) : CompletenessStage.Complete;
     }
 
     private static bool SupportsOnLineValidation(IFormInfo formInfo)

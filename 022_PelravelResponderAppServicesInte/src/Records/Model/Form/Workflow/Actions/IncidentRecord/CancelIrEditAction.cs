@@ -1,5 +1,5 @@
 /*
- * Cancelling an incident-record edit ends the form's transient state with endEditPending set to
+ * Cancelling an incident-record edit ends the form's transient state with revert set to
  * true, whereas the share actions pass false.
  */
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
@@ -16,6 +16,6 @@ public class CancelIrEditAction : BaseWorkflowAction
 
 	protected override void Execute(IFormInternal form, IFormUpdateContext context)
 	{
-		form.EndTransientState(endEditPending: true);
+		form.EndTransientState(revert: true);
 	}
 }

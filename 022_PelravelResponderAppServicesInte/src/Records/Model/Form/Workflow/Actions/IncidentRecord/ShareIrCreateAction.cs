@@ -1,7 +1,7 @@
 /*
  * Shares a newly created incident record, and is offered only while the form is not blocked. While
  * its state is entered, it listens for the form's completion changes and re-raises them, so
- * availability is re-checked as fields are filled in. Execute moves the form to Submitted with a
+ * availability is re-checked as fields are filled in. Execute moves the form to Shared with a
  * Create history entry and then ends the transient state.
  */
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
@@ -50,7 +50,7 @@ public class ShareIrCreateAction : BaseConditionalWorkflowAction
 
 	protected override void Execute(IFormInternal form, IFormUpdateContext context)
 	{
-		form.InternalFormMetaData.UpdateFormState(ClientFormState.Submitted, RecentStatusChangeHistoryAction.Create, context);
+		form.InternalFormMetaData.UpdateFormState(ClientFormState.Shared, RecentStatusChangeHistoryAction.CREATE, context);
 		// Runs after the state update and passes false, unlike CancelIrEditAction which passes
 		// true.
 		form.EndTransientState(false);

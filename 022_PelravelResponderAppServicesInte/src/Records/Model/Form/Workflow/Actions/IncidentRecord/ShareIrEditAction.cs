@@ -1,5 +1,5 @@
 /*
- * Shares an edited incident record by returning the form to the EditSelectAction state with a View
+ * Shares an edited incident record by returning the form to the Shared state with a Share
  * history entry and then ending the transient state with false. It does not override CanExecute.
  */
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
@@ -18,7 +18,7 @@ public class ShareIrEditAction : BaseWorkflowAction
 
 	protected override void Execute(IFormInternal form, IFormUpdateContext context)
 	{
-		form.InternalFormMetaData.UpdateFormState(ClientFormState.EditSelectAction, RecentStatusChangeHistoryAction.View, context);
+		form.InternalFormMetaData.UpdateFormState(ClientFormState.Shared, RecentStatusChangeHistoryAction.SHARE, context);
 		form.EndTransientState(false);
 	}
 }

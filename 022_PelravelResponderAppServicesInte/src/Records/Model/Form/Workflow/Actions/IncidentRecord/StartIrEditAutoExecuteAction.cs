@@ -1,7 +1,7 @@
 /*
  * Starts an incident-record edit automatically when an edit triggers it. While active, it forces
  * the form to track revert values. Execute opens a transient state, clears the expiry date and
- * moves the form to EditAllowed with an Open history entry.
+ * moves the form to Editing with an Update history entry.
  */
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
@@ -37,6 +37,6 @@ public class StartIrEditAutoExecuteAction : BaseTriggerOnEditAutoExecuteWorkflow
 		// actions can end it later.
 		Form.StartTransientState(true);
 		Form.SetFormExpiryDateUnsafe(null, context);
-		Form.InternalFormMetaData.UpdateFormState(ClientFormState.EditAllowed, RecentStatusChangeHistoryAction.Open, context);
+		Form.InternalFormMetaData.UpdateFormState(ClientFormState.Editing, RecentStatusChangeHistoryAction.UPDATE, context);
 	}
 }

@@ -1,7 +1,7 @@
 /*
  * Cancels a form: executing it moves the form's metadata to ClientFormState.Cancelled and records
- * a Cancelled status-change history entry within the edit context opened by the base class, and it
- * is shown as DangerWarning.
+ * a Cancel status-change history entry within the edit context opened by the base class, and it
+ * is shown in the overflow.
  */
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Node;
@@ -20,7 +20,7 @@ public class CancelFormAction : BaseWorkflowAction
     {
         form.InternalFormMetaData.UpdateFormState(
             ClientFormState.Cancelled,
-            RecentStatusChangeHistoryAction.Cancelled,
+            RecentStatusChangeHistoryAction.CANCEL,
             context
         );
     }

@@ -31,12 +31,12 @@ public class CaseNumberAwareCopyFromFormAction : BaseFormAction, ICaseNumberAwar
 	/// </summary>
 	public bool IsCaseNumberEmpty => _caseNumberField is { IsPopulated: not true };
 
-	private bool IsFormValid => _hasIncidentEntity && Form.CanCopyIncidentIntoForm();
+	private bool IsFormValid => _hasIncidentEntity && !Form.IsReadOnly();
 
 	public override void Initialize(IFormInternal form, IFormUpdateContext context)
 	{
 		base.Initialize(form, context);
-		_hasIncidentEntity = form.DoesFormContainEntity(MasterEntity.IncidentRecord);
+		_hasIncidentEntity = form.DoesFormContainEntity(MasterEntity.Incident);
 	}
 
 	public override void Activate(IFormUpdateContext context)

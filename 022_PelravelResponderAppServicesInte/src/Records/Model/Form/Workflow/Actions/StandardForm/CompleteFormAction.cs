@@ -27,7 +27,7 @@ public class CompleteFormAction : BaseWorkflowAction
 	{
 		// A form with an attachment spec goes to Pending, because its attachments still have to be
 		// produced; any other form goes straight to Ready.
-		CurrentStateV3SentStatus nextStatus = (form.HasAttachmentSpec() ? CurrentStateV3SentStatus.Pending : CurrentStateV3SentStatus.Ready);
+		CurrentStateV3SentStatus nextStatus = (form.HasAttachmentSpec() ? CurrentStateV3SentStatus.Unknown : CurrentStateV3SentStatus.Queued);
 		CompleteForm(form, context, nextStatus);
 		// Started after the state update, so generation sees the completed form.
 		form.FireAndForgetGenerateAttachments();
@@ -38,6 +38,6 @@ public class CompleteFormAction : BaseWorkflowAction
 	/// </summary>
 	protected void CompleteForm(IFormInternal form, IFormUpdateContext context, CurrentStateV3SentStatus nextStatus)
 	{
-		form.InternalFormMetaData.UpdateFormState(ClientFormState.Complete, RecentStatusChangeHistoryAction.Complete, context, nextStatus);
+		form.InternalFormMetaData.UpdateFormState(ClientFormState.Completed, RecentStatusChangeHistoryAction.COMPLETE, context, nextStatus);
 	}
 }

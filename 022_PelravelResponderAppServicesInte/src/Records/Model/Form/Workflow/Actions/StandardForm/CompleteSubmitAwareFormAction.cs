@@ -12,11 +12,11 @@ public class CompleteSubmitAwareFormAction : CompleteFormAction
 {
 	public override FormActionDisplayType GetDisplayType(IForm form)
 	{
-		// Allowed only when Submit is not blocked and no online validation is pending; in every
+		// Secondary only when Submit is not blocked and no online validation is pending; in every
 		// other case the base decides the display type.
 		if (!((Core.DataModel.Services.Form.INodeCompleteStatus)form).BlockedStages.HasFlag(CompletenessStage.Submit) && !form.OnlineValidationManager.IsPendingOnlineValidation)
 		{
-			return FormActionDisplayType.Allowed;
+			return FormActionDisplayType.Secondary;
 		}
 		return base.GetDisplayType(form);
 	}

@@ -36,7 +36,7 @@ public class CopyToFormAction : UIFormAction
 		{
 			// One incident-record entity among several is enough; an empty entity list gives
 			// false.
-			_canExecute = value.Any((EntityInfo x) => x.MasterEntity == MasterEntity.IncidentRecord);
+			_canExecute = value.Any((EntityInfo x) => x.MasterEntity == MasterEntity.Incident);
 		}
 		else
 		{

@@ -29,7 +29,7 @@ public class RecallFormAction : BaseWorkflowAction, IRecallWorkflowAction, IServ
 	/// Without a Recall control the comparison is null against Field0, so this yields true; it is
 	/// false only when the control exists and its CanAddComment equals Field0.
 	/// </summary>
-	public bool IsCommentPermitted => GetRecallControlOrDefault()?.CanAddComment != WorkflowControlCanAddComment.Field0;
+	public bool IsCommentPermitted => GetRecallControlOrDefault()?.CanAddComment != WorkflowControlCanAddComment.Never;
 
 	public RecallFormAction()
 		: base(WorkflowActionType.Recall)
@@ -41,7 +41,7 @@ public class RecallFormAction : BaseWorkflowAction, IRecallWorkflowAction, IServ
 		if (GetRecallControlOrDefault() != null)
 		{
 			// An in-progress recall blocks a second one, even though the control is still present.
-			return Form.RecallManager.Status != RecallStatus.RecallInProgress;
+			return Form.RecallManager.Status != RecallStatus.Recalling;
 		}
 		return false;
 	}

@@ -18,6 +18,6 @@ public class RestoreFormAction : BaseWorkflowAction
 	protected override void Execute(IFormInternal form, IFormUpdateContext context)
 	{
 		form.SetFormExpiryDateUnsafe(null, context);
-		form.InternalFormMetaData.UpdateFormState(ClientFormState.CreateNew, RecentStatusChangeHistoryAction.Restore, context);
+		form.InternalFormMetaData.UpdateFormState(ClientFormState.Draft, RecentStatusChangeHistoryAction.UNCANCEL, context);
 	}
 }

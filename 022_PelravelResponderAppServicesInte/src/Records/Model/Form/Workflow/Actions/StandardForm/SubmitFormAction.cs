@@ -45,7 +45,7 @@ public class SubmitFormAction : BaseWorkflowAction, ISubmitWorkflowAction, IServ
 		{
 			// An offline spec needs a step only when its comment mode is Entry or Review; any
 			// other mode, or a non-offline spec, gives false.
-			if (SubmitSpec is OfflineSubmitSpec { Comment: CommentMode.Entry or CommentMode.Review })
+			if (SubmitSpec is OfflineSubmitSpec { Comment: CommentMode.Optional or CommentMode.Required })
 			{
 				return true;
 			}
@@ -101,7 +101,7 @@ public class SubmitFormAction : BaseWorkflowAction, ISubmitWorkflowAction, IServ
 	{
 		// Same rule as completing: Pending when there are attachments to generate, Ready
 		// otherwise.
-		CurrentStateV3SentStatus nextStatus = (form.HasAttachmentSpec() ? CurrentStateV3SentStatus.Pending : CurrentStateV3SentStatus.Ready);
+		CurrentStateV3SentStatus nextStatus = (form.HasAttachmentSpec() ? CurrentStateV3SentStatus.Unknown : CurrentStateV3SentStatus.Queued);
 		SubmitForm(form, properties, context, nextStatus);
 		form.FireAndForgetGenerateAttachments();
 	}

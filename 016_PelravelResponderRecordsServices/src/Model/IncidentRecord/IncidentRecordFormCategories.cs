@@ -1,9 +1,0 @@
-namespace Pelravel.Responder.Records.Services.Model.IncidentRecord;
-
-public static class IncidentRecordFormCategories
-{
-    public const string IncidentRecordCategory = "incidentRecord";
-    public const string ReadOnlyIncidentRecordCategory = "readOnlyIncidentRecord";
-    public const string LawIncidentCategory = "lawIncident";
-    public const string CallForServiceCategory = "callForService";
-}

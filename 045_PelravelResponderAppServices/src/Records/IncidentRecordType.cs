@@ -1,0 +1,10 @@
+namespace Pelravel.Responder.App.Services.Records;
+
+public enum IncidentRecordType
+{
+    None,
+    Simple,
+    ReadonlySimple,
+    Full,
+    CallForService,
+}

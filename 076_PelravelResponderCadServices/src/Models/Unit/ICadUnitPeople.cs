@@ -1,9 +1,0 @@
-using System;
-
-namespace Pelravel.Responder.Cad.Services.Models.Unit
-{
-    public interface ICadUnitPeople
-    {
-        IObservable<DynamicData.IChangeSet<ICadUnitPerson, string>> Connect();
-    }
-}

@@ -1,0 +1,219 @@
+using System.Net;
+using Pelravel.Responder.App.Services.Cad.Cad;
+using Pelravel.Responder.App.Services.Cad.Models.Incident;
+using Pelravel.Responder.App.Services.Cad.Models.Incident.Notifications;
+using Pelravel.Responder.App.Services.Cad.Models.Incident.Transactions.Values;
+using Pelravel.Responder.App.Services.Cad.Services;
+using Pelravel.Responder.App.Services.Internal.Cad.Repositories;
+using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
+using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
+using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
+using Pelravel.Responder.Core.Preferences.Models;
+using Pelravel.Responder.App.Services.Global.Notifications;
+using Xunit;
+using StreamingUnit = Pelravel.Responder.Core.GatewayClients.Generated.Streaming.Unit;
+using SingleDispatchIncident = Pelravel.Responder.Core.GatewayClients.Generated.Streaming.SingleDispatchIncident;
+using Address = Pelravel.Responder.Core.GatewayClients.Generated.Streaming.Address;
+using Location = Pelravel.Responder.Core.GatewayClients.Generated.Streaming.Location;
+
+namespace Pelravel.Responder.Tests.Cad;
+
+public class CadTests : IDisposable
+{
+    private readonly string _root = Directory.CreateTempSubdirectory("cad-").FullName;
+
+    public void Dispose() => Directory.Delete(_root, true);
+
+    [Fact]
+    public async Task BookOn_SendsTheUnitAndCrew_TheSessionIsBookedOnUntilBookOffEndsIt()
+    {
+        await using var host = await SignedInAsync();
+        var session = host.Get<ICadService>().CurrentSession;
+
+        await BookOnAsync(host);
+
+        var sent = host.Gateway.Sent("POST", "/cad/v1/sessions");
+        Assert.Equal(("12A", "driver", "v-7", "area-1", CadTestHost.DeviceId),
+            ((string?)sent["callSign"], (string?)sent["roleKey"], (string?)sent["vehicleId"], (string?)sent["assignment"]!["areaKeys"]![0], (string?)sent["deviceId"]));
+        Assert.Equal((CadState.BookedOn, "s-1", "u-1"), (session.CadState, session.Session?.Id, host.Get<ICadService>().CurrentUnit?.UnitId));
+
+        host.Gateway.Reply("POST", "/cad/v1/sessions/s-1/bookOff", new { correlationId = "c-off" });
+        host.Gateway.Set("GET", "/cad/v1/sessions/current", new { sessionStatus = "DeactivatedUnchangedLocation" });
+        var bookOff = session.Session!.BookOffAsync(false);
+        await UntilAsync(() => host.DistributeAsync("CAD_CURRENT_SESSION", new { sessionStatus = "DeactivatedUnchangedLocation" }), bookOff);
+
+        Assert.True((await bookOff).Success);
+        Assert.Equal((CadState.Unloaded, null), (session.CadState, session.Session));
+    }
+
+    [Fact]
+    public async Task UnitStatusChange_IsSentAndTheServersUpdateIsAppliedToTheCurrentUnit()
+    {
+        await using var host = await SignedInAsync();
+        await BookOnAsync(host);
+        await host.Streaming.PushAddsAsync(UnitEvent("AVL", "e-1"));
+        var updates = host.Get<ICurrentUnitUpdateService>();
+        host.Gateway.Reply("PUT", "/cad/v1/units/u-1/status", new { correlationId = "c-status" });
+
+        await CadTestHost.WithinAsync(updates.UpdateUnitStatusAsync(new UnitStatusUpdate { StatusKey = "ENR", Comment = "on my way" }));
+        Assert.True(updates.IsUpdateInProgress);
+        await host.Streaming.PushAddsAsync(UnitEvent("ENR", "e-2"));
+
+        var sent = host.Gateway.Sent("PUT", "/cad/v1/units/u-1/status");
+        Assert.Equal(("ENR", "on my way"), ((string?)sent["statusKey"], (string?)sent["comment"]));
+        Assert.Equal(("Enroute", false, false), (host.Get<ICadService>().CurrentUnit!.Status?.Description, updates.IsUpdateInProgress, updates.HasError));
+    }
+
+    [Fact]
+    public async Task IncidentUpdates_PushedByTheServer_UpdateTheModelAndTheStoreOnceEachInOrder()
+    {
+        await using var host = await SignedInAsync();
+        await host.Streaming.PushAddsAsync(IncidentEvent("e-1", "Alarm"));
+        var incident = Assert.Single(host.Get<ICadService>().GetCurrentIncidents());
+        var changes = 0;
+        incident.ContentsChanged += (_, _) => changes++;
+
+        await host.Streaming.PushAddsAsync(IncidentEvent("e-2", "Burglary"));
+        await host.Streaming.PushAddsAsync(IncidentEvent("e-3", "Robbery"));
+
+        var stored = Assert.Single(await host.Get<ICadIncidentRepository>().GetAllAsync());
+        Assert.Equal((2, "e-3", "Robbery", "I-100"), (changes, incident.ETag, incident.Nature.Description, incident.IncidentNumber));
+        Assert.Equal(("e-3", "Robbery"), (stored.ETag, stored.Dto!.IncidentDetail!.Dispatch.Nature.Description));
+    }
+
+    [Fact]
+    public async Task AddComment_IsSentAndTheServersCommentShowsOnTheIncident()
+    {
+        await using var host = await SignedInAsync();
+        await BookOnAsync(host);
+        await host.Streaming.PushAddsAsync(IncidentEvent("e-1", "Alarm"));
+        var incident = Assert.Single(host.Get<ICadService>().GetCurrentIncidents());
+        var comment = incident.Transactions.AddCommentTransaction;
+        host.Gateway.Reply("POST", "/cad/v1/incidents/i-1/dispatches/d-1/comments", new { correlationId = "c-comment" });
+
+        await CadTestHost.WithinAsync(comment.ExecuteAsync(new CommentTransactionValue("Suspect left on foot", true)));
+        Assert.True(comment.IsInProgress);
+        await host.Streaming.PushAddsAsync(new EventResponseIncident
+        {
+            EntityId = "i-1", Source = "cad", Time = DateTimeOffset.Now, CommentsEtag = "c-1",
+            Comments = new EventResponseIncidentCommentsData
+            {
+                Add = [new IncidentComment { Key = "k-1", Comments = "Suspect left on foot", IsPriority = true, WhenEntered = DateTimeOffset.Now }]
+            }
+        });
+
+        var sent = host.Gateway.Sent("POST", "/cad/v1/incidents/i-1/dispatches/d-1/comments");
+        Assert.Equal(("Suspect left on foot", true), ((string?)sent["comments"], (bool?)sent["isPriority"]));
+        var shown = Assert.Single(incident.Comments.Values);
+        Assert.Equal(("Suspect left on foot", true, false, false), (shown.Comment, shown.IsPriority, comment.IsInProgress, comment.HasError));
+    }
+
+    [Fact]
+    public async Task FailedTransactions_ReportTheErrorTheServerGives()
+    {
+        await using var host = await SignedInAsync();
+        await BookOnAsync(host);
+        await host.Streaming.PushAddsAsync(IncidentEvent("e-1", "Alarm"));
+        var incident = Assert.Single(host.Get<ICadService>().GetCurrentIncidents());
+        var notifications = new List<IncidentNotificationEventArgs>();
+        host.Get<IIncidentNotificationService>().NotificationReceived += (_, args) => notifications.Add(args);
+        host.Gateway.Reply("POST", "/cad/v1/incidents/i-1/dispatches/d-1/comments",
+            new { errorCode = "IncidentAlreadyClosed", message = "The incident is closed" }, HttpStatusCode.BadRequest);
+
+        var comment = incident.Transactions.AddCommentTransaction;
+        await CadTestHost.WithinAsync(comment.ExecuteAsync(new CommentTransactionValue("Too late", false)));
+
+        Assert.Equal((true, "The incident is closed"), (comment.HasError, comment.Error));
+        var error = notifications.Last();
+        Assert.Equal((NotificationType.Error, IncidentTransactionType.AddComment), (error.Type, error.TransactionType));
+
+        // A book-on that the CAD server refuses reports the server's error code and leaves the
+        // session that stands.
+        host.Gateway.Set("POST", "/cad/v1/sessions", new { correlationId = "c-refused" });
+        var session = host.Get<ICadService>().CurrentSession;
+        var requests = host.Gateway.Received.Count;
+        var bookOn = session.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false);
+        await CadTestHost.WithinAsync(Task.Run(async () => { while (host.Gateway.Received.Count == requests) await Task.Delay(10); }));
+        await host.DistributeAsync("CAD_ERROR", new { correlationId = "c-refused", errorCode = "BookOnUserAssignConflict", message = "The user is on another unit" });
+        await CadTestHost.WithinAsync(bookOn);
+
+        var result = session.GetLastResult();
+        Assert.Equal((false, ApiErrorErrorCode.BookOnUserAssignConflict, "The user is on another unit"), (result.Success, result.ErrorCode, result.Message));
+        Assert.Equal((CadState.BookedOn, "s-1"), (session.CadState, session.Session?.Id));
+    }
+
+    private async Task<CadTestHost> SignedInAsync()
+    {
+        var host = new CadTestHost(_root);
+        host.CodeTables["cad.shared.unit.status"] = new CodeTable
+        {
+            Name = "cad.shared.unit.status",
+            Codes =
+            [
+                new Code { Id = "AVL", Code1 = "AVL", Description = "Available", Attributes = [] },
+                new Code { Id = "ENR", Code1 = "ENR", Description = "Enroute", Attributes = [] }
+            ]
+        };
+        await host.SignInAsync();
+        return host;
+    }
+
+    /// <summary>
+    /// Books unit 12A on with its crew's role and vehicle, as the book-on form sends it: the server
+    /// answers the request, then distributes the session it has activated.
+    /// </summary>
+    private static async Task BookOnAsync(CadTestHost host)
+    {
+        host.Gateway.Reply("POST", "/cad/v1/sessions", new { correlationId = "c-on" });
+        host.Gateway.Set("GET", "/cad/v1/sessions/current", new
+        {
+            sessionStatus = "Activated",
+            session = new { sessionId = "s-1", cadUserAgencyKey = "north", unit = new { key = "u-1", callSign = "12A" }, cadUser = new { key = "p-1", alias = "Alice" } }
+        });
+        var bookOn = host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams
+        {
+            UnitNumber = "12A", RoleId = "driver", VehicleId = "v-7", CoverageAreaId = ["area-1"]
+        }, false);
+        await UntilAsync(() => host.DistributeAsync("CAD_CURRENT_SESSION", new { sessionId = "s-1", sessionStatus = "Activated" }), bookOn);
+        await bookOn;
+    }
+
+    private static EventResponseUnit UnitEvent(string status, string etag) => new()
+    {
+        EntityId = "u-1", Source = "cad", Time = DateTimeOffset.Now, Etag = etag,
+        Data = new EventResponseUnitData { UnitDetail = new StreamingUnit { Key = "u-1", CallSign = "12A", AgencyKey = "north", StatusKey = status } }
+    };
+
+    private static EventResponseIncident IncidentEvent(string etag, string nature) => new()
+    {
+        EntityId = "i-1", Source = "cad", Time = DateTimeOffset.Now, Etag = etag,
+        Data = new EventResponseIncidentData
+        {
+            IncidentDetail = new SingleDispatchIncident
+            {
+                Key = "i-1", Alias = "I-100",
+                Dispatch = new DispatchableIncident
+                {
+                    Key = "d-1", AgencyKey = "north", Nature = new Nature { Description = nature },
+                    Location = new Location { Key = "l-1", Address = new Address { FullText = "1 Main St", Latitude = "47.6", Longitude = "-122.3" } }
+                }
+            }
+        }
+    };
+
+    /// <summary>
+    /// Repeats what the server sends until the task waiting for it completes: a change can reach
+    /// the client before the answer to the request that caused it.
+    /// </summary>
+    private static async Task UntilAsync(Func<Task> send, Task done)
+    {
+        var deadline = DateTime.UtcNow.AddSeconds(10);
+        while (!done.IsCompleted && DateTime.UtcNow < deadline)
+        {
+            await send();
+            await Task.WhenAny(done, Task.Delay(50));
+        }
+
+        await CadTestHost.WithinAsync(done);
+    }
+}
