@@ -65,7 +65,7 @@ public class FormTests : IDisposable
             var form = NewReport(first, gateway, HttpStatusCode.OK);
             id = form.Id;
             Field(form, "main/summary").SetValueFromEdit("Stopped a car");
-            await RecordsTestHost.UntilAsync(() => form.SyncManager.SendStatus == SendStatus.Sent);
+            await RecordsTestHost.UntilAsync(() => form.SyncManager.SendStatus == SendStatus.Sent && form.SyncManager.SaveStatus == SaveStatus.Saved);
         }
 
         await using var second = new RecordsTestHost(_root, gateway);
