@@ -43,6 +43,11 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
     }
 
     /// <summary>
+    /// Closes the flyout from code, as its close button does.
+    /// </summary>
+    public void Close() => IsOpen = false;
+
+    /// <summary>
     /// Providers access to assigned flyout
     /// </summary>
     public static readonly DependencyProperty AttachedFlyoutProperty = DependencyProperty.RegisterAttached(

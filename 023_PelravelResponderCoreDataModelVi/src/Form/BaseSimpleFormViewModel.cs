@@ -47,10 +47,10 @@ public abstract partial class BaseSimpleFormViewModel<T> : BaseLoggingViewModel,
 
     public T Form { get; private set; }
     public string AutomationId => Form?.Label;
-    public string Name => Form?.Name;
+    public virtual string Name => Form?.Name;
     public bool IsVisible => true;
     public bool IsVisibleForReadOnly => true;
-    public bool IsComplete => Form?.IsComplete == true;
+    public virtual bool IsComplete => Form?.IsComplete == true;
 
     public IMagicModeViewModel MagicMode => Context.FormMagicMode;
     public IFieldChangeTrackerViewModel FieldChangeTracker => Context.FieldChangeTracker;

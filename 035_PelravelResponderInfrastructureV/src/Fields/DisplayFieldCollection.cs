@@ -17,7 +17,7 @@ public class DisplayFieldCollection : BaseViewModel
     {
     }
 
-    public DisplayFieldCollection(string title, IEnumerable<DisplayFieldViewModel> fields, bool wrap)
+    public DisplayFieldCollection(string title, IEnumerable<DisplayFieldViewModel> fields, bool wrap = false)
     {
         Title = title;
         Fields = fields.ToList();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
+using Pelravel.Responder.Infrastructure.ViewModels.Collections;
 
 namespace Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport
 {
@@ -10,6 +11,7 @@ namespace Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport
         public event EventHandler SelectedItemChanged;
 
         private SortByViewModel _selectedItem;
+        private readonly ICollectionView _collectionView;
 
         public SortByCollection(params SortByViewModel[] viewModels)
         {
@@ -21,6 +23,25 @@ namespace Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport
             if (SelectedItem == null && Items.Any())
             {
                 Items.First().IsSelected = true;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the collection view sorted by the selected item, from construction on.
+        /// </summary>
+        public SortByCollection(ICollectionView collectionView, params SortByViewModel[] viewModels) : this(viewModels)
+        {
+            _collectionView = collectionView;
+            ApplySort();
+            SelectedItemChanged += (_, _) => ApplySort();
+        }
+
+        private void ApplySort()
+        {
+            _collectionView.SortDescriptions.Clear();
+            if (SelectedItem != null)
+            {
+                _collectionView.SortDescriptions.Add(SelectedItem.ToSortDescription());
             }
         }
 

@@ -11,6 +11,7 @@ public enum DisplayType
     // The same modes under the names the views use.
     Both = Full,
     Normal = Full,
+    MasterOnly = Master,
     Detail = Details,
     MasterAndContent = Details,
 

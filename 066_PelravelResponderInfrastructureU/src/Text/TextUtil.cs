@@ -185,6 +185,14 @@ namespace Pelravel.Responder.Infrastructure.Util.Text
         }
 
         /// <summary>
+        /// Returns the last count characters of the text, or the whole text when it is shorter.
+        /// </summary>
+        public static string GetLastCharacters(string text, int count)
+        {
+            return text?.Length > count ? text[^count..] : text;
+        }
+
+        /// <summary>
         /// Simple version of initials - first and last
         /// </summary>
         /// <param name="text"></param>

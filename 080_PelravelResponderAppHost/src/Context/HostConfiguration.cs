@@ -70,6 +70,9 @@ public class HostConfiguration
             .AddAppViewModelComponents()
             .AddCameraViewModelComponents()
             .AddBoloViewModelComponents()
+            .AddSearchViewModelComponents()
+            .AddCadViewModelComponents()
+            .AddRecordsViewModelComponents()
             .AddPreferencesViewModelComponents();
 
         services.AddIdentityModelOidc();

@@ -43,7 +43,7 @@ public class CadTests : IDisposable
         await UntilAsync(() => host.DistributeAsync("CAD_CURRENT_SESSION", new { sessionStatus = "DeactivatedUnchangedLocation" }), bookOff);
 
         Assert.True((await bookOff).Success);
-        Assert.Equal((CadState.Unloaded, null), (session.CadState, session.Session));
+        Assert.Equal((CadState.BookedOff, null), (session.CadState, session.Session));
     }
 
     [Fact]

@@ -8,6 +8,9 @@ using Pelravel.Responder.App.Services.Records;
 using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.App.Services.Search;
 using Pelravel.Responder.App.Services.Internal.Global.Logging;
+using Pelravel.Responder.App.ViewModels.Cad.Notification;
+using Pelravel.Responder.App.ViewModels.Records.Notifications;
+using Pelravel.Responder.App.ViewModels.Search.Notifications;
 using Pelravel.Responder.Core.Camera.Services;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
@@ -81,7 +84,6 @@ public class HostConfigurationTests
     [InlineData(typeof(IMessenger))]
     [InlineData(typeof(IRegionCollection))]
     [InlineData(typeof(IParameterizedViewModelFactory))]
-    [InlineData(typeof(ISignOutAwareService))]
     [InlineData(typeof(INmeaLocationSource))]
     [InlineData(typeof(IDemoLocationSource))]
     [InlineData(typeof(IBiometricsService))]
@@ -130,6 +132,10 @@ public class HostConfigurationTests
     [InlineData(typeof(IMainViewModel))]
     [InlineData(typeof(IOfflineBannerViewModel))]
     [InlineData(typeof(IFeatureService))]
+    [InlineData(typeof(ISignOutAwareService))]
+    [InlineData(typeof(ISearchNotifier))]
+    [InlineData(typeof(ICadNotifier))]
+    [InlineData(typeof(IRecordsNotifier))]
     public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
     {
         using IHost host = new HostConfiguration().CreateHostBuilder().Build();

@@ -42,7 +42,7 @@ internal sealed class RecordsTestHost : IAsyncDisposable
 {
     private bool _signedIn;
 
-    public RecordsTestHost(string root, Gateway gateway)
+    public RecordsTestHost(string root, Gateway gateway, Action<IServiceCollection>? configure = null)
     {
         Gateway = gateway;
         var spec = new SpecRoot(JsonConvert.DeserializeObject<SpecDto>(RecordsSpecJson.Spec, NewtonsoftSerializerSettings.DefaultSettings())!);
@@ -104,6 +104,7 @@ internal sealed class RecordsTestHost : IAsyncDisposable
             .AddSingleton(Fake.Of<IPrintItemRepository>())
             .AddSingleton(Fake.Of<IBarcodeImageGenerator>())
             .AddSingleton(Fake.Of<IUserPreferencesService>());
+        configure?.Invoke(services);
         Services = services.BuildServiceProvider();
     }
 

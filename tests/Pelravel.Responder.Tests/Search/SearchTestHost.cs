@@ -42,7 +42,7 @@ namespace Pelravel.Responder.Tests.Search;
 /// test's JSON as the configuration part reads it), the features and permissions (the state
 /// destination needs state link sign-in, of the type given), the device, the signed-in user, code
 /// tables, the current CAD incident, the RMS entity search, the comms status and the WPF dispatcher
-/// of the foreground timers.
+/// of the foreground timers. Configure adds what a test runs on top of them, such as the screens.
 /// </summary>
 internal sealed class SearchTestHost : IAsyncDisposable
 {
@@ -51,7 +51,8 @@ internal sealed class SearchTestHost : IAsyncDisposable
 
     private readonly StorageTestHost _storage;
 
-    public SearchTestHost(string root, SearchGateway gateway, StateLinkAuthenticationType stateLink = StateLinkAuthenticationType.Password)
+    public SearchTestHost(string root, SearchGateway gateway, StateLinkAuthenticationType stateLink = StateLinkAuthenticationType.Password,
+        Action<IServiceCollection>? configure = null)
     {
         Gateway = gateway;
         _storage = new StorageTestHost(root, "None");
@@ -73,7 +74,7 @@ internal sealed class SearchTestHost : IAsyncDisposable
             ("HasAnyStateLinkAuthenticatedDestinations", true),
             ("GetStateLinkAuthenticationInfo", Fake.Of<IStateLinkAuthenticationInfo>(null, ("Type", stateLink), ("InterfaceName", "DOL"))));
 
-        Services = new ServiceCollection()
+        var services = new ServiceCollection()
             .AddLogging()
             .AddSingleton<IConfiguration>(configuration)
             .AddUtilInfrastructureComponents()
@@ -103,8 +104,9 @@ internal sealed class SearchTestHost : IAsyncDisposable
             }))
             .AddServiceFactory<ISearchClient>()
             .Replace(ServiceDescriptor.Singleton<ITimeProvider>(new NoDispatcherTimeProvider()))
-            .AddTransient<ILoginClient>(_ => new LoginClient(new HttpClient(Gateway) { BaseAddress = new Uri("https://localhost:5001/") }))
-            .BuildServiceProvider();
+            .AddTransient<ILoginClient>(_ => new LoginClient(new HttpClient(Gateway) { BaseAddress = new Uri("https://localhost:5001/") }));
+        configure?.Invoke(services);
+        Services = services.BuildServiceProvider();
     }
 
     public ServiceProvider Services { get; }

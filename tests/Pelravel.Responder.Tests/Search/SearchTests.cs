@@ -15,14 +15,14 @@ namespace Pelravel.Responder.Tests.Search;
 
 public class SearchTests : IDisposable
 {
-    private const string QueryPath = "/search/v2/query";
-    private const string ResponsePath = "/search/v2/tenants//users//responses/r-1";
-    private const string LoginPath = "/v1/stateQuery/login";
-    private const string LoginStatusPath = "/v1/stateQuery/login/" + SearchTestHost.DeviceId;
+    internal const string QueryPath = "/search/v2/query";
+    internal const string ResponsePath = "/search/v2/tenants//users//responses/r-1";
+    internal const string LoginPath = "/v1/stateQuery/login";
+    internal const string LoginStatusPath = "/v1/stateQuery/login/" + SearchTestHost.DeviceId;
 
     private readonly string _root = Directory.CreateTempSubdirectory("pelravel-search-").FullName;
 
-    private static object Query(string id, params object[] destinations) => new
+    internal static object Query(string id, params object[] destinations) => new
     {
         id,
         timestamp = DateTimeOffset.Now,
@@ -41,9 +41,9 @@ public class SearchTests : IDisposable
         },
     };
 
-    private static readonly object National = new { type = "commonQuery", destination = "NCIC", requestTypes = new[] { "QW" } };
+    internal static readonly object National = new { type = "commonQuery", destination = "NCIC", requestTypes = new[] { "QW" } };
 
-    private const string Response = """
+    internal const string Response = """
         { "id": "r-1", "header": { "requestId": "q-1", "category": "commonQuery" },
           "data": { "source": "NCIC", "messageStatus": { "status": "SUCCESS" },
             "models": [{ "id": "p-1", "type": "person", "data": { "name": "JOHN DOE" },
@@ -53,7 +53,7 @@ public class SearchTests : IDisposable
           "rawResponse": ["JOHN DOE ARMED"] }
         """;
 
-    private const string ResponseChange = """{ "index": "8", "type": "SEARCH_RESULT", "operation": "UPDATE", "expiryDate": "2099-01-01T00:00:00Z", "additionalData": { "id": "r-1" } }""";
+    internal const string ResponseChange = """{ "index": "8", "type": "SEARCH_RESULT", "operation": "UPDATE", "expiryDate": "2099-01-01T00:00:00Z", "additionalData": { "id": "r-1" } }""";
 
     private static IReadOnlyCollection<ISearch> Searches(SearchTestHost host) =>
         host.Get<ISearchService>().ConnectToSearchChanges().AsObservableCache().Items.ToList();

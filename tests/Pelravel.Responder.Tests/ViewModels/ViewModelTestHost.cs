@@ -48,7 +48,7 @@ internal sealed class ViewModelTestHost : IDisposable
 
     public void Dispose() => Services.Dispose();
 
-    private static T Unused<T>() where T : class => DispatchProxy.Create<T, UnusedProxy>();
+    internal static T Unused<T>() where T : class => DispatchProxy.Create<T, UnusedProxy>();
 
     public class UnusedProxy : DispatchProxy
     {
@@ -56,7 +56,7 @@ internal sealed class ViewModelTestHost : IDisposable
             throw new NotSupportedException(targetMethod?.Name);
     }
 
-    private sealed class InlineDispatchService : IUiDispatchService
+    internal sealed class InlineDispatchService : IUiDispatchService
     {
         public IScheduler Scheduler => ImmediateScheduler.Instance;
         public bool IsRunningOnUiThread() => true;

@@ -19,7 +19,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Pelravel.Responder.App.Services.Internal.Cad.Models;
 
-public abstract class BaseCadForm<T> : BaseEditableForm<IInternalField, IField>, ICadForm<T>
+public abstract class BaseCadForm<T> : BaseEditableForm<IInternalField, IField>, ICadForm<T>, IHasFieldChildren
 {
     protected readonly ICadFormContextInternal FormContext;
 

@@ -118,9 +118,8 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
     private readonly BookingOnState _bookingOnState = new();
 
     /// <summary>
-    /// Last session status reported by the server. The default DeactivatedUnchangedLocation falls
-    /// into ToCadState's default arm and maps to Unloaded. A failed book-on or book-off reverts
-    /// CadState to this value.
+    /// Last session status reported by the server. The default DeactivatedUnchangedLocation maps to
+    /// BookedOff. A failed book-on or book-off reverts CadState to this value.
     /// </summary>
     private SessionStatusAndContentsSessionStatus _serverState = SessionStatusAndContentsSessionStatus.DeactivatedUnchangedLocation;
     private CadState _cadState = CadState.BookedOff;
@@ -450,7 +449,7 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
                 .AddProperty("newSessionId", sessionDto?.SessionId));
 
         // A null DTO or null status becomes DeactivatedUnchangedLocation, which maps to
-        // CadState.Unloaded.
+        // CadState.BookedOff.
         _serverState = currentSessionDto?.SessionStatus ?? SessionStatusAndContentsSessionStatus.DeactivatedUnchangedLocation;
 
         UpdateState(_serverState, updateContext);
@@ -605,7 +604,8 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
     }
 
     /// <summary>
-    /// DeactivatedUnchangedLocation, and any status not listed, maps to Unloaded.
+    /// DeactivatedUnchangedLocation maps to BookedOff, so the unit can book on; any status not
+    /// listed maps to Unloaded.
     /// </summary>
     private CadState ToCadState(SessionStatusAndContentsSessionStatus sessionStatus)
     {
@@ -614,6 +614,7 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
             SessionStatusAndContentsSessionStatus.Activated => CadState.BookedOn,
             SessionStatusAndContentsSessionStatus.Activating => CadState.BookingOn,
             SessionStatusAndContentsSessionStatus.Deactivated => CadState.BookingOff,
+            SessionStatusAndContentsSessionStatus.DeactivatedUnchangedLocation => CadState.BookedOff,
             _ => CadState.Unloaded,
         };
     }

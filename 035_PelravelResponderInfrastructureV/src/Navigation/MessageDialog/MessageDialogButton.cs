@@ -71,6 +71,16 @@ public class MessageDialogButton : ViewModelBase, IDestructible
     public static MessageDialogButton ActionButton(string content, ActionCommand command) =>
         new(content, command, MessageButtonStyle.Action);
 
+    // A logging or other command keeps its own CanExecute, which the button follows.
+    public static MessageDialogButton DefaultButton(string content, ICommand command) =>
+        new(content, command, MessageButtonStyle.Primary) { IsDefault = true };
+
+    public static MessageDialogButton SecondaryButton(string content, ICommand command) =>
+        new(content, command, MessageButtonStyle.Secondary);
+
+    public static MessageDialogButton ActionButton(string content, ICommand command) =>
+        new(content, command, MessageButtonStyle.Action);
+
 
     #region Command Hook
 

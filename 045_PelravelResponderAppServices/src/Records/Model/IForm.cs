@@ -153,6 +153,11 @@ public interface IForm : IWorkflowBoundForm, IToDoItem, IAssociateIncident
     IReadOnlyList<ICompositeField> FindAllEntitySourceNodes(ISet<MasterEntity> entityRestrictions = null);
 
     /// <summary>
+    /// The entity descriptions configured for this form
+    /// </summary>
+    IReadOnlyList<EntityInfo> GetEntityInfo();
+
+    /// <summary>
     /// Checks if the form contains the specified entity pattern
     /// </summary>
     bool DoesFormContainEntity(MasterEntity masterEntity);

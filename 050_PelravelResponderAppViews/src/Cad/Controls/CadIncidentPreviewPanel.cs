@@ -6,6 +6,9 @@
  * same bands, shifts every child up by VerticalOffset and stretches the last band into the
  * remaining height. Any offset change invalidates layout, so both passes rerun with the new value.
  */
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
 using System.Windows.Controls.Primitives;
 
 namespace Pelravel.Responder.App.Views.Cad.Controls;

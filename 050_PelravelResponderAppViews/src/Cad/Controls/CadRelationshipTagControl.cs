@@ -2,6 +2,8 @@
  * Carries a relationship kind and a short-mode flag as bindable properties for a template to show.
  * The class has no layout or logic of its own.
  */
+using System.Windows;
+using System.Windows.Controls;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 
 namespace Pelravel.Responder.App.Views.Cad.Controls;
@@ -27,7 +29,7 @@ public class CadRelationshipTagControl : Control
     }
 
     /// <summary>
-    /// Defaults to CadIncidentRelationship.Related, so an unbound tag still reports that kind.
+    /// Defaults to CadIncidentRelationship.Other, so an unbound tag still reports that kind.
     /// IsShortMode defaults to false.
     /// </summary>
     public static readonly DependencyProperty IncidentRelationshipProperty =
@@ -35,5 +37,5 @@ public class CadRelationshipTagControl : Control
             name: nameof(IncidentRelationship),
             propertyType: typeof(CadIncidentRelationship),
             ownerType: typeof(CadRelationshipTagControl),
-            defaultMetadata: new PropertyMetadata(CadIncidentRelationship.Related));
+            typeMetadata: new PropertyMetadata(CadIncidentRelationship.Other));
 }

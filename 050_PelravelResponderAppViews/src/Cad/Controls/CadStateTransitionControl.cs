@@ -3,6 +3,9 @@
  * What is shown, and when the command can run, are decided by the control's style and by the bound
  * command.
  */
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
 namespace Pelravel.Responder.App.Views.Cad.Controls;
 
 public class CadStateTransitionControl : ContentControl

@@ -6,6 +6,8 @@
  * number. ArrangeOverride places the separator, number and type from left to right at their
  * desired widths.
  */
+using System.Windows;
+using System.Windows.Controls;
 namespace Pelravel.Responder.App.Views.Cad.Controls;
 
 public class CadSubtitlePanel : Panel

@@ -4,6 +4,8 @@
  * child is measured again at zero size and AllItemsFit becomes false, which bindings can use to
  * show something else.
  */
+using System.Windows;
+using System.Windows.Controls;
 namespace Pelravel.Responder.App.Views.Cad.Controls;
 
 public class CadUnitDisplayPanel : Panel

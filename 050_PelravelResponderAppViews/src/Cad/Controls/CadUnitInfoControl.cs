@@ -5,6 +5,8 @@
  * style's bindings. All registrations use plain PropertyMetadata, so no change here triggers
  * measure or arrange by itself.
  */
+using System.Windows;
+using System.Windows.Controls;
 namespace Pelravel.Responder.App.Views.Cad.Controls;
 
 using Pelravel.Responder.App.ViewModels.Cad.Extensions;

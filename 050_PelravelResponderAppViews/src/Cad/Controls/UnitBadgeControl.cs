@@ -24,7 +24,7 @@ public class UnitBadgeControl : Control
     /// </summary>
     public static readonly DependencyProperty CallSignProperty = DependencyProperty.Register(nameof(CallSign), typeof(string), typeof(UnitBadgeControl),  new PropertyMetadata(null, OnCallSignChanged));
 
-    public static readonly DependencyProperty StatusProperty = DependencyProperty.Register(nameof(Status), typeof(StatusCategoryCode), typeof(UnitBadgeControl), new PropertyMetadata(StatusCategoryCode.NoStatus));
+    public static readonly DependencyProperty StatusProperty = DependencyProperty.Register(nameof(Status), typeof(StatusCategoryCode), typeof(UnitBadgeControl), new PropertyMetadata(StatusCategoryCode.None));
     
     public static readonly DependencyProperty StatusAbbreviationProperty = DependencyProperty.Register(nameof(StatusAbbreviation), typeof(string), typeof(UnitBadgeControl), new PropertyMetadata(null));
 

@@ -4,14 +4,10 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Pelravel.Responder.Infrastructure.Views.Utilities;
 
 using Pelravel.Responder.Infrastructure.Views.Commands;
-using Services.Core;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.Views.Controls;
-using Pelravel.Responder.Infrastructure.Views.Extensions;
-using Services.Core.Operational.Incident;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 
 namespace Pelravel.Responder.App.Views.Cad.Incidents

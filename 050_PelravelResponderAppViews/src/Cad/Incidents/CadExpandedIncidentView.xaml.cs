@@ -10,7 +10,6 @@ using System.Windows.Input;
 using Pelravel.Responder.App.ViewModels.Cad.Incidents;
 using Pelravel.Responder.Core.Mapping.Views.Controls;
 using Pelravel.Responder.Infrastructure.Util;
-using Pelravel.Responder.Infrastructure.Views.Animation;
 using Pelravel.Responder.Infrastructure.Views.Commands;
 using Pelravel.Responder.Infrastructure.Views.Controls;
 

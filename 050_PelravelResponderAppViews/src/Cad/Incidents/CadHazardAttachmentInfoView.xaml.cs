@@ -4,7 +4,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using Services.Core.Common;
 
 namespace Pelravel.Responder.App.Views.Cad.Incidents
 {

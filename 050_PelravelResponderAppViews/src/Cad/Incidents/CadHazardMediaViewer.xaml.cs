@@ -10,8 +10,6 @@ using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.Views.Commands;
 using Pelravel.Responder.Core.Media;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
-using Services.Core.Media;
-using Pelravel.Responder.App.ViewModels.Media;
 
 namespace Pelravel.Responder.App.Views.Cad.Incidents
 {

@@ -7,14 +7,11 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Pelravel.Responder.App.ViewModels.Cad.Incidents;
-using Pelravel.Responder.Infrastructure.Views.Extensions;
 using Pelravel.Responder.Infrastructure.Views.Controls;
 using Pelravel.Responder.Infrastructure.Util;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.Views.Commands;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
-using Services.Core.Media;
-using Pelravel.Responder.App.ViewModels.Media;
 
 namespace Pelravel.Responder.App.Views.Cad.Incidents
 {

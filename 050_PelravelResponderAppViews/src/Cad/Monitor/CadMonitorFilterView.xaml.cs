@@ -1,7 +1,6 @@
 /*
  * Loads the monitor filter markup; the constructor adds no behaviour of its own.
  */
-using Pelravel.Responder.App.ViewModels.Cad.Monitor.MonitorTab;
 
 namespace Pelravel.Responder.App.Views.Cad.Monitor;
 

@@ -35,8 +35,8 @@ namespace Pelravel.Responder.App.Views.Records.Converters
                     {
                         // Initialized and WaitingPermission share the count text, so waiting for
                         // permission looks the same as idle.
-                        case NoteItemAudioVideoState.Initialized:
-                        case NoteItemAudioVideoState.WaitingPermission:
+                        case NoteItemAudioVideoState.None:
+                        case NoteItemAudioVideoState.Downloading:
                             return string.Format(CountStringFormat, count);
                         case NoteItemAudioVideoState.Recording:
                             return RecordingLabel;

@@ -18,12 +18,12 @@ namespace Pelravel.Responder.App.Views.Records.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // A null or non-enum value is treated as Favourite, so an unset binding still gets a
-            // secondary style. For example, null becomes Favourite, which the plain converter maps
+            // A null or non-enum value is treated as Secondary, so an unset binding still gets a
+            // secondary style. For example, null becomes Secondary, which the plain converter maps
             // to DetailBarSecondaryButtonStyle.
             var type = value is FormActionDisplayType asType
                 ? asType
-                : FormActionDisplayType.Favourite;
+                : FormActionDisplayType.Secondary;
             var name = GetResourceName(type);
             return FindDetailBarStyle(name);
         }

@@ -1,7 +1,7 @@
 /*
  * Maps a form action's display type to the name of a detail-bar button style, and the base class
- * resolves that name to a Style from resources. Framework actions get the primary style, while
- * Favourite and More share the secondary one.
+ * resolves that name to a Style from resources. Primary actions get the primary style, while
+ * Secondary and Overflow share the secondary one.
  */
 using System;
 using System.Windows;
@@ -18,11 +18,11 @@ namespace Pelravel.Responder.App.Views.Records.Converters
         {
             switch (displayType)
             {
-                case FormActionDisplayType.Framework:
+                case FormActionDisplayType.Primary:
                     return "DetailBarPrimaryButtonStyle";
-                case FormActionDisplayType.Favourite:
+                case FormActionDisplayType.Secondary:
                     return "DetailBarSecondaryButtonStyle";
-                case FormActionDisplayType.More:
+                case FormActionDisplayType.Overflow:
                     return "DetailBarSecondaryButtonStyle";
                 default:
                     throw new ArgumentOutOfRangeException(nameof(displayType), displayType, null);

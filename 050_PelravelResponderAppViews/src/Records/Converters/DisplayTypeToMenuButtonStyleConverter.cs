@@ -1,6 +1,6 @@
 /*
  * Gives the same mapping as the plain button converter but returns menu-button style names.
- * Framework becomes the primary menu style, Favourite and More become the secondary one, and the
+ * Primary becomes the primary menu style, Secondary and Overflow become the secondary one, and the
  * inherited Convert turns the name into a Style.
  */
 using System;
@@ -18,16 +18,16 @@ namespace Pelravel.Responder.App.Views.Records.Converters
         {
             switch (displayType)
             {
-                case FormActionDisplayType.Framework:
+                case FormActionDisplayType.Primary:
                     return "DetailBarPrimaryMenuButtonStyle";
-                case FormActionDisplayType.Favourite:
+                case FormActionDisplayType.Secondary:
                     return "DetailBarSecondaryMenuButtonStyle";
-                case FormActionDisplayType.More:
+                case FormActionDisplayType.Overflow:
                     return "DetailBarSecondaryMenuButtonStyle";
                 default:
                     // Only undefined enum values reach this branch. A bound value that is not a
                     // FormActionDisplayType never gets here, because the base class first turns it
-                    // into Favourite.
+                    // into Secondary.
                     throw new ArgumentOutOfRangeException(nameof(displayType), displayType, null);
             }
         }

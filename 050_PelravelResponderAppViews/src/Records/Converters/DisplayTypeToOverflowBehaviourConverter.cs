@@ -1,7 +1,7 @@
 /*
- * Picks an OverflowBehaviour for a form action from its display type: Framework gives Hide,
- * Favourite gives Wrap and More gives Shrink. Values that are not a display type get Shrink, while
- * an undefined enum value throws.
+ * Picks an OverflowBehaviour for a form action from its display type: Primary gives Always,
+ * Secondary gives Primary and Overflow gives Secondary. Values that are not a display type get
+ * Secondary, while an undefined enum value throws.
  */
 using System;
 using System.Globalization;
@@ -20,16 +20,16 @@ namespace Pelravel.Responder.App.Views.Records.Converters
             if (value is FormActionDisplayType displayType)
                 switch (displayType)
                 {
-                    case FormActionDisplayType.Framework: return OverflowBehaviour.Hide;
-                    case FormActionDisplayType.Favourite: return OverflowBehaviour.Wrap;
-                    case FormActionDisplayType.More: return OverflowBehaviour.Shrink;
+                    case FormActionDisplayType.Primary: return OverflowBehaviour.Always;
+                    case FormActionDisplayType.Secondary: return OverflowBehaviour.Primary;
+                    case FormActionDisplayType.Overflow: return OverflowBehaviour.Secondary;
                     default:
                         throw new ArgumentOutOfRangeException();
                 }
 
-            // Null or a value of another type lands here and gets Shrink, the same as More. The
-            // style converters differ here, because they fall back to Favourite.
-            return OverflowBehaviour.Shrink;
+            // Null or a value of another type lands here and gets Secondary, the same as Overflow. The
+            // style converters differ here, because they fall back to the Secondary display type.
+            return OverflowBehaviour.Secondary;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) =>

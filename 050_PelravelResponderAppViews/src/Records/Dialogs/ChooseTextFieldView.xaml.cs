@@ -2,7 +2,6 @@
  * Creates the control from its XAML through InitializeComponent and adds no code-behind logic of
  * its own.
  */
-using Pelravel.Responder.App.ViewModels.Records.Dialogs;
 using System.Windows.Controls;
 
 namespace Pelravel.Responder.App.Views.Records.Dialogs

@@ -4,8 +4,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Pelravel.Responder.App.ViewModels.Records.Dialogs;
-using Pelravel.Responder.App.ViewModels.Records.Fields;
 using Pelravel.Responder.Infrastructure.ViewModels;
 
 namespace Pelravel.Responder.App.Views.Records.Dialogs

@@ -3,7 +3,6 @@
  * bindings.
  */
 using System.Windows.Controls;
-using Pelravel.Responder.App.ViewModels.Records.Dialogs;
 
 namespace Pelravel.Responder.App.Views.Records.Dialogs
 {

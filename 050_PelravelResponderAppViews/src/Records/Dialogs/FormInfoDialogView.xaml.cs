@@ -2,7 +2,6 @@
  * Only loads its XAML in the constructor, and this class holds no other state or logic.
  */
 using System.Windows.Controls;
-using Pelravel.Responder.App.ViewModels.Records.Dialogs;
 
 namespace Pelravel.Responder.App.Views.Records.Dialogs
 {

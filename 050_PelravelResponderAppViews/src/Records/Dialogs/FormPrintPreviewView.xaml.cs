@@ -4,9 +4,7 @@
  * WebView2_OnCoreWebView2InitializationCompleted runs, the now-available CoreWebView2 gets the
  * shared PDF settings from the app's extension helper.
  */
-using Pelravel.Responder.App.ViewModels.Records.Dialogs;
 using AppViewsGlobalExtensions = Pelravel.Responder.App.Views.Global.Extensions.CoreWebView2Extensions;
-using Pelravel.Responder.Infrastructure.Util.IO;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Web.WebView2.Core;

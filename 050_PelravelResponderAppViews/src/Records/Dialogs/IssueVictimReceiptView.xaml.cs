@@ -3,8 +3,6 @@
  * receipt is handled by the markup and the data it binds to, not by this code-behind.
  */
 using System.Windows.Controls;
-using Pelravel.Responder.App.ViewModels.Records.Dialogs;
-using Pelravel.Responder.App.ViewModels.Records.SubmissionForm;
 using AppViewsGlobalExtensions = Pelravel.Responder.App.Views.Global.Extensions.CoreWebView2Extensions;
 
 namespace Pelravel.Responder.App.Views.Records.Dialogs

@@ -4,7 +4,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Pelravel.Responder.App.ViewModels.Records.Dialogs;
 
 namespace Pelravel.Responder.App.Views.Records.Dialogs
 {

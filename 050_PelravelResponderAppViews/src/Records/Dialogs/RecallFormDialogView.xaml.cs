@@ -4,10 +4,8 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Pelravel.Responder.App.ViewModels.Records.Dialogs;
 using Pelravel.Responder.Infrastructure.Views.Controls;
 using Pelravel.Responder.Infrastructure.Views.Helpers;
-using Pelravel.Responder.Infrastructure.Views.Services;
 
 namespace Pelravel.Responder.App.Views.Records.Dialogs
 {

@@ -2,7 +2,6 @@
  * Loads its XAML in the constructor and holds no other code, so entity selection depends on the
  * markup's bindings.
  */
-using Pelravel.Responder.App.ViewModels.Records.Dialogs;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -4,7 +4,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Pelravel.Responder.App.ViewModels.Records.Dialogs;
 using Pelravel.Responder.Infrastructure.Views.Controls;
 using Pelravel.Responder.Infrastructure.Views.Helpers;
 

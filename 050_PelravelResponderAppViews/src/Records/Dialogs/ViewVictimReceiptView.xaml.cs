@@ -3,9 +3,7 @@
  * any interaction with it depend entirely on the XAML and its bindings.
  */
 using System.Windows.Controls;
-using Pelravel.Responder.App.ViewModels.Records.Dialogs;
 using AppViewsGlobalExtensions = Pelravel.Responder.App.Views.Global.Extensions.CoreWebView2Extensions;
-using Pelravel.Responder.App.ViewModels.Records.SubmissionForm;
 
 namespace Pelravel.Responder.App.Views.Records.Dialogs
 {

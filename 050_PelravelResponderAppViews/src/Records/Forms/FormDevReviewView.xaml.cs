@@ -2,7 +2,6 @@
  * Code-behind for the form dev review view; the constructor loads its markup content and the class
  * defines no other behavior.
  */
-using Pelravel.Responder.App.ViewModels.Records.LocallyPersistent.Forms;
 using System.Windows.Controls;
 
 namespace Pelravel.Responder.App.Views.Records.Forms

@@ -3,13 +3,9 @@
  * control from its markup, and the class declares no fields, properties or handlers of its own.
  */
 using System.Windows.Controls;
-using Pelravel.Responder.Core.DataModel.Records.Resolution;
-using Pelravel.Responder.Core.DataModel.Records.Types;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
-using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Contracts;
 using Pelravel.Responder.Infrastructure.Views;
 using Pelravel.Responder.Infrastructure.Views.Controls;
-using Pelravel.Responder.Infrastructure.Views.Services;
 
 
 namespace Pelravel.Responder.App.Views.Records.Forms

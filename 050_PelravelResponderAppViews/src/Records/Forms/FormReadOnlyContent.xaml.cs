@@ -4,18 +4,11 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Pelravel.Responder.App.Navigation;
 using Pelravel.Responder.App.Services;
 using Pelravel.Responder.App.ViewModels.Records.Forms;
-using Pelravel.Responder.App.ViewModels.Records.Forms.ReadOnlyForm;
-using Pelravel.Responder.App.ViewModels.Records.LocallyPersistent.Forms;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
 using Pelravel.Responder.Infrastructure.Views.Controls;
-using Sections = Pelravel.Responder.App.ViewModels.Records.Forms.ReadOnlyForm.Sections;
-using Fields = Pelravel.Responder.App.ViewModels.Records.Forms.ReadOnlyForm.Fields;
-using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Contracts;
-using Pelravel.Responder.Core.Mapping.Services.OutNsi;
 
 namespace Pelravel.Responder.App.Views.Records.Forms
 {

@@ -2,8 +2,6 @@
  * Code-behind for the read-only form view; the constructor only builds the control from its markup
  * and adds no other logic.
  */
-using Pelravel.Responder.App.ViewModels.Records.Forms.ReadOnlyForm;
-using Pelravel.Responder.App.ViewModels.Records.LocallyPersistent.Forms;
 using Pelravel.Responder.Infrastructure.Views.Controls;
 using System.Windows.Controls;
 

@@ -3,7 +3,6 @@
  * control from its markup, with no further logic.
  */
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
-using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Contracts;
 using System.Windows.Controls;
 
 namespace Pelravel.Responder.App.Views.Records.Forms

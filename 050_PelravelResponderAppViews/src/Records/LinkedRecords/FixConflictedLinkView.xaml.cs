@@ -2,7 +2,6 @@
  * Constructs the control by loading its XAML and nothing more, leaving all behaviour to the
  * markup's bindings.
  */
-using Pelravel.Responder.App.ViewModels.Records.LinkedRecords;
 using System.Windows.Controls;
 
 namespace Pelravel.Responder.App.Views.Records.LinkedRecords

@@ -4,7 +4,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Pelravel.Responder.App.ViewModels.Records.LinkedRecords;
 using Pelravel.Responder.Infrastructure.Platform;
 using Pelravel.Responder.Infrastructure.Views.Helpers;
 using Pelravel.Responder.Core.Mapping.ViewModels;

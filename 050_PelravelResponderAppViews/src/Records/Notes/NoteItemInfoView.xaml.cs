@@ -2,10 +2,7 @@
  * Code-behind for a note's info view, which builds its content and closes the shared default
  * flyout panel when the navigate-to-note button is clicked.
  */
-using Pelravel.Responder.App.ViewModels.Records.Media;
 using Pelravel.Responder.App.ViewModels.Records.Notes;
-using Pelravel.Responder.Core.Media.Services;
-using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Contracts;
 using Pelravel.Responder.Infrastructure.Views.Controls;
 using System.Windows.Controls;
 

@@ -2,7 +2,6 @@
  * Code-behind for the dialog that sets a note's description; the constructor builds the markup
  * content and the class adds no other logic.
  */
-using Pelravel.Responder.Infrastructure.ViewModels.UserEntry.Contracts;
 using Pelravel.Responder.Infrastructure.Views.Controls;
 using System.Windows.Controls;
 

@@ -20,6 +20,7 @@ using Pelravel.Responder.App.Views.Records.TextEditing.Data;
 using Pelravel.Responder.App.Views.Records.TextEditing.Models;
 using Pelravel.Responder.App.Views.Records.TextEditing.Visuals;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
+using TextChange = Pelravel.Responder.App.Views.Records.TextEditing.Models.TextChange;
 
 namespace Pelravel.Responder.App.Views.Records.TextEditing;
 

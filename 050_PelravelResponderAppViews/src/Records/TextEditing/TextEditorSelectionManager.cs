@@ -747,7 +747,7 @@ public class TextEditorSelectionManager
     /// Uses the same per-item split as OnSelectionChanged. Example: (2,1)–(4,3) yields item 2 with
     /// 1..Length, item 3 with 0..Length and item 4 with 0..3.
     /// </summary>
-    public IEnumerable<(BaseItemVisual Item, TextRange Range)> FindItemRangesAtTextRange(TextOffsetRange textRange)
+    public IEnumerable<(BaseItemVisual visual, TextRange range)> FindItemRangesAtTextRange(TextOffsetRange textRange)
     {
         if (textRange.IsValid)
         {

@@ -45,17 +45,14 @@ public class SearchAlertLevelConverter : IValueConverter
         // The type pattern rejects null and values of any other type, including a plain boxed int.
         if (value is SearchAlertLevel result)
         {
-            // Only two levels get distinct outputs: Wanted returns High and Protection returns
-            // Low. None, NotFound, Deceased and any undefined numeric value all return None, so a
-            // new enum member shows as None until a case is added.
+            // High and Low get their own outputs. None and any undefined numeric value return None,
+            // so a new enum member shows as None until a case is added.
             return
                 result switch
                 {
                     SearchAlertLevel.None => None,
-                    SearchAlertLevel.Wanted => High,
-                    SearchAlertLevel.Protection => Low,
-                    SearchAlertLevel.NotFound => None,
-                    SearchAlertLevel.Deceased => None,
+                    SearchAlertLevel.High => High,
+                    SearchAlertLevel.Low => Low,
                     _ => None
                 };
         }

@@ -71,10 +71,10 @@ public class SearchTypeConverter : IValueConverter
         {
             return enumValue switch
             {
-                SearchType.Persons => Person,
-                SearchType.Vehicles => Vehicle,
-                SearchType.Properties => Property,
-                SearchType.Organizations => Organization,
+                SearchType.Person => Person,
+                SearchType.Vehicle => Vehicle,
+                SearchType.Property => Property,
+                SearchType.Organization => Organization,
                 SearchType.Mobile => Mobile,
                 _ => null,
             };

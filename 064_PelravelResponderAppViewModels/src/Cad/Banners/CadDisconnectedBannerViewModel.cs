@@ -49,9 +49,9 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Banners
         private void UpdateState()
         {
             var status = _statusService.Status;
-            // ConnectionAttempt and Disconnected both count as down; every other status hides the
+            // Reconnecting and Disconnected both count as down; every other status hides the
             // banner.
-            this.IsVisible = status is CadStatus.ConnectionAttempt or CadStatus.Disconnected;
+            this.IsVisible = status is CadStatus.Reconnecting or CadStatus.Disconnected;
             // Copied as-is whatever the status; the banner never clears it on its own.
             this.DisconnectedAt = _statusService.DisconnectedAt;
         }

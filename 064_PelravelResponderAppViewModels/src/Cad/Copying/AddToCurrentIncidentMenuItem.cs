@@ -86,9 +86,9 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Copying
 
         private void UpdateIncident()
         {
-            // A logged-in session is required; in any other state the incident counts as null even
+            // A booked-on session is required; in any other state the incident counts as null even
             // when the service still reports one.
-            var incident = _cadService.CurrentSession.CadState == CadState.LoggedIn ?
+            var incident = _cadService.CurrentSession.CadState == CadState.BookedOn ?
                 _cadService.CurrentIncident : null;
 
             // Reference comparison; when the incident is unchanged, nothing is rewired or raised.

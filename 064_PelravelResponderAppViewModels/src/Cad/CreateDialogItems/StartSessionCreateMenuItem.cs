@@ -1,6 +1,6 @@
 /*
- * Adds a large, ungrouped create-menu entry that opens the book-on dialog. The entry is shown only
- * while the self-initiate feature is enabled and the current dispatch session is not logged in.
+ * Adds an ungrouped create-menu entry in the default style that opens the book-on dialog. The entry is shown only
+ * while the self-initiate feature is enabled and the current dispatch session is booked off.
  * Visibility is worked out on every read instead of being stored, so the two event handlers only
  * raise a change notification for IsVisible whenever the session state or the feature set changes.
  * The handlers are attached in the constructor and stay attached until Destroy runs.
@@ -10,7 +10,6 @@ using Pelravel.Responder.App.Services.Cad.Cad;
 using Pelravel.Responder.App.Services.Cad.Services;
 using Pelravel.Responder.App.ViewModels.Cad.Navigation;
 using Pelravel.Responder.App.ViewModels.Cad.Properties;
-using Pelravel.Responder.Core.Configuration.Features;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Menu;
@@ -59,8 +58,8 @@ namespace Pelravel.Responder.App.ViewModels.Cad.CreateDialogItems
             get
             {
                 // Both conditions must hold: with the feature enabled but the session in any state
-                // other than NotLoggedIn, the item stays hidden.
-                return _featureService.IsCadSelfInitiateEnabled() && _cadService.CurrentSession.CadState == CadState.NotLoggedIn;
+                // other than BookedOff, the item stays hidden.
+                return _featureService.IsCadSelfInitiateEnabled() && _cadService.CurrentSession.CadState == CadState.BookedOff;
             }
         }
 
@@ -68,7 +67,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.CreateDialogItems
         {
             get
             {
-                return CreateMenuItemStyle.Large;
+                return CreateMenuItemStyle.Default;
             }
         }
 

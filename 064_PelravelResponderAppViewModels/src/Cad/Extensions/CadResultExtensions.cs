@@ -1,7 +1,7 @@
 /*
  * Turns a CAD result into user-facing error text. A missing internet connection gives the
  * communications message. Otherwise the error code is prefixed to the message, unless the code is
- * Ok or the caller turns the prefix off.
+ * UnknownError (the code a result carries by default) or the caller turns the prefix off.
  */
 using Pelravel.Responder.App.Services.Cad.Cad;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
@@ -17,7 +17,7 @@ public static class CadResultExtensions
 		{
 			return Resources.Infrastructure_CommsError;
 		}
-		if (result.ErrorCode != ApiErrorErrorCode.Ok && includeErrorCode)
+		if (result.ErrorCode != ApiErrorErrorCode.UnknownError && includeErrorCode)
 		{
 			return $"{result.ErrorCode}: {result.Message}";
 		}

@@ -34,7 +34,7 @@ public static class DisplayFieldConverters
 		}
 		// The value is read as inches and shown as feet and inches, so 70 is shown as 5 feet 10
 		// inches.
-		return new Length(height.Value, Length.UnitType.In).ToStringFeetAndInches();
+		return new Length(height.Value, Length.UnitType.Inches).ToStringFeetAndInches();
 	}
 
 	public static string ConvertWeight(double? weight)

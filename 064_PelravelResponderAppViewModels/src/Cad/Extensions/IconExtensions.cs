@@ -12,22 +12,21 @@ public static class IconExtensions
 {
 	public static PipelineMapIconDefinition ToMapIconDefinition(this IIconDefinition info, double iconSize = 56.0)
 	{
-		// The outline is always drawn, the badge text is the voice modifier, and the size defaults
-		// to 56.
-		return new PipelineMapIconDefinition(shape: info.BorderShape.ToMapIconShape(), backgroundColor: MapIconColour.FromWebHex(info.IconBackground), icon: info.Icon, iconColor: MapIconColour.FromWebHex(info.IconColor), exteriorRingVisible: info.DisplayExteriorRing, exteriorRingColor: MapIconColour.FromWebHex(info.ExteriorRingColor), badgeVisible: info.DisplayBadge, badgeColor: MapIconColour.FromWebHex(info.BadgeColor), badgeText: info.VoiceModifier, outlineVisible: true, size: iconSize);
+		// The border is always drawn, the voice modifier is passed on, and the size defaults to 56.
+		return new PipelineMapIconDefinition(info.BorderShape.ToMapIconShape(), MapIconColour.FromWebHex(info.IconBackground), info.Icon, MapIconColour.FromWebHex(info.IconColor), info.DisplayExteriorRing, MapIconColour.FromWebHex(info.ExteriorRingColor), info.DisplayBadge, MapIconColour.FromWebHex(info.BadgeColor), info.VoiceModifier, true, iconSize);
 	}
 
 	public static PipelineMapIconShape ToMapIconShape(this IconBorderShape borderShape)
 	{
-		// Some shapes change name on the way: Asterisk draws a starburst, Heptagon a hexagon and
-		// HomeBase a pentagon. Any value not listed here throws.
+		// Some shapes change name on the way: Diamond draws a rhomb and Site a pentagon. Any value
+		// not listed here throws.
 		return borderShape switch
 		{
 			IconBorderShape.Square => PipelineMapIconShape.Square, 
-			IconBorderShape.Asterisk => PipelineMapIconShape.Starburst, 
-			IconBorderShape.Seal => PipelineMapIconShape.Seal, 
-			IconBorderShape.Heptagon => PipelineMapIconShape.Hexagon, 
-			IconBorderShape.HomeBase => PipelineMapIconShape.Pentagon, 
+			IconBorderShape.Diamond => PipelineMapIconShape.Rhomb, 
+			IconBorderShape.Triangle => PipelineMapIconShape.Triangle, 
+			IconBorderShape.Hexagon => PipelineMapIconShape.Hexagon, 
+			IconBorderShape.Site => PipelineMapIconShape.Pentagon, 
 			IconBorderShape.Circle => PipelineMapIconShape.Circle, 
 			_ => throw new ArgumentOutOfRangeException("borderShape", borderShape, null), 
 		};

@@ -21,10 +21,10 @@ public static class MapLayerExtensions
 
 	public static void ConfigureHighPriorityUnitLayer(this IMapGraphicsLayer layer)
 	{
-		// Uses the same value as IncidentPriority. These labels give way only to other exempt
-		// labels.
+		// Uses the same value as IncidentPriority. These labels are never removed to make way for
+		// others.
 		layer.LabelDefinition.Priority = 5.0;
-		layer.LabelDefinition.DeconflictionStrategy = MapLabelDeconflictionStrategy.ExemptOnlyOtherExemptObjects;
+		layer.LabelDefinition.DeconflictionStrategy = MapLabelDeconflictionStrategy.DynamicNeverRemove;
 	}
 
 	public static void ConfigureIncidentLayer(this IMapGraphicsLayer layer)

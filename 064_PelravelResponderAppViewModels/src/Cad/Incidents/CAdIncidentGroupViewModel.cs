@@ -97,11 +97,11 @@ public class CadIncidentGroupViewModel : BaseViewModel
 	}
 
 	/// <summary>
-	/// Reads the backing field directly. It is true for an owner or an incident-specific resource
+	/// Reads the backing field directly. It is true for my current or my stacked incident
 	/// and false for every other relationship.
 	/// </summary>
 	public bool IsMine =>
-		_relationship is CadIncidentRelationship.IncidentOwner or CadIncidentRelationship.IncidentSpecificResource;
+		_relationship is CadIncidentRelationship.MyCurrent or CadIncidentRelationship.MyStacked;
 
 	public CadIncidentDispositionViewModel LatestDisposition
 	{

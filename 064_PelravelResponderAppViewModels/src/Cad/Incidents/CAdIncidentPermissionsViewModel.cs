@@ -255,7 +255,7 @@ public class CadIncidentPermissionsViewModel : BaseLoggingViewModel, ICadInciden
 	{
 		// Needs forms or any note type enabled, and the incident must be the unit's recent or
 		// current one. It does not depend on booking.
-		return (_featureService.IsFormsEnabled() || _featureService.GetEnabledNoteType() != NoteType.NotEnabled) &&
+		return (_featureService.IsFormsEnabled() || _featureService.GetEnabledNoteType() != NoteType.None) &&
 		       Incident.IsMyRecentOrCurrent;
 	}
 

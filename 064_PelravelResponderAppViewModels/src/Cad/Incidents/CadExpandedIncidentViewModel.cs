@@ -9,7 +9,6 @@
  * longer populated. Destroy undoes the subscriptions made in the constructor and in OnNavigatedTo.
  */
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -557,7 +556,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents
             // Need to move back onto UI thread
             await Context.DispatchService.InvokeAsync(() => 
                 Context.OpenCadEntityQueryDialog(vehicleData, 
-                    dispatchKey: Incident?.IncidentDispatchKey), 
+                    associatedIncidentKey: Incident?.IncidentDispatchKey), 
                 cancellationToken);
         }
         
@@ -589,7 +588,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents
             // Only a finished status transaction counts. It is skipped while an update is still in
             // progress and for other transaction types.
             if (CurrentUnitUpdateService.IsUpdateInProgress || 
-                CurrentUnitUpdateService.CurrentTransactionType != CadUnitPendingTransactionType.Status)
+                CurrentUnitUpdateService.CurrentTransactionType != CadUnitPendingTransactionType.ChangeStatus)
                 return;
 
             var unitStatusTransactionValue = CurrentUnitUpdateService.CadUnitStatusTransactionValue;
@@ -716,7 +715,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents
         
         private void OnDisplayTypeChanged()
         {
-            // Switching to or from flyout changes whether a default item is picked.
+            // Switching to or from the list-only display changes whether a default item is picked.
             AutoSelectTabItem();
         }
 
@@ -735,7 +734,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents
                 return;
 
             // Avoid re-selecting when the side window is hidden
-            if(IsMapVisible || DisplayType == DisplayType.Flyout)
+            if(IsMapVisible || DisplayType == DisplayType.Master)
                 SelectedTab.SelectedItem = null;
             else
                 SelectedTab.SelectDefaultIfNull();
@@ -789,24 +788,24 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents
         {
             // Any state other than Success shows the routing view, clearing map selection first,
             // unless it is already open. A successful route closes that view. For example, when a
-            // route reaches Success, the panel closes and IsNavigating turns true, which collapses
+            // route reaches Navigating, the panel closes and IsNavigating turns true, which collapses
             // the side list.
             if (_mapContext.Controller.RoutingController.CurrentRoute is { } route)
             {
-                if (route.State != RoutingState.Success && Detail is not MapRoutingViewModel)
+                if (route.State != RoutingState.Navigating && Detail is not MapRoutingViewModel)
                 {
                     // Switch from _summary drawing - reset
                     _mapContext.Controller.GraphicsLayerController.ClearSelected();
                     Detail = _uiContext.ParameterizedViewModelFactory.CreateViewModel<MapRoutingViewModel, IMapContext>(_mapContext);
                 }
-                else if (route.State == RoutingState.Success && Detail is MapRoutingViewModel)
+                else if (route.State == RoutingState.Navigating && Detail is MapRoutingViewModel)
                 {
                     Detail = null;
                 }
             }
             
             // Recomputed on every state change, also when no route exists, which gives false.
-            IsNavigating = _mapContext.Controller.RoutingController.CurrentRoute is { State:RoutingState.Success } ;
+            IsNavigating = _mapContext.Controller.RoutingController.CurrentRoute is { State:RoutingState.Navigating } ;
         }
 
         private void ChooseLayers()

@@ -42,7 +42,8 @@ using CadIncidentAddressViewModel = Pelravel.Responder.App.ViewModels.Cad.Incide
 
 public class CadIncidentDetailsViewModel :
 		BaseLoggingViewModel,
-		ICadIncidentDetailsViewModel
+		ICadIncidentDetailsViewModel,
+		IParameterizedViewModel<ICadIncident, INavigationContext>
 {
 	public CadIncidentDetailsViewModel(
 		ILogger<CadIncidentDetailsViewModel> logger,
@@ -126,6 +127,7 @@ public class CadIncidentDetailsViewModel :
 	public CadIncidentUnitsViewModel? IncidentUnits => this._incidentUnits?.Value;
 	public CadIncidentHistoricUnitsViewModel? HistoricUnits => this._historicUnits?.Value;
 	public CadIncidentDispositionsViewModel? Dispositions => this._dispositions?.Value;
+	public bool IsClosed => this.Incident?.IsClosed ?? false;
 
 	/// <summary>
 	/// Created once and cached; the scope lambda reads Incident, so it tracks the current incident.

@@ -33,6 +33,7 @@ using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
 using Pelravel.Responder.Infrastructure.Util.Filtering;
 using Pelravel.Responder.Infrastructure.Util.Text;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
+using Pelravel.Responder.Infrastructure.ViewModels.Factories;
 using Pelravel.Responder.Infrastructure.ViewModels.Menu;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
@@ -48,7 +49,8 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents;
 /// Label, Location and IconDefinition are not declared in this class, so they are inherited;
 /// SetIncidentValues fills them so the map graphic follows the incident.
 /// </summary>
-public class CadIncidentViewModel : MapGraphicItemViewModel<ICadIncident>, ICadIncidentViewModel, ICadMapIncident
+public class CadIncidentViewModel : MapGraphicItemViewModel<ICadIncident>, ICadIncidentViewModel, ICadMapIncident,
+    IParameterizedViewModel<IMapContext, IMapGraphic, ICadIncident, INavigationContext>
 {
     private readonly ICadIdentityService _cadIdentityService;
     private readonly IMappingPermissions _mappingPermissions;
@@ -184,7 +186,7 @@ public class CadIncidentViewModel : MapGraphicItemViewModel<ICadIncident>, ICadI
         }
     }
 
-    public bool IsAssigned => _relationship == CadIncidentRelationship.Assigned;
+    public bool IsAssigned => _relationship == CadIncidentRelationship.MyCurrent;
 
     public bool IsClosed
     {
@@ -341,7 +343,7 @@ public class CadIncidentViewModel : MapGraphicItemViewModel<ICadIncident>, ICadI
     /// </summary>
     public void Initialize(IMapContext context, IMapGraphic graphic, ICadIncident model, INavigationContext navigationContext)
     {
-        InitializeModel(context, graphic, model);
+        base.Initialize(context, graphic, model);
         NavigationContext = navigationContext;
         UpdateIncident(model);
     }
@@ -563,22 +565,22 @@ public class CadIncidentViewModel : MapGraphicItemViewModel<ICadIncident>, ICadI
     }
 
     /// <summary>
-    /// Reads the relationship straight from the incident. Any value other than Assigned or Stacked
+    /// Reads the relationship straight from the incident. Any value other than MyCurrent or MyStacked
     /// gives null for both strings.
     /// </summary>
     private void SetIncidentRelationship()
     {
         IncidentRelationship = Incident.Relationship switch
         {
-            CadIncidentRelationship.Assigned => Resources.Cad_AssignedRelationship,
-            CadIncidentRelationship.Stacked => Resources.Cad_StackedRelationship,
+            CadIncidentRelationship.MyCurrent => Resources.Cad_AssignedRelationship,
+            CadIncidentRelationship.MyStacked => Resources.Cad_StackedRelationship,
             _ => null,
         };
 
         IncidentRelationshipShort = Incident.Relationship switch
         {
-            CadIncidentRelationship.Assigned => Resources.Cad_AssignedRelationshipShort,
-            CadIncidentRelationship.Stacked => Resources.Cad_StackedRelationshipShort,
+            CadIncidentRelationship.MyCurrent => Resources.Cad_AssignedRelationshipShort,
+            CadIncidentRelationship.MyStacked => Resources.Cad_StackedRelationshipShort,
             _ => null,
         };
     }
@@ -702,9 +704,7 @@ public class CadIncidentViewModel : MapGraphicItemViewModel<ICadIncident>, ICadI
                 label,
                 command,
                 icon,
-                order: 0,
-                autoRespondToUserInputAction: false,
-                raiseCommandChanges: false
+                index: 0
             )
         {
         }

@@ -103,7 +103,7 @@ public class MyIncidentsTabViewModel : BaseMonitorItemsViewModel, IContainBookOn
     /// <summary>
     /// Commands are created lazily on first access and then reused.
     /// </summary>
-    public ICommand ShowDetailsCommand => _showDetailsCommand ??= CreateCommand( UserAction.ShowMonitoredCadIncidentDetails, OnShowDetails );
+    public ICommand ShowDetailsCommand => _showDetailsCommand ??= CreateCommand<CadAssignedIncidentViewModel>( UserAction.ShowMonitoredCadIncidentDetails, OnShowDetails );
     public ICommand GoToMonitorCommand => _goToMonitorCommand ??= CreateCommand( UserAction.GoToMonitorTab, GoToMonitor );
     public ObservableCollection<CadAssignedIncidentViewModel> Incidents => _incidents;
     public ObservableCollection<CadUnitViewModel> Units => _units;
@@ -145,7 +145,7 @@ public class MyIncidentsTabViewModel : BaseMonitorItemsViewModel, IContainBookOn
         else
             SetProperty( ref _selectedItem, null );
 
-        return incidents.CombineSelection( units );
+        return incidents.CombineSelection<ICadMonitorMapItem>( units );
     }
 
     private void OnAssignedIncidentsUpdated(object? sender, EventArgs eventArgs)
@@ -303,7 +303,7 @@ public class MyIncidentsTabViewModel : BaseMonitorItemsViewModel, IContainBookOn
         _listCollectionView = _context.CollectionViewManager.GetDefaultView( _incidents );
         _listCollectionView.IsLiveSorting = true;
         _listCollectionView.SortDescriptions.Add( new SortDescription( nameof( CadIncidentViewModel.Relationship ), SortDirection.Ascending ) );
-        _listCollectionView.SortDescriptions.Add( new SortDescription( nameof( CadIncidentViewModel.DispatchOrder ), SortDirection.Ascending ) );
+        _listCollectionView.SortDescriptions.Add( new SortDescription( nameof( CadAssignedIncidentViewModel.DispatchOrder ), SortDirection.Ascending ) );
         InitializeCollectionFilter( _listCollectionView );
     }
 
@@ -312,7 +312,7 @@ public class MyIncidentsTabViewModel : BaseMonitorItemsViewModel, IContainBookOn
         // The table uses a separate view over the same items, sorted only by MyIncidentSortOrder.
         _tableCollectionView = _context.CollectionViewManager.GetListView( _incidents );
         _tableCollectionView.IsLiveSorting = true;
-        _tableCollectionView.SortDescriptions.Add( new SortDescription( nameof( CadIncidentViewModel.MyIncidentSortOrder ), SortDirection.Ascending ) );
+        _tableCollectionView.SortDescriptions.Add( new SortDescription( nameof( CadAssignedIncidentViewModel.MyIncidentSortOrder ), SortDirection.Ascending ) );
         InitializeCollectionFilter( _tableCollectionView );
     }
 

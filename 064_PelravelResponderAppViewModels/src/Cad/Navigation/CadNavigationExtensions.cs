@@ -187,7 +187,7 @@ public static class CadNavigationExtensions
 
     public static void NavigateCadEntitySearchHistoryDialog(this IUiContext uiContext, IEntityData entityData, Action<IEntityData> setEntityCallback)
     {
-        uiContext.NavigateEntitySearchHistoryDialog(entityData, setEntityCallback: setEntityCallback, dialogTag: "CadDialogTag");
+        uiContext.NavigateEntitySearchHistoryDialog(entityData, setEntityCallback: setEntityCallback, tag: "CadDialogTag");
     }
 
     public static void ShowChangeStatusDialog(this IUiContext uiContext, UnitStatusUpdate updateInfo = null)
@@ -266,7 +266,7 @@ public static class CadNavigationExtensions
                 incident.Transactions.UpdateAddressTransaction.Execute(form.ToDto());
             });
 
-        context.OpenAddressFieldDialog(parameters, dialogTag: "CadDialogTag");
+        context.OpenAddressFieldDialog(parameters, tag: "CadDialogTag");
     }
 
     public static void DisplayEditConfirmationDialog(this IUiContext context, Action closeAction)
@@ -302,7 +302,7 @@ public static class CadNavigationExtensions
         // The query and scan dialogs both receive "CadDialogTag"; the scan call passes its
         // arguments by position.
         uiContext.OpenSimpleEntityQueryDialog(entityData, setEntityCallback: setEntityCallback, associatedIncidentKey: associatedIncidentKey,
-            dialogTag: "CadDialogTag");
+            tag: "CadDialogTag");
     }
 
     public static void OpenCadEntityScanDialog(this IUiContext uiContext, IEntityData entityData, Action<IEntityData> setEntityCallback = null,
@@ -368,11 +368,11 @@ public static class CadNavigationExtensions
         uiContext.DialogService.Show<T>(parameters);
     }
 
-    internal static void ShowCadMessage(this IUiContext uiContext, string title, string content, IEnumerable<MessageDialogButton> buttons, MessageDialogIcon icon = MessageDialogIcon.Empty)
+    internal static void ShowCadMessage(this IUiContext uiContext, string title, string content, IEnumerable<MessageDialogButton> buttons, MessageDialogIcon icon = MessageDialogIcon.None)
     {
-        // The tag is given as a dialogTag argument here, since message dialogs take no
+        // The tag is given as a tag argument here, since message dialogs take no
         // NavigationParameters.
-        uiContext.DialogService.ShowMessage(title, content, buttons, icon, dialogTag: "CadDialogTag");
+        uiContext.DialogService.ShowMessage(title, content, buttons, icon, tag: "CadDialogTag");
     }
 
     internal static void AddCadDialogTag(this NavigationParameters parameters)

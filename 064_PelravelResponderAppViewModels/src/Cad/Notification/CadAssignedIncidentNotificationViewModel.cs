@@ -21,15 +21,8 @@ using Pelravel.Responder.App.ViewModels.Cad.Incidents;
 using Pelravel.Responder.App.ViewModels.Cad.Navigation;
 using Pelravel.Responder.App.ViewModels.Cad.Notification;
 using Pelravel.Responder.App.ViewModels.Cad.Properties;
-using Pelravel.Responder.App.ViewModels.Cad.Tasks.TaskSummary;
-using Pelravel.Responder.App.ViewModels.Cad.Unit;
 using Pelravel.Responder.Core.Configuration.Services;
-using Pelravel.Responder.Core.DataModel.Services.Api.ApiImplementation.DataModel.Calls.Models.Incident;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
-using Pelravel.Responder.Core.DataModel.ViewModels.DialogContainer.Form;
-using Pelravel.Responder.Core.DataModel.ViewModels.EntityContainer.CloseAction;
-using Pelravel.Responder.Core.DataModel.ViewModels.Pages.Entity.EntityViews;
-using Pelravel.Responder.Core.DataModel.ViewModels.Pages.Entity.ManageUnits;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 using Pelravel.Responder.Core.Login.Login;
 using Pelravel.Responder.Core.Mapping.ViewModels.Icons;
@@ -148,7 +141,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Notification
         /// Created on first access. The scope lambda reads _incident when it runs, so the action is
         /// tagged with the incident that is current at that moment.
         /// </summary>
-        public ICommand NavigateCommand => _navigateCommand ??= CreateCommand(UserAction.CadAssignedIncidentNotificationShow, Navigate, includeAdditionalTags: true).WithAdditionalScopes(s => s.Incident(_incident));
+        public ICommand NavigateCommand => _navigateCommand ??= CreateCommand(UserAction.CadAssignedIncidentNotificationShow, Navigate).WithAdditionalScopes(s => s.Incident(_incident));
 
         public override void OnShown(Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models.NavigationParameters parameters)
         {
@@ -157,10 +150,10 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Notification
             var incident = parameters.Get<ICadIncident>("Incident");
             var unit = parameters.Get<ICadUnit>("Unit");
 
-            // The native toast is raised when the user is authenticated or the app is not active,
-            // and this flag also suppresses the in-app sound. For example, an unauthenticated user
+            // The native toast is raised when the user is logged in or the app is not active,
+            // and this flag also suppresses the in-app sound. For example, a user who is not logged in
             // with the app in front gets no toast and hears the in-app sound instead.
-            var isNativePlayingSound = _loginManager.State == LoginState.Authenticated || !_activityMonitor.IsActive;
+            var isNativePlayingSound = _loginManager.State == LoginState.LoggedIn || !_activityMonitor.IsActive;
 
             // This is read once at show time. Both the footer and the toast's view-incident button
             // appear only when no other dialog is open in the region.
@@ -290,7 +283,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Notification
             {
                 if (_incident != null)
                 {
-                    await _uiContext.NavigationService.NavigateIncidentExpandedViewAsync(_incident, actions: CadIncidentNavigationActions.ShowSummary);
+                    await _uiContext.NavigationService.NavigateIncidentExpandedViewAsync(_incident, navigationActions: CadIncidentNavigationActions.ShowSummary);
                 }
             }
             catch (Exception ex)
@@ -445,7 +438,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Notification
         /// CanExecute reads CanBookOn. RefreshState raises CanExecuteChanged so the command enables
         /// only in BookedOff.
         /// </summary>
-        public ICommand BookOnCommand => _bookOnCommand ??= CreateCommand(UserAction.BookedOnStateOnStartBookingDetailsForm, BookOn, () => CanBookOn, includeAdditionalTags: true);
+        public ICommand BookOnCommand => _bookOnCommand ??= CreateCommand(UserAction.BookedOnStateOnStartBookingDetailsForm, BookOn, () => CanBookOn);
 
         public void BookOn()
         {
@@ -531,7 +524,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Notification
 
                     break;
 
-                case CadState.NotSignedOn:
+                case CadState.Unloaded:
 
                     SetUnavailable();
 
@@ -567,9 +560,9 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Notification
 
             if (result != null && result.Success == false)
             {
-                if (result.ErrorCode == ApiErrorErrorCode.SessionConflict && bookOnParamsUsed.RemovePreviousSession == false)
+                if (result.ErrorCode == ApiErrorErrorCode.BookOnSessionExist && bookOnParamsUsed.RemovePreviousSession == false)
                 {
-                    ShowConflictMessage(result.ToErrorMessage(withBookOnIssueMessage: false));
+                    ShowConflictMessage(result.ToErrorMessage(includeErrorCode: false));
                 }
                 else
                 {
@@ -583,7 +576,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Notification
             // Retry closes the toast before starting a new book-on. The retry task is not awaited.
             var retryButton = new ToastNotificationButton(
                 content: Infrastructure.ViewModels.Properties.Resources.Infrastructure_Retry,
-                onClick: t =>
+                executeAction: t =>
                 {
                     t.Close();
                     _ = _currentSession.RetryBookOnAsync();
@@ -608,7 +601,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Notification
 
             _uiContext.DialogService.ShowMessage(
                 title: Resources.Cad_BookOnErrorDialogTitle,
-                message: $"{message}\n\n{Resources.Cad_BookOnRetryRemoveSessionMessage}",
+                content: $"{message}\n\n{Resources.Cad_BookOnRetryRemoveSessionMessage}",
                 buttons: [cancelButton, removePreviousSessionButton]
             );
         }
@@ -630,7 +623,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Notification
             // dialog. The navigation task is not awaited.
             var viewIncidentButton = new NativeToastButton(Resources.Cad_NotificationNavigateIncident, new ActionCommand(() =>
             {
-                uiContext.NavigationService.NavigateIncidentExpandedViewAsync(incident, actions: CadIncidentNavigationActions.ShowSummary);
+                uiContext.NavigationService.NavigateIncidentExpandedViewAsync(incident, navigationActions: CadIncidentNavigationActions.ShowSummary);
                 uiContext.DialogService.Close<CadAssignedIncidentNotificationViewModel>();
             }));
 

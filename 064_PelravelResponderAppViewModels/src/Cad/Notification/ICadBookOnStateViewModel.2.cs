@@ -4,7 +4,6 @@
  */
 using System;
 using System.Windows.Input;
-using Pelravel.Responder.Core.DataModel.ViewModels.Unit.Status;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 
 namespace Pelravel.Responder.App.ViewModels.Cad.Notification;

@@ -64,43 +64,43 @@ public class IncidentTransactionNotifier : IIncidentTransactionNotifier, IDestru
         switch (args.TransactionType)
         {
             // A failed comment offers a jump to the incident rather than a retry.
-            case IncidentTransactionType.CommentAdd:
+            case IncidentTransactionType.AddComment:
                 ShowErrorNotificationWithNavigateIncident(args, Resources.Cad_CommentSendFailed);
                 break;
-            // A failed incident creation shows its message with no button at all.
-            case IncidentTransactionType.IncidentAdd:
+            // A failed report number request shows its message with no button at all.
+            case IncidentTransactionType.GenerateReportNumber:
                 ShowErrorNotificationWithoutButton(args, Resources.Cad_GenerateReportNumberFailed);
                 break;
 
             // Incident
-            case IncidentTransactionType.IncidentUpdate:
+            case IncidentTransactionType.UpdateDetails:
                 // Detail, location, person and vehicle changes all offer Retry, but only when the
                 // notification carries a retry action.
                 ShowErrorNotificationWithRetry(args, Resources.CAD_IncidentDetailsUpdateFailed);
                 break;
-            case IncidentTransactionType.IncidentLocationUpdate:
+            case IncidentTransactionType.UpdateAddress:
                 ShowErrorNotificationWithRetry(args, Resources.CAD_IncidentLocationUpdateFailed);
                 break;
 
             // Person
-            case IncidentTransactionType.PersonAdd:
+            case IncidentTransactionType.AddPerson:
                 ShowErrorNotificationWithRetry(args, Resources.CAD_IncidentAddPersonFailed);
                 break;
-            case IncidentTransactionType.PersonUpdate:
+            case IncidentTransactionType.UpdatePerson:
                 ShowErrorNotificationWithRetry(args, Resources.CAD_IncidentUpdatePersonFailed);
                 break;
-            case IncidentTransactionType.PersonDelete:
+            case IncidentTransactionType.DeletePerson:
                 ShowErrorNotificationWithRetry(args, Resources.CAD_IncidentRemovePersonFailed);
                 break;
 
             // Vehicle
-            case IncidentTransactionType.VehicleAdd:
+            case IncidentTransactionType.AddVehicle:
                 ShowErrorNotificationWithRetry(args, Resources.CAD_IncidentAddVehicleFailed);
                 break;
-            case IncidentTransactionType.VehicleUpdate:
+            case IncidentTransactionType.UpdateVehicle:
                 ShowErrorNotificationWithRetry(args, Resources.CAD_IncidentUpdateVehicleFailed);
                 break;
-            case IncidentTransactionType.VehicleDelete:
+            case IncidentTransactionType.DeleteVehicle:
                 ShowErrorNotificationWithRetry(args, Resources.CAD_IncidentRemoveVehicleFailed);
                 break;
 

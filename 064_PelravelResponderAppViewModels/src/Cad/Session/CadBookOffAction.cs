@@ -42,15 +42,15 @@ public class CadBookOffAction : MenuItemViewModel, ICadBookOffAction
         _currentSession.CadStateChanged += OnCadStateChanged;
     }
     ActionCommandBase? ICadBookOffAction.Command => Command;
-    public override string? ShortcutLabel => _featureShortcutService.GetShortcut(Shortcut.CadBookOff);
+    public override string? ShortcutLabel => _featureShortcutService.GetShortcut(Shortcut.CadEndSession);
     public bool CanBookOff()
     {
-        return _currentSession.CadState == CadState.AwaitingBookOff;
+        return _currentSession.CadState == CadState.BookedOn;
     }
     public void ConfirmBookOff()
     {
-        var keepActiveButton = new MessageDialogButton(Resources.Cad_BookOffKeepActiveBtn, BookOffKeepActive, MessageButtonStyle.Bordered);
-        var bookOffButton = new MessageDialogButton(Resources.Cad_BookOffBtn, BookOff, MessageButtonStyle.Bordered);
+        var keepActiveButton = new MessageDialogButton(Resources.Cad_BookOffKeepActiveBtn, BookOffKeepActive, MessageButtonStyle.Secondary);
+        var bookOffButton = new MessageDialogButton(Resources.Cad_BookOffBtn, BookOff, MessageButtonStyle.Secondary);
         var cancelButton = MessageDialogButton.CancelButton(Resources.Cad_BookOffCancelBtn);
         // Buttons are passed in array order: cancel, keep active, then full book off; the two
         // book-off buttons differ only in the keepUnitActive flag they pass on.

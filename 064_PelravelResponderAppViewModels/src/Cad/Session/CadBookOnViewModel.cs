@@ -21,7 +21,6 @@ using Pelravel.Responder.Infrastructure.Logging.Logger;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
-using Pelravel.Responder.Infrastructure.ViewModels.ProtocolGroup.Models;
 using System;
 using System.Threading.Tasks;
 
@@ -35,7 +34,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Session
         private CadBookOnUserParams _bookedOnParams;
 
         public CadBookOnViewModel(ILogger<CadBookOnViewModel> logger, ICadService cadService, ICadBookOnFormFactory cadBookOnFormFactory,
-            IUiContext uiContext, ICadBookOnStateViewModel bookOnState) : base(logger: logger, uiContext: uiContext, form: null)
+            IUiContext uiContext, ICadBookOnStateViewModel bookOnState) : base(logger: logger, uiContext: uiContext, simpleForm: null)
         {
             Title = Resources.Cad_StartSession;
             _currentSession = cadService.CurrentSession;

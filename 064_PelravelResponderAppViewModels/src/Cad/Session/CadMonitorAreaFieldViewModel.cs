@@ -90,7 +90,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Session
             // by DisplayValue sets the base order beneath the view's agency sort.
             var monitorAreas = areas?.Codes.ToNonNullList()
                 .Where(x => x.IsValidAreaCode(cadPermissions, activePlans))
-                .Select(areaCode => new CadMonitorAreaViewModel(areaCode, codedValueSource.GetTrustedAgenciesCodeTable(), userAgency))
+                .Select(areaCode => new CadMonitorAreaViewModel(areaCode, codedValueSource.GetTrustedAgenciesCodeTable(), userAgency, false))
                 .OrderBy(x => x.DisplayValue);
             return monitorAreas != null
                 ? new ObservableCollection<CadMonitorAreaViewModel>(monitorAreas)

@@ -11,6 +11,7 @@ using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Cad.Models.Forms;
 using Pelravel.Responder.App.Services.Cad.Services;
 using Pelravel.Responder.Core.DataModel.Services.Form;
+using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
 
@@ -46,7 +47,7 @@ public class CadUnitStatusFormViewModel : BaseSimpleFormViewModel<ICadUnitStatus
     {
         // Without this exclusion the status field would be generated twice, once by the base
         // generation and once in GenerateFields.
-        return form.Children.Where(x => !Equals(x, form.StatusField));
+        return ((IRootNode<IField>)form).Children.Where(x => !Equals(x, form.StatusField));
     }
 
     protected override ObservableCollection<IBaseFieldViewModel> GenerateFields(ICadUnitStatusForm form)

@@ -65,7 +65,7 @@ public class CadUnitStatusUpdateViewModel : BaseSimpleFormDialogViewModel<CadUni
         private set => SetProperty(ref _subtitle, value);
     }
 
-    public override DialogType DialogType => DialogType.FullScreenType;
+    public override DialogType DialogType => DialogType.FullSize;
 
     public ICadBookOffAction BookOffAction { get; }
 

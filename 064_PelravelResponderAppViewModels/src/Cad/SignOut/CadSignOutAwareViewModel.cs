@@ -63,8 +63,8 @@ public class CadSignOutAwareViewModel : BaseLoggingViewModel, ISignOutAware
         _currentSession.CadStateChanged += UpdateSignOutStateOnCadStateChanged;
         _cadService.CurrentIncidentChanged += RefreshAssignedIncidentWarning;
         _currentUnitUpdateService.CurrentUnitPendingTransactionChanged += RefreshAssignedIncidentWarning;
-        // _isSigningOut is still false here, so this gives NotStarted, InProgress for
-        // Reconnecting, or Complete for Connected and WaitingForChallenge.
+        // _isSigningOut is still false here, so this gives Pending, InProgress for
+        // BookingOff, or Complete for BookedOff and Unloaded.
         UpdateState();
     }
     /// <summary>
@@ -184,18 +184,18 @@ public class CadSignOutAwareViewModel : BaseLoggingViewModel, ISignOutAware
         switch (cadState)
         {
             // Example: while signing out, EndSession gives InProgress, and NoBookOff or a skip
-            // request gives Complete. When not signing out, the result is NotStarted.
-            case CadState.NotConnected:
+            // request gives Complete. When not signing out, the result is Pending.
+            case CadState.BookingOn:
                 State = isSigningOut
                     ? skipBookOff
                         ? SignOutState.Complete
                         : SignOutState.InProgress
-                    : SignOutState.NotStarted;
+                    : SignOutState.Pending;
                 break;
-            case CadState.AwaitingBookOff:
+            case CadState.BookedOn:
                 if (!isSigningOut)
                 {
-                    State = SignOutState.NotStarted;
+                    State = SignOutState.Pending;
                     return;
                 }
 
@@ -205,13 +205,13 @@ public class CadSignOutAwareViewModel : BaseLoggingViewModel, ISignOutAware
                     return;
                 }
 
-                // A new attempt starts when the state is NotStarted or Error, or whenever the
+                // A new attempt starts when the state is Pending or Error, or whenever the
                 // session's last result is missing or successful. Only a failed last result while
                 // InProgress or Complete shows that result's message instead. StartBookOff ignores
                 // the request if a book-off is already running.
                 switch (State)
                 {
-                    case SignOutState.NotStarted or SignOutState.Error:
+                    case SignOutState.Pending or SignOutState.Error:
                     case { } when lastResult == null || lastResult.Success:
                         StartBookOff(cadState);
                         break;
@@ -221,14 +221,14 @@ public class CadSignOutAwareViewModel : BaseLoggingViewModel, ISignOutAware
                 }
 
                 break;
-            // Reconnecting counts as InProgress even when no sign-out has been started.
-            case CadState.Reconnecting:
+            // BookingOff counts as InProgress even when no sign-out has been started.
+            case CadState.BookingOff:
                 State = SignOutState.InProgress;
                 break;
-            case CadState.WaitingForChallenge:
-            // Once connected or waiting for a challenge, the CAD part of sign-out is treated as
+            case CadState.Unloaded:
+            // Once booked off or unloaded, the CAD part of sign-out is treated as
             // Complete.
-            case CadState.Connected:
+            case CadState.BookedOff:
                 State = SignOutState.Complete;
                 break;
             default:
@@ -240,7 +240,7 @@ public class CadSignOutAwareViewModel : BaseLoggingViewModel, ISignOutAware
     {
         // Both refusals only log, so repeated UpdateState calls while a book-off is awaiting start
         // nothing new.
-        if (cadState == CadState.AwaitingBookOff)
+        if (cadState == CadState.BookedOn)
         {
             if (!_isBookingOff)
             {

@@ -42,7 +42,7 @@ public class CadIncidentAddressStatusBarViewModel : StatusBarItemViewModel
         IUiContext uiContext,
         IFeatureShortcutService featureShortcutService,
         CadUnreadUpdatesViewModel cadUnreadUpdatesViewModel
-        ) : base(1, StatusBarPosition.Primary, logger, uiContext, true)
+        ) : base(1, StatusBarPosition.Left, logger, uiContext, true)
     {
         _cadService = cadService;
         UnreadIncidentUpdates = cadUnreadUpdatesViewModel;
@@ -79,7 +79,7 @@ public class CadIncidentAddressStatusBarViewModel : StatusBarItemViewModel
     /// Built on each read from a format resource, the view-incident text and the currently bound
     /// shortcut; no change notification is raised for it.
     /// </summary>
-    public string Tooltip => string.Format(Infrastructure.ViewModels.Properties.Resources.Infrastructure_BracketSubText, Resources.Cad_ViewAssignedIncident, _featureShortcutService.GetShortcut(Shortcut.CadIncidentNavigateToIncident));
+    public string Tooltip => string.Format(Infrastructure.ViewModels.Properties.Resources.Infrastructure_BracketSubText, Resources.Cad_ViewAssignedIncident, _featureShortcutService.GetShortcut(Shortcut.CadCurrentIncident));
 
     public ICommand NavigateToIncidentCommand
     {
@@ -100,7 +100,7 @@ public class CadIncidentAddressStatusBarViewModel : StatusBarItemViewModel
         base.Activate();
 
         // Routes the shortcut through the command instead of calling NavigateToIncident directly.
-        _featureShortcutService.RegisterShortcutAction(Shortcut.CadIncidentNavigateToIncident, _ =>
+        _featureShortcutService.RegisterShortcutAction(Shortcut.CadCurrentIncident, _ =>
         {
             NavigateToIncidentCommand.TryExecute();
         });
@@ -117,7 +117,7 @@ public class CadIncidentAddressStatusBarViewModel : StatusBarItemViewModel
     {
         base.Deactivate();
 
-        _featureShortcutService.UnRegisterShortcutAction(Shortcut.CadIncidentNavigateToIncident);
+        _featureShortcutService.UnRegisterShortcutAction(Shortcut.CadCurrentIncident);
 
         _cadService.CurrentIncidentChanged -= CadServiceOnCurrentIncidentChanged;
         _cadService.CurrentSession.CadStateChanged -= CurrentSessionOnCadStateChanged;
@@ -135,7 +135,7 @@ public class CadIncidentAddressStatusBarViewModel : StatusBarItemViewModel
         if (incident is not null)
         {
             await _uiContext.NavigationService.NavigateIncidentExpandedViewAsync(incident,
-                incidentNavigationAction: CadIncidentNavigationActions.ShowSummary);
+                navigationActions: CadIncidentNavigationActions.ShowSummary);
         }
     }
 
@@ -160,10 +160,10 @@ public class CadIncidentAddressStatusBarViewModel : StatusBarItemViewModel
         {
             var currentState = _cadService.CurrentSession.CadState;
             var currentIncident = _cadService.CurrentIncident;
-            // Example: in the InIncident state with an incident, the address is its location text,
+            // Example: in the BookedOn state with an incident, the address is its location text,
             // or null when it has no location; in any other state, or with no incident, the
             // address is cleared, which disables the command.
-            if (currentState == CadState.InIncident && currentIncident is not null)
+            if (currentState == CadState.BookedOn && currentIncident is not null)
             {
                 AddressText = currentIncident.Location?.DisplayText;
                 IconDefinition = currentIncident.Icon.ToMapIconDefinition(56d);

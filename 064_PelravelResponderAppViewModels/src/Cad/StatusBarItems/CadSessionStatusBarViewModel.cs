@@ -187,7 +187,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.StatusBarItems
         /// For example, a Started session with nothing pending still gives true, and only
         /// NotStarted or Unavailable with no pending update gives false.
         /// </summary>
-        public bool IsUpdating => IsUpdatingStatus || CadState is CadState.Started or CadState.Starting;
+        public bool IsUpdating => IsUpdatingStatus || CadState is CadState.BookingOn or CadState.BookingOff;
 
         public bool IsPrimary
         {
@@ -214,13 +214,13 @@ namespace Pelravel.Responder.App.ViewModels.Cad.StatusBarItems
             CreateCommand(UserAction.ShowCadOrChangeStatus, NavigateCad);
 
         /// <summary>
-        /// OpenChangeStatusDialogTooltip below also shows the ShowCad shortcut, because that same
-        /// shortcut opens the change-status dialog when the session is Unavailable.
+        /// OpenChangeStatusDialogTooltip below also shows the CadStartSessionOrChangeStatus shortcut, because that same
+        /// shortcut opens the change-status dialog when the session is BookedOn.
         /// </summary>
         public string NavigateCadTooltip =>
             string.Format(InfrastructureResources.Infrastructure_BracketSubText,
                 Resources.Cad_StartSession,
-                _featureShortcutService.GetShortcut(Shortcut.ShowCad));
+                _featureShortcutService.GetShortcut(Shortcut.CadStartSessionOrChangeStatus));
 
         /// <summary>
         /// The scope is built by a lambda over the _currentUnit field, not over a value captured
@@ -233,7 +233,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.StatusBarItems
         public string OpenChangeStatusDialogTooltip =>
            string.Format(InfrastructureResources.Infrastructure_BracketSubText,
                Resources.Cad_ChangeUnitStatus,
-               _featureShortcutService.GetShortcut(Shortcut.ShowCad));
+               _featureShortcutService.GetShortcut(Shortcut.CadStartSessionOrChangeStatus));
 
         public ICommand SetNextLogicalStatusCommand => _setNextLogicalStatusCommand ??=
             CreateCommand(UserAction.SetNextLogicalStatus, SetNextLogicalStatus)
@@ -242,16 +242,16 @@ namespace Pelravel.Responder.App.ViewModels.Cad.StatusBarItems
         public string SetNextLogicalStatusTooltip =>
           string.Format(InfrastructureResources.Infrastructure_BracketSubText,
               Resources.Cad_SuggestedStatus,
-              _featureShortcutService.GetShortcut(Shortcut.SetNextLogicalStatus));
+              _featureShortcutService.GetShortcut(Shortcut.CadSuggestedStatus));
 
         public override void Activate()
         {
             base.Activate();
             // The ShowCad shortcut runs StartSessionOrChangeStatus, which chooses between the
             // dialog and the session start by CadState.
-            _featureShortcutService.RegisterShortcutAction(Shortcut.ShowCad, _ => StartSessionOrChangeStatus());
-            _featureShortcutService.RegisterShortcutAction(Shortcut.SetNextLogicalStatus, _ => SetNextLogicalStatus());
-            _featureShortcutService.RegisterShortcutAction(Shortcut.EndSession, _ => EndCadSession());
+            _featureShortcutService.RegisterShortcutAction(Shortcut.CadStartSessionOrChangeStatus, _ => StartSessionOrChangeStatus());
+            _featureShortcutService.RegisterShortcutAction(Shortcut.CadSuggestedStatus, _ => SetNextLogicalStatus());
+            _featureShortcutService.RegisterShortcutAction(Shortcut.CadEndSession, _ => EndCadSession());
 
             // Handlers are attached before the initial state is read, so a change that happens
             // after this point is not lost.
@@ -271,9 +271,9 @@ namespace Pelravel.Responder.App.ViewModels.Cad.StatusBarItems
             base.Deactivate();
             // Removes exactly what Activate added. Attached handlers would otherwise keep this
             // instance referenced and keep updating it after it leaves the status bar.
-            _featureShortcutService.UnRegisterShortcutAction(Shortcut.ShowCad);
-            _featureShortcutService.UnRegisterShortcutAction(Shortcut.SetNextLogicalStatus);
-            _featureShortcutService.UnRegisterShortcutAction(Shortcut.EndSession);
+            _featureShortcutService.UnRegisterShortcutAction(Shortcut.CadStartSessionOrChangeStatus);
+            _featureShortcutService.UnRegisterShortcutAction(Shortcut.CadSuggestedStatus);
+            _featureShortcutService.UnRegisterShortcutAction(Shortcut.CadEndSession);
             _cadService.CurrentSession.CadStateChanged -= CurrentSessionOnCadStateChanged;
             _cadService.CurrentUnitChanged -= CadServiceOnCurrentUnitChanged;
             _cadService.CurrentIncidentChanged -= CadServiceOnCurrentIncidentChanged;
@@ -289,13 +289,13 @@ namespace Pelravel.Responder.App.ViewModels.Cad.StatusBarItems
         {
             if (IsEnabled)
             {
-                // Unavailable opens the change-status dialog, NotStarted goes through NavigateCad
+                // BookedOn opens the change-status dialog, BookedOff goes through NavigateCad
                 // to the book-on dialog, and any other state ignores the shortcut.
-                if (CadState == CadState.Unavailable)
+                if (CadState == CadState.BookedOn)
                 {
                     OpenChangeStatusDialogCommand.TryExecute();
                 }
-                else if (CadState == CadState.NotStarted)
+                else if (CadState == CadState.BookedOff)
                 {
                     NavigateCadCommand.TryExecute();
                 }
@@ -318,9 +318,9 @@ namespace Pelravel.Responder.App.ViewModels.Cad.StatusBarItems
 
         private void NavigateCad()
         {
-            // A session that has not started opens the book-on dialog. Any other state navigates
+            // A booked-off session opens the book-on dialog. Any other state navigates
             // the main region to the CAD view.
-            if (_cadService.CurrentSession.CadState == CadState.NotStarted)
+            if (_cadService.CurrentSession.CadState == CadState.BookedOff)
             {
                 _uiContext.ShowBookOnDialog();
             }
@@ -355,10 +355,10 @@ namespace Pelravel.Responder.App.ViewModels.Cad.StatusBarItems
         {
             await _uiContext.DispatchService.InvokeAsync(() =>
             {
-                // An Update keeps the same unit and only recomputes its fields. Every other change
+                // A Changed keeps the same unit and only recomputes its fields. Every other change
                 // type reloads CurrentUnit from the service, and its setter recomputes if the
                 // reference differs.
-                if (changeType == EntityChangeType.Update)
+                if (changeType == EntityChangeType.Changed)
                 {
                     UpdateUnitStatus();
                 }
@@ -394,14 +394,14 @@ namespace Pelravel.Responder.App.ViewModels.Cad.StatusBarItems
                 var nextStatus = _currentUnitUpdateService.CadUnitStatusTransactionValue?.ToStatus;
                 switch (_currentUnitUpdateService.CurrentTransactionType)
                 {
-                    case CadUnitPendingTransactionType.StatusChange:
+                    case CadUnitPendingTransactionType.ChangeStatus:
                         // Status changes are guaranteed to be accepted, add text directly from status
                         NextStatusText = nextStatus?.UnitStatus?.Code1;
                         NextLogicalStatusCategoryCode = nextStatus?.UnitStatusCategory?.Code1.GetEnumMemberFromValue<StatusCategoryCode>() ??
                                                         StatusCategoryCode.None;
                         break;
 
-                    case CadUnitPendingTransactionType.SelfAssign:
+                    case CadUnitPendingTransactionType.AssignToIncident:
                         // SelfAssigns are not guaranteed to be accepted, so use the logical next status
                         NextStatusText = Resources.Cad_SelfAssignInProgress;
                         // Self-assign and self-initiate both show their in-progress text and
@@ -409,7 +409,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.StatusBarItems
                         NextLogicalStatusCategoryCode = StatusCategoryCode.Arrived;
                         break;
 
-                    case CadUnitPendingTransactionType.SelfInitiate:
+                    case CadUnitPendingTransactionType.SelfInitiateIncident:
                         // SelfInitiates are not guaranteed to be accepted, so use the logical next status
                         NextStatusText = Resources.Cad_SelfInitiateInProgress;
                         NextLogicalStatusCategoryCode = StatusCategoryCode.Arrived;

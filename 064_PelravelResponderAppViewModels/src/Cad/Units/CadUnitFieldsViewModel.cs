@@ -114,7 +114,7 @@ public class CadUnitFieldsViewModel : BaseLoggingViewModel, IDestructible
       // Tags the log entries written during navigation with this incident.
       using (_logger.NewScope(s => s.Incident(incident)))
       {
-        await _uiContext.NavigationService.NavigateIncidentExpandedViewAsync(incident, incidentAction: CadIncidentNavigationActions.ShowSummary);
+        await _uiContext.NavigationService.NavigateIncidentExpandedViewAsync(incident, navigationActions: CadIncidentNavigationActions.ShowSummary);
       }
     }
   }
@@ -217,7 +217,7 @@ public class CadUnitFieldsViewModel : BaseLoggingViewModel, IDestructible
           {
             // The lambda captures this person, so each copy button puts its own person's number on
             // the clipboard. The action is logged as CopyToClipboard.
-            ActionDisplayFieldCommandViewModel fieldViewModel = new ActionDisplayFieldCommandViewModel(new LoggingActionCommand(_logger, UserAction.CopyToClipboard, () => _uiContext.ClipboardManager.SetText(person.PhoneNumber)), person.PhoneNumber, "IconCopy", InfrastructureResources.Infrastructure_Copy);
+            ActionDisplayFieldCommandViewModel fieldViewModel = new ActionDisplayFieldCommandViewModel(new LoggingActionCommand(_logger, UserAction.CopyToClipboard, () => _uiContext.ClipboardManager.SetText(person.PhoneNumber)), person.PhoneNumber, "IconCopy", InfrastructureResources.Infrastructure_Copy, true);
             yield return new ActionDisplayFieldViewModel(null, person.PhoneNumber, fieldViewModel)
             {
               IsIndented = true

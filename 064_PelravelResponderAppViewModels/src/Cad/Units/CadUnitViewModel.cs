@@ -38,7 +38,7 @@ using Pelravel.Responder.Infrastructure.Util.Filtering;
 namespace Pelravel.Responder.App.ViewModels.Cad.Units;
 
 public class CadUnitViewModel : MapGraphicItemViewModel<ICadUnit>,
-    IUnitBadgeInfoFiltered, ICadMapUnit
+    IUnitBadgeInfoFiltered, ICadMapUnit, ITabDetail
 {
     private readonly ICadIdentityService _cadIdentityService;
 
@@ -245,10 +245,10 @@ public class CadUnitViewModel : MapGraphicItemViewModel<ICadUnit>,
         null => true,
         _ => !Equals(_incidentContext, AssignedIncidents?.CurrentIncident?.Model?.Incident?.IncidentDispatchKey)
     };
-    public void Initialize(IMapContext context, IMapGraphic graphic, ICadUnit model)
+    public override void Initialize(IMapContext context, IMapGraphic graphic, ICadUnit model)
     {
         // Binds context, graphic and model first, because every later step reads Model.
-        InitializeModel(context, graphic, model);
+        base.Initialize(context, graphic, model);
 
         graphic.ZIndex = 10000;
         AssignedIncidents.Initialize(model);

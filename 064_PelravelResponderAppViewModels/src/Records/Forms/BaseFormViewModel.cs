@@ -45,12 +45,12 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
         /// UI actions pass IsAllowedAction only when their type is in this list, so a UI action of
         /// any other type never appears in the menu.
         /// </summary>
-        private static readonly List<UIActionType> s_allowedUiActionTypes = [UIActionType.Navigate, UIActionType.External];
+        private static readonly List<UIActionType> s_allowedUiActionTypes = [UIActionType.Info, UIActionType.Duplicate];
         /// <summary>
         /// Workflow actions pass IsAllowedAction only when their type is in this list; any other
         /// workflow action type is filtered out of the menu.
         /// </summary>
-        private static readonly List<WorkflowActionType> s_allowedWorkflowActions = [WorkflowActionType.Normal, WorkflowActionType.Timeline, WorkflowActionType.Attach];
+        private static readonly List<WorkflowActionType> s_allowedWorkflowActions = [WorkflowActionType.Cancel, WorkflowActionType.Restore, WorkflowActionType.Share];
         private readonly ILoggerFactory _loggerFactory;
         private readonly IFormActionViewModelFactory _formActionViewModelFactory;
         private IForm _form;
@@ -286,9 +286,9 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
         }
 
         /// <summary>
-        /// The indicator is hidden only for SyncStatus.None; every other status shows it.
+        /// The indicator is hidden only for SyncStatus.Synced; every other status shows it.
         /// </summary>
-        public bool IsSyncIndicatorVisible => _syncIndicator != SyncStatus.None;
+        public bool IsSyncIndicatorVisible => _syncIndicator != SyncStatus.Synced;
 
         public SimplifiedWorkflowState WorkflowState
         {
@@ -411,7 +411,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
         }
         
         /// <summary>
-        /// Chooses the status label and timestamp from the workflow state. For Merge, the label and
+        /// Chooses the status label and timestamp from the workflow state. For Shared, the label and
         /// last-modified time are shown only when this version is on the server; otherwise the
         /// share label is shown. States not listed throw ArgumentOutOfRangeException.
         /// </summary>
@@ -424,10 +424,10 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
             
             switch (_form.Workflow.WorkflowState.State)
             {
-                case ClientFormState.Saved:
+                case ClientFormState.Draft:
                     ResetStatusText();
                     break;
-                case ClientFormState.Merge:
+                case ClientFormState.Shared:
                     if (_form.MetaData.IsThisVersionOnServer())
                     {
                         UpdateStatus(Resources.Records_StateSummaryMerge, _form.MetaData.LastModifiedTimestamp);
@@ -438,14 +438,14 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
                     }
 
                     break;
-                case ClientFormState.Cancel:
+                case ClientFormState.Cancelled:
                     UpdateStatus(Resources.Records_StateSummaryCancel, _form.MetaData.LastModifiedTimestamp);
                     break;
-                case ClientFormState.Issue:
+                case ClientFormState.Issued:
                     UpdateStatus(Resources.Records_StateSummaryIssue, _form.MetaData.IssuedDateTimeOffset);
                     break;
-                case ClientFormState.Sent:
-                    // A Sent form without a sent status shows no status text.
+                case ClientFormState.Completed:
+                    // A Completed form without a sent status shows no status text.
                     if (_form.Workflow.SentStatus != null)
                     {
                         switch (_form.Workflow.SentStatus.Value)
@@ -498,10 +498,10 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
 
                     break;
                 // These states show no status text.
-                case ClientFormState.Share:
-                case ClientFormState.Evidence:
-                case ClientFormState.Transfer:
-                case ClientFormState.RFIShare:
+                case ClientFormState.Unknown:
+                case ClientFormState.Created:
+                case ClientFormState.Editing:
+                case ClientFormState.Creating:
                     ResetStatusText();
                     break;
                 default:
@@ -540,20 +540,20 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
 
         private void UpdateStatusIndicator()
         {
-            // Maps the detailed state to three buckets: Saved and Issue become Incomplete; Merge,
-            // and Sent while still Unknown or Queued, become Pending. Everything else, including a
+            // Maps the detailed state to three buckets: Draft and Issued become Incomplete; Shared,
+            // and Completed while still Unknown or Queued, become Pending. Everything else, including a
             // missing state, becomes Other.
             if (_form.Workflow.WorkflowState?.State is { } state)
             {
                 switch (state)
                 {
-                    case ClientFormState.Saved:
-                    case ClientFormState.Issue:
+                    case ClientFormState.Draft:
+                    case ClientFormState.Issued:
                         WorkflowState = SimplifiedWorkflowState.Incomplete;
                         break;
-                    case ClientFormState.Sent 
+                    case ClientFormState.Completed 
                         when _form.Workflow.SentStatus is CurrentStateV3SentStatus.Unknown or CurrentStateV3SentStatus.Queued:
-                    case ClientFormState.Merge:
+                    case ClientFormState.Shared:
                         WorkflowState = SimplifiedWorkflowState.Pending;
                         break;
                     default:
@@ -595,8 +595,8 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
 
         private void FormOnReceiveStatusChanged(object sender, EventArgs e)
         {
-            // Only a receive status of Ok notifies listeners; other receive states are ignored.
-            if (_form.SyncManager.ReceiveStatus == ReceiveStatus.Ok)
+            // Only a receive status of Received notifies listeners; other receive states are ignored.
+            if (_form.SyncManager.ReceiveStatus == ReceiveStatus.Received)
             {
                 _uiContext.DispatchService.InvokeAsync(OnItemChanged);
             }

@@ -14,7 +14,6 @@ using Pelravel.Responder.App.ViewModels.Records.Navigation;
 using Pelravel.Responder.App.ViewModels.Records.Properties;
 using Pelravel.Responder.Core.DataModel.ViewModels.Entity;
 using Pelravel.Responder.Core.DataModel.ViewModels.Navigation;
-using Pelravel.Responder.Infrastructure.Logging.Extensions;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;

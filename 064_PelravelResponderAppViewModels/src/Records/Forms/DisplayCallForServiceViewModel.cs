@@ -71,7 +71,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
         public string Title { get => _title;
             private set => SetProperty(ref _title, value); }
         public string Subtitle { get => null; }
-        public DialogType DialogType { get => DialogType.NonModal; }
+        public DialogType DialogType { get => DialogType.FullHeight; }
         public bool HasDetailBar => true;
         public bool IsLoading
         {
@@ -119,12 +119,12 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
                 if (form is not null)
                 {
                     // Outside preview, any loaded form may be used. In preview, the form may be
-                    // used only if its incident kind is Incident or its workflow status field is
-                    // populated; a missing status field counts as unpopulated. Example: a preview
-                    // form of another kind with an empty status gives false.
+                    // used only if its incident kind is FullTimelineForm or its workflow case number field
+                    // is populated; a missing field counts as unpopulated. Example: a preview form of
+                    // another kind with an empty case number gives false.
                     return !_isPreview || 
-                           form.FormInfo.IncidentInfo.IncidentKind == Core.Configuration.Models.Agency.Forms.Info.Incident.IncidentKind.Incident ||
-                           (form.GetWorkflowField(WorkflowBindingItem.Status)?.IsPopulated ?? false);
+                           form.FormInfo.IncidentInfo.IncidentKind == Core.Configuration.Models.Agency.Forms.Info.Incident.IncidentKind.FullTimelineForm ||
+                           (form.GetWorkflowField(WorkflowBindingItem.CaseNumber)?.IsPopulated ?? false);
                 }
 
                 return false;

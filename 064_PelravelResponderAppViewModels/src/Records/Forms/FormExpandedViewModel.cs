@@ -14,11 +14,9 @@ using System.ComponentModel;
 using System.Linq;
 using DynamicData;
 using Pelravel.Responder.App.Services.Records.Model;
-using Pelravel.Responder.App.Services.Records.Model.Sync;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Form.Section;
-using Pelravel.Responder.Core.DataModel.Services.Form.Update;
 using Pelravel.Responder.Core.DataModel.Services.Presence;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
@@ -154,9 +152,9 @@ public class FormExpandedViewModel : BaseNavigationViewModel,
             });
 
     /// <summary>
-    /// Enabled only when an incident is linked and CloseNavigatingDialogCommand is null.
+    /// Enabled only when an incident is linked and the form is not shown in a navigating dialog.
     /// </summary>
-    private bool CanNavigateToIncident() => AssociatedIncident != null && CloseNavigatingDialogCommand is null;
+    private bool CanNavigateToIncident() => AssociatedIncident != null && !NavigationContext.IsInDialog;
 
     private void NavigateToIncident()
     {
@@ -219,7 +217,7 @@ public class FormExpandedViewModel : BaseNavigationViewModel,
 
             try
             {
-                form.Activate(ActivationReason.Global);
+                form.Activate(ActivationReason.Edit);
 
                 Form = _context.UiContext.ParameterizedViewModelFactory
                                .CreateViewModel<FormViewModel, IForm, INavigationContext>(form, NavigationContext);
@@ -319,8 +317,8 @@ public class FormExpandedViewModel : BaseNavigationViewModel,
 
     private void ProcessFormDeleteStatus()
     {
-        // Any status other than NotDeleted counts as deleted.
-        if (Form?.Form != null && Form.Form.SyncManager.DeleteStatus != DeleteStatus.NotDeleted && !_isDestroying)
+        // Any status other than Valid counts as deleted.
+        if (Form?.Form != null && Form.Form.SyncManager.DeleteStatus != DeleteStatus.Valid && !_isDestroying)
         {
             _logger.LogInformation("Form {id} has been marked for deletion", Form.Form.Id);
             GoBackWithError(Resources.Records_FormDeleted);
@@ -391,7 +389,7 @@ public class FormExpandedViewModel : BaseNavigationViewModel,
         if (Form?.Form != null && PresenceInfo != null)
         {
             // Read-only forms report ReadOnly presence; all others report UpdateMode.
-            var presenceMode = Form.Form.IsReadOnly() ? PresenceMode.ReadOnly : PresenceMode.UpdateMode;
+            var presenceMode = Form.Form.IsReadOnly() ? PresenceMode.Viewing : PresenceMode.Editing;
             if (SelectedSection != null)
             {
                 SelectedSection.PresenceInfo.SendPresenceInfo(presenceMode);

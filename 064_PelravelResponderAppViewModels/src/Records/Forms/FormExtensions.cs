@@ -24,7 +24,7 @@ public static class FormExtensions
     /// B], the top-level search finds nothing and the deep search returns B. A null or whitespace
     /// sectionId skips the ID lookup.
     /// </summary>
-    public static void SelectFirstSection(IReadOnlyList<IFormNavigationRoot> fields, string? sectionId = null)
+    public static void SelectFirstSection(this IReadOnlyList<IFormNavigationRoot> fields, string? sectionId = null)
     {
         // Look for the section with the specified id, otherwise default to select first selectable section
         IFormNavigationRoot? root =
@@ -45,7 +45,7 @@ public static class FormExtensions
         }
     }
 
-    public static void SelectFirstVisibleReadOnlySection(IReadOnlyList<IFormNavigationRoot> fields)
+    public static void SelectFirstVisibleReadOnlySection(this IReadOnlyList<IFormNavigationRoot> fields)
     {
         IFormNavigationRoot? root = FindFirstVisibleReadOnlyNavigationRoot(fields);
 
@@ -55,7 +55,7 @@ public static class FormExtensions
         }
     }
 
-    public static void SelectFirstVisibleEditableSection(IReadOnlyList<IFormNavigationRoot> fields)
+    public static void SelectFirstVisibleEditableSection(this IReadOnlyList<IFormNavigationRoot> fields)
     {
         IFormNavigationRoot? root = FindFirstVisibleEditableNavigationRoot(fields);
 
@@ -68,7 +68,7 @@ public static class FormExtensions
     /// <summary>
     /// Uses object.Equals, so a string ID must match sectionId exactly, including case.
     /// </summary>
-    public static IFormNavigationRoot? FindNavigationRootBySectionId(IReadOnlyList<IFormNavigationRoot> fields, string sectionId)
+    public static IFormNavigationRoot? FindNavigationRootBySectionId(this IReadOnlyList<IFormNavigationRoot> fields, string sectionId)
         => FindNavigationRoot(fields, x => Equals(x.ID, sectionId));
 
     public static IFormNavigationRoot? FindFirstSelectableNavigationRoot(IReadOnlyList<IFormNavigationRoot> fields)

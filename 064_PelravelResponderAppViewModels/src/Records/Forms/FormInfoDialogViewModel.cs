@@ -43,7 +43,7 @@ public class FormInfoDialogViewModel : BaseDialogViewModel, IDestructible
     /// Created on first access and reused afterwards.
     /// </summary>
     public ICommand CopyCommand =>
-        _copyCommand ??= CreateCommand(UserAction.CopyFormInfo, Copy, logUserActionRequested: true);
+        _copyCommand ??= CreateCommand(UserAction.CopyFormInfo, Copy);
 
     public IEnumerable<DisplayFieldCollection> Fields
     {

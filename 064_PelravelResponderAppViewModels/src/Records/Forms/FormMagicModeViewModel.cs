@@ -9,13 +9,11 @@
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Records.Model;
-using Pelravel.Responder.App.Services.Records.Model.Validation.ExternalService.Online;
 using Pelravel.Responder.App.ViewModels.Records.Properties;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Info;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
-using Pelravel.Responder.Core.DataModel.ViewModels.Form.Validation.ODataOnline;
 using Pelravel.Responder.Core.DataModel.ViewModels.MagicMode;
 using Pelravel.Responder.Infrastructure.System.Timers;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
@@ -316,7 +314,7 @@ public class FormMagicModeViewModel : MagicModeViewModel, IFormMagicModeViewMode
 
     /// <summary>
     /// While a check is pending, the timer keeps running and the state is ValidatingOnline with no
-    /// known online errors, or KnownOnlineIssues with some. Once no check is pending, the timer is
+    /// known online errors, or KnownIssues with some. Once no check is pending, the timer is
     /// reset and the result is Resolved or KnownIssues.
     /// </summary>
     private void UpdateStateFromOnlineValidation()
@@ -327,7 +325,7 @@ public class FormMagicModeViewModel : MagicModeViewModel, IFormMagicModeViewMode
 
             FormMagicModeState = _numOnlineIssues == 0
                 ? FormMagicModeState.ValidatingOnline
-                : FormMagicModeState.KnownOnlineIssues;
+                : FormMagicModeState.KnownIssues;
         }
         else
         {
@@ -390,10 +388,10 @@ public class FormMagicModeViewModel : MagicModeViewModel, IFormMagicModeViewMode
         // subtitle.
         SubtitleText = FixingIssuesForStage switch
         {
-            CompletenessStage.Resolve => GetSubtitleForIssue(),
-            CompletenessStage.ResolveComplete => DataModelResources.DataModel_ResolveStageComplete,
-            CompletenessStage.ResolveSubmit => Resources.Records_ResolveToSubmit,
-            CompletenessStage.CompleteSubmit => GetSubtitleForCompleteOrSubmit(),
+            CompletenessStage.Issue => GetSubtitleForIssue(),
+            CompletenessStage.Complete => DataModelResources.DataModel_ResolveStageComplete,
+            CompletenessStage.Submit => Resources.Records_ResolveToSubmit,
+            CompletenessStage.CompleteOrSubmit => GetSubtitleForCompleteOrSubmit(),
             _ => null
         };
     }
@@ -410,7 +408,7 @@ public class FormMagicModeViewModel : MagicModeViewModel, IFormMagicModeViewMode
     {
         // Casts the form view model to IEditableFormViewModel, which throws if it doesn't
         // implement it. A Victim issue type selects the victim receipt text.
-        return ((IEditableFormViewModel)_formVm!).FormInfo?.IssueType == IssueType.Victim
+        return ((IEditableFormViewModel)_formVm!).FormInfo?.IssueType == IssueType.VictimReceipt
             ? DataModelResources.DataModel_ResolveStageIssueVictimReceipt
             : DataModelResources.DataModel_ResolveStageIssue;
     }

@@ -26,12 +26,10 @@ using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Errors;
 using Pelravel.Responder.Infrastructure.Util.Collections;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
-using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Extensions;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Extensions;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
 using Pelravel.Responder.Infrastructure.ViewModels.Notifications;
-using Pelravel.Responder.Infrastructure.ViewModels.Platform.Actions;
 
 namespace Pelravel.Responder.App.ViewModels.Records.Forms
 {
@@ -177,7 +175,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
                     _workflow = GetWorkflow(form);
 
                     Form = Context.UiContext.ParameterizedViewModelFactory.CreateViewModel<FormViewModel, IForm, INavigationContext>(form, NavigationContext);
-                    Form.ActivateIfNotActive(ActivationReason.ViewModelInvocation);
+                    Form.ActivateIfNotActive(ActivationReason.View);
 
                     FormActions = Context.UiContext.ParameterizedViewModelFactory.CreateViewModel<FormActionsViewModel, IForm, IWorkflow, INavigationContext>(form, _workflow, NavigationContext);
 
@@ -258,7 +256,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
         {
             // Any delete status other than None counts as deleted; the Form?.Form check covers
             // events that arrive after CloseForm has set Form to null.
-            if (Form?.Form != null && Form.Form.SyncManager.DeleteStatus != DeleteStatus.None && !IsDestroying)
+            if (Form?.Form != null && Form.Form.SyncManager.DeleteStatus != DeleteStatus.Valid && !IsDestroying)
             {
                 Logger.LogInformation("Form {id} has been marked for deletion", Form.Form.Id);
                 GoBack();
@@ -277,11 +275,11 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
 
             if (SelectedSection?.PresenceInfo != null)
             {
-                SelectedSection.PresenceInfo.SendPresenceInfo(PresenceMode.Active);
+                SelectedSection.PresenceInfo.SendPresenceInfo(PresenceMode.Viewing);
             }
             else
             {
-                PresenceInfo.SendPresenceInfo(PresenceMode.Active);
+                PresenceInfo.SendPresenceInfo(PresenceMode.Viewing);
             }
         }
 

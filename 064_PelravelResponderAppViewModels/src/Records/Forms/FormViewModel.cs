@@ -9,7 +9,6 @@ using Pelravel.Responder.App.ViewModels.Records.Forms.Actions;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Factories;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
-using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Extensions;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 
 namespace Pelravel.Responder.App.ViewModels.Records.Forms

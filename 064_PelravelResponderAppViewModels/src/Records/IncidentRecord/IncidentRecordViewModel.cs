@@ -95,7 +95,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.IncidentRecord
             _incidentRecord.ValueChanged += IncidentRecordOnValueChanged;
 
             // Only an editable record with a non-null Form has a sync summary to listen to; every
-            // other record gets NotNeeded in CalculateSyncIndicator.
+            // other record gets Synced in CalculateSyncIndicator.
             if (_incidentRecord is IEditableIncidentRecord form && form.Form != null)
             {
                 form.Form.SyncStatusSummary.RegisterForStateChange(this);
@@ -130,7 +130,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.IncidentRecord
         {
             if (_incidentRecord is not IEditableIncidentRecord form || form.Form == null)
             {
-                SyncIndicator = SyncStatus.NotNeeded;
+                SyncIndicator = SyncStatus.Synced;
                 return;
             }
 
@@ -160,10 +160,10 @@ namespace Pelravel.Responder.App.ViewModels.Records.IncidentRecord
         }
 
         /// <summary>
-        /// Hidden only for NotNeeded, which is the status every record without an editable form
+        /// Hidden only for Synced, which is also the status every record without an editable form
         /// receives.
         /// </summary>
-        public bool IsSyncIndicatorVisible => _syncIndicator != SyncStatus.NotNeeded;
+        public bool IsSyncIndicatorVisible => _syncIndicator != SyncStatus.Synced;
 
         public string CaseNumber { get; }
         public string IncidentNumber { get; }

@@ -8,6 +8,7 @@ using Pelravel.Responder.App.ViewModels.Records.Navigation;
 using Pelravel.Responder.App.ViewModels.Records.Properties;
 using Pelravel.Responder.Core.Configuration.Extensions;
 using Pelravel.Responder.Core.Configuration.Services;
+using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Menu;
 
 namespace Pelravel.Responder.App.ViewModels.Records.MenuItems;
@@ -16,6 +17,13 @@ public class NotesCreateMenuItem : CreateMenuItem
 {
     private IFeatureService _featureService;
     private readonly string _groupIcon;
+
+    public NotesCreateMenuItem(ILogger<NotesCreateMenuItem> logger, IUiContext uiContext, IFeatureService featureService)
+        : base(logger, featureService.ChooseNote(Resources.Notes_AddNoteMenuItem, Resources.Notes_AddCollectionMenuItem), 0, uiContext)
+    {
+        _featureService = featureService;
+        _groupIcon = featureService.GetNoteIconName();
+    }
 
     public override bool IsVisible => _featureService.GetEnabledNoteType() != NoteType.None;
     

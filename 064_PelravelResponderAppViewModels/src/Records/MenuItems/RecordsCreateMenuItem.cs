@@ -7,7 +7,6 @@
  */
 using System;
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.App.Services.Common;
 using Pelravel.Responder.App.Services.Records;
 using Pelravel.Responder.App.Services.Records.Model;
 
@@ -123,7 +122,7 @@ public class RecordsCreateMenuItem : CreateMenuItem
         Navigate(form);
     }
 
-    private IForm CreateForm(string formName)
+    protected IForm CreateForm(string formName)
     {
         return _formsService.CreateNewForm(formName);
     }

@@ -33,7 +33,7 @@ public class ToDoItemMenuItemViewModel : MenuItemViewModel
     {
          // The refresh is queued through the dispatch service rather than run on the thread that
          // raised the event, and it is not awaited.
-         UiContext.DispatchService.InvokeAsync(RefreshProperties);
+         _uiContext.DispatchService.InvokeAsync(RefreshProperties);
     }
 
     private void RefreshProperties()

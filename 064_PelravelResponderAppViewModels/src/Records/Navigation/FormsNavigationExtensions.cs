@@ -43,7 +43,7 @@ public static class FormsNavigationExtensions
     /// then resets the region root when that root isn't a FullFormManagingViewModel, and only after
     /// that does it navigate; sectionId may stay null.
     /// </summary>
-    public static async Task NavigateFormExpandedViewAsync(this INavigationService navigationService, IForm form, string regionName, string sectionId = null, bool resetRegion = true)
+    public static async Task NavigateFormExpandedViewAsync(this INavigationService navigationService, IForm form, string regionName = RegionNames.WorkspaceRegion, string sectionId = null, bool resetRegion = true)
     {
         await SharedNavigationExtensions.NavigateMainIfInWorkspaceAsync(navigationService, regionName);
         if (resetRegion)
@@ -158,7 +158,7 @@ public static class FormsNavigationExtensions
 
     public static Task NavigateChooseVictimOrIssueViewModel(this IUiContext uiContext, IForm form)
     {
-        IReadOnlyList<ICompositeField> victims = FormExtensions.VictimEntityFields(form);
+        IReadOnlyList<ICompositeField> victims = form.VictimEntityFields();
         // With exactly one victim field, the chooser is skipped and that victim goes straight to
         // its next step; zero, two or more victims open ChooseVictimViewModel.
         if (victims.Count != 1)

@@ -6,8 +6,6 @@
  * between caller and target. Workspace navigation always goes through the main view first, using
  * the helpers in SharedNavigationExtensions.
  */
-using Pelravel.Responder.App.ViewModels.Records.Common;
-using Pelravel.Responder.App.ViewModels.Records.Navigation.MessageDialog;
 using Pelravel.Responder.App.ViewModels.Records.Notes;
 using Pelravel.Responder.App.ViewModels.Records.Notes.Items;
 using Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords;

@@ -4,8 +4,6 @@
  * confirmation before evidence is deleted. The note navigation methods call the first three in
  * order: main view, region reset, then navigation.
  */
-using Pelravel.Responder.App.ViewModels.Records.Common;
-using Pelravel.Responder.App.ViewModels.Records.Navigation.MessageDialog;
 using Pelravel.Responder.App.ViewModels.Records.Notes;
 using Pelravel.Responder.App.ViewModels.Records.Notes.Items;
 using Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords;

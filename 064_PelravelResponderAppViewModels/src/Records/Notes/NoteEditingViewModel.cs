@@ -201,10 +201,10 @@ public class NoteEditingViewModel : BaseNavigationViewModel, IDisplayDismissible
         // back without waiting for a change event.
         CheckDeleteStatus();
 
-        // Hybrid notes start in Keyboard mode with the toggle shown; every other note type uses
-        // Toggle mode with the toggle hidden.
-        DisplayType = NoteType == NoteType.Hybrid ? NoteEditingDisplayType.Keyboard : NoteEditingDisplayType.Toggle;
-        IsDisplayToggleVisible = NoteType == NoteType.Hybrid;
+        // Full notes start in Text mode with the toggle shown; every other note type uses
+        // Gallery mode with the toggle hidden.
+        DisplayType = NoteType == NoteType.FullNote ? NoteEditingDisplayType.Text : NoteEditingDisplayType.Gallery;
+        IsDisplayToggleVisible = NoteType == NoteType.FullNote;
     }
 
     /// <summary>
@@ -264,7 +264,7 @@ public class NoteEditingViewModel : BaseNavigationViewModel, IDisplayDismissible
     private void CheckDeleteStatus()
     {
         if (_note?.Note != null)
-            if (_note.Note.DeleteStatus != DeleteStatus.NotDeleted)
+            if (_note.Note.DeleteStatus != DeleteStatus.Valid)
             {
                 // Unsubscribed before going back, so later status changes on this note cannot
                 // trigger a second back navigation.

@@ -140,13 +140,13 @@ public class NoteViewModel : BaseLoggingViewModel, IParameterizedViewModel<INote
     }
 
     /// <summary>
-    /// A TextOnly note cannot hold inline items, so the item is added as an attachment and null is
+    /// A MediaCollection note cannot hold inline items, so the item is added as an attachment and null is
     /// returned. Otherwise AddItemAtPosition handlers can insert it where they choose by setting
     /// NoteItem on the args; if none does, it is appended to the end.
     /// </summary>
     public INoteItem AddMediaNote(IEvidenceItem item)
     {
-        if (Note.NoteType == Core.Configuration.Services.NoteType.TextOnly)
+        if (Note.NoteType == Core.Configuration.Services.NoteType.MediaCollection)
         {
             //Our text entry type is static and cannot be changed.  If the user attemps to insert an item we will attach it to the note instead.
             Note.AddAttachment(item);

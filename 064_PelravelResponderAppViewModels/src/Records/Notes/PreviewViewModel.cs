@@ -18,7 +18,6 @@ using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using System.Linq;
-using Pelravel.Responder.App.ViewModels.Records.Worklist;
 using Pelravel.Responder.Infrastructure.ViewModels.Authentication;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
@@ -46,8 +45,8 @@ public class PreviewViewModel : BaseNavigationViewModel, ITrackIsEnabled, IDispl
         // both.
         _isEnabled = true;
         _featureShortcutService = featureShortcutService;
-        _featureShortcutService.RegisterShortcutAction(Shortcut.ModifierAndLeft, _ => { PrevCommand.TryExecute(); });
-        _featureShortcutService.RegisterShortcutAction(Shortcut.ModifierAndRight, _ => { NextCommand.TryExecute(); });
+        _featureShortcutService.RegisterShortcutAction(Shortcut.PreviousItem, _ => { PrevCommand.TryExecute(); });
+        _featureShortcutService.RegisterShortcutAction(Shortcut.NextItem, _ => { NextCommand.TryExecute(); });
     }
 
     public EvidenceItemCollection MediaItems
@@ -282,7 +281,7 @@ public class PreviewViewModel : BaseNavigationViewModel, ITrackIsEnabled, IDispl
     {
         _mediaItems?.Destroy();
         _note.UpdatedFromServer -= NoteOnUpdatedFromServer;
-        _featureShortcutService.UnRegisterShortcutAction(Shortcut.ModifierAndLeft);
-        _featureShortcutService.UnRegisterShortcutAction(Shortcut.ModifierAndRight);
+        _featureShortcutService.UnRegisterShortcutAction(Shortcut.PreviousItem);
+        _featureShortcutService.UnRegisterShortcutAction(Shortcut.NextItem);
     }
 }

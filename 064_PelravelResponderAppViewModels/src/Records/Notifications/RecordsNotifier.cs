@@ -58,13 +58,13 @@ public class RecordsNotifier : IRecordsNotifier, IDestructible
         if (args.Type == NotificationType.Error)
             switch (args.TransactionType)
             {
-                case FormTransactionType.Recall:
+                case FormTransactionType.FailedToRecall:
                     ShowRecallError(args);
                     break;
-                case FormTransactionType.Submit:
+                case FormTransactionType.FailedToSubmit:
                     ShowSubmitError(args, Resources.Records_FailedToSubmitError);
                     break;
-                case FormTransactionType.SubmitWithValidationErrors:
+                case FormTransactionType.FailedToSubmitDueToValidationErrors:
                     ShowSubmitError(args, Resources.Records_FailedToSubmitValidationError);
                     break;
             }

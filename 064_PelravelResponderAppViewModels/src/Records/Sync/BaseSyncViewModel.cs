@@ -47,7 +47,7 @@ public abstract class BaseSyncViewModel : BaseViewModel, ISyncStatusSummaryListe
     }
 
     /// <summary>
-    /// True for every status except Complete; IsActiveChanged is raised only when the value
+    /// True for every status except Synced; IsActiveChanged is raised only when the value
     /// actually flips, so listeners are not woken by repeated refreshes.
     /// </summary>
     public bool IsActive
@@ -74,7 +74,7 @@ public abstract class BaseSyncViewModel : BaseViewModel, ISyncStatusSummaryListe
     {
         SyncStatus = GetSyncStatusForMonitoringMode();
         SyncStatusText = GenerateStatusText(SyncStatus);
-        IsActive = SyncStatus != SyncStatus.Complete;
+        IsActive = SyncStatus != SyncStatus.Synced;
     }
 
     private SyncStatus GetSyncStatusForMonitoringMode()

@@ -74,9 +74,9 @@ public class GlobalSyncSignOutViewModel : BaseViewModel, ISignOutAware, IDestruc
 
     private void UpdateState(bool skipRequested = false)
     {
-        // Example: active uploads with no skip give ShowMessage; active uploads with a skip, or no
-        // active uploads, give Continue.
-        State = GlobalUploadMonitor.IsActive && !skipRequested ? SignOutState.ShowMessage : SignOutState.Continue;
+        // Example: active uploads with no skip give Pending; active uploads with a skip, or no
+        // active uploads, give Complete.
+        State = GlobalUploadMonitor.IsActive && !skipRequested ? SignOutState.Pending : SignOutState.Complete;
     }
 
     public void Destroy()

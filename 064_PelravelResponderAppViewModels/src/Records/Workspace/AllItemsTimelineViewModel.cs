@@ -42,7 +42,7 @@ public class AllItemsTimelineViewModel : BaseTimelineViewModel
         // Live grouping and sorting let an item whose dates change move to its new place without
         // rebuilding the view.
         collectionView.GroupDescriptions.Add(new PropertyGroupDescription("GroupedDateTime"));
-        collectionView.SortDescriptions.Add(new SortDescription("CreatedDateTime", SortDirection.Descending));
+        collectionView.SortDescriptions.Add(new SortDescription("CreatedDateTime", Infrastructure.ViewModels.Collections.SortDirection.Descending));
         collectionView.IsLiveGrouping = true;
         collectionView.IsLiveSorting = true;
     }

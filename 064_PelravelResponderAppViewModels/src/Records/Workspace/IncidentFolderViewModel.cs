@@ -9,7 +9,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Windows.Input;
@@ -112,7 +111,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Workspace
         public string CompletionStatus => string.Format(Resources.Workspace_FolderCompletionStatus, _items.Count(x => !x.IsToDo), _items.Count);
 
         /// <inheritdoc cref="IWorkspaceItem.ItemType"/>
-        public WorkspaceItemType ItemType => IncidentDetails.Relationship == CadIncidentRelationship.Original ? WorkspaceItemType.CurrentIncident : WorkspaceItemType.OtherIncident;
+        public WorkspaceItemType ItemType => IncidentDetails.Relationship == CadIncidentRelationship.MyCurrent ? WorkspaceItemType.CurrentIncident : WorkspaceItemType.OtherIncident;
 
         /// <inheritdoc cref="IWorkspaceItem.ClientId"/>
         public string ClientId => _folder.Id;
@@ -136,7 +135,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Workspace
         }
 
         /// <inheritdoc cref="IWorkspaceItem.EditItemCommand"/>
-        public ICommand EditItemCommand => _editItemCommand ?? (_editItemCommand = CreateCommand<IWorkspaceItem>(UserAction.EditWorkspaceItem, EditItem, canExec: true));
+        public ICommand EditItemCommand => _editItemCommand ?? (_editItemCommand = CreateCommand<IWorkspaceItem>(UserAction.EditWorkspaceItem, EditItem));
 
         /// <inheritdoc cref="IWorkspaceItem.Filter"/>
         public WorkspaceFilter Filter

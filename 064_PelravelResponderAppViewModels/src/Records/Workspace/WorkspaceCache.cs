@@ -91,7 +91,7 @@ public class WorkspaceCache : IParameterizedViewModel<INavigationContext, Worksp
             // Forms with any other timeline view type are filtered out before they reach the
             // cache.
             _formsChangeSubscription = _formsService.ConnectToFormChanges()
-                                                    .Filter(x => x.FormInfo.TimelineViewType == TimelineViewType.Form)
+                                                    .Filter(x => x.FormInfo.TimelineViewType == TimelineViewType.Standard)
                                                     .ObserveOn(_uiContext.DispatchService.Scheduler)
                                                     .Subscribe(OnFormsCollectionChanged);
             

@@ -125,6 +125,18 @@ public partial class WorkspaceCacheGrouped : IParameterizedViewModel<INavigation
         DestroyItem(workspaceItem);
     }
 
+    /// <summary>
+    /// Removes the item cached under a record's key; a key with no item does nothing.
+    /// </summary>
+    private void RemoveWorkspaceItem(string key)
+    {
+        var item = SourceCache?.Lookup(key);
+        if (item is { HasValue: true })
+        {
+            RemoveWorkspaceItem(item.Value.Value);
+        }
+    }
+
     private void DestroyItem(IWorkspaceItem workspaceItem)
     {
         workspaceItem.ItemChanged -= WorkspaceItemOnItemChanged;

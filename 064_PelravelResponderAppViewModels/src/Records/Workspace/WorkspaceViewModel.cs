@@ -12,7 +12,6 @@ using DynamicData;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.Preferences.Services;
-using Pelravel.Responder.Infrastructure.ViewModels.Commands;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;

@@ -26,10 +26,10 @@ public static class IAssociatedRecordExtensions
         // ToEntityData passes straight on.
         return associatedRecord.Type switch
         {
-            RecordType.Record => MasterEntity.Record,
-            RecordType.Location => MasterEntity.Location,
-            RecordType.Subject => MasterEntity.Subject,
-            RecordType.Folder => MasterEntity.Folder,
+            RecordType.Person => MasterEntity.Person,
+            RecordType.Vehicle => MasterEntity.Vehicle,
+            RecordType.Organization => MasterEntity.Organization,
+            RecordType.Property => MasterEntity.Property,
             _ => null
         };
     }

@@ -1,6 +1,6 @@
 /*
- * Maps a product search type one to one onto the master entity for records, locations, subjects or
- * folders.
+ * Maps a product search type one to one onto the master entity for people, vehicles, organizations
+ * or property.
  */
 using System;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
@@ -15,10 +15,10 @@ public static class SearchExtensions
         // may pass only these four types.
         return type switch
         {
-            Core.Configuration.Models.Product.Search.SearchType.Records => MasterEntity.Record,
-            Core.Configuration.Models.Product.Search.SearchType.Locations => MasterEntity.Location,
-            Core.Configuration.Models.Product.Search.SearchType.Subjects => MasterEntity.Subject,
-            Core.Configuration.Models.Product.Search.SearchType.Folders => MasterEntity.Folder,
+            Core.Configuration.Models.Product.Search.SearchType.Person => MasterEntity.Person,
+            Core.Configuration.Models.Product.Search.SearchType.Vehicle => MasterEntity.Vehicle,
+            Core.Configuration.Models.Product.Search.SearchType.Organization => MasterEntity.Organization,
+            Core.Configuration.Models.Product.Search.SearchType.Property => MasterEntity.Property,
             _ => throw new ArgumentOutOfRangeException(nameof(type), type, null)
         };
     }

@@ -1,7 +1,7 @@
 /*
  * Turns state link sign-in status changes into at most one error toast per enable, controlled by a
  * flag that configuration messages set. Status events are handed to the UI dispatcher, then
- * checked against the flag. The first Unauthenticated or Error status clears the flag and closes
+ * checked against the flag. The first NotAuthenticated or Error status clears the flag and closes
  * any earlier toast, and only Error shows a new one tagged with the shared key. A config message
  * closes tagged toasts before setting the flag. Destroy removes both subscriptions.
  */
@@ -61,14 +61,14 @@ public class SearchNotifier : BaseViewModel, ISearchNotifier, IDestructible
         if (_enableStateLinkNotifications is not true) return;
         // Other statuses leave the flag set: after Authenticated and then Error, the first is
         // ignored and the second shows the toast.
-        if (status is not (StateLinkAuthenticationStatus.Unauthenticated or StateLinkAuthenticationStatus.Error)) return;
+        if (status is not (StateLinkAuthenticationStatus.NotAuthenticated or StateLinkAuthenticationStatus.Error)) return;
 
         // Cleared before the await, so a second failure that arrives while the close is running
         // stops at the first check and adds no duplicate toast.
         _enableStateLinkNotifications = false;
         await CloseStateLinkErrorAsync();
 
-        // Unauthenticated also turns the flag off and closes the toast, but shows nothing new.
+        // NotAuthenticated also turns the flag off and closes the toast, but shows nothing new.
         if (status is StateLinkAuthenticationStatus.Error)
         {
             _context.ToastNotificationService.ShowError(

@@ -627,6 +627,12 @@ namespace Pelravel.Responder.App.ViewModels.Search.Properties {
             }
         }
         
+        public static string Search_StateLinkSignOutMessage {
+            get {
+                return ResourceManager.GetString("Search_StateLinkSignOutMessage", resourceCulture);
+            }
+        }
+        
         public static string Search_StateLinkAuthenticating {
             get {
                 return ResourceManager.GetString("Search_StateLinkAuthenticating", resourceCulture);

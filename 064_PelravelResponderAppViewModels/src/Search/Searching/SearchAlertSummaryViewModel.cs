@@ -87,14 +87,14 @@ public class SearchAlertSummaryViewModel : BaseViewModel
     }
 
     /// <summary>
-    /// Maps the level to a sort key: Yellow gives 0, Blue gives 1, and Red or any other level gives
+    /// Maps the level to a sort key: High gives 0, Low gives 1, and None or any other level gives
     /// 100.
     /// </summary>
     public int AlertOrder => AlertLevel switch
     {
-        SearchAlertLevel.Red => 100,
-        SearchAlertLevel.Yellow => 0,
-        SearchAlertLevel.Blue => 1,
+        SearchAlertLevel.None => 100,
+        SearchAlertLevel.High => 0,
+        SearchAlertLevel.Low => 1,
         _ => 100
     };
 

@@ -1,6 +1,6 @@
 /*
- * Code-behind whose constructor only calls InitializeComponent to load its markup, which holds no
- * child elements.
+ * Code-behind whose constructor only calls InitializeComponent to load its markup, which lays out
+ * a person's or vehicle's details.
  */
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -1,5 +1,5 @@
 /*
- * Code-behind whose constructor only loads its markup, which declares no child elements.
+ * Code-behind whose constructor only loads its markup, which lays out the queries tab.
  */
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -1,6 +1,6 @@
 /*
- * Code-behind whose constructor only calls InitializeComponent to load its markup, which holds no
- * child elements.
+ * Code-behind whose constructor only calls InitializeComponent to load its markup, which lays out
+ * the reports tab.
  */
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,5 @@
 /*
- * Code-behind whose constructor only loads its markup, which declares no child elements.
+ * Code-behind whose constructor only loads its markup, which lays out a unit's details.
  */
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

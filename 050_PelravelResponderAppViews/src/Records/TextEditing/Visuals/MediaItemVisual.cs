@@ -75,9 +75,9 @@ public class MediaItemVisual : BaseItemVisual<IEvidenceNoteItemViewModel> {
         //When animated gifs are loaded, their image control DesiredSize
         //is 0,0. If hit detection fails, the first 1 pixel wide/tall image
         //shown on the screen would be the evidence if the user clicked
-        //anywhere near it. This 'fixes' that
-        if (Item.BaseEvidenceItem.EvidenceItem.EvidenceType == EvidenceType.Animated) {
-            // ActualWidth minus one, clamped at zero, is used for animated items in place of
+        //anywhere near it. This 'fixes' that. Animated gifs are photos (image/ content types).
+        if (Item.BaseEvidenceItem.EvidenceItem.EvidenceType == EvidenceType.Photo) {
+            // ActualWidth minus one, clamped at zero, is used for photos in place of
             // DesiredSize, so a tiny control can't yield a negative width.
             var size = ActualWidth - 1;
             return new Size(Math.Max(0, size), Math.Max(0, ActualHeight));

@@ -168,7 +168,7 @@ public class CadIncidentAdditionalDetailsViewModel : CadIncidentItemsBaseChild, 
 	{
 		// Copies whatever IncidentNumber holds, which stays null until RefreshContent has seen an
 		// incident.
-		_uiContext.ClipboardManager.SetText(IncidentNumber, showToastOnCopied: true);
+		_uiContext.ClipboardManager.SetText(IncidentNumber, showToast: true);
 	}
 
 	public override string NoContentText => string.Empty;
@@ -191,7 +191,7 @@ public class CadIncidentAdditionalDetailsViewModel : CadIncidentItemsBaseChild, 
 		}
 	}
 
-	public override DisplayType? ForcedDisplayType => DisplayType.Table;
+	public override DisplayType? ForcedDisplayType => DisplayType.Master;
 
 	public void Initialize(ICadIncidentDetailsViewModel details)
 	{

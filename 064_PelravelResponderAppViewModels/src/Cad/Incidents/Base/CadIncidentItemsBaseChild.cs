@@ -11,7 +11,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
-using Pelravel.Responder.App.ViewModels.Cad.Interfaces;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.Factories;

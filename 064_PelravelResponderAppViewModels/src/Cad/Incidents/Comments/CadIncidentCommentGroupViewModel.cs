@@ -92,7 +92,7 @@ public class CadIncidentCommentGroupViewModel : BaseViewModel, ICadCommentGroupV
 		if (_comments.Count == 1)
 		{
 			UpdateFieldsFromFirstComment();
-			vm.CutlineType = IsPriority ? CadCommentCutlineType.Priority : CadCommentCutlineType.None;
+			vm.CutlineType = IsPriority ? CadCommentCutlineType.Priority : CadCommentCutlineType.Full;
 		}
 		else
 		{
@@ -144,6 +144,6 @@ public class CadIncidentCommentGroupViewModel : BaseViewModel, ICadCommentGroupV
 
 	public void SetFinalComment()
 	{
-		SetFinalCommentCutline(IsPriority ? CadCommentCutlineType.Priority : CadCommentCutlineType.Last);
+		SetFinalCommentCutline(IsPriority ? CadCommentCutlineType.Priority : CadCommentCutlineType.Full);
 	}
 }

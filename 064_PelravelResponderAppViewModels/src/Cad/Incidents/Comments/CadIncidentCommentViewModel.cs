@@ -38,7 +38,7 @@ public class CadIncidentCommentViewModel : BaseViewModel, ICadCommentViewModel, 
         Author = comment.Author;
         // Equal keys, including both keys missing, give Mine; DisplayAuthor depends on this, so
         // this line must run first.
-        CommentType = Equals(cadService.CurrentUser?.Key, comment.Author?.Key) ? CommentType.Mine : CommentType.Others;
+        CommentType = Equals(cadService.CurrentUser?.Key, comment.Author?.Key) ? CommentType.Mine : CommentType.Other;
         DisplayAuthor = CommentType == CommentType.Mine ? Resources.Cad_YourCommentLabel : Author?.DisplayName;
         IsPriority = comment.IsPriority;
         IsNew = isNew;

@@ -420,7 +420,7 @@ public class CadIncidentCommentsViewModel : CadIncidentItemsBaseChild
         Comments?.ForEach(x => x.Destroy());
     }
 
-    public override DisplayType? ForcedDisplayType => DisplayType.Narrow;
+    public override DisplayType? ForcedDisplayType => DisplayType.Master;
 
     public override void SelectDefault()
     {

@@ -38,7 +38,7 @@ public class CadIncidentDispositionsViewModel : CadIncidentItemsBaseChild<CadInc
 	}
 
 	public override bool IsVisible => Count > 0;
-	public override string Icon => nameof(IconTypes.IconRecordIncident);
+	public override string Icon => "IconRecordIncident";
 
 	public override ObservableCollection<CadIncidentDispositionViewModel> ObservableItems => _dispositions;
 
@@ -60,7 +60,7 @@ public class CadIncidentDispositionsViewModel : CadIncidentItemsBaseChild<CadInc
 
 	public string DispositionHeader => string.Format(Resources.Cad_IncidentDispositionsHeader, Count);
 
-	public override DisplayType? ForcedDisplayType => DisplayType.Bubble;
+	public override DisplayType? ForcedDisplayType => DisplayType.Master;
 
 	private CadIncidentDispositionViewModel CreateViewModel(ICadIncidentDisposition arg)
 	{

@@ -31,7 +31,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Entity
         /// A missing nature or modifying circumstance yields null for that part through
         /// null-conditional access.
         /// </summary>
-        public string NatureAndModCircs => " | ".ConcatenateWithSeparator(
+        public string NatureAndModCircs => TextUtil.ConcatenateWithSeparator(" | ",
             _incident.Nature?.Nature?.DisplayStringPreferDisplayValue(),
             _incident.Nature?.ModifyingCircumstance?.ToDisplayString());
     }

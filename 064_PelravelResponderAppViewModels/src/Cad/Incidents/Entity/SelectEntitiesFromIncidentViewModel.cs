@@ -15,17 +15,12 @@ using Esri.ArcGISRuntime.Portal;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Cad.Models;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
-using Pelravel.Responder.App.Services.Shared.Models.Distribution.Models;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
-using Pelravel.Responder.Core.Configuration.Models.Shared.Operation;
-using Pelravel.Responder.Core.DataModel.ViewModels.Entity.FullScreen;
 using Pelravel.Responder.Core.DataModel.ViewModels.Entity.Selection;
 using Pelravel.Responder.Core.DataModel.Services.Form.Import;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.DataModel.ViewModels;
-using Pelravel.Responder.Infrastructure.Platform.System.Notifications;
-using Pelravel.Responder.Infrastructure.Properties;
 using Pelravel.Responder.Infrastructure.Util.Text;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.Wizard;
@@ -37,7 +32,6 @@ using Pelravel.Responder.Infrastructure.ViewModels.Notifications;
 using Pelravel.Responder.App.ViewModels.Cad.Extensions;
 using CadProperties = Pelravel.Responder.App.ViewModels.Cad.Properties.Resources;
 using DataModelProperties = Pelravel.Responder.Core.DataModel.ViewModels.Properties.Resources;
-using Pelravel.Responder.Infrastructure.Comms.Models.Shared.Notifications;
 using Pelravel.Responder.App.Services.Shared.Models.SubModelCollection;
 
 namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Entity;
@@ -179,14 +173,14 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
 
     /// <summary>
     /// Order values 0 to 4 fix the display order: details, incident number, case numbers, people,
-    /// vehicles. Details use CheckboxNotRequired, the number groups use Button mode, and people and
+    /// vehicles. Details use check boxes (Multi), the number groups one choice (Single), and people and
     /// vehicles take the mode the target form configures for them.
     /// </summary>
     private void CreateGroups()
     {
         if (_targetFormInfo.EntityInfo.ContainsKey(MasterEntity.Incident))
         {
-            _incidentGroup = new SelectableDataGroupViewModel(CreateLogger<SelectableDataGroupViewModel>(), _uiContext, CadProperties.Cad_IncidentDetails, EntitySelectionGroupMode.CheckboxNotRequired, 0);
+            _incidentGroup = new SelectableDataGroupViewModel(CreateLogger<SelectableDataGroupViewModel>(), _uiContext, CadProperties.Cad_IncidentDetails, EntitySelectionGroupMode.Multi, 0);
         }
 
         CreateIncidentNumberGroup(1);
@@ -209,7 +203,7 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
     {
         if (ShowIncidentNumber())
         {
-            _incidentNumberGroup = new SelectableDataGroupViewModel(CreateLogger<SelectableDataGroupViewModel>(), _uiContext, CadProperties.Cad_IncidentNumber, EntitySelectionGroupMode.Button, order);
+            _incidentNumberGroup = new SelectableDataGroupViewModel(CreateLogger<SelectableDataGroupViewModel>(), _uiContext, CadProperties.Cad_IncidentNumber, EntitySelectionGroupMode.Single, order);
         }
     }
 
@@ -217,7 +211,7 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
     {
         if (ShowCaseNumbers())
         {
-            _caseNumbersGroup = new SelectableDataGroupViewModel(CreateLogger<SelectableDataGroupViewModel>(), _uiContext, CadProperties.Cad_ReportNumber, EntitySelectionGroupMode.Button, order);
+            _caseNumbersGroup = new SelectableDataGroupViewModel(CreateLogger<SelectableDataGroupViewModel>(), _uiContext, CadProperties.Cad_ReportNumber, EntitySelectionGroupMode.Single, order);
         }
     }
 
@@ -316,7 +310,7 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
     private SelectableWorkflowDataViewModel<string> CreateCaseNumber(string caseNumber, bool isReadOnly)
     {
         var workflowDataViewModel =
-            new SelectableWorkflowDataViewModel<string>(CreateLogger<SelectableWorkflowDataViewModel<string>>(), _uiContext, caseNumber, _caseNumbersGroup, WorkflowBindingItem.ReportNumber, caseNumber, s => s)
+            new SelectableWorkflowDataViewModel<string>(CreateLogger<SelectableWorkflowDataViewModel<string>>(), _uiContext, caseNumber, _caseNumbersGroup, WorkflowBindingItem.CaseNumber, caseNumber, s => s)
             {
                 IsReadOnly = isReadOnly,
                 IsOptional = false,
@@ -329,11 +323,11 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
     {
         // The prompt appears only when the form has a report-number field and the permissions
         // allow generating a case number.
-        if (TargetHasField(WorkflowBindingItem.ReportNumber) && _incidentPermissions.CanGenerateCaseNumber)
+        if (TargetHasField(WorkflowBindingItem.CaseNumber) && _incidentPermissions.CanGenerateCaseNumber)
         {
             _generateCaseNumberCommand ??= new GenerateCaseNumberCommand(_uiContext, _incident);
 
-            return new EntityPromptViewModel(EntityPromptType.CommandFollowingList, DataModelProperties.DataModel_ReportGenerate, _generateCaseNumberCommand);
+            return new EntityPromptViewModel(EntityPromptType.Info, DataModelProperties.DataModel_ReportGenerate, _generateCaseNumberCommand);
         }
 
         return null;
@@ -351,7 +345,7 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
         }
 
         var targetHasIdenticalFields = TargetHasField(WorkflowBindingItem.IncidentNumber);
-        var targetHasAsAReportNumber = _incident.ReportNumbers.UsesIncidentNumberAsCaseNumber && TargetHasField(WorkflowBindingItem.ReportNumber);
+        var targetHasAsAReportNumber = _incident.ReportNumbers.UsesIncidentNumberAsCaseNumber && TargetHasField(WorkflowBindingItem.CaseNumber);
         return targetHasIdenticalFields || targetHasAsAReportNumber;
     }
 
@@ -362,7 +356,7 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
     /// </summary>
     private bool ShowCaseNumbers()
     {
-        var targetHasReportNumbers = TargetHasField(WorkflowBindingItem.ReportNumber);
+        var targetHasReportNumbers = TargetHasField(WorkflowBindingItem.CaseNumber);
         var incidentHasReportNumbers = !_incident.ReportNumbers.UsesIncidentNumberAsCaseNumber;
         var incidentHasCaseNumbers = _incident.ReportNumbers.HasCaseNumbers || _incidentPermissions.CanGenerateCaseNumber;
         return targetHasReportNumbers && incidentHasReportNumbers && incidentHasCaseNumbers;
@@ -448,9 +442,9 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
                 workflowData.Add(new WorkflowData(WorkflowBindingItem.IncidentNumber, _incident.IncidentNumber));
             }
 
-            if (TargetHasField(WorkflowBindingItem.ReportNumber) && _incident.ReportNumbers.UsesIncidentNumberAsCaseNumber)
+            if (TargetHasField(WorkflowBindingItem.CaseNumber) && _incident.ReportNumbers.UsesIncidentNumberAsCaseNumber)
             {
-                workflowData.Add(new WorkflowData(WorkflowBindingItem.ReportNumber, _incident.IncidentNumber));
+                workflowData.Add(new WorkflowData(WorkflowBindingItem.CaseNumber, _incident.IncidentNumber));
             }
         }
 

@@ -10,6 +10,7 @@ using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.ViewModels.Cad.Navigation;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Services;
+using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Resources = Pelravel.Responder.Core.DataModel.ViewModels.Properties.Resources;
@@ -94,11 +95,9 @@ public abstract class BaseEditInvolvementFormDialogViewModel<TSimpleFormViewMode
             new MenuItemViewModel(
                 logger: _uiContext.LoggerFactory.CreateLogger<MenuItemViewModel>(),
                 _uiContext,
-                text: BaseResources.Infrastructure_Scan,
+                label: BaseResources.Infrastructure_Scan,
                 command: CreateBarcodeScanCommand(),
-                icon: "IconIdCard",
-                isExpandable: false,
-                isVisible: true);
+                icon: "IconIdCard");
     }
 
     /// <summary>
@@ -135,11 +134,9 @@ public abstract class BaseEditInvolvementFormDialogViewModel<TSimpleFormViewMode
             new MenuItemViewModel(
                 logger: _uiContext.LoggerFactory.CreateLogger<MenuItemViewModel>(),
                 _uiContext,
-                text: Resources.DataModel_RecentSearches,
+                label: Resources.DataModel_RecentSearches,
                 command: CreateRecentSearchCommand(),
-                icon: "IconHistory",
-                isExpandable: false,
-                isVisible: true);
+                icon: "IconHistory");
     }
 
     private LoggingActionCommand CreateRecentSearchCommand()

@@ -1,8 +1,11 @@
 /*
  * Generic base for CAD form view models. It requires the form type to convert to the given DTO
- * type and forwards the logger and context unchanged to BaseSimpleFormViewModel.
+ * type and forwards the logger and context unchanged to BaseSimpleFormViewModel. The form's fields
+ * are its children.
  */
 using Pelravel.Responder.App.Services.Cad.Models.Forms;
+using Pelravel.Responder.Core.DataModel.Services.Form;
+using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Microsoft.Extensions.Logging;
 
@@ -17,4 +20,6 @@ public abstract class CadFormViewModel<TCadForm, TDto> : BaseSimpleFormViewModel
         : base(logger, formViewModelContext)
     {
     }
+
+    protected override IEnumerable<IField> GetFormFields(TCadForm form) => ((IRootNode<IField>)form).Children;
 }

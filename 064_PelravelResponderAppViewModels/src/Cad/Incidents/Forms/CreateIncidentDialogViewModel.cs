@@ -85,7 +85,7 @@ public class CreateIncidentDialogViewModel : BaseEditIncidentFormDialogViewModel
             // The busy message is set before the request goes out. It is then changed to waiting
             // or cleared, depending on whether the service still reports creation in progress once
             // the call returns.
-            BusyIndicator.SetIsBusy(message: Properties.Resources.Cad_IncidentCreateRequestSubmitting);
+            BusyIndicator.SetIsBusy(busyContentUpper: Properties.Resources.Cad_IncidentCreateRequestSubmitting);
             var request = new CreateIncidentRequestWithSearch
             {
                 CreateIncidentRequest = Form.ToDto(),
@@ -95,7 +95,7 @@ public class CreateIncidentDialogViewModel : BaseEditIncidentFormDialogViewModel
 
             if (_incidentCreationService.IsCreateInProgress)
             {
-                BusyIndicator.SetIsBusy(message: Properties.Resources.Cad_IncidentCreateRequestWaiting);
+                BusyIndicator.SetIsBusy(busyContentUpper: Properties.Resources.Cad_IncidentCreateRequestWaiting);
             }
             else
             {

@@ -40,7 +40,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Forms
         {
             base.OnShown(p);
 
-            ICadIncidentInvolvedPerson involvedPerson = p.Get<ICadIncidentInvolvedPerson>(NavigationParameterKey.Model);
+            ICadIncidentInvolvedPerson involvedPerson = p.Get<ICadIncidentInvolvedPerson>(ParameterNames.Model);
             // A null model is the only sign that this is an add; IsNew then sets both the title
             // and which transaction OnSubmit runs.
             IsNew = involvedPerson == null;
@@ -49,7 +49,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Forms
             // The person is passed even when null, so the one factory call builds both the empty
             // form and the prefilled one.
             InitialiseForm(_editingService.CreatePersonForm(Incident, involvedPerson));
-            SetEntityData(p.Get<IEntityData>(NavigationParameterKey.EntityData));
+            SetEntityData(p.Get<IEntityData>(ParameterNames.EntityData));
         }
 
         protected override PersonEditFormViewModel CreateSimpleForm(ICadInvolvedPersonForm form) => _uiContext.ParameterizedViewModelFactory.CreateViewModel<PersonEditFormViewModel, ICadInvolvedPersonForm>(form);

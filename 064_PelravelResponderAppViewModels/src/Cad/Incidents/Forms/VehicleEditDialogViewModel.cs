@@ -40,7 +40,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Forms
         {
             base.OnShown(p);
 
-            ICadIncidentInvolvedVehicle involvedVehicle = p.Get<ICadIncidentInvolvedVehicle>(NavigationParameterKey.Model);
+            ICadIncidentInvolvedVehicle involvedVehicle = p.Get<ICadIncidentInvolvedVehicle>(ParameterNames.Model);
             // IsNew follows only from a null model, and OnSubmit later relies on it to choose add
             // or update.
             IsNew = involvedVehicle == null;
@@ -49,7 +49,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Forms
             // A null vehicle is passed through as is, letting the factory return an empty form for
             // a new entry.
             InitialiseForm(_editingService.CreateVehicleForm(Incident, involvedVehicle));
-            SetEntityData(p.Get<IEntityData>(NavigationParameterKey.EntityData));
+            SetEntityData(p.Get<IEntityData>(ParameterNames.EntityData));
         }
 
         protected override VehicleEditFormViewModel CreateSimpleForm(ICadInvolvedVehicleForm form) => _uiContext.ParameterizedViewModelFactory.CreateViewModel<VehicleEditFormViewModel, ICadInvolvedVehicleForm>(form);

@@ -70,7 +70,7 @@ public class CadHazardAttachmentViewModel : BaseLoggingViewModel, IParameterized
 		_navigationContext = navigationContext;
 		AttachmentName = model.AttachmentName;
 		Comments = model.Comments;
-		EvidenceItemViewModel = _uiContext.CreateEvidenceItemViewModel(model.EvidenceItem);
+		EvidenceItemViewModel = _uiContext.CreateEvidenceItemViewModel(model.EvidenceItem, null);
 	}
 
 	public Task NavigateMediaViewerAsync()

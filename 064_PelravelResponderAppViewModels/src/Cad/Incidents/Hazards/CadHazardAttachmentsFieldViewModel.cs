@@ -14,7 +14,7 @@ public class CadHazardAttachmentsFieldViewModel : DisplayFieldViewModel
 	/// attachments must not be null, because Count is read while building the base label.
 	/// </summary>
 	public CadHazardAttachmentsFieldViewModel(IReadOnlyList<CadHazardAttachmentViewModel> attachments)
-		: base(string.Format(Resources.Cad_AttachmentsCount, attachments.Count))
+		: base(string.Format(Resources.Cad_AttachmentsCount, attachments.Count), null)
 	{
 		Attachments = attachments;
 	}

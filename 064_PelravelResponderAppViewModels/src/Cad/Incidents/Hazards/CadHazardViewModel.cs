@@ -145,7 +145,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Hazards
                 && model.Attachments.Count > 0;
 
             // Must stay the last step, since the fields read values that are set above.
-            Fields = new DisplayFieldCollection(CreateFields(model));
+            Fields = new DisplayFieldCollection(CreateFields(model), false);
         }
 
         private IEnumerable<DisplayFieldViewModel> CreateFields(
@@ -216,7 +216,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Hazards
                 new CadHazardAttachmentsFieldViewModel(
                     attachments
                         .Select(
-                            attachment => _uiContext.ParameterizedViewModelFactory.CreateViewModel<CadHazardAttachmentViewModel>(
+                            attachment => _uiContext.ParameterizedViewModelFactory.CreateViewModel<CadHazardAttachmentViewModel, ICadPremiseHazardAttachment, INavigationContext>(
                                 attachment,
                                 _navigationContext))
                         .ToList());

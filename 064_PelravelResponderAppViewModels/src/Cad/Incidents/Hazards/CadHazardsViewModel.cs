@@ -188,7 +188,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Hazards
             return
                 _uiContext
                     .ParameterizedViewModelFactory
-                    .CreateViewModel<CadHazardViewModel>(
+                    .CreateViewModel<CadHazardViewModel, ICadPremiseHazard, INavigationContext>(
                         hazard,
                         _navigationContext);
         }
@@ -283,7 +283,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Hazards
         public override DisplayType? ForcedDisplayType =>
             State == ChildState.Populated
                 ? null
-                : DisplayType.Expanded;
+                : DisplayType.Master;
 
         #endregion
 

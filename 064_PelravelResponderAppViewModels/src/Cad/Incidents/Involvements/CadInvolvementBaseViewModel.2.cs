@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.Services.Cad.Models.Transaction;
-using Pelravel.Responder.App.Services.Cad.Models.Transaction.Incident;
 using Pelravel.Responder.App.ViewModels.Cad.Incidents.Forms;
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;

@@ -80,7 +80,7 @@ public abstract class CadInvolvementBaseViewModel<TModel> : CadInvolvementBaseVi
             UIContext,
             Resources.Cad_Search,
             CreateCommand(UserAction.NavigateToSearch, 
-                    () => UIContext.Messenger.Publish(new OpenTabDetailMessage(this))).
+                    () => UIContext.Messenger.Publish(OpenTabDetailMessage.OpenTab(this))).
                 WithAdditionalScopes(s => s.Incident(Incident).Involved(_model)), 
             icon: SearchIcon);
     }

@@ -13,7 +13,6 @@ using System.Linq;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.Services.Cad.Models.Transaction;
-using Pelravel.Responder.App.Services.Cad.Models.Transaction.Incident;
 using Pelravel.Responder.App.Services.Cad.Services;
 using Pelravel.Responder.App.ViewModels.Cad.Extensions;
 using Pelravel.Responder.App.ViewModels.Cad.Incidents.Forms;

@@ -9,7 +9,6 @@
 using Pelravel.Responder.App.ViewModels.Cad.Incidents.Base;
 using Pelravel.Responder.Infrastructure.ViewModels.Collections;
 using Pelravel.Responder.Infrastructure.Util.Collections;
-using Pelravel.Responder.Infrastructure.ViewModels.Commands;
 using System.Collections.Generic;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using System.Collections.Specialized;
@@ -50,10 +49,10 @@ public abstract class CadInvolvementsBaseViewModel<TViewModel, TModel>
     private readonly IListCollectionView? _listCollectionView;
 
     /// <summary>
-    /// Null once populated lets the layout choose freely; any other state pins the x100 display
+    /// Null once populated lets the layout choose freely; any other state pins the list-only display
     /// type.
     /// </summary>
-    public override DisplayType? ForcedDisplayType => State == ChildState.Populated ? null : DisplayType.x100;
+    public override DisplayType? ForcedDisplayType => State == ChildState.Populated ? null : DisplayType.Master;
 
     public ICadFormFactory EditingService { get; }
 

@@ -121,9 +121,9 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Map
         private void UpdateIsNavigating()
         {
             IMapRoutingViewModel currentRoute = _mapContext.Controller.RoutingController.CurrentRoute;
-            // True only when a current route exists and its State is Routed; a null route or any
+            // True only when a current route exists and its State is Navigating; a null route or any
             // other state gives false.
-            IsNavigating = currentRoute is {State: RoutingState.Routed};
+            IsNavigating = currentRoute is {State: RoutingState.Navigating};
         }
 
         private IEnumerable<GeoCoordinate> InitialMapLocations()

@@ -8,7 +8,6 @@
  * created.
  */
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.App.Services.Cad.Models.Agency;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.Services.Cad.Services;
 using Pelravel.Responder.App.ViewModels.Cad.Extensions;
@@ -21,6 +20,7 @@ using Pelravel.Responder.Infrastructure.ViewModels.Collections;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Dialogs;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
+using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
 using Pelravel.Responder.Infrastructure.ViewModels.Responsive;
 using System.Collections.Generic;
@@ -56,9 +56,9 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.PreviousIncidents
             base.OnShown(p);
 
             // Requires a "PreviousIncident" parameter; every later step dereferences it and its
-            // Model.Incident.
+            // Model.Incident. The dialog has no navigation context to hand to the details.
             PreviousIncident = p.Get<CadPreviousIncidentViewModel>("PreviousIncident");
-            Details = _uiContext.ParameterizedViewModelFactory.CreateViewModel<CadIncidentDetailsViewModel, ICadIncident>(PreviousIncident.Model.Incident);
+            Details = _uiContext.ParameterizedViewModelFactory.CreateViewModel<CadIncidentDetailsViewModel, ICadIncident, INavigationContext>(PreviousIncident.Model.Incident, null);
 
             // Paired with UnSubscribe in Destroy.
             Details.Subscribe(this);
@@ -167,7 +167,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.PreviousIncidents
             _summary,
             _dispositions,
             _details.Comments,
-            _details.IncidentHistoricUnits,
+            _details.HistoricUnits,
             _details.InvolvementsPeople,
             _details.InvolvementsVehicles,
             _details.Reports,
@@ -193,7 +193,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.PreviousIncidents
                     SelectedTab = _details.Hazards;
                     break;
                 case CadIncidentNavigationActions.ShowUnitsTab:
-                    SelectedTab = _details.IncidentHistoricUnits;
+                    SelectedTab = _details.HistoricUnits;
                     break;
                 case CadIncidentNavigationActions.ShowPeopleTab:
                     SelectedTab = _details.InvolvementsPeople;

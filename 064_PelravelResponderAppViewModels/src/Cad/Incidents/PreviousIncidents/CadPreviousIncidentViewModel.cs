@@ -7,9 +7,7 @@
  */
 using DynamicData;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
-using Pelravel.Responder.App.ViewModels.Cad.Controls;
 using Pelravel.Responder.App.ViewModels.Cad.Incidents.Dispositions;
-using Pelravel.Responder.App.ViewModels.Cad.Shifts;
 using Pelravel.Responder.Infrastructure.Platform;
 using Pelravel.Responder.Infrastructure.System;
 using Pelravel.Responder.Infrastructure.Util.Collections;
@@ -23,7 +21,6 @@ using Pelravel.Responder.Infrastructure.ViewModels.Properties;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Pelravel.Responder.Infrastructure.Util.OperationRetry;
 
 namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.PreviousIncidents
 {

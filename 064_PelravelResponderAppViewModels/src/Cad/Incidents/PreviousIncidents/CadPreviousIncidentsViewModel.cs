@@ -6,6 +6,7 @@
  * PreviousIncidents collection raises CollectionChanged. A command opens the expanded dialog for a
  * chosen entry, and the event subscription is removed both on incident teardown and in Destroy.
  */
+using Microsoft.Extensions.Logging;
 using Esri.ArcGISRuntime;
 using Pelravel.Responder.App.Services.Cad.Logging;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
@@ -13,8 +14,6 @@ using Pelravel.Responder.App.Services.Shared.Models.SubModelCollection;
 using Pelravel.Responder.App.ViewModels.Cad.Incidents.Base;
 using Pelravel.Responder.App.ViewModels.Cad.Navigation;
 using Pelravel.Responder.App.ViewModels.Cad.Properties;
-using Pelravel.Responder.Core.DataModel.ViewModels.Message;
-using Pelravel.Responder.Core.Media.Notification;
 using Pelravel.Responder.Infrastructure.Logging;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 using Pelravel.Responder.Infrastructure.Platform;
@@ -22,15 +21,12 @@ using Pelravel.Responder.Infrastructure.System;
 using Pelravel.Responder.Infrastructure.Util.Collections;
 using Pelravel.Responder.Infrastructure.Util.Exceptions;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
-using Pelravel.Responder.Infrastructure.Util.OperationRetry;
 using Pelravel.Responder.Infrastructure.ViewModels;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.ViewModels.Responsive;
-using Pelravel.Responder.Infrastructure.ViewModels.Tasks;
-using Pelravel.Responder.Utils;
 using System.Collections.ObjectModel;
 using System.Linq;
 

@@ -76,7 +76,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Queries
 
         public override string NoContentText => Resources.Cad_NoQueries;
 
-        public override DisplayType? ForcedDisplayType => DisplayType.Desktop;
+        public override DisplayType? ForcedDisplayType => DisplayType.Master;
 
         public override bool HasCount => true;
         public override int Count => _queries.Count;

@@ -23,7 +23,6 @@ using Pelravel.Responder.Core.DataModel.Services.IncidentRecord;
 using Pelravel.Responder.Core.DataModel.ViewModels.IncidentRecord;
 using Pelravel.Responder.Core.LocationServices;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
-using Pelravel.Responder.Infrastructure.System.Extensions;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Factories;

@@ -103,7 +103,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Reports
         public override string Icon => "IconFolder";
         public override string NoContentText => Resources.Cad_NoReports;
         public override bool ShowEmptyState => false;
-        public override DisplayType? ForcedDisplayType => DisplayType.SingleFullWidth;
+        public override DisplayType? ForcedDisplayType => DisplayType.Master;
         public override bool HasCount => true;
         public override int Count => Reports?.Count ?? 0;
 
@@ -296,7 +296,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Reports
             CopyToFormMenuItem?.Destroy();
             if (cadIncident != null)
             {
-                CopyToFormMenuItem = _uiContext.CreateViewModel<CopyIncidentToFormsMenuItem, ICadIncident>(cadIncident);
+                CopyToFormMenuItem = _uiContext.ParameterizedViewModelFactory.CreateViewModel<CopyIncidentToFormsMenuItem, ICadIncident>(cadIncident);
                 if (CopyToFormMenuItem != null)
                 {
                     CopyToFormMenuItem.PostCreateAction = () => _uiContext.DialogService.Close<NavigationDialogViewModel>(x =>

@@ -40,7 +40,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Reports
             IRecordsEntityFormCopyMenuItemProvider recordsEntityFormCopyMenuItemProvider,
             IEntityFormCopyService entityFormCopyService,
             IPermissionService permissionService)
-            : base(logger, uiContext, Resources.Cad_Add, showTextInline: true)
+            : base(logger, uiContext, Resources.Cad_Add)
         {
             _recordsEntityFormCopyMenuItemProvider = recordsEntityFormCopyMenuItemProvider;
             _entityFormCopyService = entityFormCopyService;
@@ -103,8 +103,8 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Reports
         private IEnumerable<MenuItemViewModel> CreatableChildren()
         {
             return _recordsEntityFormCopyMenuItemProvider.GetCreatableItems(ShowSelectEntitiesFromIncidentDialog,
-                WorkflowBindingItem.LocationIncidents,
-                WorkflowBindingItem.OtherOccupantsIncident);
+                WorkflowBindingItem.IncidentNumber,
+                WorkflowBindingItem.CaseNumber);
         }
 
         private IEnumerable<MenuItemViewModel> ExistingChildren()
@@ -112,8 +112,8 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Reports
             // Returns an empty sequence when the provider has no existing-form entry, so the
             // collection never holds a null child.
             var existingItem = _recordsEntityFormCopyMenuItemProvider.GetExistingItem(ShowSelectEntitiesFromIncidentDialog, "CadDialogTag",
-                WorkflowBindingItem.LocationIncidents,
-                WorkflowBindingItem.OtherOccupantsIncident);
+                WorkflowBindingItem.IncidentNumber,
+                WorkflowBindingItem.CaseNumber);
             if (existingItem == null)
                 yield break;
 
@@ -129,7 +129,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Reports
             CadNavigationExtensions.ShowSelectEntitiesFromIncidentDialog(_uiContext, targetFormInfo, (x) =>
             {
                 SubmitSelectEntities(createFormFunc, x);
-            }, _incident);
+            }, _incident, false);
         }
 
         /// <summary>

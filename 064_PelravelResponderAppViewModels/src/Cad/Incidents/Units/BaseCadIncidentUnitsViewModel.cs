@@ -7,13 +7,10 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.Linq;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.ViewModels.Cad.Incidents.Base;
-using Pelravel.Responder.App.ViewModels.Cad.Incidents.ErdPreconnect;
-using Pelravel.Responder.App.ViewModels.Cad.Incidents.Event;
 using Pelravel.Responder.Infrastructure.Util.Collections;
 using Pelravel.Responder.Infrastructure.ViewModels.Collections;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;

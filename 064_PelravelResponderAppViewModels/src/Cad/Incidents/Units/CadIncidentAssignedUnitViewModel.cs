@@ -27,7 +27,7 @@ using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 
 namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Units
 {
-	public class CadIncidentAssignedUnitViewModel : BaseViewModel, IUpdatableFilteredUnit, ITabDetail
+	public class CadIncidentAssignedUnitViewModel : BaseViewModel, IUpdatableFilteredUnit, ITabDetail, IFilterable
 	{
 		/// <summary>
 		/// The assignment record; every displayed property below is read from it or from its Unit.

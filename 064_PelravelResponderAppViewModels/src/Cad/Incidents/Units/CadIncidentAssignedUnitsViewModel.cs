@@ -18,7 +18,6 @@ using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.Services.Cad.Models.Unit;
 using Pelravel.Responder.App.Services.Cad.Services;
 using Pelravel.Responder.App.ViewModels.Cad.Incidents.Base;
-using Pelravel.Responder.App.ViewModels.Cad.Incidents.Event;
 using Pelravel.Responder.App.ViewModels.Cad.Monitor.Filter;
 using Pelravel.Responder.App.ViewModels.Cad.Units;
 using Pelravel.Responder.Infrastructure.Util.Collections;
@@ -97,9 +96,9 @@ public class CadIncidentAssignedUnitsViewModel : CadIncidentItemsBaseChild<CadIn
     public ICollectionView OtherUnits => _otherUnitCollection;
     
     /// <summary>
-    /// An empty list is forced to compact display, and null leaves the display type unforced.
+    /// An empty list is forced to the list-only display, and null leaves the display type unforced.
     /// </summary>
-    public override DisplayType? ForcedDisplayType => State == ChildState.Empty ? DisplayType.Compact : null;
+    public override DisplayType? ForcedDisplayType => State == ChildState.Empty ? DisplayType.Master : null;
     
     public CadIncidentAssignedUnitViewModel PrimaryUnit
     {

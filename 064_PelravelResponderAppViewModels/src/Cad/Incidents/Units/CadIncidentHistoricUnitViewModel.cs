@@ -34,8 +34,8 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Units
             CallSign = Model.CallSign;
             AgencyAlias = Model.AgencyAlias;
             // A new list is assigned on every update, so listeners of Fields see a property
-            // change; addEmptyRow is false, so no extra row is requested.
-            Fields = new List<DisplayFieldCollection>() { new DisplayFieldCollection(UnitFields, addEmptyRow: false) };
+            // change; the fields do not wrap.
+            Fields = new List<DisplayFieldCollection>() { new DisplayFieldCollection(UnitFields, false) };
         }
 
         public ICadIncidentHistoricUnit Model
@@ -59,14 +59,16 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Units
         }
 
         /// <summary>
-        /// Fixed badge values: no agency code or status abbreviation, status category None, always
-        /// counted as in the user's agency and never primary.
+        /// Fixed badge values: no agency code, status abbreviation or comment, status category None,
+        /// always counted as in the user's agency, never primary, and no last update time.
         /// </summary>
         public string AgencyCode => string.Empty;
         public StatusCategoryCode StatusCategoryCode => StatusCategoryCode.None;
         public string StatusAbbreviation => string.Empty;
         public bool IsInUserAgencyOrUnknown => true;
         public bool IsPrimary => false;
+        public string StatusComment => string.Empty;
+        public DateTimeOffset? LastUpdatedTime => null;
 
         /// <summary>
         /// No map icon is supplied for historic units.

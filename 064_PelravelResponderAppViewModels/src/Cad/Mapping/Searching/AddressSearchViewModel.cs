@@ -29,7 +29,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Mapping.Searching
             _addressValue = new AddressFieldValueViewModel(gisServiceAddressVerification, uiContext.DispatchService)
             {
                 LookupBoundaries = true,
-                Proximity = AddressFieldTypeProximity.High
+                Proximity = AddressFieldTypeProximity.Near
             };
 
             AddressFieldSearchViewModel = addressFieldSearchViewModel;

@@ -1,6 +1,7 @@
 /*
  * Common base for the address-search pages. OnNavigatedTo takes the map context from the
- * "MapContext" navigation parameter. Subclasses supply a title. The shared close command closes
+ * "MapContext" navigation parameter; OnNavigatedBack is a hook for subclasses when the region comes
+ * back to their page. Subclasses supply a title. The shared close command closes
  * all tab details.
  */
 using Microsoft.Extensions.Logging;
@@ -15,7 +16,7 @@ using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
 
 namespace Pelravel.Responder.App.ViewModels.Cad.Mapping.Searching
 {
-    public abstract class BaseAddressSearchViewModel : BaseNavigationViewModel
+    public abstract class BaseAddressSearchViewModel : BaseNavigationViewModel, IRetainingNavigationAware
     {
         /// <summary>
         /// Null until OnNavigatedTo runs, so subclasses call base.OnNavigatedTo before they use it.
@@ -35,6 +36,13 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Mapping.Searching
         {
             base.OnNavigatedTo(region, p);
             MapContext = p.Get<IMapContext>("MapContext");
+        }
+
+        /// <summary>
+        /// The retaining region calls this when the page above this one is closed.
+        /// </summary>
+        public virtual void OnNavigatedBack(IRegion region)
+        {
         }
 
         /// <summary>

@@ -3,6 +3,7 @@
  * interfaces an object implements, and lets subclasses set a property and announce the change in
  * one call.
  */
+using Microsoft.Extensions.Logging;
 using System.Runtime.CompilerServices;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;

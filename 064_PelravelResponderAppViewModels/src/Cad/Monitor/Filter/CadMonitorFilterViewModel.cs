@@ -6,6 +6,7 @@
  * search text and every sub-filter that filters that kind accepts it. Destroy must be called to
  * detach from the sub-filters and the search filter.
  */
+using Microsoft.Extensions.Logging;
 using System.Windows.Input;
 using Pelravel.Responder.App.ViewModels.Cad.Monitor.Messages;
 using Pelravel.Responder.App.ViewModels.Cad.Monitor.Models;

@@ -5,6 +5,7 @@
  * see an incident-only change. The filter counts as modified while any toggle is cleared, and
  * reset selects them all again.
  */
+using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.ViewModels.Cad.Properties;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;

@@ -2,6 +2,7 @@
  * A selection toggle that carries a map icon as its value; like every toggle, it starts selected
  * unless told otherwise.
  */
+using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Mapping.ViewModels.Icons;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 

@@ -5,6 +5,7 @@
  * changes. The filter never counts as modified and its reset does nothing, so it never enables the
  * panel's reset command. Destroy detaches both event handlers.
  */
+using Microsoft.Extensions.Logging;
 using System.Windows.Input;
 using Pelravel.Responder.App.Services.Cad.Models;
 using Pelravel.Responder.App.Services.Cad.Models.MonitorAreas;

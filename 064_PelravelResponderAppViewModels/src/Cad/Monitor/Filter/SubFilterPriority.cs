@@ -7,6 +7,7 @@
  * incidents-only change and updates both commands. Old toggles are detached before they are
  * replaced.
  */
+using Microsoft.Extensions.Logging;
 using System.Windows.Input;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.Services.Cad.Services;

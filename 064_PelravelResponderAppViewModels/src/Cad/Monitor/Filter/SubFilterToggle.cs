@@ -2,6 +2,7 @@
  * A labelled selection toggle, with a generic variant that also carries a value; changing
  * IsSelected announces a filter change.
  */
+using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 
 namespace Pelravel.Responder.App.ViewModels.Cad.Monitor.Filter;

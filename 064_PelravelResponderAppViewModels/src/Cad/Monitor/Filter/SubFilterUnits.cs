@@ -18,7 +18,7 @@ using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 
 namespace Pelravel.Responder.App.ViewModels.Cad.Monitor.Filter
 {
-    public class SubFilterUnits : BaseCadMonitorFilter, IFilterUnits
+    public class SubFilterUnits : BaseCadMonitorFilter, ICadMonitorSubFilter, IFilterUnits
     {
         public SubFilterUnits(ILogger<SubFilterUnits> logger, IUiContext uiContext) : base(logger, uiContext)
         {

@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using Pelravel.Responder.App.Services.Cad.Models;
 using Pelravel.Responder.Core.Mapping.ViewModels.Layers;
 using Pelravel.Responder.Infrastructure.Util.Filtering;
-using Pelravel.Responder.Infrastructure.ViewModels.MapItems;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 

@@ -1,8 +1,8 @@
 /*
  * Adds the incident-record screens, note and evidence items, linked-record editors, sync status
- * pieces and form-action view models to a service collection. Every entry has a transient
- * lifetime, so each resolve builds a fresh instance and consumers share no state through the
- * container. AddRecordsViewModelComponents does most of the work, then hands the same collection
+ * pieces and form-action view models to a service collection. Every entry but those of
+ * RegisterSingletons has a transient lifetime, so each resolve builds a fresh instance and consumers
+ * share no state through the container. AddRecordsViewModelComponents does most of the work, then hands the same collection
  * to RegisterFormActions and RegisterSingletons and returns it for chaining. The container reads
  * these entries only when the provider is built, so line order matters only where one service type
  * is registered more than once: a single resolve gets the last entry, while an enumerable resolve
@@ -21,8 +21,10 @@ using Pelravel.Responder.App.ViewModels.Records.Forms.Workflow;
 using Pelravel.Responder.App.ViewModels.Records.Forms.Workflow.Submission;
 using Pelravel.Responder.App.ViewModels.Records.IncidentRecord;
 using Pelravel.Responder.App.ViewModels.Records.MenuItems;
+using Pelravel.Responder.App.ViewModels.Records.Navigation;
 using Pelravel.Responder.App.ViewModels.Records.Notes;
 using Pelravel.Responder.App.ViewModels.Records.Notes.Audio;
+using Pelravel.Responder.App.ViewModels.Records.Notes.Clipboard;
 using Pelravel.Responder.App.ViewModels.Records.Notes.Items;
 using Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords;
 using Pelravel.Responder.App.ViewModels.Records.Notes.Media;
@@ -35,6 +37,8 @@ using Pelravel.Responder.App.ViewModels.Records.StatusBarItems;
 using Pelravel.Responder.App.ViewModels.Records.Sync;
 using Pelravel.Responder.App.ViewModels.Records.Workspace;
 using Pelravel.Responder.Core.DataModel.ViewModels.Entity;
+using Pelravel.Responder.Core.DataModel.ViewModels.IncidentRecord;
+using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.ViewModels.Menu;
 using Pelravel.Responder.Infrastructure.ViewModels.Sync;
 using Microsoft.Extensions.DependencyInjection;
@@ -193,6 +197,25 @@ namespace Microsoft.Extensions.DependencyInjection
             services.AddTransient<CaptureSignatureActionViewModel>();
             services.AddTransient<CaseReportReviewViewModel>();
             services.AddTransient<CaseReportVictimReceiptViewModel>();
+
+            return services;
+        }
+
+        /// <summary>
+        /// The records services that keep state for the whole program, or need none, each created
+        /// once: the media dialog state that answers playback and record messages, the global sync
+        /// status that the workspace and the status bar show, the notes
+        /// clipboard that clears note data when a session starts or ends, entity copying into
+        /// forms, its menu items, and the incident record navigation.
+        /// </summary>
+        private static IServiceCollection RegisterSingletons(IServiceCollection services)
+        {
+            services.AddSingleton<MediaDialogState>();
+            services.AddSingleton<IGlobalSyncViewModel, GlobalSyncViewModel>();
+            services.AddSingleton<INotesClipboardManager, ISessionAware, NotesClipboardManager>();
+            services.AddSingleton<IEntityFormCopyService, EntityFormCopyService>();
+            services.AddSingleton<IRecordsEntityFormCopyMenuItemProvider, RecordsEntityFormCopyMenuItemProvider>();
+            services.AddSingleton<IIncidentRecordsNavigationService, IncidentRecordsNavigationService>();
 
             return services;
         }

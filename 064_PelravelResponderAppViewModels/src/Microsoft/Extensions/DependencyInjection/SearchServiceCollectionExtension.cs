@@ -18,10 +18,12 @@ using Pelravel.Responder.App.ViewModels.Search.Searching.SearchResult;
 using Pelravel.Responder.App.ViewModels.Search.Searching.SearchResults;
 using Pelravel.Responder.App.ViewModels.Search.Searching.SearchResults.Responses;
 using Pelravel.Responder.App.ViewModels.Search.Searching.SearchResults.SearchDatabase;
+using Pelravel.Responder.App.ViewModels.Search.SignOut;
 using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Core.DataModel.ViewModels.Search;
 using Pelravel.Responder.Infrastructure.ViewModels.Menu;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
+using Pelravel.Responder.Infrastructure.ViewModels.Sync;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Microsoft.Extensions.DependencyInjection
@@ -91,6 +93,7 @@ namespace Microsoft.Extensions.DependencyInjection
             // Various Search Functions
             services.AddTransient<StateLinkAuthenticationDialogViewModel>();
             services.AddTransient<StateLinkAuthenticationFormViewModel>();
+            services.AddTransient<ISignOutAware, StateLinkSignOutViewModel>();
 
             return services;
         }

@@ -14,7 +14,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions
         protected BaseFormActionMenuViewModel(
             ILogger<BaseFormActionMenuViewModel> logger,
             IUiContext context,
-            string label, FormActionDisplayType displayType)
+            string label, FormActionDisplayType displayType = FormActionDisplayType.Secondary)
             : base(logger, context, label, displayType)
         {
         }

@@ -87,7 +87,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions
         private T _formAction;
 
         protected BaseFormActionViewModel(ILogger<BaseFormActionViewModel<T>> logger,
-            IUiContext context, string label, FormActionDisplayType displayType)
+            IUiContext context, string label = "", FormActionDisplayType displayType = FormActionDisplayType.Secondary)
             : base(logger, context, label, displayType)
         {
         }

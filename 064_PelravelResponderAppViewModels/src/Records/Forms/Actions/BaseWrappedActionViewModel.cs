@@ -19,7 +19,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions;
 /// </summary>
 /// <typeparam name="T">The type of form action this instance implements.</typeparam>
 public abstract class BaseWrappedActionViewModel<T>(ILogger<BaseWrappedActionViewModel<T>> logger, IUiContext context, IFormActionViewModelFactory factory)
-    : BaseFormActionViewModel<T>(logger, context, string.Empty, FormActionDisplayType.None)
+    : BaseFormActionViewModel<T>(logger, context, string.Empty, FormActionDisplayType.Secondary)
     where T : IFormActionWrapper
 {
     /// <summary>

@@ -65,7 +65,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions
             };
 
         /// <summary>
-        /// Plain UI actions are split by ActionType rather than by interface. Review and ReviewEdit
+        /// Plain UI actions are split by ActionType rather than by interface. ReviewForComplete and ReviewForSubmit
         /// both get the same review button, and a value with no arm throws
         /// ArgumentOutOfRangeException.
         /// </summary>
@@ -76,9 +76,9 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions
                 UIActionType.DevTools => CreateDevToolsViewModel(form, action, navigationContext),
                 UIActionType.Duplicate => CreateDuplicateViewModel(form, action, navigationContext),
                 UIActionType.CopyTo => CreateCopyToViewModel(form, action, navigationContext),
-                UIActionType.Print => CreatePrintViewModel(form, action, navigationContext),
-                UIActionType.Review => CreateReviewViewModel(form, action, navigationContext),
-                UIActionType.ReviewEdit => CreateReviewViewModel(form, action, navigationContext),
+                UIActionType.PrintPreview => CreatePrintViewModel(form, action, navigationContext),
+                UIActionType.ReviewForComplete => CreateReviewViewModel(form, action, navigationContext),
+                UIActionType.ReviewForSubmit => CreateReviewViewModel(form, action, navigationContext),
                 _ => throw new ArgumentOutOfRangeException(),
             };
 
@@ -119,10 +119,10 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions
             Resources.Records_ViewFormInfo,
             CreateUiAction(form, action, navigationContext),
             navigationContext,
-            FormActionDisplayType.Inline);
+            FormActionDisplayType.Secondary);
 
         /// <summary>
-        /// Duplicate leaves out the display type, so it takes the Inline default, and it is the
+        /// Duplicate leaves out the display type, so it takes the Secondary default, and it is the
         /// only simple button here that gets an icon.
         /// </summary>
         private SimpleFormActionViewModel CreateDuplicateViewModel(IForm form, IUIFormAction action, INavigationContext navigationContext) => CreateSimpleFormAction(
@@ -166,7 +166,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions
             Resources.Records_DevReviewTitle,
             () => _context.NavigationService.NavigateFormDevReviewAsync(form, navigationContext.Region.Name),
             navigationContext,
-            FormActionDisplayType.Inline);
+            FormActionDisplayType.Secondary);
 
         /// <summary>
         /// Each read-only entry opens the form with its own config, and the name passed in becomes
@@ -178,7 +178,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions
             name,
             () => _context.NavigationService.NavigateFormReadOnlyAsync(form, false, navigationContext.Region.Name, config),
             navigationContext,
-            FormActionDisplayType.Inline);
+            FormActionDisplayType.Secondary);
 
         /// <summary>
         /// Print shows inline and opens the print preview for this form and action.
@@ -189,10 +189,10 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions
             Resources.Records_Print,
             CreateUiAction(form, action, navigationContext),
             navigationContext,
-            FormActionDisplayType.Inline);
+            FormActionDisplayType.Secondary);
 
         /// <summary>
-        /// Review is the only Primary button built here. Both Review and ReviewEdit reach it, and
+        /// Review is the only Primary button built here. Both review kinds reach it, and
         /// both open the same review screen in the current region.
         /// </summary>
         private IFormDetailBarActionViewModel CreateReviewViewModel(IForm form, IUIFormAction action, INavigationContext navigationContext) => CreateSimpleFormAction(
@@ -214,7 +214,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions
             string label,
             Action executeAction,
             INavigationContext navigationContext,
-            FormActionDisplayType displayType = FormActionDisplayType.Inline,
+            FormActionDisplayType displayType = FormActionDisplayType.Secondary,
             string icon = null)
         {
             var viewModel = _context.ParameterizedViewModelFactory.CreateViewModel<SimpleFormActionViewModel, IForm, IFormAction, INavigationContext>(form, action, navigationContext);
@@ -226,16 +226,16 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions
 
         /// <summary>
         /// Maps the action type to the work done on press; nothing runs while the button is being
-        /// built. The creators above route only Info, Duplicate, Print, Review and ReviewEdit here,
+        /// built. The creators above route only Info, Duplicate, PrintPreview and the two review kinds here,
         /// and any other type gets a delegate that does nothing.
         /// </summary>
         private Action CreateUiAction(IForm form, IUIFormAction action, INavigationContext navigationContext) => action.ActionType switch
         {
             UIActionType.Info => () => _context.DialogService.OpenFormInformationDialog(form),
             UIActionType.Duplicate => () => _context.ShowDuplicateFormDialog(form),
-            UIActionType.Print => () => _context.NavigatePrintPreviewViewModel(form, action),
-            UIActionType.Review => () => _context.NavigationService.NavigateFormReviewAsync(form, navigationContext.Region.Name),
-            UIActionType.ReviewEdit => () => _context.NavigationService.NavigateFormReviewAsync(form, navigationContext.Region.Name),
+            UIActionType.PrintPreview => () => _context.NavigatePrintPreviewViewModel(form, action),
+            UIActionType.ReviewForComplete => () => _context.NavigationService.NavigateFormReviewAsync(form, navigationContext.Region.Name),
+            UIActionType.ReviewForSubmit => () => _context.NavigationService.NavigateFormReviewAsync(form, navigationContext.Region.Name),
             _ => () => { }
         };
 

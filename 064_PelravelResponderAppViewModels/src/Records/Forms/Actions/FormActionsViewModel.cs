@@ -18,7 +18,7 @@ using Pelravel.Responder.Infrastructure.ViewModels.Factories;
 using Pelravel.Responder.Infrastructure.ViewModels.Menu;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode.CompletenessStage;
+using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Mode;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 
 namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions;
@@ -142,7 +142,7 @@ public class FormActionsViewModel(IUiContext context, IFormActionViewModelFactor
                 copyToViewModel = copyTo;
             }
 
-            if (formAction is IUIFormAction { ActionType: UIActionType.Menu }
+            if (formAction is IUIFormAction { ActionType: UIActionType.DevTools }
                 && viewModel is FormActionMenuViewModel menu)
             {
                 devToolsMenu = menu;
@@ -159,7 +159,7 @@ public class FormActionsViewModel(IUiContext context, IFormActionViewModelFactor
             }
 
             // Check if this is a non-copy to bottom sheet action so we can ensure the copy to VM is below this one.
-            if (viewModel.DisplayType == FormActionDisplayType.BottomSheet && viewModel != copyToViewModel)
+            if (viewModel.DisplayType == FormActionDisplayType.Overflow && viewModel != copyToViewModel)
             {
                 isNonCopyToBottomSheetFormAction = true;
             }
@@ -176,7 +176,7 @@ public class FormActionsViewModel(IUiContext context, IFormActionViewModelFactor
         // action, copy-to keeps its own display type.
         if(!isNonCopyToBottomSheetFormAction && copyToViewModel is not null)
         {
-            copyToViewModel.DisplayType = FormActionDisplayType.BottomSheet;
+            copyToViewModel.DisplayType = FormActionDisplayType.Overflow;
         }
         
         return actionViewModels;

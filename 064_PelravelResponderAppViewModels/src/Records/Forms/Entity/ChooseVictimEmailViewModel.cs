@@ -57,7 +57,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Entity
         {
             // Only fields bound to the victim e-mail path are considered, and any that fail
             // ContainsValidEmail are left out of the list.
-            return _victim.GetChildWorkflowFields(WorkflowBindingItem.VictimEmailPath)
+            return _victim.GetChildWorkflowFields(WorkflowBindingItem.VictimEmail)
                 .Where(x => x.ContainsValidEmail());
         }
 

@@ -52,7 +52,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Entity
         {
             // Only fields under the victim telephone path are considered, and any that fail
             // ContainsValidTelephone are not offered.
-            return _victim.GetChildWorkflowFields(WorkflowBindingItem.VictimTelephonePath)
+            return _victim.GetChildWorkflowFields(WorkflowBindingItem.VictimTelephone)
                 .Where(x => x.ContainsValidTelephone());
         }
 

@@ -16,7 +16,6 @@ using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Core.DataModel.Services.Form.Extensions;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
-using Pelravel.Responder.Core.DataModel.Services.Model.Extensions;
 using Pelravel.Responder.Core.DataModel.ViewModels.MagicMode;
 using Pelravel.Responder.Infrastructure.Util.Collections;
 using Pelravel.Responder.Infrastructure.Util.Extensions;

@@ -105,20 +105,20 @@ public class ExistingFormSelectorViewModel :
 
     private bool IsFormShown(IForm form)
     {
-        // A form is listed only if it allows incident copy, passes the check for the filter type
+        // A form is listed only if it holds an incident entity, passes the check for the filter type
         // and grants read permission.
-        return form.CanCopyIncidentIntoForm() &&
+        return form.DoesFormContainEntity(MasterEntity.Incident) &&
                FilterForm(form) &&
                form.MetaData.HasReadPermissions;
     }
 
     private bool FilterForm(IForm form)
     {
-        // Any filter type other than FormEntity falls back to the workflow-binding check.
+        // Any filter type other than MasterEntities falls back to the workflow-binding check.
         return _filter!.FilterType switch
         {
-            ExistingFormFilterType.FormEntity => FormContainsEditableEntityData(form),
-            ExistingFormFilterType.WorkflowBindingData => FormContainsWorkflowBindingData(form),
+            ExistingFormFilterType.MasterEntities => FormContainsEditableEntityData(form),
+            ExistingFormFilterType.WorkflowBindings => FormContainsWorkflowBindingData(form),
             _ => FormContainsWorkflowBindingData(form)
         };
     }

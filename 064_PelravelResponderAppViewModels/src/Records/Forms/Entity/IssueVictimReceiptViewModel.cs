@@ -109,7 +109,7 @@ public class IssueVictimReceiptViewModel : BaseWizardItemViewModel
     {
         // The receipt is issued first, and then the receipt view is opened with the same data.
         _victimReceipt!.IssueVictimReceipt(_victimReceiptData!);
-        _uiContext.NavigateViewVictimReceipt(_victimReceiptData!);
+        _uiContext.NavigateViewVictimReceipt(_victimReceiptData!, false);
     }
 
     public override void Destroy()

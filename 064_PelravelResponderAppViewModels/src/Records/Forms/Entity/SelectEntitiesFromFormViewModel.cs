@@ -19,7 +19,6 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Import;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.ViewModels.Entity.Selection;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
-using Pelravel.Responder.Core.DataModel.ViewModels.Utilities;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
@@ -41,7 +40,7 @@ public class SelectEntitiesFromFormViewModel : BaseFormCopyWizardItemViewModel<I
     /// new and existing entities.
     /// </summary>
     private readonly Dictionary<MasterEntity, SelectableDataGroupViewModel> _groups = new();
-    private TargetFormInfo? _targetFormInfo;
+    private TargetFormInfo _targetFormInfo;
     private IForm? _form;
     /// <summary>
     /// These two fields are looked up again on every rebuild, so GetResult always reads the form's
@@ -236,8 +235,8 @@ public class SelectEntitiesFromFormViewModel : BaseFormCopyWizardItemViewModel<I
     /// <returns>A string representation of the entity type.</returns>
     private static string GenerateGroupLabel(MasterEntity masterEntity) => masterEntity switch
     {
-        MasterEntity.People => Resources.Records_PeopleGroup,
-        MasterEntity.Vehicles => Resources.Records_VehiclesGroup,
+        MasterEntity.Person => Resources.Records_PeopleGroup,
+        MasterEntity.Vehicle => Resources.Records_VehiclesGroup,
         _ => Resources.Records_InformationGroup
     };
 
@@ -259,7 +258,7 @@ public class SelectEntitiesFromFormViewModel : BaseFormCopyWizardItemViewModel<I
         // Shown only when the target accepts an incident number and the source field holds data;
         // otherwise null, which removes any earlier prompt.
         return _targetFormInfo!.WorkflowInfo.ContainsKey(WorkflowBindingItem.IncidentNumber) && FieldContainsData(_incidentNumberField)
-            ? new EntityPromptViewModel(EntityPromptType.Message, DataModelResources.DataModel_IncidentAutoCopy)
+            ? new EntityPromptViewModel(EntityPromptType.Info, DataModelResources.DataModel_IncidentAutoCopy)
             : null;
     }
 
@@ -270,7 +269,7 @@ public class SelectEntitiesFromFormViewModel : BaseFormCopyWizardItemViewModel<I
         if (_targetFormInfo!.WorkflowInfo.ContainsKey(WorkflowBindingItem.CaseNumber))
         {
             return FieldContainsData(_caseNumberField)
-                ? new EntityPromptViewModel(EntityPromptType.Message, Resources.Records_CopyDialogCaseNumber)
+                ? new EntityPromptViewModel(EntityPromptType.Info, Resources.Records_CopyDialogCaseNumber)
                 : new EntityPromptViewModel(EntityPromptType.Warning, Resources.Records_CopyDialogNoCaseNumber);
         }
 

@@ -164,7 +164,7 @@ public class VictimReceiptDataViewModel : BaseViewModel, IParameterizedViewModel
     {
         if (field is not null)
         {
-            var viewModel = _formViewModelContext.FieldViewModelFactory.CreateViewModel(field, parent: null, _formViewModelContext);
+            var viewModel = _formViewModelContext.FieldViewModelFactory.CreateViewModel(field, parentViewModel: null, _formViewModelContext);
             AddFieldWrapper(fieldGroup, field, viewModel);
         }
     }
@@ -173,7 +173,7 @@ public class VictimReceiptDataViewModel : BaseViewModel, IParameterizedViewModel
     {
         if (field is not null)
         {
-            var viewModel = _formViewModelContext.FieldViewModelFactory.CreateViewModel(field, parent: null, _formViewModelContext);
+            var viewModel = _formViewModelContext.FieldViewModelFactory.CreateViewModel(field, parentViewModel: null, _formViewModelContext);
 
             // The override applies only to a text field view model with a non-blank label;
             // otherwise the field's own label stays.

@@ -89,11 +89,11 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Entity
         }
 
         /// <summary>
-        /// Requires all three: the stage is not NotAddressed, the form is editable, and the state
-        /// is NotIssued or Issued. For example, with Issued, an addressed stage and an editable
+        /// Requires all three: the stage is not None, the form is editable, and the state
+        /// is NotIssued or Issued. For example, with Issued, a stage other than None and an editable
         /// form, this is true and Label shows the reissue text.
         /// </summary>
-        public bool IsIssueAvailable => _completenessStage != CompletenessStage.NotAddressed &&
+        public bool IsIssueAvailable => _completenessStage != CompletenessStage.None &&
                                         !_form.IsReadOnly() &&
                                         CanHaveReceipt;
 
@@ -174,7 +174,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Entity
             // Rechecks the state here, because it may have changed after the command's CanExecute
             // was last evaluated.
             if(IsViewAvailable)
-                _uiContext.NavigateViewVictimReceipt(new LastReceiptVictimReceiptData(_field));
+                _uiContext.NavigateViewVictimReceipt(new LastReceiptVictimReceiptData(_field), true);
         }
 
         private bool IsVictimIssued()

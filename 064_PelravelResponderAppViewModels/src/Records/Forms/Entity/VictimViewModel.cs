@@ -37,13 +37,13 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Entity
 
         public string Title => Field.GetItemTitle();
         /// <summary>
-        /// Contacts and Agency map to icon resource keys, and any other master entity yields an
+        /// Person and Organization map to icon resource keys, and any other master entity yields an
         /// empty string.
         /// </summary>
         public string Icon => Field.GetMasterEntity() switch
         {
-            Core.Configuration.Models.Shared.MasterEntity.Contacts => "IconContactsPeople",
-            Core.Configuration.Models.Shared.MasterEntity.Agency => "IconAgencyBuilding",
+            Core.Configuration.Models.Shared.MasterEntity.Person => "IconContactsPeople",
+            Core.Configuration.Models.Shared.MasterEntity.Organization => "IconAgencyBuilding",
             _ => string.Empty
 
         };

@@ -3,8 +3,8 @@
  * data and the ClosesOnIssue flag from the navigation parameters. It binds the shared workflow
  * view model so reissue works, then builds the displayed fields and the receipt URL and starts
  * sync tracking. For a new receipt it registers with the form's sync status summary and updates
- * SyncIndicator until Complete is reported, then unregisters. Receipts viewed as last-receipt data
- * start at Complete. Destroy unregisters and destroys the workflow view model.
+ * SyncIndicator until Synced is reported, then unregisters. Receipts viewed as last-receipt data
+ * start at Synced. Destroy unregisters and destroys the workflow view model.
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Records;
@@ -67,9 +67,9 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Entity
         public ICommand ReissueCommand => _workflowVm.IssueVictimReceiptCommand;
 
         /// <summary>
-        /// Any status other than Complete counts as still sending.
+        /// Any status other than Synced counts as still sending.
         /// </summary>
-        public bool IsSendingReceipt => SyncIndicator != SyncStatus.Complete;
+        public bool IsSendingReceipt => SyncIndicator != SyncStatus.Synced;
 
         public SyncStatus SyncIndicator
         {
@@ -155,13 +155,13 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Entity
             {
                 // _form is never assigned on this path, so Destroy's null-conditional unregister
                 // skips it.
-                SyncIndicator = SyncStatus.Complete;
+                SyncIndicator = SyncStatus.Synced;
             }
             else
             {
-                // Starts as SendingData, and if the victim's root node is not a form, it stays
-                // SendingData because no summary is ever read.
-                SyncIndicator = SyncStatus.SendingData;
+                // Starts as Syncing, and if the victim's root node is not a form, it stays
+                // Syncing because no summary is ever read.
+                SyncIndicator = SyncStatus.Syncing;
                 _form = _victimReceiptData?.Victim?.RootNode as IForm;
                 if (_form != null)
                 {
@@ -215,9 +215,9 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Entity
         
         private void UpdateSyncIndicators()
         {
-            // Once a call sets Complete, IsSendingReceipt turns false and the next notification
-            // unregisters instead of updating. Trace: SendingData, then the summary reports
-            // Complete and the indicator becomes Complete, then the following notification removes
+            // Once a call sets Synced, IsSendingReceipt turns false and the next notification
+            // unregisters instead of updating. Trace: Syncing, then the summary reports
+            // Synced and the indicator becomes Synced, then the following notification removes
             // the listener.
             if (IsSendingReceipt)
                 SyncIndicator = _form.SyncStatusSummary.SyncStatus;

@@ -33,7 +33,6 @@ using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
 using Pelravel.Responder.Infrastructure.ViewModels.Notifications;
-using Pelravel.Responder.Infrastructure.ViewModels.Notifications.Extensions;
 using Pelravel.Responder.Infrastructure.ViewModels.Wizard;
 using IForm = Pelravel.Responder.App.Services.Records.Model.IForm;
 
@@ -222,9 +221,9 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Printing
             // Any value not listed maps to the unknown-error text.
             return ex switch
             {
-                AllocationExceptionType.TypeNotSpecified => Resources.Records_SerialNumberPoolNotSpecifiedErrorType,
-                AllocationExceptionType.TypePoolMissing => Resources.Records_SerialNumberPoolMissingErrorType,
-                AllocationExceptionType.TypePoolEmpty => Resources.Records_SerialNumberPoolEmptyErrorType,
+                AllocationExceptionType.PoolNotSpecified => Resources.Records_SerialNumberPoolNotSpecifiedErrorType,
+                AllocationExceptionType.PoolMissing => Resources.Records_SerialNumberPoolMissingErrorType,
+                AllocationExceptionType.PoolEmpty => Resources.Records_SerialNumberPoolEmptyErrorType,
                 AllocationExceptionType.Permission => Resources.Records_SerialNumberPermissionErrorType,
                 _ => Resources.Records_SerialNumberUnknownErrorType
             };

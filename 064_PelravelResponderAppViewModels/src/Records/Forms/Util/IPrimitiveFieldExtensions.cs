@@ -1,8 +1,7 @@
 /*
  * Converts a primitive form field into a display field view model holding its label and display
- * value, with hasDarkBackground set to false.
+ * value.
  */
-using Pelravel.Responder.App.Services.Records.Model.Form.Field;
 using Pelravel.Responder.Infrastructure.ViewModels.Fields;
 
 namespace Pelravel.Responder.App.ViewModels.Records.Forms.Util;
@@ -12,6 +11,5 @@ public static class IPrimitiveFieldExtensions
     public static DisplayFieldViewModel ToDisplayFieldViewModel(this Pelravel.Responder.Core.DataModel.Services.Form.Field.IPrimitiveField field) =>
         new(
             label: field.Label.Value,
-            value: field.ToDisplayValue(),
-            hasDarkBackground: false);
+            value: field.ToDisplayValue());
 }

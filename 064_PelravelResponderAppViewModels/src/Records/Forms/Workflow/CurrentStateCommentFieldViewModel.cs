@@ -20,7 +20,7 @@ public class CurrentStateCommentFieldViewModel : BaseFieldViewModel, IPrimitiveB
     private string? _displayValue;
 
     public CurrentStateCommentFieldViewModel(ICompositeNodeViewModel parentVm, IFormViewModelContext formViewModelContext)
-        : base(formViewModelContext.LoggerFactory.CreateLogger<RecallInformationLabelFieldViewModel>(), parentVm, formViewModelContext, errorService: null)
+        : base(formViewModelContext.LoggerFactory.CreateLogger<RecallInformationLabelFieldViewModel>(), parentVm, formViewModelContext, errorInfo: null)
     {
     }
 

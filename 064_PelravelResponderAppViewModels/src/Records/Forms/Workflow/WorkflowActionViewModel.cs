@@ -11,20 +11,15 @@ using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.ViewModels.Records.Forms.Actions;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
-using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Commands;
 using Pelravel.Responder.Infrastructure.ViewModels.Notifications;
-using Pelravel.Responder.Infrastructure.ViewModels.Platform.Actions;
-using Pelravel.Responder.Infrastructure.ViewModels.Platform.Dialogs;
 using DynamicData;
 using Microsoft.Extensions.Logging.Abstractions;
 using Pelravel.Responder.App.Services.Records.Logging;
 using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.App.Services.Records.Model.FormAction;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
-using Pelravel.Responder.App.ViewModels.Records.Forms.Workflow.EditComment;
 using Pelravel.Responder.App.ViewModels.Records.Properties;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
-using Pelravel.Responder.Infrastructure.Platform.Interfaces;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Extensions;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
@@ -106,7 +101,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Workflow
                     break;
 
                 case PostExecuteNavigation.Exit:
-                    NavigationContext.Region.ExitToRoot();
+                    NavigationContext.Region.GoToRoot();
                     break;
             }
         }
@@ -115,14 +110,14 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Workflow
         {
             get
             {
-                // Submit, Backup and Decline exit to the root; for example, a successful Submit
+                // Submit, Complete and Cancel exit to the root; for example, a successful Submit
                 // leaves the form entirely. Every other type maps to None, so this property never
                 // yields GoBack or GoBackNextEditableSection.
                 return FormAction.ActionType switch
                 {
                     WorkflowActionType.Submit => PostExecuteNavigation.Exit,
-                    WorkflowActionType.Backup => PostExecuteNavigation.Exit,
-                    WorkflowActionType.Decline => PostExecuteNavigation.Exit,
+                    WorkflowActionType.Complete => PostExecuteNavigation.Exit,
+                    WorkflowActionType.Cancel => PostExecuteNavigation.Exit,
                     _ => PostExecuteNavigation.None,
                 };
             }

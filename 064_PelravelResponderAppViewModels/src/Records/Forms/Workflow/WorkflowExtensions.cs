@@ -52,7 +52,7 @@ public static class WorkflowExtensions
     }
 
     /// <summary>
-    /// Initialize shares Submit's message; unlisted stages return null instead of throwing, so
+    /// All shares Submit's message; unlisted stages return null instead of throwing, so
     /// callers must handle a null message.
     /// </summary>
     public static string GenerateRequiredMessage(this CompletenessStage completenessStage)
@@ -62,7 +62,7 @@ public static class WorkflowExtensions
             CompletenessStage.Issue => Resources.Records_BlockIssueTxt,
             CompletenessStage.Submit => Resources.Records_BlockSubmitRequiredTxt,
             CompletenessStage.Complete => Resources.Records_BlockCompleteTxt,
-            CompletenessStage.Initialize => Resources.Records_BlockSubmitRequiredTxt,
+            CompletenessStage.All => Resources.Records_BlockSubmitRequiredTxt,
             _ => null
         };
     }

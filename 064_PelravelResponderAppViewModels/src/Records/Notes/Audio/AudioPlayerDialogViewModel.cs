@@ -163,9 +163,9 @@ public class AudioPlayerDialogViewModel : BaseMediaDialogViewModel
 
         // When the original representation is missing, a high-priority download is requested and
         // nothing else happens; the representation-available handler re-enters here later.
-        if (!EvidenceItem.RepresentationAvailable(EvidenceRepresentation.Original))
+        if (!EvidenceItem.RepresentationAvailable(EvidenceRepresentation.Full))
         {
-            EvidenceItem.RequestRepresentation(EvidenceRepresentation.Original, DownloadPriority.High);
+            EvidenceItem.RequestRepresentation(EvidenceRepresentation.Full, DownloadPriority.UserRequested);
             return;
         }
 
@@ -207,7 +207,7 @@ public class AudioPlayerDialogViewModel : BaseMediaDialogViewModel
 
     public bool CanPlay()
     {
-        return EvidenceItem != null && _player != null && EvidenceItem.RepresentationAvailable(EvidenceRepresentation.Original);
+        return EvidenceItem != null && _player != null && EvidenceItem.RepresentationAvailable(EvidenceRepresentation.Full);
     }
 
     public void Play()

@@ -37,7 +37,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Factories
             {
                 // Only photo and video views receive the image source provider; the audio and file
                 // views take none.
-                if (mediaItem.EvidenceType == EvidenceType.Image)
+                if (mediaItem.EvidenceType == EvidenceType.Photo)
                     return new NotePhotoItemViewModel(CreateLogger<NotePhotoItemViewModel>(), _uiContext, mediaItem, _imageSourceProvider);
 
                 if (mediaItem.EvidenceType == EvidenceType.Audio)

@@ -31,7 +31,7 @@ public abstract class BaseDurationEvidenceItemViewModel : BaseEvidenceItemViewMo
             // Every read of IsAvailable, including each read through CanPlay, requests the
             // playback representation at low priority before checking whether it is available.
             Request();
-            return EvidenceItem.RepresentationAvailable(EvidenceRepresentation.Playback);
+            return EvidenceItem.RepresentationAvailable(EvidenceRepresentation.Full);
         }
     }
 
@@ -82,7 +82,7 @@ public abstract class BaseDurationEvidenceItemViewModel : BaseEvidenceItemViewMo
 
     public void Request()
     {
-        EvidenceItem.RequestRepresentation(EvidenceRepresentation.Playback, DownloadPriority.Low);
+        EvidenceItem.RequestRepresentation(EvidenceRepresentation.Full, DownloadPriority.Background);
     }
     
     protected override void UpdateState()
@@ -97,7 +97,7 @@ public abstract class BaseDurationEvidenceItemViewModel : BaseEvidenceItemViewMo
         // downloading maps to None.
         State = EvidenceItem.State switch
         {
-            EvidenceState.Recording => NoteItemAudioVideoState.Recording,
+            EvidenceState.Capturing => NoteItemAudioVideoState.Recording,
             _ => EvidenceItem.IsPlaying switch
             {
                 true => NoteItemAudioVideoState.Playing,

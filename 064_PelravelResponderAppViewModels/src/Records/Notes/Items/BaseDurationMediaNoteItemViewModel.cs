@@ -59,7 +59,7 @@ public abstract class BaseDurationMediaNoteItemViewModel<T> : BaseMediaNoteItemV
         get
         {
             Request();
-            return EvidenceItem.RepresentationAvailable(EvidenceRepresentation.Original);
+            return EvidenceItem.RepresentationAvailable(EvidenceRepresentation.Full);
         }
     }
 
@@ -101,12 +101,12 @@ public abstract class BaseDurationMediaNoteItemViewModel<T> : BaseMediaNoteItemV
 
     public virtual void Play()
     {
-        UiContext.Messenger.Publish(new MediaPlaybackMessage(MediaEntryItem, MediaPlaybackAction.Play));
+        UiContext.Messenger.Publish(new MediaPlaybackMessage(EvidenceItem, null, MediaPlaybackAction.Play));
     }
 
     public virtual void Pause()
     {
-        UiContext.Messenger.Publish(new MediaPlaybackMessage(MediaEntryItem, MediaPlaybackAction.Pause));
+        UiContext.Messenger.Publish(new MediaPlaybackMessage(EvidenceItem, null, MediaPlaybackAction.Pause));
     }
 
     void Stop()
@@ -130,8 +130,8 @@ public abstract class BaseDurationMediaNoteItemViewModel<T> : BaseMediaNoteItemV
 
     /// <summary>
     /// Recording takes precedence over everything else. Otherwise a downloaded original gives
-    /// Playing or Loaded depending on IsPlaying, and a missing original gives Pending. For example,
-    /// an item whose original has not arrived yet becomes Pending even if IsPlaying is true.
+    /// Playing or None depending on IsPlaying, and a missing original gives Downloading. For example,
+    /// an item whose original has not arrived yet becomes Downloading even if IsPlaying is true.
     /// </summary>
     void UpdateState()
     {
@@ -140,16 +140,16 @@ public abstract class BaseDurationMediaNoteItemViewModel<T> : BaseMediaNoteItemV
         RaisePropertyChanged(nameof(CanPlay));
 
         //State calc
-        if(EvidenceItem.State == EvidenceState.Recording)
+        if(EvidenceItem.State == EvidenceState.Capturing)
         {
             State = NoteItemAudioVideoState.Recording;
         }
         else
         {
             var isPlaying = EvidenceItem.IsPlaying;
-            State = EvidenceItem.RepresentationAvailable(EvidenceRepresentation.Original)
-                ? isPlaying ? NoteItemAudioVideoState.Playing : NoteItemAudioVideoState.Loaded
-                : NoteItemAudioVideoState.Pending;
+            State = EvidenceItem.RepresentationAvailable(EvidenceRepresentation.Full)
+                ? isPlaying ? NoteItemAudioVideoState.Playing : NoteItemAudioVideoState.None
+                : NoteItemAudioVideoState.Downloading;
         }
 
         IsSelected = EvidenceItem.IsSelected;
@@ -157,7 +157,7 @@ public abstract class BaseDurationMediaNoteItemViewModel<T> : BaseMediaNoteItemV
 
     public void Request()
     {
-        EvidenceItem.RequestRepresentation(EvidenceRepresentation.Original);
+        EvidenceItem.RequestRepresentation(EvidenceRepresentation.Full);
     }
 
     public override void Destroy()

@@ -22,8 +22,9 @@ public abstract class BaseMediaNoteItemViewModel<T> : BaseNoteItemViewModel<T>, 
     protected readonly IUiContext UiContext;
     protected readonly T MediaEntryItem;
 
-    protected BaseMediaNoteItemViewModel(ILogger<BaseMediaNoteItemViewModel<T>> logger, IUiContext uiContext, T item) : base(logger,uiContext,item)
+    protected BaseMediaNoteItemViewModel(ILogger<BaseMediaNoteItemViewModel<T>> logger, IUiContext uiContext, T item) : base(logger,uiContext)
     {
+        Initialize(item);
         UiContext = uiContext;
         MediaEntryItem = item;
 

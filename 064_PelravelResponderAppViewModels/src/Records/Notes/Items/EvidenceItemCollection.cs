@@ -29,7 +29,7 @@ public class EvidenceItemCollection : BaseLoggingViewModel, IParameterizedViewMo
         // The list is keyed by Id, so AddItem can skip duplicates and RemoveItem can find an
         // item's view model without scanning.
         Media = new KeyedObservableCollection<BaseEvidenceItemViewModel>(x => x.Id);
-        View = uiContext.CollectionViewManager.GetDefaultView(Media);
+        View = uiContext.CollectionViewManager.GetListView(Media);
         
         // Items whose DisplayDate is null stay in Media but are hidden; with live filtering they
         // appear once a date is set.

@@ -62,7 +62,7 @@ public class EvidenceItemPdfFileViewModel : EvidenceItemFileViewModel
 
         // The original representation is requested as soon as the view model is set up, at normal
         // priority, before the preview is ever shown.
-        EvidenceItem.RequestRepresentation(EvidenceRepresentation.Original, DownloadPriority.Normal);
+        EvidenceItem.RequestRepresentation(EvidenceRepresentation.Full, DownloadPriority.UserRequested);
     }
 
     public override void OnShown()

@@ -16,7 +16,7 @@ public class EvidenceItemSyncStatusField : DisplayFieldViewModel, IDestructible
 {
     private readonly EvidenceItemSyncViewModel _sync;
 
-    public EvidenceItemSyncStatusField(IUiContext uiContext, IEvidenceItem media) : base(Properties.Resources.Notes_SyncStatus)
+    public EvidenceItemSyncStatusField(IUiContext uiContext, IEvidenceItem media) : base(Properties.Resources.Notes_SyncStatus, null)
     {
         // The field owns this instance, so its Destroy must destroy this one as well.
         _sync = new EvidenceItemSyncViewModel(media, uiContext);

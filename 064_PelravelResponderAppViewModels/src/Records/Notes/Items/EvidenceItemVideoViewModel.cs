@@ -83,7 +83,7 @@ public class EvidenceItemVideoViewModel : BaseDurationEvidenceItemViewModel
             // This getter has a side effect: every read, for example by a binding, requests the
             // playback representation at normal priority. Setting the source in Initialize does
             // not request it.
-            EvidenceItem.RequestRepresentation(EvidenceRepresentation.Playback, DownloadPriority.Normal);
+            EvidenceItem.RequestRepresentation(EvidenceRepresentation.Full, DownloadPriority.UserRequested);
 
             return _videoSource;
         }

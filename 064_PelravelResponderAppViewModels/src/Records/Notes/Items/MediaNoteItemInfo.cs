@@ -96,7 +96,7 @@ public class MediaNoteItemInfo : BaseViewModel, IDestructible, IParameterizedVie
     /// Editing needs both the evidence description feature to be enabled and a description
     /// representation to be present.
     /// </summary>
-    public bool IsEditingAllowed => _featureService.IsEvidenceDescriptionEditingEnabled() && IsDescriptionAvailable;
+    public bool IsEditingAllowed => _featureService.IsNoteDescriptionEnabled() && IsDescriptionAvailable;
 
     string _description;
 
@@ -151,7 +151,7 @@ public class MediaNoteItemInfo : BaseViewModel, IDestructible, IParameterizedVie
     bool CanGoToNote()
     {
         // make sure the note hasn't been deleted.
-        return ParentNote.DeleteStatus == DeleteStatus.None && (_mainRegion?.Current is not MainViewModel || _workspaceRegion?.Current is not NoteEditingViewModel { Note.Note: { } target } || !Equals(ParentNote, target));
+        return ParentNote.DeleteStatus == DeleteStatus.Valid && (_mainRegion?.Current is not MainViewModel || _workspaceRegion?.Current is not NoteEditingViewModel { Note.Note: { } target } || !Equals(ParentNote, target));
     }
 
     void OnIsOpenChanged()

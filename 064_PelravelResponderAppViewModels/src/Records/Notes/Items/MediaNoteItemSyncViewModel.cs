@@ -148,7 +148,7 @@ public class MediaNoteItemSyncViewModel : BaseViewModel, ISyncStatusSummaryListe
     /// <summary>
     /// Upload text is used only while syncing is in progress and the upload stage is neither None
     /// nor Uploaded; in that case the expanded text also includes the uploaded and original sizes.
-    /// In every other case, such as an InProgress status at stage Uploaded, the status text is used
+    /// In every other case, such as a Syncing status at stage Uploaded, the status text is used
     /// and the expanded text is the same string.
     /// </summary>
     void UpdateSyncText()
@@ -157,7 +157,7 @@ public class MediaNoteItemSyncViewModel : BaseViewModel, ISyncStatusSummaryListe
         var itemUploadStage = UploadStage;
 
         // Show text for upload progress if upload in progress
-        if (itemSyncStatus == SyncStatus.InProgress && itemUploadStage != EvidenceUploadStage.None && itemUploadStage != EvidenceUploadStage.Uploaded)
+        if (itemSyncStatus == SyncStatus.Syncing && itemUploadStage != EvidenceUploadStage.New && itemUploadStage != EvidenceUploadStage.Complete)
         {
             SyncStatusText = itemUploadStage.ToUploadSyncStatusText();
             ExpandedSyncStatusText = itemUploadStage.ToUploadSyncStatusTextExtended(UploadedFileSize, OriginalFileSize);

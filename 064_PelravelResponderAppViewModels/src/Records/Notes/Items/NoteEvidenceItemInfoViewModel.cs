@@ -126,7 +126,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Items
             // Any delete status other than None removes the navigation command, taking away the
             // way back to that note. Once the status is None again, ??= creates a new command,
             // while repeated calls keep the existing one.
-            if (Note.DeleteStatus != Services.Records.Model.DeleteStatus.None)
+            if (Note.DeleteStatus != Services.Records.Model.DeleteStatus.Valid)
             {
                 NavigateToParentCommand = null;
                 return;

@@ -37,11 +37,11 @@ public static class NoteItemExtensions
         IEvidenceNoteItemViewModel itemViewModel;
         switch (mediaNoteItem.EvidenceType)
         {
-            // File, VideoThumbnail and PdfFile share the file note item view model here, while
-            // CreateEvidenceItemViewModel below gives PdfFile its own view model.
+            // File, Unknown and Pdf share the file note item view model here, while
+            // CreateEvidenceItemViewModel below gives Pdf its own view model.
             case EvidenceType.File:
-            case EvidenceType.VideoThumbnail:
-            case EvidenceType.PdfFile:
+            case EvidenceType.Unknown:
+            case EvidenceType.Pdf:
                 itemViewModel = uiContext.ParameterizedViewModelFactory.CreateViewModel<NoteItemFileViewModel, IMediaNoteItem>(mediaNoteItem);
                 break;
 
@@ -70,12 +70,12 @@ public static class NoteItemExtensions
     {
         BaseEvidenceItemViewModel viewModel;
 
-        // VideoThumbnail is shown with the plain file view model, not the video one. The info
+        // Unknown is shown with the plain file view model, not the video one. The info
         // object is passed in with the item for every type.
         switch (item.EvidenceType)
         {   
             case EvidenceType.File:
-            case EvidenceType.VideoThumbnail:
+            case EvidenceType.Unknown:
                 viewModel = uiContext.ParameterizedViewModelFactory.CreateViewModel<EvidenceItemFileViewModel, IEvidenceItem, IEvidenceItemInfo>(item, info);
                 break;
 
@@ -91,7 +91,7 @@ public static class NoteItemExtensions
                 viewModel = uiContext.ParameterizedViewModelFactory.CreateViewModel<EvidenceItemVideoViewModel, IEvidenceItem, IEvidenceItemInfo>(item, info);
                 break;
 
-            case EvidenceType.PdfFile:
+            case EvidenceType.Pdf:
                 viewModel = uiContext.ParameterizedViewModelFactory.CreateViewModel<EvidenceItemPdfFileViewModel, IEvidenceItem, IEvidenceItemInfo>(item, info);
                 break;
 
@@ -146,7 +146,7 @@ public static class NoteItemExtensions
         // used by 3 entries of a normal note formats the note message with the video word and 3.
         var message = noteType switch
         {
-            NoteType.Collection => Properties.Resources.Notes_RemoveMediaContentCollection,
+            NoteType.MediaCollection => Properties.Resources.Notes_RemoveMediaContentCollection,
             _ => Properties.Resources.Notes_RemoveMediaContent
         };
 
@@ -157,7 +157,7 @@ public static class NoteItemExtensions
     {
         var message = noteType switch
         {
-            NoteType.Collection => Properties.Resources.Notes_RemoveMediaContentSingularCollection,
+            NoteType.MediaCollection => Properties.Resources.Notes_RemoveMediaContentSingularCollection,
             _ => Properties.Resources.Notes_RemoveMediaContentSingular,
         };
 
@@ -165,13 +165,15 @@ public static class NoteItemExtensions
     }
 
     /// <summary>
-    /// Photo, audio and video get their own word; VideoThumbnail, File and PdfFile all read as a
+    /// Photo, audio and video get their own word; Unknown, File and Pdf all read as a
     /// file. Any other type throws, which also makes the delete title and content helpers throw.
     /// </summary>
-    public static string ToMediaType(this BaseEvidenceItemViewModel item)
+    public static string ToMediaType(this BaseEvidenceItemViewModel item) => item.EvidenceItem.ToMediaType();
+
+    public static string ToMediaType(this IEvidenceItem evidenceItem)
     {
         string mediaType;
-        switch (item.EvidenceItem.EvidenceType)
+        switch (evidenceItem.EvidenceType)
         {
             case EvidenceType.Photo:
                 mediaType = Properties.Resources.Notes_MediaPhoto;
@@ -185,9 +187,9 @@ public static class NoteItemExtensions
                 mediaType = Properties.Resources.Notes_MediaVideo;
                 break;
 
-            case EvidenceType.VideoThumbnail:
+            case EvidenceType.Unknown:
             case EvidenceType.File:
-            case EvidenceType.PdfFile:
+            case EvidenceType.Pdf:
                 mediaType = Properties.Resources.Notes_MediaFile;
                 break;
 

@@ -34,7 +34,7 @@ public class NoteItemTextViewModel : BaseNoteItemViewModel<ITextNoteItem>,
     }
 
     /// <summary>
-    /// Each access returns a new placeholder. It has no item and the Unknown type, gives empty text
+    /// Each access returns a new placeholder. It has no item and the Text type, gives empty text
     /// and JSON, and ignores writes, Delete and Destroy.
     /// </summary>
     public static INoteTextItemViewModel PlaceHolder => new PlaceholderNoteTextItemViewModel();
@@ -47,7 +47,7 @@ public class NoteItemTextViewModel : BaseNoteItemViewModel<ITextNoteItem>,
 
         public INoteItem Item => null;
 
-        public NoteItemType Type => NoteItemType.Unknown;
+        public NoteItemType Type => NoteItemType.Text;
 
         public void Delete() {}
 

@@ -21,9 +21,8 @@ public class NotePhotoItemViewModel : BaseMediaNoteItemViewModel<IMediaNoteItem>
     public NotePhotoItemViewModel(ILogger<NotePhotoItemViewModel> logger, IUiContext uiContext, IMediaNoteItem item, IImageSourceProvider imageSourceProvider) : base(logger, uiContext, item)
     {
         var evidence = item.EvidenceItem;
-        // No representation is passed here, so the full source uses ImageSourceViewModel's
-        // default; the other two sources name Placeholder and Thumbnail explicitly.
-        _fullSource = new ImageSourceViewModel(evidence, imageSourceProvider, uiContext);
+        // The three sources name the Full, Placeholder and Thumbnail representations.
+        _fullSource = new ImageSourceViewModel(evidence, imageSourceProvider, uiContext, EvidenceRepresentation.Full);
         _placeholderSource =
             new ImageSourceViewModel(evidence, imageSourceProvider, uiContext, EvidenceRepresentation.Placeholder);
         _thumbnailSource =

@@ -14,18 +14,18 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Items
 {
     public class NoteTextItemViewModel : BaseNoteItemViewModel<ITextNoteItem>, INoteTextItemViewModel
     {
-        public NoteTextItemViewModel(ILogger<NoteTextItemViewModel> logger, IUiContext uiContext, ITextNoteItem item) : base(logger, uiContext, item) { }
+        public NoteTextItemViewModel(ILogger<NoteTextItemViewModel> logger, IUiContext uiContext, ITextNoteItem item) : base(logger, uiContext) => Initialize(item);
 
         public string Text
         {
-            get => _item == null ? string.Empty : _item.Text;
+            get => _model == null ? string.Empty : _model.Text;
             set
             {
                 // Without an item there is nowhere to store the text, so both the write and the
                 // notification are skipped.
-                if (_item != null)
+                if (_model != null)
                 {
-                    _item.Text = value;
+                    _model.Text = value;
                     RaisePropertyChanged("Text");
                 }
             }

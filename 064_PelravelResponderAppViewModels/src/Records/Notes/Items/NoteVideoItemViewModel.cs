@@ -46,7 +46,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Items
             _uiContext.DialogService.Region.DialogOpened += RegionOnDialogOpened;
 
             // Built once here from the initial content link, and replaced in OnStatusChanged.
-            _videoSource = new MediaSource(evidenceItem.ContentLink, MediaSourceType.Media);
+            _videoSource = new MediaSource(evidenceItem.ContentLink, MediaSourceType.Unknown);
         }
 
         public ImageSourceViewModel PlaceholderSource
@@ -100,7 +100,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Items
             
             // Runs after the base handling and reads ContentLink again, then assigns through the
             // setter so bound players receive the new source.
-            VideoSource = new MediaSource(EvidenceItem.ContentLink, MediaSourceType.Media);
+            VideoSource = new MediaSource(EvidenceItem.ContentLink, MediaSourceType.Unknown);
         }
 
         public MediaSource VideoSource
@@ -109,7 +109,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Items
             {
                 // Every read of this getter asks the evidence item for its raw content, so each
                 // binding read repeats the request.
-                EvidenceItem.RequestRepresentation(EvidenceRepresentation.RawContent);
+                EvidenceItem.RequestRepresentation(EvidenceRepresentation.ContentLink);
                 return _videoSource;
             }
             private set => SetProperty(ref _videoSource, value);

@@ -1,6 +1,6 @@
 /*
  * Exposes a form workflow's share and cancel actions to the linked-record editor. Initialize takes
- * the form's workflow, subscribes to its state changes and picks the first publish and the first
+ * the form's workflow, subscribes to its state changes and picks the first share and the first
  * cancel user actions. Each state change picks them again on the UI dispatcher. CanEdit follows
  * the workflow state's read-only flag, and Destroy detaches the handler when the form closes.
  */
@@ -62,7 +62,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
             if (actions is { })
             {
                 // If several actions share a type, the first one in UserActions is used.
-                _shareAction = actions.OfType<IWorkflowAction>().FirstOrDefault(x=>x.ActionType == WorkflowActionType.PublishRecord);
+                _shareAction = actions.OfType<IWorkflowAction>().FirstOrDefault(x=>x.ActionType == WorkflowActionType.Share);
                 _cancelAction = actions.OfType<IWorkflowAction>().FirstOrDefault(x=>x.ActionType == WorkflowActionType.Cancel);
             }
             else

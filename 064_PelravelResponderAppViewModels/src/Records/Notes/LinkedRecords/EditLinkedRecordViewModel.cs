@@ -10,8 +10,8 @@ using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Records.Logging;
 using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.App.ViewModels.Records.Properties;
+using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
-using Pelravel.Responder.Core.DataModel.ViewModels.Form.Actions;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
@@ -184,7 +184,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
             // and a changed value rechecks permissions.
             _noteLink.IncidentRecordChanged += NoteLinkOnIncidentRecordChanged;
             _noteLink.EditableIncidentRecord.ValueChanged += EditableIncidentRecordOnValueChanged;
-            _noteLink.EditableIncidentRecord.Activate();
+            _noteLink.EditableIncidentRecord.Activate(ActivationReason.Edit);
 
             IsFormAvailable = true;
         }

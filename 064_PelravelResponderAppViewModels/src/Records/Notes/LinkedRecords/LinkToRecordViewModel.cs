@@ -12,6 +12,7 @@ using Pelravel.Responder.App.Services.Records.Logging;
 using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.App.Services.Records.Model.IncidentRecord;
 using Pelravel.Responder.App.Services.Records.Model.Note;
+using Pelravel.Responder.App.Services.Records.Model.Note.Links;
 using Pelravel.Responder.App.ViewModels.Records.IncidentRecord;
 using Pelravel.Responder.App.ViewModels.Records.Navigation;
 using Pelravel.Responder.App.ViewModels.Records.Properties;
@@ -88,10 +89,10 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
                 // Any kind other than the two handled here throws, and the message names the kind.
                 switch (IncidentRecordsService.FormIncidentInfo.IncidentKind)
                 {
-                    case IncidentKind.Generic:
+                    case IncidentKind.FullTimelineForm:
                         await NavigateSimple(record);
                         break;
-                    case IncidentKind.DisplayIncident:
+                    case IncidentKind.LightweightEvidencePlaceholder:
                         await UiContext.NavigatePreviewDisplayCallForServiceViewModel(
                             record.IncidentRecord.DocumentId,
                             _ =>

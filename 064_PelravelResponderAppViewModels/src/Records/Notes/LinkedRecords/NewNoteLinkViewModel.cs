@@ -34,7 +34,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
         /// <inheritdoc />
         public override void LinkToNote()
         {
-            using(BeginUserActionScope(UserAction.LinkedRecordEditLink, s => s.Note(_note!)))
+            using (_logger.BeginUserActionScope(UserAction.LinkedRecordEditLink, s => s.Note(_note!)))
             {
                 _note!.Links.AddPendingLink(EditableIncidentRecord);
             }

@@ -201,7 +201,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
 
         private void RaiseSummaryChanged()
         {
-            RaisePropertyChanged(() => Summary);
+            RaisePropertyChanged(nameof(Summary));
         }
 
         private void RaiseActionChanges()

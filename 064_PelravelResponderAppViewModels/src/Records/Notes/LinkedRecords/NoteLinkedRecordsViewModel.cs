@@ -82,9 +82,9 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
                 // re-announced only when the list reference actually changes.
                 if (SetProperty(ref _links, value))
                 {
-                    RaisePropertyChanged(() => HasLinks);
-                    RaisePropertyChanged(() => ShowLinks);
-                    RaisePropertyChanged(() => AddOrEditLabel);
+                    RaisePropertyChanged(nameof(HasLinks));
+                    RaisePropertyChanged(nameof(ShowLinks));
+                    RaisePropertyChanged(nameof(AddOrEditLabel));
                 }
             }
         }
@@ -112,7 +112,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
 
         private void OpenLinkedRecordsDialog()
         {
-            using (BeginUserActionScope(UserAction.IncidentRecords_OpenLinkedRecordsDialog, s => s.Note(_note)))
+            using (_logger.BeginUserActionScope(UserAction.IncidentRecords_OpenLinkedRecordsDialog, s => s.Note(_note)))
             {
                 _uiContext.ShowRecordLinksDialog(_note, "WorkspaceRegion");
             }
@@ -158,7 +158,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
         /// </summary>
         public string AddOrEditLabel => _incidentRecordsService.FormIncidentInfo.LabelType switch
         {
-            Core.Configuration.Models.Agency.Forms.Info.Incident.IncidentLabelType.Cfs => HasLinks ? Resources.Notes_EditCFSLinks : Resources.Notes_AddCFSLinks,
+            Core.Configuration.Models.Agency.Forms.Info.Incident.IncidentLabelType.CallForService => HasLinks ? Resources.Notes_EditCFSLinks : Resources.Notes_AddCFSLinks,
             _ => HasLinks ? Resources.Notes_EditLinks : Resources.Notes_AddLinks
         };
 
@@ -178,8 +178,8 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
                 // an actual change.
                 if (SetPropertyAndLog(ref _pendingLinkState, value))
                 {
-                    RaisePropertyChanged(() => ShowLinks);
-                    RaisePropertyChanged(() => HasConflicts);
+                    RaisePropertyChanged(nameof(ShowLinks));
+                    RaisePropertyChanged(nameof(HasConflicts));
                 }
             }
         }
@@ -312,38 +312,40 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
     public static class NoteLinkUtil
     {
         /// <summary>
-        /// Reduces the detailed link state to the four states the view shows. Local, resolved and
-        /// deleted-link states all count as pending links, and an unlisted state throws.
+        /// Reduces the detailed link state to the four states the view shows. Every pending state
+        /// counts as a pending link, removed and orphaned links as pending unlinks, and an unlisted
+        /// state throws.
         /// </summary>
         public static PendingLinkState CalculatePendingLinkState(this INoteLink link) => link.LinkState switch
         {
-            NoteLinkState.Local => PendingLinkState.PendingLink,
-            NoteLinkState.Conflict => PendingLinkState.Conflicted,
-            NoteLinkState.ConflictResolved => PendingLinkState.PendingLink,
-            NoteLinkState.LinkDeleted => PendingLinkState.PendingLink,
-            NoteLinkState.ConflictingLinkDeleted => PendingLinkState.PendingLink,
-            NoteLinkState.SyncConflictResolved => PendingLinkState.PendingLink,
+            NoteLinkState.PendingNew => PendingLinkState.PendingLink,
+            NoteLinkState.Conflicted => PendingLinkState.Conflicted,
+            NoteLinkState.PendingNewOnServer => PendingLinkState.PendingLink,
+            NoteLinkState.PendingNewOrphan => PendingLinkState.PendingLink,
+            NoteLinkState.PendingOnServer => PendingLinkState.PendingLink,
+            NoteLinkState.PendingOrphan => PendingLinkState.PendingLink,
             NoteLinkState.Linked => PendingLinkState.Linked,
-            NoteLinkState.RemovePending => PendingLinkState.PendingUnlink,
-            NoteLinkState.RemoveConflict => PendingLinkState.PendingUnlink,
+            NoteLinkState.Removed => PendingLinkState.PendingUnlink,
+            NoteLinkState.Orphan => PendingLinkState.PendingUnlink,
             _ => throw new ArgumentOutOfRangeException()
         };
 
         /// <summary>
         /// Editing needs a local record with read permission and a settled or conflicting state.
-        /// Local, resolved-conflict and removal states are read-only, and a null link gives false.
+        /// A new local record, its orphaned form and removal states are read-only, and a null link
+        /// gives false.
         /// </summary>
         public static bool CalculateCanEdit(this INoteLink link) => link?.LocalIncidentRecord != null && link.LocalIncidentRecord.HasReadPermissions && link.LinkState switch
         {
-            NoteLinkState.Local => false,
-            NoteLinkState.RemovePending => false,
-            NoteLinkState.Conflict => true,
-            NoteLinkState.ConflictResolved => false,
-            NoteLinkState.LinkDeleted => true,
-            NoteLinkState.ConflictingLinkDeleted => true,
-            NoteLinkState.SyncConflictResolved => true,
+            NoteLinkState.PendingNew => false,
+            NoteLinkState.Removed => false,
+            NoteLinkState.Conflicted => true,
+            NoteLinkState.PendingNewOrphan => false,
+            NoteLinkState.PendingOnServer => true,
+            NoteLinkState.PendingOrphan => true,
+            NoteLinkState.PendingNewOnServer => true,
             NoteLinkState.Linked => true,
-            NoteLinkState.RemoveConflict => false,
+            NoteLinkState.Orphan => false,
             _ => throw new ArgumentOutOfRangeException()
         };
 

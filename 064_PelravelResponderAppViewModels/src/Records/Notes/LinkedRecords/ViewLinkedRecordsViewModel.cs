@@ -63,8 +63,8 @@ public class ViewLinkedRecordsViewModel: BaseLinkedRecordViewModel
         // SortOrder is the primary key and CaseNumber breaks ties: links with SortOrder 0 come
         // before links with SortOrder 1, and within each SortOrder they are ordered by case
         // number.
-        _noteLinksCollectionView.SortDescriptions.Add(new SortDescription(propertyName: nameof(NoteLinkViewModel.SortOrder), direction: SortDirection.Ascending));
-        _noteLinksCollectionView.SortDescriptions.Add(new SortDescription(propertyName: nameof(NoteLinkViewModel.CaseNumber), direction: SortDirection.Ascending));
+        _noteLinksCollectionView.SortDescriptions.Add(new SortDescription(propertyName: nameof(NoteLinkViewModel.SortOrder), sortDirection: SortDirection.Ascending));
+        _noteLinksCollectionView.SortDescriptions.Add(new SortDescription(propertyName: nameof(NoteLinkViewModel.CaseNumber), sortDirection: SortDirection.Ascending));
     }
 
     private INote _note;
@@ -156,13 +156,13 @@ public class ViewLinkedRecordsViewModel: BaseLinkedRecordViewModel
             // does nothing.
             switch(_incidentRecordsService.FormIncidentInfo.IncidentKind)
             {
-            case IncidentKind.Incident:
+            case IncidentKind.FullTimelineForm:
                 // Incidents edit a copy of the link together with the note, so the shown view
                 // model is not changed directly while it is being edited.
                 await _uiContext.NavigateEditLinkedRecordAsync(link.Copy(), _note);
                 break;
                 
-            case IncidentKind.Complaint:
+            case IncidentKind.LightweightEvidencePlaceholder:
                 // For complaints the linked record's form is opened in the parent region and the
                 // dialog is closed after that navigation finishes; record is null when the link
                 // has no editable record.

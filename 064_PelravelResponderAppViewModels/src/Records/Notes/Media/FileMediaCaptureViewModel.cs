@@ -108,7 +108,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Media
 
         private void UpdateDateFromText(string text)
         {
-            if (text.TryParseTimestampLocal(out var date) && date != null)
+            if (DateParsing.TryParseTimestampLocal(text, out var date) && date != null)
             {
                 // Only dates strictly after the import time are rejected; a date equal to it is
                 // accepted.

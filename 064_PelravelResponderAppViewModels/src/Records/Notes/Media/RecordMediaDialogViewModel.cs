@@ -24,6 +24,7 @@ using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.App.Services.Records.Logging;
+using Pelravel.Responder.Infrastructure.Logging.Scope;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 
 namespace Pelravel.Responder.App.ViewModels.Records.Notes.Media
@@ -196,12 +197,12 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Media
             {
                 // An error shows a toast; because the status is then not Capturing, IsRecording
                 // becomes false and the stop path runs.
-                if (_capture.Status == CapturingStatus.Error)
+                if (_capture.Status == CapturingStatus.Failed)
                 {
                     _uiContext.ToastNotificationService.ShowError(Resources.Notes_MediaRecordFailed);
                 }
 
-                IsRecording = _capture.Status == CapturingStatus.Capturing;
+                IsRecording = _capture.Status == CapturingStatus.Recording;
             }
             else
             {

@@ -98,7 +98,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Photo
         /// </summary>
         private bool CanTakePhoto() => _photoCapture != null && (_photoCapture.Status == CapturingStatus.Monitoring ||
                                                                  _photoCapture.Status ==
-                                                                 CapturingStatus.Stopped);
+                                                                 CapturingStatus.Idle);
 
         private void TakePhoto()
         {
@@ -123,7 +123,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Photo
                 TakePhotoCommand.RaiseCanExecuteChanged();
 
                 // Close dialog only if video capture has finished "recording" (aka taking the picture...)
-                if (_photoCapture.Status == CapturingStatus.Stopped)
+                if (_photoCapture.Status == CapturingStatus.Idle)
                 {
                     Close();
                 }

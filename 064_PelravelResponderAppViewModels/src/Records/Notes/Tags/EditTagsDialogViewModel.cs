@@ -109,7 +109,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Tags
 
         private void Update()
         {
-            using (BeginUserActionScope(UserAction.EditTagsConfirmed, s => s.Note(_note)))
+            using (_logger.BeginUserActionScope(UserAction.EditTagsConfirmed, s => s.Note(_note)))
             {
                 // Writes the current selection to the note, then closes through base.Close so the
                 // unsaved-changes check in this class's Close is skipped.
@@ -158,8 +158,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Tags
                     Resources.Records_TagsConfirmBtnDiscard,
                     base.Close),
                 Infrastructure.ViewModels.Navigation.MessageDialog.MessageDialogButton.CancelButton(
-                    Resources.Records_TagsConfirmBtnCancel,
-                    default)
+                    Resources.Records_TagsConfirmBtnCancel)
             };
 
             _uiContext.DialogService.ShowMessage(

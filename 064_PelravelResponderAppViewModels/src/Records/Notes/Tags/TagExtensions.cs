@@ -101,6 +101,14 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Tags
             return Equals(tag.TagId, id) && Equals(tag.TagCategoryId, categoryId);
         }
 
+        /// <summary>
+        /// A missing table or code list finds no code.
+        /// </summary>
+        public static Code FindTagCode(this CodeTable codeTable, Services.Records.Model.Note.Tags.Tag tag)
+        {
+            return codeTable?.Codes?.FirstOrDefault(tag.IsCodeMatch);
+        }
+
         public static string ToDisplayString(this Code code)
         {
             // Null gives an empty string, which the summary treats as not displayable.

@@ -64,8 +64,8 @@ public class NoteSyncSummary : BaseLoggingViewModel, IParameterizedViewModel<INo
     /// The two flags are always opposites: the indicator is visible whenever the status is anything
     /// but Syncd.
     /// </summary>
-    public bool IsSynced => SyncIndicator == SyncStatus.Syncd;
-    public bool IsSyncIndicatorVisible => SyncIndicator != SyncStatus.Syncd;
+    public bool IsSynced => SyncIndicator == SyncStatus.Synced;
+    public bool IsSyncIndicatorVisible => SyncIndicator != SyncStatus.Synced;
 
     private void ItemsOnActiveCountChanged(object? sender, EventArgs e)
     {

@@ -13,7 +13,6 @@ using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Records.Events;
 using Pelravel.Responder.App.Services.Records.Logging;
 using Pelravel.Responder.App.Services.Records.Model;
-using Pelravel.Responder.App.Services.Records.Model.Contacts;
 using Pelravel.Responder.App.Services.Records.Model.Note;
 using Pelravel.Responder.App.ViewModels.Records.MenuItems;
 using Pelravel.Responder.App.ViewModels.Records.Navigation;

@@ -6,10 +6,8 @@
  * before reading parameters themselves, so they see the swapped callback and the built SearchInfo.
  */
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.App.ViewModels.Search.Database;
 using Pelravel.Responder.App.ViewModels.Search.Navigation;
 using Pelravel.Responder.App.ViewModels.Search.Properties;
-using Pelravel.Responder.App.ViewModels.Search.Property;
 using Pelravel.Responder.App.ViewModels.Search.Searching.Entity;
 using Pelravel.Responder.App.ViewModels.Search.Searching.SearchResults;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
@@ -69,7 +67,7 @@ public class BaseNavigationSearchContextAware : BaseNavigationViewModel, IWizard
         internal set => SetProperty(ref _info, value, nameof(Info));
     }
 
-    public virtual DialogType DialogType => DialogType.NonModal;
+    public virtual DialogType DialogType => DialogType.FullHeight;
 
     public virtual bool HasDetailBar => true;
 

@@ -107,7 +107,7 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.Entity
                 return null;
             }
 
-            var height = new Height(heightInInchesDouble, Height.Unit.Inch);
+            var height = new Height(heightInInchesDouble, Height.Unit.Inches);
             var (feet, inches) = height.SeparateFeetAndInches();
 
             return $"{feet}'{inches}\'\'";

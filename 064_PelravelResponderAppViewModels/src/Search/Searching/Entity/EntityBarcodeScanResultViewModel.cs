@@ -9,7 +9,6 @@
  */
 using System;
 using System.Windows.Input;
-using Pelravel.Responder.App.ViewModels.Search.Queries;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.DataModel.Services.Cad;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
@@ -18,7 +17,6 @@ using Pelravel.Responder.Core.DataModel.ViewModels.Search;
 using Pelravel.Responder.Core.DataModel.ViewModels.Navigation;
 using Pelravel.Responder.Infrastructure.ViewModels.Dialogs;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
-using Pelravel.Responder.Infrastructure.ViewModels.Lookup;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
@@ -84,7 +82,7 @@ public class EntityBarcodeScanResultViewModel : BaseWizardItemViewModel, IEntity
     public ICommand AddToReportCommand => _addToReportCommand ??= CreateCommand(UserAction.AddDriverLicenseToReport,
         AddToReport,
         () => HasResult,
-        notifyEnabled: true
+        showToast: true
     );
 
     /// <summary>
@@ -93,10 +91,10 @@ public class EntityBarcodeScanResultViewModel : BaseWizardItemViewModel, IEntity
     public ICommand StartDatabaseSearchCommand => _databaseSearchCommand ??= CreateCommand(UserAction.StartDriverLicenseDatabaseSearch,
         StartDatabaseSearch,
         () => HasResult && IsSearchEnabled,
-        notifyEnabled: true
+        showToast: true
     );
 
-    public override DialogType DialogType => DialogType.None;
+    public override DialogType DialogType => DialogType.FullHeight;
 
     public override void OnNavigatedTo(IRegion region, NavigationParameters p)
     {

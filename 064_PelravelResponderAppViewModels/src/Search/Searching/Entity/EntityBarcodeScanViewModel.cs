@@ -14,7 +14,6 @@ using System.Windows.Input;
 using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.DataModel.Services.Cad;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
-using Pelravel.Responder.Core.DataModel.Services.Form.Entity.Searching;
 using Pelravel.Responder.Core.DataModel.ViewModels.Navigation;
 using Pelravel.Responder.Core.DataModel.ViewModels.Search;
 using Pelravel.Responder.Core.Media.Capture.Barcode;
@@ -135,13 +134,13 @@ public class EntityBarcodeScanViewModel : BaseWizardItemViewModel, IEntityBarcod
     #region Commands
     public ICommand ParseFileCommand => _parseFileCommand ??= CreateCommand(UserAction.StartDriverLicenseParseFile,
         ParseFile,
-        notifyEnabled: true
+        showToast: true
     );
     
     public ICommand NavigateResultCommand => _navigateResultCommand ??= CreateCommand(UserAction.StartDriverLicenseNavigateResult,
         NavigateResult,
         CanNavigateResult,
-        notifyEnabled: true
+        showToast: true
     );
     #endregion Commands
 

@@ -8,10 +8,8 @@ using System;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Search.Factories;
 using Pelravel.Responder.App.Services.Search.Models;
-using Pelravel.Responder.App.ViewModels.Search.Queries;
 using Pelravel.Responder.App.ViewModels.Search.Searching.SearchResults;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
-using Pelravel.Responder.Core.DataModel.Services.Form.Entity.Searching;
 using Pelravel.Responder.Core.DataModel.ViewModels.Search;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 

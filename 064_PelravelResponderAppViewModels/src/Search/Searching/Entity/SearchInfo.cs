@@ -118,7 +118,7 @@ public class SearchInfo : BaseViewModel
     ///     Factory method for a <see cref="SearchInfo" /> which can perform an entity search.
     /// </summary>
     public static SearchInfo WithEntitySearch(string regionName, IEntityData entityData, Action<IEntityData> callBack,
-        bool isSimpleEntityQuery, ICadIncidentKey associatedIncidentKey = null, string actionLabel = null)
+        bool isSimpleEntityQuery = false, ICadIncidentKey associatedIncidentKey = null, string actionLabel = null)
     {
         // A null entityData gives a null CurrentEntity and IsBarcodeSearch false.
         // CanEditSearchInput is the inverse of isSimpleEntityQuery: passing true gives a context

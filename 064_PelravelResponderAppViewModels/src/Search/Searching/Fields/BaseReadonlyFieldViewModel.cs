@@ -6,7 +6,6 @@
  * nested blocks alternate between Level1 and Level2.
  */
 using System;
-using Pelravel.Responder.App.ViewModels.DataModel.Form.Controls;
 using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Infrastructure.Util.Text;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;

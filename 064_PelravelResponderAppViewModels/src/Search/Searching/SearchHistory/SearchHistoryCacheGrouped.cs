@@ -100,6 +100,16 @@ public partial class SearchHistoryCacheGrouped : ISearchHistoryCache
         Cache.AddOrUpdate(historyItem);
     }
 
+    private void RemoveHistoryItem(string id)
+    {
+        // An id with no cached view model is ignored.
+        var historyItem = Cache.Lookup(id);
+        if (historyItem.HasValue)
+        {
+            RemoveHistoryItem(historyItem.Value);
+        }
+    }
+
     private void RemoveHistoryItem(ISearchHistoryItemViewModel historyItem)
     {
         Cache.Remove(historyItem);

@@ -8,7 +8,6 @@
  */
 using DynamicData;
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.App.Services.Cad.Collections;
 using Pelravel.Responder.App.Services.Cad.Models.Folder;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.Services.Search.Models;
@@ -82,7 +81,7 @@ public class SearchHistoryIncidentFolderViewModel : BaseLoggingViewModel, IParam
     /// </summary>
     public bool ShowItem => _collectionView.Count > 0;
 
-    public bool IsCurrentIncident => _incidentDetails.Relationship == CadIncidentRelationship.Current;
+    public bool IsCurrentIncident => _incidentDetails.Relationship == CadIncidentRelationship.MyCurrent;
 
     public CadIncidentGroupViewModel IncidentDetails => _incidentDetails;
 

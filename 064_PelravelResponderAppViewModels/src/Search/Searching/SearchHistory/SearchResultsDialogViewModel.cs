@@ -28,7 +28,7 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchHistory
 
         public SearchViewModel SearchViewModel { get; }
 
-        public override DialogType DialogType => DialogType.Large;
+        public override DialogType DialogType => DialogType.FullSize;
 
         public override bool HasDetailBar => true;
 

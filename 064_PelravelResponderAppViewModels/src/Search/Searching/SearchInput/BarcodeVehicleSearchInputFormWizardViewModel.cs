@@ -3,11 +3,9 @@
  * constructor and is forwarded unchanged with the logger and UI context.
  */
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.App.ViewModels.Properties;
 using Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput.Base;
 using Pelravel.Responder.Infrastructure.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
-using Pelravel.Responder.Infrastructure.ViewModels.Wizards;
 
 namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
 {

@@ -53,7 +53,7 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
             set => SetProperty(ref _selectedForm, value);
         }
 
-        public override DialogType DialogType => DialogType.NoDialog;
+        public override DialogType DialogType => DialogType.FullHeight;
 
         public override void OnNavigatedTo(IRegion region, NavigationParameters p)
         {

@@ -31,7 +31,7 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
             SearchInput.SetContext(Info);
         }
 
-        public override DialogType DialogType => DialogType.NoDialog;
+        public override DialogType DialogType => DialogType.FullHeight;
 
         public override bool HasDetailBar => false;
 

@@ -46,7 +46,7 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
             // message again with true.
             UpdateStateLinkNotifications(false);
         }
-        public override DialogType DialogType => DialogType.DismissableDialog;
+        public override DialogType DialogType => DialogType.AutoHeight;
 
         public override string SubmitButtonLabel => Infrastructure.ViewModels.Properties.Resources.Infrastructure_SignIn;
 
@@ -63,7 +63,7 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
             base.OnShown(p);
 
             _stateLinkAuthenticationService.StatusUpdated += StateLinkAuthenticationServiceOnStatusUpdated;
-            // With onInit true, a Success or Failure left over from an earlier attempt neither
+            // With onInit true, an Authenticated or Error left over from an earlier attempt neither
             // closes the dialog nor shows the error; only live updates do that.
             UpdateState(onInit: true);
         }
@@ -85,29 +85,30 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
         }
 
         /// <summary>
-        /// NotStarted and Success clear the busy state and the error, and Success closes the dialog
-        /// outside init. InProgress shows the busy message. Failure stops the busy state and shows
-        /// the error only on a live update, so an old failure is not shown when the dialog opens.
+        /// NotAuthenticated and Authenticated clear the busy state and the error, and Authenticated
+        /// closes the dialog outside init. InProgress shows the busy message. Error stops the busy
+        /// state and shows the error only on a live update, so an old failure is not shown when the
+        /// dialog opens.
         /// </summary>
         private void UpdateState(bool onInit = false)
         {
             switch(_stateLinkAuthenticationService.AuthenticationStatus)
             {
-                case StateLinkAuthenticationStatus.NotStarted:
+                case StateLinkAuthenticationStatus.NotAuthenticated:
                     BusyIndicator.ResetIsBusy();
                     SimpleForm.HideError();
                     break;
                 case StateLinkAuthenticationStatus.InProgress:
-                    BusyIndicator.SetIsBusy(message: Resources.Search_StateLinkAuthenticating);
+                    BusyIndicator.SetIsBusy(Resources.Search_StateLinkAuthenticating);
                     SimpleForm.HideError();
                     break;
-                case StateLinkAuthenticationStatus.Success:
+                case StateLinkAuthenticationStatus.Authenticated:
                     BusyIndicator.ResetIsBusy();
                     SimpleForm.HideError();
                     if (!onInit)
                         Close();
                     break;
-                case StateLinkAuthenticationStatus.Failure:
+                case StateLinkAuthenticationStatus.Error:
                     BusyIndicator.ResetIsBusy();
                     if (!onInit)
                         SimpleForm.ShowError();

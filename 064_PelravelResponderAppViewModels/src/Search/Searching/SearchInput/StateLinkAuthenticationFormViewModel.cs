@@ -9,7 +9,6 @@ using Pelravel.Responder.App.Services.Search.Models;
 using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
-using Pelravel.Responder.App.ViewModels.Search.Data.Extensions;
 using Microsoft.Extensions.Logging;
 
 namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
@@ -49,7 +48,7 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
 
         protected override IEnumerable<IField> GetFormFields(IStateLinkAuthenticationForm form)
         {
-            return form.Children;
+            return ((Core.DataModel.Services.Form.Node.IRootNode<IField>)form).Children;
         }
 
         public void HideError()

@@ -7,27 +7,15 @@
  */
 using Pelravel.Responder.App.Services.Search;
 using Pelravel.Responder.App.Services.Search.Models;
-using Pelravel.Responder.App.ViewModels.Search.Icons;
 using Pelravel.Responder.App.ViewModels.Search.Navigation;
 using Pelravel.Responder.App.ViewModels.Search.Properties;
 using Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput.Base;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Wizard;
-using Pelravel.Responder.Core.DataModel.Services.Barcoding;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node.Issues;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
-using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Availability;
-using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Choice;
-using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Choice.Base;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Errors;
-using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Masking;
-using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Text.TextBox;
-using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field.Text.TextBox.Base;
-using Pelravel.Responder.Infrastructure.Platform.Payload;
-using Pelravel.Responder.Infrastructure.ViewModels.Availability;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
-using Pelravel.Responder.Infrastructure.ViewModels.Details.Base;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.Util.Text;
@@ -116,8 +104,8 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
 
         /// <summary>
         /// Example: with the link required, a submit during InProgress shows the error and blocks
-        /// the field. A later InProgress event hides the error but keeps the block, and Success
-        /// clears everything. For NotStarted and Failure, both the error and the block equal the
+        /// the field. A later InProgress event hides the error but keeps the block, and Authenticated
+        /// clears everything. For NotAuthenticated and Error, both the error and the block equal the
         /// required flag.
         /// </summary>
         private void UpdateAuthenticationStatus(StateLinkAuthenticationStatus newStatus,
@@ -126,7 +114,7 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
             AuthenticationStatus = newStatus;
             switch (AuthenticationStatus)
             {
-                case StateLinkAuthenticationStatus.NotStarted:
+                case StateLinkAuthenticationStatus.NotAuthenticated:
                     _errorInfo.IsErrorVisible = _isRequiredForSearch;
                     IsAuthenticating = false;
                     IsBlocked = _isRequiredForSearch;
@@ -136,12 +124,12 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
                     IsAuthenticating = true;
                     IsBlocked = _isRequiredForSearch;
                     break;
-                case StateLinkAuthenticationStatus.Success:
+                case StateLinkAuthenticationStatus.Authenticated:
                     _errorInfo.IsErrorVisible = false;
                     IsAuthenticating = false;
                     IsBlocked = false;
                     break;
-                case StateLinkAuthenticationStatus.Failure:
+                case StateLinkAuthenticationStatus.Error:
                     _errorInfo.IsErrorVisible = _isRequiredForSearch;
                     IsAuthenticating = false;
                     IsBlocked = _isRequiredForSearch;

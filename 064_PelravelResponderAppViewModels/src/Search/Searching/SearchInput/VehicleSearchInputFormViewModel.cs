@@ -7,7 +7,6 @@ using Pelravel.Responder.App.Services.Search;
 using Pelravel.Responder.App.Services.Search.Factories;
 using Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput.Base;
 using Pelravel.Responder.Core.Configuration.Services;
-using Pelravel.Responder.Core.DataModel.Services.Form.Node.Forms;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Microsoft.Extensions.Logging;
 

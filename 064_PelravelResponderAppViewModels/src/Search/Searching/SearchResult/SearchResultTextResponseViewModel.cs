@@ -13,7 +13,6 @@ using System.Windows.Input;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Search.Models;
 using Pelravel.Responder.Core.GatewayClients.Generated.Search;
-using Pelravel.Responder.Infrastructure.Logging.Attributes;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.Infrastructure.ViewModels.Clipboard;
 using Pelravel.Responder.Infrastructure.ViewModels.Factories;

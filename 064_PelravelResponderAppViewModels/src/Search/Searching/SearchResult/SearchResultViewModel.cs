@@ -104,7 +104,7 @@ public class SearchResultViewModel : BaseNavigationSearchContextAware,
         Info = info;
         _searchResult = result;
         // Paired with the Deactivate call in Destroy.
-        _searchResult.Activate(ActivationReason.Still);
+        _searchResult.Activate(ActivationReason.View);
         Summary = UiContext.ParameterizedViewModelFactory.CreateViewModel<SearchResultSummaryCardViewModel,SearchInfo, ISearchResult>(Info,
             _searchResult); 
         Summary.IsResult = true;

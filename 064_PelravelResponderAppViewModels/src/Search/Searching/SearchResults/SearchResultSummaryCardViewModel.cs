@@ -109,7 +109,7 @@ public class SearchResultSummaryCardViewModel :
 
     public SearchResultType ResultType => SearchResult.ResultType;
 
-    public bool IsKnownResultType => ResultType != SearchResultType.Unspecified;
+    public bool IsKnownResultType => ResultType != SearchResultType.Other;
 
     public SearchAlertSummaryViewModel AlertSummary { get; private set; }
 
@@ -175,14 +175,14 @@ public class SearchResultSummaryCardViewModel :
     }
 
     /// <summary>
-    /// Person and Firearm responses go through NavigateCqResultAsync, which also receives the
-    /// response itself. Every other category, including a null response, goes through
+    /// Common query responses go through NavigateCqResultAsync, which also receives the response
+    /// itself. Every other category, including a null response, goes through
     /// NavigateSearchResultAsync.
     /// </summary>
     public async void ViewResult()
     {
         if (SearchResult.SearchResponse?.DatabaseCategory is
-            SearchDatabaseCategory.Person or SearchDatabaseCategory.Firearm)
+            SearchDatabaseCategory.CommonQuery)
         {
             await _navigationService.NavigateCqResultAsync(Info, SearchResult.SearchResponse, SearchResult);
         }

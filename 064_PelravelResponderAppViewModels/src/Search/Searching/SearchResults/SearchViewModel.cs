@@ -9,7 +9,6 @@
 using System.Windows.Input;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.App.Services.Search.Logging;
-using Pelravel.Responder.App.Services.Search.Messages;
 using Pelravel.Responder.App.Services.Search.Models;
 using Pelravel.Responder.App.ViewModels.Search.Messages;
 using Pelravel.Responder.App.ViewModels.Search.Searching.Base;
@@ -133,8 +132,8 @@ public class SearchViewModel : BaseNavigationSearchContextAware
     {
         base.OnNavigatedTo(region, p);
 
-        // The search travels under the key nameof(SearchInfo.Search).
-        var search = p.Get<ISearch>(nameof(SearchInfo.Search));
+        // The search travels under the key SearchParameterNames.Search.
+        var search = p.Get<ISearch>(SearchParameterNames.Search);
         UpdateSearch(search);
     }
 
@@ -193,7 +192,7 @@ public class SearchViewModel : BaseNavigationSearchContextAware
         UpdateState();
 
         // Fire and forget
-        if (search.SearchState is SearchState.NotSubmitted)
+        if (search.SearchState is SearchState.UnSubmitted)
         {
             // Only a search that was never submitted is sent; returning to one that is running or
             // finished just shows its state.

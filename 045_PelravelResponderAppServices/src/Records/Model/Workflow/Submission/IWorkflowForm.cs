@@ -3,11 +3,12 @@
  * Submit and Recall take.
  */
 using Pelravel.Responder.Core.DataModel.Services.Form;
+using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.GatewayClients.Generated.Records;
 
 namespace Pelravel.Responder.App.Services.Records.Model.Workflow.Submission;
 
-public interface IWorkflowForm : IEditableForm
+public interface IWorkflowForm : IEditableForm, IRootNode<IField>
 {
     WorkflowUpdateRequestProperties ToDto();
 }

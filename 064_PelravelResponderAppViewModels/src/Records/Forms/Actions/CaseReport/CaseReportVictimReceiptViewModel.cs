@@ -87,7 +87,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions.CaseReport
         {
             // A previously issued receipt always gets the reissue label, whatever the victim
             // count.
-            if (FormAction.FormVictimReceiptState == CaseReportReceiptState.PreviouslyIssued)
+            if (FormAction.FormVictimReceiptState == CaseReportReceiptState.AllReceiptsIssued)
             {
                 return Resources.DataModel_ReIssueVictimReceipt;
             }
@@ -100,14 +100,14 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions.CaseReport
 
         private FormActionDisplayType CalculateDisplayType()
         {
-            // Primary styling only in the CanIssue state; PreviouslyIssued and any other state
-            // fall back to Default.
-            return FormAction.FormVictimReceiptState == CaseReportReceiptState.CanIssue ? FormActionDisplayType.Primary : FormActionDisplayType.Default;
+            // Primary styling only in the ReceiptIssuingRequired state; any other state
+            // falls back to Secondary.
+            return FormAction.FormVictimReceiptState == CaseReportReceiptState.ReceiptIssuingRequired ? FormActionDisplayType.Primary : FormActionDisplayType.Secondary;
         }
 
         private void NavigateVictimReceipt()
         {
-            if (FormAction.FormVictimReceiptState == CaseReportReceiptState.PreviouslyIssued)
+            if (FormAction.FormVictimReceiptState == CaseReportReceiptState.AllReceiptsIssued)
             {
                 // A reissue only navigates if the warning dialog invokes the NavigateIssue
                 // callback handed to it.

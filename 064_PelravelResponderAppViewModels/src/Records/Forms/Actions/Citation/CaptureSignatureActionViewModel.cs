@@ -27,10 +27,10 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions.Citation
         }
 
         /// <summary>
-        /// Equality test, not a flag test: a combined stage value that includes Review still leaves
+        /// Equality test, not a flag test: a combined stage value that includes Issue still leaves
         /// the action visible, provided the base also allows it.
         /// </summary>
-        public override bool IsVisible => _currentMagicModeStage != CompletenessStage.Review && base.IsVisible;
+        public override bool IsVisible => _currentMagicModeStage != CompletenessStage.Issue && base.IsVisible;
 
         protected override void Execute()
         {

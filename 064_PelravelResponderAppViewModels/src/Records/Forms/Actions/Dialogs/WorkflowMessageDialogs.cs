@@ -1,7 +1,7 @@
 /*
  * Extension methods on the UI context that choose and show the dialog a blocked form workflow
  * needs. A submit spec, when given, is routed by its mode and type. Required modes show a blocking
- * dialog whose only way forward is error review. Optional modes at the reviewed stage also offer
+ * dialog whose only way forward is error review. Optional modes at the submit stage also offer
  * to finish in the records system through the caller's action. Without a spec, required calls fall
  * back to a stage-specific blocking message and optional calls go the optional offline way. Review
  * buttons open magic mode at a chosen stage.
@@ -69,7 +69,7 @@ public static class WorkflowMessageDialogs
     {
         // Each case needs both mode and type to match. Any combination that matches no case falls
         // through to the stage-blocking message below. Example: Mode Optional, Type Online and
-        // blockedStage Reviewed go to ShowOptionalOnlineMessage and then to the finish, review and
+        // blockedStage Submit go to ShowOptionalOnlineMessage and then to the finish, review and
         // cancel dialog.
         switch (submitSpec.Mode)
         {
@@ -107,9 +107,9 @@ public static class WorkflowMessageDialogs
         IMagicModeCompleteAction magicModeCompleteAction, CompletenessStage blockedStage, string formId,
         Action doNextAction, Action? cancelAction = null)
     {
-        // Continuing is offered only when the reviewed stage is the blocked one. Any other stage
+        // Continuing is offered only when the submit stage is the blocked one. Any other stage
         // blocks completion and offers review as the only way forward.
-        if (blockedStage == CompletenessStage.Reviewed)
+        if (blockedStage == CompletenessStage.Submit)
         {
             context.ShowBlockSubmitOptionalMessage(magicModeCompleteAction, formId,
                 doNextAction, cancelAction);
@@ -134,7 +134,7 @@ public static class WorkflowMessageDialogs
         IMagicModeCompleteAction magicModeCompleteAction, CompletenessStage blockedStage, string formId,
         Action doNextAction, Action? cancelAction = null)
     {
-        if (blockedStage == CompletenessStage.Reviewed)
+        if (blockedStage == CompletenessStage.Submit)
         {
             context.ShowBlockSubmitOptionalMessage(magicModeCompleteAction, formId,
                 doNextAction, cancelAction);
@@ -175,7 +175,7 @@ public static class WorkflowMessageDialogs
     }
 
     /// <summary>
-    /// Review here always opens at the submitted stage, whatever stage was blocked. cancelAction is
+    /// Review here always opens at the submit stage, whatever stage was blocked. cancelAction is
     /// passed through to the cancel button and may be null.
     /// </summary>
     public static void ShowBlockSubmitOptionalMessage(this IUiContext context,
@@ -187,7 +187,7 @@ public static class WorkflowMessageDialogs
         [
             MessageDialogButton.DefaultButton(Resources.Records_FinishInRms, doNextAction),
             MessageDialogButton.SecondaryButton(Resources.Records_ReviewValidationErrors, () =>
-                context.RequestOpenMagicMode(formId, CompletenessStage.Submitted, magicModeCompleteAction)),
+                context.RequestOpenMagicMode(formId, CompletenessStage.Submit, magicModeCompleteAction)),
             MessageDialogButton.CancelButton(Resources.Records_Cancel, cancelAction)
         ];
         context.DialogService.ShowMessage(Resources.Records_ValidationErrors,
@@ -197,11 +197,11 @@ public static class WorkflowMessageDialogs
     public static void ShowBlockIssueVictimReceiptMessage(this IUiContext context, string formId,
         IMagicModeCompleteAction completeAction)
     {
-        // Review opens magic mode at the ready stage, whatever stage the form is at.
+        // Review opens magic mode at the issue stage, whatever stage the form is at.
         IEnumerable<MessageDialogButton> buttons =
         [
             MessageDialogButton.DefaultButton(Resources.Records_ReviewValidationErrors, () =>
-                context.RequestOpenMagicMode(formId, CompletenessStage.Ready, completeAction)),
+                context.RequestOpenMagicMode(formId, CompletenessStage.Issue, completeAction)),
             MessageDialogButton.CancelButton(Resources.Notes_CancelBtn)
         ];
         context
@@ -230,13 +230,13 @@ public static class WorkflowMessageDialogs
         IMagicModeCompleteAction magicModeCompleteAction, IForm form, Action doNextAction)
     {
         // OptionalOnlineMessageViewModel.OnShown reads these keys back, so both sides must use the
-        // same names. CompleteAction opens review at the submitted stage using the form's Id.
+        // same names. CompleteAction opens review at the submit stage using the form's Id.
         var parameters = new NavigationParameters
         {
             ["form"] = form,
             ["ContinueAction"] = doNextAction,
             ["CompleteAction"] = new Action(()
-                => context.RequestOpenMagicMode(form.Id, CompletenessStage.Submitted, magicModeCompleteAction))
+                => context.RequestOpenMagicMode(form.Id, CompletenessStage.Submit, magicModeCompleteAction))
         };
         // Unlike the other methods, this shows a dialog view model that keeps checking online
         // instead of a fixed message.

@@ -43,7 +43,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions.General
         /// The checks run in this order, and only the first match acts. Required gaps come first,
         /// optional gaps next, then the online checks, and only a form that passes all of them
         /// reaches the wrapped action. Optional gaps count only when IsOptionalForSubmit is true;
-        /// otherwise the Optional flag is ignored.
+        /// otherwise a blocked Submit stage is not an optional gap.
         /// </summary>
         protected override void Execute()
         {
@@ -78,7 +78,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions.General
         }
 
         protected bool HasOptionalIncompleteFields(CompletenessStage blockedStages) =>
-            IsOptionalForSubmit() && blockedStages.HasFlag(CompletenessStage.Optional);
+            IsOptionalForSubmit() && blockedStages.HasFlag(CompletenessStage.Submit);
 
         /// <summary>
         /// True only when online validation is supported and the manager reports that it is not yet
@@ -88,7 +88,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions.General
             SupportsOnlineValidation && Form.OnlineValidationManager.IsOnlineValidationActive == false;
 
         protected void OpenMagicModeForOnlineSubmit() =>
-            OpenMagicModeForStage(CompletenessStage.Online);
+            OpenMagicModeForStage(CompletenessStage.Submit);
 
         protected void OpenMagicModeForStage(CompletenessStage nextStage) =>
             Context.RequestOpenMagicMode(Form.Id, nextStage, this);
@@ -98,7 +98,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions.General
                 Context,
                 this,
                 FormAction.SubmitSpec,
-                CompletenessStage.Optional,
+                CompletenessStage.Submit,
                 Form.Id,
                 DoNextAction,
                 CloseMagicMode);

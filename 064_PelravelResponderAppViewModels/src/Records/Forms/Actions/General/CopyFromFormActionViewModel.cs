@@ -19,7 +19,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions.General
             ILogger<CopyFromFormActionViewModel> logger,
             IUiContext context,
             IIncidentRecordsService incidentRecordsService)
-            : base(logger, context, string.Format(Resources.Records_CopyFromForm, incidentRecordsService.IncidentRecordFormLabel), FormActionDisplayType.SelfServe)
+            : base(logger, context, string.Format(Resources.Records_CopyFromForm, incidentRecordsService.IncidentRecordFormLabel), FormActionDisplayType.Primary)
         {
         }
 
@@ -30,8 +30,8 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions.General
             Dispatch(() =>
             {
                 // ?? binds more tightly than ?:, so a null action gives false and therefore
-                // Inline, while an empty case number gives SelfServe.
-                DisplayType = FormAction?.IsCaseNumberEmpty ?? false ? FormActionDisplayType.SelfServe : FormActionDisplayType.Inline;
+                // Secondary, while an empty case number gives Primary.
+                DisplayType = FormAction?.IsCaseNumberEmpty ?? false ? FormActionDisplayType.Primary : FormActionDisplayType.Secondary;
             });
         }
 

@@ -86,14 +86,14 @@ public class CopyToFormActionViewModel(
     private IEnumerable<MenuItemViewModel> CreatableChildren()
     {
         return recordsEntityFormCopyMenuItemProvider.GetCreatableItems(SelectEntitiesAndPopulateForm,
-            MasterEntity.IncidentForm);
+            MasterEntity.Incident);
     }
 
     private IEnumerable<MenuItemViewModel> ExistingChildren()
     {
         var child =
             recordsEntityFormCopyMenuItemProvider.GetExistingItem(SelectEntitiesAndPopulateForm,
-                MasterEntity.IncidentForm);
+                MasterEntity.Incident);
         // The provider may return no existing-form entry, and then that group is empty.
         if (child is null)
         {

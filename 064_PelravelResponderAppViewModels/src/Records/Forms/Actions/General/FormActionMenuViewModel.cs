@@ -9,4 +9,4 @@ using Pelravel.Responder.Infrastructure.ViewModels.Context;
 namespace Pelravel.Responder.App.ViewModels.Records.Forms.Actions.General;
 
 public class FormActionMenuViewModel(ILogger<FormActionMenuViewModel> logger, IUiContext context)
-    : BaseFormActionMenuViewModel(logger, context, string.Empty, FormActionDisplayType.Button);
+    : BaseFormActionMenuViewModel(logger, context, string.Empty, FormActionDisplayType.Secondary);

@@ -83,7 +83,7 @@ public class RecallFormDialogViewModel : BaseSimpleFormDialogViewModel<RecallFor
 
     private void RefreshFromStatus(RecallStatus status)
     {
-        if (status == RecallStatus.Closed)
+        if (status == RecallStatus.Success)
         {
             base.OnSubmit();
         }
@@ -95,13 +95,13 @@ public class RecallFormDialogViewModel : BaseSimpleFormDialogViewModel<RecallFor
     
     private void UpdateIsBusyFromStatus(RecallStatus newStatus)
     {
-        // Every status other than Open, apart from Closed which is handled by the caller, shows
-        // the Recalling message; Open clears it.
-        if (newStatus != RecallStatus.Open)
+        // Every status other than Idle, apart from Success which is handled by the caller, shows
+        // the Recalling message; Idle clears it.
+        if (newStatus != RecallStatus.Idle)
         {
             BusyIndicator.SetIsBusy(
-                logMessageParameters: null,
-                message: Resources.Records_Recalling);
+                busyContentUpper: null,
+                busyContentLower: Resources.Records_Recalling);
 
             return;
         }
@@ -111,10 +111,10 @@ public class RecallFormDialogViewModel : BaseSimpleFormDialogViewModel<RecallFor
 
     private IRecallForm CreateRecallForm()
     {
-        // The first UserInput control is used; if there is none, null is passed to the factory and
+        // The first Recall control is used; if there is none, null is passed to the factory and
         // the button keeps the default label.
         var userInputControl = _form.ServerWorkflowState.Controls.FirstOrDefault(x =>
-            x.ControlType == WorkflowControlControlType.UserInput);
+            x.ControlType == WorkflowControlControlType.Recall);
 
         // SetProperty raises the change notification under SubmitButtonLabel's name because that
         // computed property reads _serverLabel.

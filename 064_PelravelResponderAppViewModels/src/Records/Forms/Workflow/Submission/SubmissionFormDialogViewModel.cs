@@ -55,23 +55,23 @@ public class SubmissionFormDialogViewModel : BaseSimpleFormDialogViewModel<Submi
         if (_form.FormInfo.SubmitSpec is OfflineSubmitSpec offlineSubmitSpec)
         {
             return _submissionFormFactory.CreateOfflineForm(
-                includeSubmitCommentControl: offlineSubmitSpec.Comment == CommentMode.User);
+                requiresComment: offlineSubmitSpec.Comment == CommentMode.Required);
         }
 
         var serverWorkflowState = _form.ServerWorkflowState;
         
-        // FirstOrDefault yields null when there is no UserInput control, and the online form and
+        // FirstOrDefault yields null when there is no Submit control, and the online form and
         // label are then built without one.
         var userInputControl = serverWorkflowState.Controls.FirstOrDefault(x =>
-            x.ControlType == WorkflowControlControlType.UserInput);
+            x.ControlType == WorkflowControlControlType.Submit);
 
         // The notification is raised under SubmitButtonLabel's name because that computed property
         // reads _serverLabel.
         SetProperty(ref _serverLabel, userInputControl?.ControlLabel, nameof(SubmitButtonLabel));
         
         return _submissionFormFactory.CreateOnlineForm(
-            workflowStepId: serverWorkflowState.CurrentStepId,
-            userInputControl: userInputControl);
+            currentStepId: serverWorkflowState.CurrentStepId,
+            workflowControl: userInputControl);
     }
     
     public override string SubmitButtonLabel => !string.IsNullOrWhiteSpace(_serverLabel)

@@ -20,6 +20,7 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
+using Pelravel.Responder.Core.DataModel.ViewModels.MagicMode;
 using Pelravel.Responder.Core.DataModel.ViewModels.Search;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Microsoft.Extensions.Logging;
@@ -45,6 +46,9 @@ public abstract class BaseSearchInputFormViewModel : BaseSimpleFormViewModel<ISe
         _inputFormName = inputFormName;
         _searchFormFactory = searchFormFactory;
         _stateLinkAuthenticationService = stateLinkAuthenticationService;
+        // The form's magic mode, which steps through the form's issues when an incomplete search is
+        // submitted.
+        Context.FormMagicMode = Context.UiContext.ParameterizedViewModelFactory.CreateViewModel<IMagicModeViewModel, ICompositeNodeViewModel>(this);
 
         // IsSelected is still false here, so the first form is initialised with that flag.
         ResetForm();
@@ -54,7 +58,7 @@ public abstract class BaseSearchInputFormViewModel : BaseSimpleFormViewModel<ISe
     /// <summary>
     /// Falls back to People while no form exists, for example when the form name is empty.
     /// </summary>
-    public SearchType SearchType => Form is not null ? Form.SearchType : SearchType.People;
+    public SearchType SearchType => Form is not null ? Form.SearchType : SearchType.Person;
     public virtual bool IsTabVisible => SearchInfo is not null && !SearchInfo.IsEntitySearch;
     public string Label
     {
@@ -90,7 +94,7 @@ public abstract class BaseSearchInputFormViewModel : BaseSimpleFormViewModel<ISe
         Form?.SetIncidentKeyForSearch(_searchInfo?.AssociatedIncidentKey);
     }
 
-    protected override IEnumerable<IField> GetFormFields(ISearchInputForm form) => form.Children;
+    protected override IEnumerable<IField> GetFormFields(ISearchInputForm form) => ((IRootNode<IField>)form).Children;
 
     protected override ObservableCollection<IBaseFieldViewModel> GenerateFields(ISearchInputForm form)
     {
@@ -184,9 +188,9 @@ public abstract class BaseSearchInputFormViewModel : BaseSimpleFormViewModel<ISe
 
     private void OnIsSelectedChanged()
     {
-        // Selection drives activation: selecting activates the form as an untrusted programmatic
-        // activation, and deselecting deactivates it.
-        if (IsSelected) Form?.Activate(ActivationReason.UntrustedProgrammatic);
+        // Selection drives activation: selecting activates the form for editing, and deselecting
+        // deactivates it.
+        if (IsSelected) Form?.Activate(ActivationReason.Edit);
         else Form?.Deactivate();
     }
 }

@@ -16,7 +16,6 @@ using System.Windows.Input;
 using Microsoft.Extensions.Logging;
 
 using Pelravel.Responder.App.ViewModels.Search.Searching.Entity;
-using Pelravel.Responder.App.ViewModels.Search.Searching.SearchResults.Entity;
 using Pelravel.Responder.App.Services.Search.Models;
 using Pelravel.Responder.App.ViewModels.Search.Navigation;
 using Pelravel.Responder.App.ViewModels.Search.Properties;
@@ -527,10 +526,10 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchResults.Respo
 
             RawResponse = model.RawResponse;
             
-            // Any response type other than NoRecord gets the generic text title.
+            // Any response type other than NoMatch gets the generic text title.
             Title = model.ResponseType switch
             {
-                SearchResponseType.NoRecord => Resources.Search_NoRecordResults,
+                SearchResponseType.NoMatch => Resources.Search_NoRecordResults,
                 _ => Resources.Search_TextReturn
             };
         }

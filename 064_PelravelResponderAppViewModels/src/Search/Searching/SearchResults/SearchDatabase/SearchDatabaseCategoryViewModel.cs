@@ -67,8 +67,8 @@ public class SearchDatabaseCategoryViewModel : SearchDatabaseBaseSelectableViewM
 
     public void UpdateStateFromSearch(ISearch search)
     {
-        // If search state is not "NOT_SUBMITTED" and if this category was not searched, set state to "NOT_SEARCHED".
-        if (search.SearchState != SearchState.NotSubmitted && !search.HasSearchedDatabaseCategory(Group.Category))
+        // If search state is not "UN_SUBMITTED" and if this category was not searched, set state to "NOT_SEARCHED".
+        if (search.SearchState != SearchState.UnSubmitted && !search.HasSearchedDatabaseCategory(Group.Category))
         {
             State = SearchDatabaseCategoryState.NotSearched;
         }
@@ -81,8 +81,8 @@ public class SearchDatabaseCategoryViewModel : SearchDatabaseBaseSelectableViewM
             {
                 SearchState.Complete => SearchDatabaseCategoryState.Complete,
                 SearchState.InProgress => SearchDatabaseCategoryState.Searching,
-                SearchState.NotSubmitted => SearchDatabaseCategoryState.NotStarted,
-                SearchState.Error => SearchDatabaseCategoryState.Error,
+                SearchState.UnSubmitted => SearchDatabaseCategoryState.NotStarted,
+                SearchState.FailedToSubmit => SearchDatabaseCategoryState.Error,
                 _ => State
             };
         }

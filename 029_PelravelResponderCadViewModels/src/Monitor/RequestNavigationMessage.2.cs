@@ -1,9 +1,0 @@
-using Pelravel.Responder.Core.Mapping.ViewModels.Routing;
-
-namespace Pelravel.Responder.Cad.ViewModels.Monitor
-{
-    public class RequestNavigationMessage
-    {
-        public NavigationRequest Request { get; init; }
-    }
-}

@@ -1,0 +1,209 @@
+using Newtonsoft.Json.Linq;
+using Pelravel.Responder.App.Services.Cad.Cad;
+using Pelravel.Responder.App.Services.Cad.Models.Incident;
+using Pelravel.Responder.App.Services.Cad.Models;
+using Pelravel.Responder.App.Services.Cad.Services;
+using Pelravel.Responder.App.ViewModels.Cad.Incidents;
+using Pelravel.Responder.App.ViewModels.Cad.Monitor.MonitorAreas;
+using Pelravel.Responder.App.ViewModels.Cad.Notification;
+using Pelravel.Responder.App.ViewModels.Cad.Session;
+using Pelravel.Responder.App.ViewModels.Cad.StatusBarItems;
+using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
+using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
+using Pelravel.Responder.Core.Preferences.Models;
+using Pelravel.Responder.Infrastructure.ViewModels.Menu;
+using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
+using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
+using Pelravel.Responder.Infrastructure.ViewModels.Notifications;
+using Xunit;
+using StreamingUnit = Pelravel.Responder.Core.GatewayClients.Generated.Streaming.Unit;
+
+namespace Pelravel.Responder.Tests.Cad;
+
+/// <summary>
+/// The CAD screens as the host registers them, over the CAD services with the gateway answered by
+/// the test: booking on, the unit status dialog, an incident's comments and the monitor areas.
+/// </summary>
+public class CadScreenTests : IDisposable
+{
+    private readonly string _root = Directory.CreateTempSubdirectory("cadvm-").FullName;
+
+    public void Dispose() => Directory.Delete(_root, true);
+
+    [Fact]
+    public async Task BookOn_SendsTheChosenUnitAndCrew_AndShowsTheBookedOnState()
+    {
+        await using var host = await SignedInAsync();
+        foreach (var (table, id) in new[] { ("cad.roles", "driver"), ("vehicle", "v-7") })
+            host.Cad.CodeTables[table] = new CodeTable { Name = table, Codes = [new Code { Id = id, Code1 = id, Description = id, Attributes = [] }] };
+        var state = host.Get<ICadBookOnStateViewModel>();
+        var bookOn = host.Get<CadBookOnViewModel>();
+        bookOn.OnShown(new NavigationParameters());
+        Assert.True(state.CanBookOn);
+
+        bookOn.Form!.LoadFromDto(new CadBookedOnWithMonitorAreas { UnitNumber = "12A", RoleId = "driver", VehicleId = "v-7", CoverageAreaId = ["area-1"] });
+        await BookOnAsync(host, () => bookOn.SubmitCommand.Execute(null));
+
+        var sent = host.Cad.Gateway.Sent("POST", "/cad/v1/sessions");
+        Assert.Equal(("12A", "driver", "v-7"), ((string?)sent["callSign"], (string?)sent["roleKey"], (string?)sent["vehicleId"]));
+        Assert.Equal((true, false, false), (state.IsBookedOn, state.CanBookOn, state.IsBusy));
+    }
+
+    [Fact]
+    public async Task BookOn_RefusedByTheServer_ShowsTheServersErrorAndCanBeTriedAgain()
+    {
+        await using var host = await SignedInAsync();
+        var state = host.Get<ICadBookOnStateViewModel>();
+        host.Cad.Gateway.Reply("POST", "/cad/v1/sessions", new { correlationId = "c-refused" });
+
+        var bookOn = host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false);
+        await CadTestHost.WithinAsync(Task.Run(async () => { while (!host.Cad.Gateway.Received.Any(r => r.Path == "/cad/v1/sessions")) await Task.Delay(10); }));
+        await host.Cad.DistributeAsync("CAD_ERROR", new { correlationId = "c-refused", errorCode = "BookOnUserAssignConflict", message = "The user is on another unit" });
+        await CadTestHost.WithinAsync(bookOn);
+
+        var toasts = host.Get<IToastNotificationService>().Notifications;
+        await CadTestHost.WithinAsync(Task.Run(async () => { while (toasts.Count == 0) await Task.Delay(10); }));
+        var toast = Assert.Single(toasts);
+        Assert.Contains("The user is on another unit", toast.Message);
+        Assert.Equal((false, true, false), (state.IsBookedOn, state.CanBookOn, state.IsBusy));
+    }
+
+    [Fact]
+    public async Task UnitStatus_SendsTheChosenStatus_AndTheStatusBarShowsTheServersUpdate()
+    {
+        await using var host = await SignedInAsync();
+        await BookOnAsync(host, () => host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false));
+        await host.Cad.Streaming.PushAddsAsync(UnitEvent("AVL", "e-1"));
+        var statusBar = host.Get<IEnumerable<StatusBarItemViewModel>>().OfType<CadSessionStatusBarViewModel>().Single();
+        statusBar.Activate();
+        var dialog = host.Get<CadUnitStatusUpdateViewModel>();
+        dialog.OnShown(new NavigationParameters());
+        Assert.Equal("AVL", statusBar.StatusAbbreviation);
+
+        var status = dialog.SimpleForm!.UnitStatus;
+        status.Value = Assert.Single(status.Statuses, s => s.UnitStatusCode == "ENR").CategorizedUnitStatus.UnitStatus;
+        host.Cad.Gateway.Reply("PUT", "/cad/v1/units/u-1/status", new { correlationId = "c-status" });
+        dialog.SubmitCommand.Execute(null);
+        await CadTestHost.WithinAsync(Task.Run(async () => { while (!host.Cad.Gateway.Received.Any(r => r.Method == "PUT")) await Task.Delay(10); }));
+        await host.Cad.Streaming.PushAddsAsync(UnitEvent("ENR", "e-2"));
+
+        Assert.Equal("ENR", (string?)host.Cad.Gateway.Sent("PUT", "/cad/v1/units/u-1/status")["statusKey"]);
+        Assert.Equal("ENR", statusBar.StatusAbbreviation);
+    }
+
+    [Fact]
+    public async Task MonitorAreas_TheChosenAreasAreSentToTheServer_OnlyOnceTheChoiceChanges()
+    {
+        await using var host = await SignedInAsync();
+        await BookOnAsync(host, () => host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false));
+        var areas = host.Get<CadMonitorAreasViewModel>();
+        Assert.False(areas.ConfirmCommand.CanExecute(null));
+
+        areas.SelectedAreas.Add(Assert.Single(areas.Areas, a => a.Id == "area-2"));
+        host.Cad.Gateway.Reply("PUT", "/cad/v1/sessions/s-1/monitorAreas", new { });
+        areas.ConfirmCommand.Execute(null);
+        await CadTestHost.WithinAsync(Task.Run(async () => { while (!host.Cad.Gateway.Received.Any(r => r.Method == "PUT")) await Task.Delay(10); }));
+
+        Assert.Equal(["area-2"], host.Cad.Gateway.Sent("PUT", "/cad/v1/sessions/s-1/monitorAreas")["areaKeys"]!.Values<string>());
+    }
+
+    [Fact]
+    public async Task AddComment_SendsTheTextAndShowsTheServersComment_AnEmptyCommentIsNotSent()
+    {
+        await using var host = await SignedInAsync();
+        await BookOnAsync(host, () => host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false));
+        await host.Cad.Streaming.PushAddsAsync(IncidentEvent());
+        var details = host.Get<Infrastructure.ViewModels.Factories.IParameterizedViewModelFactory>()
+            .CreateViewModel<CadIncidentDetailsViewModel, ICadIncident, INavigationContext>(Assert.Single(host.Get<ICadService>().GetCurrentIncidents()), null!);
+        details.Subscribe(this);
+        var comments = details.Comments!;
+
+        Assert.False(comments.SendCommentCommand.CanExecute(null));
+        comments.Text = "Suspect left on foot";
+        host.Cad.Gateway.Reply("POST", "/cad/v1/incidents/i-1/dispatches/d-1/comments", new { correlationId = "c-comment" });
+        comments.SendCommentCommand.Execute(null);
+        await CadTestHost.WithinAsync(Task.Run(async () => { while (!host.Cad.Gateway.Received.Any(r => r.Path.EndsWith("/comments"))) await Task.Delay(10); }));
+        await host.Cad.Streaming.PushAddsAsync(new EventResponseIncident
+        {
+            EntityId = "i-1", Source = "cad", Time = DateTimeOffset.Now, CommentsEtag = "c-1",
+            Comments = new EventResponseIncidentCommentsData
+            {
+                Add = [new IncidentComment { Key = "k-1", Comments = "Suspect left on foot", WhenEntered = DateTimeOffset.Now }]
+            }
+        });
+
+        Assert.Equal("Suspect left on foot", (string?)host.Cad.Gateway.Sent("POST", "/cad/v1/incidents/i-1/dispatches/d-1/comments")["comments"]);
+        Assert.Equal("Suspect left on foot", comments.LastComment?.Comment);
+        Assert.Equal(1, comments.Count);
+    }
+
+    private async Task<CadViewModelTestHost> SignedInAsync()
+    {
+        var host = new CadViewModelTestHost(_root);
+        host.Cad.CodeTables["cad.shared.unit.status"] = new CodeTable
+        {
+            Name = "cad.shared.unit.status",
+            Codes =
+            [
+                new Code { Id = "AVL", Code1 = "AVL", Description = "Available", Attributes = [] },
+                new Code { Id = "ENR", Code1 = "ENR", Description = "Enroute", Attributes = [] }
+            ]
+        };
+        host.Cad.CodeTables["cad.unit.status"] = host.Cad.CodeTables["cad.shared.unit.status"];
+        host.Cad.CodeTables["cad.jurisdiction.trustedAgencies.areas"] = new CodeTable
+        {
+            Name = "cad.jurisdiction.trustedAgencies.areas",
+            Codes =
+            [
+                new Code { Id = "area-1", Code1 = "A1", Description = "Harbour", Attributes = [new CodeAttribute { Name = "agencyKey", Value = "north" }] },
+                new Code { Id = "area-2", Code1 = "A2", Description = "Hills", Attributes = [new CodeAttribute { Name = "agencyKey", Value = "north" }] }
+            ]
+        };
+        await host.Cad.SignInAsync();
+        return host;
+    }
+
+    /// <summary>
+    /// Starts a book-on and answers it as the server does: it takes the request, then distributes
+    /// the session it has activated for unit 12A.
+    /// </summary>
+    private static async Task BookOnAsync(CadViewModelTestHost host, Action start)
+    {
+        host.Cad.Gateway.Reply("POST", "/cad/v1/sessions", new { correlationId = "c-on" });
+        host.Cad.Gateway.Set("GET", "/cad/v1/sessions/current", new
+        {
+            sessionStatus = "Activated",
+            session = new { sessionId = "s-1", cadUserAgencyKey = "north", unit = new { key = "u-1", callSign = "12A" }, cadUser = new { key = "p-1", alias = "Alice" } }
+        });
+        start();
+        var session = host.Get<ICadService>().CurrentSession;
+        await CadTestHost.WithinAsync(Task.Run(async () =>
+        {
+            while (session.CadState != CadState.BookedOn)
+            {
+                if (host.Cad.Gateway.Received.Any(r => r.Path == "/cad/v1/sessions"))
+                    await host.Cad.DistributeAsync("CAD_CURRENT_SESSION", new { sessionId = "s-1", sessionStatus = "Activated" });
+                await Task.Delay(50);
+            }
+        }));
+    }
+
+    private static EventResponseUnit UnitEvent(string status, string etag) => new()
+    {
+        EntityId = "u-1", Source = "cad", Time = DateTimeOffset.Now, Etag = etag,
+        Data = new EventResponseUnitData { UnitDetail = new StreamingUnit { Key = "u-1", CallSign = "12A", AgencyKey = "north", StatusKey = status } }
+    };
+
+    private static EventResponseIncident IncidentEvent() => new()
+    {
+        EntityId = "i-1", Source = "cad", Time = DateTimeOffset.Now, Etag = "e-1",
+        Data = new EventResponseIncidentData
+        {
+            IncidentDetail = new SingleDispatchIncident
+            {
+                Key = "i-1", Alias = "I-100",
+                Dispatch = new DispatchableIncident { Key = "d-1", AgencyKey = "north", Nature = new Nature { Description = "Alarm" } }
+            }
+        }
+    };
+}
