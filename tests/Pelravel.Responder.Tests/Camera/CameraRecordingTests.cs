@@ -77,7 +77,7 @@ public class CameraRecordingTests
 
         // A new recording first stands as a placeholder, then as the summary the camera reports.
         await camera.NotifyAsync("""{"type":"Complex","category":"NT_Dev","notificationId":"n2"}""");
-        await CameraTestHost.UntilAsync(() => recordings.Lookup("e20").HasValue);
+        await CameraTestHost.UntilAsync(() => recordings.Lookup("e20").HasValue && newRecordings.Count > 0);
         Assert.True(recordings.Lookup("e20").Value.IsPlaceholder);
         Assert.Equal(["e20"], newRecordings);
 

@@ -8,6 +8,15 @@ using Xunit;
 
 namespace Pelravel.Responder.Tests.Logging;
 
+/// <summary>
+/// The logging variables are static, and every sign-in in the other tests sets and clears them.
+/// </summary>
+[CollectionDefinition(nameof(LogEnrichmentTests), DisableParallelization = true)]
+public class GlobalLoggingVariablesCollection
+{
+}
+
+[Collection(nameof(LogEnrichmentTests))]
 public class LogEnrichmentTests
 {
     [Fact]

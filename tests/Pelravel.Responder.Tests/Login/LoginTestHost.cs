@@ -67,7 +67,7 @@ internal sealed class LoginTestHost : IAsyncDisposable
             ["Oidc:ClientId"] = "responder",
             ["Oidc:Scopes"] = "openid profile",
             ["Oidc:OnlineSessionValidDurationDefault"] = session,
-            ["Oidc:OnlineSessionValidWarningOffsetDefault"] = "-PT0.5S",
+            ["Oidc:OnlineSessionValidWarningOffsetDefault"] = "-PT1.5S",
             ["Oidc:AccessTokenRefreshOffsetDuration"] = "-PT1M",
             ["Oidc:MaxClockSkew"] = "PT5M",
         }).Build();

@@ -82,6 +82,7 @@ public class RouteTrackerTests
     {
         private readonly MappingTestHost _host = new();
         private TaskCompletionSource<IRouteTrackingStatus> _next = New();
+        private (double X, double Y)? _last;
 
         public IRouteTracker Tracker { get; private set; } = null!;
 
@@ -98,8 +99,16 @@ public class RouteTrackerTests
             Assert.False(result.IsError);
 
             drive.Tracker = routing.CreateTracker(router);
-            drive.Tracker.TrackingStatusChanged += (_, e) => drive._next.TrySetResult(e.Status);
-            await MappingTestHost.WithinAsync(drive._next.Task);
+            drive.Tracker.TrackingStatusChanged += (_, e) =>
+            {
+                // A late status for the position awaited before is not the next one.
+                if (At(e.Status) != drive._last || drive._last is null)
+                    drive._next.TrySetResult(e.Status);
+            };
+            // The tracker's first status may come before the handler is on: the position told
+            // again brings another.
+            await drive.SetPositionAsync(Start);
+            drive._last = At(await MappingTestHost.WithinAsync(drive._next.Task));
             return drive;
         }
 
@@ -107,8 +116,13 @@ public class RouteTrackerTests
         {
             _next = New();
             await SetPositionAsync(position);
-            return await MappingTestHost.WithinAsync(_next.Task);
+            var status = await MappingTestHost.WithinAsync(_next.Task);
+            _last = At(status);
+            return status;
         }
+
+        private static (double X, double Y)? At(IRouteTrackingStatus status) =>
+            status.DisplayLocation?.Position is { } p ? (p.X, p.Y) : null;
 
         private async Task SetPositionAsync(GeoCoordinate position)
         {

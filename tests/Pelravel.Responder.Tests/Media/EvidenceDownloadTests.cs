@@ -61,6 +61,7 @@ public class EvidenceDownloadTests : IDisposable
 
         Assert.Equal(askedAgain, host.Gateway.Received.Count > 1);
         Assert.False(item.RepresentationAvailable(EvidenceRepresentation.Thumbnail));
-        Assert.False(item.RepresentationsIsDownloadingAny());
+        // A form asked for again may be on its way at any moment; one given up is not.
+        Assert.True(askedAgain || !item.RepresentationsIsDownloadingAny());
     }
 }

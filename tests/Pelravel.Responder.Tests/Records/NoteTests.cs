@@ -22,7 +22,9 @@ public class NoteTests : IDisposable
         await using var host = new RecordsTestHost(_root, gateway);
         await host.SignInAsync();
         var note = host.Get<INotesService>().CreateNote();
-        gateway.Reply("PUT", $"/notes/v1/notes/{note.ServerId}", HttpStatusCode.OK, "{}");
+        // Sent once with both items, or first with the text alone and again with the photo.
+        gateway.Reply("PUT", $"/notes/v1/notes/{note.ServerId}", HttpStatusCode.OK, "{}")
+            .Reply("PUT", $"/notes/v1/notes/{note.ServerId}", HttpStatusCode.OK, "{}");
         var photo = host.Get<IEvidenceService>().GetOrCreateItem("photo-1", EvidenceType.Photo);
         photo.UpdateFromDto(EvidenceKey.FromEvidence("evidence-1", reportNumber: null), DateTimeOffset.Parse("2026-12-18T09:30:00Z"), null, "image/jpeg");
 

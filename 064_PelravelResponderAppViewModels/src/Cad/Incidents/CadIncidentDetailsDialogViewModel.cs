@@ -4,17 +4,14 @@ using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
 using Microsoft.Extensions.Logging;
 
-namespace Pelravel.Responder.Cad.ViewModels
+namespace Pelravel.Responder.App.ViewModels.Cad.Incidents
 {
   public class CadIncidentDetailsDialogViewModel : BaseDialogViewModel, IDestructible
   {
-    private readonly IUiContext _uiContext;
-
     public CadIncidentDetailsDialogViewModel(ILogger<CadIncidentDetailsDialogViewModel> logger,
                                              IUiContext                                 uiContext)
-      : base(logger)
+      : base(logger, uiContext)
     {
-      _uiContext = uiContext;
     }
 
     public override void OnShown(NavigationParameters p)

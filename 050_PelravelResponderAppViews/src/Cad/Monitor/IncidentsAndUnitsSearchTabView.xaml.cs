@@ -4,7 +4,7 @@
  */
 using System.Windows.Controls;
 
-namespace Pelravel.Responder.Cad.Views.Monitor;
+namespace Pelravel.Responder.App.Views.Cad.Monitor;
 
 /// <summary>
 /// Interaction logic for IncidentsAndUnitsSearchTabView.xaml

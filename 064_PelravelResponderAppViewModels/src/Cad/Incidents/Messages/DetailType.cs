@@ -1,4 +1,4 @@
-namespace Pelravel.Responder.Cad.ViewModels.Messages
+namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Messages
 {
 	/// <summary>
 	/// Describes the different types of detail items that we might want info about.

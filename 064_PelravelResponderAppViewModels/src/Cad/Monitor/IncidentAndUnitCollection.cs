@@ -10,8 +10,9 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using JetBrains.Annotations;
-using Pelravel.Responder.Cad.ViewModels.Extensions;
-using Pelravel.Responder.Cad.ViewModels.Notification;
+using Pelravel.Responder.App.ViewModels.Cad.Extensions;
+using Pelravel.Responder.App.ViewModels.Cad.Monitor.Models;
+using Pelravel.Responder.App.ViewModels.Cad.Notification;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.Core.Mapping.ViewModels.Layers;
@@ -19,9 +20,9 @@ using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
 using System;
 using System.Linq;
 
-namespace Pelravel.Responder.Cad.ViewModels.Monitor
+namespace Pelravel.Responder.App.ViewModels.Cad.Monitor
 {
-    public partial class IncidentAndUnitCollection : ObservableCollection<ICadMonitorItem>, IDestructible
+    public partial class IncidentAndUnitCollection : ObservableCollection<ICadMonitorMapItem>, IDestructible
     {
         // SECTION 1 : CTORS
         public IncidentAndUnitCollection(ICadBookOnStateViewModel bookOnState)
@@ -33,19 +34,19 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
 
         // SECTION 2 : FIELDS
 
-        [NotNull] private readonly Dictionary<string, ICadMonitorItem> _lookup = new Dictionary<string, ICadMonitorItem>();
+        [NotNull] private readonly Dictionary<string, ICadMonitorMapItem> _lookup = new Dictionary<string, ICadMonitorMapItem>();
         /// <summary>
         /// Layers report selected graphics, not items, so this index translates a graphic id back
         /// to its item.
         /// </summary>
-        [NotNull] private readonly Dictionary<string, ICadMonitorItem> _graphicLookup = new Dictionary<string, ICadMonitorItem>();
+        [NotNull] private readonly Dictionary<string, ICadMonitorMapItem> _graphicLookup = new Dictionary<string, ICadMonitorMapItem>();
         [NotNull] private readonly ICadBookOnStateViewModel _bookOnState;
 
         /// <summary>
         /// Replaced as a whole on every selection change rather than edited, so SelectedItems
         /// always reflects the latest combined selection of both layers.
         /// </summary>
-        private Dictionary<string, ICadMonitorItem> _selectedItems = new Dictionary<string, ICadMonitorItem>();
+        private Dictionary<string, ICadMonitorMapItem> _selectedItems = new Dictionary<string, ICadMonitorMapItem>();
         /// <summary>
         /// Starts as true, so the layers show as soon as the user is booked on unless a caller
         /// hides them.
@@ -54,7 +55,13 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
 
         // SECTION 3 : PROPERTIES
 
-        public IReadOnlyCollection<ICadMonitorItem> SelectedItems => _selectedItems.Values;
+        public IReadOnlyCollection<ICadMonitorMapItem> SelectedItems => _selectedItems.Values;
+
+        public IMapContext MapContext { get; private set; }
+
+        public IMapGraphicsLayer IncidentLayer { get; private set; }
+
+        public IMapGraphicsLayer UnitLayer { get; private set; }
 
         // SECTION 4 : METHODS
         public void Initialize([NotNull] IMapContext context, [NotNull] string incidentLayerName, [NotNull] string unitLayerName)
@@ -90,7 +97,7 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
         /// Throws KeyNotFoundException for an unknown id; use ContainsKey first.
         /// </summary>
         [NotNull]
-        public ICadMonitorItem this[[NotNull] string id] => _lookup[id];
+        public ICadMonitorMapItem this[[NotNull] string id] => _lookup[id];
 
         public bool ContainsKey([NotNull] string id) => _lookup.ContainsKey(id);
 
@@ -108,7 +115,7 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
             ClearAndDestroyItems();
         }
 
-        protected override void InsertItem(int index, [CanBeNull] ICadMonitorItem item)
+        protected override void InsertItem(int index, [CanBeNull] ICadMonitorMapItem item)
         {
             // A null item is dropped, so Add(null) leaves the collection unchanged.
             if (item != null)
@@ -129,7 +136,7 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
             }
         }
 
-        public bool Remove([NotNull] string id, out ICadMonitorItem vm)
+        public bool Remove([NotNull] string id, out ICadMonitorMapItem vm)
         {
             if (_lookup.TryGetValue(id, out vm))
             {
@@ -153,21 +160,21 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
             base.RemoveItem(index);
         }
 
-        private void RemoveGraphic(ICadMonitorItem item)
+        private void RemoveGraphic(ICadMonitorMapItem item)
         {
             _graphicLookup.Remove(item.Graphic.Id);
 
-            if (item is ICadMonitorUnit unit)
+            if (item is ICadMapUnit unit)
             {
                 UnitLayer.RemoveGraphic(unit.Graphic);
             }
-            else if (item is ICadMonitorIncident incident)
+            else if (item is ICadMapIncident incident)
             {
                 IncidentLayer.RemoveGraphic(incident.Graphic);
             }
         }
 
-        protected override void SetItem(int index, [CanBeNull] ICadMonitorItem item)
+        protected override void SetItem(int index, [CanBeNull] ICadMonitorMapItem item)
         {
             // A null replacement is ignored, so the slot keeps its old item.
             if (item != null)
@@ -188,7 +195,7 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
         {
             // The selection is rebuilt from both layers and keyed by item id, so an item found on
             // both layers counts once.
-            var newSelections = new Dictionary<string, ICadMonitorItem>();
+            var newSelections = new Dictionary<string, ICadMonitorMapItem>();
             foreach (var vm in GetSelectedItems(IncidentLayer))
             {
                 newSelections[vm.Id] = vm;
@@ -201,7 +208,7 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
         }
 
         [NotNull]
-        private IEnumerable<ICadMonitorItem> GetSelectedItems([NotNull] IMapGraphicsLayer layer)
+        private IEnumerable<ICadMonitorMapItem> GetSelectedItems([NotNull] IMapGraphicsLayer layer)
         {
             // Selected graphics that this collection does not track are skipped.
             return layer.SelectedGraphics.Where(x => _graphicLookup.ContainsKey(x.Id)).Select(x => _graphicLookup[x.Id]);

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace Pelravel.Responder.Cad.Views;
+namespace Pelravel.Responder.App.Views.Cad.Incidents;
 
 /// <summary>
 /// Interaction logic for CadIncidentDetailsDialogView.xaml

@@ -1,6 +1,6 @@
-namespace Pelravel.Responder.Cad.ViewModels.Messages;
+namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Messages;
 
-using Services.Models.Incident;
+using Pelravel.Responder.App.Services.Cad.Models.Incident;
 
 public class OpenIncidentDetailDialogMessage
 {

@@ -11,33 +11,38 @@ using System;
 using System.Collections.Generic;
 using System.Reactive.Linq;
 using DynamicData;
-using Pelravel.Responder.Cad.Services;
-using Pelravel.Responder.Cad.Services.Models;
-using Pelravel.Responder.Cad.Services.Models.Incident;
-using Pelravel.Responder.Cad.Services.Models.Unit;
-using Pelravel.Responder.Cad.Services.Services;
-using Pelravel.Responder.Cad.ViewModels.Extensions;
-using Pelravel.Responder.Cad.ViewModels.MonitorFilter;
-using Pelravel.Responder.Cad.ViewModels.Notification;
-using Pelravel.Responder.Cad.ViewModels.Properties;
+using Microsoft.Extensions.Logging;
+using Pelravel.Responder.App.Services.Cad.Models;
+using Pelravel.Responder.App.Services.Cad.Models.Incident;
+using Pelravel.Responder.App.Services.Cad.Models.Unit;
+using Pelravel.Responder.App.Services.Cad.Services;
+using Pelravel.Responder.App.ViewModels.Cad.Extensions;
+using Pelravel.Responder.App.ViewModels.Cad.Incidents;
+using Pelravel.Responder.App.ViewModels.Cad.Monitor.Base;
+using Pelravel.Responder.App.ViewModels.Cad.Monitor.Filter;
+using Pelravel.Responder.App.ViewModels.Cad.Monitor.Models;
+using Pelravel.Responder.App.ViewModels.Cad.Notification;
+using Pelravel.Responder.App.ViewModels.Cad.Properties;
+using Pelravel.Responder.App.ViewModels.Cad.Units;
 using Pelravel.Responder.Core.Mapping.ViewModels.Layers;
 using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
 using Pelravel.Responder.Infrastructure.ViewModels.Collections;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
+using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 
-namespace Pelravel.Responder.Cad.ViewModels.Monitor
+namespace Pelravel.Responder.App.ViewModels.Cad.Monitor
 {
-    public class IncidentsAndUnitsSearchTabViewModel : BaseMonitorTabViewModel, IContainBookOnState, ICadMonitorItemCollection
+    public class IncidentsAndUnitsSearchTabViewModel : BaseMonitorTabViewModel, IContainBookOnState, ICadMapItemCollection<ICadMonitorMapItem>
     {
         /// <summary>
         /// Disposed in Destroy, and null until Initialize runs.
         /// </summary>
         private IDisposable _unitChangeSubscription;
         private IDisposable _incidentChangeSubscription;
-        private readonly IUiContext _uiContext;
         private readonly ICadService _cadService;
         private readonly ICadCodedValueSource _codedValueSource;
         private readonly ICadCurrentSession _currentSession;
+        private readonly IncidentAndUnitCollection _items;
         /// <summary>
         /// Null until InitialiseCollection runs, which is why Refresh checks it.
         /// </summary>
@@ -49,13 +54,14 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
         /// </summary>
         private BaseMonitorTabViewModel _parent;
 
-        public IncidentsAndUnitsSearchTabViewModel(IUiContext uiContext,
+        public IncidentsAndUnitsSearchTabViewModel(ILogger<IncidentsAndUnitsSearchTabViewModel> logger,
+            IUiContext uiContext,
             ICadService cadService,
             ICadBookOnStateViewModel bookOnState,
             ICadCodedValueSource codedValueSource)
+            : base(logger, uiContext)
         {
             BookOnState = bookOnState;
-            _uiContext = uiContext;
             _cadService = cadService;
             _codedValueSource = codedValueSource;
             _currentSession = _cadService.CurrentSession;
@@ -66,9 +72,9 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
             _items = new IncidentAndUnitCollection(bookOnState);
         }
 
-        public void Initialize(Core.Mapping.ViewModels.MapContext.IMapContext mapContext, BaseMonitorTabViewModel parent)
+        public void Initialize(IMapContext mapContext, INavigationContext navigationContext, BaseMonitorTabViewModel parent)
         {
-            base.Initialize(mapContext);
+            base.Initialize(mapContext, navigationContext);
             _parent = parent;
             // Incidents and units share this one keyed collection, with a separately named layer
             // for each kind.
@@ -101,7 +107,7 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
             private set => SetProperty(ref _selectedAreas, value);
         }
 
-        public IReadOnlyCollection<ICadMonitorItem> GetSelectedItems()
+        public IReadOnlyCollection<ICadMonitorMapItem> GetSelectedItems()
         {
             return _items.SelectedItems;
         }
@@ -124,9 +130,9 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
         {
             _collectionView = _uiContext.CollectionViewManager.GetDefaultView(_items);
             // Items are sorted by label in ascending order.
-            _collectionView.SortDescriptions.Add(new SortDescription(nameof(ICadMonitorItem.Label), SortDirection.Ascending));
+            _collectionView.SortDescriptions.Add(new SortDescription(nameof(ICadMonitorMapItem.Label), SortDirection.Ascending));
             // The cast requires every object in the view to be an ICadMonitorItem.
-            _collectionView.Filter += o => FilterItem((ICadMonitorItem)o);
+            _collectionView.Filter += o => FilterItem((ICadMonitorMapItem)o);
         }
 
         private void Refresh()
@@ -134,7 +140,7 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
             _collectionView?.Refresh();
         }
 
-        private bool FilterItem(ICadMonitorItem item)
+        private bool FilterItem(ICadMonitorMapItem item)
         {
             // An item passes only if it is visible for the current unit. While this tab is
             // selected, the search text must also be non-blank and found in the item; while it is
@@ -226,7 +232,7 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
             if (!_items.ContainsKey(incident.IncidentId))
             {
                 var graphic = _items.IncidentLayer.AddGraphic();
-                var cadIncident = _uiContext.ParameterizedViewModelFactory.CreateViewModel<CadIncidentViewModel, IMapContext, IMapGraphic, ICadIncident>(MapContext, graphic, incident);
+                var cadIncident = _uiContext.ParameterizedViewModelFactory.CreateViewModel<CadIncidentViewModel, IMapContext, IMapGraphic, ICadIncident, INavigationContext>(MapContext, graphic, incident, NavigationContext);
                 _items.Add(cadIncident);
                 cadIncident.InitialiseFilter(Filter);
             }
