@@ -31,14 +31,16 @@ public class NoteTests : IDisposable
         note.AddTextItem("Broken window at the back");
         note.AddMediaItem(photo);
 
-        await RecordsTestHost.UntilAsync(() => note.SendStatus == SendStatus.Sent);
+        var repository = host.Get<ISavedNoteRepository>();
+        await RecordsTestHost.UntilAsync(() => note.SendStatus == SendStatus.Sent
+            && repository.TryGetAsync(note.ClientId).GetAwaiter().GetResult()?.SendStatus == SendStatus.Sent);
         var uploaded = JObject.Parse(Encoding.UTF8.GetString(gateway.Received.Last(r => r.Request.StartsWith("PUT /notes/")).Body));
         Assert.Equal(["text", "media"], uploaded["items"]!.Select(i => (string?)i["type"]));
         Assert.Equal("Broken window at the back", (string?)uploaded["items"]![0]!["text"]);
         var attachment = uploaded["attachments"]!.Single();
         Assert.Equal(("photo", "photo-1", "evidence-1", "image/jpeg"),
             ((string?)attachment["type"], (string?)attachment["attachmentId"], (string?)attachment["evidenceId"], (string?)attachment["contentType"]));
-        var saved = await host.Get<ISavedNoteRepository>().TryGetAsync(note.ClientId);
+        var saved = await repository.TryGetAsync(note.ClientId);
         Assert.Equal(["photo-1"], saved.Note.Attachments.Select(a => a.AttachmentId));
         Assert.Equal(SendStatus.Sent, saved.SendStatus);
     }

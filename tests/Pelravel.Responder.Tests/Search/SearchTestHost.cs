@@ -172,7 +172,11 @@ internal sealed class SearchTestHost : IAsyncDisposable
             return this;
         }
 
-        public JObject Sent(string path) => JObject.Parse(Received.Last(r => r.Path == path).Body);
+        public JObject Sent(string path)
+        {
+            lock (Received)
+                return JObject.Parse(Received.Last(r => r.Path == path).Body);
+        }
 
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
