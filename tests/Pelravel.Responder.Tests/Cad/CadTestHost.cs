@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Net;
 using System.Text;
 using Microsoft.Extensions.Configuration;
@@ -181,7 +182,7 @@ internal sealed class CadTestHost : IAsyncDisposable
     {
         private readonly Dictionary<string, Queue<(HttpStatusCode, string)>> _replies = new();
 
-        public List<(string Method, string Path, string Body)> Received { get; } = new();
+        public ConcurrentQueue<(string Method, string Path, string Body)> Received { get; } = new();
 
         public CadGateway Reply(string method, string path, object body, HttpStatusCode status = HttpStatusCode.OK)
         {
@@ -204,8 +205,7 @@ internal sealed class CadTestHost : IAsyncDisposable
         {
             var body = request.Content == null ? "" : await request.Content.ReadAsStringAsync(cancellationToken);
             var path = request.RequestUri!.AbsolutePath;
-            lock (Received)
-                Received.Add((request.Method.Method, path, body));
+            Received.Enqueue((request.Method.Method, path, body));
             var queue = _replies[request.Method.Method + " " + path];
             var (status, json) = queue.Count > 1 ? queue.Dequeue() : queue.Peek();
             return new HttpResponseMessage(status) { Content = new StringContent(json, Encoding.UTF8, "application/json") };

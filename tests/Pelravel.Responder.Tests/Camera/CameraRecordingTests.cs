@@ -90,7 +90,7 @@ public class CameraRecordingTests
         Assert.Equal(13, service.RecordingCount);
 
         await camera.NotifyAsync("""{"type":"RecordingStatusUpdate","data":true}""");
-        await CameraTestHost.UntilAsync(() => service.IsRecording);
+        await CameraTestHost.UntilAsync(() => service.IsRecording && statusChanges > 0);
         Assert.Equal(1, statusChanges);
     }
 

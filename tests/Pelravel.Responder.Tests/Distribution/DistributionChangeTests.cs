@@ -85,8 +85,9 @@ public class DistributionChangeTests
 
         string[] processed = retried ? ["Form:form/1@01"] : [];
         Assert.Equal(processed, _log);
-        await WaitUntil(() => host.Status.InactiveChangeCount == 0 && !host.Status.HasErrorsAwaitingRetry);
-        Assert.Empty(await host.Stored.GetAllUserAsync());
+        // The change leaves the store after the status counts it done.
+        await WaitUntil(() => host.Status.InactiveChangeCount == 0 && !host.Status.HasErrorsAwaitingRetry
+            && !host.Stored.GetAllUserAsync().GetAwaiter().GetResult().Any());
     }
 
     [Fact]
