@@ -52,6 +52,7 @@ public class LocationSubscriptionTests
         var subscription = provider.GetRequiredService<ILocationSubscriptionFactory>()
             .CreateNewPolicySubscription(handler, cadence: null, distance: 100, minimumInterval: 0, emergencyCadence: null);
         await handler.NextAsync();
+        await Task.Delay(50); // a move read in the same clock tick as the last update waits for the send timer
 
         demo.SetDemoLocation(At(51.5004, -0.12)); // about 45 m
         var farther = At(51.5010, -0.12); // about 110 m

@@ -126,9 +126,9 @@ public class RecordsScreenTests : IDisposable
         Assert.Equal([(typeof(FormViewModel), form.ClientId), (typeof(NoteWorkspaceItem), note.ClientId)],
             workspace.AllItemsTimeline.Collection!.Select(i => (i.GetType(), i.ClientId)).OrderBy(i => i.Item1.Name));
         var sync = (GlobalSyncViewModel)workspace.GlobalSync;
-        await RecordsTestHost.UntilAsync(() => sync.SyncStatus == SyncStatus.Error && sync.SyncList[0].SyncStatus == SyncStatus.Error);
+        // A row's text follows its status.
+        await RecordsTestHost.UntilAsync(() => sync.SyncStatus == SyncStatus.Error && sync.SyncList[0].SyncStatusText == Resources.Notes_SyncStatus_Error);
         Assert.Equal([SyncStatus.Error, SyncStatus.Synced, SyncStatus.Synced], sync.SyncList.Select(row => row.SyncStatus));
-        Assert.Equal(Resources.Notes_SyncStatus_Error, sync.SyncList[0].SyncStatusText);
     }
 
     [Fact]

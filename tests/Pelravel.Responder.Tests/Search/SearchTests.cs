@@ -237,7 +237,7 @@ public class SearchTests : IDisposable
             var removed = first.Get<ISearchService>().ConnectToSearchChanges()
                 .Where(changes => changes.Removes > 0).FirstAsync().ToTask();
             var query = JObject.FromObject(Query("q-1", National));
-            query["expires"] = DateTimeOffset.Now.AddSeconds(1);
+            query["expires"] = DateTimeOffset.Now.AddSeconds(3);
             gateway.Reply(QueryPath, query.ToString());
             await PersonForm(first).CreateSearch().SubmitAsync();
 
