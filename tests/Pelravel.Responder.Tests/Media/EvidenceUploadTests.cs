@@ -85,7 +85,12 @@ public class EvidenceUploadTests : IDisposable
             .Reply("POST", "/v1/files", HttpStatusCode.OK, Initiated("ev-1", Chunk("/c0", 0, 2500)))
             .Reply("PUT", "/c0", HttpStatusCode.Created)
             .Reply("POST", "/v1/files/ev-1/complete", HttpStatusCode.OK)
-            .Reply("GET", "/v1/files/ev-1/chainOfCustody", HttpStatusCode.OK, """{"status":"NOT_BALANCED"}""")
+            // The check takes the server a moment: the upload's run has ended when it answers.
+            .Reply("GET", "/v1/files/ev-1/chainOfCustody", () =>
+            {
+                Thread.Sleep(300);
+                return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("""{"status":"NOT_BALANCED"}""") };
+            })
             .Reply("POST", "/v1/files", HttpStatusCode.OK, Initiated("ev-3", Chunk("/d0", 0, 2500)))
             .Reply("PUT", "/d0", HttpStatusCode.Created)
             .Reply("POST", "/v1/files/ev-3/complete", HttpStatusCode.OK)
