@@ -182,8 +182,7 @@ public class SearchScreenTests : IDisposable
         var magicMode = PersonForm(home).MagicMode;
         Assert.True(magicMode.IsOpen);
         Assert.Equal(Surname(home).Field.Issues!.EffectiveIssues.Single().Message.Value, magicMode.FocusedIssue?.Label);
-        lock (gateway.Received)
-            Assert.DoesNotContain(gateway.Received, r => r.Path == SearchTests.QueryPath);
+        Assert.DoesNotContain(gateway.Received, r => r.Path == SearchTests.QueryPath);
         Assert.Same(home, host.Get<INavigationService>().RegionCollection["SearchRegion"]!.Current);
     }
 
@@ -213,8 +212,7 @@ public class SearchScreenTests : IDisposable
         Assert.Same(home, region.Current);
         Assert.Equal("DOE", Surname(home).Value);
         await SubmitAsync(host, home.SearchInput, 2);
-        lock (gateway.Received)
-            Assert.Equal(2, gateway.Received.Count(r => r.Path == SearchTests.QueryPath));
+        Assert.Equal(2, gateway.Received.Count(r => r.Path == SearchTests.QueryPath));
         Assert.Equal("DOE", (string?)gateway.Sent(SearchTests.QueryPath)["content"]!["surname"]);
     }
 

@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Net;
 using System.Text;
 using Microsoft.Extensions.Configuration;
@@ -162,7 +163,7 @@ internal sealed class SearchTestHost : IAsyncDisposable
     {
         private readonly Dictionary<string, Queue<(HttpStatusCode, string)>> _replies = new();
 
-        public List<(string Method, string Path, string Body)> Received { get; } = new();
+        public ConcurrentQueue<(string Method, string Path, string Body)> Received { get; } = new();
 
         public SearchGateway Reply(string path, object body, HttpStatusCode status = HttpStatusCode.OK)
         {
@@ -172,18 +173,13 @@ internal sealed class SearchTestHost : IAsyncDisposable
             return this;
         }
 
-        public JObject Sent(string path)
-        {
-            lock (Received)
-                return JObject.Parse(Received.Last(r => r.Path == path).Body);
-        }
+        public JObject Sent(string path) => JObject.Parse(Received.Last(r => r.Path == path).Body);
 
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             var body = request.Content == null ? "" : await request.Content.ReadAsStringAsync(cancellationToken);
             var path = request.RequestUri!.AbsolutePath;
-            lock (Received)
-                Received.Add((request.Method.Method, path, body));
+            Received.Enqueue((request.Method.Method, path, body));
             var queue = _replies[path];
             var (status, json) = queue.Count > 1 ? queue.Dequeue() : queue.Peek();
             return new HttpResponseMessage(status) { Content = new StringContent(json, Encoding.UTF8, "application/json") };
