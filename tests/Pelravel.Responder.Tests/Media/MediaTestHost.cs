@@ -101,7 +101,7 @@ internal sealed class MediaTestHost : IAsyncDisposable
         await Services.DisposeAsync();
     }
 
-    private sealed class ConnectedNetwork : INetworkInfoService, INetworkConnectionInfo, IConnectionChecker
+    internal sealed class ConnectedNetwork : INetworkInfoService, INetworkConnectionInfo, IConnectionChecker
     {
         public event EventHandler? ConnectionChanged { add { } remove { } }
         public INetworkConnectionInfo CurrentConnection => this;

@@ -112,7 +112,7 @@ internal sealed class RecordsTestHost : IAsyncDisposable
 
     public Gateway Gateway { get; }
 
-    public ConnectedNetwork Network { get; } = new();
+    public MediaTestHost.ConnectedNetwork Network { get; } = new();
 
     public T Get<T>() where T : notnull => Services.GetRequiredService<T>();
 
@@ -168,16 +168,5 @@ internal sealed class RecordsTestHost : IAsyncDisposable
         public Exception? Exception { get; set; }
         public bool Retryable { get; set; }
         public CancellationToken GetLinkedCancellationToken(CancellationToken cancellationToken) => cancellationToken;
-    }
-
-    /// <summary>A network that is up, and whose connection check always succeeds.</summary>
-    internal sealed class ConnectedNetwork : INetworkInfoService, INetworkConnectionInfo, IConnectionChecker
-    {
-        public event EventHandler? ConnectionChanged { add { } remove { } }
-        public INetworkConnectionInfo CurrentConnection => this;
-        public NetworkConnectionType ConnectionType => NetworkConnectionType.Lan;
-        public bool IsConnected => true;
-        public int? SignalStrength => null;
-        public Task<bool> IsConnectionAvailableAsync(CancellationToken cancellationToken) => Task.FromResult(true);
     }
 }
