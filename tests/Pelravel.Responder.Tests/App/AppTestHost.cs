@@ -4,7 +4,6 @@ using Microsoft.Extensions.Hosting.Internal;
 using Pelravel.Responder.App.Services.Global.UI;
 using Pelravel.Responder.Core.Login.Login;
 using Pelravel.Responder.Core.Login.ViewModels.StateManager;
-using Pelravel.Responder.Core.Login.ViewModels.Startup;
 using Pelravel.Responder.Core.LocationServices.Policy;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Info;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Update;
@@ -25,7 +24,6 @@ namespace Pelravel.Responder.Tests.App;
 internal sealed class AppTestHost : IDisposable
 {
     private readonly ViewModelTestHost _host;
-    private readonly TaskCompletionSource _shown = new(TaskCreationOptions.RunContinuationsAsynchronously);
 
     public AppTestHost(LoginState loginState = LoginState.LoggedOutPinAvailable, bool updating = false,
         Action<IServiceCollection>? configure = null)
@@ -36,8 +34,8 @@ internal sealed class AppTestHost : IDisposable
                 .AddSystemInfrastructureComponents()
                 .AddAppServiceComponents()
                 .AddSingleton<IHostEnvironment>(new HostingEnvironment { EnvironmentName = "Test", ApplicationName = "Responder", ContentRootPath = AppContext.BaseDirectory })
-                .AddSingleton(Fake.Of<IMainWindow>(Calls, ("Show", Answer(() => _shown.TrySetResult()))))
-                .AddSingleton(Fake.Of<ILoginViewModelNavigationManager>(Calls, ("ShowInitialLoginViewModelAsync", Answer<StartupResult>(r => Result = r))))
+                .AddSingleton(Fake.Of<IMainWindow>(Calls))
+                .AddSingleton(Fake.Of<ILoginViewModelNavigationManager>(Calls))
                 .AddSingleton(Fake.Of<IErrorDisplayer>(Calls))
                 .AddSingleton(Fake.Of<IHostInfoService>(Calls))
                 .AddSingleton(Fake.Of<IStorageManager>(Calls))
@@ -52,30 +50,11 @@ internal sealed class AppTestHost : IDisposable
 
     public List<string> Calls { get; } = new();
 
-    public StartupResult? Result { get; private set; }
-
     public IServiceProvider Services => _host.Services;
 
     public T Get<T>() where T : notnull => _host.Get<T>();
 
-    /// <summary>
-    /// Completes when the main window is shown, the last step of start-up.
-    /// </summary>
-    public Task MainWindowShown => _shown.Task.WaitAsync(TimeSpan.FromSeconds(10));
-
     public void Dispose() => _host.Dispose();
-
-    private static Func<object?[], object?> Answer(Action action) => _ =>
-    {
-        action();
-        return null;
-    };
-
-    private static Func<object?[], object?> Answer<T>(Action<T> action) => args =>
-    {
-        action((T)args[0]!);
-        return Task.CompletedTask;
-    };
 }
 
 /// <summary>

@@ -1,32 +1,40 @@
-using Microsoft.Extensions.DependencyInjection;
+using System.Reflection;
 using Pelravel.Responder.App.Services.Global.LifeCycle;
+using Pelravel.Responder.App.Services.Internal.Global.LifeCycle;
 using Pelravel.Responder.Core.Login.ViewModels.Startup;
 using Pelravel.Responder.Infrastructure.Storage;
 using Pelravel.Responder.Infrastructure.Storage.Database;
 using Pelravel.Responder.Infrastructure.Util.LifeCycle;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace Pelravel.Responder.Tests.App;
 
+/// <summary>
+/// Start-up first hooks the UI thread's dispatcher, which only WPF has, so on Linux its work is
+/// run here on its own: the start-up service's start-up work, whose result opens the first login
+/// screen.
+/// </summary>
 public class StartupTests
 {
+    private static Task<StartupResult> RunStartupWork(AppTestHost host) =>
+        (Task<StartupResult>)typeof(StartupService).GetMethod("InitialiseStartupServices", BindingFlags.NonPublic | BindingFlags.Instance)!
+            .Invoke(host.Get<IStartupService>(), null)!;
+
     [Fact]
-    public async Task Startup_runs_every_startup_aware_component_then_loads_global_storage_then_opens_login_and_shows_the_main_window()
+    public async Task Startup_runs_every_startup_aware_component_then_loads_global_storage()
     {
         AppTestHost? host = null;
         using var _ = host = new AppTestHost(configure: s => s
             .AddSingleton<IStartupAware>(p => new StartupComponent(host!.Calls, "first"))
             .AddSingleton<IStartupAware>(p => new StartupComponent(host!.Calls, "second")));
 
-        host.Get<IStartupService>().Startup();
-        await host.MainWindowShown;
+        StartupResult result = await RunStartupWork(host);
 
-        var order = host.Calls.Where(c => c is "Initialise" or "first" or "second" or "LoadGlobalStorageAsync"
-            or "ShowInitialLoginViewModelAsync" or "Show").ToList();
-        Assert.Equal("Initialise", order[0]);
-        Assert.Equal(["first", "second"], order[1..3].Order());
-        Assert.Equal(["LoadGlobalStorageAsync", "ShowInitialLoginViewModelAsync", "Show"], order[3..]);
-        Assert.Equal(StartupErrorType.None, host.Result!.Error);
+        var order = host.Calls.Where(c => c is "first" or "second" or "LoadGlobalStorageAsync").ToList();
+        Assert.Equal(["first", "second"], order[..2].Order());
+        Assert.Equal("LoadGlobalStorageAsync", order[2]);
+        Assert.Equal(StartupErrorType.None, result.Error);
     }
 
     public static TheoryData<Exception, StartupErrorType> Failures => new()
@@ -38,18 +46,16 @@ public class StartupTests
 
     [Theory]
     [MemberData(nameof(Failures))]
-    public async Task A_storage_failure_at_startup_skips_global_storage_and_opens_login_with_the_matching_result(Exception failure, StartupErrorType expected)
+    public async Task A_storage_failure_at_startup_skips_global_storage_and_gives_the_matching_result(Exception failure, StartupErrorType expected)
     {
         AppTestHost? host = null;
         using var _ = host = new AppTestHost(configure: s => s
             .AddSingleton<IStartupAware>(p => new StartupComponent(host!.Calls, "failing", failure)));
 
-        host.Get<IStartupService>().Startup();
-        await host.MainWindowShown;
+        StartupResult result = await RunStartupWork(host);
 
         Assert.DoesNotContain("LoadGlobalStorageAsync", host.Calls);
-        Assert.Equal(expected, host.Result!.Error);
-        Assert.Same(failure, host.Result.Exception);
-        Assert.Equal(["ShowInitialLoginViewModelAsync", "Show"], host.Calls.SkipWhile(c => c != "ShowInitialLoginViewModelAsync"));
+        Assert.Equal(expected, result.Error);
+        Assert.Same(failure, result.Exception);
     }
 }

@@ -1,39 +1,24 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Pelravel.Responder.App.Host.Context;
-using Pelravel.Responder.App.Services.Bolo.Services;
-using Pelravel.Responder.App.Services.Cad.Services;
 using Pelravel.Responder.App.Services.Global.LifeCycle;
-using Pelravel.Responder.App.Services.Records;
-using Pelravel.Responder.App.Services.Records.Model;
-using Pelravel.Responder.App.Services.Search;
+using Pelravel.Responder.App.Services.Global.UI;
 using Pelravel.Responder.App.Services.Internal.Global.Logging;
-using Pelravel.Responder.App.ViewModels.Cad.Notification;
-using Pelravel.Responder.App.ViewModels.Records.Notifications;
-using Pelravel.Responder.App.ViewModels.Search.Notifications;
-using Pelravel.Responder.Core.Camera.Services;
-using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
-using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field.Context;
-using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
-using Pelravel.Responder.Core.Distribution.Services;
 using Pelravel.Responder.Core.GatewayClients.Generated.Cad;
 using Pelravel.Responder.Core.GatewayClients.Streaming;
-using Pelravel.Responder.Core.LocationServices.Gis;
-using Pelravel.Responder.Core.LocationServices.Policy;
 using Pelravel.Responder.Core.Logging.Internal.Upload.LogSender;
 using Pelravel.Responder.Core.Login.Internal.Authentication.Oidc.Client;
-using Pelravel.Responder.Core.Login.Login;
-using Pelravel.Responder.Core.Login.ViewModels.StateManager;
-using Pelravel.Responder.Core.Mapping.Services.Basemap;
-using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
-using Pelravel.Responder.Core.Preferences.Services;
-using Pelravel.Responder.Core.Preferences.ViewModels.LightDarkMode;
+using Pelravel.Responder.Core.Media.Capture.Barcode;
+using Pelravel.Responder.Core.Media.Capture.File;
+using Pelravel.Responder.Core.Media.Capture.Media;
+using Pelravel.Responder.Core.Media.Presentation.Audio;
+using Pelravel.Responder.Core.Media.Presentation.Image;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Info;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Update;
-using Pelravel.Responder.Infrastructure.Comms.Http;
 using Pelravel.Responder.Infrastructure.Biometrics.Services;
+using Pelravel.Responder.Infrastructure.Comms.Http;
 using Pelravel.Responder.Infrastructure.Identity.HostInfo;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.LocationServices.Service;
@@ -46,12 +31,18 @@ using Pelravel.Responder.Infrastructure.System.Culture;
 using Pelravel.Responder.Infrastructure.System.Files;
 using Pelravel.Responder.Infrastructure.System.Timers;
 using Pelravel.Responder.Infrastructure.Util.Factory;
-using Pelravel.Responder.Infrastructure.ViewModels.Banners;
+using Pelravel.Responder.Infrastructure.ViewModels.Audio;
+using Pelravel.Responder.Infrastructure.ViewModels.Clipboard;
+using Pelravel.Responder.Infrastructure.ViewModels.Collections;
+using Pelravel.Responder.Infrastructure.ViewModels.DarkMode;
 using Pelravel.Responder.Infrastructure.ViewModels.Factories;
 using Pelravel.Responder.Infrastructure.ViewModels.Main;
 using Pelravel.Responder.Infrastructure.ViewModels.Messaging;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
-using Pelravel.Responder.Infrastructure.ViewModels.Sync;
+using Pelravel.Responder.Infrastructure.ViewModels.Signature;
+using Pelravel.Responder.Infrastructure.ViewModels.Threading;
+using Pelravel.Responder.Infrastructure.ViewModels.Window;
+using Pelravel.Responder.Tests.App;
 using Xunit;
 
 namespace Pelravel.Responder.Tests.Host;
@@ -99,47 +90,35 @@ public class HostConfigurationTests
     }
 
     /// <summary>
-    /// Services that the host registers but that can't be built on Linux (they rest on Windows
-    /// storage, on the WPF registrations or on parts that join later): the host must still register them.
+    /// The host as the program builds it, with only the services of the WPF registrations
+    /// (ConfigureWpfServices) stood in: every class the host registers can be built from what the
+    /// host registers, so a dependency that nothing registers fails the build of the host.
     /// </summary>
-    [Theory]
-    [InlineData(typeof(IUserPreferencesService))]
-    [InlineData(typeof(IGlobalPreferencesService))]
-    [InlineData(typeof(ILightDarkModeViewModel))]
-    [InlineData(typeof(ICadClient))]
-    [InlineData(typeof(IDistributionStatusService))]
-    [InlineData(typeof(ISpecService))]
-    [InlineData(typeof(ICodeTableService))]
-    [InlineData(typeof(IBasemapService))]
-    [InlineData(typeof(IMapContext))]
-    [InlineData(typeof(ILoginManager))]
-    [InlineData(typeof(IPermissionService))]
-    [InlineData(typeof(ILogUploadService))]
-    [InlineData(typeof(ICameraService))]
-    [InlineData(typeof(IOidcClient))]
-    [InlineData(typeof(ILoginViewModelNavigationManager))]
-    [InlineData(typeof(IFieldContext))]
-    [InlineData(typeof(IEntityBarcodeParsingService))]
-    [InlineData(typeof(ILocationPolicyService))]
-    [InlineData(typeof(IGisServiceAddressSearch))]
-    [InlineData(typeof(IStartupService))]
-    [InlineData(typeof(IShutdownService))]
-    [InlineData(typeof(ISearchService))]
-    [InlineData(typeof(IBoloService))]
-    [InlineData(typeof(ICadService))]
-    [InlineData(typeof(IFormsService))]
-    [InlineData(typeof(INotesService))]
-    [InlineData(typeof(IMainViewModel))]
-    [InlineData(typeof(IOfflineBannerViewModel))]
-    [InlineData(typeof(IFeatureService))]
-    [InlineData(typeof(ISignOutAwareService))]
-    [InlineData(typeof(ISearchNotifier))]
-    [InlineData(typeof(ICadNotifier))]
-    [InlineData(typeof(IRecordsNotifier))]
-    public void Host_RegistersThePartsThatNeedWindows(Type serviceType)
+    [Fact]
+    public void Host_BuildsEveryRegisteredClassFromWhatTheHostRegisters()
     {
-        using IHost host = new HostConfiguration().CreateHostBuilder().Build();
+        using IHost host = new HostConfiguration().CreateHostBuilder()
+            .ConfigureServices(services => services
+                .AddSingleton(Fake.Of<IBindableSignatureValue>())
+                .AddSingleton(Fake.Of<IUiDispatchService>())
+                .AddSingleton(Fake.Of<ILightDarkModeService>())
+                .AddSingleton(Fake.Of<IWindowUtils>())
+                .AddSingleton(Fake.Of<ICollectionViewManager>())
+                .AddSingleton(Fake.Of<IClipboardManager>())
+                .AddSingleton(Fake.Of<INativeDialogService>())
+                .AddSingleton(Fake.Of<IAudioService>())
+                .AddSingleton(Fake.Of<IEvidenceMediaCaptureService>())
+                .AddSingleton(Fake.Of<IFileMediaCaptureService>())
+                .AddSingleton(Fake.Of<IBarcodeDetectionService>())
+                .AddSingleton(Fake.Of<IMediaDeviceChoiceSelector>())
+                .AddSingleton(Fake.Of<IAudioPlayerFactory>())
+                .AddSingleton(Fake.Of<IImageSourceProvider>())
+                .AddSingleton(Fake.Of<IMainWindow>()))
+            .UseDefaultServiceProvider(options => options.ValidateOnBuild = true)
+            .Build();
 
-        Assert.True(host.Services.GetRequiredService<IServiceProviderIsService>().IsService(serviceType));
+        var registered = host.Services.GetRequiredService<IServiceProviderIsService>();
+        Assert.All([typeof(IStartupService), typeof(IShutdownService), typeof(IMainViewModel), typeof(IFormViewModelContext),
+            typeof(ICadClient), typeof(IOidcClient), typeof(ILogUploadService)], type => Assert.True(registered.IsService(type)));
     }
 }

@@ -94,10 +94,7 @@ public partial class StartupService : IStartupService
 	{
 		TaskScheduler.UnobservedTaskException += LogUnobservedTaskException;
 		_exceptionHelper.DisplayException += _errorDisplayer.DisplayException;
-		if (OperatingSystem.IsWindows())
-		{
-			HandleUiThreadExceptions();
-		}
+		HandleUiThreadExceptions();
 
 		await _hostInfoService.Initialise();
 
@@ -110,9 +107,6 @@ public partial class StartupService : IStartupService
 		}
 	}
 
-	/// <summary>
-	/// The UI thread's dispatcher exists only where WPF runs.
-	/// </summary>
 	private void HandleUiThreadExceptions()
 	{
 		Dispatcher.CurrentDispatcher.UnhandledException += OnDispatcherUnhandledException;

@@ -1,11 +1,13 @@
 /*
  * Creates HostInfo at startup. The public constructor turns HostInfoSettings into a formatter, and
- * Initialise builds HostInfo on a worker thread, so HostInfo is null until that task finishes.
+ * Initialise builds HostInfo on a worker thread, so HostInfo is null until that task finishes, and
+ * hands its host name to the logs.
  */
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Pelravel.Responder.Infrastructure.Identity.HostInfo;
+using Pelravel.Responder.Infrastructure.Logging.Identity;
 
 namespace Pelravel.Responder.Infrastructure.Identity.Internal.Windows.HostInfo
 {
@@ -44,6 +46,7 @@ namespace Pelravel.Responder.Infrastructure.Identity.Internal.Windows.HostInfo
                 () =>
                 {
                     HostInfo = new HostInfo(_deviceIdFormatter, _hostInfoLogger);
+                    GlobalLoggingVariables.Hostname = HostInfo.Hostname;
                 }
             );
         }
