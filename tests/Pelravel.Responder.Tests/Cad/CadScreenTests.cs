@@ -137,6 +137,26 @@ public class CadScreenTests : IDisposable
         Assert.Equal(1, comments.Count);
     }
 
+    [Fact]
+    public async Task PushedComments_EachPushJoinsTheCommentsTheIncidentHolds()
+    {
+        await using var host = await SignedInAsync();
+        await BookOnAsync(host, () => host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false));
+        await host.Cad.Streaming.PushAddsAsync(IncidentEvent());
+        var details = host.Get<Infrastructure.ViewModels.Factories.IParameterizedViewModelFactory>()
+            .CreateViewModel<CadIncidentDetailsViewModel, ICadIncident, INavigationContext>(Assert.Single(host.Get<ICadService>().GetCurrentIncidents()), null!);
+        details.Subscribe(this);
+
+        foreach (var (key, text) in new[] { ("k-1", "Suspect left on foot"), ("k-2", "Heading north") })
+            await host.Cad.Streaming.PushAddsAsync(new EventResponseIncident
+            {
+                EntityId = "i-1", Source = "cad", Time = DateTimeOffset.Now, CommentsEtag = key,
+                Comments = new EventResponseIncidentCommentsData { Add = [new IncidentComment { Key = key, Comments = text, WhenEntered = DateTimeOffset.Now }] }
+            });
+
+        Assert.Equal(["Suspect left on foot", "Heading north"], details.Comments!.Comments.Select(c => c.Comment));
+    }
+
     private async Task<CadViewModelTestHost> SignedInAsync()
     {
         var host = new CadViewModelTestHost(_root);

@@ -1,7 +1,8 @@
 /*
  * Keeps an incident's dispatch comments keyed by comment key, with the etag of the comments that
  * were last applied. The comments count as available once a set has been applied; clearing them
- * drops the etag too. StateChanged fires after an update or a clear has finished.
+ * drops the etag too. StateChanged fires after an update or a clear has finished. A push carries
+ * only the added or set comments, so incoming comments join those held; only a clear removes any.
  */
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.Services.Internal.Cad.Services;
@@ -31,7 +32,7 @@ public class CadIncidentComments(ICadIncidentInternal parent, ICadContextInterna
 
     public void UpdateFromDtos(string etag, ICollection<IncidentComment> comments, ICadUpdateContext updateContext)
     {
-        UpdateFromDtos(
+        UpdateFromDtosWithoutDelete(
             comments,
             dto => dto.Key,
             (model, dto, ctx) => model.UpdateFromDto(dto, ctx),
