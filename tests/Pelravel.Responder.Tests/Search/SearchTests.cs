@@ -111,16 +111,19 @@ public class SearchTests : IDisposable
 
     /// <summary>
     /// Entering a first name selects the state destination, which needs state link sign-in: the
-    /// form says so before the search goes, the sign-in form sends the device and the password, and
-    /// the status follows the server's check to authenticated.
+    /// form says so before the search goes, the sign-in form sends the device, the interface name and
+    /// the password (and the token where the link takes one), and the status follows the server's
+    /// check to authenticated.
     /// </summary>
-    [Fact]
-    public async Task A_search_that_needs_state_link_authentication_asks_for_it_first()
+    [Theory]
+    [InlineData(StateLinkAuthenticationType.Password, null)]
+    [InlineData(StateLinkAuthenticationType.PinAndToken, "T-42")]
+    public async Task A_search_that_needs_state_link_authentication_asks_for_it_first(StateLinkAuthenticationType type, string? token)
     {
         var gateway = new SearchTestHost.SearchGateway()
             .Reply(LoginStatusPath, new { state = "NOT_APPROVED" }).Reply(LoginStatusPath, new { state = "APPROVED" })
             .Reply(LoginPath, new { state = "APPROVED" });
-        await using var host = new SearchTestHost(_root, gateway, StateLinkAuthenticationType.Password);
+        await using var host = new SearchTestHost(_root, gateway, type);
         await host.SignInAsync();
         var authentication = host.Get<IStateLinkAuthenticationService>();
         var authenticated = new TaskCompletionSource();
@@ -139,10 +142,13 @@ public class SearchTests : IDisposable
         var signIn = authentication.GetAuthenticationForm();
         signIn.Activate(ActivationReason.Edit);
         ((ITextField)signIn.FindNode("ContainerRecord/Password")!).SetValueFromEdit("secret");
+        if (token != null)
+            ((ITextField)signIn.FindNode("ContainerRecord/Token")!).SetValueFromEdit(token);
         await authentication.SubmitAuthenticationRequestAsync(signIn.ToDto());
 
         var sent = gateway.Sent(LoginPath);
-        Assert.Equal((SearchTestHost.DeviceId, "secret"), ((string?)sent["deviceId"], (string?)sent["password"]));
+        Assert.Equal((SearchTestHost.DeviceId, "secret", token, "DOL"),
+            ((string?)sent["deviceId"], (string?)sent["password"], (string?)sent["token"], (string?)sent["interfaceName"]));
         await authenticated.Task.WaitAsync(TimeSpan.FromSeconds(10));
         Assert.Equal(StateLinkAuthenticationStatus.Authenticated, authentication.AuthenticationStatus);
     }
