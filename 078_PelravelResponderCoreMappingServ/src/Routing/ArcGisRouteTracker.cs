@@ -75,7 +75,7 @@ public class ArcGisRouteTracker : BaseRouteTracker
             RouteProgress = CreateProgress(trackingStatus.RouteProgress),
             ManeuverProgress = CreateProgress(trackingStatus.ManeuverProgress),
             IsOnRoute = trackingStatus.IsOnRoute,
-            IsCalculating = ShouldCalculateRoute()
+            IsCalculating = !trackingStatus.IsOnRoute && ShouldCalculateRoute()
         };
 
         OnTrackingStatusChange(status);

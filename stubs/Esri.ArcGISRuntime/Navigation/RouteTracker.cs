@@ -1,9 +1,10 @@
 /*
  * Stand-in for the ArcGIS Runtime map engine, which no package serves here: follows a position
- * along a solved route. Each tracked position is taken as on the route and snapped to the nearest
- * place on it; progress along the route and along the nearest maneuver line is split there into
- * traversed and remaining lines, with the remaining distance in proportion to the length. The
- * destination counts as reached at the end of the route.
+ * along a solved route. Each tracked position is snapped to the nearest place on the route, and is
+ * on the route while it lies within a tolerance of that place; progress along the route and along
+ * the nearest maneuver line is split there into traversed and remaining lines, with the remaining
+ * distance in proportion to the length. The destination is approaching within a set distance left
+ * and reached at the end of the route.
  */
 using Esri.ArcGISRuntime.Geometry;
 using Esri.ArcGISRuntime.Tasks.NetworkAnalysis;
@@ -12,6 +13,11 @@ namespace Esri.ArcGISRuntime.Navigation;
 
 public class RouteTracker
 {
+    // No caller hands the engine a tolerance: plain figures, the widest on-route match and the
+    // approach distance of the program's own tracker.
+    private const double OnRouteToleranceMeters = 100;
+    private const double ApproachingMeters = 500;
+
     private readonly Route _route;
 
     public RouteTracker(RouteResult routeResult, int routeIndex, bool skipCoordinateValidation)
@@ -38,13 +44,18 @@ public class RouteTracker
         var maneuverProgress = maneuvers.maneuver == null
             ? routeProgress
             : TrackingProgress.Along((Polyline)maneuvers.maneuver.Geometry, maneuvers.maneuver.Length, position);
+        var remaining = routeProgress.RemainingDistance.Distance;
+        var isOnRoute = GeometryEngine.DistanceGeodetic(position, routeProgress.Snapped, LinearUnits.Meters,
+            AngularUnits.Degrees, GeodeticCurveType.Geodesic).Distance <= OnRouteToleranceMeters;
         var status = new TrackingStatus(
-            routeProgress.RemainingDistance.Distance <= 0 ? DestinationStatus.Reached : DestinationStatus.NotReached,
+            remaining <= 0 ? DestinationStatus.Reached
+                : remaining <= ApproachingMeters ? DestinationStatus.Approaching : DestinationStatus.NotReached,
             maneuvers.index,
-            new Location.Location(routeProgress.Snapped, location.HorizontalAccuracy, location.Velocity, location.Course,
-                location.IsLastKnown),
+            new Location.Location(isOnRoute ? routeProgress.Snapped : position, location.HorizontalAccuracy,
+                location.Velocity, location.Course, location.IsLastKnown),
             routeProgress,
-            maneuverProgress);
+            maneuverProgress,
+            isOnRoute);
         TrackingStatusChanged?.Invoke(this, new RouteTrackerTrackingStatusChangedEventArgs(status));
         return Task.CompletedTask;
     }
@@ -63,13 +74,15 @@ public class RouteTrackerTrackingStatusChangedEventArgs : EventArgs
 public class TrackingStatus
 {
     internal TrackingStatus(DestinationStatus destinationStatus, int currentManeuverIndex,
-        Location.Location displayLocation, TrackingProgress routeProgress, TrackingProgress maneuverProgress)
+        Location.Location displayLocation, TrackingProgress routeProgress, TrackingProgress maneuverProgress,
+        bool isOnRoute)
     {
         DestinationStatus = destinationStatus;
         CurrentManeuverIndex = currentManeuverIndex;
         DisplayLocation = displayLocation;
         RouteProgress = routeProgress;
         ManeuverProgress = maneuverProgress;
+        IsOnRoute = isOnRoute;
     }
 
     public DestinationStatus DestinationStatus { get; }
@@ -82,7 +95,7 @@ public class TrackingStatus
 
     public TrackingProgress ManeuverProgress { get; }
 
-    public bool IsOnRoute => true;
+    public bool IsOnRoute { get; }
 }
 
 public class TrackingProgress

@@ -19,16 +19,24 @@ public class RouteTrackerTests
     private static readonly GeoCoordinate Start = new(51.5000, -0.1200);
     private static readonly GeoCoordinate Incident = new(51.5100, -0.1200);
 
-    [Fact]
-    public async Task TheTracker_ReportsTheProgressAlongTheRoute_AsThePositionMoves()
+    /// <summary>
+    /// An online source that names the engine's tracker hands tracking to the engine; any other
+    /// tracks with the program's own.
+    /// </summary>
+    [Theory]
+    [InlineData(TrackerType.Responder, typeof(ResponderRouteTracker))]
+    [InlineData(TrackerType.ArcGis, typeof(ArcGisRouteTracker))]
+    public async Task TheTracker_ReportsTheProgressAlongTheRoute_AsThePositionMoves(TrackerType tracker, Type type)
     {
-        await using var drive = await Drive.StartAsync();
+        await using var drive = await Drive.StartAsync(tracker);
+        Assert.IsType(type, drive.Tracker);
         var route = drive.Tracker.Route;
         Assert.Equal(Incident, route.End.Location);
         Assert.InRange(route.LengthInMeters, 1105, 1120);
 
         var halfway = await drive.MoveToAsync(new GeoCoordinate(51.5050, -0.1200));
         Assert.True(halfway.IsOnRoute);
+        Assert.False(halfway.IsCalculating);
         Assert.Equal(RouteDirectionStatus.NotReached, halfway.DestinationStatus);
         Assert.Equal(route.LengthInMeters / 2, halfway.RouteProgress.RemainingDistanceMeters, 1);
         Assert.Equal(0, halfway.CurrentManeuverIndex);
@@ -39,23 +47,12 @@ public class RouteTrackerTests
         Assert.InRange(near.RouteProgress.RemainingDistanceMeters, 215, 230);
     }
 
-    [Fact]
-    public async Task AnOnlineSourceWithTheEngineTracker_HandsTrackingToTheEngine()
+    [Theory]
+    [InlineData(TrackerType.Responder)]
+    [InlineData(TrackerType.ArcGis)]
+    public async Task LeavingTheRoute_ReportsOffRoute_AndRoutesAgainFromTheNewPosition(TrackerType tracker)
     {
-        await using var drive = await Drive.StartAsync(TrackerType.ArcGis);
-        Assert.IsType<ArcGisRouteTracker>(drive.Tracker);
-        var route = drive.Tracker.Route;
-
-        var halfway = await drive.MoveToAsync(new GeoCoordinate(51.5050, -0.1200));
-
-        Assert.Equal(route.LengthInMeters / 2, halfway.RouteProgress.RemainingDistanceMeters, 1);
-        Assert.Equal(RouteDirectionStatus.NotReached, halfway.DestinationStatus);
-    }
-
-    [Fact]
-    public async Task LeavingTheRoute_ReportsOffRoute_AndRoutesAgainFromTheNewPosition()
-    {
-        await using var drive = await Drive.StartAsync();
+        await using var drive = await Drive.StartAsync(tracker);
         var firstRoute = drive.Tracker.Route;
         var rerouted = new TaskCompletionSource<IRoute>(TaskCreationOptions.RunContinuationsAsynchronously);
         drive.Tracker.TrackingStatusChanged += (_, e) =>

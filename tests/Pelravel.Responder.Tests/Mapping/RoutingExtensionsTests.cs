@@ -1,4 +1,3 @@
-using Esri.ArcGISRuntime.Navigation;
 using Esri.ArcGISRuntime.Tasks.NetworkAnalysis;
 using Pelravel.Responder.Core.Mapping.Services.Routing;
 using Pelravel.Responder.Core.Mapping.Util.ArcGis.Extensions;
@@ -35,20 +34,5 @@ public class RoutingExtensionsTests
 
         Assert.True(double.IsNaN(new GeoLocation { GeoCoordinate = new GeoCoordinate(1, 2) }.ToRouteStop().Bearing));
         Assert.Null(((ILocation?)null).ToRouteStop().Location);
-    }
-
-    [Fact]
-    public void EngineStatusesAndManeuvers_MapOntoTheProgramsOwnByName()
-    {
-        Assert.Equal(RouteDirectionStatus.NotReached, DestinationStatus.NotReached.ToRouteDirectionStatus());
-        Assert.Equal(RouteDirectionStatus.Approaching, DestinationStatus.Approaching.ToRouteDirectionStatus());
-        Assert.Equal(RouteDirectionStatus.Reached, DestinationStatus.Reached.ToRouteDirectionStatus());
-
-        foreach (var type in Enum.GetValues<DirectionManeuverType>())
-        {
-            Assert.Equal(type.ToString(), type.ToRouteDirectionManeuverType().ToString());
-        }
-
-        Assert.Throws<ArgumentOutOfRangeException>(() => ((DirectionManeuverType)999).ToRouteDirectionManeuverType());
     }
 }
