@@ -20,10 +20,10 @@ using Pelravel.Responder.Core.DataModel.Services.Cad;
 using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
 using Pelravel.Responder.Core.DataModel.Services.Form.Section;
-using Pelravel.Responder.Core.DataModel.Services.Presence;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
 using Pelravel.Responder.Core.DataModel.ViewModels.MagicMode;
+using Pelravel.Responder.Core.GatewayClients.Streaming;
 using Pelravel.Responder.Core.LocationServices.Gis;
 using Pelravel.Responder.Core.Mapping.Services.Location;
 using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
@@ -42,9 +42,10 @@ namespace Pelravel.Responder.Tests.DataModel;
 /// One run of the program with the form engine and the data model view models as the host
 /// registers them, on the view-model infrastructure of ViewModelTestHost and the settings of
 /// appsettings.json. What other parts hand in is replaced: the agency spec and its code tables
-/// (read from the test's JSON), the signed-in user, features, permissions, CAD, RMS search,
-/// presence and the light or dark mode, the GIS address search and verification (<see cref="Gis"/>),
-/// the map (<see cref="MapStandIn"/>) and WPF's collection views (a view that applies its filter).
+/// (read from the test's JSON), the signed-in user, features, permissions, CAD, RMS search, the
+/// streaming channel that pushes presence (<see cref="Stream"/>), the light or dark mode, the GIS
+/// address search and verification (<see cref="Gis"/>), the map (<see cref="MapStandIn"/>) and
+/// WPF's collection views (a view that applies its filter).
 /// A form is opened as the program opens one: its view model tree through the context's factories.
 /// </summary>
 internal sealed class DataModelViewModelTestHost : IDisposable
@@ -80,12 +81,14 @@ internal sealed class DataModelViewModelTestHost : IDisposable
             .AddSingleton(Answering.Create<IPermissionService>(new()))
             .AddSingleton(Answering.Create<ICadAvailabilityService>(new() { ["get_HasCurrentIncidentWithDetails"] = () => false }))
             .AddSingleton(Answering.Create<IEntitySearchService>(new()))
-            .AddSingleton(Answering.Create<IPresenceService>(new() { ["get_DocumentPresenceInfo"] = () => null })));
+            .AddSingleton<IStreamingResponseRegister>(Stream));
     }
 
     public ISpecRoot Spec { get; }
 
     public GisAddresses Gis { get; } = new();
+
+    public Distribution.DistributionTestHost.PushedStream Stream { get; } = new();
 
     public T Get<T>() where T : notnull => _host.Get<T>();
 

@@ -2,9 +2,10 @@
  * Registers the form engine: the factories that turn specs into configs, fields, sections,
  * behaviours, titles, predicates, calculations and value sources, the expression parser and
  * evaluator, the JSON path utilities, the shared field context, the entity workflows with their
- * searches and victim receipts, and entity barcode parsing. Every field built by the factories
- * shares the one field context, which reaches the field factory lazily. RMS searches run on the
- * runner named by the "EntitySearch" settings.
+ * searches and victim receipts, entity barcode parsing, and the one presence service that the
+ * streaming connection and every form share. Every field built by the factories shares the one
+ * field context, which reaches the field factory lazily. RMS searches run on the runner named by
+ * the "EntitySearch" settings.
  */
 using Pelravel.Responder.Core.DataModel.Services.Base.Form;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Entity;
@@ -31,6 +32,8 @@ using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Section;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Title;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Json;
+using Pelravel.Responder.Core.DataModel.Services.Internal.Presence;
+using Pelravel.Responder.Core.DataModel.Services.Presence;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 
 namespace Microsoft.Extensions.DependencyInjection;
@@ -69,6 +72,8 @@ public static class ServiceCollectionExtension
         services.AddSingleton<BarcodeParser.Barcode>();
         services.AddSingleton<IEntityBarcodeDataConverter, EntityBarcodeDataConverter>();
         services.AddSingleton<IEntityBarcodeParsingService, EntityBarcodeParsingService>();
+
+        services.AddSingleton<IPresenceService, PresenceService>();
         return services;
     }
 }
