@@ -69,7 +69,7 @@ public class CadScreenTests : IDisposable
     }
 
     [Fact]
-    public async Task UnitStatus_SendsTheChosenStatus_AndTheStatusBarShowsTheServersUpdate()
+    public async Task UnitStatus_ShowsTheUnitAndTheChosenStatus_SendsIt_AndTheStatusBarShowsTheServersUpdate()
     {
         await using var host = await SignedInAsync();
         await BookOnAsync(host, () => host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false));
@@ -82,6 +82,8 @@ public class CadScreenTests : IDisposable
 
         var status = dialog.SimpleForm!.UnitStatus;
         status.Value = Assert.Single(status.Statuses, s => s.UnitStatusCode == "ENR").CategorizedUnitStatus.UnitStatus;
+        Assert.True(dialog.Title.Contains("12A") && dialog.Title.Contains("AVL"), dialog.Title);
+        Assert.Contains("ENR", dialog.SubmitButtonLabel);
         host.Cad.Gateway.Reply("PUT", "/cad/v1/units/u-1/status", new { correlationId = "c-status" });
         dialog.SubmitCommand.Execute(null);
         await CadTestHost.WithinAsync(Task.Run(async () => { while (!host.Cad.Gateway.Received.Any(r => r.Method == "PUT")) await Task.Delay(10); }));

@@ -91,7 +91,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Units
                 yield return new DisplayFieldViewModel(Resources.Cad_HeaderAgency, Model.AgencyAlias);
                 // Personnel display names are joined with a comma and a space, so two people named
                 // A and B give "A, B"; an empty list gives an empty string.
-                yield return new DisplayFieldViewModel(Resources.Cad_UnitPersonnel, string.Join(", ", Model.AssignedPersonnel.Select(x => x.DisplayName)));
+                yield return new DisplayFieldViewModel(string.Format(Resources.Cad_UnitPersonnel, Model.AssignedPersonnel.Count), string.Join(", ", Model.AssignedPersonnel.Select(x => x.DisplayName)));
 
             }
         }

@@ -119,7 +119,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Units
 				yield return new DisplayFieldViewModel(Properties.Resources.Cad_HeaderAgency, Model.AgencyAlias);
 				// Personnel display names are joined with a comma and space; no assigned personnel
 				// gives an empty string.
-				yield return new DisplayFieldViewModel(Properties.Resources.Cad_UnitPersonnel, string.Join(", ", Model.AssignedPersonnel.Select(x => x.DisplayName)));
+				yield return new DisplayFieldViewModel(string.Format(Properties.Resources.Cad_UnitPersonnel, Model.AssignedPersonnel.Count), string.Join(", ", Model.AssignedPersonnel.Select(x => x.DisplayName)));
 			}
 		}
 	}
