@@ -3,6 +3,7 @@ using System.Text;
 using Newtonsoft.Json.Linq;
 using Pelravel.Responder.App.Services.Records;
 using Pelravel.Responder.App.Services.Records.Model;
+using Pelravel.Responder.App.Services.Records.Model.FormAction;
 using Pelravel.Responder.App.Services.Records.Model.IncidentRecord;
 using Pelravel.Responder.App.Services.Records.Model.Note.Links;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
@@ -129,6 +130,29 @@ public class RecordsScreenTests : IDisposable
         // A row's text follows its status.
         await RecordsTestHost.UntilAsync(() => sync.SyncStatus == SyncStatus.Error && sync.SyncList[0].SyncStatusText == Resources.Notes_SyncStatus_Error);
         Assert.Equal([SyncStatus.Error, SyncStatus.Synced, SyncStatus.Synced], sync.SyncList.Select(row => row.SyncStatus));
+    }
+
+    [Fact]
+    public async Task DuplicatingACompletedForm_StoresACopyHoldingItsValues_AndOpensItInTheWorkspace()
+    {
+        var gateway = new Gateway();
+        await using var host = new RecordsViewModelTestHost(_root, gateway);
+        await host.StartAsync();
+        var forms = new List<IForm>();
+        using var _ = host.Get<IFormsService>().ConnectToFormChanges().Subscribe(c => forms.AddRange(c.Select(x => x.Current)));
+        var form = host.Get<IFormsService>().CreateNewForm("fieldReport");
+        form.Activate(ActivationReason.Edit);
+        ((ITextField)form.FindNode("main/summary")!).SetValueFromEdit("Stopped a car");
+        Assert.True(form.GenerateReviewWorkflow().UserActions.OfType<IWorkflowAction>().Single(a => a.ActionType == WorkflowActionType.Complete).Execute());
+
+        // What the completed form's "Duplicate and Link" action opens.
+        await host.Get<Infrastructure.ViewModels.Context.IUiContext>().ShowDuplicateFormDialog(form);
+        Assert.IsType<DuplicateFormViewModel>(host.Regions["WizardDialogRegion"].Current).DuplicateCommand.Execute(null);
+
+        var copy = Assert.Single(forms.Distinct(), f => f != form);
+        Assert.Equal("Stopped a car", ((ITextField)copy.FindNode("main/summary")!).Value);
+        await RecordsTestHost.UntilAsync(() => (host.Regions["WorkspaceRegion"].Current as FullFormManagingViewModel)?.Current is FormExpandedViewModel { FormModel: var opened } && opened == copy);
+        Assert.Null(host.Get<IDialogService>().Region.CurrentDialog);
     }
 
     [Fact]

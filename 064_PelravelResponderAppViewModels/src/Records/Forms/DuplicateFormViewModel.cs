@@ -1,6 +1,6 @@
 /*
  * Lists the visible sections of a form as selectable entries and duplicates the form, keeping only
- * the selected sections; the copy then opens in the current region. The entries are built once on
+ * the selected sections; the copy then opens in the workspace. The entries are built once on
  * navigation, and each one is subscribed to selection changes so the duplicate command
  * re-evaluates; Destroy unsubscribes them. The command logs with the form in scope, shows an error
  * toast on failure and closes the wizard whether or not it succeeded.
@@ -105,8 +105,8 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
                 .ToHashSet();
 
             var newForm = _formsService.DuplicateForm(_form, selectedSections);
-            // Not awaited; the copy opens in the region that hosts this wizard step.
-            _uiContext.NavigationService.NavigateFormExpandedViewAsync(newForm, Region.Name);
+            // Not awaited; the copy opens in the workspace, not in the wizard that closes.
+            _uiContext.NavigationService.NavigateFormExpandedViewAsync(newForm);
         }
 
         public override void Destroy()

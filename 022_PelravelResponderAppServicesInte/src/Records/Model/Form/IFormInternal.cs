@@ -39,7 +39,8 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
     public interface IFormInternal : IForm,
         IEditableForm, //public, second most derived
         IRootNode, //public: most derived
-        IInternalNode
+        IInternalNode,
+        IEntityMetadataProvider
     {
         /// <summary>
         /// Listeners receive the IFormUpdateContext of the change that raised this event.
