@@ -113,11 +113,7 @@ public class CadScreenTests : IDisposable
     public async Task AddComment_SendsTheTextAndShowsTheServersComment_AnEmptyCommentIsNotSent()
     {
         await using var host = await SignedInAsync();
-        await BookOnAsync(host, () => host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false));
-        await host.Cad.Streaming.PushAddsAsync(IncidentEvent());
-        var details = host.Get<Infrastructure.ViewModels.Factories.IParameterizedViewModelFactory>()
-            .CreateViewModel<CadIncidentDetailsViewModel, ICadIncident, INavigationContext>(Assert.Single(host.Get<ICadService>().GetCurrentIncidents()), null!);
-        details.Subscribe(this);
+        var details = await IncidentDetailsAsync(host);
         var comments = details.Comments!;
 
         Assert.False(comments.SendCommentCommand.CanExecute(null));
@@ -143,11 +139,7 @@ public class CadScreenTests : IDisposable
     public async Task PushedComments_EachPushJoinsTheCommentsTheIncidentHolds()
     {
         await using var host = await SignedInAsync();
-        await BookOnAsync(host, () => host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false));
-        await host.Cad.Streaming.PushAddsAsync(IncidentEvent());
-        var details = host.Get<Infrastructure.ViewModels.Factories.IParameterizedViewModelFactory>()
-            .CreateViewModel<CadIncidentDetailsViewModel, ICadIncident, INavigationContext>(Assert.Single(host.Get<ICadService>().GetCurrentIncidents()), null!);
-        details.Subscribe(this);
+        var details = await IncidentDetailsAsync(host);
 
         foreach (var (key, text) in new[] { ("k-1", "Suspect left on foot"), ("k-2", "Heading north") })
             await host.Cad.Streaming.PushAddsAsync(new EventResponseIncident
@@ -157,6 +149,19 @@ public class CadScreenTests : IDisposable
             });
 
         Assert.Equal(["Suspect left on foot", "Heading north"], details.Comments!.Comments.Select(c => c.Comment));
+    }
+
+    /// <summary>
+    /// Books on, receives the incident by push and opens its details.
+    /// </summary>
+    private async Task<CadIncidentDetailsViewModel> IncidentDetailsAsync(CadViewModelTestHost host)
+    {
+        await BookOnAsync(host, () => host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false));
+        await host.Cad.Streaming.PushAddsAsync(IncidentEvent());
+        var details = host.Get<Infrastructure.ViewModels.Factories.IParameterizedViewModelFactory>()
+            .CreateViewModel<CadIncidentDetailsViewModel, ICadIncident, INavigationContext>(Assert.Single(host.Get<ICadService>().GetCurrentIncidents()), null!);
+        details.Subscribe(this);
+        return details;
     }
 
     private async Task<CadViewModelTestHost> SignedInAsync()
