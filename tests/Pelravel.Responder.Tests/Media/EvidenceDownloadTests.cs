@@ -57,7 +57,7 @@ public class EvidenceDownloadTests : IDisposable
         item.UpdateFromDto(EvidenceKey.FromEvidence("ev-7", null), contentType: "image/jpeg");
         item.RequestRepresentationIfSupported(EvidenceRepresentation.Thumbnail);
         await MediaTestHost.UntilAsync(() => host.Gateway.Received.Count == 1);
-        await Task.Delay(500);
+        await (askedAgain ? MediaTestHost.UntilAsync(() => host.Gateway.Received.Count > 1) : Task.Delay(500));
 
         Assert.Equal(askedAgain, host.Gateway.Received.Count > 1);
         Assert.False(item.RepresentationAvailable(EvidenceRepresentation.Thumbnail));
