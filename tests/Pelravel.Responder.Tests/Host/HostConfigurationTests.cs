@@ -92,7 +92,9 @@ public class HostConfigurationTests
     /// <summary>
     /// The host as the program builds it, with only the services of the WPF registrations
     /// (ConfigureWpfServices) stood in: every class the host registers can be built from what the
-    /// host registers, so a dependency that nothing registers fails the build of the host.
+    /// host registers, so a dependency that nothing registers fails the build of the host. The
+    /// services that the program asks for and no registered class needs must be registered; they
+    /// rest on Windows' encrypted storage, so they are not built here.
     /// </summary>
     [Fact]
     public void Host_BuildsEveryRegisteredClassFromWhatTheHostRegisters()
