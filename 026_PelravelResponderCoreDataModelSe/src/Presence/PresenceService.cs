@@ -1,14 +1,18 @@
 /*
  * The current user's presence in a document and the presence of the other users in it. The form
  * view models set or clear the user's own presence; it goes out with the next connection request,
- * and stays pending as an update to send until a send of that same value is confirmed. Other
+ * and stays pending as an update to send until a send of that same value is confirmed. Each set or
+ * clear sets the presence update task pending, on the runner of the "Presence" settings. Other
  * users' presence is pushed by the streaming gateway as a PresenceUpdateResponse; it replaces what
  * is held, as does clearing, and each change raises PresenceUpdated.
  */
 using System.Linq;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
 using Pelravel.Responder.Core.DataModel.Services.Presence;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 using Pelravel.Responder.Core.GatewayClients.Streaming;
+using Pelravel.Responder.Infrastructure.PendingTask.Runner;
 
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Presence;
 
@@ -18,10 +22,14 @@ public class PresenceService : IPresenceService
     private CurrentUserPresenceInfo? _currentPresence;
     private CurrentUserPresenceInfo? _sentPresence;
     private IDocumentPresenceInfo? _documentPresenceInfo;
+    private readonly PresenceUpdatePendingTask _updateTask;
 
-    public PresenceService(IStreamingResponseRegister streamingResponseRegister)
+    public PresenceService(ILogger<PresenceService> logger, IStreamingService streamingService,
+        IPendingTaskRunnerFactory pendingTaskRunnerFactory, IOptions<PresenceSettings> settings)
     {
-        streamingResponseRegister.RegisterForResponse<PresenceUpdateResponse>(OnPresenceUpdateResponse);
+        streamingService.RegisterForResponse<PresenceUpdateResponse>(OnPresenceUpdateResponse);
+        _updateTask = new PresenceUpdatePendingTask(logger, this, streamingService);
+        pendingTaskRunnerFactory.Create(settings.Value.SendRunner).Add(_updateTask);
     }
 
     public event EventHandler? PresenceUpdated;
@@ -67,6 +75,8 @@ public class PresenceService : IPresenceService
         {
             _currentPresence = info;
         }
+
+        _updateTask.PresenceChanged();
     }
 
     public void ClearDocumentPresence()
@@ -77,6 +87,7 @@ public class PresenceService : IPresenceService
             _documentPresenceInfo = null;
         }
 
+        _updateTask.PresenceChanged();
         PresenceUpdated?.Invoke(this, EventArgs.Empty);
     }
 

@@ -29,6 +29,7 @@ using Pelravel.Responder.Core.Mapping.Services.Location;
 using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
 using Pelravel.Responder.Core.Preferences.ViewModels.LightDarkMode;
 using Pelravel.Responder.Infrastructure.Comms.Status;
+using Pelravel.Responder.Infrastructure.Comms.WebSocket;
 using Pelravel.Responder.Infrastructure.Identity.User;
 using Pelravel.Responder.Infrastructure.Util.Json;
 using Pelravel.Responder.Infrastructure.ViewModels.Collections;
@@ -43,9 +44,9 @@ namespace Pelravel.Responder.Tests.DataModel;
 /// registers them, on the view-model infrastructure of ViewModelTestHost and the settings of
 /// appsettings.json. What other parts hand in is replaced: the agency spec and its code tables
 /// (read from the test's JSON), the signed-in user, features, permissions, CAD, RMS search, the
-/// streaming channel that pushes presence (<see cref="Stream"/>), the light or dark mode, the GIS
-/// address search and verification (<see cref="Gis"/>), the map (<see cref="MapStandIn"/>) and
-/// WPF's collection views (a view that applies its filter).
+/// streaming channel's socket (<see cref="Socket"/>) and what it pushes (<see cref="Stream"/>),
+/// the light or dark mode, the GIS address search and verification (<see cref="Gis"/>), the map
+/// (<see cref="MapStandIn"/>) and WPF's collection views (a view that applies its filter).
 /// A form is opened as the program opens one: its view model tree through the context's factories.
 /// </summary>
 internal sealed class DataModelViewModelTestHost : IDisposable
@@ -81,6 +82,8 @@ internal sealed class DataModelViewModelTestHost : IDisposable
             .AddSingleton(Answering.Create<IPermissionService>(new()))
             .AddSingleton(Answering.Create<ICadAvailabilityService>(new() { ["get_HasCurrentIncidentWithDetails"] = () => false }))
             .AddSingleton(Answering.Create<IEntitySearchService>(new()))
+            .AddGatewayClientsComponents()
+            .AddSingleton<IClientWebSocketService>(Socket)
             .AddSingleton<IStreamingResponseRegister>(Stream));
     }
 
@@ -89,6 +92,8 @@ internal sealed class DataModelViewModelTestHost : IDisposable
     public GisAddresses Gis { get; } = new();
 
     public Distribution.DistributionTestHost.PushedStream Stream { get; } = new();
+
+    public GatewayClients.GatewayClientsTestHost.FakeSocket Socket { get; } = new();
 
     public T Get<T>() where T : notnull => _host.Get<T>();
 

@@ -1,6 +1,10 @@
+using Newtonsoft.Json.Linq;
 using Pelravel.Responder.Core.DataModel.Services.Presence;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
+using Pelravel.Responder.Infrastructure.Comms.WebSocket;
+using Pelravel.Responder.Infrastructure.Identity.Session;
+using Pelravel.Responder.Tests.Media;
 using Xunit;
 
 namespace Pelravel.Responder.Tests.DataModel;
@@ -41,5 +45,42 @@ public class PresenceTests
         Assert.False(section.HasPresence);
         Assert.True(presence.TryGetPresenceUpdateToSend(out update));
         Assert.Null(update);
+    }
+
+    [Fact]
+    public async Task SectionChangedWhileConnected_GoesOutAsAPresenceUpdate_AndClearingSendsNoDocuments()
+    {
+        using var host = new DataModelViewModelTestHost();
+        var presence = host.Get<IPresenceService>();
+        var section = host.OpenForm().ViewModel.Fields.OfType<ISectionViewModel>().Single().PresenceInfo;
+        // Opened, the form has the user's presence in the whole document, as the records form sets it.
+        new PresenceInfoViewModel(host.Get<IFormViewModelContext>(), PresenceFormElement.ForDocument(section.PresenceDocumentInfo.DocumentId))
+            .SendPresenceInfo(PresenceMode.Editing);
+        await host.Get<IUserSessionService>().StartSessionAsync();
+        host.Get<ISessionAwareNotifier>().NotifyLoadingComplete();
+        host.Get<ISessionAwareNotifier>().NotifySessionStarted();
+        host.Socket.ChangeState(ClientWebSocketState.Connected);
+        // Until the connection request is answered, the update waits.
+        await Task.Delay(300);
+        Assert.Empty(host.Socket.Sent);
+        await host.Stream.PushAsync(new ConnectionResponse { Payload = new MessageResponsePayload { Result = 200 } });
+        Assert.Null((string?)Assert.Single(await SentAsync(host, presence))["sectionId"]);
+
+        section.SendPresenceInfo(PresenceMode.Editing);
+        var document = Assert.Single(await SentAsync(host, presence));
+        Assert.Equal((section.PresenceDocumentInfo.DocumentId, section.PresenceDocumentInfo.SectionLabel, "ARROW"),
+            ((string?)document["documentId"], (string?)document["sectionId"], (string?)document["documentMode"]));
+
+        section.ClearPresenceInfo();
+        Assert.Empty(await SentAsync(host, presence));
+    }
+
+    /// <summary>The documents of the last request on the socket, once no presence update is pending.</summary>
+    private static async Task<JArray> SentAsync(DataModelViewModelTestHost host, IPresenceService presence)
+    {
+        await MediaTestHost.UntilAsync(() => !presence.TryGetPresenceUpdateToSend(out _));
+        var request = host.Socket.Sent.Last();
+        Assert.Equal("PresenceUpdateRequest", request.RequestType);
+        return (JArray)JObject.Parse(request.Message)["currentDocuments"]!;
     }
 }

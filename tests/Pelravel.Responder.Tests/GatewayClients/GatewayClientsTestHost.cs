@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Net;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -112,7 +113,7 @@ internal sealed class GatewayClientsTestHost : IAsyncDisposable
     /// </summary>
     internal sealed class FakeSocket : IClientWebSocketService
     {
-        public List<ClientWebSocketRequest> Sent { get; } = new();
+        public ConcurrentQueue<ClientWebSocketRequest> Sent { get; } = new();
         public int BackOffReconnects { get; private set; }
         public int BackOffResets { get; private set; }
         public ClientWebSocketState State { get; private set; }
@@ -126,7 +127,7 @@ internal sealed class GatewayClientsTestHost : IAsyncDisposable
 
         public Task SendRequestAsync(ClientWebSocketRequest request, CancellationToken cancellationToken)
         {
-            Sent.Add(request);
+            Sent.Enqueue(request);
             return Task.CompletedTask;
         }
 

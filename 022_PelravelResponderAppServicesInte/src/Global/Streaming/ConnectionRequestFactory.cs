@@ -96,31 +96,10 @@ public class ConnectionRequestFactory : IConnectionRequestFactory
     /// </summary>
     private DocumentPresence2 CreateDocumentPresence()
     {
-        CurrentUserPresenceInfo? presence = _presenceService.GetPresenceForConnectionRequest();
-
-        var documentPresence = new DocumentPresence2
+        return new DocumentPresence2
         {
-            CurrentDocuments = new List<DocumentPresence>()
+            CurrentDocuments = _presenceService.GetPresenceForConnectionRequest().ToCurrentDocuments()
         };
-
-        if (presence.HasValue)
-        {
-            documentPresence.CurrentDocuments.Add(new DocumentPresence
-            {
-                DocumentId = presence.Value.DocumentId,
-                SectionId = presence.Value.SectionId,
-                SubSectionId = presence.Value.SubSectionId,
-                DocumentMode = presence.Value.Mode switch
-                {
-                    PresenceMode.Editing => DocumentPresenceDocumentMode.Arrow,
-                    PresenceMode.Redacting => DocumentPresenceDocumentMode.Chevron,
-                    PresenceMode.Viewing => DocumentPresenceDocumentMode.LeftChevron,
-                    _ => DocumentPresenceDocumentMode.None
-                }
-            });
-        }
-
-        return documentPresence;
     }
 
     /// <summary>

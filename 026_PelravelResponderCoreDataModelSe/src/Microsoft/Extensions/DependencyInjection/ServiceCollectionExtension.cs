@@ -5,7 +5,8 @@
  * searches and victim receipts, entity barcode parsing, and the one presence service that the
  * streaming connection and every form share. Every field built by the factories shares the one
  * field context, which reaches the field factory lazily. RMS searches run on the runner named by
- * the "EntitySearch" settings.
+ * the "EntitySearch" settings; the user's presence updates are sent on the runner named by the
+ * "Presence" settings.
  */
 using Pelravel.Responder.Core.DataModel.Services.Base.Form;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Entity;
@@ -73,6 +74,7 @@ public static class ServiceCollectionExtension
         services.AddSingleton<IEntityBarcodeDataConverter, EntityBarcodeDataConverter>();
         services.AddSingleton<IEntityBarcodeParsingService, EntityBarcodeParsingService>();
 
+        services.AddOptions<PresenceSettings>().BindConfiguration("Presence");
         services.AddSingleton<IPresenceService, PresenceService>();
         return services;
     }
