@@ -19,7 +19,6 @@ using Pelravel.Responder.Core.GatewayClients.Streaming;
 using Pelravel.Responder.Infrastructure.ApplicationInfo.Info;
 using Pelravel.Responder.Infrastructure.Identity.Device;
 using Pelravel.Responder.Infrastructure.Identity.User;
-using DocumentPresenceDocumentMode = Pelravel.Responder.Core.GatewayClients.Generated.Streaming.DocumentPresenceDocumentMode;
 
 namespace Pelravel.Responder.App.Services.Internal.Global.Streaming;
 
