@@ -40,14 +40,21 @@ public class LatestUserInfoService(
                 LastOnlineAuthTime = userTokens.AuthenticationTime,
                 HasRefreshToken = userTokens.HasRefresh
             };
-            sessionInfoRepository.PutAsync(savedSessionInfo);
+            return sessionInfoRepository.PutAsync(savedSessionInfo);
         });
     }
 
     public Task ClearAsync()
     {
-        _user = null;
-        return sessionInfoRepository.RemoveAsync();
+        return _updateSemaphore.RunAsync(() =>
+        {
+            lock (_lock)
+            {
+                _user = null;
+            }
+
+            return sessionInfoRepository.RemoveAsync();
+        });
     }
 
     public IUser? User

@@ -60,14 +60,21 @@ public class LatestUserInfoService : ILatestUserInfoService, IIdentitySource, IG
             };
 
 
-            _sessionInfoRepository.PutAsync(savedSessionInfo);
+            return _sessionInfoRepository.PutAsync(savedSessionInfo);
         });
     }
 
     public Task ClearAsync()
     {
-        _user = null;
-        return _sessionInfoRepository.RemoveAsync();
+        return _updateSemaphore.RunAsync(() =>
+        {
+            lock (_lock)
+            {
+                _user = null;
+            }
+
+            return _sessionInfoRepository.RemoveAsync();
+        });
     }
 
     public IUser? User
