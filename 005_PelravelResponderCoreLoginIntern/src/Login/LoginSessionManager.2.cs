@@ -97,7 +97,7 @@ namespace Pelravel.Responder.Core.Login.Internal.Login
 
             _statusManger.CheckConnection();
             
-            var serverProvisioningTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+            using var serverProvisioningTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
             
             var serverProvisioningTimeoutEnd = _timeProvider.GetLocalNow().DateTime + _serverProvisioningTimeout;
             var serverProvisioningTask = _serverProvisioningService.FinishProvisioningAsync(serverProvisioningTokenSource.Token);
