@@ -284,7 +284,7 @@ public class LoginSessionManager : ILoginSessionManager
         bool requestPermissions,
         CancellationToken cancellationToken)
     {
-        await RequestDeviceSetupAsync(requestPermissions);
+        await RequestDeviceSetupAsync(!requestPermissions);
 
         await CheckAuthorisationAsync(requestPermissions);
         
