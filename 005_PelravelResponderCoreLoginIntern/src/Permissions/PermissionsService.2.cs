@@ -19,7 +19,7 @@ using System.Threading.Tasks;
 
 namespace Pelravel.Responder.Core.Login.Internal.Permissions;
 
-public class PermissionsService : ILoginAccessService, IAvailableAgenciesService, IPermissionService, ISessionAware
+public partial class PermissionsService : ILoginAccessService, IAvailableAgenciesService, IPermissionService, ISessionAware
 {
     private readonly ILogger<PermissionsService> _logger;
     private readonly ILoggerFactory _loggerFactory;
