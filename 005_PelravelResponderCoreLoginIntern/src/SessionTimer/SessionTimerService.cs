@@ -228,6 +228,7 @@ public class SessionTimerService : IInternalSessionTimerService, ISessionAware, 
             {
                 SessionDuration = sessionExpirationDuration,
                 SessionWarningOffset = sessionWarningOffset,
+                OfflineAccessDuration = offlineAccessDuration,
             };
             await _sessionExpirationRepository.PutAsync(requestedDurations);
         }
