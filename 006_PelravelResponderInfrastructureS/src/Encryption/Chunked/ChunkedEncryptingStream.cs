@@ -44,6 +44,7 @@ public class ChunkedEncryptingStream : DelegatingStream
             return;
         }
         EndChunk();
+        _fullInnerStream.Close();
         base.Close();
     }
 
