@@ -72,6 +72,7 @@ public class RetainingRegion : BaseRegion, IMultiRegion {
   private void Navigate<T>(
     Func<T> viewModelFactory, NavigationParameters? parameters = null
   ) where T : IViewModel {
+    var previous = Current;
     try {
       if (AreTypesEqual<T>(Current)) {
         if (IsNavigationTarget(Current, parameters)) {
@@ -90,7 +91,8 @@ public class RetainingRegion : BaseRegion, IMultiRegion {
         e, "Error navigating to entry {TypeName} in region {Name}", typeof(T).Name, Name
       );
       ToastNotificationService.ShowError(Resources.Infrastructure_NavigationError);
-      GoBack();
+      if (!ReferenceEquals(Current, previous))
+        GoBack();
     }
   }
 

@@ -79,6 +79,7 @@ public class RetainingRegion : BaseRegion, IMultiRegion
 
     private void Navigate<T>(Func<T> viewModelFactory, NavigationParameters? parameters = null) where T : IViewModel
     {
+        var previous = Current;
         try
         {
             // Exact runtime type match; a subclass of T does not count as the same type.
@@ -98,11 +99,12 @@ public class RetainingRegion : BaseRegion, IMultiRegion
         }
         catch (Exception e)
         {
-            // GoBack removes whatever is current at this point and shows the one before it. It
-            // does nothing when fewer than two view models are held.
+            // If navigation changed the current view model, GoBack removes it and shows the one
+            // before it. It does nothing when fewer than two view models are held.
             Logger.LogError(e, "Error navigating to entry {TypeName} in region {Name}", typeof(T).Name, Name);
             ToastNotificationService.ShowError(Resources.Infrastructure_NavigationError);
-            GoBack();
+            if (!ReferenceEquals(Current, previous))
+                GoBack();
         }
     }
 
