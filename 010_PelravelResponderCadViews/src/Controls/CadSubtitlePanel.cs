@@ -2,7 +2,7 @@
  * Lays out an incident subtitle on one line from four children in a fixed order: title, incident
  * number, address and status. Measure gives the title and status their natural widths and reserves
  * the incident number's minimum width; the address and the number share what is left. Arrange then
- * places the title, number and address side by side from the left edge at their desired widths.
+ * places the title, number, address and status side by side from the left edge at their desired widths.
  */
 namespace Pelravel.Responder.Cad.Views.Controls;
 
@@ -67,6 +67,12 @@ public class CadSubtitlePanel : Panel
             title.Arrange(new Rect(0, 0, title.DesiredSize.Width, title.DesiredSize.Height));
             incidentNumber.Arrange(new Rect(title.DesiredSize.Width, 0, incidentNumber.DesiredSize.Width, incidentNumber.DesiredSize.Height));
             address.Arrange(new Rect(incidentNumber.DesiredSize.Width + title.DesiredSize.Width, 0, address.DesiredSize.Width, address.DesiredSize.Height));
+
+            if (Children.Count >= 4)
+            {
+                var status = (FrameworkElement)Children[3];
+                status.Arrange(new Rect(address.DesiredSize.Width + incidentNumber.DesiredSize.Width + title.DesiredSize.Width, 0, status.DesiredSize.Width, status.DesiredSize.Height));
+            }
         }
 
         return base.ArrangeOverride(finalSize);

@@ -3,8 +3,8 @@
  * and the elapsed time, and shrinks the type text first when space runs out. MeasureOverride
  * reserves room for the elapsed element, the separator and the number's minimum width from
  * CalculateDesiredMinWidth. It gives the type what is left, then gives any remaining width to the
- * number. ArrangeOverride places the separator, number and type from left to right at their
- * desired widths.
+ * number. ArrangeOverride places the separator, number, type and elapsed time from left to right
+ * at their desired widths.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -101,6 +101,16 @@ public class CadSubtitlePanel : Panel
                 0,
                 second.DesiredSize.Width,
                 second.DesiredSize.Height));
+
+            if (Children.Count >= 4)
+            {
+                var third = (FrameworkElement)Children[3];
+                third.Arrange(new Rect(
+                    second.DesiredSize.Width + first.DesiredSize.Width + separator.DesiredSize.Width,
+                    0,
+                    third.DesiredSize.Width,
+                    third.DesiredSize.Height));
+            }
         }
 
         return base.ArrangeOverride(finalSize);
