@@ -185,9 +185,13 @@ public class ComboBoxExtensions
     {
         if (d is ComboBox comboBox)
         {
-            // The handler is attached when this property changes on a ComboBox; elements of any
-            // other type get nothing.
-            comboBox.PreviewKeyDown += OnComboBoxKeyDown;
+            // The handler is attached when this property turns true on a ComboBox and removed when
+            // it turns false; elements of any other type get nothing.
+            comboBox.PreviewKeyDown -= OnComboBoxKeyDown;
+            if ((bool)e.NewValue)
+            {
+                comboBox.PreviewKeyDown += OnComboBoxKeyDown;
+            }
         }
     }
 
