@@ -47,14 +47,14 @@ public static class ErrorExtensions
             new FrameworkPropertyMetadata(null));
 
 
-    public static void SetError(UIElement element, bool value)
+    public static void SetError(UIElement element, string value)
     {
         element.SetValue(ErrorProperty, value);
     }
 
-    public static bool GetError(UIElement element)
+    public static string GetError(UIElement element)
     {
-        return (bool)element.GetValue(ErrorProperty);
+        return (string)element.GetValue(ErrorProperty);
     }
 
     #endregion
