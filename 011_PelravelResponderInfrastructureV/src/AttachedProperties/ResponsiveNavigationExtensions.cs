@@ -197,12 +197,16 @@ public static class ResponsiveNavigationExtensions
         {
             // PreviewMouseDown tunnels, so it runs before child elements inside the item handle
             // the press, and it fires for any mouse button.
+            listBoxItem.PreviewMouseDown -= ItemOnPreviewMouseDown;
+            listBoxItem.KeyDown          -= ItemOnKeyDown;
             listBoxItem.PreviewMouseDown += ItemOnPreviewMouseDown;
             listBoxItem.KeyDown          += ItemOnKeyDown;
         }
         
         if (d is SideNavigationMenuItem sideNavigationMenuItem)
         {
+            sideNavigationMenuItem.PreviewMouseDown -= ItemOnPreviewMouseDown;
+            sideNavigationMenuItem.KeyDown          -= ItemOnKeyDown;
             sideNavigationMenuItem.PreviewMouseDown += ItemOnPreviewMouseDown;
             sideNavigationMenuItem.KeyDown          += ItemOnKeyDown;
         }
@@ -247,9 +251,9 @@ public static class ResponsiveNavigationExtensions
         if (d is not DetailBar detailBar)
             return;
 
-        // The ancestor is looked up only when the value changes, so the DetailBar must already be
-        // inside the dialog's visual tree at that moment. The dialog's current values are assigned
-        // once, not bound.
+        // The ancestor is looked up when the value changes, or on Loaded if the DetailBar is not
+        // yet inside the dialog's visual tree at that moment. The dialog's current values are
+        // assigned once, not bound.
         if ((bool)e.NewValue)
         {
             // Look for a dialog.
@@ -260,6 +264,11 @@ public static class ResponsiveNavigationExtensions
                 detailBar.CloseCommand = dialog.CloseCommand;
                 detailBar.CloseVisible = dialog.CloseVisible;
             }
+            else
+            {
+                detailBar.Loaded -= DetailBarOnLoaded;
+                detailBar.Loaded += DetailBarOnLoaded;
+            }
         }
         else
         {
@@ -267,6 +276,20 @@ public static class ResponsiveNavigationExtensions
             // copied before.
             detailBar.CloseCommand = null;
             detailBar.CloseVisible = Visibility.Collapsed;
+        }
+    }
+
+    private static void DetailBarOnLoaded(object sender, RoutedEventArgs e)
+    {
+        var detailBar = (DetailBar)sender;
+        detailBar.Loaded -= DetailBarOnLoaded;
+        if (!GetUseDialogCloseCommand(detailBar))
+            return;
+        var dialog = UIHelper.FindVisualParent<StandardDialogControl>(detailBar);
+        if (dialog != null)
+        {
+            detailBar.CloseCommand = dialog.CloseCommand;
+            detailBar.CloseVisible = dialog.CloseVisible;
         }
     }
     
