@@ -172,6 +172,7 @@ public static class TextBlockExtensions
             else
             {
                 tb.LineHeight = double.NaN;
+                tb.ClearValue(UIElement.RenderTransformProperty);
             }
 
             if (GetMaxLines(tb) != 0)

@@ -226,6 +226,7 @@ public static class TextBlockExtensions
         {
             // NaN returns LineHeight to automatic.
             tb.LineHeight = double.NaN;
+            tb.ClearValue(UIElement.RenderTransformProperty);
         }
         
         // MaxHeight depends on the line height, so it is recomputed whenever a line limit is set.
