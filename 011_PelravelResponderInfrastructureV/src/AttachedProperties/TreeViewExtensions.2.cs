@@ -103,9 +103,8 @@ namespace Pelravel.Responder.Infrastructure.Views.AttachedProperties {
             treeView.Loaded -= TreeViewOnLoaded;
             if ((bool) e.NewValue) {
                 treeView.Loaded += TreeViewOnLoaded;
+                ScrollToFirstNode(treeView);
             }
-
-            ScrollToFirstNode(treeView);
         }
 
         private static void TreeViewOnLoaded(object sender, RoutedEventArgs e) {
@@ -178,7 +177,7 @@ namespace Pelravel.Responder.Infrastructure.Views.AttachedProperties {
             if (container != null && pred != null) {
                 if (container is T target && pred.Invoke(target)) return target;
                 var itemsHost = FindItemsHostPanel(container);
-                _ = itemsHost.Children;
+                _ = itemsHost?.Children;
                 var treeViewPanel = itemsHost as TreeViewPanel;
 
                 var count = container.Items.Count;
@@ -190,7 +189,7 @@ namespace Pelravel.Responder.Infrastructure.Views.AttachedProperties {
                     }
                     else {
                         item = (T) container.ItemContainerGenerator.ContainerFromIndex(i);
-                        item.BringIntoView();
+                        item?.BringIntoView();
                     }
 
                     if (item != null) {
