@@ -259,9 +259,10 @@ namespace Pelravel.Responder.Infrastructure.Views.AttachedProperties
             {
                 treeView.Loaded -= TreeViewOnLoaded;
                 if ((bool) e.NewValue)
+                {
                     treeView.Loaded += TreeViewOnLoaded;
-
-                ScrollToFirstNode(treeView);
+                    ScrollToFirstNode(treeView);
+                }
             }
         }
 
