@@ -172,13 +172,13 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                         throw new ArgumentOutOfRangeException();
                 }
 
-                // The animation always starts halfway out. With Right and a width of 200,
-                // fromValue is -200: showing runs X from -100 to 0, and hiding runs it from -100
-                // to -200.
+                // Showing starts halfway out and hiding from where the content is. With Right and
+                // a width of 200, fromValue is -200: showing runs X from -100 to 0, and hiding runs
+                // it from its current value to -200.
                 var animation = new DoubleAnimation
                 {
                     To = isShown ? 0 : fromValue,
-                    From = fromValue * .5,
+                    From = isShown ? fromValue * .5 : null,
                     Duration = new Duration(duration)
                 };
 
