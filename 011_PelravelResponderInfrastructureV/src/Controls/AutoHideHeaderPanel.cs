@@ -168,7 +168,7 @@ public class AutoHideHeaderPanel : Panel
 			IsAutoHideEnabled &&
 			Math.Abs(ScrollViewer.VerticalOffset - _scrollOffset) > SystemParameters.MinimumVerticalDragDistance) 
 		{
-			if ((ScrollViewer.ExtentHeight - Header.DesiredSize.Height) <= ScrollViewer.ViewportHeight)
+			if ((ScrollViewer.ExtentHeight - (Header?.DesiredSize.Height ?? 0D)) <= ScrollViewer.ViewportHeight)
 			{
 				// There is not enough data to show an auto hide behavior
 				IsHeaderShown = true;
