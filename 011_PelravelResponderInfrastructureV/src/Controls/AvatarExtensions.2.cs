@@ -7,7 +7,7 @@ public static class AvatarExtensions
 	public static string GenerateInitials(string firstName, string lastName, double size)
 	{
 		string first = !string.IsNullOrWhiteSpace(firstName) ? firstName.Trim().Substring(0, 1) : string.Empty;
-		string last = !string.IsNullOrWhiteSpace(lastName) && (size >= Avatar.LargeSize || string.IsNullOrWhiteSpace(first)) ? lastName.Substring(0, 1) : string.Empty;
+		string last = !string.IsNullOrWhiteSpace(lastName) && (size >= Avatar.LargeSize || string.IsNullOrWhiteSpace(first)) ? lastName.Trim().Substring(0, 1) : string.Empty;
 		return (first + last).ToUpper();
 	}
 

@@ -12,7 +12,7 @@ public static class AvatarExtensions
         string firstInitial = !string.IsNullOrWhiteSpace(firstName) ? firstName.Trim()[..1] : string.Empty;
         // The last initial is used only at LargeSize or above, or when there is no first initial:
         // 'ana' and 'lee' give AL at 32 but A at 24.
-        string lastInitial = !string.IsNullOrWhiteSpace(lastName) && (size >= AvatarBase.LargeSize || string.IsNullOrWhiteSpace(firstInitial)) ? lastName[..1] : string.Empty;
+        string lastInitial = !string.IsNullOrWhiteSpace(lastName) && (size >= AvatarBase.LargeSize || string.IsNullOrWhiteSpace(firstInitial)) ? lastName.Trim()[..1] : string.Empty;
         string initials = firstInitial + lastInitial;
         return initials.ToUpper();
     }
