@@ -35,7 +35,7 @@ public class Badge : System.Windows.Controls.Control
 			Math.Max(text.Height, desiredLineHeight));
 
 		size.Width += (Padding.Left + Padding.Right) + (BorderThickness.Left + BorderThickness.Right);
-		size.Height += Padding.Top + Padding.Bottom;
+		size.Height += (Padding.Top + Padding.Bottom) + (BorderThickness.Top + BorderThickness.Bottom);
 
 		return size;
 	}
