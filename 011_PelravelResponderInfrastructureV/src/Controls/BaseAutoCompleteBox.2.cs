@@ -482,7 +482,7 @@ public abstract class BaseAutoCompleteBox : ItemsControl
         {
             _view.Refresh();
 
-            if (IsDropDownOpen && AutoSelectEnabled)
+            if (IsDropDownOpen && AutoSelectEnabled && _isFilteringEnabled)
             {
                 _view.MoveCurrentToFirst();
             }

@@ -471,8 +471,8 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         }
 
         /// <summary>
-        /// Re-runs Filter over all items. With the dropdown open and AutoSelectEnabled, the first
-        /// remaining item becomes current, so Enter picks it without any arrow key.
+        /// Re-runs Filter over all items. With the dropdown open, filtering on and AutoSelectEnabled,
+        /// the first remaining item becomes current, so Enter picks it without any arrow key.
         /// </summary>
         protected virtual void RefreshFilter()
         {
@@ -480,7 +480,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             {
                 _view.Refresh();
 
-                if (IsDropDownOpen && AutoSelectEnabled)
+                if (IsDropDownOpen && AutoSelectEnabled && _isFilteringEnabled)
                 {
                     _view.MoveCurrentToFirst();
                 }
