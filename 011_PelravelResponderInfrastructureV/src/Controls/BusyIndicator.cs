@@ -76,7 +76,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         /// </summary>
         static BusyIndicator()
         {
-            IsBusyProperty = DependencyProperty.Register("IsBusy", typeof(bool), typeof(BusyIndicator), new PropertyMetadata(null));
+            IsBusyProperty = DependencyProperty.Register("IsBusy", typeof(bool), typeof(BusyIndicator), new PropertyMetadata(false));
 
             BusyContentUpperProperty = DependencyProperty.Register("BusyContentUpper", typeof(object), typeof(BusyIndicator));
             BusyContentUpperTemplateProperty = DependencyProperty.Register("BusyContentUpperTemplate", typeof(DataTemplate), typeof(BusyIndicator), new PropertyMetadata(null));
