@@ -87,7 +87,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.Cards
 			DependencyProperty.Register("OverflowCount", typeof(int), typeof(CountingCard), new PropertyMetadata(0, OnOverflowCountChanged));
 
 		public static readonly DependencyProperty ShowOverflowContentProperty =
-			DependencyProperty.Register("ShowOverflowContent", typeof(bool), typeof(CountingCard), new PropertyMetadata(null));
+			DependencyProperty.Register("ShowOverflowContent", typeof(bool), typeof(CountingCard), new PropertyMetadata(false));
 
 		public static readonly DependencyProperty OrientationProperty =
 			DependencyProperty.Register("Orientation", typeof(Orientation), typeof(CountingCard), new PropertyMetadata(Orientation.Horizontal));
