@@ -35,13 +35,13 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.Cards
                 new FrameworkPropertyMetadata(0, FrameworkPropertyMetadataOptions.AffectsParentMeasure | FrameworkPropertyMetadataOptions.AffectsParentArrange));
 
         public static readonly DependencyProperty MinElementWidthProperty =
-            DependencyProperty.Register("MinElementWidth", typeof(double), typeof(CountingCardWrapPanel), new FrameworkPropertyMetadata(120.0));
+            DependencyProperty.Register("MinElementWidth", typeof(double), typeof(CountingCardWrapPanel), new FrameworkPropertyMetadata(120.0, FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange));
 
         public static readonly DependencyProperty ElementSpacingProperty =
-            DependencyProperty.Register("ElementSpacing", typeof(double), typeof(CountingCardWrapPanel), new FrameworkPropertyMetadata(18.0));
+            DependencyProperty.Register("ElementSpacing", typeof(double), typeof(CountingCardWrapPanel), new FrameworkPropertyMetadata(18.0, FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange));
 
         public static readonly DependencyProperty RowSpacingProperty =
-            DependencyProperty.Register("RowSpacing", typeof(double), typeof(CountingCardWrapPanel), new FrameworkPropertyMetadata(12.0));
+            DependencyProperty.Register("RowSpacing", typeof(double), typeof(CountingCardWrapPanel), new FrameworkPropertyMetadata(12.0, FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange));
 
         protected override Size MeasureOverride(Size availableSize)
         {
