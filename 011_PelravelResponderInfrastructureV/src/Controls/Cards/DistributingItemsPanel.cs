@@ -60,7 +60,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.Cards
                         IncrementRowsAndMeasure(card, availableSize.Width, -1);
 
                         unsettledCards.Remove(card);
-                        nextChildIndex = nextChildIndex + 1 >= unsettledCards.Count ? 0 : nextChildIndex;
+                        nextChildIndex = nextChildIndex >= unsettledCards.Count ? 0 : nextChildIndex;
                     }
                 }
 
