@@ -28,7 +28,7 @@ public class DateTimeBoxYearMonthConverter : BaseDateTimeBoxConverter<DateTimeOf
     public override DateOnly? DateFromDisplay(string currentDisplay)
     {
         var dateTime = DisplayToValue(currentDisplay);
-        return dateTime?.ToLocalDateOnly();
+        return dateTime is null ? null : DateOnly.FromDateTime(dateTime.Value.DateTime);
     }
 
     public override TimeSpan? TimeFromDisplay(string currentDisplay)
