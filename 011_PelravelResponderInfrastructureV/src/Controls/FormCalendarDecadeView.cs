@@ -67,7 +67,7 @@ public class FormCalendarDecadeView : FormCalendarBaseView
     /// <inheritdoc />
     protected override DateOnly GetNextButtonDate(DateOnly date)
     {
-        return date.AddYears(1);
+        return date.AddYearsSafe(1);
     }
 
     /// <inheritdoc />

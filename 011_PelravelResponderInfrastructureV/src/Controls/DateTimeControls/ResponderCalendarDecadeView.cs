@@ -57,7 +57,7 @@ public class ResponderCalendarDecadeView : ResponderCalendarBaseView
     }
     protected override DateOnly GetNextButtonDate(DateOnly date)
     {
-        return date.AddYears(1);
+        return date.AddYearsSafe(1);
     }
     protected override DateOnly GetNextDisplayDate()
     {
