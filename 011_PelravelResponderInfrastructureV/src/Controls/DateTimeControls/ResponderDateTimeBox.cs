@@ -26,6 +26,7 @@ public class ResponderDateTimeBox : ResponderMaskedTextBox
         /// </summary>
         private bool _isRefreshingPickers;
         private Popup _popup;
+        private FormCalendarMode _defaultMinimumDisplayMode;
 
         /// <summary>
         /// Replaced by UpdateModes whenever Mode changes. All conversions between text and date or
@@ -77,8 +78,9 @@ public class ResponderDateTimeBox : ResponderMaskedTextBox
 
             if (_calendar != null)
             {
-                // This check runs only when the template is applied, so a later Mode change
-                // updates the mask and converter but not the calendar's MinimumDisplayMode.
+                // Keeps the template's own minimum display mode, so UpdateModes can restore it
+                // when Mode later moves away from YearMonth.
+                _defaultMinimumDisplayMode = _calendar.MinimumDisplayMode;
                 if (Mode == DateTimeMode.YearMonth)
                 {
                     _calendar.MinimumDisplayMode = FormCalendarMode.Year;
@@ -106,6 +108,11 @@ public class ResponderDateTimeBox : ResponderMaskedTextBox
         {
             _converter = BaseDateTimeBoxConverter.ConverterForMode(Mode);
             Pattern = DateTimeBoxMask.MaskPatternForMode(Mode);
+
+            if (_calendar != null)
+            {
+                _calendar.MinimumDisplayMode = Mode == DateTimeMode.YearMonth ? FormCalendarMode.Year : _defaultMinimumDisplayMode;
+            }
         }
 
         /// <summary>
