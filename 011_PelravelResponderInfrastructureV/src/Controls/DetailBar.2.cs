@@ -236,7 +236,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         private void InvalidatePanel()
         {
             this.InvalidateFrameworkLayout();
-            _detailBarPanel.InvalidateFrameworkLayout();
+            _detailBarPanel?.InvalidateFrameworkLayout();
         }
 
         internal void ClearOverflow()
