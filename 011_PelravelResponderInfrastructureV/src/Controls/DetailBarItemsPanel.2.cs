@@ -181,7 +181,8 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         private void UpdateOverflow(Dictionary<OverflowBehaviour, List<DetailBarItemPresenter>> overflowButtons)
         {
             //We need to retain the original order buttons appear in the DetailBar for ease of accessibility;
-            var visibleButtons = overflowButtons.SelectMany(x => x.Value).ToList();
+            var overflowed = new HashSet<DetailBarItemPresenter>(overflowButtons.SelectMany(x => x.Value));
+            var visibleButtons = OrderedButtons().Where(overflowed.Contains).ToList();
             Dispatcher?.InvokeAsync(() =>
             {
                 var detailBar = this.FindVisualParent<DetailBar>();
