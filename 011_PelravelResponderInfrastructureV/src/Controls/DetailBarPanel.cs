@@ -179,9 +179,9 @@ public class DetailBarPanel : Panel
                     //Measure available space and decide whether to remove primary actions or decrease titleWidth
                     var availableSpaceAfterRemoving = AvailableWidthMinusOverflow() - titleWidth - actionWidth;
 
-                    // With more than the Primary width free, the actions take all of it and the
+                    // With any width left free, the actions take all of it and the
                     // title gets exactly the titleWidth above.
-                    if (availableSpaceAfterRemoving > measurePrimaryActionWidth)
+                    if (availableSpaceAfterRemoving > 0)
                     {
                         actionWidth += availableSpaceAfterRemoving;
                         titleWidth = AvailableWidthMinusOverflow() - actionWidth;
@@ -290,6 +290,7 @@ public class DetailBarPanel : Panel
     private void OnChildChanged()
     {
         _visualCollection.Clear();
+        (_overflowMenuItem?.Parent as ItemsControl)?.Items.Remove(_overflowMenuItem);
         _overflowMenuItem = null;
 
         if (TitleContent != null)
