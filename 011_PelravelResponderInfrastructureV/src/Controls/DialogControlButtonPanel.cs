@@ -10,6 +10,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.MessageDialog;
 using Pelravel.Responder.Infrastructure.Views.Helpers;
 
@@ -60,7 +61,7 @@ public class DialogControlButtonPanel : Panel
     {
         // A lookup returns an empty sequence for a missing key, so styles with no buttons are
         // simply skipped.
-        var lookup = Children.OfType<Button>().ToLookup(GetContainedButtonStyle, x => x);
+        var lookup = Children.OfType<UIElement>().ToLookup(GetContainedButtonStyle, x => x);
 
         var xPos = finalSize.Width;
         var tabIndex = lookup.Count - 1;
@@ -83,9 +84,9 @@ public class DialogControlButtonPanel : Panel
         return base.ArrangeOverride(finalSize);
     }
 
-    private static void ArrangeButton(Button button, ref double xPos, ref int tabIndex)
+    private static void ArrangeButton(UIElement button, ref double xPos, ref int tabIndex)
     {
-        button.TabIndex = tabIndex--;
+        KeyboardNavigation.SetTabIndex(button, tabIndex--);
         // xPos moves left by the button's width before the button is arranged. In a 600-wide
         // panel, buttons 100 and 80 wide land at x 500 and 420.
         xPos -= button.DesiredSize.Width;
