@@ -224,7 +224,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
       var placementTarget = GetPlacementTarget(sender);
       var flyoutName = GetAttachedFlyoutName(sender);
       var owner = GetAttachedFlyoutOwner(sender);
-      var attachedFlyouts = GetAttachedFlyouts(owner);
+      var attachedFlyouts = owner != null ? GetAttachedFlyouts(owner) : null;
       if (attachedFlyouts != null && flyoutName != null)
       {
         var flyout = attachedFlyouts.OfType<FlyoutControl>()
