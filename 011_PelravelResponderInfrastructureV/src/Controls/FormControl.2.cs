@@ -388,7 +388,7 @@ public class FormControl : Control
     private void FocusFormIssue(IFocusableIssue issue)
     {
         SetDisplayToMasterIfDetail();
-        NavigationMenu.TryMagicFocus(issue);
+        NavigationMenu?.TryMagicFocus(issue);
     }
 
     private void FocusSectionIssue(IFocusableIssue issue)
