@@ -389,7 +389,7 @@ public class FormControl : System.Windows.Controls.Control
         // Switches out of Detail first, then the menu handles the issue through its own
         // TryMagicFocus.
         SetDisplayToMasterIfDetail();
-        NavigationMenu.TryMagicFocus(issue);
+        NavigationMenu?.TryMagicFocus(issue);
     }
 
     private void FocusSectionIssue(IFocusableIssue issue)
