@@ -83,6 +83,14 @@ public class MultiSelectAutoCompleteBox : BaseAutoCompleteBox, IMultiSelectBoxPa
             new FrameworkPropertyMetadata(typeof(MultiSelectAutoCompleteBox)));
     }
 
+    /// <summary>
+    /// Initializes a new instance of the MultiSelectAutoCompleteBox with its own SelectedItems collection.
+    /// </summary>
+    public MultiSelectAutoCompleteBox()
+    {
+        SetCurrentValue(SelectedItemsProperty, new ObservableCollection<object>());
+    }
+
     /// <inheritdoc />
     public override void OnApplyTemplate()
     {
@@ -104,8 +112,8 @@ public class MultiSelectAutoCompleteBox : BaseAutoCompleteBox, IMultiSelectBoxPa
     /// <inheritdoc />
     protected override bool Filter(object obj)
     {
-        if (!CanFilter(obj)) return true;
         if ((SelectedItems != null) && SelectedItems.Contains(obj)) { return false; }
+        if (!CanFilter(obj)) return true;
         return base.Filter(obj);
     }
 
@@ -139,8 +147,8 @@ public class MultiSelectAutoCompleteBox : BaseAutoCompleteBox, IMultiSelectBoxPa
         if (d is MultiSelectAutoCompleteBox multiSelectAutoCompleteBox)
         {
             multiSelectAutoCompleteBox.OnSelectedItemsChanged(
-                (System.Collections.Specialized.INotifyCollectionChanged)e.OldValue,
-                (System.Collections.Specialized.INotifyCollectionChanged)e.NewValue
+                e.OldValue as System.Collections.Specialized.INotifyCollectionChanged,
+                e.NewValue as System.Collections.Specialized.INotifyCollectionChanged
             );
         }
     }
@@ -180,7 +188,9 @@ public class MultiSelectAutoCompleteBox : BaseAutoCompleteBox, IMultiSelectBoxPa
         {
             _selectedItemsContainer?.Items.RemoveAt(e.OldStartingIndex);
         }
-        else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+        else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset
+                 || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace
+                 || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Move)
         {
             InitialiseSelectedItemsContainer();
         }
