@@ -145,6 +145,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             _textEntry.GotFocus += TextEntryOnGotFocus;
             _textEntry.LostFocus += TextEntryOnLostFocus;
             _textEntry.TextChanged += TextEntryOnTextChanged;
+            SetCurrentValue(SelectedItemsProperty, new ObservableCollection<string>());
         }
 
         public override void OnApplyTemplate()
@@ -167,7 +168,10 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             if (_textEntry != null)
             {
                 _textEntry.Text = string.Empty;
-                FocusText();
+                if (_textEntry.IsKeyboardFocusWithin)
+                {
+                    FocusText();
+                }
             }
         }
 
@@ -280,6 +284,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         
         private void OnSelectedCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            var hadFocus = IsKeyboardFocusWithin;
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 object item = SelectedItems[e.NewStartingIndex];
@@ -291,13 +296,18 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             {
                 _selectedItemsContainer?.Items.RemoveAt(e.OldStartingIndex);
             }
-            else if (e.Action == NotifyCollectionChangedAction.Reset)
+            else if (e.Action == NotifyCollectionChangedAction.Reset ||
+                     e.Action == NotifyCollectionChangedAction.Replace ||
+                     e.Action == NotifyCollectionChangedAction.Move)
             {
                 InitialiseSelectedItemsContainer();
             }
 
             UpdateShowWatermark();
-            FocusText();
+            if (hadFocus)
+            {
+                FocusText();
+            }
         }
 
         private void InitialiseSelectedItemsContainer()
@@ -306,7 +316,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             {
                 _selectedItemsContainer.Items.Clear();
 
-                foreach (object item in SelectedItems)
+                foreach (object item in SelectedItems ?? new object[0])
                 {
                     _selectedItemsContainer.Items.Add(CreateSelectedItem(item));
                 }
