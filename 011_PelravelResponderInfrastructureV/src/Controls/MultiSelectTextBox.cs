@@ -53,7 +53,7 @@ public class MultiSelectTextBox : Control, IMultiSelectBoxParent
     /// implements INotifyCollectionChanged.
     /// </summary>
     public static readonly DependencyProperty SelectedItemsProperty = DependencyProperty.Register(
-        "SelectedItems", typeof(IList), typeof(MultiSelectTextBox), new PropertyMetadata(new ObservableCollection<string>(), OnSelectedItemsChanged));
+        "SelectedItems", typeof(IList), typeof(MultiSelectTextBox), new PropertyMetadata(null, OnSelectedItemsChanged));
 
     public static readonly DependencyProperty SelectedItemContainerStyleProperty = DependencyProperty.Register(
         "SelectedItemContainerStyle", typeof(Style), typeof(MultiSelectTextBox), new PropertyMetadata(null));
@@ -149,6 +149,7 @@ public class MultiSelectTextBox : Control, IMultiSelectBoxParent
         _textEntry.GotFocus += TextEntryOnGotFocus;
         _textEntry.LostFocus += TextEntryOnLostFocus;
         _textEntry.TextChanged += TextEntryOnTextChanged;
+        SetCurrentValue(SelectedItemsProperty, new ObservableCollection<string>());
     }
 
     public override void OnApplyTemplate()
@@ -171,7 +172,10 @@ public class MultiSelectTextBox : Control, IMultiSelectBoxParent
         if (_textEntry != null)
         {
             _textEntry.Text = string.Empty;
-            FocusText();
+            if (_textEntry.IsKeyboardFocusWithin)
+            {
+                FocusText();
+            }
         }
     }
 
@@ -275,7 +279,7 @@ public class MultiSelectTextBox : Control, IMultiSelectBoxParent
     {
         if (d is MultiSelectTextBox multiSelect)
         {
-            multiSelect.OnSelectedItemsChanged((INotifyCollectionChanged)e.OldValue, (INotifyCollectionChanged)e.NewValue);
+            multiSelect.OnSelectedItemsChanged(e.OldValue as INotifyCollectionChanged, e.NewValue as INotifyCollectionChanged);
         }
     }
 
@@ -298,6 +302,7 @@ public class MultiSelectTextBox : Control, IMultiSelectBoxParent
 
     private void OnSelectedCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
+        var hadFocus = IsKeyboardFocusWithin;
         if (e.Action == NotifyCollectionChangedAction.Add)
         {
             // The item is read from the list at the notified index, and its chip is inserted at
@@ -310,14 +315,19 @@ public class MultiSelectTextBox : Control, IMultiSelectBoxParent
         {
             _selectedItemsContainer?.Items.RemoveAt(e.OldStartingIndex);
         }
-        else if (e.Action == NotifyCollectionChangedAction.Reset)
+        else if (e.Action == NotifyCollectionChangedAction.Reset
+                 || e.Action == NotifyCollectionChangedAction.Replace
+                 || e.Action == NotifyCollectionChangedAction.Move)
         {
             // A Reset carries no indices, so the whole container is rebuilt from the list.
             InitialiseSelectedItemsContainer();
         }
 
         UpdateShowWatermark();
-        FocusText();
+        if (hadFocus)
+        {
+            FocusText();
+        }
     }
 
     private void InitialiseSelectedItemsContainer()
