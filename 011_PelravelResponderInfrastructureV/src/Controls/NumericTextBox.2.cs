@@ -79,7 +79,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         private void SpinnerClicked(object sender, RoutedEventArgs e)
         {
-            IsSpinnerOpen = true;
+            IsSpinnerOpen = !IsSpinnerOpen;
         }
 
         protected override void OnPreviewKeyDown(KeyEventArgs e)
@@ -218,9 +218,9 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                 intSide = "-0";
             }
 
-            if (int.TryParse(intSide, out int value))
+            if (decimal.TryParse(intSide + "." + decimalSide, NumberStyles.Float, CultureInfo.InvariantCulture, out decimal value))
             {
-                Text = string.Join(".", modify(value), decimalSide);
+                Text = (value + modify(0)).ToString(CultureInfo.InvariantCulture);
             }
         }
     }
