@@ -91,7 +91,7 @@ public class NumericTextBox : ResponderTextBox
         DataObject.AddPastingHandler(this, PasteHandler);
     }
 
-    private void SpinnerClicked(object sender, RoutedEventArgs e) => IsSpinnerOpen = true;
+    private void SpinnerClicked(object sender, RoutedEventArgs e) => IsSpinnerOpen = !IsSpinnerOpen;
 
     protected override void OnPreviewKeyDown(KeyEventArgs e)
     {
@@ -216,15 +216,16 @@ public class NumericTextBox : ResponderTextBox
         var beforeComma = textParts[0];
         var afterComma = string.Join('.', textParts.Skip(1));
 
-        // A lone minus before the point becomes "-0", so the int parse succeeds.
+        // A lone minus before the point becomes "-0", so the parse succeeds.
         if (beforeComma.Equals("-"))
         {
             beforeComma = "-0";
         }
 
-        if (int.TryParse(beforeComma, out var valueI))
+        // The step is added to the whole value, so "-1.5" steps up to "-0.5".
+        if (decimal.TryParse(beforeComma + "." + afterComma, NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
         {
-            Text = string.Join('.', modify(valueI), afterComma);
+            Text = (value + modify(0)).ToString(CultureInfo.InvariantCulture);
         }
     }
 }
