@@ -122,7 +122,7 @@ public class VirtualizingGridPanel : VerticalScrollingVirtualizingPanel
 
     private void MeasureGrouped(Size extent)
     {
-        if (_childSize.IsEmpty)
+        if (_childSize.IsEmpty || _childSize.Height <= 0)
             return;
 
         // get the parent hierarchical scroll info
