@@ -128,6 +128,19 @@ public abstract class VirtualizingOverflowPanel : VirtualizingPanel
         set => SetValue(FontSizeProperty, value);
     }
 
+    protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+    {
+        base.OnPropertyChanged(e);
+        // The badge is a separate visual, so it has to be re-rendered on its own.
+        if (e.Property == OverflowForegroundProperty || e.Property == OverflowBackgroundProperty ||
+            e.Property == FontFamilyProperty || e.Property == FontStyleProperty ||
+            e.Property == FontWeightProperty || e.Property == FontStretchProperty ||
+            e.Property == FontSizeProperty)
+        {
+            _overlayVisual?.InvalidateVisual();
+        }
+    }
+
     /// <summary>
     /// Shrinks the rectangle by the margin and clamps the size at zero. Example: (100, 50, 80, 40)
     /// with a margin of 4 on each side gives (104, 54, 72, 32). A count of zero hides the badge
@@ -257,10 +270,13 @@ public class ImageLayoutOverflowAdorner : Adorner
         if (_isShown)
             return;
 
-        _isShown = true;
         // The layer is looked up at show time, and Hide removes the adorner from that same layer.
         _layer = AdornerLayer.GetAdornerLayer(AdornedElement);
-        _layer?.Add(this);
+        if (_layer == null)
+            return;
+
+        _isShown = true;
+        _layer.Add(this);
     }
 
     private void Hide()
