@@ -192,7 +192,7 @@ public class VirtualizingWrapPanel : VerticalScrollingVirtualizingPanel
     /// <summary>
     /// Returns the first and last item index to keep realized, or (0, -1) for an empty range.
     /// Example: 100 items, 4 per row, cell height 50, offset 120 and viewport 200 give first
-    /// visible row 2, visible rows 5, start row 1, end row 8, so the range is 4 to 36.
+    /// visible row 2, visible rows 5, start row 1, end row 8, so the range is 4 to 35.
     /// </summary>
     private (int startIndex, int endIndex) CalculateVisibleItemRange(
         double viewportHeight)
@@ -234,7 +234,7 @@ public class VirtualizingWrapPanel : VerticalScrollingVirtualizingPanel
         var startIndex = startRow * _itemsPerRow;
         var endIndex = Math.Min(
             itemCount - 1,
-            ((endRow + 1) * _itemsPerRow));
+            ((endRow + 1) * _itemsPerRow) - 1);
 
         return (startIndex, endIndex);
     }
