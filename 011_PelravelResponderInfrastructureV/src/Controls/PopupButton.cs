@@ -183,6 +183,11 @@ public class PopupButton : Button
     protected override void OnMouseWheel(MouseWheelEventArgs e)
     {
         base.OnMouseWheel(e);
+
+        if (IsDropDownOpen is false)
+        {
+            return;
+        }
         
         if (_popup is not null)
         {
