@@ -71,7 +71,7 @@ public class ResponderBulletDecorator : Panel
 
     protected override Size MeasureOverride(Size availableSize)
     {
-        if (IsValidSize(availableSize))
+        if (!availableSize.IsEmpty)
         {
             Size bulletSize = new Size(0, 0);
             Size contentSize = new Size(0, 0);

@@ -80,9 +80,9 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         protected override Size MeasureOverride(Size availableSize)
         {
-            // An empty size or an unbounded width falls back to the base measure, and neither
-            // child is measured here.
-            if (!IsValidSize(availableSize))
+            // An empty size falls back to the base measure, and neither child is measured here.
+            // An unbounded width is measured normally and yields the children's combined width.
+            if (availableSize.IsEmpty)
                 return base.MeasureOverride(availableSize);
             Size size = new Size(0.0, 0.0);
             Size contentSize = new Size(0.0, 0.0);
