@@ -241,7 +241,8 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             {
                 ((FrameworkElement)this).IsEnabled = false;
                 Credentials = string.Empty;
-                _countDownTextBlock.Text = CalculateCountDown();
+                if (_countDownTextBlock != null)
+                    _countDownTextBlock.Text = CalculateCountDown();
                 StartTimer();
             }
             else
@@ -273,7 +274,8 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                     return;
                 }
             }
-            _countDownTextBlock.Text = CalculateCountDown();
+            if (_countDownTextBlock != null)
+                _countDownTextBlock.Text = CalculateCountDown();
         }
 
         private void StartTimer()
@@ -289,7 +291,8 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             if (!_unlockTimer.IsEnabled)
                 return;
             _unlockTimer.Stop();
-            _countDownTextBlock.Text = string.Empty;
+            if (_countDownTextBlock != null)
+                _countDownTextBlock.Text = string.Empty;
         }
 
         private string CalculateCountDown()
