@@ -34,8 +34,10 @@ public class ResponderInlineCollection : ObservableCollection<ResponderRun>
             return;
         }
 
-        AddHooks(item);
+        RemoveHooks(this[index], false);
+        AddHooks(item, false);
         base.SetItem(index, item);
+        UpdateRunInfo();
     }
 
     protected override void InsertItem(int index, ResponderRun item)
@@ -45,14 +47,16 @@ public class ResponderInlineCollection : ObservableCollection<ResponderRun>
             return;
         }
 
-        AddHooks(item);
+        AddHooks(item, false);
         base.InsertItem(index, item);
+        UpdateRunInfo();
     }
 
     protected override void RemoveItem(int index)
     {
-        RemoveHooks(this[index]);
+        RemoveHooks(this[index], false);
         base.RemoveItem(index);
+        UpdateRunInfo();
     }
 
     protected override void ClearItems()

@@ -38,9 +38,11 @@ public class ResponderInlineCollection : ObservableCollection<ResponderRun>
         if (item is null)
             return;
         
-        AddHooks(item);
+        RemoveHooks(this[index], false);
+        AddHooks(item, false);
 
         base.SetItem(index, item);
+        UpdateRunInfo();
     }
 
     protected override void InsertItem(int index, ResponderRun item)
@@ -48,16 +50,18 @@ public class ResponderInlineCollection : ObservableCollection<ResponderRun>
         if (item is null)
             return;
 
-        AddHooks(item);
+        AddHooks(item, false);
         
         base.InsertItem(index, item);
+        UpdateRunInfo();
     }
     
     protected override void RemoveItem(int index)
     {
-        RemoveHooks(this[index]);
+        RemoveHooks(this[index], false);
         
         base.RemoveItem(index);
+        UpdateRunInfo();
     }    
     
     protected override void ClearItems()
