@@ -84,6 +84,11 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                 return;
             }
 
+            if (ItemSize <= 0)
+            {
+                return;
+            }
+
             Columns = Math.Max(1, (int)Math.Floor(constraintWidth / (ItemSize + GutterWidth)));
         }
 
