@@ -186,6 +186,12 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         void OnIsScalingEnabledChanged()
         {
             Reset();
+
+            if (!IsScalingEnabled)
+            {
+                StopControlVisibilityTimer();
+                AreControlsVisible = false;
+            }
         }
 
         #endregion
@@ -544,7 +550,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         void StopControlVisibilityTimer()
         {
-            if (_controlVisibilityTimer is { IsEnabled: true } && IsScalingEnabled)
+            if (_controlVisibilityTimer is { IsEnabled: true })
             {
                 _controlVisibilityTimer.Stop();
             }
