@@ -18,6 +18,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         bool _isInitialized;
         string _sectionId;
         bool _isScrollingIntoView;
+        int _scrollGeneration;
 
         #endregion
 
@@ -51,6 +52,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         public void Reset()
         {
+            _scrollGeneration++;
             StopScrollingIntoView();
             _sectionId = null;
             _scrollViewer?.ScrollToTop();
@@ -64,6 +66,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             }
 
             _isScrollingIntoView = true;
+            _scrollGeneration++;
             _sectionId = sectionId;
             var documentSection = FindLoadedDocumentSection(sectionId);
 
@@ -123,6 +126,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                 return;
             }
 
+            var generation = _scrollGeneration;
             var scrollOffset = _scrollViewer.VerticalOffset;
             var detailBounds = GenerateDetailBounds();
             var sectionBounds = GenerateSectionBounds(element);
@@ -135,7 +139,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                     //section height smaller than viewport, scroll element into view if required
                     if (!detailBounds.Contains(sectionBounds))
                     {
-                        offset = offset - detailBounds.Height + sectionBounds.Height;
+                        offset = sectionBounds.Top < detailBounds.Top ? offset : offset - detailBounds.Height + sectionBounds.Height;
                     }
                     else
                     {
@@ -148,6 +152,11 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
             void OnAnimateScrollCompleted()
             {
+                if (generation != _scrollGeneration)
+                {
+                    return;
+                }
+
                 retryCount--;
 
                 // retry ensures content is displayed
@@ -226,7 +235,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             {
                 button = Keyboard.FocusedElement as ButtonBase;
             }
-            while (button != null && button.MoveFocus(new TraversalRequest(FocusNavigationDirection.First)));
+            while (button != null && documentSection.IsAncestorOf(button) && button.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next)));
         }
 
         #endregion
