@@ -189,6 +189,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         {
             int i = 0;
             double value = 0;
+            double width = 1;
             while (indexes.Count > 0)
             {
                 int index = indexes.Pop();
@@ -198,8 +199,9 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                 }
                 else
                 {
-                    // We devide by pow 10 of the level to ensure that the we don't overlap to the next index at the same level.
-                    value = value + index / System.Math.Pow(10, i);
+                    // Each level is placed inside the interval left by its parent to ensure that we don't overlap to the next index at the same level.
+                    value = value + width * (1 - 1.0 / (index + 1));
+                    width = width * (1.0 / (index + 1) - 1.0 / (index + 2));
                 }
 
                 i++;
