@@ -190,10 +190,19 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             // When set externally (user clicks the item), finds the node using the dataContext and updates the selected item
             if (d is SideNavigationMenu sideNavigationMenu)
             {
+                SideNavigationMenuItem found = null;
                 if (e.NewValue != null)
                 {
                     IEnumerable<SideNavigationMenuItem> selectedItems = sideNavigationMenu.FindAllNodes(item => item.DataContext == e.NewValue);
-                    sideNavigationMenu.UpdateSelectedItem(selectedItems.FirstOrDefault());
+                    found = selectedItems.FirstOrDefault();
+                    sideNavigationMenu.UpdateSelectedItem(found);
+                }
+
+                if (found == null && sideNavigationMenu._selectedItem != null)
+                {
+                    SideNavigationMenuItem oldItem = sideNavigationMenu._selectedItem;
+                    sideNavigationMenu._selectedItem = null;
+                    oldItem.IsSelected = false;
                 }
 
                 sideNavigationMenu.RaiseSelectedItemChanged();
