@@ -25,6 +25,7 @@ public class StickyBottomList : ListBox
 {
     public StickyBottomList()
     {
+        Loaded += (_, _) => ScrollSync?.Add(this);
     }
 
     private ScrollViewer _scrollViewer;
