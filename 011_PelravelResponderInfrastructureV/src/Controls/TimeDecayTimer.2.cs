@@ -82,6 +82,7 @@ public class TimeDecayTimer
 
                 if (nextCheckInterval == TimeSpan.MaxValue)
                 {
+                    _timer.Interval = TimeSpan.Zero;
                     StopTimer();
                 }
                 else
