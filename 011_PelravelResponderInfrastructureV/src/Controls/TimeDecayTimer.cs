@@ -98,6 +98,7 @@ public class TimeDecayTimer : IDisposable
                 var nextCheck = match.NextCheck(date);
                 if (nextCheck == TimeSpan.MaxValue)
                 {
+                    _timer.Interval = TimeSpan.Zero;
                     StopTimer();
                 }
                 else
