@@ -185,6 +185,7 @@ public class ToastNotification : ContentControl
 
     private void CloseBtnOnClick(object sender, RoutedEventArgs e)
     {
+        CleanupTimer();
         AnimateOut();
     }
 
