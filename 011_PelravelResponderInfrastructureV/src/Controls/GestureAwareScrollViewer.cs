@@ -73,12 +73,12 @@ public class VerticalScrollChainingScrollViewer : ScrollViewer
         }
 
         // Check if this is a critically small manipulation. If it is, we don't want to determine scrollableComponent yet.
-        if (e.DeltaManipulation.IsSmall())
+        if (e.CumulativeManipulation.IsSmall())
         {
             return false;
         }
 
-        if ((!_canScrollParent) || (e.DeltaManipulation.IsHorizontal()))
+        if ((!_canScrollParent) || (e.CumulativeManipulation.IsHorizontal()))
         {
             _currentManipulationScrollType = ScrollType.Child;
             return false;
@@ -99,7 +99,7 @@ public class VerticalScrollChainingScrollViewer : ScrollViewer
     private bool ManipulationDirectionMatchesParentScrollDirection(ManipulationDeltaEventArgs e)
     {
         // Don't get deltaY directly we're worried about false changes because of rounding errors
-        double y = e.DeltaManipulation.Translation.Y;
+        double y = e.CumulativeManipulation.Translation.Y;
 
         if (_wasScrollAtTop && y > 0)
         {

@@ -76,14 +76,15 @@ public class VerticalScrollChainingScrollViewer : ScrollViewer
             return true;
         }
 
-        // Movements under three units leave the choice open and are scrolled by this viewer.
-        if (e.DeltaManipulation.IsSmall())
+        // Gestures that have moved under three units in total leave the choice open and are
+        // scrolled by this viewer.
+        if (e.CumulativeManipulation.IsSmall())
         {
             return false;
         }
 
         // Horizontal drags, or a start away from both edges, always stay with this viewer.
-        if (!_canScrollParent || e.DeltaManipulation.IsHorizontal())
+        if (!_canScrollParent || e.CumulativeManipulation.IsHorizontal())
         {
             _currentManipulationScrollType = ScrollType.Child;
             return false;
@@ -101,7 +102,7 @@ public class VerticalScrollChainingScrollViewer : ScrollViewer
 
     private bool ManipulationDirectionMatchesParentScrollDirection(ManipulationDeltaEventArgs e)
     {
-        var dY = e.DeltaManipulation.Translation.Y;
+        var dY = e.CumulativeManipulation.Translation.Y;
 
         // Dragging down (positive Y) at the top, or up at the bottom, reaches past this viewer's
         // edge; e.g. at the top Y = 5 goes to the parent while Y = -5 scrolls this viewer.
