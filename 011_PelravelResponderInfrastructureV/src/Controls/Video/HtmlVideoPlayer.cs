@@ -58,9 +58,17 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.Video
             DisposeWebView();
         }
 
-        private void OnLoaded(object sender, RoutedEventArgs e)
+        private async void OnLoaded(object sender, RoutedEventArgs e)
         {
-            InitWebViewAsync();
+            try
+            {
+                await InitWebViewAsync();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex);
+                HandleError();
+            }
         }
 
         static HtmlVideoPlayer()
@@ -105,12 +113,22 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.Video
 
             _compositionControlParent.MinWidth = 10;
             _compositionControlParent.Child = CompositionControl;
+            var compositionControl = CompositionControl;
 
             var options = new CoreWebView2EnvironmentOptions("--autoplay-policy=no-user-gesture-required"); // enable browser video autoplay
 
             // Passing null folders makes WebView2 use its default browser and user-data locations.
             var environment = await CoreWebView2Environment.CreateAsync(null, null, options);
+            if (CompositionControl != compositionControl)
+            {
+                return;
+            }
+
             await CompositionControl.EnsureCoreWebView2Async(environment);
+            if (CompositionControl != compositionControl)
+            {
+                return;
+            }
 
             // Handlers are attached and the page loaded only once the core exists, because
             // NavigateVideoHtml needs CoreWebView2.
