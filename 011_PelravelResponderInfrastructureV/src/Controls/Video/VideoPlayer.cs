@@ -68,7 +68,8 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.Video
 				LoadedBehavior = MediaState.Manual,
 				UnloadedBehavior = MediaState.Stop,
 				Source = Source.Uri,
-				Position = PlaybackInfo.Position
+				Position = PlaybackInfo.Position,
+				IsMuted = IsMuted
 			};
 
 			_mediaElement.MediaOpened += MediaElementOnMediaOpened;
