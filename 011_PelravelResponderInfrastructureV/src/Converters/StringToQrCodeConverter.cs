@@ -44,7 +44,7 @@ public class StringToQrCodeConverter : IValueConverter
             Options = new QrCodeEncodingOptions { Height = length, Width = length, NoPadding = true, Margin = 0 }
         };
 
-        var bitmap = writer.Write(url);
+        using var bitmap = writer.Write(url);
 
         using var memory = new MemoryStream();
 

@@ -28,7 +28,7 @@ namespace Pelravel.Responder.Infrastructure.Platform.Internal.Printing
 				Format = ToZXingFormat(barcodeFormat)
 			};
 
-			var bitmap = writer.WriteAsBitmap(barcode);
+			using var bitmap = writer.WriteAsBitmap(barcode);
 
 			return ToBase64Png(bitmap);
 		}

@@ -21,7 +21,7 @@ public class BarcodeImageGenerator : IBarcodeImageGenerator
     public string ToRawBase64Png(string barcode, string barcodeFormat)
     {
         var writer = new BarcodeWriter { Format = ToZXingFormat(barcodeFormat) };
-        var bitmap = writer.WriteAsBitmap(barcode);
+        using var bitmap = writer.WriteAsBitmap(barcode);
 
         return ToBase64Png(bitmap);
     }
