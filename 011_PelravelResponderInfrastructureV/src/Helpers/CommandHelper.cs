@@ -11,6 +11,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Helpers
 {
     using System.Windows;
     using System.Windows.Input;
+    using System.Windows.Media;
 
     public static class CommandHelper
     {
@@ -76,7 +77,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Helpers
             // it.
             if (Equals(e.OriginalSource, control))
             {
-                if (control.IsKeyboardFocused)
+                if (control.IsKeyboardFocused && !control.IsInMainFocusScope())
                 {
                     Keyboard.Focus(null);
                 }
@@ -133,7 +134,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Helpers
                 return;
             }
 
-            if (e.Key == Key.Space && !KeyboardHelper.IsSystemMenuModifierToggled())
+            if (e.Key == Key.Space && !KeyboardHelper.IsSystemMenuModifierToggled() && control.IsPressed)
             {
                 control.OnClick();
                 e.Handled = true;
@@ -220,6 +221,12 @@ namespace Pelravel.Responder.Infrastructure.Views.Helpers
                 control.IsPressed = false;
                 VisualStateManager.GoToState((FrameworkElement)control, "UnPressed", useTransitions);
             }
+        }
+
+        private static bool IsInMainFocusScope(this ICommandSourceControl control)
+        {
+            var focusScope = FocusManager.GetFocusScope((DependencyObject)control) as Visual;
+            return focusScope == null || VisualTreeHelper.GetParent(focusScope) == null;
         }
 
         private static bool IsMouseWithinControlBounds(this ICommandSourceControl control)
