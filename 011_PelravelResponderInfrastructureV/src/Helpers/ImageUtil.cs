@@ -90,8 +90,8 @@ namespace Pelravel.Responder.Infrastructure.Views.Helpers
                 sourceBitmapImage.CacheOption = BitmapCacheOption.OnLoad;
                 sourceBitmapImage.StreamSource = inputStream;
                 // Only the longer side is limited and the other stays 0, so the aspect ratio
-                // holds: 4000 by 3000 with maxDimension 1024 decodes to 1024 by 768, while a
-                // square image or maxDimension 0 decodes at full size.
+                // holds: 4000 by 3000 with maxDimension 1024 decodes to 1024 by 768, a square
+                // image is limited by its width, and maxDimension 0 decodes at full size.
                 sourceBitmapImage.DecodePixelWidth = DetermineDecodePixelWidth(bitmapFrame, maxDimension);
                 sourceBitmapImage.DecodePixelHeight = DetermineDecodePixelHeight(bitmapFrame, maxDimension);
                 // Rotation is applied during decoding, so the result is already upright for
@@ -169,7 +169,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Helpers
         /// </summary>
         private static int DetermineDecodePixelWidth(ImageSource imageSource, int maxDimension)
         {
-            return (imageSource.Width > maxDimension && imageSource.Width > imageSource.Height) ? maxDimension : 0;
+            return (imageSource.Width > maxDimension && imageSource.Width >= imageSource.Height) ? maxDimension : 0;
         }
 
         private static int DetermineDecodePixelHeight(ImageSource imageSource, int maxDimension)
