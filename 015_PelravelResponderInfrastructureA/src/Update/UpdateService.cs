@@ -193,7 +193,7 @@ namespace Pelravel.Responder.Infrastructure.ApplicationInfo.Internal.Update
             try
             {
                 // HEAD or GET? For whatever reason HEAD doesn't seem to work :shrug:
-                var response = await _httpClient.GetAsync(appInstallerUri);
+                using var response = await _httpClient.GetAsync(appInstallerUri);
                 return response.IsSuccessStatusCode;
             }
             catch
