@@ -42,14 +42,14 @@ namespace Pelravel.Responder.Infrastructure.System.Internal.Timers
         {
             try
             {
-                if (dueTime == TimeSpan.Zero)
+                if (dueTime == TimeSpan.Zero && _timer?.Dispatcher.CheckAccess() != false)
                 {
                     _callback?.Invoke(_state);
                     ScheduleTimerUnsafe(_period);
                 }
                 else if (dueTime == Timeout.InfiniteTimeSpan)
                 {
-                    ScheduleTimerUnsafe(_period);
+                    ScheduleTimerUnsafe(dueTime);
                 }
                 else
                 {
