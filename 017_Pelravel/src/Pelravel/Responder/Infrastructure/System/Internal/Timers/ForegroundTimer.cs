@@ -54,16 +54,16 @@ public class ForegroundTimer : ITimer
   {
     try
     {
-      // A zero due time runs the callback synchronously on the caller's thread and then arms the
+      // A zero due time on the dispatcher thread runs the callback synchronously and then arms the
       // period. If that callback throws, Change logs the error and returns false.
-      if (dueTime == TimeSpan.Zero)
+      if (dueTime == TimeSpan.Zero && _timer?.Dispatcher.CheckAccess() != false)
       {
         _callback?.Invoke(_state);
         ScheduleTimerUnsafe(_period);
       }
       else if (dueTime == Timeout.InfiniteTimeSpan)
       {
-        ScheduleTimerUnsafe(_period);
+        ScheduleTimerUnsafe(Timeout.InfiniteTimeSpan);
       }
       else
       {
