@@ -21,7 +21,9 @@ namespace Pelravel.Responder.Infrastructure.System.Internal.Timers
                 throw new ArgumentNullException(nameof(callback));
             }
 
-            return new ForegroundTimer(_logFactory.CreateLogger<ForegroundTimer>(), callback, state, dueTime, period, timerPriority);
+            var timer = new ForegroundTimer(_logFactory.CreateLogger<ForegroundTimer>(), callback, state, timerPriority);
+            timer.Change(dueTime, period);
+            return timer;
         }
 
         public new DateTimeOffset GetLocalNow()
