@@ -45,7 +45,7 @@ public class IdentityModelRedirectHandler : IOidcRedirectHandler
 
     public void AuthenticationCancelled()
     {
-        var result = new BrowserResult { ResultType = BrowserResultType.Timeout };
+        var result = new BrowserResult { ResultType = BrowserResultType.UserCancel };
         _resultSource.TrySetResult(result);
     }
 }
