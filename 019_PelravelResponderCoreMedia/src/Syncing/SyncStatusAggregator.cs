@@ -114,7 +114,11 @@ public class SyncStatusAggregator : SyncStatusSummary, ISyncStatusAggregator, IS
 
     protected void ClearTrackedItemsUnsafe()
     {
-        _statusByItems.Keys.ToList().ForEach(UnTrackItemStateChangeUnsafe);
+        foreach (var item in _statusByItems.Keys.ToList())
+        {
+            _statusByItems[item].ReferenceCount = 1;
+            UnTrackItemStateChangeUnsafe(item);
+        }
     }
 
     public virtual void OnSyncStatusChanged(ISyncStatusSummary item)
