@@ -176,7 +176,16 @@ public class ClientWebSocketService : IClientWebSocketService, IClientWebSocketS
             {
                 State = ClientWebSocketState.Connecting;
 
-                var successfullyConnected = await TryConnectUnsafe(cancellationToken);
+                bool successfullyConnected;
+                try
+                {
+                    successfullyConnected = await TryConnectUnsafe(cancellationToken);
+                }
+                catch
+                {
+                    FinishDisconnect();
+                    throw;
+                }
 
                 if (successfullyConnected)
                 {
@@ -222,6 +231,7 @@ public class ClientWebSocketService : IClientWebSocketService, IClientWebSocketS
             catch (OperationCanceledException)
             {
                 _logger.LogEndOperationWarning("Connection to web socket cancelled");
+                FinishDisconnect();
             }
             catch (WebSocketException e) when
                 (e.WebSocketErrorCode == WebSocketError.NotAWebSocket && e.Message.Contains("401"))
@@ -403,7 +413,7 @@ public class ClientWebSocketService : IClientWebSocketService, IClientWebSocketS
 
         Task.Run(() =>
         {
-            StateChanged?.Invoke(this, State);
+            StateChanged?.Invoke(this, value);
         });
     }
 
@@ -487,6 +497,7 @@ public class ClientWebSocketService : IClientWebSocketService, IClientWebSocketS
 
     private void FinishDisconnect()
     {
+        _socket?.Dispose();
         _socket = null;
         _responseProcessor.StopProcessing();
         State = ClientWebSocketState.Disconnected;
