@@ -237,7 +237,17 @@ public class ClientWebSocketService :
         if (State is not (ClientWebSocketState.Connecting or ClientWebSocketState.Connected))
         {
             State = ClientWebSocketState.Connecting;
-            if (await TryConnectUnsafe(cancellationToken))
+            bool connected;
+            try
+            {
+                connected = await TryConnectUnsafe(cancellationToken);
+            }
+            catch
+            {
+                FinishDisconnect();
+                throw;
+            }
+            if (connected)
             {
                 // Receiving starts only after a successful connect, because the receive loop reads
                 // the _socket just created.
@@ -288,6 +298,8 @@ public class ClientWebSocketService :
             catch (OperationCanceledException)
             {
                 _logger.LogEndOperationWarning("Connection to web socket cancelled");
+                _socket?.Abort();
+                FinishDisconnect();
             }
             catch (WebSocketException ex)
                 when (ex is { WebSocketErrorCode: WebSocketError.NotAWebSocket } && ex.Message.Contains("401"))
@@ -479,7 +491,7 @@ public class ClientWebSocketService :
         _logger.LogInformation("Web socket state updated: {webSocketState}", value);
         // StateChanged is raised on the thread pool, so subscribers run apart from the caller,
         // which may hold the connection lock.
-        Task.Run(() => StateChanged?.Invoke(this, State));
+        Task.Run(() => StateChanged?.Invoke(this, value));
     }
 
     private async Task DisconnectWithCommsFailureAsync()
