@@ -325,9 +325,14 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
     /// </summary>
     private async Task TrySendBookingOnMonitorAreasUnsafeAsync(CancellationToken cancellationToken)
     {
-        if (_bookingOnState.MonitorAreas.Count > 0)
+        HashSet<string> monitorAreas;
+        using (_lock.EnterScope())
         {
-            await SendMonitorAreasUnsafeAsync(_bookingOnState.MonitorAreas, cancellationToken);
+            monitorAreas = new HashSet<string>(_bookingOnState.MonitorAreas);
+        }
+        if (monitorAreas.Count > 0)
+        {
+            await SendMonitorAreasUnsafeAsync(monitorAreas, cancellationToken);
         }
     }
 
@@ -359,7 +364,10 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
 
         // Runs on both branches and only after the monitor-area send, so server areas that arrive
         // before that send are still merged rather than saved.
-        _bookingOnState.FinishBookingOn();
+        using (_lock.EnterScope())
+        {
+            _bookingOnState.FinishBookingOn();
+        }
     }
 
     /// <summary>
