@@ -55,10 +55,13 @@ public class CadEntityCollection<TEntity, TKey, TDto> : ICadEntityCollection<TEn
 	protected internal void UpdateFromDto(TDto detailsDto)
 	{
 		var key = _dtoKeyExtractor(detailsDto);
-		var entity = GetOrCreate(key);
-		entity.UpdateFromDto(detailsDto);
+		lock (_lock)
+		{
+			var entity = GetOrCreate(key);
+			entity.UpdateFromDto(detailsDto);
 
-		UpdateCollections(key, entity);
+			UpdateCollections(key, entity);
+		}
 	}
 
 	protected internal void Remove(TKey key)
