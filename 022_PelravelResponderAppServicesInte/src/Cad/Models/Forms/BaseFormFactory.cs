@@ -84,6 +84,7 @@ public abstract class BaseFormFactory(ICadFormContextInternal formContext, IFiel
             Name = name,
             StaticLabel = label,
             DataBinding = dataBinding,
+            EntityBinding = entityBinding,
             FieldType = new MeasurementFieldTypeSpec
             {
                 Variant = variant,
