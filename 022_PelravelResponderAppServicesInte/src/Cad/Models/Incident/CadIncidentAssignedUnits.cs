@@ -74,8 +74,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
 	}
 
 	/// <summary>
-	/// Returns the dictionary's value collection, which is a view of the map, not a copy. The lock
-	/// covers only fetching it.
+	/// Returns a copy of the dictionary's value collection, taken under the lock.
 	/// </summary>
 	private IReadOnlyCollection<CadIncidentAssignedUnit> AssignedUnitsInternal
 	{
@@ -83,7 +82,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
 		{
 			using (this.Lock.EnterScope())
 			{
-				return _assignedUnitMap.Values;
+				return _assignedUnitMap.Values.ToList();
 			}
 		}
 	}
@@ -117,7 +116,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
 		using (this.Lock.EnterScope())
 		{
 			primaryUnit = _primaryUnit;
-			assignedUnits = _assignedUnitMap.Values;
+			assignedUnits = _assignedUnitMap.Values.ToList();
 		}
 
 		return (primaryUnit?.ContainsText(textFilter) == true) || assignedUnits.ContainsAnyFilterText(textFilter);
@@ -190,6 +189,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
 	public void Depopulate(ICadUpdateContext updateContext)
 	{
 		this.AssignedUnitsInternal.ForEach(x => this.RemoveUnitUnsafe(x.CallSign, updateContext));
+		_primaryUnit = null;
 	}
 
 	#endregion
@@ -212,7 +212,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
 
 		// The ToList calls materialise the three sets before any removal or insertion, because
 		// Keys is a live view of the map and would change under the later steps.
-		var removedCallSigns = oldCallSigns.Except(newCallSigns).ToList();
+		var removedCallSigns = oldCallSigns.Except(newCallSigns).Where(callSign => callSign != primaryUnitCallSign).ToList();
 		var addedCallSigns = newCallSigns.Except(oldCallSigns).ToList();
 		var updatedCallSigns = oldCallSigns.Intersect(newCallSigns).ToList();
 
@@ -244,13 +244,18 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
 		if (primaryUnitCallSign != null)
 		{
 			// A primary whose call sign is not among the assigned units is created from the
-			// primary record and put straight into the map, bypassing AddNewUnitUnsafe. It
-			// therefore gets no ReferenceContentChanged subscription and no current flag, and it
-			// is not listed as added. On the next update, if its call sign is still absent from
-			// the list, it counts as removed and is created again.
+			// primary record and put straight into the map, bypassing AddNewUnitUnsafe. It gets
+			// the ReferenceContentChanged subscription and current flag here, and it is not listed
+			// as added. While it stays primary it is kept rather than removed and created again.
 			if (!_assignedUnitMap.TryGetValue(primaryUnitCallSign, out CadIncidentAssignedUnit primaryUnit))
 			{
 				primaryUnit = createPrimaryUnit();
+				if (_isCurrent)
+				{
+					primaryUnit.SetIsAssignedWithCurrent(true, updateContext);
+				}
+
+				primaryUnit.ReferenceContentChanged += this.OnReferenceContentChanged;
 				_assignedUnitMap[primaryUnitCallSign] = primaryUnit;
 			}
 
