@@ -24,7 +24,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident
         public string CallSign => _unitFeed.CallSign;
 
         /// <summary>
-        /// The list is built once, on first read, by passing the feed's personnel through ToNonNull
+        /// The list is built on first read after each feed, by passing the feed's personnel through ToNonNull
         /// and mapping each entry with CadPersonnel.FromHandle.
         /// </summary>
         public IReadOnlyCollection<ICadPersonnel> AssignedPersonnel =>
@@ -33,6 +33,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Incident
         public void Update(UnitFeed unitFeed, ICadUpdateContext context)
         {
             _unitFeed = unitFeed;
+            _assignedPersonnel = null;
         }
     }
 }
