@@ -1,7 +1,7 @@
 /*
  * Holds the incident's priority value and its sort order. UpdatePriority stores the value and a
  * deferred lookup of the order in the provisioning data for the given agency, so the order is
- * resolved at its first read rather than at update time.
+ * resolved at every read rather than at update time.
  */
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.Services.Internal.Cad.Services;
@@ -13,7 +13,7 @@ public class CadIncidentPriority(ICadIncidentInternal parent, ICadContextInterna
 {
     private readonly ICadContextInternal _context = context;
     private string? _value;
-    private Lazy<int>? _order;
+    private Func<int>? _order;
     private string? _agencyKey;
     
     /// <summary>
@@ -27,9 +27,9 @@ public class CadIncidentPriority(ICadIncidentInternal parent, ICadContextInterna
         {
             using (Lock.EnterScope())
             {
-                // Gives 0 before any update and after Reset; once read, the order is cached until
-                // the next UpdatePriority.
-                return _order?.Value ?? 0;
+                // Gives 0 before any update and after Reset; otherwise the order is looked up
+                // again at every read.
+                return _order?.Invoke() ?? 0;
             }
         }
     }
@@ -50,8 +50,8 @@ public class CadIncidentPriority(ICadIncidentInternal parent, ICadContextInterna
         _agencyKey = agencyKey;
         _value = priority;
         // Gives 0 when there is no provisioning data or no order is found; later provisioning
-        // changes are seen only after a new UpdatePriority once this value has been read.
-        _order = new(() => _context.ProvisioningService.Provisioning?.GetPriorityOrder(agencyKey, priority) ?? 0);
+        // changes are seen at the next read of Order.
+        _order = () => _context.ProvisioningService.Provisioning?.GetPriorityOrder(agencyKey, priority) ?? 0;
     }
 
     public void Reset(ICadUpdateContext updateContext)
