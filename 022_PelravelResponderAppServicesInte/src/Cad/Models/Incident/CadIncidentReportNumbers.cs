@@ -124,8 +124,7 @@ public class CadIncidentReportNumbers : BaseIncidentSubModel, ICadIncidentReport
                 return caseNumber;
             }
             if (config.ReportNumbers is
-                TrustedAgencyConfigurationReportNumbers.ReportNumbers
-                or TrustedAgencyConfigurationReportNumbers.ReportNumbersAreCaseNumbers)
+                TrustedAgencyConfigurationReportNumbers.ReportNumbersAreCaseNumbers)
             {
                 return TrustedAgencyConfigurationCaseNumber.ReportNumbers;
             }
