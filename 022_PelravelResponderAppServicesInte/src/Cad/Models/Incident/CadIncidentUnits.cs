@@ -93,6 +93,7 @@ public class CadIncidentUnits : BaseIncidentSubModel, ICadIncidentUnits
 
     public void Clear(ICadUpdateContext updateContext)
     {
+        UpdatePrimary(null, updateContext);
         _allUnits.Clear();
         updateContext.FireEventPostUpdate(CollectionChanged, EventArgs.Empty);
     }
