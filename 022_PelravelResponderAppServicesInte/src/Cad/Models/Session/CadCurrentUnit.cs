@@ -20,7 +20,7 @@ public class CadCurrentUnit : ICadCurrentUnit
     public CadCurrentUnit(UnitHandle handle, ICadContextInternal context, ICadUpdateContext updateContext)
     {
         Handle = handle;
-        if (handle.Key is not null)
+        if (handle?.Key is not null)
         {
             _unitReference = context.ModelReferenceService.GetUnitReference(handle.Key);
         }
