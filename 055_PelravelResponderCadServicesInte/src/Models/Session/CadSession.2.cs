@@ -124,6 +124,7 @@ public class CadSession : CadEntityBase, ICadSession
 
     private void UpdateFromDtoUnsafe(Session session)
     {
+        _isValid = true;
         _cadCurrentUser = new CadCurrentUser(session.CadUser!);
         _monitorAreas = session.MonitorAreas?.AreaKeys?.ToHashSet();
         _coverageAreas = session.Assignments?.AreaKeys?.ToHashSet();

@@ -141,6 +141,7 @@ public class CadSession : CadEntityBase, ICadSession
 
     private void UpdateFromDtoUnsafe(Core.GatewayClients.Generated.Cad.Session session)
     {
+        _isValid = true;
         _cadCurrentUser = new CadCurrentUser(session.CadUser);
         // Missing area lists leave these properties null rather than empty.
         _monitorAreas = session.MonitorAreas?.AreaKeys?.ToHashSet();

@@ -131,6 +131,7 @@ public class CadSession(
 
     private void UpdateFromDtoUnsafe(Core.GatewayClients.Generated.Cad.Session session)
     {
+        _isValid = true;
         _cadCurrentUser = new CadCurrentUser(session.CadUser);
         // A DTO without area lists gives empty sets, so these properties are null only before the
         // first successful update.
