@@ -1,3 +1,4 @@
+using System.Globalization;
 using Pelravel.Responder.Cad.Services.UnitLocations;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
@@ -38,8 +39,8 @@ public static class CadUnitExtensions
     {
         if (address is not null)
         {
-            double.TryParse(address.Latitude, out var latitude);
-            double.TryParse(address.Longitude, out var longitude);
+            double.TryParse(address.Latitude, NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude);
+            double.TryParse(address.Longitude, NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude);
 
             return new GeoCoordinate(latitude, longitude);
         }

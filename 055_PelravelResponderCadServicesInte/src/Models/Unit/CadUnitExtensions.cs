@@ -2,6 +2,7 @@
  * Provides shared helpers for unit map data: turning an address DTO into a coordinate, and two
  * default icons that are built on first use and then reused.
  */
+using System.Globalization;
 using Pelravel.Responder.Cad.Services.UnitLocations;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
@@ -25,7 +26,7 @@ public static class CadUnitExtensions
         // A null address gives null. A latitude or longitude that fails to parse becomes 0 instead
         // of throwing, so the pair "abc" and "12.5" yields (0, 12.5).
         return address != null
-            ? new GeoCoordinate(double.TryParse(address.Latitude, out var lat) ? lat : 0, double.TryParse(address.Longitude, out var lon) ? lon : 0)
+            ? new GeoCoordinate(double.TryParse(address.Latitude, NumberStyles.Float, CultureInfo.InvariantCulture, out var lat) ? lat : 0, double.TryParse(address.Longitude, NumberStyles.Float, CultureInfo.InvariantCulture, out var lon) ? lon : 0)
             : null;
     }
 

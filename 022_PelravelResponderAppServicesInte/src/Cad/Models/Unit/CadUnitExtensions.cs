@@ -2,6 +2,7 @@
  * Supplies shared default map icons, each created on first access and then reused, and converts a
  * DTO address with text coordinates into a GeoCoordinate.
  */
+using System.Globalization;
 using Pelravel.Responder.App.Services.Cad.UnitLocations;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
@@ -26,8 +27,8 @@ public static class CadUnitExtensions
     {
         if (address is not null)
         {
-            double.TryParse(address.Latitude, out double lat);
-            double.TryParse(address.Longitude, out double lon);
+            double.TryParse(address.Latitude, NumberStyles.Float, CultureInfo.InvariantCulture, out double lat);
+            double.TryParse(address.Longitude, NumberStyles.Float, CultureInfo.InvariantCulture, out double lon);
 
             return new GeoCoordinate(lat, lon);
         }
