@@ -44,7 +44,7 @@ public class CadResponsesService : ICadResponsesService, IDownloadCadHandler
             else
             {
                 transaction = null;
-                _unhandledResponses.Add(correlationId, unhandledResult());
+                _unhandledResponses[correlationId] = unhandledResult();
                 _logger.LogWarning("Could not confirm response with {correlationId}", correlationId);
             }
         }

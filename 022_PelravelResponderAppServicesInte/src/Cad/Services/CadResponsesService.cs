@@ -55,8 +55,8 @@ public class CadResponsesService : ICadResponsesService, IDownloadCadHandler
             else
             {
                 transaction = null;
-                // Dictionary.Add throws if a second unmatched reply arrives for the same id.
-                _unhandledResponses.Add(correlationId, unhandledResult());
+                // A later unmatched reply for the same id replaces the one kept before it.
+                _unhandledResponses[correlationId] = unhandledResult();
                 _logger.LogWarning("Could not confirm response with {correlationId}", correlationId);
             }
         }
