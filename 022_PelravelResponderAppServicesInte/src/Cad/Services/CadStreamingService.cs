@@ -308,11 +308,23 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
         {
             lookupUnit.Value.UpdateFromUnitLocations(CadUnitLocations.FromEventResponse(locations));
         }
-        else
+        else if (callSign is not null)
         {
             lock(_lock)
             {
                 _unprocessedLocations[callSign] = locations;
+            }
+
+            // The unit may have been added between the lookup and the buffering.
+            lookupUnit = LookupUnitByCallSign(callSign);
+            if (lookupUnit.HasValue)
+            {
+                lock(_lock)
+                {
+                    _unprocessedLocations.Remove(callSign);
+                }
+
+                lookupUnit.Value.UpdateFromUnitLocations(CadUnitLocations.FromEventResponse(locations));
             }
         }
 
@@ -341,13 +353,13 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
     {
         lock (_lock)
         {
-            // The buffer is checked by the added unit's UnitId; a match is applied and then
+            // The buffer is checked by the added unit's CallSign; a match is applied and then
             // removed, so it is applied only once.
-            if (_unprocessedLocations.TryGetValue(unit.UnitId, out var locations))
+            if (unit.CallSign is not null && _unprocessedLocations.TryGetValue(unit.CallSign, out var locations))
             {
                 unit.UpdateFromUnitLocations(CadUnitLocations.FromEventResponse(locations));
 
-                _unprocessedLocations.Remove(unit.UnitId);
+                _unprocessedLocations.Remove(unit.CallSign);
             }
         }
     }
