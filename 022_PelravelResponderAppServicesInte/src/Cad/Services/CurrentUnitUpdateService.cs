@@ -266,6 +266,7 @@ public partial class CurrentUnitUpdateService : ICurrentUnitUpdateService, ISess
     /// </summary>
     public void SessionEnding()
     {
+        UnhookIncident();
         CurrentTransactionType = CadUnitPendingTransactionType.None;
         _cadUnitStatusTransactionValue = null;
         _cadUnitAssignToIncidentTransactionValue = null;
