@@ -80,10 +80,17 @@ namespace Pelravel.Responder.App.Services.Internal.LifeCycle
         private async Task StartupAsync()
         {
             using IDisposable _ = this._logger.BeginLogScope(s => s.Operation(ApplicationOperation.Startup));
-            StartupResult result = await InitialiseStartupServices();
+            try
+            {
+                StartupResult result = await InitialiseStartupServices();
 
-            this._loginViewModelManager.NavigateForStartupResult(result);
-            this._mainWindow.Show();
+                this._loginViewModelManager.NavigateForStartupResult(result);
+                this._mainWindow.Show();
+            }
+            catch (Exception exception)
+            {
+                LogCriticalStartupFailure(exception);
+            }
         }
 
         private async Task<StartupResult> InitialiseStartupServices()
