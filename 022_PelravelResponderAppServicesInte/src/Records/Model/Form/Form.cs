@@ -553,8 +553,8 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
                 _expiryDate = savedForm.ExpiryDate;
                 _workspaceState = savedForm.WorkspaceState;
 
-                // AmsPaths are taken as a copied list from the current meta data.
-                LoadUnsafe(savedForm.FormDto, _metaData.AmsPaths?.ToList(), context);
+                // AmsPaths are taken as a copied list from the stored form.
+                LoadUnsafe(savedForm.FormDto, savedForm.AmsPaths?.ToList(), context);
                 _formRecentHistory.LoadFromSaved(savedForm.IdWrappedUnsentHistory);
 
                 _syncManager.InitializeFromStorage(savedForm, context);
