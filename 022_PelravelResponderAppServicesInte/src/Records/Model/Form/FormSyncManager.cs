@@ -635,7 +635,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
             TaskCompletionSource<object?> saveCompletionSource = new();
             // Registered before the check, so an already-cancelled token throws at once, and a
             // later cancellation makes the await throw TaskCanceledException.
-            cancellationToken.Register(() => saveCompletionSource.TrySetCanceled());
+            using CancellationTokenRegistration cancellationRegistration = cancellationToken.Register(() => saveCompletionSource.TrySetCanceled());
             cancellationToken.ThrowIfCancellationRequested();
 
             bool requireWait = false;

@@ -572,7 +572,7 @@ public class Note : INoteInternal, IDisposable
         // The callback is registered before the check, so a token that is already cancelled throws
         // here, and a later cancellation ends the await with a cancellation exception.
         var saveCompletionSource = new TaskCompletionSource();
-        cancellationToken.Register(() => saveCompletionSource.TrySetCanceled());
+        using var cancellationRegistration = cancellationToken.Register(() => saveCompletionSource.TrySetCanceled());
         cancellationToken.ThrowIfCancellationRequested();
 
         var requireWait = false;
