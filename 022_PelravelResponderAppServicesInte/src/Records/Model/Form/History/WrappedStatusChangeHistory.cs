@@ -77,10 +77,10 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.History
         public CopyFromV3 CopyFrom { get; }
 
         [JsonProperty]
-        public VictimReceipt IssuedVictimReceipt { get; }
+        public VictimReceipt IssuedVictimReceipt { get; private set; }
 
         [JsonProperty]
-        public WorkflowRequest WorkflowRequest { get; }
+        public WorkflowRequest WorkflowRequest { get; private set; }
 
         protected bool Equals(WrappedStatusChangeHistory other)
         {
