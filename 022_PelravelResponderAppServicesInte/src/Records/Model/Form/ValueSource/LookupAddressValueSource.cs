@@ -35,6 +35,11 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.ValueSourc
         /// </summary>
         private GeoCoordinate? _pendingLookupLocation;
 
+        /// <summary>
+        /// Incremented on every SetLocation, so a lookup result applies only to the location it was started for.
+        /// </summary>
+        private int _locationVersion;
+
         private bool _isActivatedForEdit;
 
         private bool _addressRequired;
@@ -76,6 +81,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.ValueSourc
         public void SetLocation(GeoCoordinate? location, IFormUpdateContext context)
         {
             _pendingLookupLocation = location;
+            _locationVersion++;
 
             SetValue(AddressValue.FromLocation(location), context);
         }
@@ -114,6 +120,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.ValueSourc
 
         private async Task LookupAsync(GeoCoordinate location, CancellationToken cancellationToken)
         {
+            var version = _locationVersion;
             try
             {
                 if (await LookupAddressAsync(location, _includeBoundaryInformation, cancellationToken) is {} address)
@@ -123,7 +130,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.ValueSourc
                     // while the GIS call was awaited.
                     _form.Edit(context =>
                     {
-                        if (!cancellationToken.IsCancellationRequested)
+                        if (!cancellationToken.IsCancellationRequested && version == _locationVersion)
                             SetValue(address, context);
                     });
                 }
