@@ -43,7 +43,7 @@ public class CaseIncidentRecords : ICaseIncidentRecords
                 return 1;
 
             // SortedSet treats a zero result as the same element, so two records with the same
-            // origin and creation time count as one entry.
+            // origin and creation time are ordered by their form client ids.
             return CompareNonNull(x, y);
         }
 
@@ -54,7 +54,8 @@ public class CaseIncidentRecords : ICaseIncidentRecords
             if (priorityComparison != 0)
                 return priorityComparison;
             // Prefer newer records
-            return -Nullable.Compare(x.CreationTime, y.CreationTime);
+            var timeComparison = -Nullable.Compare(x.CreationTime, y.CreationTime);
+            return timeComparison != 0 ? timeComparison : String.CompareOrdinal(x.FormClientId, y.FormClientId);
         }
 
         private Int32 GetPriority(IEditableIncidentRecord record)
