@@ -202,9 +202,12 @@ public class FormIncidentRecord : BaseIncidentRecord, IEditableIncidentRecord
 
     public void Dispose()
     {
-        // Detaches the workflow and permission handlers added in the constructor.
+        // Detaches the workflow, permission and field handlers added in the constructor.
         _form.Workflow.WorkflowStateChanged -= OnFormStateChanged;
         _form.MetaData.PermissionsChanged -= OnPermissionsChanged;
+        if (_fields != null)
+            foreach (var field in _fields.Values)
+                field.ValueChanged -= OnFieldValueChanged;
     }
 
     private Boolean Equals(FormIncidentRecord? other)
