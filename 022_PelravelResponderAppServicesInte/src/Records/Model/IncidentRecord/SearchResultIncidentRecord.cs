@@ -61,7 +61,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.IncidentRecord
     private static IReadOnlyCollection<string?>? TryGetMultipleCodeValue(ICollection<string>? ids, CodeTable codeTable)
     {
       // For example, ids ["A", "B"] where only A is in the table give [description of A, null].
-      return ids?.Select(x => codeTable.GetCodeById(x)?.Description).ToList();
+      return ids?.Select(x => codeTable?.GetCodeById(x)?.Description).ToList();
     }
   }
 }
