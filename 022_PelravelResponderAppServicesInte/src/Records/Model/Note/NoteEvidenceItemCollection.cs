@@ -49,7 +49,7 @@ public class NoteEvidenceItemCollection : SyncStatusAggregator, INoteEvidenceIte
 
     public IReadOnlyCollection<INoteEvidenceItemReferences> Values
     {
-        get { lock (Lock) { return _references.Values; } }
+        get { lock (Lock) { return _references.Values.ToList(); } }
     }
 
     public int EvidenceCount

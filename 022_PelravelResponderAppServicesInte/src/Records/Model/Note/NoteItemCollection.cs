@@ -33,7 +33,7 @@ public class NoteItemCollection : INoteItemCollection
 
     public IReadOnlyCollection<INoteItem> Values
     {
-        get { lock (Lock) { return _items; } }
+        get { lock (Lock) { return _items.ToList(); } }
     }
 
     public int Count
