@@ -362,6 +362,12 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Note
             // If we were created new (pending) check to see if we always are (never added an IR for a case number that already had a IR).
             if (_state == NoteLinkState.PendingNew)
             {
+                if (NewIncidentRecord == null)
+                {
+                    SetState(NoteLinkState.PendingNewOrphan, context);
+                    return;
+                }
+
                 // DANGER - If the primary IR has changed this note may represent a different IR.
                 if (!IsNewRecordPrimary())
                 {
