@@ -254,7 +254,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Note
             foreach (var link in AllLinks.ToList())
             {
                 var caseNumber = link.CaseNumber;
-                var serverHas  = serverCaseNumbers.Contains(caseNumber);
+                var serverHas  = serverCaseNumbers.Any(number => GetKey(number) == GetKey(caseNumber));
                 link.UpdateFromServer(serverHas, updateContext);
                 if (link.LinkState == NoteLinkState.Orphan)
                 {
