@@ -76,6 +76,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Printing
 
 			var populatedHtml = new System.IO.MemoryStream();
 			document.Save(populatedHtml);
+			populatedHtml.Position = 0;
 
 			// The full populated HTML is turned into a log scope property only when Trace logging
 			// is enabled.
