@@ -241,6 +241,7 @@ public abstract class BaseIncidentRecordSearch : BaseCancellableTask<string>
         // through the local filter before the merge.
         var query = CreateSearchQueryFromText(searchText);
         var response = await Client.PostIncidentSearchV3Async(query, token);
+        token.ThrowIfCancellationRequested();
         var result = response.Result;
         _serverRecords = result.Select(CreateSearchResultIncidentRecord).ToList();
 
@@ -253,6 +254,7 @@ public abstract class BaseIncidentRecordSearch : BaseCancellableTask<string>
 
         lock (Lock)
         {
+            token.ThrowIfCancellationRequested();
             _additionalResults = response.GetAdditionalResults();
             _state = IncidentRecordSearchState.SearchComplete;
         }
