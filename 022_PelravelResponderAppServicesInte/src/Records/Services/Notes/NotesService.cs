@@ -82,12 +82,13 @@ public class NotesService : INotesService, IDownloadedNoteHandler, ISessionAware
 
   private INote? GetNoteAsyncUnsafe(string id)
   {
-    return _notesByClientId.Lookup(id).Value;
+    var item = _notesByClientId.Lookup(id);
+    return item.HasValue ? item.Value : null;
   }
 
   private INote? GetNoteByServerIdAsyncUnsafe(string id)
   {
-    return _notesById[id];
+    return _notesById.TryGetValue(id, out var note) ? note : null;
   }
 
   private Task<Note?> ProcessNoteWithServerIdAsync(string id, Action<Note> action)
