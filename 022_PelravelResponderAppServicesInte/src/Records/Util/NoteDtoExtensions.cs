@@ -17,6 +17,7 @@ public static class NoteDtoExtensions
         var bodyText = JsonConvert.SerializeObject(note.Items);
         var bytes = Encoding.UTF8.GetBytes(bodyText);
 
-        return Convert.ToBase64String(SHA256.Create().ComputeHash(bytes));
+        using var sha256 = SHA256.Create();
+        return Convert.ToBase64String(sha256.ComputeHash(bytes));
     }
 }

@@ -25,7 +25,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Upload.Digester
 
         private async Task<EvidenceDigest> DigestStreamAsync(System.IO.Stream stream)
         {
-            var sha = SHA256.Create();
+            using var sha = SHA256.Create();
             var buffer = new byte[8192];
             var totalBytes = 0L;
 
