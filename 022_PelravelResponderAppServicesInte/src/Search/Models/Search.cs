@@ -116,6 +116,9 @@ public class Search : ISearchInternal
         _responsesExpire = query.ResponsesExpire ?? _timeProvider.GetLocalNow();
         // These calls run while Lock is held when they come from NotifySubmitSuccess; reading
         // ActiveExpires still works because C# locks are re-entrant on the same thread.
+        DestroyInProgressTimerUnsafe();
+        DestroyExpiryTimerUnsafe();
+        DestroyResultsTimerUnsafe();
         _inProgressTimer = CreateTimer(
             _timeProvider,
             ActiveExpires,
