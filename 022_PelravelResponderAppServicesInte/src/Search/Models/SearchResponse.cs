@@ -22,7 +22,7 @@ public class SearchResponse : ISearchResponseInternal
         ResponseDto = dto;
         Id = dto.Id;
         DatabaseCategory = dto.ToSearchDatabaseCategory();
-        DataSource = dto.Data.Source;
+        DataSource = dto.Data?.Source ?? string.Empty;
         // Results are split by interface. A result that implements neither interface is still
         // parented below but appears in neither list.
         Results = results.OfType<ISearchResult>().ToList();
