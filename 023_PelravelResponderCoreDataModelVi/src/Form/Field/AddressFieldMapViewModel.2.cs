@@ -144,7 +144,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
 			GeoCoordinate? lastKnownLocation = _mapContext.Controller.LocationDisplayController.LocationService.LastKnownLocation?.GeoCoordinate;
 			if (lastKnownLocation != null)
 			{
-				Value.UpdateFromMapLocation(lastKnownLocation);
+				Value?.UpdateFromMapLocation(lastKnownLocation);
 				IsSelectionEnabled = true;
 			}
 			else

@@ -181,7 +181,7 @@ public class AddressFieldMapViewModel
         // With no known position the value is left as it is and selection is turned off.
         if (mapLocation != null)
         {
-            Value.UpdateFromMapLocation(mapLocation);
+            Value?.UpdateFromMapLocation(mapLocation);
             IsSelectionEnabled = true;
         }
         else
