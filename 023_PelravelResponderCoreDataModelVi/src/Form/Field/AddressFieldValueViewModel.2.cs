@@ -184,7 +184,11 @@ public class AddressFieldValueViewModel : ViewModelBase, IDestructible
 
     private void SetAddressProperty<T>(ref T storage, T value, [CallerMemberName] string propertyName = null)
     {
-        SetProperty(ref storage, value, propertyName);
+        if (!SetProperty(ref storage, value, propertyName))
+        {
+            return;
+        }
+
         Location = null;
         LocationMark = null;
         IsVerified = false;
@@ -205,6 +209,8 @@ public class AddressFieldValueViewModel : ViewModelBase, IDestructible
         Jurisdiction = null;
         ReportingDistrict = null;
         CadAreaKey = _defaultCadAreaKey;
+        CadBeatKey = null;
+        CadSectorKey = null;
 
         UpdateFromAddressBase(result);
         AddressChanged?.Invoke(this, EventArgs.Empty);
@@ -231,6 +237,8 @@ public class AddressFieldValueViewModel : ViewModelBase, IDestructible
         CadAgencyKey = addressField.CadAgencyKey;
 
         AddressValue value = addressField.Value;
+        Jurisdiction = value?.Jurisdiction;
+        ReportingDistrict = value?.ReportingDistrict;
         CadAreaKey = value?.CadAreaKey ?? _defaultCadAreaKey;
         CadBeatKey = value?.CadBeatKey;
         CadSectorKey = value?.CadSectorKey;
@@ -260,7 +268,7 @@ public class AddressFieldValueViewModel : ViewModelBase, IDestructible
             UpdateFromAddressResult(result);
         }
 
-        Location = result == null || (!result.Lat.HasValue && !result.Lng.HasValue)
+        Location = result == null || (!result.Lat.HasValue || !result.Lng.HasValue)
             ? null
             : new GeoCoordinate(result.Lat.GetValueOrDefault(), result.Lng.GetValueOrDefault());
 
