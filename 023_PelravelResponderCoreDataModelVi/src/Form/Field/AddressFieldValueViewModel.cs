@@ -273,13 +273,13 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
     }
 
     /// <summary>
-    /// SetProperty's result is ignored, so even assigning an identical value clears Location,
-    /// LocationMark and IsVerified and raises AddressChanged; for example, setting City to its
-    /// current text still drops the verified coordinate.
+    /// Assigning an identical value changes nothing; any real change clears Location,
+    /// LocationMark and IsVerified and raises AddressChanged.
     /// </summary>
     private void SetAddressProperty<T>(ref T storage, T value, [CallerMemberName] string propertyName = null)
     {
-      SetProperty(ref storage, value, propertyName);
+      if (!SetProperty(ref storage, value, propertyName))
+        return;
       // Going through the Location setter raises LocationChanged if a coordinate was present.
       Location       = null;
       LocationMark   = null;
@@ -357,8 +357,10 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
       // Stop verifying, in case a verification is in progress.
       CancelVerifications();
 
-      // Only the three CAD keys come from the value; Jurisdiction, ReportingDistrict and
-      // CadBoundaries keep whatever they held.
+      // The three CAD keys, Jurisdiction and ReportingDistrict come from the value;
+      // CadBoundaries keeps whatever it held.
+      Jurisdiction      = value?.Jurisdiction;
+      ReportingDistrict = value?.ReportingDistrict;
       CadAreaKey   = value?.CadAreaKey;
       CadBeatKey   = value?.CadBeatKey;
       CadSectorKey = value?.CadSectorKey;
@@ -398,9 +400,9 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         UpdateFromAddressResult(result);
 
       // This runs after UpdateFromAddressResult because that call resets _location to null;
-      // assigning through the setter here also raises LocationChanged. One missing coordinate
-      // counts as zero, so Lat 34.1 with no Lng gives (34.1, 0).
-      Location = result != null && (result.Lat.HasValue || result.Lng.HasValue)
+      // assigning through the setter here also raises LocationChanged. Both coordinates are
+      // needed; if either is missing, no location is stored.
+      Location = result != null && (result.Lat.HasValue && result.Lng.HasValue)
                ? new GeoCoordinate(result.Lat.GetValueOrDefault(), result.Lng.GetValueOrDefault())
                : (GeoCoordinate?)null;
 
