@@ -62,7 +62,7 @@ public class AddressResultViewModel : ViewModelBase
 
         List<TextHighlightDefinition> combined = [];
 
-        TextHighlightDefinition primary = original[0];
+        TextHighlightDefinition primary = original.OrderBy(x => x.Index).First();
         combined.Add(primary);
 
         foreach (TextHighlightDefinition secondary in original.OrderBy(x => x.Index).Skip(1))
