@@ -79,7 +79,7 @@ public class CodeViewModel : ViewModelBase, IFilterable
 
     public bool IsValid => Code.IsValid();
 
-    public void SetIsSelectedWithoutRaiseToModel(bool value) => SetProperty(ref _isSelected, value);
+    public void SetIsSelectedWithoutRaiseToModel(bool value) => SetProperty(ref _isSelected, value, nameof(IsSelected));
 
     public void SetStrings()
     {
