@@ -411,6 +411,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         public void RaiseStateChanges()
         {
             _queryEntityCommand?.RaiseCanExecuteChanged();
+            _entitySearchHistoryCommand?.RaiseCanExecuteChanged();
             _searchEntityCommand?.RaiseCanExecuteChanged();
             _scanEntityCommand?.RaiseCanExecuteChanged();
             _dismissCommand?.RaiseCanExecuteChanged();
