@@ -151,7 +151,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         {
             var signature = Signature.ToSignatureValue();
 
-            _field.SetValueFromEdit(signature);
+            _field?.SetValueFromEdit(signature);
 
             Close();
 

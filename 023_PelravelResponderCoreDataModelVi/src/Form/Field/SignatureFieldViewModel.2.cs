@@ -148,7 +148,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         private void Ok()
         {
             var value = Signature.ToSignatureValue();
-            _field.SetValueFromEdit(value);
+            _field?.SetValueFromEdit(value);
             Close();
 
             _signatureCapturedCallback?.Invoke();
