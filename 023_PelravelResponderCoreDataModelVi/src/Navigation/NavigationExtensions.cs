@@ -45,10 +45,17 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Navigation
         /// <param name="tag">Tag indicating the source of the call</param>
         public static void OpenEntityQueryBarcodeDialog(this IUiContext uiContext, IEntityData entityData, Action<IEntityData> setEntityCallback, ICadIncidentKey? associatedIncidentKey = null, object? tag = null)
         {
-            // Forwards every argument unchanged, so this opens exactly the same wizard step with
-            // the same parameters as OpenSimpleEntityQueryDialog, including IsSimpleEntityQuery
-            // set to true.
-            OpenSimpleEntityQueryDialog(uiContext, entityData, setEntityCallback, associatedIncidentKey, tag);
+            // Opens the same wizard step with the same parameters as OpenSimpleEntityQueryDialog,
+            // except that IsSimpleEntityQuery is set to false.
+            NavigationParameters parameters = new()
+            {
+                { "EntityData", entityData },
+                { "EntityCallback", setEntityCallback },
+                { "IsSimpleEntityQuery", false },
+                { "AssociatedIncidentKey", associatedIncidentKey },
+                { "DialogTag", tag }
+            };
+            uiContext.NavigateWizardItemAsync<IEntityQueryViewModel>(parameters);
         }
 
         /// <summary>
