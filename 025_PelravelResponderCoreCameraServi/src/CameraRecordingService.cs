@@ -151,9 +151,6 @@ public class CameraRecordingService : ICameraRecordingService
 
     public async Task LoadRecordingsAsync(CancellationToken cancellationToken)
     {
-        // Save off any placeholders that may have been added before the load completes.
-        var placeholders = _recordings.Items.Where(x => x.IsPlaceholder).ToList();
-
         // Filled completely before the cache is touched, so the cache is not updated until every
         // page has arrived.
         var recordings = new Dictionary<String, ICameraRecording>();
@@ -178,15 +175,17 @@ public class CameraRecordingService : ICameraRecordingService
             // at offset 20 returns 0 and ends it. TotalEventsCount is only logged.
             complete = list.Data.Count < RecordingBatchSize;
 
-            // Dictionary.Add throws if the same event id appears on two pages, which ends the load
-            // without changing the cache.
+            // If the same event id appears on two pages, the later entry replaces the earlier one.
             list.Data
                 .Select(e => new CameraRecording(e, _cameraContext))
                 .ToList()
-                .ForEach(b => recordings.Add(b.EventId, b));
+                .ForEach(b => recordings[b.EventId] = b);
 
             offset += RecordingBatchSize;
         }
+
+        // Save off any placeholders that may have been added before or during the load.
+        var placeholders = _recordings.Items.Where(x => x.IsPlaceholder).ToList();
 
         // A saved placeholder is kept only if the loaded list lacks its id, so a fetched recording
         // always wins over a placeholder.
