@@ -160,6 +160,17 @@ public class CameraService : ICameraService, ISessionAware
         catch (Exception e)
         {
             _logger.LogError(e, "Error connecting to camera service");
+            try
+            {
+                await _cameraWebSocketService.DisconnectAsync();
+            }
+            catch (Exception disconnectException)
+            {
+                _logger.LogError(disconnectException, "Error disconnecting the camera WebSocket");
+            }
+            _deviceService.Unload();
+            _authService.Unload();
+            _cameraContext.Client = null;
             // DisconnectedWithError is one of the states TryTransitionToConnecting accepts, so a
             // caller can retry ConnectAsync.
             TransitionToState(CameraConnectionState.DisconnectedWithError);
