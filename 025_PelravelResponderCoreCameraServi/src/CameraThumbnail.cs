@@ -71,7 +71,7 @@ public class CameraThumbnail(ICameraContext _cameraContext) : ICameraThumbnail
         lock (_lock)
         {
             // Once an image is stored, later URLs are ignored. Updated is still raised.
-            if (_thumbnail is null)
+            if (_thumbnail is null && !(_isDownloading && Equals(_url, url)))
             {
                 _url = url;
                 _isDownloading = false;
