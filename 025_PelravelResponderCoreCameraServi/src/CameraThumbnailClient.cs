@@ -25,7 +25,7 @@ public class CameraThumbnailClient(
         try
         {
             _logger.LogInformation("Fetching thumbnail from {Url}", url);
-            var request = new HttpRequestMessage(HttpMethod.Get, url);
+            using var request = new HttpRequestMessage(HttpMethod.Get, url);
             // The raw token is added without header validation and is skipped when there is no
             // token, so the request then goes out unauthenticated.
             if (_cameraTokenSource.HasToken)
@@ -33,7 +33,7 @@ public class CameraThumbnailClient(
                 request.Headers.TryAddWithoutValidation("Authorization", _cameraTokenSource.AuthToken);
             }
 
-            var response = await _httpClient.SendAsync(request);
+            using var response = await _httpClient.SendAsync(request);
 
             // A status outside the success range logs and falls through to return null. Exceptions
             // are caught and end the same way, so callers only ever see bytes or null.
