@@ -112,13 +112,16 @@ public class CameraWebSocketService(
         }
     }
 
-    private async Task DisconnectWithFailureAsync()
+    private async Task DisconnectWithFailureAsync(ClientWebSocket socket)
     {
         await _connectionLock.RunAsync(() =>
         {
             // lostConnection set to true makes DisconnectUnsafe raise ConnectionLost once the
-            // state reaches Disconnected.
-            DisconnectUnsafe(lostConnection: true);
+            // state reaches Disconnected. Only the loop of the current socket may tear it down.
+            if (ReferenceEquals(_clientWebSocket, socket))
+            {
+                DisconnectUnsafe(lostConnection: true);
+            }
         });
     }
 
@@ -234,12 +237,12 @@ public class CameraWebSocketService(
             _logger.LogEndOperationFailure(e, "Camera web socket error receiving from web socket");
             // Both kinds of failure end with the lost-connection path, which CameraService turns
             // into an error disconnect.
-            await DisconnectWithFailureAsync();
+            await DisconnectWithFailureAsync(socket);
         }
         catch (Exception e)
         {
             _logger.LogEndOperationFailure(e, "Error receiving from camera web socket");
-            await DisconnectWithFailureAsync();
+            await DisconnectWithFailureAsync(socket);
         }
     }
 
