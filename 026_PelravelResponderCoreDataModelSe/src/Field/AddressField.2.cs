@@ -68,6 +68,9 @@ public class AddressField : BaseBoundPrimitiveField<AddressValue, IAddressFieldT
 		var verifiedPath = LoadBoolean( root, binding.VerifiedPath ).GetValueOrDefault();
 		var jurisdictionPath = LoadString( root, binding.JurisdictionPath );
 		var reportingDistrictPath = LoadString( root, binding.ReportingDistrictPath );
+		var cadAreaKeyPath = LoadString( root, binding.CadAreaKeyPath );
+		var cadSectorKeyPath = LoadString( root, binding.CadSectorKeyPath );
+		var cadBeatKeyPath = LoadString( root, binding.CadBeatKeyPath );
 
 		GeoCoordinate? location =
 				latitudePath.HasValue && longitudePath.HasValue
@@ -84,9 +87,9 @@ public class AddressField : BaseBoundPrimitiveField<AddressValue, IAddressFieldT
 		                              location,
 		                              jurisdictionPath,
 		                              reportingDistrictPath,
-		                              null,
-		                              null,
-		                              null );
+		                              cadAreaKeyPath,
+		                              cadBeatKeyPath,
+		                              cadSectorKeyPath );
 
 		return value.IsPopulated ? value : null;
 	}
