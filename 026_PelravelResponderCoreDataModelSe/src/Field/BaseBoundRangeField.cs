@@ -47,7 +47,8 @@ public abstract class BaseBoundRangeField<TFieldTypeSpec> : BaseBoundPrimitiveFi
 
     public override bool HasBindingMatchingPath(ISet<string> paths, out string? matchingPath)
     {
-        matchingPath = paths.Contains(DataBinding.ExactOrMinPath) ? DataBinding.ExactOrMinPath : null;
+        matchingPath = paths.Contains(DataBinding.ExactOrMinPath) ? DataBinding.ExactOrMinPath
+            : DataBinding.HasMaxPath() && paths.Contains(DataBinding.MaxPath!) ? DataBinding.MaxPath : null;
         return matchingPath != null;
     }
 
