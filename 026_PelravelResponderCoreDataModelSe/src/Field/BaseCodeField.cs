@@ -29,7 +29,7 @@ public abstract class BaseCodeField<TValue, TTypeSpec, TCodeBinding, TBinding> :
 
     // Code Field Members
     public bool IsCategorized => !string.IsNullOrEmpty(Category);
-    public string? Category { get; }
+    public string? Category => CodeBinding.Category?.Binding;
     public ICollection<Code> Codes
     {
         get
@@ -102,6 +102,11 @@ public abstract class BaseCodeField<TValue, TTypeSpec, TCodeBinding, TBinding> :
 
     private void OnCodeBindingChanged(object? sender, EventArgs e)
     {
+        lock (RootLock)
+        {
+            _comparer = null;
+        }
+
         CodeBindingsChanged?.Invoke(this, EventArgs.Empty);
     }
 
@@ -115,8 +120,6 @@ public abstract class BaseCodeField<TValue, TTypeSpec, TCodeBinding, TBinding> :
 
         _dynamicCodeBinding = fieldConfig.DynamicCodeBinding;
         _dynamicCodeBinding.ValueChanged += OnCodeBindingChanged;
-        
-        Category = CodeBinding.Category?.Binding;
     }
 
     public override void Dispose()
