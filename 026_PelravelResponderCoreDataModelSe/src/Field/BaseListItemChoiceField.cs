@@ -85,6 +85,8 @@ public abstract class BaseListItemChoiceField<TData, TFieldType> :
     {
         if (_listField != null)
         {
+            _itemToCodeMap.Values.ForEach(x => x.Dispose());
+            _itemToConditionMap.Values.ForEach(x => x.Deactivate());
             _itemToCodeMap.Clear();
             _itemToConditionMap.Clear();
             _idToItem.Clear();
