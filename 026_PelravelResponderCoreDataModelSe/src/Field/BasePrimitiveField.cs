@@ -143,7 +143,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
 
 		protected void SetValue(TValue value, IFormUpdateContext context, bool isDefault = false)
 		{
-			var valueChanged = !EqualityComparer<TValue>.Default.Equals(Value, value);
+			var valueChanged = !EqualityComparer<TValue>.Default.Equals(_value, value);
 
 			if (valueChanged || isDefault)
 			{
