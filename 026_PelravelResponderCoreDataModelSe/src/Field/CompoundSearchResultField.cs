@@ -74,7 +74,7 @@ public class CompoundSearchResultField : BasePrimitiveField<object>
                     {
                         string? valueString = field.ToDisplayValue();
 
-                        if (valueString != string.Empty)
+                        if (!string.IsNullOrEmpty(valueString))
                         {
                             if (queuedSeparator != null && !string.IsNullOrWhiteSpace(displayString))
                             {
