@@ -73,7 +73,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
 
         protected override void UpdateSelectedChoiceValue()
         {
-            SelectedChoiceValues = Value.ToNonNull().Select(GetChoiceValueFromId).Where(x => x != null);
+            SelectedChoiceValues = Value.ToNonNull().Select(GetChoiceValueFromId).Where(x => x != null).ToList();
         }
 
         private void OnSelectedChoiceValuesChanged(IEnumerable<ListItemChoiceValue> oldValues,
