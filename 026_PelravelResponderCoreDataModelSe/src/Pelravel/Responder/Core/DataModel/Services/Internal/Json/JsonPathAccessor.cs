@@ -136,7 +136,14 @@ public class JsonPathAccessor : IJsonPathAccessor
             array.Add(new JObject());
         }
 
-        return array[index] as JObject;
+        if (array[index] is JObject obj)
+        {
+            return obj;
+        }
+
+        var newObject = new JObject();
+        array[index] = newObject;
+        return newObject;
     }
 
     private void AddValue(JArray array, int index, JToken token)
