@@ -74,7 +74,7 @@ public class JsonPathUtils : IJsonPathUtils
 
     private static string TrimTimezoneOffset(string? value)
     {
-        return string.IsNullOrWhiteSpace(value) ? string.Empty : value.Split('+')[0].Split('Z')[0];
+        return string.IsNullOrWhiteSpace(value) ? string.Empty : value.Split('+')[0].Split('-')[0].Split('Z')[0];
     }
 
     public DateTimeOffset? LoadTimestamp(JToken? root, string path)
@@ -257,7 +257,7 @@ public class JsonPathUtils : IJsonPathUtils
         return value switch
         {
             JToken jt => jt,
-            System.Collections.ICollection c => new JArray(c),
+            System.Collections.IEnumerable c when value is not string => new JArray(c),
             _ => new JValue(value)
         };
     }
