@@ -1,5 +1,7 @@
 using Pelravel.Responder.Infrastructure.Util.Date;
 
+using System.Globalization;
+
 namespace Pelravel.Responder.Core.DataModel.Services.Internal.Util;
 
 public class LiteralParser
@@ -46,7 +48,7 @@ public class LiteralParser
 
     public static double? ParseNumber(string literal)
     {
-        if (double.TryParse(literal, out var value))
+        if (double.TryParse(literal, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var value))
         {
             return value;
         }
