@@ -63,7 +63,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Predicate.Com
                     return sourceList.Any(x => x.GetCodeProperty(_binding) == comparisonValue);
                 case MultiselectChoiceComparisonConditionOperator.Ne:
                 default:
-                    return sourceList.Any(x => x.GetCodeProperty(_binding) != comparisonValue);
+                    return !sourceList.Any(x => x.GetCodeProperty(_binding) == comparisonValue);
             }
         }
     }
