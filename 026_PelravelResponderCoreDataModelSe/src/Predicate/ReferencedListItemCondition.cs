@@ -44,7 +44,12 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Predicate
         {
             _listItemChoiceField.InternalValueChanged -= ListFieldInternalValueChanged;
 
-            _predicate?.Deactivate();
+            if (_predicate is not null)
+            {
+                _predicate.ValueChanged -= OnSourceChanged;
+                _predicate.Deactivate();
+                _predicate = null;
+            }
         }
 
         private void ListFieldInternalValueChanged(IFormUpdateContext context)
