@@ -46,6 +46,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Title
 			IDictionary<string,IInternalField> titleFields = concatenateTitleSpec.Components
 				.OfType<FieldValueTitleComponent>()
 				.Select(component => component.Path)
+				.Distinct()
 				.ToDictionary
 				(
 					path => path,
