@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net;
 using Pelravel.Responder.App.Services.Cad.Cad;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
@@ -142,6 +143,116 @@ public class CadTests : IDisposable
         Assert.Equal((CadState.BookedOn, "s-1"), (session.CadState, session.Session?.Id));
     }
 
+    [Fact]
+    public async Task AUnitLocation_ThatArrivesBeforeItsUnit_IsAppliedWhenTheUnitArrives()
+    {
+        await using var host = await SignedInAsync();
+
+        await host.Streaming.PushAddsAsync(new EventResponseUnitLocation
+        {
+            EntityId = "12A", Source = "cad", Time = DateTimeOffset.Now,
+            Data = new UnitLocation { CallSignId = "12A", CadUnitKey = "u-1", Latitude = 47.6, Longitude = -122.3 }
+        });
+        await host.Streaming.PushAddsAsync(UnitEvent("AVL", "e-1"));
+
+        var unit = Assert.Single(host.Get<ICadService>().GetCurrentUnits());
+        Assert.Equal((47.6, -122.3), (unit.Location?.Latitude, unit.Location?.Longitude));
+    }
+
+    [Fact]
+    public async Task AUnitsReportedPosition_IsReadAlikeUnderACommaDecimalCulture()
+    {
+        await using var host = await SignedInAsync();
+        var unitEvent = UnitEvent("AVL", "e-1");
+        unitEvent.Data.UnitDetail.CurrentLocation = new Address_2 { Latitude = "47.6", Longitude = "-122.3" };
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            await host.Streaming.PushAddsAsync(unitEvent);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+
+        var unit = Assert.Single(host.Get<ICadService>().GetCurrentUnits());
+        Assert.Equal((47.6, -122.3), (unit.Location?.Latitude, unit.Location?.Longitude));
+    }
+
+    [Fact]
+    public async Task ARefusalRepeatedBeforeItsRequestIsRegistered_IsKeptAndFailsTheBookOn()
+    {
+        await using var host = await SignedInAsync();
+        await host.DistributeAsync("CAD_ERROR", new { correlationId = "c-early", errorCode = "BookOnUserAssignConflict", message = "The user is on another unit" });
+        await host.DistributeAsync("CAD_ERROR", new { correlationId = "c-early", errorCode = "BookOnUserAssignConflict", message = "The user is still on another unit" });
+        host.Gateway.Reply("POST", "/cad/v1/sessions", new { correlationId = "c-early" });
+
+        var session = host.Get<ICadService>().CurrentSession;
+        await CadTestHost.WithinAsync(session.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false));
+
+        var result = session.GetLastResult();
+        Assert.Equal((false, "The user is still on another unit"), (result.Success, result.Message));
+    }
+
+    [Fact]
+    public async Task ASessionStillWithoutAUnit_IsTakenWithNoCurrentUnit()
+    {
+        await using var host = await SignedInAsync();
+        host.Gateway.Set("GET", "/cad/v1/sessions/current", new
+        {
+            sessionStatus = "Activating",
+            session = new { sessionId = "s-2", cadUserAgencyKey = "north", cadUser = new { key = "p-1", alias = "Alice" } }
+        });
+
+        await host.DistributeAsync("CAD_CURRENT_SESSION", new { sessionId = "s-2", sessionStatus = "Activating" });
+
+        var session = host.Get<ICadService>().CurrentSession.Session;
+        Assert.Equal(("s-2", null), (session?.Id, session?.CurrentUnit?.Unit));
+    }
+
+    [Fact]
+    public async Task APrimaryUnitMissingFromTheAssignedList_StaysAssignedAcrossUpdatesAndLeavesWithTheIncident()
+    {
+        await using var host = await SignedInAsync();
+        var primary = new UnitFeed { Key = "u-2", CallSign = "12B", AgencyKey = "north" };
+        await host.Streaming.PushAddsAsync(IncidentEvent("e-1", "Alarm", primary));
+        var incident = Assert.Single(host.Get<ICadService>().GetCurrentIncidents());
+        var removed = new List<string>();
+        incident.AssignedUnits.AssignmentsChanged += (_, args) => removed.AddRange(args.RemovedUnits.Select(x => x.Key));
+
+        await host.Streaming.PushAddsAsync(IncidentEvent("e-2", "Burglary", primary));
+
+        Assert.Empty(removed);
+        Assert.Equal("12B", incident.AssignedUnits.PrimaryUnit?.CallSign);
+
+        await host.Streaming.PushAsync(new EventChanges { Payload = new EventChangesPayload { RemoveCad = [new RemoveEventResponse { EntityId = "i-1", Type = RemoveEventResponseType.Incident }] } });
+
+        Assert.Equal((false, null, null), (incident.AssignedUnits.HasAssignedUnits, incident.AssignedUnits.PrimaryUnit, incident.Units.PrimaryUnit));
+    }
+
+    [Fact]
+    public async Task PriorityOrderAndCaseNumbers_FollowTheAgencysProvisioning_AsItArrives()
+    {
+        await using var host = await SignedInAsync();
+        var incidentEvent = IncidentEvent("e-1", "Alarm");
+        incidentEvent.Data.IncidentDetail.Dispatch.Priority = "P1";
+        incidentEvent.Data.IncidentDetail.Dispatch.ReportNumbers = [new ReportNumber { Key = "r-1", Alias = "R-1" }];
+        await host.Streaming.PushAddsAsync(incidentEvent);
+        var incident = Assert.Single(host.Get<ICadService>().GetCurrentIncidents());
+        Assert.Equal(0, incident.Priority.Order);
+
+        // Report numbers that are not case numbers: the agency names no case number setting.
+        host.Gateway.Set("GET", "/cad/v2/provisioning", new
+        {
+            agencies = new[] { new { agencyKey = "north", reportNumbers = "ReportNumbers", priorities = new[] { new { priorityValue = "P1", order = 3 } } } },
+            irfs = Array.Empty<object>()
+        });
+        await host.DistributeAsync("CAD_CONFIGURATION", new { });
+
+        Assert.Equal((3, false), (incident.Priority.Order, incident.ReportNumbers.HasCaseNumbers));
+    }
+
     private async Task<CadTestHost> SignedInAsync()
     {
         var host = new CadTestHost(_root);
@@ -184,7 +295,7 @@ public class CadTests : IDisposable
         Data = new EventResponseUnitData { UnitDetail = new StreamingUnit { Key = "u-1", CallSign = "12A", AgencyKey = "north", StatusKey = status } }
     };
 
-    private static EventResponseIncident IncidentEvent(string etag, string nature) => new()
+    private static EventResponseIncident IncidentEvent(string etag, string nature, UnitFeed? primaryUnit = null) => new()
     {
         EntityId = "i-1", Source = "cad", Time = DateTimeOffset.Now, Etag = etag,
         Data = new EventResponseIncidentData
@@ -194,7 +305,7 @@ public class CadTests : IDisposable
                 Key = "i-1", Alias = "I-100",
                 Dispatch = new DispatchableIncident
                 {
-                    Key = "d-1", AgencyKey = "north", Nature = new Nature { Description = nature },
+                    Key = "d-1", AgencyKey = "north", Nature = new Nature { Description = nature }, PrimaryUnit = primaryUnit,
                     Location = new Location { Key = "l-1", Address = new Address { FullText = "1 Main St", Latitude = "47.6", Longitude = "-122.3" } }
                 }
             }
