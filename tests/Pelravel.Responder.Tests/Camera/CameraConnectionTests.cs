@@ -67,7 +67,15 @@ public class CameraConnectionTests
         Assert.Equal(CameraConnectionState.DisconnectedWithError, host.CameraService.State);
         Assert.Equal(["POST auth/token"], camera.Routes);
 
+        // A failure after the notification socket has opened closes it again and drops the token.
         camera.Reply("POST auth/token", """{"token":"camera-token"}""");
+        camera.Reply("GET devices/d1/events", HttpStatusCode.InternalServerError);
+        await host.ConnectAsync();
+        Assert.Equal(CameraConnectionState.DisconnectedWithError, host.CameraService.State);
+        Assert.Equal(CameraWebSocketState.Disconnected, ((CameraWebSocketService)host.Services.GetRequiredService<ICameraWebSocketService>()).State);
+        Assert.Null(host.CameraService.GetCurrentAuthToken());
+
+        camera.Reply("GET devices/d1/events", """{"data":[],"totalEventsCount":0}""");
         await host.ConnectAsync();
         Assert.Equal(CameraConnectionState.Connected, host.CameraService.State);
 

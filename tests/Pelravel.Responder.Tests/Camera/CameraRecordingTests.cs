@@ -95,6 +95,37 @@ public class CameraRecordingTests
     }
 
     [Fact]
+    public async Task Recordings_LoadedWhileTheCameraRecords_KeepEachEventOnce_AndTheNewPlaceholder()
+    {
+        await using var host = await CameraTestHost.StartAsync();
+        var camera = host.Camera;
+        var service = host.CameraService.RecordingService!;
+        using var recordings = service.ConnectToRecordings().AsObservableCache();
+        camera.Reply("GET devices/d1/notifications/n2", """{"type":"EventUpdated","data":{"eventId":"e20"}}""");
+        // A recording starts between the two page requests: the camera reports it while the list
+        // loads, and it pushes e9 onto the second page as well.
+        camera.Reply("GET devices/d1/events", query =>
+        {
+            var first = query.EndsWith("offset=0") ? 0 : 9;
+            if (first > 0)
+            {
+                camera.NotifyAsync("""{"type":"Complex","category":"NT_Dev","notificationId":"n2"}""").Wait();
+                Assert.True(SpinWait.SpinUntil(() => recordings.Lookup("e20").HasValue, 10_000));
+            }
+
+            var ids = Enumerable.Range(first, first > 0 ? 4 : 10).Select(i => $$$"""{"id":"e{{{i}}}","video":{}}""");
+            return $$"""{"data":[{{string.Join(",", ids)}}],"totalEventsCount":14}""";
+        });
+
+        // Run off the test's context, so the page request may wait for the notification.
+        await Task.Run(host.ConnectAsync);
+
+        Assert.Equal(CameraConnectionState.Connected, host.CameraService.State);
+        Assert.Equal(14, service.RecordingCount);
+        Assert.True(recordings.Lookup("e20").Value.IsPlaceholder);
+    }
+
+    [Fact]
     public async Task Thumbnails_AreDownloadedOnceWithTheCameraToken()
     {
         await using var host = await CameraTestHost.StartAsync();
