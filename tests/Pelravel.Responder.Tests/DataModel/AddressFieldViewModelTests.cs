@@ -46,6 +46,11 @@ public sealed class AddressFieldViewModelTests
         place.ShowInputDialogCommand.Execute(null);
         dialog = Assert.Single(dialogs.Region.OpenDialogs.OfType<AddressFieldDialogViewModel>());
         Assert.Equal("12 Main St, Olympia, WA, 98501", dialog.Value.FullAddress);
+        Assert.Equal("WA", dialog.Value.Jurisdiction);
+        // Writing back the text it already holds is no change, so it stays verified.
+        dialog.Value.City = "Olympia";
+        Assert.True(dialog.Value.IsVerified);
+        Assert.Equal(new GeoCoordinate(47.04, -122.9), dialog.Value.Location);
         dialog.Value.StreetFullText = "14 Main St";
         dialog.OkCommand.Execute(null);
         Assert.Equal("14 Main St", place.Value.StreetFullText);

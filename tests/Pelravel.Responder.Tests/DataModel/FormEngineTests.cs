@@ -1,5 +1,7 @@
 using Newtonsoft.Json.Linq;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
+using Pelravel.Responder.Core.DataModel.Services.Base.Json;
 using Pelravel.Responder.Core.DataModel.Services.Form.Entity;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node.Issues;
@@ -96,5 +98,37 @@ public class FormEngineTests
         Assert.Equal(new DateOnly(1985, 6, 15), form.Field<IDateField>("subject/birthDate").Value);
         Assert.Equal("D1234567", form.Field<ITextField>("subject/licence").Value);
         Assert.Equal("D1234567", (string?)form.ConvertToJson()["subject"]?["licence"]);
+    }
+
+    [Fact]
+    public async Task ConcatenatedTitle_MayShowOneFieldTwice()
+    {
+        await using var host = new DataModelTestHost(FormSpecJson.Spec.Replace(
+            "\"titles\": { \"timeline\": { \"titleType\": \"text\", \"value\": \"Incident\" } },",
+            "\"titles\": { \"timeline\": { \"titleType\": \"concatenate\", \"components\": [{ \"titleType\": \"fieldValue\", " +
+            "\"path\": \"/main/surname\" }, { \"titleType\": \"text\", \"value\": \" / \" }, " +
+            "{ \"titleType\": \"fieldValue\", \"path\": \"/main/surname\" }] } },"));
+        var form = host.CreateForm(data: JObject.Parse("""{ "surname": "Smith" }"""));
+
+        var title = host.Get<IFormTitleFactory>().CreateFormTitle(host.Spec.Forms["incident"].Titles.Timeline, form);
+
+        Assert.Equal("Smith / Smith", title.Value);
+    }
+
+    [Fact]
+    public async Task JsonPaths_LoadTimesWithAnyOffsetAndSaveListsHoweverTheyAreHeld()
+    {
+        await using var host = new DataModelTestHost();
+        var json = host.Get<IJsonPathUtils>();
+        var root = new JObject();
+
+        Assert.Equal(new TimeOnly(13, 45), json.LoadTime(JObject.Parse("""{ "t": "13:45:00-07:00" }"""), "$.t"));
+        json.SaveStrings(root, "$.tags", new[] { "a", "b" }.Where(t => t != ""));
+        json.SaveString(root, "$.items[1]", "second");
+        json.SaveString(root, "$.items[0].name", "first");
+
+        Assert.Equal(["a", "b"], root["tags"]!.Select(t => (string)t!));
+        Assert.Equal("first", (string?)root["items"]![0]!["name"]);
+        Assert.Equal("second", (string?)root["items"]![1]);
     }
 }

@@ -1,10 +1,18 @@
+using System.Globalization;
 using Newtonsoft.Json.Linq;
+using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Condition;
+using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
 using Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.Field;
+using Pelravel.Responder.Core.DataModel.Services.Base.Form.ValueSource;
 using Pelravel.Responder.Core.DataModel.Services.Form;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Expression;
+using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Predicate.Comparison;
 using Pelravel.Responder.Core.DataModel.Services.Internal.Form.Value;
+using Pelravel.Responder.Core.DataModel.Services.Internal.Util;
 using Xunit;
+using static Pelravel.Responder.Tests.Mapping.MappingTestHost;
 
 namespace Pelravel.Responder.Tests.DataModel;
 
@@ -133,5 +141,53 @@ public class FormRuleTests
         displayName.SetValueFromEdit("Jo");
         surname.SetValueFromEdit("Jones");
         Assert.Equal("Jo", displayName.Value);
+    }
+
+    [Fact]
+    public void NumberLiterals_ReadAsTheSpecWritesThemWhateverTheUsersCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(12.5, LiteralParser.ParseNumber("12.5"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public async Task RemovedField_ClearedByItsCalculation_ComesBackEmpty()
+    {
+        await using var host = new DataModelTestHost(FormSpecJson.Spec.Replace(
+            "\"dataBinding\": { \"fieldPath\": \"$.displayName\" },",
+            "\"dataBinding\": { \"fieldPath\": \"$.displayName\" }, \"dynamicMode\": [{ \"condition\": { \"type\": \"populated\", " +
+            "\"path\": \"../dob\" }, \"mode\": { \"value\": \"removed\", \"blocksOnly\": null } }],"));
+        var form = host.CreateForm();
+        var surname = form.Field<ITextField>("main/surname");
+        var dob = form.Field<IPrimitiveField>("main/dob");
+
+        surname.SetValueFromEdit("Smith");
+        dob.SetValueFromEdit("1990-06-16");
+        surname.SetValueFromEdit("");
+        dob.SetValueFromEdit("");
+
+        Assert.Null(form.Field<ITextField>("main/displayName").Value);
+        Assert.Null(form.ConvertToJson()["displayName"]);
+    }
+
+    [Fact]
+    public void MultiselectNotEquals_FailsWhileTheValueIsAmongTheSelectedCodes()
+    {
+        var selected = new List<Code> { new() { Code1 = "A" }, new() { Code1 = "B" } };
+        var field = Answering.Create<IInternalMultiselectChoiceField>(new() { ["get_Value"] = () => selected });
+        var compared = Answering.Create<IValueSource<string?>>(new() { ["get_Value"] = () => "A" });
+        var notEquals = new MultiselectChoiceComparisonCondition(field, compared, "code", MultiselectChoiceComparisonConditionOperator.Ne);
+
+        notEquals.Activate();
+
+        Assert.False(notEquals.Value);
     }
 }
