@@ -9,6 +9,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Pelravel.Responder.Core.Configuration.Models;
 using Pelravel.Responder.Core.Configuration.Models.Agency.Core;
+using Pelravel.Responder.Core.Configuration.Models.Agency.PackageInfos;
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.GatewayClients.Generated.Agency;
@@ -247,16 +248,25 @@ internal sealed class LoginTestHost : IAsyncDisposable
         public Task<CodeTable?> GetCodeTableAsync(string codeTableId, CancellationToken cancellationToken) => Task.FromResult<CodeTable?>(null);
     }
 
-    /// <summary>The configuration part's spec: none is stored yet; its core settings come when read.</summary>
+    /// <summary>
+    /// The configuration part's spec: none is stored yet unless <see cref="Available"/> is set; its
+    /// core settings come when read.
+    /// </summary>
     internal sealed class SpecStandIn : ISpecService
     {
         public CoreSpec Core { get; } = new();
+        public bool Available { get; set; }
         public event EventHandler? SpecUpdated { add { } remove { } }
         public Task DownloadAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-        public Task<ISpecRoot> GetSpecAsync(CancellationToken cancellationToken = default) =>
-            Task.FromResult(Defaults<ISpecRoot>((m, _) => m.Name == "get_Core" ? Core : null));
+        public Task<ISpecRoot> GetSpecAsync(CancellationToken cancellationToken = default) => Task.FromResult(Root());
         public Task WaitForAvailableSpecAsync(CancellationToken cancellationToken) => Task.CompletedTask;
-        public ISpecRoot? AvailableSpec => null;
+        public ISpecRoot? AvailableSpec => Available ? Root() : null;
+        private ISpecRoot Root() => Defaults<ISpecRoot>((m, _) => m.Name switch
+        {
+            "get_Core" => Core,
+            "get_PackageInfo" => new PackageInfo(),
+            _ => null
+        });
         public bool HasSpec() => false;
         public bool HasFormatNotSupportedByServer() => false;
     }

@@ -46,6 +46,24 @@ public sealed class SessionTests : IDisposable
     }
 
     [Fact]
+    public async Task OfflineAccessDuration_FromTheSpec_StillEndsOfflineAccessAfterARestart()
+    {
+        await using (var first = new LoginTestHost(_root))
+        {
+            first.Spec.Core.OfflineAccessDuration = "PT1S";
+            first.Spec.Available = true;
+            await first.StartAsync();
+            await first.SignInAsync();
+        }
+        await Task.Delay(1100);
+
+        await using var host = new LoginTestHost(_root);
+        await host.StartAsync();
+
+        Assert.Equal(SessionTimerStatus.OfflineAccessExpired, host.Get<ISessionTimerService>().CurrentStatus);
+    }
+
+    [Fact]
     public async Task ExpiredAccessToken_IsRefreshedAndSaved_AndARefusedRefreshInvalidatesTheTokens()
     {
         await using var host = new LoginTestHost(_root);
