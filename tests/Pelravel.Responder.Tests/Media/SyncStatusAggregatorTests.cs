@@ -49,6 +49,20 @@ public class SyncStatusAggregatorTests
         Assert.Equal(SyncStatus.Synced, aggregator.SyncStatus);
     }
 
+    [Fact]
+    public void Aggregator_ClearedWithAnItemTrackedTwice_StopsFollowingIt()
+    {
+        var item = new TestSummary(SyncStatus.Pending, SyncStatus.Synced);
+        var aggregator = new SyncStatusAggregator();
+        aggregator.TrackItemStateChange(item);
+        aggregator.TrackItemStateChange(item);
+
+        aggregator.ClearTrackedItems();
+        item.Set(SyncStatus.Error, SyncStatus.Synced);
+
+        Assert.Equal((SyncStatus.Synced, 0), (aggregator.SyncStatus, aggregator.TotalActiveCount));
+    }
+
     private sealed class TestSummary : SyncStatusSummary
     {
         private SyncStatus _upload;
