@@ -1,11 +1,21 @@
 using System.Net;
 using System.Text;
+using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
+using Pelravel.Responder.App.Services.Internal.Records.Model.Form;
+using Pelravel.Responder.App.Services.Internal.Records.Printing;
 using Pelravel.Responder.App.Services.Internal.Records.Repositories;
 using Pelravel.Responder.App.Services.Records;
 using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
+using Pelravel.Responder.Core.Configuration.Repository;
+using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
+using Pelravel.Responder.Core.GatewayClients.Generated.Login;
+using Pelravel.Responder.Core.GatewayClients.Generated.Records;
+using Pelravel.Responder.Core.Login.Internal.Models.Permissions;
+using Pelravel.Responder.Infrastructure.Platform.Printing;
+using Pelravel.Responder.Tests.App;
 using Pelravel.Responder.Tests.Media;
 using Xunit;
 
@@ -74,6 +84,68 @@ public class FormTests : IDisposable
         var loaded = second.Get<IFormsService>().GetForm(id);
         Assert.Equal("Stopped a car", Field(loaded, "main/summary").Value);
         Assert.Equal(SendStatus.Sent, loaded.SyncManager.SendStatus);
+    }
+
+    [Fact]
+    public async Task TheReadPathsTheServerGaveAForm_StillRestrictItAfterTheNextSignIn()
+    {
+        var permissions = Fake.Of<IPermissionService>(null, ("AmsPermissions", new AmsPermissions(new LoginV2Permissions { AmsReadPaths = ["/cases"] })));
+        void Officer(IServiceCollection services) => services.AddSingleton(permissions);
+        var gateway = new Gateway();
+        string id;
+        await using (var first = new RecordsTestHost(_root, gateway, Officer))
+        {
+            await first.SignInAsync();
+            var form = first.Get<IFormsService>().CreateNewForm("fieldReport");
+            gateway.Reply("POST", $"/records/v3/forms/{form.Id}", HttpStatusCode.OK, """{ "historicId": "h-1", "amsPaths": ["/sealed/7"] }""");
+            form.Activate(ActivationReason.Edit);
+            id = form.Id;
+            Field(form, "main/summary").SetValueFromEdit("Stopped a car");
+            await RecordsTestHost.UntilAsync(() => form.SyncManager.SendStatus == SendStatus.Sent && form.SyncManager.SaveStatus == SaveStatus.Saved);
+        }
+
+        await using var second = new RecordsTestHost(_root, gateway, Officer);
+        await second.SignInAsync();
+
+        Assert.False(second.Get<IFormsService>().GetForm(id)!.MetaData.HasReadPermissions);
+    }
+
+    [Fact]
+    public async Task AStoredForm_KeepsTheVictimReceiptAndWorkflowRequestItHasNotSentYet()
+    {
+        await using var host = new RecordsTestHost(_root, new Gateway());
+        await host.SignInAsync();
+        var repository = host.Get<ISavedFormRepository>();
+
+        await repository.PutAsync(new SavedForm
+        {
+            ClientId = "form-1",
+            IdWrappedUnsentHistory = [new(new VictimReceipt { Id = "receipt-1" }), new(new WorkflowRequest { Action = WorkflowRequestAction.Updated })],
+        });
+
+        var history = (await repository.TryGetAsync("form-1")).IdWrappedUnsentHistory!;
+        Assert.Equal(("receipt-1", WorkflowRequestAction.Updated), (history[0].IssuedVictimReceipt?.Id, history[1].WorkflowRequest?.Action));
+    }
+
+    [Fact]
+    public async Task APrintedForm_HandsThePrinterItsTemplateFilledWithTheFormsValues()
+    {
+        IPrintable? printed = null;
+        var template = """<html><body><h1>Field report</h1><p data-value="main/summary"></p></body></html>""";
+        var gateway = new Gateway();
+        await using var host = new RecordsTestHost(_root, gateway, services => services
+            .AddSingleton(Fake.Of<IPrintItemRepository>(null, ("FindAndOpenReadStreamAsync",
+                (Func<object?[], object?>)(_ => Task.FromResult<Stream?>(new MemoryStream(Encoding.UTF8.GetBytes(template)))))))
+            .AddSingleton(Fake.Of<IPrintService>(null, ("HtmlToPdfStreamAsync",
+                (Func<object?[], object?>)(args => { printed = (IPrintable)args[0]!; return Task.FromResult(Stream.Null); })))));
+        await host.SignInAsync();
+        var form = NewReport(host, gateway, HttpStatusCode.OK);
+        Field(form, "main/summary").SetValueFromEdit("Stopped a car");
+
+        await host.Get<IFormPrintService>().GeneratePdfStreamAsync(new FormPrintInput((IFormInternal)form, "report.html", null!));
+
+        using var html = new StreamReader((await printed!.Content.GetInitialHtmlAsync())!);
+        Assert.Equal("""<html><body><h1>Field report</h1><p data-value="main/summary">Stopped a car</p></body></html>""", await html.ReadToEndAsync());
     }
 
     /// <summary>A new field report, activated for editing, whose sends the gateway answers in turn.</summary>

@@ -212,6 +212,25 @@ public class SearchTests : IDisposable
     }
 
     /// <summary>
+    /// A response that comes without a data block is still filed, as a text search with no results.
+    /// </summary>
+    [Fact]
+    public async Task A_response_without_a_data_block_is_filed_as_a_text_search()
+    {
+        var response = """{ "id": "r-1", "header": { "requestId": "q-1", "category": "commonQuery" }, "rawResponse": ["NO DATA"] }""";
+        var gateway = new SearchTestHost.SearchGateway().Reply(QueryPath, Query("q-1", National)).Reply(ResponsePath, response);
+        await using var host = new SearchTestHost(_root, gateway);
+        await host.SignInAsync();
+        var search = PersonForm(host).CreateSearch();
+        await search.SubmitAsync();
+
+        await host.DistributeAsync(ResponseChange);
+
+        var filed = search.Databases.Single().Responses.Single();
+        Assert.Equal((SearchResponseType.Parsed, 0, "NO DATA"), (filed.ResponseType, filed.Results.Count, filed.RawResponse.Single()));
+    }
+
+    /// <summary>
     /// A query the gateway rejects leaves the search failed with the gateway's message, out of the
     /// history, and the caller sees the rejection.
     /// </summary>
