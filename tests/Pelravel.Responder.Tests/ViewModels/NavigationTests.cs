@@ -108,6 +108,24 @@ public class NavigationTests
     }
 
     [Fact]
+    public async Task A_retaining_region_stays_on_its_screen_when_the_next_one_cannot_be_built()
+    {
+        using var host = new ViewModelTestHost();
+        var navigation = host.Get<INavigationService>();
+        var region = navigation.RegionCollection.AddRetainingRegionByName("Stack");
+        await navigation.NavigateAsync<PageViewModel>("Stack");
+        var page = (PageViewModel)region.Current!;
+        await navigation.NavigateAsync<OtherPageViewModel>("Stack");
+        var other = (OtherPageViewModel)region.Current!;
+
+        await navigation.NavigateAsync<FirstStep>("Stack");
+
+        Assert.Same(other, region.Current);
+        Assert.False(other.Destroyed);
+        Assert.Equal(new IViewModel[] { page, other }, region.ViewModels);
+    }
+
+    [Fact]
     public async Task Navigating_to_an_unknown_region_changes_nothing_and_does_not_throw()
     {
         using var host = new ViewModelTestHost();
