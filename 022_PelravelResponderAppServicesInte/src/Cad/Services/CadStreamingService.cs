@@ -304,11 +304,7 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
         
         // If the unit is found, it is updated at once. With no cache, a blank call sign or an
         // unknown unit, the event is buffered for OnUnitAdded.
-        if (lookupUnit.HasValue)
-        {
-            lookupUnit.Value.UpdateFromUnitLocations(CadUnitLocations.FromEventResponse(locations));
-        }
-        else if (callSign is not null)
+        if (!lookupUnit.HasValue && callSign is not null)
         {
             lock(_lock)
             {
@@ -323,9 +319,12 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
                 {
                     _unprocessedLocations.Remove(callSign);
                 }
-
-                lookupUnit.Value.UpdateFromUnitLocations(CadUnitLocations.FromEventResponse(locations));
             }
+        }
+
+        if (lookupUnit.HasValue)
+        {
+            lookupUnit.Value.UpdateFromUnitLocations(CadUnitLocations.FromEventResponse(locations));
         }
 
         // The location is stored in both cases, so storage never depends on the unit being known.
