@@ -251,10 +251,11 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Note
         /// </summary>
         private void UpdateFromServer(HashSet<string> serverCaseNumbers, INoteUpdateContext updateContext)
         {
+            var serverKeys = serverCaseNumbers.Select(GetKey).ToHashSet();
             foreach (var link in AllLinks.ToList())
             {
                 var caseNumber = link.CaseNumber;
-                var serverHas  = serverCaseNumbers.Any(number => GetKey(number) == GetKey(caseNumber));
+                var serverHas  = serverKeys.Contains(GetKey(caseNumber));
                 link.UpdateFromServer(serverHas, updateContext);
                 if (link.LinkState == NoteLinkState.Orphan)
                 {
