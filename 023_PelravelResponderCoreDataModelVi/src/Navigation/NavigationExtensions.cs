@@ -47,15 +47,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Navigation
         {
             // Opens the same wizard step with the same parameters as OpenSimpleEntityQueryDialog,
             // except that IsSimpleEntityQuery is set to false.
-            NavigationParameters parameters = new()
-            {
-                { "EntityData", entityData },
-                { "EntityCallback", setEntityCallback },
-                { "IsSimpleEntityQuery", false },
-                { "AssociatedIncidentKey", associatedIncidentKey },
-                { "DialogTag", tag }
-            };
-            uiContext.NavigateWizardItemAsync<IEntityQueryViewModel>(parameters);
+            OpenEntityQueryDialog(uiContext, entityData, setEntityCallback, false, associatedIncidentKey, tag);
         }
 
         /// <summary>
@@ -68,6 +60,11 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Navigation
         /// <param name="tag">Tag indicating the source of the call</param>
         public static void OpenSimpleEntityQueryDialog(this IUiContext uiContext, IEntityData entityData, Action<IEntityData>? setEntityCallback = null, ICadIncidentKey? associatedIncidentKey = null, object? tag = null)
         {
+            OpenEntityQueryDialog(uiContext, entityData, setEntityCallback, true, associatedIncidentKey, tag);
+        }
+
+        private static void OpenEntityQueryDialog(IUiContext uiContext, IEntityData entityData, Action<IEntityData>? setEntityCallback, bool isSimpleEntityQuery, ICadIncidentKey? associatedIncidentKey, object? tag)
+        {
             // The collection initializer calls Add once per entry whether or not its value is
             // null, so the query view model receives the callback, incident key and tag keys even
             // when the caller left them at their null defaults.
@@ -75,7 +72,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Navigation
             {
                 { "EntityData", entityData },
                 { "EntityCallback", setEntityCallback },
-                { "IsSimpleEntityQuery", true },
+                { "IsSimpleEntityQuery", isSimpleEntityQuery },
                 { "AssociatedIncidentKey", associatedIncidentKey },
                 { "DialogTag", tag }
             };
