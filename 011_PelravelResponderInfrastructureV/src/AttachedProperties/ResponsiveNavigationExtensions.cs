@@ -256,15 +256,7 @@ public static class ResponsiveNavigationExtensions
         // assigned once, not bound.
         if ((bool)e.NewValue)
         {
-            // Look for a dialog.
-            var dialog = UIHelper.FindVisualParent<StandardDialogControl>(detailBar);
-            // If found, hook it up to the detail bar.
-            if (dialog != null)
-            {
-                detailBar.CloseCommand = dialog.CloseCommand;
-                detailBar.CloseVisible = dialog.CloseVisible;
-            }
-            else
+            if (!TryUseDialogClose(detailBar))
             {
                 detailBar.Loaded -= DetailBarOnLoaded;
                 detailBar.Loaded += DetailBarOnLoaded;
@@ -283,14 +275,21 @@ public static class ResponsiveNavigationExtensions
     {
         var detailBar = (DetailBar)sender;
         detailBar.Loaded -= DetailBarOnLoaded;
-        if (!GetUseDialogCloseCommand(detailBar))
-            return;
+        if (GetUseDialogCloseCommand(detailBar))
+            TryUseDialogClose(detailBar);
+    }
+
+    private static bool TryUseDialogClose(DetailBar detailBar)
+    {
+        // Look for a dialog.
         var dialog = UIHelper.FindVisualParent<StandardDialogControl>(detailBar);
-        if (dialog != null)
-        {
-            detailBar.CloseCommand = dialog.CloseCommand;
-            detailBar.CloseVisible = dialog.CloseVisible;
-        }
+        if (dialog == null)
+            return false;
+
+        // If found, hook it up to the detail bar.
+        detailBar.CloseCommand = dialog.CloseCommand;
+        detailBar.CloseVisible = dialog.CloseVisible;
+        return true;
     }
     
     #endregion
