@@ -36,17 +36,22 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Title
 			ValueChanged?.Invoke(this, EventArgs.Empty);
 		}
 
+		private void FormTitleChanged(object sender, EventArgs e)
+		{
+			ValueChanged?.Invoke(this, EventArgs.Empty);
+		}
+
 		private void GenerateTitle()
 		{
 			if (_formTitle != null)
 			{
-				_formTitle.ValueChanged -= ValueChanged;
+				_formTitle.ValueChanged -= FormTitleChanged;
 			}
 
 			if (_listField.Contents.FirstOrDefault() != null)
 			{
 				_formTitle = _listField.Contents.First().Title;
-				_formTitle.ValueChanged += ValueChanged;
+				_formTitle.ValueChanged += FormTitleChanged;
 			}
 			else
 			{
@@ -58,7 +63,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Title
 		{
 			if (_formTitle != null)
 			{
-				_formTitle.ValueChanged -= ValueChanged;
+				_formTitle.ValueChanged -= FormTitleChanged;
 			}
 
 			_listField.ValueChanged -= ListContentsChanged;
