@@ -36,7 +36,7 @@ public class AudioService(ILogger<AudioService> logger) : IAudioService
     {
         if (uri.IsFile)
         {
-            return File.Open(uri.LocalPath, FileMode.Open);
+            return File.Open(uri.LocalPath, FileMode.Open, FileAccess.Read, FileShare.Read);
         }
 
         if (uri.IsPackUri())

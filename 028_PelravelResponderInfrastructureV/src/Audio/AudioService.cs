@@ -108,7 +108,7 @@ public class AudioService : IAudioService
         // A file URI is opened from its local path in FileMode.Open, so a file that does not exist
         // throws.
         if (uri.IsFile)
-            return File.Open(uri.LocalPath, FileMode.Open);
+            return File.Open(uri.LocalPath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
         if (uri.IsPackUri())
         {
