@@ -79,7 +79,7 @@ public class LightDarkModeService : ILightDarkModeService
         // Compares the URI strings exactly as written, so the same resource merged under another
         // spelling is not found; the first match wins.
         IEnumerable<ResourceDictionary> dictionaries = source.MergedDictionaries
-            .Where(dictionary => dictionary.Source.OriginalString.Equals(LightDarkModeService.Dark) || dictionary.Source.OriginalString.Equals(LightDarkModeService.Light));
+            .Where(dictionary => dictionary.Source != null && (dictionary.Source.OriginalString.Equals(LightDarkModeService.Dark) || dictionary.Source.OriginalString.Equals(LightDarkModeService.Light)));
         return dictionaries.FirstOrDefault();
     }
 }
