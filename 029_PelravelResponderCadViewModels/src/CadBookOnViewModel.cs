@@ -73,27 +73,36 @@ public class CadBookOnViewModel :
     {
         UpdateCheckingUnitStatus(true);
 
-        _onDutyField?.Hide();
-
-        var result = await _currentSession.GetBookedOnUnitStatusAsync();
-
-        if (result?.Key != null)
+        try
         {
-            _bookedOnParams = result;
-            var hasIncident = result.AssignedIncidentKey != null;
-            _onDutyField?.Show(hasIncident);
-            form.LoadFromDto(result);
-        }
-        else
-        {
-            var unitParams = _currentSession.BookOnParams?.UserParams;
-            if (unitParams != null)
+            _onDutyField?.Hide();
+
+            var result = await _currentSession.GetBookedOnUnitStatusAsync();
+
+            if (result?.Key != null)
             {
-                form.LoadFromDto(unitParams);
+                _bookedOnParams = result;
+                var hasIncident = result.AssignedIncidentKey != null;
+                _onDutyField?.Show(hasIncident);
+                form.LoadFromDto(result);
+            }
+            else
+            {
+                var unitParams = _currentSession.BookOnParams?.UserParams;
+                if (unitParams != null)
+                {
+                    form.LoadFromDto(unitParams);
+                }
             }
         }
-
-        UpdateCheckingUnitStatus(false);
+        catch (Exception ex)
+        {
+            Logger.LogError(ex, "Error checking booked on unit status");
+        }
+        finally
+        {
+            UpdateCheckingUnitStatus(false);
+        }
     }
 
     private ICadBookOnForm CreateBookOnForm()
