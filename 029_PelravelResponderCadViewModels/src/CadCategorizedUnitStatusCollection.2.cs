@@ -38,7 +38,7 @@ public class CadCategorizedUnitStatusCollection : ViewModelBase, IDestructible {
         }
     }
 
-    public bool IsSearching => string.IsNullOrWhiteSpace(UnitStatusSearchText);
+    public bool IsSearching => !string.IsNullOrWhiteSpace(UnitStatusSearchText);
 
     public IEnumerable CollectionView => _categorizedUnitStatusesView;
 
