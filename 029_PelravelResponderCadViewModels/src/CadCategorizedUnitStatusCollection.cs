@@ -56,7 +56,7 @@ namespace Pelravel.Responder.Cad.ViewModels
             }
         }
 
-        public bool IsSearching => string.IsNullOrWhiteSpace(UnitStatusSearchText);
+        public bool IsSearching => !string.IsNullOrWhiteSpace(UnitStatusSearchText);
 
         public IEnumerable CollectionView => _categorizedUnitStatusesView;
 
