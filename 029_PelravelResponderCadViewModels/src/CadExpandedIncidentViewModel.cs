@@ -315,7 +315,7 @@ namespace Pelravel.Responder.Cad.ViewModels
         /// </summary>
         public IReadOnlyCollection<ICadMonitorItem> GetSelectedItems()
         {
-            var selectedItems = MapViewModel.Units.SelectedItems.OfType<ICadMonitorItem>().ToList();
+            var selectedItems = MapViewModel?.Units.SelectedItems.OfType<ICadMonitorItem>().ToList() ?? new List<ICadMonitorItem>();
             if (IsSelected)
                 selectedItems.Insert(0, this);
 
@@ -513,6 +513,11 @@ namespace Pelravel.Responder.Cad.ViewModels
         /// </summary>
         private void OnSelectDetailMessage(SelectDetailTabMessage message)
         {
+            if (_details == null)
+            {
+                return;
+            }
+
             var tab = Tabs.FirstOrDefault(x => x.Title == message.Title);
             SelectTab(tab, message.ItemId);
         }

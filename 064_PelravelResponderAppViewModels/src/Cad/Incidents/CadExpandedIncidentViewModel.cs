@@ -516,7 +516,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents
         private void TrySelectVisibleTab(params CadIncidentItemsBaseChild[] tabs)
         {
             // Picks the first visible tab, or the summary when all of them are hidden.
-            var tab = tabs.FirstOrDefault(x => x.IsVisible);
+            var tab = tabs.FirstOrDefault(x => x?.IsVisible == true);
             SelectedTab = tab ?? _summary;
         }
 
