@@ -72,6 +72,7 @@ namespace Pelravel.Responder.Cad.ViewModels
             {
                 _incident.ContentsChanged -= CadIncidentOnContentsChanged;
                 OnCadIncidentDestroyed();
+                _incident = null;
             }
         }
 

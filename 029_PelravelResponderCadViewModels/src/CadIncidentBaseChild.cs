@@ -66,7 +66,10 @@ namespace Pelravel.Responder.Cad.ViewModels
                 // unsubscribe from it.
                 DestroyIncident();
                 _incident = cadIncident;
-                _incident.ContentsChanged += CadIncidentOnContentsChanged;
+                if (_incident != null)
+                {
+                    _incident.ContentsChanged += CadIncidentOnContentsChanged;
+                }
                 OnCadIncidentInitialized(cadIncident);
                 OnCadIncidentChanged(cadIncident);
             }
@@ -78,6 +81,7 @@ namespace Pelravel.Responder.Cad.ViewModels
             {
                 _incident.ContentsChanged -= CadIncidentOnContentsChanged;
                 OnCadIncidentDestroyed();
+                _incident = null;
             }
         }
 
