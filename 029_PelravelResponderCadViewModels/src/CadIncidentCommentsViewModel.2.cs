@@ -179,6 +179,7 @@ namespace Pelravel.Responder.Cad.ViewModels
 
     private void InitialiseComments(ICadIncident incident)
     {
+      Comments.ForEach(x => x.Destroy());
       Comments.Clear();
       
       if (incident?.Comments != null)
@@ -291,7 +292,7 @@ namespace Pelravel.Responder.Cad.ViewModels
 
     private bool IsCommentByCurrentUser(ICadIncidentComment comment)
     {
-      var key1 = _cadService.CurrentUser.Key;
+      var key1 = _cadService.CurrentUser?.Key;
       var key2 = comment.Author?.Key;
       return Equals(key1, key2);
     }

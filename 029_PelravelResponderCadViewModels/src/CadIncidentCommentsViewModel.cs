@@ -159,6 +159,7 @@ public class CadIncidentCommentsViewModel : CadIncidentItemsBaseChild
     {
         // Starting empty keeps comments of a previously shown incident out of the new groups,
         // since AddComments continues from the last shown group.
+        Comments.ForEach(x => x.Destroy());
         Comments.Clear();
 
         LastComment = null;
@@ -319,7 +320,7 @@ public class CadIncidentCommentsViewModel : CadIncidentItemsBaseChild
     {
         // Matching is by key; a comment with no author counts as the current user's only when the
         // current user's key is null too.
-        var currentUserKey = _cadService.CurrentUser.Key;
+        var currentUserKey = _cadService.CurrentUser?.Key;
         var commentUserKey = comment.Author?.Key;
 
         return Equals(currentUserKey, commentUserKey);
