@@ -140,9 +140,14 @@ namespace Pelravel.Responder.Cad.ViewModels
         {
             if (!Equals(Incident, incident))
             {
+                DestroyAll();
+
                 Incident = incident;
 
-                DestroyAll();
+                if (_subscribers.Count > 0)
+                {
+                    InitializeAll();
+                }
             }
         }
 
@@ -181,7 +186,7 @@ namespace Pelravel.Responder.Cad.ViewModels
         /// </summary>
         private void DestroyAll()
         {
-            ((ICadSubscribable)Incident).Unsubscribe(this);
+            ((ICadSubscribable)Incident)?.Unsubscribe(this);
 
             Hazards?.Destroy();
             Hazards = null;
