@@ -263,7 +263,7 @@ public class CadIncidentViewModel : MapGraphicItemViewModel<ICadIncident>, ICadM
 
     private void OnAssignmentStatusChanged(object sender, EventArgs e)
     {
-        SetIncidentRelationship();
+        Context.DispatchService.InvokeAsync(SetIncidentRelationship);
     }
 
     private void OnIncidentContentsChanged(object sender, EventArgs e)

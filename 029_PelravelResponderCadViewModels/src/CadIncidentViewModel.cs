@@ -337,7 +337,7 @@ namespace Pelravel.Responder.Cad.ViewModels
         /// </summary>
         private void OnAssignmentStatusChanged(object sender, EventArgs e)
         {
-            SetIncidentRelationship();
+            Context.DispatchService.InvokeAsync(SetIncidentRelationship);
         }
 
         private void OnIncidentContentsChanged(object sender, EventArgs e)

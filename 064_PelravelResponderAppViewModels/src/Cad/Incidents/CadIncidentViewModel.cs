@@ -419,7 +419,7 @@ public class CadIncidentViewModel : MapGraphicItemViewModel<ICadIncident>, ICadI
     /// </summary>
     private void OnAssignmentStatusChanged(object sender, EventArgs e)
     {
-        SetIncidentRelationship();
+        Context.DispatchService.InvokeAsync(SetIncidentRelationship);
     }
 
     private void OnIncidentContentsChanged(object sender, EventArgs e)
