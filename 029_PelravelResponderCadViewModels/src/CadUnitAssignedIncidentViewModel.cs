@@ -34,9 +34,12 @@ public class CadUnitAssignedIncidentViewModel : ViewModelBase, IDestructible
         _uiContext = uiContext;
         Model = model;
 
-        // The handler is attached before the first UpdateValues call, so later content changes are
-        // picked up.
-        Model.Incident.ContentsChanged += IncidentContentsChanged;
+        // When an incident is present, the handler is attached before the first UpdateValues call,
+        // so later content changes are picked up.
+        if (Model.Incident != null)
+        {
+            Model.Incident.ContentsChanged += IncidentContentsChanged;
+        }
 
         UpdateValues();
     }
