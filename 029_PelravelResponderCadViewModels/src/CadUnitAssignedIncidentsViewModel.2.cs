@@ -34,6 +34,7 @@ public class CadUnitAssignedIncidentsViewModel : ViewModelBase, IParameterizedVi
 
             oldIncident?.RemovePropertyChangeEvent(nameof(CadUnitAssignedIncidentViewModel.IsPrimary),
                 IsPrimaryChanged);
+            oldIncident?.Destroy();
             _currentIncident?.RegisterPropertyChangeEvent(nameof(CadUnitAssignedIncidentViewModel.IsPrimary),
                 IsPrimaryChanged);
             RaisePropertyChanged(nameof(IsUnitPrimaryForCurrent));

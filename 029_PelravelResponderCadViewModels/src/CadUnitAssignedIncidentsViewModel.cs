@@ -37,6 +37,7 @@ public class CadUnitAssignedIncidentsViewModel : ViewModelBase, IParameterizedVi
             if (SetProperty(ref _currentIncident, value))
             {
                 previousIncident?.RemovePropertyChangeEvent(nameof(CadUnitAssignedIncidentViewModel.IsPrimary), IsPrimaryChanged);
+                previousIncident?.Destroy();
                 _currentIncident?.RegisterPropertyChangeEvent(nameof(CadUnitAssignedIncidentViewModel.IsPrimary), IsPrimaryChanged);
                 // This is raised on every change of wrapper, because the new wrapper's IsPrimary
                 // may differ even if it never raises its own change.
