@@ -227,7 +227,10 @@ namespace Pelravel.Responder.Cad.ViewModels
 
             // Filter and view handlers are detached before the view is destroyed, so no late
             // events update the count.
-            _filter.FilterChanged -= FilterOnFilterChanged;
+            if (_filter is not null)
+            {
+                _filter.FilterChanged -= FilterOnFilterChanged;
+            }
 
             _collectionView.CollectionChanged -= CollectionViewOnCollectionChanged;
             _collectionView?.Destroy();

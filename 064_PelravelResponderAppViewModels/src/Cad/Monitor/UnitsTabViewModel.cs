@@ -293,7 +293,10 @@ public class UnitsTabViewModel : BaseMonitorItemsViewModel, IContainBookOnState,
         // destroyed.
         base.Destroy();
 
-        _filter.FilterChanged -= FilterOnFilterChanged;
+        if (_filter != null)
+        {
+            _filter.FilterChanged -= FilterOnFilterChanged;
+        }
         if (_listCollectionView != null)
         {
             _listCollectionView.CollectionChanged -= CollectionViewOnCollectionChanged;
