@@ -89,7 +89,7 @@ public abstract class CadInvolvementsBaseViewModel<TViewModel, TModel> : CadInci
     DestroyInvolvements(_incident);
     _involvements.ForEach(x => x.Destroy());
     _involvements.Clear();
-    Commands.ForEach(x => x.Destroy());
+    _addMenuItem?.Destroy();
     _addMenuItem = null;
   }
 
@@ -157,6 +157,7 @@ public abstract class CadInvolvementsBaseViewModel<TViewModel, TModel> : CadInci
     else
     {
       base.SelectDefault();
+      _removedIndex = null;
     }
   }
 
