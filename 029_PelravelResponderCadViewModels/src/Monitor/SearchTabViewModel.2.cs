@@ -51,6 +51,7 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
         {
             base.Destroy();
             _incidentsAndUnitsSearchTabViewModel.Destroy();
+            _addressSearchTabViewModel.Destroy();
         }
 
     }

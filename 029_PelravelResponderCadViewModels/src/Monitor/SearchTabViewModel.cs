@@ -79,6 +79,7 @@ namespace Pelravel.Responder.Cad.ViewModels.Monitor
         {
             base.Destroy();
             _incidentsAndUnitsSearchTabViewModel.Destroy();
+            _addressSearchTabViewModel.Destroy();
         }
     }
 }
