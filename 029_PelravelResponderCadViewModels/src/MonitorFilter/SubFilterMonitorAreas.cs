@@ -76,7 +76,7 @@ public class SubFilterMonitorAreas : BaseCadMonitorFilter, ICadMonitorSubFilter
 
     private void UpdateIsUpdating()
     {
-        IsUpdating = _pendingMonitorAreasTransaction.IsInProgress;
+        IsUpdating = _pendingMonitorAreasTransaction?.IsInProgress ?? false;
     }
 
     private void UpdateSelectedAreas()
