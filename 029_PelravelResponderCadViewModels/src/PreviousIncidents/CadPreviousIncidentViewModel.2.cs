@@ -102,6 +102,7 @@ namespace Pelravel.Responder.Cad.ViewModels.PreviousIncidents
         /// <inheritdoc />
         public void UpdateFromModel(ICadIncidentPreviousIncident model)
         {
+            Model = model;
             _uiContext.DispatchService.InvokeAsync(UpdateValues);
         }
 

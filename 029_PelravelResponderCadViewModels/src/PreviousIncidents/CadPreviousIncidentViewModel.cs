@@ -79,7 +79,8 @@ public class CadPreviousIncidentViewModel : ViewModelBase, IParameterizedViewMod
         TextUtil.ConcatenateWithSeparator(Resources.Infrastructure_VerticalSeparator, Nature, ModifyingCircumstances);
 
     /// <summary>
-    /// Set only by Initialize; UpdateValues reads it, so Initialize must run before any update.
+    /// Set by Initialize and UpdateFromModel; UpdateValues reads it, so Initialize must run before
+    /// any update.
     /// </summary>
     public ICadIncidentPreviousIncident Model { get; private set; }
 
@@ -91,6 +92,7 @@ public class CadPreviousIncidentViewModel : ViewModelBase, IParameterizedViewMod
 
     public void UpdateFromModel(ICadIncidentPreviousIncident model)
     {
+        Model = model;
         // UpdateValues is queued asynchronously, so the properties and Dispositions change on the
         // UI thread after this method returns.
         _uiContext.DispatchService.InvokeAsync(UpdateValues);
