@@ -273,6 +273,7 @@ public class CadSignOutAwareViewModel : ViewModelBase, ISignOutAware, IDestructi
             if (!bookOffResult.Success)
             {
                 _logger.LogWarning("Displaying cad book off error {cadErrorCode}", bookOffResult.ErrorCode);                
+                DisplayError(bookOffResult.DisplayError());
                 return;
             }
 
