@@ -21,6 +21,9 @@ namespace Pelravel.Responder.Cad.ViewModels.Units
         // tracks which unit has which status
         private readonly Dictionary<string, string> _unitStatuses;
 
+        // units whose Updated event is subscribed
+        private readonly HashSet<IUpdatableFilteredUnit> _subscribedUnits = new HashSet<IUpdatableFilteredUnit>();
+
         private readonly ICollectionView _collectionView;
 
         public GroupedUnitStatuses(IUiContext context, ICollectionView otherUnits)
@@ -52,6 +55,8 @@ namespace Pelravel.Responder.Cad.ViewModels.Units
                     break;
 
                 case NotifyCollectionChangedAction.Reset:
+                    UnsubscribeUnits();
+                    _unitStatuses.Clear();
                     Statuses.Clear();
                     break;
 
@@ -74,7 +79,6 @@ namespace Pelravel.Responder.Cad.ViewModels.Units
                     UnitRemoved(unit);
                 }
 
-                unit.Updated += UnitOnUpdated;
                 _unitStatuses[unit.CallSign] = status;
 
                 if (!Statuses.Contains(status))
@@ -84,14 +88,28 @@ namespace Pelravel.Responder.Cad.ViewModels.Units
                 }
                 Statuses[status].Count++;
             }
+
+            unit.Updated -= UnitOnUpdated;
+            unit.Updated += UnitOnUpdated;
+            _subscribedUnits.Add(unit);
+        }
+
+        private void UnsubscribeUnits()
+        {
+            foreach (var unit in _subscribedUnits)
+            {
+                unit.Updated -= UnitOnUpdated;
+            }
+            _subscribedUnits.Clear();
         }
 
         private void UnitRemoved(IUpdatableFilteredUnit unit)
         {
+            unit.Updated -= UnitOnUpdated;
+            _subscribedUnits.Remove(unit);
+
             if (_unitStatuses.Remove(unit.CallSign, out var status))
             {
-                unit.Updated -= UnitOnUpdated;
-
                 if (Statuses.TryGetValue(status, out var groupStatus))
                 {
                     groupStatus.Count--;
@@ -133,6 +151,7 @@ namespace Pelravel.Responder.Cad.ViewModels.Units
             }
 
             _otherUnits.CollectionChanged -= OtherUnitsOnCollectionChanged;
+            UnsubscribeUnits();
         }
     }
 
