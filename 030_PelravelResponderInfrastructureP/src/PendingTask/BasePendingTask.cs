@@ -243,6 +243,8 @@ namespace Pelravel.Responder.Infrastructure.PendingTask.PendingTask
             }
             // Runs after the scope is disposed, with any exception already turned into a result,
             // so a task that throws still reaches CompleteExecution.
+            if (result == ExecutionResult.Failure && taskCancellationToken.IsCancellationRequested && !cancellationToken.IsCancellationRequested)
+                result = ExecutionResult.Cancelled;
             CompleteExecution(result);
         }
 
@@ -262,15 +264,15 @@ namespace Pelravel.Responder.Infrastructure.PendingTask.PendingTask
             try
             {
                 // A task cancelled between SetExecuting and this point never runs: the throw is
-                // caught below, logged and recorded as Failure, so FailureCount rises by one and
-                // the task is pending again.
+                // caught below, logged and returned as Failure; ExecuteAsync records a cancel from
+                // the task's own source as Cancelled, leaving pending and FailureCount as set.
                 cancellationToken.ThrowIfCancellationRequested();
                 return await TryExecuteAsync(cancellationToken);
             }
             catch (Exception e)
             {
                 // Catches what TryExecuteAsync overrides let escape; the base TryExecuteAsync
-                // swallows exceptions from DoExecuteAsync without logging them.
+                // logs exceptions from DoExecuteAsync and returns Failure itself.
                 Logger.LogError(e, "Unexpected exception in pending task");
                 return ExecutionResult.Failure;
             }
@@ -287,9 +289,10 @@ namespace Pelravel.Responder.Infrastructure.PendingTask.PendingTask
                 await DoExecuteAsync(cancellationToken);
                 return ExecutionResult.Success;
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 // Do not mark complete
+                Logger.LogError(e, "Exception in pending task execution");
                 return ExecutionResult.Failure;
             }
         }
@@ -319,6 +322,6 @@ namespace Pelravel.Responder.Infrastructure.PendingTask.PendingTask
         /// <summary>
         /// Outcome of one run, consumed only by CompleteExecution.
         /// </summary>
-        protected enum ExecutionResult { Success, Failure, PermanentSuccess, PermanentFailure }
+        protected enum ExecutionResult { Success, Failure, PermanentSuccess, PermanentFailure, Cancelled }
     }
 }
