@@ -98,14 +98,17 @@ namespace Pelravel.Responder.Infrastructure.ViewModels.Loading
                 HasError = false;
                 IsLoading = true;
 
-                // Any exception, including one thrown because this token was cancelled, is logged
-                // and sets HasError.
+                // Any exception, including one thrown because this token was cancelled, is logged.
+                // It sets HasError only while this run has not been cancelled.
                 await _function(token);
             }
             catch (Exception ex)
             {
                 _logger.LogError(ex, "Exception loading");
-                HasError = true;
+                if (!token.IsCancellationRequested)
+                {
+                    HasError = true;
+                }
             }
             finally
             {
