@@ -47,6 +47,6 @@ public readonly struct MediaSource(
 
     public override string ToString()
     {
-        return $"Uri: {Uri}/nMediaType: {MediaType}, IgnoreCertificateErrors: {IgnoreCertificateErrors}";
+        return $"Uri: {Uri}\nMediaType: {MediaType}, IgnoreCertificateErrors: {IgnoreCertificateErrors}";
     }
 }
