@@ -43,7 +43,7 @@ namespace Pelravel.Responder.Infrastructure.ViewModels.Navigation.NavigationDial
 		}
 
 		///<inheritdoc/>
-		public override void OnShown(NavigationParameters p)
+		public override async void OnShown(NavigationParameters p)
 		{
 			base.OnShown(p);
 
@@ -58,9 +58,9 @@ namespace Pelravel.Responder.Infrastructure.ViewModels.Navigation.NavigationDial
 			// by name.
 			Region = _uiContext.NavigationService.RegionCollection.AddNavigationDialogRegion(navigationDialogParameter.RegionName, this);
 
-			// The returned task is not awaited, so OnShown returns before the navigation has
-			// finished.
-			navigationDialogParameter.ExecuteNavigationAsync();
+			// The returned task is awaited asynchronously, so OnShown returns before the navigation has
+			// finished and a failure surfaces on the UI context.
+			await navigationDialogParameter.ExecuteNavigationAsync();
 		}
 
 		/// <summary>
