@@ -21,7 +21,7 @@ public struct TextHighlightDefinition
     {
         if (index <= NextIndex)
         {
-            Length += length - (NextIndex - index);
+            Length = System.Math.Max(NextIndex, index + length) - Index;
             
             return true;
         }

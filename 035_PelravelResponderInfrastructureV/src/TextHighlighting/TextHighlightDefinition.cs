@@ -21,7 +21,8 @@ public struct TextHighlightDefinition
 
     /// <summary>
     /// Merges only when the run starts at or before NextIndex, so touching runs count, and the end
-    /// becomes index + length. For example, Index 2 and Length 3 with Expand(4, 4) adds 4 - (5 - 4)
+    /// becomes the later of NextIndex and index + length. For example, Index 2 and Length 3 with
+    /// Expand(4, 4) adds 4 - (5 - 4)
     /// = 3, giving Length 6 and an end of 8; Style is kept.
     /// </summary>
     public bool Expand(int index, int length)
@@ -31,7 +32,7 @@ public struct TextHighlightDefinition
             return false;
         }
         
-        Length += length - (NextIndex - index);
+        Length = System.Math.Max(NextIndex, index + length) - Index;
         return true;
     }
 }
