@@ -97,6 +97,6 @@ public abstract class BaseLocalisedData<TData> : IDisposable
     {
         _cultureService.CultureChanged -= OnCultureChanged;
         // Clear empties the very dictionary instance given to the constructor, not a copy.
-        _cultureMap.Clear();
+        _cultureMap?.Clear();
     }
 }
