@@ -23,6 +23,7 @@ public class LongTimerWrapper : ITimer
     private TimeSpan _internalTimerDueTime = Timeout.InfiniteTimeSpan;
     private TimeSpan _remainingUntilDueTime = Timeout.InfiniteTimeSpan;
     private TimeSpan _requestedPeriod = Timeout.InfiniteTimeSpan ;
+    private readonly object _lock = new();
 
     public LongTimerWrapper(ITimer childTimer, ITimeProvider timeProvider)
     {
@@ -35,16 +36,19 @@ public class LongTimerWrapper : ITimer
         //Is the period already beyond the MaxValue? Then we need to create an internal timer, which was not needed before.
         //Is the dueTime beyond the MaxValue? Then the internal timer must be recreated.
         //Is the dueTime reset while we are sleeping towards the MaxValue of a timer?
-        if (IsBeyondMax(dueTime) || IsBeyondMax(period))
+        lock (_lock)
         {
-            _requestedPeriod = period;
-            ChangeInternal(dueTime);
-            return true;
+            if (IsBeyondMax(dueTime) || IsBeyondMax(period))
+            {
+                _requestedPeriod = period;
+                ChangeInternal(dueTime);
+                return true;
+            }
+            // Clears any countdown in progress, so a pending internal tick cannot re-arm the child
+            // over this new short setting.
+            ResetInternalTimer();
+            return _childTimer.Change(dueTime, period);
         }
-        // Clears any countdown in progress, so a pending internal tick cannot re-arm the child
-        // over this new short setting.
-        ResetInternalTimer();
-        return _childTimer.Change(dueTime, period);
     }
     
     private void ChangeInternal(TimeSpan dueTime)
@@ -75,7 +79,8 @@ public class LongTimerWrapper : ITimer
 
         if (IsBeyondMax(_requestedPeriod))
         {
-            ScheduleInternalTimer(_requestedPeriod);
+            ResetInternalTimer();
+            _childTimer.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
         }
     }
 
@@ -89,9 +94,12 @@ public class LongTimerWrapper : ITimer
 
     private void OnInternalTimerTick(object? state)
     {
-        if (_remainingUntilDueTime != Timeout.InfiniteTimeSpan)
+        lock (_lock)
         {
-            ChangeInternal(_remainingUntilDueTime - _internalTimerDueTime);
+            if (_remainingUntilDueTime != Timeout.InfiniteTimeSpan)
+            {
+                ChangeInternal(_remainingUntilDueTime - _internalTimerDueTime);
+            }
         }
     }
     private static bool IsBeyondMax(TimeSpan span) => IsNotInfinite(span) && span.TotalMilliseconds > Int32.MaxValue;
