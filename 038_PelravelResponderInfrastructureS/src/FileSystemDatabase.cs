@@ -322,7 +322,7 @@ namespace Pelravel.Responder.Infrastructure.Storage.FileSystem.Internal.Database
 
                     bool result = File.Exists(filePath);
 
-                    _logger.LogStartOperation("Successfully checked stream exists");
+                    _logger.LogEndOperationSuccess("Successfully checked stream exists");
                     return result;
                 }
                 catch (Exception e)
