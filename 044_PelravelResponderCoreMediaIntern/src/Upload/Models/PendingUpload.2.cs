@@ -131,7 +131,7 @@ public class PendingUpload : IPendingUpload
     {
         get
         {
-            return _uploadExpiryTime;
+            lock (_lock) return _uploadExpiryTime;
         }
     }
 

@@ -166,7 +166,16 @@ namespace Pelravel.Responder.Core.Media.Internal.Upload.Models
             }
         }
 
-        public DateTimeOffset? UploadExpiryTime => _uploadExpiryTime;
+        public DateTimeOffset? UploadExpiryTime
+        {
+            get
+            {
+                lock (_lock)
+                {
+                    return _uploadExpiryTime;
+                }
+            }
+        }
 
         public void UploadActive()
         {
