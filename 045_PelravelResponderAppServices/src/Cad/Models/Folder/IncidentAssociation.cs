@@ -45,6 +45,6 @@ namespace Pelravel.Responder.App.Services.Cad.Models.Folder
             return other != null && CaseNumbers.SetEquals(other);
         }
 
-        public override int GetHashCode() => HashCode.Combine(IncidentKey, IncidentNumber, CaseNumbers);
+        public override int GetHashCode() => HashCode.Combine(IncidentKey, IncidentNumber);
     }
 }
