@@ -140,6 +140,10 @@ public partial class WindowsNotificationService : INotificationService,
                                  config.Audio.Loop,
                                  IsMuted);
             }
+            else if (IsMuted)
+            {
+                builder.AddAudio(new ToastAudio { Silent = true });
+            }
 
             foreach (var button in config.Buttons.Values)
             {
