@@ -66,7 +66,8 @@ public class OffScreenBrowser : IDisposable
         {
             // Kill(true) ends the whole process tree; any failure, such as a process that already
             // exited, is only logged.
-            Process.GetProcessById(_processId).Kill(true);
+            using var process = Process.GetProcessById(_processId);
+            process.Kill(true);
             _logger.LogInformation("Killed webview process");
         }
         catch (Exception ex)

@@ -120,7 +120,7 @@ namespace Pelravel.Responder.Infrastructure.Platform.Internal.Printing
 			{
 				_logger.LogInformation("Creating embedded PDF");
 
-				var stream      = await HtmlToPdfStreamAsync();
+				await using var stream = await HtmlToPdfStreamAsync();
 				var pdfBase64   = await Base64EncodeStreamAsync(stream, _logger);
 				var html        = await ReadPdfTemplateAsync();
 
@@ -195,7 +195,7 @@ namespace Pelravel.Responder.Infrastructure.Platform.Internal.Printing
 		{
 			try
 			{
-				Process p = Process.GetProcessById(_processId);
+				using Process p = Process.GetProcessById(_processId);
 				p.Kill(true);
 
 				_logger.LogInformation("Killed webview process");
