@@ -317,7 +317,10 @@ public class PrintJob(ILogger<PrintJob> logger,
 		// an in-memory one first.
 		using var ms = new InMemoryRandomAccessStream();
 		
-		await stream.CopyToAsync(ms.AsStreamForWrite());
+		var writeStream = ms.AsStreamForWrite();
+		await stream.CopyToAsync(writeStream);
+		await writeStream.FlushAsync();
+		ms.Seek(0);
 
 		var document = await global::Windows.Data.Pdf.PdfDocument.LoadFromStreamAsync(ms);
 
@@ -430,7 +433,7 @@ public class PrintJob(ILogger<PrintJob> logger,
 
 			// HtmlToPdfStreamAsync has already cleaned up the browser when it returns, so the rest
 			// of the work uses only the PDF stream.
-			var pdfStream = await HtmlToPdfStreamAsync();
+			await using var pdfStream = await HtmlToPdfStreamAsync();
 			var html = await PdfStreamToEmbeddedHtmlAsync(pdfStream, logger);
 
 			logger.LogInformation("Created embedded PDF");
