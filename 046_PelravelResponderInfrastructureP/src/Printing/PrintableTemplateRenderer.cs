@@ -65,12 +65,37 @@ namespace Pelravel.Responder.Infrastructure.Platform.Internal.Printing
 				{
 					var stream = await _printable.GetResourceAsync(resource);
 
-					e.Response = CreateResponse(stream, e.Request.Headers.GetHeader("Accept"));
+					e.Response = CreateResponse(stream, GetContentType(resource));
 				}
 			}
 			catch (Exception ex)
 			{
 				_logger.LogWarning(ex, "Exception retrieving print resource");
+			}
+		}
+
+		private static string GetContentType(string resource)
+		{
+			var name = (resource ?? string.Empty).Split('?', '#')[0];
+			var dot = name.LastIndexOf('.');
+
+			switch (dot < 0 ? string.Empty : name.Substring(dot).ToLowerInvariant())
+			{
+				case ".css": return "text/css";
+				case ".js": return "text/javascript";
+				case ".html":
+				case ".htm": return "text/html";
+				case ".png": return "image/png";
+				case ".jpg":
+				case ".jpeg": return "image/jpeg";
+				case ".gif": return "image/gif";
+				case ".bmp": return "image/bmp";
+				case ".svg": return "image/svg+xml";
+				case ".ico": return "image/x-icon";
+				case ".woff": return "font/woff";
+				case ".woff2": return "font/woff2";
+				case ".ttf": return "font/ttf";
+				default: return "application/octet-stream";
 			}
 		}
 	}
