@@ -111,7 +111,8 @@ namespace Pelravel.Responder.Infrastructure.Platform.Internal.Printing
 				return;
 
 			IsPrinting           = true;
-			CurrentPrintJob      = _factory.Create(printable);
+			var job              = _factory.Create(printable);
+			CurrentPrintJob      = job;
 
 			if (printerName == null)
 			{
@@ -121,15 +122,19 @@ namespace Pelravel.Responder.Infrastructure.Platform.Internal.Printing
 
 			try
 			{
-				await CurrentPrintJob.PrintHtmlAsync(printerName);
+				await job.PrintHtmlAsync(printerName);
 			}
 			catch (Exception e)
 			{
 				_logger.LogError(e, "Caught exception printing");
+				throw;
 			}
 			finally
 			{
-				DisposeCurrentPrintJob();
+				if (ReferenceEquals(CurrentPrintJob, job))
+					DisposeCurrentPrintJob();
+				else
+					job.Dispose();
 			}
 		}
 
