@@ -155,14 +155,15 @@ public class WindowsPrintService : IPrintService, ISessionAware
         }
 
         IsPrinting = true;
-        CurrentPrintJob = _factory.Create(printable);
+        var job = _factory.Create(printable);
+        CurrentPrintJob = job;
         // An explicit printer name wins; otherwise the default printer is used, then the first
         // installed one.
         printerName ??= _printerService.GetDefaultPrinter() ?? _printerService.GetInstalledPrinters().FirstOrDefault();
 
         try
         {
-            await CurrentPrintJob.PrintHtmlAsync(printerName!);
+            await job.PrintHtmlAsync(printerName!);
         }
         catch (Exception ex)
         {
@@ -174,7 +175,16 @@ public class WindowsPrintService : IPrintService, ISessionAware
         }
         finally
         {
-            DisposeCurrentPrintJob();
+            // A later print may have replaced this job after a session end; only the job still
+            // current resets the shared state.
+            if (ReferenceEquals(CurrentPrintJob, job))
+            {
+                DisposeCurrentPrintJob();
+            }
+            else
+            {
+                job.Dispose();
+            }
         }
     }
 
