@@ -55,7 +55,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Base.Form.Expression
                 return 0;
             }
 
-            return Components.GetHashCode();
+            return Components.Aggregate(17, (hash, component) => unchecked(hash * 31 + (component?.GetHashCode() ?? 0)));
         }
     }
 }
