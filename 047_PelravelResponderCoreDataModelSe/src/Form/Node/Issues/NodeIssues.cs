@@ -206,7 +206,7 @@ public class NodeIssues : IInternalNodeIssues
         {
             _logger.LogWarning(
                 "Hidden field {fieldName} with root node {rootNodeName} is not valid. Has error: {hasError}, Blocked stages: {blockedStages} ",
-                _node.Name, _node.RootNodeInternal!.Name, _hasError, _blockedStages);
+                _node.Name, _node.RootNodeInternal?.Name, _hasError, _blockedStages);
         }
     }
 
