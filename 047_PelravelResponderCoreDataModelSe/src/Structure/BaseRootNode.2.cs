@@ -129,7 +129,7 @@ public abstract class BaseRootNode<TChildInternal, TChildExternal> : BaseNode, I
 
         ChildrenInternal.ForEach(x => ActivateChild(x, context));
         RecalculateCompleteness(context);
-        _behaviours?.ValidationBehaviour.Activate(this, context);
+        _behaviours?.ValidationBehaviour?.Activate(this, context);
         _behaviours?.SerialNumberSource?.Activate(this, context);
     }
 
@@ -147,7 +147,7 @@ public abstract class BaseRootNode<TChildInternal, TChildExternal> : BaseNode, I
     public override void Deactivate(IFormUpdateContext context)
     {
         base.Deactivate(context);
-        _behaviours?.ValidationBehaviour.Deactivate();
+        _behaviours?.ValidationBehaviour?.Deactivate();
         _behaviours?.SerialNumberSource?.Deactivate();
         ChildrenInternal.ForEach(x => DeactivateChild(x, context));
         _activationReason = null;

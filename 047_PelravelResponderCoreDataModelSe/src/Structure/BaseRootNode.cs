@@ -187,7 +187,7 @@ public abstract class BaseRootNode<TChildInternal, TChildExternal>
     ChildrenInternal.ForEach(x => ActivateChild(x, context));
     // Runs after every child is active, so the folded states read activated children.
     RecalculateCompleteness(context);
-    _behaviours?.ValidationBehaviour.Activate(this, context);
+    _behaviours?.ValidationBehaviour?.Activate(this, context);
     _behaviours?.SerialNumberSource?.Activate(this, context);
   }
 
@@ -205,7 +205,7 @@ public abstract class BaseRootNode<TChildInternal, TChildExternal>
   {
     base.Deactivate(context);
     // Behaviours stop in the reverse order to Activate: they go before the children they observe.
-    _behaviours?.ValidationBehaviour.Deactivate();
+    _behaviours?.ValidationBehaviour?.Deactivate();
     _behaviours?.SerialNumberSource?.Deactivate();
     ChildrenInternal.ForEach(x => DeactivateChild(x, context));
     _activationReason = null;
