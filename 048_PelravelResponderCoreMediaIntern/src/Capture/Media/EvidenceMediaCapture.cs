@@ -92,6 +92,11 @@ public class EvidenceMediaCapture : IEvidenceMediaCapture, IDisposable, IEvidenc
         {
             // Start initializing MediaCapture for device being used
             _logger.LogStartOperation("Starting media monitor");
+            if (_capture != null)
+            {
+                _capture.Failed -= OnCaptureFailed;
+                _capture.Dispose();
+            }
             _capture = _mediaCaptureFactory.CreateMediaDeviceCapture(Device);
             _capture.Failed += OnCaptureFailed;
             await _capture.InitializeAsync();
@@ -125,6 +130,8 @@ public class EvidenceMediaCapture : IEvidenceMediaCapture, IDisposable, IEvidenc
         {
             // it hasn't been manually set to monitoring so lets start it.
             await StartMonitoringUnsafeAsync();
+            if (Status != CapturingStatus.Monitoring)
+                return;
         }
 
         // start recording
