@@ -45,7 +45,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows.Capture.Media
         {
             if (_evidenceItem.ObsoleteRequested)
             {
-                SetObsolete();
+                Finish();
                 return;
             }
 
