@@ -56,7 +56,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows.Capture.Media
                 );
                 return true;
             }
-            catch (Exception e)
+            catch (Exception e) when (!(e is OperationCanceledException))
             {
                 _logger.LogError(
                     e,
