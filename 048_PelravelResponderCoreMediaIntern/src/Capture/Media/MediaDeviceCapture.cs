@@ -58,6 +58,8 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows.Capture.Media
             if (_recording is not null)
             {
                 var results = await _recording.StopWithResultAsync();
+                await _recording.FinishAsync();
+                _recording = null;
                 _recordingCompletionSource.TrySetResult(true);
                 return results.RecordDuration;
             }
