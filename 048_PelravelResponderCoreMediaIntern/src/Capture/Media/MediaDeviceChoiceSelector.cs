@@ -55,7 +55,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows.Capture.Media
         )
         {
             var defaultDeviceId = _deviceMonitor.GetDefaultDevice()?.Id;
-            if (SelectedDevice is null)
+            if (SelectedDevice is null || _devices.All(x => x.Id != SelectedDevice.Id))
             {
                 var defaultDevice =
                     _devices.FirstOrDefault(x => x.Id == defaultDeviceId)
