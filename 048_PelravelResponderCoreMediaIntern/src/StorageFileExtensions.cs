@@ -61,6 +61,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows
                 return thumbnail.AsStreamForRead();
             }
 
+            thumbnail?.Dispose();
             return null;
         }
 
