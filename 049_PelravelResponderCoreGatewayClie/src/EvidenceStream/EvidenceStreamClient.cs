@@ -57,7 +57,7 @@ public class EvidenceStreamClient : IEvidenceStreamClient
         IEvidenceStreamUploadMonitor monitor,
         CancellationToken cancellationToken)
     {
-        CancellationTokenSource cancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(
+        using CancellationTokenSource cancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(
             cancellationToken);
         using (HttpRequestMessage request = GetChunkRequest(
                    sourceStream,
@@ -154,7 +154,8 @@ public class EvidenceStreamClient : IEvidenceStreamClient
         {
             try
             {
-                HttpResponseMessage response = await _httpClient.GetAsync(evidenceUri, cancellationToken);
+                using HttpResponseMessage response = await _httpClient.GetAsync(
+                    evidenceUri, HttpCompletionOption.ResponseHeadersRead, cancellationToken);
                 isValid = response.IsSuccessStatusCode;
             }
             catch
