@@ -5,7 +5,7 @@
  * get-many, send or delete), the item type and, where the call has one, an item ID, incident ID or
  * request ETag. Inside that scope it logs a start entry and then one of three endings: success, a
  * not-modified warning for conditional reads, or a failure before rethrowing. The overloads
- * without a token mostly pass CancellationToken.None to the overload that takes one, so both entry
+ * without a token pass CancellationToken.None to the overload that takes one, so both entry
  * points share one logging path. Conditional reads also open a nested scope holding the response
  * ETag, but only once the child has returned.
  */
@@ -417,13 +417,12 @@ public partial class LoggingCadClient(CadClient child, Microsoft.Extensions.Logg
     }
 
     /// <summary>
-    /// Unlike the other token-free overloads, this one calls the child directly rather than the
-    /// overload below. Calls made through it open no scope and write no start, success or failure
-    /// entry, and they use whatever cancellation default the child applies.
+    /// Token-free overload for adding a comment. It delegates with CancellationToken.None to the
+    /// logged overload below.
     /// </summary>
     public Task<SwaggerResponse<AsyncCorrelation>> AddIncidentCommentAsync(string customer_ID, string sessionId,
         string incidentId, string dispatchId, AddCommentParams comment) =>
-        _child.AddIncidentCommentAsync(customer_ID, sessionId, incidentId, dispatchId, comment);
+        AddIncidentCommentAsync(customer_ID, sessionId, incidentId, dispatchId, comment, CancellationToken.None);
 
     public async Task<SwaggerResponse<AsyncCorrelation>> AddIncidentCommentAsync(string customer_ID, string sessionId, string incidentId, string dispatchId, AddCommentParams comment, CancellationToken cancellationToken)
     {
