@@ -140,7 +140,7 @@ public partial class LoggingEvidenceClient : LoggingClientBase, IEvidenceClient
 
             try
             {
-                var result = await _child.FetchFileMetadataAsync(id, null, cancellationToken);
+                var result = await _child.FetchFileMetadataAsync(id, agency, cancellationToken);
                 _logger.LogEndOperationSuccess("Successfully retrieved evidence metadata, evidenceId={evidenceId}", id);
                 return result;
             }
@@ -165,7 +165,7 @@ public partial class LoggingEvidenceClient : LoggingClientBase, IEvidenceClient
 
             try
             {
-                var result = await _child.FetchFileContentLinkAsync(id, null, cancellationToken);
+                var result = await _child.FetchFileContentLinkAsync(id, agency, cancellationToken);
                 _logger.LogEndOperationSuccess("Successfully retrieved evidence content link, evidenceId={evidenceId}", id);
                 return result;
             }
@@ -191,7 +191,7 @@ public partial class LoggingEvidenceClient : LoggingClientBase, IEvidenceClient
             try
             {
                 // maxDimension is passed on unchanged; the signature lets it be null.
-                var result = await _child.FetchFileThumbnailAsync(id, null, maxDimension, cancellationToken);
+                var result = await _child.FetchFileThumbnailAsync(id, agency, maxDimension, cancellationToken);
                 _logger.LogEndOperationSuccess("Successfully retrieved evidence thumbnail response, evidenceId={evidenceId}", id);
                 return result;
             }
@@ -218,7 +218,7 @@ public partial class LoggingEvidenceClient : LoggingClientBase, IEvidenceClient
 
             try
             {
-                var result = await _child.GetChainOfCustodyStatusAsync(id, null, cancellationToken);
+                var result = await _child.GetChainOfCustodyStatusAsync(id, agency, cancellationToken);
                 _logger.LogEndOperationSuccess("Successfully retrieved evidence verification status, evidenceId={evidenceId}", id);
                 return result;
             }
