@@ -62,16 +62,16 @@ public partial class LoggingRecordsClient : LoggingClientBase, IRecordsClient
         // and would not be correct if we use it now.
         using var _ = BeginServerScope(s => s.SendItemOperation(ItemType.Form));
 
-        _logger.LogStartOperation("Submitting form {formId}", form?.GetId());
+        _logger.LogStartOperation("Submitting form {formId}", x_pelravel_document_id);
         try
         {
              var response = await _child.UploadFormAsync(formCategory, x_pelravel_document_id, form, cancellationToken);
-            _logger.LogEndOperationSuccess("Successfully submitted form {formId}", form?.GetId());
+            _logger.LogEndOperationSuccess("Successfully submitted form {formId}", x_pelravel_document_id);
             return response;
         }
         catch(Exception ex)
         {
-            _logger.LogEndOperationFailure(ex, "Failed to submit form {formId}", form?.GetId());
+            _logger.LogEndOperationFailure(ex, "Failed to submit form {formId}", x_pelravel_document_id);
             throw;
         }
     }
