@@ -129,7 +129,7 @@ namespace Pelravel.Responder.Core.GatewayClients.Internal.Streaming
                     scope
                         .PushedItemOperation(ItemType.Change)
                         .AddProperty("addCadCount", eventChanges.Payload?.AddCad?.Count ?? 0)
-                        .AddProperty("removeCadCount", eventChanges.Payload?.AddCad?.Count ?? 0);
+                        .AddProperty("removeCadCount", eventChanges.Payload?.RemoveCad?.Count ?? 0);
                     break;
             }    
             
