@@ -50,15 +50,20 @@ public class StreamingWebSocketResponseProcessor(
     {
         try
         {
-            while (!cancellationToken.IsCancellationRequested && _responses is { IsCompleted: false })
+            var responses = _responses;
+            while (!cancellationToken.IsCancellationRequested && responses is { IsCompleted: false })
             {
-                var response = _responses.Take(cancellationToken);
+                var response = responses.Take(cancellationToken);
                 await ProcessQueuedResponseAsync(response, cancellationToken);
             }
         }
         catch (OperationCanceledException)
         {
             // Normal shutdown - no logging needed
+        }
+        catch (InvalidOperationException)
+        {
+            // Queue completed or disposed by StopProcessing - normal shutdown
         }
         catch (Exception ex)
         {
