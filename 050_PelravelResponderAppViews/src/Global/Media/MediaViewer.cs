@@ -188,7 +188,7 @@ public class MediaViewer : System.Windows.Controls.ListBox
         if (SelectedItem is not null)
         {
             var container = ItemContainerGenerator.ContainerFromItem(SelectedItem);
-            int selectedIndex = ItemContainerGenerator.IndexFromContainer(container);
+            int selectedIndex = container is null ? -1 : ItemContainerGenerator.IndexFromContainer(container);
             currentIndex = Math.Max(0, selectedIndex);
         }
 
