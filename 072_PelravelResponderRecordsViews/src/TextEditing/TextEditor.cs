@@ -657,16 +657,24 @@ namespace Pelravel.Responder.Records.Views.TextEditing
                 return;
             }
 
+            var firstVisual = _itemManager.FindVisibleItemAtIndex(range.MinOffset.Index);
+            var previousVisual = _itemManager.FindVisibleItemAtIndex(range.MinOffset.Index - 1);
+            var previousLength = previousVisual?.Length ?? 0;
             DeleteTextAtRange(range);
 
-            var visual = _itemManager.FindVisibleItemAtIndex(range.MinOffset.Index);
+            var start = range.MinOffset;
+            if (firstVisual != null && _itemManager.IndexOf(firstVisual) != start.Index)
+            {
+                start = (previousVisual != null) ? new TextOffset(start.Index - 1, previousLength) : _selectionManager.Caret;
+            }
+            var visual = _itemManager.FindVisibleItemAtIndex(start.Index);
             if (visual != null)
             {
-                InsertTextAtVisual(visual, range.MinOffset, text);
+                InsertTextAtVisual(visual, start, text);
             }
             else
             {
-                _selectionManager.Caret = range.MinOffset;
+                _selectionManager.Caret = start;
             }
 
             Focus();

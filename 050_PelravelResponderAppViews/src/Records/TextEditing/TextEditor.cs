@@ -653,17 +653,26 @@ namespace Pelravel.Responder.App.Views.Records.TextEditing
             // Deletion happens before the lookup, so the text goes where the replaced range
             // started. Example: selecting (2,3)-(2,7) in "abcdefgh" and typing "x" leaves "abcxh"
             // with the caret at (2,4).
+            var firstVisual = _itemManager.FindVisibleItemAtIndex(range.MinOffset.Index);
+            var previousVisual = _itemManager.FindVisibleItemAtIndex(range.MinOffset.Index - 1);
+            var previousLength = previousVisual?.Length ?? 0;
             DeleteTextAtRange(range);
-            var visual = _itemManager.FindVisibleItemAtIndex(range.MinOffset.Index);
+            var start = range.MinOffset;
+            if (firstVisual is not null && _itemManager.IndexOf(firstVisual) != start.Index)
+            {
+                // The first item was removed whole, so the text goes at the end of the item before it.
+                start = (previousVisual is not null) ? new TextOffset(start.Index - 1, previousLength) : _selectionManager.Caret;
+            }
+            var visual = _itemManager.FindVisibleItemAtIndex(start.Index);
             if (visual is not null)
             {
-                InsertTextAtVisual(visual, range.MinOffset, text);
+                InsertTextAtVisual(visual, start, text);
             }
             else
             {
                 // With no visible item at that index, the text is dropped and only the caret
                 // moves.
-                _selectionManager.Caret = range.MinOffset;
+                _selectionManager.Caret = start;
             }
             Focus();
         }
