@@ -117,7 +117,7 @@ public class TextEditorItemManager
       int index = _items.IndexOf(textVisual);
       string removedText = textVisual.Text.Substring(textRange.MinOffset, textRange.Length);
       StringBuilder sb = new StringBuilder(textVisual.Text);
-      sb.Remove(textRange.StartOffset, textRange.Length);
+      sb.Remove(textRange.MinOffset, textRange.Length);
       textVisual.Text = sb.ToString();
       TextChanged?.Invoke(this,
          new TextChange(index, TextChangeType.Remove, removedText, textRange));

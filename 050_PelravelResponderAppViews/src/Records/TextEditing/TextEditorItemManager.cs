@@ -138,7 +138,7 @@ public class TextEditorItemManager
         var removedText = textVisual.Text.Substring(textRange.MinOffset, textRange.Length);
 
         var builder = new System.Text.StringBuilder(textVisual.Text);
-        builder.Remove(textRange.StartOffset, textRange.Length);
+        builder.Remove(textRange.MinOffset, textRange.Length);
         textVisual.Text = builder.ToString();
 
         TextChanged?.Invoke(this, new TextChange(index, TextChangeType.Remove, removedText, textRange));
