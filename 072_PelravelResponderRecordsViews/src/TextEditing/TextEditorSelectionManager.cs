@@ -72,6 +72,12 @@ public class TextEditorSelectionManager
 
     private TextOffset MaintainCaretFromItemChange(TextOffset originalCaret, int changedIndex, int caretDiff)
     {
+        if (caretDiff < 0 && changedIndex == originalCaret.Index)
+        {
+            var previousItem = _itemManager.FindVisibleItemAtIndex(changedIndex - 1);
+            return previousItem != null ? new TextOffset(changedIndex - 1, previousItem.Length) : TextOffset.Zero;
+        }
+
         if (changedIndex > originalCaret.Index)
             return originalCaret;
 
@@ -701,6 +707,8 @@ public class TextEditorSelectionManager
         {
             var lastIndex = _itemManager.VisibleItemCount - 1;
             var lastVisibleItem = _itemManager.FindVisibleItemAtIndex(lastIndex);
+            if (lastVisibleItem == null)
+                return TextOffset.Invalid;
             return new TextOffset(lastIndex, lastVisibleItem.Length);
         }
         

@@ -103,13 +103,20 @@ public class TextEditorSelectionManager
     }
 
     /// <summary>
-    /// An insert or removal at or before the caret's item shifts the item index by caretDiff and
-    /// keeps the character offset; a change after it leaves the caret as it is. Example: with the
+    /// An insert at or before the caret's item, or a removal before it, shifts the item index by
+    /// caretDiff and keeps the character offset; removing the caret's own item moves the caret to
+    /// the end of the previous item, or to the note start when there is none; a change after it
+    /// leaves the caret as it is. Example: with the
     /// caret at (3,2), an insert at index 3 gives (4,2), an insert at index 5 keeps (3,2), and a
     /// removal at index 1 gives (2,2).
     /// </summary>
     private TextOffset MaintainCaretFromItemChange(TextOffset originalCaret, int changedIndex, int caretDiff)
     {
+        if (caretDiff < 0 && changedIndex == originalCaret.Index)
+        {
+            BaseItemVisual prevItem = _itemManager.FindVisibleItemAtIndex(changedIndex - 1);
+            return prevItem != null ? new TextOffset(changedIndex - 1, prevItem.Length) : TextOffset.Zero;
+        }
         return changedIndex > originalCaret.Index ? originalCaret : new TextOffset(originalCaret.Index + caretDiff, originalCaret.Offset);
     }
 
@@ -1010,7 +1017,12 @@ public class TextEditorSelectionManager
         if (!offset.IsValid)
         {
             int lastItemIndex = _itemManager.VisibleItemCount - 1;
-            int end = _itemManager.FindVisibleItemAtIndex(lastItemIndex).Length;
+            BaseItemVisual lastItem = _itemManager.FindVisibleItemAtIndex(lastItemIndex);
+            if (lastItem == null)
+            {
+                return TextOffset.Invalid;
+            }
+            int end = lastItem.Length;
             return new TextOffset(lastItemIndex, end);
         }
         return offset;
