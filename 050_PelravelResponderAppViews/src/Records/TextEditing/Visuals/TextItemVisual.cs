@@ -359,7 +359,7 @@ public class TextItemVisual : BaseItemVisual<Pelravel.Responder.App.ViewModels.R
 		// A single space is formatted only to get a line height matching the current font.
 		var textSource = new EditorTextSource(dpi) { Text = " ", FontRendering = _currentFontRendering };
 		var prop = new EditorTextParagraphProperties(_currentFontRendering, dpi);
-		var line = TextFormatter.Create().FormatLine(textSource, 0, width, prop, null);
+		using var line = TextFormatter.Create().FormatLine(textSource, 0, width, prop, null);
 		return new TextLinePlaceholderVisual(textStorePosition, new Rect(linePosition.X, linePosition.Y, width, Math.Max(0, line.Height)));
 	}
 
