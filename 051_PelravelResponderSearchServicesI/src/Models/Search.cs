@@ -91,6 +91,9 @@ public class Search :
         _expires = query.Expires ?? _timeProvider.GetLocalNow();
         _activeExpires = query.ActiveExpires ?? _timeProvider.GetLocalNow();
         _responsesExpire = query.ResponsesExpire ?? _timeProvider.GetLocalNow();
+        DestroyInProgressTimerUnsafe();
+        DestroyExpiryTimerUnsafe();
+        DestroyResultsTimerUnsafe();
         _inProgressTimer = CreateTimer(_timeProvider, ActiveExpires, OnInProgressComplete);
         _expiryTimer = CreateTimer(_timeProvider, Expires, OnQueryExpired);
         _resultsExpiryTimer = CreateTimer(_timeProvider, ResponsesExpire, OnResponsesExpired);
