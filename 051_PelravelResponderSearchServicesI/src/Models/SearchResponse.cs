@@ -16,7 +16,7 @@ public class SearchResponse : ISearchResponseInternal
         ResponseDto = dto;
         Id = dto.Id;
         DatabaseCategory = dto.ToSearchDatabaseCategory();
-        DataSource = dto.Data.Source;
+        DataSource = dto.Data?.Source;
         Results = results.OfType<ISearchResult>().ToList();
         ImageResults = results.OfType<IImageSearchResult>().ToList();
         results.ForEach(x => x.InitialiseParent(this));
