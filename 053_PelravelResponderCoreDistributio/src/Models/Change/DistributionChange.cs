@@ -11,6 +11,7 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Models.Change;
 public class DistributionChange : IDistributionChange
 {
     private readonly CancellationTokenSource _cancellationTokenSource = new();
+    private CancellationTokenSource _linkedCancellationTokenSource;
 
     public DistributionChange(
         IDistributionItem item,
@@ -37,5 +38,9 @@ public class DistributionChange : IDistributionChange
         => _cancellationTokenSource.Cancel();
 
     public CancellationToken GetLinkedCancellationToken(CancellationToken cancellationToken)
-        => CancellationTokenSource.CreateLinkedTokenSource(CancellationToken, cancellationToken).Token;
+    {
+        var linked = CancellationTokenSource.CreateLinkedTokenSource(CancellationToken, cancellationToken);
+        Interlocked.Exchange(ref _linkedCancellationTokenSource, linked)?.Dispose();
+        return linked.Token;
+    }
 }
