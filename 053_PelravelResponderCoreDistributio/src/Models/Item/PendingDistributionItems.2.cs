@@ -19,11 +19,14 @@ public class PendingDistributionItems(
             .GetOrAdd(GetKey(details), CreateNewItem, details);
 
     private IDistributionItem CreateNewItem(string key, ChangeDetails change) 
-        => _itemFactory.CreateDistributionItem(change, () => RemoveItem(change));
+    {
+        IDistributionItem item = null!;
+        return item = _itemFactory.CreateDistributionItem(change, () => RemoveItem(change, item));
+    }
 
     // return value is ignored by caller
-    private bool RemoveItem(ChangeDetails change) 
-        => GetDictionary(change).TryRemove(GetKey(change), out _);
+    private bool RemoveItem(ChangeDetails change, IDistributionItem item) 
+        => GetDictionary(change).TryRemove(new KeyValuePair<string, IDistributionItem>(GetKey(change), item));
 
     public IReadOnlyCollection<IDistributionItem> GetInactiveItems() 
         => GetAllItems().Where(IsInactive).ToList();

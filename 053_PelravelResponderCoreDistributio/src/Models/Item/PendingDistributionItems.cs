@@ -44,13 +44,17 @@ namespace Pelravel.Responder.Core.Distribution.Internal.Models.Item
         /// same dictionary and key the item was stored under.
         /// </summary>
         private IDistributionItem CreateNewItem(string key, ChangeDetails change)
-            => _itemFactory
+        {
+            IDistributionItem item = null!;
+            item = _itemFactory
                 .CreateDistributionItem(change, ()
-                    => RemoveItem(change));
+                    => RemoveItem(change, item));
+            return item;
+        }
 
-        private bool RemoveItem(ChangeDetails change)
+        private bool RemoveItem(ChangeDetails change, IDistributionItem item)
             => GetDictionary(change)
-                .TryRemove(GetKey(change), out _);
+                .TryRemove(new KeyValuePair<string, IDistributionItem>(GetKey(change), item));
 
         /// <summary>
         /// A list is built so that callers can group and count it without reading the dictionaries
