@@ -59,7 +59,9 @@ public abstract class BaseNmeaUdpLocationSource(
             
             if (restart)
             {
-                RestartAsync();
+                _ = RestartAsync().ContinueWith(
+                    t => _logger.LogError(t.Exception, "Restarting NMEA UDP source on port {Port} failed", value),
+                    TaskContinuationOptions.OnlyOnFaulted);
             }
         }
     }

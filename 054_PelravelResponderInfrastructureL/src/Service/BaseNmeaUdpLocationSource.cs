@@ -67,7 +67,9 @@ public abstract class BaseNmeaUdpLocationSource : BaseLocationSource, INmeaLocat
             {
                 // The restart is not awaited, so the setter returns before the receiver on the new
                 // port is listening.
-                RestartAsync();
+                _ = RestartAsync().ContinueWith(
+                    t => _logger.LogError(t.Exception, "Restarting NMEA UDP source on port {Port} failed", value),
+                    TaskContinuationOptions.OnlyOnFaulted);
             }
         }
     }
