@@ -55,6 +55,9 @@ public class LocationService: ILocationService, IRequiredComponent, IStartupAwar
                     {
                         _logger.LogInformation("Resetting source to None");
                         _currentSourceItem.Reset();
+
+                        locationChanged = !Equals(location, GetLastKnownLocation());
+                        statusChanged = status != IsAvailable;
                     }
                     else if (_locationSources.TryGetValue(source, out ILocationSourceInternal? locationSource))
                     {
@@ -67,6 +70,7 @@ public class LocationService: ILocationService, IRequiredComponent, IStartupAwar
                     else
                     {
                         _logger.LogWarning("Location source {source} is not available", source);
+                        await HookUnsafeAsync(CurrentService);
                     }
                 }
                 catch (Exception ex)
