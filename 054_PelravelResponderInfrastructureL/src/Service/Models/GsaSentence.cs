@@ -3,6 +3,8 @@
  * and the PDOP, HDOP and VDOP values. TryParse reads a raw sentence into these fields, and
  * ToString writes them back out in the same comma-separated layout.
  */
+using System.Globalization;
+
 namespace Pelravel.Responder.Infrastructure.LocationServices.Internal.Service.Models;
 
 public struct GsaSentence
@@ -31,7 +33,7 @@ public struct GsaSentence
     {
         // DOP values are written to one decimal place, so 2.31 becomes "2.3", and no checksum is
         // appended.
-        return $"$GPGSA,{Mode},{FixType},{SatelliteIdsToString(SatelliteIds)},{Pdop:0.0},{Hdop:0.0},{Vdop:0.0}";
+        return FormattableString.Invariant($"$GPGSA,{Mode},{FixType},{SatelliteIdsToString(SatelliteIds)},{Pdop:0.0},{Hdop:0.0},{Vdop:0.0}");
     }
 
     private static string SatelliteIdsToString(List<int> satelliteIds)
@@ -70,10 +72,10 @@ public struct GsaSentence
                 gsaSentence.SatelliteIds.Add(satId);
         }
 
-        gsaSentence.Pdop = double.TryParse(substrings[15], out var p) ? p : 0;
-        gsaSentence.Hdop = double.TryParse(substrings[16], out var h) ? h : 0;
+        gsaSentence.Pdop = double.TryParse(substrings[15], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var p) ? p : 0;
+        gsaSentence.Hdop = double.TryParse(substrings[16], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var h) ? h : 0;
         // The last field carries the checksum, so "1.97*35" is split at '*' to give 1.97.
-        gsaSentence.Vdop = double.TryParse(substrings[17].Split('*')[0], out var v) ? v : 0;
+        gsaSentence.Vdop = double.TryParse(substrings[17].Split('*')[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var v) ? v : 0;
 
         return true;
     }
