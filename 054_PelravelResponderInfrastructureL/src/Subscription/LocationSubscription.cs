@@ -140,7 +140,7 @@ public class LocationSubscription : ILocationSubscription
             else
             {
                 _logger.LogDebug("Sent location in the last {minimumInterval} seconds - rescheduling", MinimumInterval);
-                _nextSendTimer?.SchedulePeriodically(MinimumInterval.Subtract(timeSinceLast));
+                _nextSendTimer?.Schedule(MinimumInterval.Subtract(timeSinceLast));
             }
         }
     }
