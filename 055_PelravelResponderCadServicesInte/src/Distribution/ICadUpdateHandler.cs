@@ -37,6 +37,6 @@ public interface ICadUpdateHandler
     Task UpdatePreviousIncidentsAsync(string incidentId, string? etag, ICollection<PreviousIncident>? previousIncidents, CancellationToken token);
     Task RemovePreviousIncidentsAsync(string incidentId, CancellationToken token);
 
-    Task UpdatePremiseHazardsAsync(string incidentEntityId, string? addressEtag, V2PremiseHazards? premiseHazards, CancellationToken cancellationToken);
+    Task UpdatePremiseHazardsAsync(string incidentEntityId, string? addressEtag, Pelravel.Responder.Core.GatewayClients.Generated.Streaming.V2PremiseHazards? premiseHazards, CancellationToken cancellationToken);
     Task RemovePremiseHazardsAsync(string incidentEntityId, CancellationToken token);
 }
