@@ -587,7 +587,7 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
 
         // The result is captured through the closure, because the non-generic Update returns
         // nothing.
-        Update(context => result = update(context));
+        Update(context => { result = update(context); });
 
         return result;
     }

@@ -671,7 +671,7 @@ public partial class CadCurrentSession : ICadCurrentSessionInternal
     {
         var result = default(T);
 
-        Update(context => result = update(context));
+        Update(context => { result = update(context); });
 
         return result;
     }
