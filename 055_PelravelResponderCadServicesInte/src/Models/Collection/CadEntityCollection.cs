@@ -54,6 +54,8 @@ public class CadEntityCollection<TEntity, TKey, TDto> : ICadEntityCollection<TEn
     {
         lock (_lock)
         {
+            if (!_allEntities.TryGetValue(key, out var current) || !ReferenceEquals(current, entity))
+                return;
             _referenceCounts.Decrement(key);
             UpdateCollections(key, entity);
         }
@@ -80,10 +82,14 @@ public class CadEntityCollection<TEntity, TKey, TDto> : ICadEntityCollection<TEn
     public IObservable<IChangeSet<TEntity, TKey>> ConnectToChanges() => _populatedEntities.Connect();
 
     /// <summary>
-    /// This is the dictionary's live Values view, so it also contains empty entities kept alive
+    /// This is a snapshot of the dictionary's values, so it also contains empty entities kept alive
     /// only by references.
     /// </summary>
-    public IReadOnlyCollection<TEntity> GetCurrentEntities() => _allEntities.Values;
+    public IReadOnlyCollection<TEntity> GetCurrentEntities()
+    {
+        lock (_lock)
+            return new List<TEntity>(_allEntities.Values);
+    }
 
     private TEntity GetAndAddReference(TKey key)
     {
@@ -140,8 +146,11 @@ public class CadEntityCollection<TEntity, TKey, TDto> : ICadEntityCollection<TEn
     /// </summary>
     public void Unload()
     {
-        _referenceCounts.Clear();
-        _allEntities.Clear();
-        _populatedEntities.Clear();
+        lock (_lock)
+        {
+            _referenceCounts.Clear();
+            _allEntities.Clear();
+            _populatedEntities.Clear();
+        }
     }
 }

@@ -47,6 +47,11 @@ public class CadEntityCollection<TEntity, TKey, TDto> : ICadEntityCollection<TEn
 	{
 		lock (_lock)
 		{
+			if (!_allEntities.TryGetValue(key, out var current) || !ReferenceEquals(current, entity))
+			{
+				return;
+			}
+
 			_referenceCounts.Decrement(key);
 			UpdateCollections(key, entity);
 		}
@@ -81,7 +86,10 @@ public class CadEntityCollection<TEntity, TKey, TDto> : ICadEntityCollection<TEn
 
 	public IReadOnlyCollection<TEntity> GetCurrentEntities()
 	{
-		return _allEntities.Values;
+		lock (_lock)
+		{
+			return _allEntities.Values.ToList();
+		}
 	}
 
 	private TEntity GetAndAddReference(TKey key)
@@ -142,8 +150,11 @@ public class CadEntityCollection<TEntity, TKey, TDto> : ICadEntityCollection<TEn
 
 	public void Unload()
 	{
-		_referenceCounts.Clear();
-		_allEntities.Clear();
-		_populatedEntities.Clear();
+		lock (_lock)
+		{
+			_referenceCounts.Clear();
+			_allEntities.Clear();
+			_populatedEntities.Clear();
+		}
 	}
 }
