@@ -54,10 +54,13 @@ public class CadIncidentCreateForm(
         // The start time is taken when ToDto runs, as local time with its offset, so two ToDto
         // calls give two different timestamps.
         dispatch.WhenIncidentStarted = DateTimeOffset.Now;
-        var statusKey = FormIrfBehaviour.GetIncidentInitiate().InitialUnitStatusKey;
+        var statusKey = FormIrfBehaviour.GetIncidentInitiate()?.InitialUnitStatusKey;
         // The initial unit status key from the IRF's initiate settings is turned into its display
         // value, and that text, not the key, is sent as the alias.
-        dispatch.InitialUnitStatusAlias = FormContext.CadCodedValueSource.GetUnitStatus(statusKey).DisplayValue;
+        if (statusKey != null)
+        {
+            dispatch.InitialUnitStatusAlias = FormContext.CadCodedValueSource.GetUnitStatus(statusKey).DisplayValue;
+        }
         // Replaces any units coming from the form with exactly one, the session's current unit.
         dispatch.AssignedUnits = new List<UnitHandle> { cadSession.CurrentUnit.Handle };
         dispatch.AgencyKey = cadSession.CadUserAgencyKey;
