@@ -453,6 +453,7 @@ namespace Pelravel.Responder.Cad.Services.Internal.Models.Incident
             bool isLocalModified = true)
         {
             _involvedVehicles.UpdateFromEdit(vehicle, context, isLocalModified);
+            FireContentsChanged(context);
         }
 
         public bool RemoveVehicle(ICadIncidentInvolvedVehicle vehicle, ICadUpdateContext updateContext)
@@ -491,6 +492,8 @@ namespace Pelravel.Responder.Cad.Services.Internal.Models.Incident
 
         protected override void PopulateFromDto(AnnotatedIncident? annotatedDetailsDto, ICadUpdateContext updateContext)
         {
+            _currentSession.SessionChanged -= OnSessionChanged;
+            _currentSession.SessionChanged += OnSessionChanged;
             if (annotatedDetailsDto!.Dto!.IncidentDetail != null)
                 PopulateFromDetails(annotatedDetailsDto.Dto!.IncidentDetail, annotatedDetailsDto.Dto!.IncidentIcon,
                     updateContext);
@@ -633,6 +636,7 @@ namespace Pelravel.Responder.Cad.Services.Internal.Models.Incident
                 _nature = null;
                 _location = null;
                 _beat = null;
+                _area = null;
                 _dispositions.Clear(updateContext);
             }
 
