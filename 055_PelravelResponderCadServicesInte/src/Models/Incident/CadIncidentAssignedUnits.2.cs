@@ -40,7 +40,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
         get 
         {
             lock (Lock)
-                return _assignedUnitMap.Values;
+                return _assignedUnitMap.Values.ToList();
         }
     }
 
@@ -75,7 +75,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
         lock (Lock)
         {
             primaryUnit = _primaryUnit;
-            values = _assignedUnitMap.Values;
+            values = _assignedUnitMap.Values.ToList();
         }
         
         return primaryUnit?.ContainsText(textFilter) == true || FilterUtil.ContainsAnyFilterText(values, textFilter);
@@ -120,6 +120,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
     public void Depopulate(ICadUpdateContext updateContext)
     {
         _assignedUnitMap.Values.ForEach(x => RemoveUnitUnsafe(x.CallSign));
+        _primaryUnit = null;
     }
 
     private bool TryGetCurrentUnit(out ICadIncidentAssignedUnit currentUnit)
@@ -129,7 +130,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
         lock (Lock)
         {
             primaryUnit = _primaryUnit;
-            values = _assignedUnitMap.Values;
+            values = _assignedUnitMap.Values.ToList();
         }
 
         currentUnit = primaryUnit.IsUnitCurrent() ? primaryUnit : values.FirstOrDefault(x => x.IsUnitCurrent());
@@ -140,6 +141,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
     {
         foreach (var unit in removedUnits)
         {
+            if (unit == null) continue;
             unit.IsAssignedWithCurrent = unit.AssignedIncidents.IsAssignedWithCurrentExcluding(Incident.IncidentId);
         }
     }
@@ -193,7 +195,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
         ICollection<string> newCallSigns, ICadAssignedUnitUpdater updater, string primaryUnitCallSign, ICadUpdateContext updateContext)
     {
         IReadOnlyCollection<string> existingCallSigns = _assignedUnitMap.Keys;
-        var removedKeys = existingCallSigns.Except(newCallSigns).ToList();
+        var removedKeys = existingCallSigns.Except(newCallSigns).Where(callSign => callSign != primaryUnitCallSign).ToList();
         var addedCallSigns = newCallSigns.Except(existingCallSigns).ToList();
         var common = existingCallSigns.Intersect(newCallSigns).ToList();
 
@@ -210,6 +212,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
             if (!_assignedUnitMap.TryGetValue(primaryUnitCallSign, out var primaryUnit))
             {
                 primaryUnit = createPrimaryUnit();
+                primaryUnit.ReferenceContentChanged += OnReferenceContentChanged;
                 _assignedUnitMap[primaryUnitCallSign] = primaryUnit;
             }
 
