@@ -66,7 +66,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
         {
             lock (Lock)
             {
-                return _assignedUnitMap.Values;
+                return _assignedUnitMap.Values.ToList();
             }
         }
     }
@@ -93,7 +93,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
         lock (Lock)
         {
             primaryUnit = _primaryUnit;
-            assignedUnits = _assignedUnitMap.Values;
+            assignedUnits = _assignedUnitMap.Values.ToList();
         }
 
         return (primaryUnit != null && primaryUnit.ContainsText(textFilter)) || assignedUnits.ContainsAnyFilterText(textFilter);
@@ -129,7 +129,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
         var existingCallSigns = _assignedUnitMap.Keys;
         // Except and Intersect are set operations. Example: existing {A, B} and new {B, C} give
         // removed {A}, added {C} and updated {B}.
-        var removedCallSigns = existingCallSigns.Except(newCallSigns).ToList();
+        var removedCallSigns = existingCallSigns.Except(newCallSigns).Where(callSign => callSign != primaryUnitCallSign).ToList();
 
         var addedCallSigns = newCallSigns.Except(existingCallSigns).ToList();
         var updatedCallSigns = existingCallSigns.Intersect(newCallSigns).ToList();
@@ -152,11 +152,16 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
             // The primary is updated after the updater pass, so its IsPrimary ends true even
             // though the generic update reset it. If its call sign was not among the assigned
             // units, it is created and put straight into the map. It then appears in no change set
-            // of this event, skips the subscription that AddNewUnitUnsafe adds, and counts as an
-            // existing unit on the next update.
+            // of this event, gets the same subscription and current flag that AddNewUnitUnsafe
+            // gives, and is kept while it stays primary.
             if (!_assignedUnitMap.TryGetValue(primaryUnitCallSign, out var primaryUnit))
             {
                 primaryUnit = createPrimaryUnit();
+                if (_isCurrent)
+                {
+                    primaryUnit.SetIsAssignedWithCurrent(true, updateContext);
+                }
+                primaryUnit.ReferenceContentChanged += OnReferenceContentChanged;
                 _assignedUnitMap[primaryUnitCallSign] = primaryUnit;
             }
 
@@ -189,6 +194,7 @@ public class CadIncidentAssignedUnits : BaseIncidentSubModel, ICadIncidentAssign
     {
         // Uses the same removal path as a diff, so each unit's reference is released.
         AssignedUnitsInternal.ForEach(x => RemoveUnitUnsafe(x.CallSign, updateContext));
+        _primaryUnit = null;
     }
 
     #endregion
