@@ -4,6 +4,7 @@ using Core.GatewayClients.Generated.Streaming;
 using Infrastructure.LocationServices.Location;
 using Infrastructure.Util.Filtering;
 using Cad.Services.Models.Incident;
+using System.Globalization;
 
 public class CadIncidentLocation : BaseIncidentSubModel, ICadIncidentLocation
 {
@@ -86,8 +87,8 @@ public class CadIncidentLocationAddress : BaseIncidentSubModel, ICadIncidentLoca
     {
         _addressDto = addressDto;
         
-        var lonSuccess = double.TryParse(_addressDto.Longitude, out var lon);
-        var latSuccess = double.TryParse(_addressDto.Latitude, out var lat);
+        var lonSuccess = double.TryParse(_addressDto.Longitude, NumberStyles.Float, CultureInfo.InvariantCulture, out var lon);
+        var latSuccess = double.TryParse(_addressDto.Latitude, NumberStyles.Float, CultureInfo.InvariantCulture, out var lat);
         
         _location = lonSuccess && latSuccess ? new GeoCoordinate(lat, lon) : (GeoCoordinate?)null;
     }

@@ -4,6 +4,7 @@
  * update, so every getter reflects the latest DTO. The coordinate and display text are recomputed
  * on every update.
  */
+using System.Globalization;
 using Pelravel.Responder.Cad.Services.Models.Incident;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
@@ -32,7 +33,7 @@ public class CadIncidentLocationAddress : BaseIncidentSubModel,
         // Both strings must parse as double, or Location is null, and Latitude is not parsed at
         // all once Longitude fails. For example, Longitude "-122.5" and Latitude "47.6" give
         // GeoCoordinate(47.6, -122.5), with latitude first.
-        _location = double.TryParse(_addressDto.Longitude, out var lon) && double.TryParse(_addressDto.Latitude, out var lat)
+        _location = double.TryParse(_addressDto.Longitude, NumberStyles.Float, CultureInfo.InvariantCulture, out var lon) && double.TryParse(_addressDto.Latitude, NumberStyles.Float, CultureInfo.InvariantCulture, out var lat)
             ? new GeoCoordinate(lat, lon)
             : null;
         _displayText = CreateDisplayText(updateContext);
