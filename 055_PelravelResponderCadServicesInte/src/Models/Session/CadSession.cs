@@ -113,26 +113,29 @@ public class CadSession : CadEntityBase, ICadSession
     public bool TryUpdateFromDto(Core.GatewayClients.Generated.Cad.Session? session, ICadUpdateContext updateContext)
     {
         var returnResult = false;
-        // A null record and a record whose SessionId differs from this id both take the invalidate
-        // branch.
-        if (session != null && _id == session.SessionId)
+        lock (_lock)
         {
-            UpdateFromDtoUnsafe(session);
-            returnResult = true;
-        }
-        else
-        {
-            // The incoming unit key decides whether the old unit keeps its current flag, and the
-            // old unit's reference is then released.
-            InvalidateSession(session?.Unit, updateContext);
-            returnResult = false;
-        }
-        
-        if (returnResult)
-        {
-            // This runs only on a match, so a mismatched record never replaces the current unit;
-            // the notification below fires either way.
-            UpdateUnit(session!.Unit, updateContext);
+            // A null record and a record whose SessionId differs from this id both take the invalidate
+            // branch.
+            if (session != null && _id == session.SessionId)
+            {
+                UpdateFromDtoUnsafe(session);
+                returnResult = true;
+            }
+            else
+            {
+                // The incoming unit key decides whether the old unit keeps its current flag, and the
+                // old unit's reference is then released.
+                InvalidateSession(session?.Unit, updateContext);
+                returnResult = false;
+            }
+            
+            if (returnResult)
+            {
+                // This runs only on a match, so a mismatched record never replaces the current unit;
+                // the notification below fires either way.
+                UpdateUnit(session!.Unit, updateContext);
+            }
         }
         
         FireContentsChanged(updateContext);
