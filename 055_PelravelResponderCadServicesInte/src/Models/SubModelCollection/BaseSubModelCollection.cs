@@ -104,7 +104,7 @@ namespace Pelravel.Responder.Cad.Services.Internal.Models.SubModelCollection
                 foreach (var key in unknownKeys)
                 {
                     _subModels.Remove(key, out var removed);
-                    (_subModels as IDisposable)?.Dispose();
+                    (removed as IDisposable)?.Dispose();
                     removedSubModels.Add(new KeyValuePair<TKey, TValueInterface>(key, removed));
                 }
             }
