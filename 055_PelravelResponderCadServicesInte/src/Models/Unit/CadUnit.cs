@@ -273,7 +273,7 @@ namespace Pelravel.Responder.Cad.Services.Internal.Models.Unit
             _status = new Lazy<Code>(() => CodedValueSource.GetUnitStatus(summaryDto.StatusKey));
             _statusCategory =
                 new Lazy<Code>(() => CodedValueSource.GetUnitStatusCategory(summaryDto.StatusCategoryKey));
-            _areaKeys = summaryDto.JurisdictionalAssignment?.AreaKeys.ToList();
+            _areaKeys = summaryDto.JurisdictionalAssignment?.AreaKeys?.ToList();
             _agency = new Lazy<Code>(() =>
                 CodedValueSource.GetTrustedAgenciesCodeTable().GetCodeWithLoadingFallbacks(summaryDto.AgencyKey));
             _nextStatus = new Lazy<ICategorizedUnitStatus>(() =>
