@@ -106,6 +106,11 @@ namespace Pelravel.Responder.Cad.Services.Internal.Models.Unit
         /// <inheritdoc />
         public bool ContainsText(string textFilter)
         {
+            if (Incident == null)
+            {
+                return false;
+            }
+
             return FilterUtil.ContainsAnyFilterText(textFilter, Incident.Priority.Value)
                    || (Incident.Nature?.ContainsText(textFilter) ?? false)
                    || (Incident.Location?.Address?.ContainsText(textFilter) ?? false);
