@@ -60,6 +60,10 @@ namespace Pelravel.Responder.Cad.Services.Internal.Models.Unit
         {
             // Matches the incident's priority value first, then its nature and location; a null
             // nature or location counts as no match.
+            if (Incident == null)
+            {
+                return false;
+            }
             return FilterUtil.ContainsAnyFilterText(textFilter, this.Incident.Priority.Value) ||
                    Incident.Nature?.ContainsText(textFilter) == true ||
                    Incident.Location?.ContainsText(textFilter) == true;
