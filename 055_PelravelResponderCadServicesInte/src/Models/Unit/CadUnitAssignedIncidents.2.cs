@@ -120,9 +120,9 @@ namespace Pelravel.Responder.Cad.Services.Internal.Models.Unit
             {
                 _isCurrent = isCurrent;
                 _assignedIncident?.SetAssigned(updateContext, isCurrent);
-                foreach (var stackedIncident in _stackedIncidents)
+                for (int i = 0; i < _stackedIncidents.Count; i++)
                 {
-                    stackedIncident?.SetStacked(isCurrent, 0, updateContext);
+                    _stackedIncidents[i]?.SetStacked(isCurrent, i, updateContext);
                 }
             }
         }
