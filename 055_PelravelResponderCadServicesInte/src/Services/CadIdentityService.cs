@@ -29,7 +29,7 @@ public class CadIdentityService : ICadIdentityService
     public async Task<string> GetUnitAgencyKeyAsync(CancellationToken cancellationToken)
     {
         Code agencyCode = await GetAgencyCodeAsync(cancellationToken);
-        return agencyCode.Id;
+        return agencyCode?.Id;
     }
 
     public string GetUnitAgencyKey()
@@ -42,7 +42,7 @@ public class CadIdentityService : ICadIdentityService
     public async Task<string> GetCustomerIdAsync(CancellationToken cancellationToken)
     {
         Code agencyCode = await GetAgencyCodeAsync(cancellationToken);
-        return agencyCode.GetAttributeValue("customerId");
+        return agencyCode?.GetAttributeValue("customerId");
     }
 
     private async Task<Code> GetAgencyCodeAsync(CancellationToken cancellationToken)
