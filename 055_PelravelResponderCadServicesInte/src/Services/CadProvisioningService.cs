@@ -134,8 +134,8 @@ public class CadProvisioningService : ICadProvisioningServiceInternal, IServerPr
     {
         if (change.NewStatus == CommsStatus.Connected && RequireReDownload)
         {
-            _sessionService.FireAndForgetInSession(ReDownloadAsync, true);
             RequireReDownload = false;
+            _sessionService.FireAndForgetInSession(ReDownloadAsync, true);
         }
     }
 
@@ -149,6 +149,7 @@ public class CadProvisioningService : ICadProvisioningServiceInternal, IServerPr
         catch (Exception ex)
         {
             _logger.LogWarning(ex, "Failed to re-download CAD provisioning");
+            RequireReDownload = true;
             _awaitableProvisioning.TryFail(ex);
             throw;
         }

@@ -40,8 +40,9 @@ public class CadProvisioningService : ICadProvisioningServiceInternal
     /// </summary>
     private readonly AwaitableItem<CadProvisioning> _awaitableProvisioning = new AwaitableItem<CadProvisioning>();
     /// <summary>
-    /// Raised only when the stored setup was in an unsupported format. It is read and cleared from
-    /// the comms event handler, so it is always accessed through RequireReDownload under _lock.
+    /// Raised when the stored setup was in an unsupported format or a re-download failed. It is
+    /// read and cleared from the comms event handler, so it is always accessed through
+    /// RequireReDownload under _lock.
     /// </summary>
     private bool _requireReDownload;
     private readonly object _lock = new();
@@ -149,10 +150,10 @@ public class CadProvisioningService : ICadProvisioningServiceInternal
     {
         if (change.NewStatus == CommsStatus.Connected && RequireReDownload)
         {
-            // Schedules one re-download and clears the flag, so later Connected events do nothing
-            // until LoadAsync raises it again.
-            _sessionService.FireAndForgetInSession(ReDownloadAsync);
+            // Clears the flag and schedules one re-download, so later Connected events do nothing
+            // until LoadAsync or a failed re-download raises it again.
             RequireReDownload = false;
+            _sessionService.FireAndForgetInSession(ReDownloadAsync);
         }
     }
 
@@ -166,6 +167,7 @@ public class CadProvisioningService : ICadProvisioningServiceInternal
         catch (Exception e)
         {
             _logger.LogWarning(e, "Failed to re-download CAD provisioning");
+            RequireReDownload = true;
             // Marks the awaited setup as failed with this error before rethrowing it to the
             // session's fire-and-forget runner.
             _awaitableProvisioning.TryFail(e);
