@@ -58,7 +58,15 @@ public class CadService : ICadServiceInternal
         _subscriptionTask = new CadSetSubscriptionPendingTask(_logger, subscriptions, streamingService);
 
         _currentUnit = CurrentSession.Session?.CurrentUnit.Unit;
+        if (_currentUnit != null)
+        {
+            _currentUnit.ContentsChanged += UnitOnContentsChanged;
+        }
         _currentIncident = CurrentUnit?.AssignedIncidents.AssignedIncident?.Incident;
+        if (_currentIncident != null)
+        {
+            _currentIncident.ContentsChanged += IncidentOnContentsChanged;
+        }
         _cadRepository.CurrentSession.CadStateChanged += CurrentSessionOnCadStateChanged;
     }
 
