@@ -1,7 +1,7 @@
 /*
  * Sends the set of subscribed CAD incidents and units over the streaming gateway as an
  * event-subscription update request. Each change in ICadSubscriptions copies the subscribed
- * incident and unit ids into one shared CadSubscription under _lock and then marks the task
+ * incident and unit ids into a new CadSubscription swapped in under _lock and then marks the task
  * pending. DoExecuteAsync takes that object and sends it with fresh request ids, and
  * RemoveSubscriptions swaps in empty sets.
  */
@@ -50,8 +50,11 @@ public class CadSetSubscriptionPendingTask : BasePendingTask
         {
             // ToList keeps the given order and any repeated ids; for example, incidents with ids X
             // and Y become [X, Y].
-            _subscriptions.IncidentDetails =cadSubscriptionsSubscribedIncidents.Select(x => x.IncidentId).ToList();
-            _subscriptions.UnitDetails = cadSubscriptionsSubscribedUnits.Select(x => x.UnitId).ToList();
+            _subscriptions = new CadSubscription
+            {
+                IncidentDetails =cadSubscriptionsSubscribedIncidents.Select(x => x.IncidentId).ToList(),
+                UnitDetails = cadSubscriptionsSubscribedUnits.Select(x => x.UnitId).ToList()
+            };
         }
 
         // SetPending is called only after the lock is released.

@@ -48,8 +48,11 @@ public class CadSetSubscriptionPendingTask : BasePendingTask
         {
             // Select keeps source order and any duplicate IDs; an empty collection yields an empty
             // list, which subscribes to nothing.
-            _subscriptions.IncidentDetails = cadSubscriptionsSubscribedIncidents.Select(x => x.IncidentId).ToList();
-            _subscriptions.UnitDetails = cadSubscriptionsSubscribedUnits.Select(x => x.UnitId).ToList();
+            _subscriptions = new CadSubscription
+            {
+                IncidentDetails = cadSubscriptionsSubscribedIncidents.Select(x => x.IncidentId).ToList(),
+                UnitDetails = cadSubscriptionsSubscribedUnits.Select(x => x.UnitId).ToList()
+            };
         }
         
         // Called after the lock is released, so base-class work never runs while _lock is held.
