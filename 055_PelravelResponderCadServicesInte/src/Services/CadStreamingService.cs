@@ -289,6 +289,13 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
     {
       unit.Value.UpdateFromUnitLocations(null);
     }
+    else
+    {
+      lock (_lock)
+      {
+        _unprocessedLocations.Remove(entityId);
+      }
+    }
 
     await _cadUpdateHandler.RemoveUnitLocationAsync(entityId, token);
   }
@@ -313,6 +320,8 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
 
       _unitSubscription?.Dispose();
       _unitSubscription = null;
+
+      _unprocessedLocations.Clear();
 
       _isSubscribed = false;
     }

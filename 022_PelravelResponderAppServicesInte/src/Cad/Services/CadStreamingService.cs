@@ -269,6 +269,13 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
         {
             lookupUnit.Value.UpdateFromUnitLocations(null);
         }
+        else
+        {
+            lock (_lock)
+            {
+                _unprocessedLocations.Remove(entityId);
+            }
+        }
 
         await _cadUpdateHandler.RemoveUnitLocationAsync(entityId, token);
     }
@@ -294,6 +301,8 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
 
         _unitSubscription?.Dispose();
         _unitSubscription = null;
+
+        _unprocessedLocations.Clear();
 
         _isSubscribed = false;
     }
