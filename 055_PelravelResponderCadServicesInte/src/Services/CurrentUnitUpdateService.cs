@@ -212,6 +212,7 @@ namespace Pelravel.Responder.Cad.Services.Internal.Services
 
         public void SessionEnding()
         {
+            UnhookIncident();
             CurrentTransactionType = CadUnitPendingTransactionType.None;
             _cadUnitStatusTransactionValue = null;
             _cadUnitAssignToIncidentTransactionValue = null;
