@@ -179,9 +179,17 @@ public class ResetPinDialogViewModel : BaseDialogViewModel
         UnlockDateTime = null;
     }
 
-    private void SubmitResetPin()
+    private async void SubmitResetPin()
     {
-        ValidateResetAsync(CurrentPin!, NewPin!, ConfirmNewPin!);
+        try
+        {
+            await ValidateResetAsync(CurrentPin!, NewPin!, ConfirmNewPin!);
+        }
+        catch (Exception e)
+        {
+            _logger.LogError(e, "Resetting the PIN failed");
+            _uiContext.ToastNotificationService.ShowError(Resources.Login_PinResetFailure);
+        }
     }
 
     private async Task<bool> VerifyCurrentPinAsync(string pin)
