@@ -56,16 +56,16 @@ public class LoginViewModelError
     {
         var result = ErrorText;
 
+        if (Parameters != null)
+        {
+            result = string.Format(result, Parameters.ToArray());
+        }
+        
         if (Message != null)
         {
             result += ": " + Message;
         }
         
-        if (Parameters == null)
-        {
-            return result;
-        }
-        
-        return string.Format(result, Parameters.ToArray());
+        return result;
     }
 }

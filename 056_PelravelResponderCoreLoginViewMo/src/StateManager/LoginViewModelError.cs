@@ -1,6 +1,6 @@
 /*
  * Carries one displayable login error (base text, optional detail, optional format arguments and a
- * fatal flag); ToFormattedErrorMessage joins text and detail with ": " before formatting.
+ * fatal flag); ToFormattedErrorMessage formats the text, then joins the detail with ": ".
  */
 namespace Pelravel.Responder.Core.Login.ViewModels.StateManager;
 
@@ -20,14 +20,14 @@ public class LoginViewModelError
     public bool IsFatal { get; }
     public string ToFormattedErrorMessage()
     {
-        var message = ErrorText;
+        // A non-null but empty list still runs string.Format on the text alone, so the detail may
+        // hold braces; for example "Error {0}" with ["3"] gives "Error 3".
+        var message = Parameters == null ? ErrorText : string.Format(ErrorText, Parameters.ToArray());
         if (Message != null)
         {
             message += ": " + Message;
         }
-    
-        // A non-null but empty list still runs string.Format, so the combined text must then hold
-        // no placeholders; for example "Error {0}" with ["3"] gives "Error 3".
-        return Parameters == null ? message : string.Format(message, Parameters.ToArray());
+
+        return message;
     }
 }
