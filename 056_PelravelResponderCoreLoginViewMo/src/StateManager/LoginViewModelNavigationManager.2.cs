@@ -211,6 +211,7 @@ namespace Pelravel.Responder.Core.Login.ViewModels.StateManager
                 if (!result)
                 {
                     StateManager.Error = Resources.Login_PinProvisioningError.ToLoginError();
+                    StateManager.IsLoading = false;
                 }
 
                 return result;

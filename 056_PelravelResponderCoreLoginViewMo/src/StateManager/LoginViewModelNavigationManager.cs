@@ -264,7 +264,7 @@ public class LoginViewModelNavigationManager : ILoginViewModelNavigationManager
     }
 
     /// <summary>
-    /// IsLoading is set here but cleared on neither outcome. It drops only when
+    /// IsLoading is set here and cleared here only on failure. On success it drops when
     /// NavigateOnStateAsync later reaches a case that clears it. A false result becomes the PIN
     /// provisioning error.
     /// </summary>
@@ -277,6 +277,7 @@ public class LoginViewModelNavigationManager : ILoginViewModelNavigationManager
         if (!provisioned)
         {
             StateManager.Error = Resources.Login_PinProvisioningError.ToLoginError();
+            StateManager.IsLoading = false;
         }
 
         return provisioned;
