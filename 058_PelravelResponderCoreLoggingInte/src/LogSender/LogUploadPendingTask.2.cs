@@ -49,6 +49,10 @@ namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
                 {
                     await SendLogFile(_filePath, cancellationToken);
                 }
+                else
+                {
+                    return ExecutionResult.SoftError;
+                }
 
                 DeleteLogFile(_filePath, cancellationToken);
                 return ExecutionResult.Success;
@@ -118,7 +122,7 @@ namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
         }
 
