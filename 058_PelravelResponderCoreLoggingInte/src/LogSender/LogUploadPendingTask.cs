@@ -91,8 +91,7 @@ namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
 
         private async Task SendRequest(LogEntries request, CancellationToken cancellationToken)
         {
-            // A null request means the file could not be loaded, so nothing is sent and the caller
-            // still reports success.
+            // A null request sends nothing; a file that could not be loaded has already thrown.
             if (request == null)
             {
                 return;
@@ -135,7 +134,7 @@ namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
         }
 
         /// <summary>
-        /// A read or decryption error anywhere discards the whole body and returns null, while a
+        /// A read or decryption error anywhere is rethrown so the file is kept for a retry, while a
         /// single bad line is only skipped by AddLine.
         /// </summary>
         private async Task<Body> LoadBody(string filePath, CancellationToken cancellationToken)
@@ -148,7 +147,7 @@ namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
         }
 
