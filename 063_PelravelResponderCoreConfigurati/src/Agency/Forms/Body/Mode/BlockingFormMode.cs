@@ -30,7 +30,7 @@ public class BlockingFormMode
     /// <example>
     /// "blocksOnly": [ "Submittable" ]
     /// </example>
-    [JsonProperty("blocksOnly", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore, ItemConverterType = typeof(StringEnumConverter))]
+    [JsonProperty("blocksOnly", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore, ItemConverterType = typeof(StringEnumConverter))]
     public ICollection<CompletenessStage>? BlocksOnly { get; set; }
 
     /// <summary>
