@@ -28,7 +28,7 @@ public class BlockingListItemMode
     /// <summary>
     /// If not null, this mode is only overridden up to this CompletenessStage, e.g. a form cannot submit offline until everything is validated/submittable
     /// </summary>
-    [JsonProperty("blocksOnly", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore, ItemConverterType = typeof(StringEnumConverter))]
+    [JsonProperty("blocksOnly", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore, ItemConverterType = typeof(StringEnumConverter))]
     public ICollection<CompletenessStage>? BlocksOnly { get; set; }
 
     /// <summary>
