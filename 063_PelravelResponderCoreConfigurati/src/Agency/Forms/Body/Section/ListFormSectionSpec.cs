@@ -22,6 +22,6 @@ public class ListFormSectionSpec : BaseListFormSharedSpec, IListSectionSpec, IFo
     /// Starts as a new summary, and a JSON null is skipped, so Summary is not null unless code sets
     /// this to null.
     /// </summary>
-    [JsonProperty("summary", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+    [JsonProperty("summary", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public ListSectionSummary FormSectionSummary { get; set; } = new();
 }
