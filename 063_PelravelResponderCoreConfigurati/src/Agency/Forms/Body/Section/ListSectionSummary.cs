@@ -17,22 +17,22 @@ public class ListSectionSummary : IListFieldSummary
     /// Defaults to an empty collection, so an absent or null "summaryFields" gives no fields rather
     /// than null.
     /// </summary>
-    [JsonProperty("summaryFields", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+    [JsonProperty("summaryFields", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public ICollection<string> SummaryFields { get; set; } = new Collection<string>();
 
-    [JsonProperty("itemTitle", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+    [JsonProperty("itemTitle", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public ITitleSpec? ItemTitleSpec { get; set; }
 
-    [JsonProperty("itemSubtitle", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+    [JsonProperty("itemSubtitle", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public ITitleSpec? ItemSubtitle { get; set; }
 
-    [JsonProperty("emptyLabel", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+    [JsonProperty("emptyLabel", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public string? EmptyLabel { get; set; }
 
     /// <summary>
     /// Nullable with no default, unlike SummaryFields, so readers see null when no translations are
     /// given.
     /// </summary>
-    [JsonProperty("emptyLabelTranslations", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+    [JsonProperty("emptyLabelTranslations", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public ICollection<Translation>? EmptyLabelTranslations { get; set; }
 }
