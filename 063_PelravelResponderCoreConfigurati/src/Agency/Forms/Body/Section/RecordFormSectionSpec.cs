@@ -21,7 +21,7 @@ public class RecordFormSectionSpec : BaseCompositeFormFieldSpec<IRecordBinding, 
     [JsonIgnore]
     public Shared.FieldTypes.Grouping.GroupingType GroupingType => Shared.FieldTypes.Grouping.GroupingType.Grouped;
 
-    [JsonProperty("summary", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+    [JsonProperty("summary", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public RecordSectionSummary FormSectionSummary { get; set; } = new();
     
     /// <summary>
