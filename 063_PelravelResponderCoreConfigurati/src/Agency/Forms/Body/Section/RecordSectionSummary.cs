@@ -11,15 +11,15 @@ namespace Pelravel.Responder.Core.Configuration.Models.Agency.Forms.Body.Section
 
 public class RecordSectionSummary: RecordFieldSummary
 {
-    [JsonProperty("emptyLabel", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+    [JsonProperty("emptyLabel", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public string? EmptyLabel { get; set; }
 
-    [JsonProperty("emptyLabelTranslations", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+    [JsonProperty("emptyLabelTranslations", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public ICollection<Translation>? EmptyLabelTranslations { get; set; }
 
     /// <summary>
     /// Starts empty and a JSON null is skipped, so this list is not null after deserialization.
     /// </summary>
-    [JsonProperty("summaryFields", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+    [JsonProperty("summaryFields", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public ICollection<string> SummaryFields { get; set; } = new Collection<string>();
 }
