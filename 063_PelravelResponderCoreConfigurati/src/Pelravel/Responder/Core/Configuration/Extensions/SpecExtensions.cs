@@ -83,7 +83,7 @@ namespace Pelravel.Responder.Core.Configuration.Extensions
         /// </summary>
         public static FormSpec GetFormByCcRmsName(this ISpecRoot spec, string ccRmsName)
         {
-            return spec.GetForms(x => x.CcRmsName.Equals(ccRmsName, System.StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+            return spec.GetForms(x => x.CcRmsName.Equals(ccRmsName, System.StringComparison.OrdinalIgnoreCase))?.FirstOrDefault();
         }
 
         public static IRecordBinding ToItemRecordBinding(this IListBinding listBinding)
