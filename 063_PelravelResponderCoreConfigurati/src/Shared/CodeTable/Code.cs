@@ -67,7 +67,7 @@ namespace Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable
                     return Id;
 
                 case CadIdPropertyName:
-                    return Id;
+                    return CadId;
 
                 case ExternalIdPropertyName:
                     return ExternalId;
