@@ -22,7 +22,7 @@ namespace Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl
 
         protected bool Equals(ChoiceFieldTypeCodeBinding other)
         {
-            return Equals(Category, other.Category) && PrimaryDisplay == other.PrimaryDisplay && SecondaryDisplay == other.SecondaryDisplay && Restriction == other.Restriction && Default == other.Default && Filter == other.Filter && Equals(OrderBy, other.OrderBy);
+            return Equals(Category, other.Category) && PrimaryDisplay == other.PrimaryDisplay && SecondaryDisplay == other.SecondaryDisplay && Restriction == other.Restriction && Default == other.Default && Filter == other.Filter && (ReferenceEquals(OrderBy, other.OrderBy) || (OrderBy != null && other.OrderBy != null && OrderBy.SequenceEqual(other.OrderBy)));
         }
 
         public override bool Equals(object obj)
@@ -47,7 +47,7 @@ namespace Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl
 
         public override int GetHashCode()
         {
-            return HashCode.Combine(Category, PrimaryDisplay, SecondaryDisplay, Restriction, Default, Filter, OrderBy);
+            return HashCode.Combine(Category, PrimaryDisplay, SecondaryDisplay, Restriction, Default, Filter, OrderBy?.Count);
         }
     }
 }

@@ -43,7 +43,8 @@ public class ChoiceFieldTypeCodeBinding : IChoiceFieldTypeCodeBinding
         // as unequal.
         return Equals(Category, other.Category) && PrimaryDisplay == other.PrimaryDisplay &&
                SecondaryDisplay == other.SecondaryDisplay && Restriction == other.Restriction &&
-               Default == other.Default && Filter == other.Filter && Equals(OrderBy, other.OrderBy);
+               Default == other.Default && Filter == other.Filter &&
+               (ReferenceEquals(OrderBy, other.OrderBy) || (OrderBy != null && other.OrderBy != null && OrderBy.SequenceEqual(other.OrderBy)));
     }
 
     public override bool Equals(object? obj)
@@ -57,6 +58,6 @@ public class ChoiceFieldTypeCodeBinding : IChoiceFieldTypeCodeBinding
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(Category, PrimaryDisplay, SecondaryDisplay, Restriction, Default, Filter, OrderBy);
+        return HashCode.Combine(Category, PrimaryDisplay, SecondaryDisplay, Restriction, Default, Filter, OrderBy?.Count);
     }
 }
