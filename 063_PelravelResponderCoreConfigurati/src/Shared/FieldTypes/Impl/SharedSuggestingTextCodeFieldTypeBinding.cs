@@ -3,6 +3,7 @@ namespace Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Newtonsoft.Json;
 
 public class SharedSuggestingTextCodeFieldTypeBinding : ISuggestingTextCodeFieldTypeBinding {
@@ -28,7 +29,8 @@ public class SharedSuggestingTextCodeFieldTypeBinding : ISuggestingTextCodeField
     {
         return Select == other.Select && Equals(Category, other.Category) && Restriction == other.Restriction
                                       && Default == other.Default && Filter == other.Filter
-                                      && Equals(OrderBy, other.OrderBy);
+                                      && (ReferenceEquals(OrderBy, other.OrderBy)
+                                          || (OrderBy != null && other.OrderBy != null && OrderBy.SequenceEqual(other.OrderBy)));
     }
 
     public override bool Equals(object obj)
@@ -41,6 +43,6 @@ public class SharedSuggestingTextCodeFieldTypeBinding : ISuggestingTextCodeField
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(Select, Category, Restriction, Default, Filter, OrderBy);
+        return HashCode.Combine(Select, Category, Restriction, Default, Filter, OrderBy?.Count);
     }
 }
