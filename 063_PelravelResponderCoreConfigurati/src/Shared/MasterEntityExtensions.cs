@@ -18,6 +18,6 @@ public static class MasterEntityExtensions
     /// </summary>
     public static bool IsMasterIndexEntity(this MasterEntity entity)
     {
-        return entity != MasterEntity.Incident;
+        return entity != MasterEntity.Incident && entity != MasterEntity.Narrative && entity != MasterEntity.Note;
     }
 }
