@@ -97,7 +97,7 @@ public class BoloExpandedViewModel : BaseNavigationViewModel
     private void SubjectsOnCollectionChanged(IBolo source, ISubModelsChangedArgs<string, IBoloSubject> args)
     {
         // Changes are applied on the UI dispatcher because the view is bound to Sections.
-        _uiContext.DispatchService.InvokeAsync(() => RefreshSubjects(args));
+        _uiContext.DispatchService.InvokeAsync(() => { if (Equals(source, Bolo?.Bolo)) RefreshSubjects(args); });
     }
 
     private void RefreshSubjects(ISubModelsChangedArgs<string, IBoloSubject> args)
