@@ -56,7 +56,7 @@ public class BoloMediaPreviewViewModel : BaseNavigationViewModel
         var bolo = p.Get<IBolo>("Bolo");
         var evidenceId = p.Get<string>("EvidenceId");
 
-        // Only process parameters if they change
+        // Only rebuild the alert state if the alert changes
         if (!Equals(bolo, _bolo))
         {
             // Remove all preexisting state
@@ -69,6 +69,11 @@ public class BoloMediaPreviewViewModel : BaseNavigationViewModel
             InitializeBolo();
 
             // Try to select the evidence item
+            TrySelectItem(evidenceId);
+        }
+        else if (evidenceId is not null)
+        {
+            // Same alert, but a photo was requested
             TrySelectItem(evidenceId);
         }
     }
