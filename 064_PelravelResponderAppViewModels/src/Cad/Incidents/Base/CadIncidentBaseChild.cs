@@ -62,7 +62,10 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Base
             {
                 DestroyIncident();
                 _incident = cadIncident;
-                _incident.ContentsChanged += CadIncidentOnContentsChanged;
+                if (_incident != null)
+                {
+                    _incident.ContentsChanged += CadIncidentOnContentsChanged;
+                }
                 OnCadIncidentInitialized(cadIncident);
                 OnCadIncidentChanged(cadIncident);
             }
