@@ -56,6 +56,7 @@ public class CadAssignedIncidentViewModel : CadIncidentViewModel,
 
         IncidentId = incident.IncidentId;
         DispatchOrder = incident.DispatchOrder;
+        RaisePropertyChanged(nameof(MyIncidentSortOrder));
     }
 
     public void Update(ICadUnitAssignedIncident incident)
