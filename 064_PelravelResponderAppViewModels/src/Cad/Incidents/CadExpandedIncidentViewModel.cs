@@ -328,6 +328,8 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents
                     if (Details?.Comments != null)
                         Details.Comments.CommentsReceived -= CommentsOnCommentsReceived;
 
+                    if (Details != null)
+                        Details.IncidentNavigationRequested -= DetailsOnIncidentNavigationRequested;
                     _details?.UnSubscribe(this);
                     _summary?.Destroy();
                     MapViewModel?.Destroy();
@@ -392,7 +394,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents
         /// Without a Units collection the result is empty.
         /// </summary>
         public IReadOnlyCollection<ICadMapItem> GetSelectedItems() 
-            => MapViewModel.Units?.SelectedItems.OfType<ICadMapItem>().ToList() is { } items 
+            => MapViewModel?.Units?.SelectedItems.OfType<ICadMapItem>().ToList() is { } items 
                    ? IsSelected ? [this, ..items] : items 
                    : [];
 
@@ -523,7 +525,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents
         private void TrySelectTab(CadIncidentItemsBaseChild tab)
         {
             // For example, a ShowHazardsTab hint with the hazards tab hidden lands on the summary.
-            SelectedTab = tab.IsVisible
+            SelectedTab = tab?.IsVisible == true
                 ? tab
                 : _summary;
         }
