@@ -57,6 +57,7 @@ public class CadIncidentDetailsFlyoutViewModel :
 		// The details compare incidents, so passing the same incident again keeps its existing
 		// sub-panels.
 		this.Details.Initialize( this.incident, incident.NavigationContext);
+		this.Details.IncidentNavigationRequested -= this.DetailsOnIncidentNavigationRequested;
 		this.Details.IncidentNavigationRequested += this.DetailsOnIncidentNavigationRequested;
 	}
 
