@@ -232,7 +232,7 @@ public class CadIncidentDetailsViewModel :
         this.DestroyIncidentChild(ref this._involvementsVehicles, nameof(this.InvolvementsVehicles));
         this.DestroyIncidentChild(ref this._address, nameof(this.Address));
         this.DestroyIncidentChild(ref this._comments, nameof(this.Comments));
-    this.DestroyIncidentChild(ref this._reportNumbers);
+    this.DestroyIncidentChild(ref this._reportNumbers, nameof(this.ReportNumbers));
         // Lazy children are destroyed only if they were ever created, so an unopened tab is never
         // built just to be torn down.
         this.DestroyLazy(ref this._previousIncidents, nameof(this.PreviousIncidents));
