@@ -177,6 +177,7 @@ public class CadIncidentCommentsViewModel : CadIncidentItemsBaseChild
     /// </summary>
     private void InitialiseComments(ICadIncident? incident)
     {
+        Comments.ForEach(x => x.Destroy());
         Comments.Clear();
         LastComment = null;
         RaisePropertyChanged(nameof(OverflowCount));
