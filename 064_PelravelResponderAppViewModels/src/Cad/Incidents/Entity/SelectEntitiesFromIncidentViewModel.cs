@@ -126,7 +126,7 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
         var targetType = _targetFormInfo.FormSpec.Label;
         SubmitLabel = string.Format(CadProperties.Cad_CopyIncidentSubmit, targetType);
 
-        Title = _incident.IsMyCurrent
+        Title = _incident?.IsMyCurrent == true
             ? CadProperties.Cad_CopyCurrentIncidentTitle
             : CadProperties.Cad_CopyIncidentTitle;
 
@@ -284,6 +284,11 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
 
         if (ShowCaseNumbers())
         {
+            if (_caseNumbersGroup == null)
+            {
+                CreateCaseNumberGroup(2);
+            }
+
             // Keys are the prefixed case numbers; ToDictionary throws ArgumentException if the
             // same case number appears twice.
             var cases = caseNumbers.ToDictionary(ToCaseNumberKey);
