@@ -52,6 +52,9 @@ namespace Pelravel.Responder.Cad.ViewModels.Editing
             _model.Transactions.AddVehicleTransaction.StatusChanged += AddVehicleTransactionOnStatusChanged;
             _model.Transactions.DeleteVehicleTransaction.StatusChanged += DeleteVehicleTransactionOnStatusChanged;
             _model.Transactions.UpdateVehicleTransactions.StatusChanged += UpdateVehicleTransactionOnStatusChanged;
+
+            DetailsUpdateTransactionOnStatusChanged(_model.Transactions.UpdateDetailsTransaction, System.EventArgs.Empty);
+            AddressIUpdateTransactionOnStatusChanged(_model.Transactions.UpdateAddressTransaction, System.EventArgs.Empty);
         }
 
         private void AddressIUpdateTransactionOnStatusChanged(object sender, System.EventArgs e)

@@ -28,8 +28,8 @@ public class CadEditingProgressViewModel : BaseViewModel, IParameterizedViewMode
 
     /// <summary>
     /// Copies of the details and address transactions' IsInProgress, written only on the UI thread
-    /// by the status handlers. They start false, whatever the transactions' state is at Initialize,
-    /// until the first StatusChanged arrives.
+    /// by the status handlers. Initialize runs each handler once so they reflect the transactions'
+    /// state at that time.
     /// </summary>
     private bool _isDetailsUpdateInProgress;
     private bool _isLocationUpdateInProgress;
@@ -74,6 +74,8 @@ public class CadEditingProgressViewModel : BaseViewModel, IParameterizedViewMode
         _model.Transactions.AddVehicleTransaction.StatusChanged += AddVehicleTransactionOnStatusChanged;
         _model.Transactions.DeleteVehicleTransaction.StatusChanged += DeleteVehicleTransactionOnStatusChanged;
         _model.Transactions.UpdateVehicleTransactions.StatusChanged += UpdateVehicleTransactionOnStatusChanged;
+        DetailsUpdateTransactionOnStatusChanged(_model.Transactions.UpdateDetailsTransaction, EventArgs.Empty);
+        AddressIUpdateTransactionOnStatusChanged(_model.Transactions.UpdateAddressTransaction, EventArgs.Empty);
     }
 
     private void AddressIUpdateTransactionOnStatusChanged(object sender, EventArgs e)
