@@ -123,7 +123,7 @@ public abstract class CadInvolvementsBaseViewModel<TViewModel, TModel>
         DestroyInvolvements(_incident!);
         _involvements.ForEach(x => x.Destroy());
         _involvements.Clear();
-        Commands.ForEach(x => x.Destroy());
+        _addMenuItem?.Destroy();
         // Dropping the cache makes the next incident build a new item bound to its own
         // transaction.
         _addMenuItem = null;
@@ -200,6 +200,7 @@ public abstract class CadInvolvementsBaseViewModel<TViewModel, TModel>
             // Otherwise the first item in sort order is selected; an empty view leaves the
             // selection unchanged.
             SelectedItem = _listCollectionView.GetItemAt(0) as BaseViewModel;
+            _removedIndex = null;
         }
     }
 
