@@ -172,7 +172,8 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.PreviousIncidents
             _details.InvolvementsVehicles,
             _details.Reports,
             _details.Queries,
-            _details.AdditionalDetails
+            _details.AdditionalDetails,
+            _details.Hazards
         };
 
         /// <summary>
