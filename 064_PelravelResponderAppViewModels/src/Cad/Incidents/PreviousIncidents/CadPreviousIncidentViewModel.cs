@@ -105,6 +105,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.PreviousIncidents
         /// </summary>
         public void UpdateFromModel(ICadIncidentPreviousIncident model)
         {
+            Model = model;
             _ = _uiContext.DispatchService.InvokeAsync(UpdateValues);
         }
 
