@@ -216,7 +216,11 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Reports
         /// </summary>
         public void OnNext(IIncidentFolder value)
         {
+            // The folder subscription delivering this value stays; only the caches are replaced.
+            var folderSubscription = _folderSubscription;
+            _folderSubscription = null;
             DestroyLinkSubscription();
+            _folderSubscription = folderSubscription;
 
             if (value != null)
             {
@@ -294,6 +298,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Reports
         private void CreateCopyMenuItem(ICadIncident cadIncident)
         {
             CopyToFormMenuItem?.Destroy();
+            CopyToFormMenuItem = null;
             if (cadIncident != null)
             {
                 CopyToFormMenuItem = _uiContext.ParameterizedViewModelFactory.CreateViewModel<CopyIncidentToFormsMenuItem, ICadIncident>(cadIncident);
