@@ -131,14 +131,14 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Mapping.Layers
          {
             // A child that is indeterminate does not count as visible. One true child gives true
             // and anything else gives false, so this branch never returns null.
-            return gl.Layers.Any(x => IsVisible(x) == true);
+            return gl.Layers.Where(x => x.IsSupported).Any(x => IsVisible(x) == true);
          }
 
          // Otherwise use the logic that group layers are visible if all children are visible 
          if (layer is IMapGroupLayer groupLayer)
          {
             // For example, children true and false give null, and an empty group also gives null.
-            return groupLayer.Layers.GetIndeterminateState(IsVisible);
+            return groupLayer.Layers.Where(x => x.IsSupported).GetIndeterminateState(IsVisible);
          }
 
          // For a leaf layer, a saved setting for its id wins; without one, the layer's own
