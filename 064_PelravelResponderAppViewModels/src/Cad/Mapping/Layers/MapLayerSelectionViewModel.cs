@@ -54,9 +54,11 @@ public class MapLayerSelectionViewModel : BaseTreeSelectableViewModel, IDestruct
     protected override void OnIsSelectedChanged()
     {
         // If IsSelected value set, then update child items to be the same value
+        // (an exclusive group being ticked keeps its ticked child, else ticks its first, and clears the rest)
         if (IsSelected.HasValue)
         {
-            Items.ForEach(x => { x.UpdateIsSelectedWithoutEvent(IsSelected); });
+            var onlyItem = IsExclusiveGroup && IsSelected == true ? Items.FirstOrDefault(x => x.IsSelected == true) ?? Items.FirstOrDefault() : null;
+            Items.ForEach(x => { x.UpdateIsSelectedWithoutEvent(onlyItem == null || x == onlyItem ? IsSelected : false); });
         }
     }
 
