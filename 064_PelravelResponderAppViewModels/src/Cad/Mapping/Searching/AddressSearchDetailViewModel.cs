@@ -198,7 +198,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Mapping.Searching
 
         private void DestroyMapLayer()
         {
-            MapContext.Controller.GraphicsLayerController.RemoveLayer(_layer);
+            MapContext?.Controller.GraphicsLayerController.RemoveLayer(_layer);
         }
 
         public override void Destroy()
