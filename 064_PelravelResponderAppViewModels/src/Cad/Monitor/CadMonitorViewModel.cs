@@ -93,7 +93,9 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Monitor
 
             // The tab list is replaced on each navigation. Its order comes from
             // GenerateMonitorTabs.
+            Tabs?.ForEach(x => x.Destroy());
             Tabs = GenerateMonitorTabs(_uiContext, MapContext, NavigationContext).ToList();
+            RaisePropertyChanged(nameof(Tabs));
             // If this changes the selection, OnSelectedTabChanged runs CloseDetail, so no earlier
             // detail survives navigation.
             SelectedTab = Tabs?.FirstOrDefault();
