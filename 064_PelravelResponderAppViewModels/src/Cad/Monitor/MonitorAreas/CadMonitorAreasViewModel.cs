@@ -119,7 +119,7 @@ public class CadMonitorAreasViewModel : BaseDialogViewModel
                 .OrderByDescending(x => x.IsCoverageArea)
                 .ThenBy(x => x.DisplayValue);
 
-        return new ObservableCollection<CadMonitorAreaViewModel>(areas);
+        return new ObservableCollection<CadMonitorAreaViewModel>(areas ?? Enumerable.Empty<CadMonitorAreaViewModel>());
     }
 
     private ObservableCollection<CadMonitorAreaViewModel> InitializeSelectedAreas(IReadOnlyCollection<string> monitorAreas)
