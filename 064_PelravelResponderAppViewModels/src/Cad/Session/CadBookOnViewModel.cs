@@ -92,31 +92,40 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Session
             // Set before the await so CheckState shows busy. The on-duty field stays hidden until
             // a saved status decides it.
             UpdateCheckingUnitStatus(true);
-            form.OnDutyField?.Hide();
-            CadBookedOnUnitStatus savedUnitStatus = await _currentSession.GetBookedOnUnitStatusAsync();
-            // A saved status counts only when its Key is set. The on-duty field shows on duty only
-            // when an incident is assigned; for example, a null AssignedIncidentKey gives
-            // Show(false).
-            if (savedUnitStatus?.Key != null)
+            try
             {
-                _bookedOnParams = savedUnitStatus;
-                bool isOnDuty = savedUnitStatus.AssignedIncidentKey != null;
-                form.OnDutyField?.Show(isOnDuty);
-                form.Form?.LoadFromDto(savedUnitStatus);
-            }
-            else
-            {
-                // Fallback when there is no keyed saved status. The form is left unfilled, and
-                // _bookedOnParams unchanged, when this also returns null.
-                CadBookedOnWithMonitorAreas bookedOnParams = _currentSession.GetBookedOnWithMonitorAreas();
-                if (bookedOnParams != null)
+                form.OnDutyField?.Hide();
+                CadBookedOnUnitStatus savedUnitStatus = await _currentSession.GetBookedOnUnitStatusAsync();
+                // A saved status counts only when its Key is set. The on-duty field shows on duty only
+                // when an incident is assigned; for example, a null AssignedIncidentKey gives
+                // Show(false).
+                if (savedUnitStatus?.Key != null)
                 {
-                    _bookedOnParams = bookedOnParams;
-                    form.Form?.LoadFromDto(bookedOnParams);
+                    _bookedOnParams = savedUnitStatus;
+                    bool isOnDuty = savedUnitStatus.AssignedIncidentKey != null;
+                    form.OnDutyField?.Show(isOnDuty);
+                    form.Form?.LoadFromDto(savedUnitStatus);
+                }
+                else
+                {
+                    // Fallback when there is no keyed saved status. The form is left unfilled, and
+                    // _bookedOnParams unchanged, when this also returns null.
+                    CadBookedOnWithMonitorAreas bookedOnParams = _currentSession.GetBookedOnWithMonitorAreas();
+                    if (bookedOnParams != null)
+                    {
+                        _bookedOnParams = bookedOnParams;
+                        form.Form?.LoadFromDto(bookedOnParams);
+                    }
                 }
             }
-
-            UpdateCheckingUnitStatus(false);
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "Error loading saved book-on state");
+            }
+            finally
+            {
+                UpdateCheckingUnitStatus(false);
+            }
         }
 
         protected override void OnSubmit()
