@@ -45,10 +45,10 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Session
         }
 
         /// <summary>
-        /// True when the search text is null, empty or whitespace, which is exactly when
-        /// FilterUnitStatus lets every item through.
+        /// True when the search text is not null, empty or whitespace, which is exactly when
+        /// FilterUnitStatus does not let every item through.
         /// </summary>
-        public bool IsSearching => string.IsNullOrWhiteSpace(UnitStatusSearchText);
+        public bool IsSearching => !string.IsNullOrWhiteSpace(UnitStatusSearchText);
 
         public IEnumerable CollectionView => _categorizedUnitStatusesView;
 
