@@ -164,7 +164,10 @@ public class CadUnitAssignedIncidentViewModel : BaseViewModel, IDestructible
         Model = model;
         // The handler is attached before the first UpdateValues call. Current values are loaded at
         // once, and later changes are queued on the dispatch service.
-        Model.Incident.ContentsChanged += IncidentContentsChanged;
+        if (Model.Incident != null)
+        {
+            Model.Incident.ContentsChanged += IncidentContentsChanged;
+        }
         UpdateValues();
     }
 
