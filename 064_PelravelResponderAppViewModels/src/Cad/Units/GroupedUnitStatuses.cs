@@ -24,10 +24,15 @@ public class GroupedUnitStatuses : BaseViewModel, IDestructible
     private readonly ICollectionView _otherUnits;
 
     /// <summary>
-    /// A call sign present here is subscribed to Updated and counted exactly once, under the stored
-    /// abbreviation.
+    /// A call sign present here is subscribed to Updated and, when the stored abbreviation is not
+    /// null, counted exactly once under it.
     /// </summary>
     private readonly Dictionary<string, string?> _unitStatuses;
+
+    /// <summary>
+    /// The subscribed unit for each call sign in _unitStatuses.
+    /// </summary>
+    private readonly Dictionary<string, IUpdatableFilteredUnit> _units = new();
 
     private readonly ICollectionView _collectionView;
 
@@ -66,6 +71,7 @@ public class GroupedUnitStatuses : BaseViewModel, IDestructible
                 break;
 
             case NotifyCollectionChangedAction.Reset:
+                RemoveAllUnits();
                 Statuses.Clear();
                 break;
 
@@ -81,11 +87,6 @@ public class GroupedUnitStatuses : BaseViewModel, IDestructible
     private void UnitAdded(IUpdatableFilteredUnit unit)
     {
         var status = unit.StatusAbbreviation;
-        // Units without an abbreviation are neither counted nor subscribed.
-        if (status is null)
-        {
-            return;
-        }
 
         // A call sign that is already counted is removed first, so adding the same unit twice
         // still counts it once.
@@ -96,6 +97,13 @@ public class GroupedUnitStatuses : BaseViewModel, IDestructible
 
         unit.Updated += UnitOnUpdated;
         _unitStatuses[unit.CallSign] = status;
+        _units[unit.CallSign] = unit;
+
+        // Units without an abbreviation are subscribed but not counted.
+        if (status is null)
+        {
+            return;
+        }
 
         if (!Statuses.Contains(status))
         {
@@ -118,8 +126,9 @@ public class GroupedUnitStatuses : BaseViewModel, IDestructible
         }
 
         unit.Updated -= UnitOnUpdated;
+        _units.Remove(unit.CallSign);
 
-        if (!Statuses.TryGetValue(status, out var existing))
+        if (status is null || !Statuses.TryGetValue(status, out var existing))
         {
             return;
         }
@@ -158,8 +167,17 @@ public class GroupedUnitStatuses : BaseViewModel, IDestructible
         }
     }
 
+    private void RemoveAllUnits()
+    {
+        foreach (var unit in _units.Values.ToList())
+        {
+            UnitRemoved(unit);
+        }
+    }
+
     public void Destroy()
     {
+        RemoveAllUnits();
         _collectionView?.Destroy();
         _otherUnits.CollectionChanged -= OtherUnitsOnCollectionChanged;
     }
