@@ -67,10 +67,20 @@ public class CameraTagsFormDialogViewModel : BaseSimpleFormDialogViewModel<Camer
 
     private async Task CreateFormAsync(ICameraDevice device, CancellationToken cancellationToken)
     {
-        // Clears the busy flag that OnShown set, but only after the fetched form has been
-        // initialised.
-        InitialiseForm(await device.GetTagsFormAsync(cancellationToken));
-        BusyIndicator.IsBusy = false;
+        // Clears the busy flag that OnShown set once the form fetch has finished, whether it
+        // succeeded or failed.
+        try
+        {
+            InitialiseForm(await device.GetTagsFormAsync(cancellationToken));
+        }
+        catch (Exception ex)
+        {
+            _logger.LogError(ex, "Failed to load the camera tags form");
+        }
+        finally
+        {
+            BusyIndicator.IsBusy = false;
+        }
     }
 
     private async Task AddTagsAsync(CancellationToken cancellationToken)
