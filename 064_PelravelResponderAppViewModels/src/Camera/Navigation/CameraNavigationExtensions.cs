@@ -49,7 +49,7 @@ public static class CameraNavigationExtensions
 
     public static async Task NavigateCameraDashboardAsync(this IUiContext uiContext)
     {
-        uiContext.ResetRegionIfNotOfType<CameraConnectionViewModel>("CameraMainRegion");
+        uiContext.ResetRegionIfNotOfType<DashboardViewModel>("CameraMainRegion");
         await uiContext.NavigationService.NavigateAsync<DashboardViewModel>("CameraMainRegion");
     }
 
