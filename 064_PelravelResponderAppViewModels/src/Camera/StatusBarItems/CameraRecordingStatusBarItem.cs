@@ -159,7 +159,9 @@ namespace Pelravel.Responder.App.ViewModels.Camera.StatusBarItems
         {
             if (IsRecording)
             {
-                StopRecordingAsync(_activeDevice);
+                _ = StopRecordingAsync(_activeDevice).ContinueWith(
+                    t => _logger.LogError(t.Exception, "Error stopping recording"),
+                    TaskContinuationOptions.OnlyOnFaulted);
             }
         }
 
