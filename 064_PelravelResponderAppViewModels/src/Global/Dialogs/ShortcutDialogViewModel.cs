@@ -397,7 +397,7 @@ namespace Pelravel.Responder.App.ViewModels.Global.Dialogs
             var shortcuts = new Dictionary<string, ShortcutViewModel>();
             // Tries the current UI culture without walking parent cultures, then falls back to the
             // invariant set; if both are null, the sequence is empty.
-            var resourceSet = resourceManager.GetResourceSet(System.Globalization.CultureInfo.CurrentCulture, true, false)
+            var resourceSet = resourceManager.GetResourceSet(System.Globalization.CultureInfo.CurrentUICulture, true, false)
                 ?? resourceManager.GetResourceSet(System.Globalization.CultureInfo.InvariantCulture, true, false);
 
             if (resourceSet == null)
