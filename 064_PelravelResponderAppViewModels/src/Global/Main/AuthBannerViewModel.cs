@@ -3,9 +3,11 @@
  * Visibility is recomputed from three inputs: the comms state, whether the page just navigated to
  * in a region asks for a dismissible banner, and whether the user has dismissed it. The view-model
  * subscribes to comms state changes and to region add and remove events, and it hooks each added
- * region's Navigated event. Destroy undoes the comms and region-collection subscriptions.
+ * region's Navigated event. Destroy undoes the comms, region-collection and Navigated
+ * subscriptions.
  */
 using System;
+using System.Collections.Generic;
 using System.Windows.Input;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.Authentication;
@@ -28,6 +30,7 @@ public class AuthBannerViewModel : BaseLoggingViewModel, IDestructible
     private bool _isDismissed;
     private ActionCommandBase? _dismissCommand;
     private bool _isVisible;
+    private readonly List<IRegion> _hookedRegions = new();
 
     // Always default to true since RegionViewModel::OnShown is invoked after navigation
     private bool _isPrimary = true;
@@ -108,11 +111,13 @@ public class AuthBannerViewModel : BaseLoggingViewModel, IDestructible
     private void RegionCollectionOnRegionRemoved(object? sender, IRegion region)
     {
         region.Navigated -= RegionOnNavigated;
+        _hookedRegions.Remove(region);
     }
 
     private void RegionCollectionOnRegionAdded(object? sender, IRegion region)
     {
         region.Navigated += RegionOnNavigated;
+        _hookedRegions.Add(region);
     }
 
     private void RegionOnNavigated(object? sender, NavigationEventArgs e)
@@ -170,9 +175,16 @@ public class AuthBannerViewModel : BaseLoggingViewModel, IDestructible
     /// <inheritdoc />
     public void Destroy()
     {
-        // Removes the three subscriptions made in the constructor, so the comms state and the
-        // region collection no longer reach this view-model through those events.
+        // Removes the three subscriptions made in the constructor and the Navigated handlers of
+        // regions still hooked, so nothing reaches this view-model through those events.
         CommState.StateChanged -= CommStateOnStateChanged;
+
+        foreach (var region in _hookedRegions)
+        {
+            region.Navigated -= RegionOnNavigated;
+        }
+
+        _hookedRegions.Clear();
 
         _uiContext.NavigationService.RegionCollection.RegionAdded -= RegionCollectionOnRegionAdded;
         _uiContext.NavigationService.RegionCollection.RegionRemoved -= RegionCollectionOnRegionRemoved;
