@@ -226,6 +226,8 @@ namespace Pelravel.Responder.App.ViewModels.Global.Main
                 _pageRegion.Navigated -= PageRegionOnNavigated;
             }
 
+            _loginManager.StateChanged -= LoginManagerOnStateChanged;
+
             _allMenuItems?.ForEach(DestroyMenuItems);
         }
     }
