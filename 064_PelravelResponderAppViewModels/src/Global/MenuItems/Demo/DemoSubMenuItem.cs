@@ -21,5 +21,9 @@ public abstract class DemoSubMenuItem : MainMenuItemViewModel
         // Built in the constructor so that every derived demo item gets a command without wiring
         // its own; a derived item only overrides ExecuteCommand.
         Command = CreateCommand(UserAction.ExecuteMenuItem, ExecuteCommand, CanExecuteCommand);
+        Index = index;
     }
+
+    /// <inheritdoc />
+    public override int Index { get; }
 }
