@@ -35,6 +35,6 @@ public class SeparatorMainMenuItemViewModel : MainMenuItemViewModel, ISeparatorM
 
     public void SetVisible(bool isVisible)
     {
-        SetProperty(ref _isVisible, isVisible);
+        SetProperty(ref _isVisible, isVisible, nameof(IsVisible));
     }
 }
