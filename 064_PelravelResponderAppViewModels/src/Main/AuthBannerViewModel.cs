@@ -1,6 +1,7 @@
 namespace Pelravel.Responder.App.ViewModels.Main
 {
     using System;
+    using System.Collections.Generic;
     using Microsoft.Extensions.Logging;
     using Pelravel.Responder.Infrastructure.ViewModels.Authentication;
     using Pelravel.Responder.Infrastructure.ViewModels.Comms;
@@ -14,6 +15,7 @@ namespace Pelravel.Responder.App.ViewModels.Main
         IDestructible
     {
         private readonly IUiContext _uiContext;
+        private readonly List<IRegion> _regions = new List<IRegion>();
 
         private bool _isDismissible;
         private bool _isDismissed;
@@ -68,11 +70,13 @@ namespace Pelravel.Responder.App.ViewModels.Main
         private void RegionCollectionOnRegionRemoved(object sender, IRegion region)
         {
             region.Navigated -= this.RegionOnNavigated;
+            _regions.Remove(region);
         }
 
         private void RegionCollectionOnRegionAdded(object sender, IRegion region)
         {
             region.Navigated += this.RegionOnNavigated;
+            _regions.Add(region);
         }
 
         private void RegionOnNavigated(object sender, NavigationEventArgs e)
@@ -114,6 +118,13 @@ namespace Pelravel.Responder.App.ViewModels.Main
 
             _uiContext.NavigationService.RegionCollection.RegionAdded   -= RegionCollectionOnRegionAdded;
             _uiContext.NavigationService.RegionCollection.RegionRemoved -= RegionCollectionOnRegionRemoved;
+
+            foreach (var region in _regions)
+            {
+                region.Navigated -= this.RegionOnNavigated;
+            }
+
+            _regions.Clear();
         }
     }
 }
