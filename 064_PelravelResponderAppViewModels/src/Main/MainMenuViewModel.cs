@@ -173,6 +173,8 @@ namespace Pelravel.Responder.App.ViewModels.Main
                 _pageRegion.Navigated -= this.PageRegionOnNavigated;
             }
 
+            _loginManager.StateChanged -= this.LoginManagerOnStateChanged;
+
             _allMenuItems?.ForEach(DestroyMenuItems);
         }
     }
