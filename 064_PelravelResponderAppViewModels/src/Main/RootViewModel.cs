@@ -52,6 +52,8 @@ namespace Pelravel.Responder.App.ViewModels.Main
         {
             MainMenu?.Destroy();
             (ToastNotifications as IDestructible)?.Destroy();
+            (ShortcutCommands as IDestructible)?.Destroy();
+            (WindowTitle as IDestructible)?.Destroy();
         }
     }
 }

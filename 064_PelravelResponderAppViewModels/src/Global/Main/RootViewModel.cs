@@ -3,8 +3,8 @@
  * exposes them for binding. It also registers a page region named "RootRegion" in the navigation
  * service's region collection. The region is created after the children are stored and before
  * MainMenu.InitialiseRegion is called, because the menu is handed that region. The dialog region
- * is not stored; it is read from the dialog service. Destroy tears down only the main menu and the
- * toast list.
+ * is not stored; it is read from the dialog service. Destroy tears down the main menu, the toast
+ * list, the shortcut commands and the window title.
  */
 using Pelravel.Responder.Core.Preferences.ViewModels.Scaling;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
@@ -72,13 +72,16 @@ namespace Pelravel.Responder.App.ViewModels.Global.Main
     public IDialogRegion DialogRegion => _uiContext.DialogService.Region;
 
     /// <summary>
-    /// Only MainMenu and ToastNotifications are destroyed here. The other children are left to
-    /// their owners. The null-conditional calls skip a child that was injected as null.
+    /// MainMenu, ToastNotifications, ShortcutCommands and WindowTitle are destroyed here. The other
+    /// children are left to their owners. The null-conditional calls skip a child that was injected
+    /// as null.
     /// </summary>
     public void Destroy()
     {
       MainMenu?.Destroy();
       ToastNotifications?.Destroy();
+      ShortcutCommands?.Destroy();
+      WindowTitle?.Destroy();
     }
   }
 }
