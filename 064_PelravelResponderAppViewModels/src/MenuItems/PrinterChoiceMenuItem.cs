@@ -18,7 +18,7 @@ namespace Pelravel.Responder.App.ViewModels.MenuItems
         private readonly IUserPreferencesService _userPreferencesService;
         private readonly IPrinterService _printerService;
 
-        public PrinterChoiceMenuItem(ILogger<NavBarPositionMenuItem> logger, ILoggerFactory loggerFactory, IUserPreferencesService userPreferencesService, IPrinterService printerService) : base(logger, Resources.App_PrinterPreferenceMenuItem)
+        public PrinterChoiceMenuItem(ILogger<NavBarPositionMenuItem> logger, ILoggerFactory loggerFactory, IUserPreferencesService userPreferencesService, IPrinterService printerService) : base(loggerFactory.CreateLogger<PrinterChoiceMenuItem>(), Resources.App_PrinterPreferenceMenuItem)
         {
             _loggerFactory = loggerFactory;
             _userPreferencesService = userPreferencesService;
