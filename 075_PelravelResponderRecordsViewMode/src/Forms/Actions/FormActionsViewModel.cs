@@ -41,7 +41,7 @@ namespace Pelravel.Responder.Records.ViewModels.Forms.Actions
 
         public void MagicModeChanged(Core.Configuration.Models.Agency.Forms.Body.Mode.CompletenessStage completenessStage)
         {
-            WorkflowActions.OfType<Core.DataModel.ViewModels.MagicMode.IMagicModeCompleteAction>()
+            WorkflowActions?.OfType<Core.DataModel.ViewModels.MagicMode.IMagicModeCompleteAction>()
                 .ForEach(x => x.MagicModeChanged(completenessStage));
         }
 

@@ -70,7 +70,7 @@ public class FormActionsViewModel(IUiContext context, IFormActionViewModelFactor
     /// </summary>
     public void MagicModeChanged(CompletenessStage completenessStage)
     {
-        WorkflowActions
+        WorkflowActions?
             .OfType<IMagicModeCompleteAction>()
             .ForEach(x=>x.MagicModeChanged(completenessStage));
     }
