@@ -663,7 +663,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
             _form.ServerWorkflowStateChanged -= FormOnServerWorkflowStateChanged;
 
 
-            MenuItemViewModels?.ForEach(x => x.Destroy());
+            _overrideToDoMenuItem?.Destroy();
             WorkflowUserActionsMenuItems?.ForEach(x => x.Destroy());
             DeActivateIfActivated();
         }
