@@ -114,6 +114,7 @@ public class DisplayCallForServiceViewModel : FormReadOnlyViewModel, IWizardItem
                 else
                 {
                     Context.UiContext.ToastNotificationService.ShowError(Resources.Records_FailedFormDeserialize);
+                    await Context.UiContext.DispatchService.InvokeAsync(() => { InitializeCallForService(form); });
                 }
             }
         }

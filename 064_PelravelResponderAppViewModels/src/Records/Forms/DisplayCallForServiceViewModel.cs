@@ -172,6 +172,10 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
                     else
                     {
                         Context.UiContext.ToastNotificationService.ShowError(Resources.Records_FailedFormDeserialize);
+                        await Context.UiContext.DispatchService.InvokeAsync(() =>
+                        {
+                            InitializeCallForService(form);
+                        });
                     }
                 }
             }
