@@ -62,6 +62,7 @@ public abstract class BaseChooseTextFieldViewModel : BaseWizardItemViewModel
     public override void OnNavigatedTo(IRegion region, NavigationParameters p)
     {
         base.OnNavigatedTo(region, p);
+        Fields?.ForEach(x => x.Destroy());
         Fields = GetFields().OrderBy(x => x.ToDisplayValue()).OfType<ITextField>().Select(x =>
                 new TextFieldViewModel(x, null, _formViewModelContext))
             .ToList();

@@ -70,6 +70,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Entity
 
             // Sorting happens before the OfType filter, so non-text fields are dropped after
             // ordering and the remaining ones keep their sorted order.
+            Fields?.ForEach(x => x.Destroy());
             Fields = GetFields()
                 .OrderBy(x => x.ToDisplayValue())
                 .OfType<ITextField>()
