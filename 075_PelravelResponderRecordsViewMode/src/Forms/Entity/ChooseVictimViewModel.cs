@@ -95,7 +95,7 @@ public class ChooseVictimViewModel : BaseWizardItemViewModel, IEntityWorkflowCha
     {
         base.Destroy();
 
-        _form.UnRegisterVictimWorkflowMonitor(this);
+        _form?.UnRegisterVictimWorkflowMonitor(this);
 
         _victimsCollectionView?.Destroy();
         _victims.ForEach(x => x.Destroy());

@@ -115,7 +115,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Entity
             base.Destroy();
             // Unregistering stops the form from calling OnEntityWorkflowChanged on this destroyed
             // step.
-            _form.UnRegisterVictimWorkflowMonitor(this);
+            _form?.UnRegisterVictimWorkflowMonitor(this);
             _victimsCollectionView?.Destroy();
             // The row view models are destroyed one by one because the collection itself is not
             // cleared.
