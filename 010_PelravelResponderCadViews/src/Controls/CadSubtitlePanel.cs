@@ -33,12 +33,12 @@ public class CadSubtitlePanel : Panel
             // The address only gets what remains after the title, the status and the number's
             // minimum, and Math.Max keeps that from going negative.
             address.Measure(new Size(Math.Max(0, availableSize.Width - widthWithoutAddress), double.PositiveInfinity));
-            incidentNumber.Measure(new Size(Math.Max(minIncidentNumberWidth, availableSize.Width - address.DesiredSize.Width), double.PositiveInfinity));
+            incidentNumber.Measure(new Size(Math.Max(minIncidentNumberWidth, availableSize.Width - address.DesiredSize.Width - status.DesiredSize.Width - title.DesiredSize.Width), double.PositiveInfinity));
 
             var desiredWidth = address.DesiredSize.Width + Math.Max(incidentNumber.DesiredSize.Width, minIncidentNumberWidth) + status.DesiredSize.Width + title.DesiredSize.Width;
 
             // Example: width 500, title 100, status 80, number minimum 60. The address is offered
-            // 260 and wants 200, then the number is offered 300 and wants 150. The total of 530
+            // 260 and wants 200, then the number is offered 120 and wants 150. The total of 530
             // overflows, so the address is measured again in 260 and the number is held at its
             // minimum of 60.
             if (desiredWidth > availableSize.Width)

@@ -39,12 +39,12 @@ public class CadSubtitlePanel : Panel
         incidentType.Measure(new Size(Math.Max(0, availableSize.Width - reservedWidth), double.PositiveInfinity));
 
         // IncidentNumber gets whatever remains, but never less than minimum
-        var numberMaxWidth = Math.Max(minNumberWidth, availableSize.Width - incidentType.DesiredSize.Width);
+        var numberMaxWidth = Math.Max(minNumberWidth, availableSize.Width - incidentType.DesiredSize.Width - elapsed.DesiredSize.Width - separator.DesiredSize.Width);
         incidentNumber.Measure(new Size(numberMaxWidth, double.PositiveInfinity));
 
         // Worked case: with a width of 300, elapsed 60, separator 10 and a minimum number width of
         // 50, the type is offered 180. If the type wants 180, the number is offered Math.Max(50,
-        // 120) = 120. If the number then wants 80, the total is 330.
+        // 50) = 50. If the number then wants 80, the total is 330.
         var totalWidth = incidentType.DesiredSize.Width +
                          Math.Max(incidentNumber.DesiredSize.Width, minNumberWidth) +
                          elapsed.DesiredSize.Width +
