@@ -1,20 +1,35 @@
+using Microsoft.Extensions.Logging;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using Newtonsoft.Json.Linq;
 using Pelravel.Responder.App.Services.Cad.Cad;
 using Pelravel.Responder.App.Services.Cad.Models.Incident;
 using Pelravel.Responder.App.Services.Cad.Models;
 using Pelravel.Responder.App.Services.Cad.Services;
 using Pelravel.Responder.App.ViewModels.Cad.Incidents;
+using Pelravel.Responder.App.ViewModels.Cad.Incidents.Forms;
 using Pelravel.Responder.App.ViewModels.Cad.Monitor.MonitorAreas;
 using Pelravel.Responder.App.ViewModels.Cad.Notification;
+using Pelravel.Responder.App.ViewModels.Cad.Mapping.Layers;
 using Pelravel.Responder.App.ViewModels.Cad.Session;
 using Pelravel.Responder.App.ViewModels.Cad.StatusBarItems;
+using Pelravel.Responder.App.ViewModels.Cad.Units;
 using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
+using Pelravel.Responder.Core.Mapping.Services.Layers;
+using Pelravel.Responder.Core.Mapping.ViewModels.Basemaps;
+using Pelravel.Responder.Core.Mapping.ViewModels.Controller;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 using Pelravel.Responder.Core.Preferences.Models;
+using Pelravel.Responder.Core.Preferences.Models.Mapping;
+using Pelravel.Responder.Core.Preferences.Services;
+using Pelravel.Responder.Infrastructure.ViewModels.Context;
+using Pelravel.Responder.Infrastructure.ViewModels.Collections;
 using Pelravel.Responder.Infrastructure.ViewModels.Menu;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.Models;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 using Pelravel.Responder.Infrastructure.ViewModels.Notifications;
+using Pelravel.Responder.Tests.App;
+using Pelravel.Responder.Tests.ViewModels;
 using Xunit;
 using StreamingUnit = Pelravel.Responder.Core.GatewayClients.Generated.Streaming.Unit;
 
@@ -110,6 +125,43 @@ public class CadScreenTests : IDisposable
     }
 
     [Fact]
+    public async Task MonitorAreas_WithoutAnAreasTable_OpensWithNoAreasToChoose()
+    {
+        await using var host = await SignedInAsync();
+        await BookOnAsync(host, () => host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false));
+        host.Cad.CodeTables.Remove("cad.jurisdiction.trustedAgencies.areas");
+
+        var areas = host.Get<CadMonitorAreasViewModel>();
+
+        Assert.Empty(areas.Areas);
+        Assert.False(areas.ConfirmCommand.CanExecute(null));
+    }
+
+    [Fact]
+    public async Task UnitStatusCounts_CountAUnitOnceItHasAStatus_AndNoLongerCountUnitsTheListDropped()
+    {
+        await using var host = await SignedInAsync();
+        var listed = new ObservableCollection<IUpdatableFilteredUnit>();
+        var counts = new GroupedUnitStatuses(host.Get<IUiContext>(), Fake.Of<ICollectionView>(null,
+            ("add_CollectionChanged", (Func<object?[], object?>)(args => { listed.CollectionChanged += (NotifyCollectionChangedEventHandler)args[0]!; return null; }))));
+        string? status = null;
+        EventHandler? updated = null;
+        IUpdatableFilteredUnit unit = null!;
+        unit = Fake.Of<IUpdatableFilteredUnit>(null, ("CallSign", "12A"), ("StatusAbbreviation", (Func<object?[], object?>)(_ => status)),
+            ("add_Updated", (Func<object?[], object?>)(args => updated += (EventHandler)args[0]!)),
+            ("remove_Updated", (Func<object?[], object?>)(args => updated -= (EventHandler)args[0]!)));
+        void Report(string next) { status = next; updated?.Invoke(unit, EventArgs.Empty); }
+
+        listed.Add(unit);
+        Report("AVL");
+        Assert.Equal(("AVL", 1), (Assert.Single(counts.Statuses).Id, counts.Statuses["AVL"].Count));
+
+        listed.Clear();
+        Report("ENR");
+        Assert.Empty(counts.Statuses);
+    }
+
+    [Fact]
     public async Task AddComment_SendsTheTextAndShowsTheServersComment_AnEmptyCommentIsNotSent()
     {
         await using var host = await SignedInAsync();
@@ -149,6 +201,50 @@ public class CadScreenTests : IDisposable
             });
 
         Assert.Equal(["Suspect left on foot", "Heading north"], details.Comments!.Comments.Select(c => c.Comment));
+    }
+
+    [Fact]
+    public async Task EditingProgress_OpenedWhileAnIncidentEditIsPending_ShowsItPending()
+    {
+        await using var host = await SignedInAsync();
+        await BookOnAsync(host, () => host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false));
+        var located = IncidentEvent();
+        located.Data.IncidentDetail.Dispatch.Location = new Location { Key = "l-1", Address = new Address { Key = "a-0", FullText = "1 High St" } };
+        await host.Cad.Streaming.PushAddsAsync(located);
+        var incident = Assert.Single(host.Get<ICadService>().GetCurrentIncidents());
+        host.Cad.Gateway.Reply("PUT", "/cad/v1/incidents/i-1/dispatches/d-1/address", new { correlationId = "c-address" });
+        await CadTestHost.WithinAsync(incident.Transactions.UpdateAddressTransaction.ExecuteAsync(new Address { Key = "a-1", FullText = "12 Main St" }));
+
+        var progress = host.Get<Infrastructure.ViewModels.Factories.IParameterizedViewModelFactory>()
+            .CreateViewModel<CadEditingProgressViewModel, ICadIncident>(incident);
+
+        Assert.Equal((false, true), (progress.IsDetailsUpdateInProgress, progress.IsLocationUpdateInProgress));
+    }
+
+    [Fact]
+    public void MapLayers_AGroupCountsOnlyItsShownLayers_AndTickingALayerOfAnExclusiveGroupSavesItAloneVisible()
+    {
+        using var views = new ViewModelTestHost();
+        static IMapLayer Layer(string id, bool visible, bool supported = true) =>
+            Fake.Of<IMapLayer>(null, ("Id", id), ("Name", id), ("IsVisible", visible), ("IsSupported", supported));
+        static IMapGroupLayer Group(string id, MapGroupVisibility visibility, params IMapLayer[] layers) =>
+            Fake.Of<IMapGroupLayer>(null, ("Id", id), ("Name", id), ("IsSupported", true), ("GroupVisibility", visibility), ("Layers", layers));
+        var saved = new List<LayerSetting>();
+        var panel = new LayersAndBasemapsViewModel(views.Get<ILogger<LayersAndBasemapsViewModel>>(), views.Get<IUiContext>(),
+            Fake.Of<IMapLayersService>(null, ("Layers", new IMapLayer[]
+            {
+                Group("beats", MapGroupVisibility.Independent, Layer("beat-1", true), Layer("beat-3d", false, supported: false)),
+                Group("shading", MapGroupVisibility.Exclusive, Layer("day", true), Layer("night", false)),
+            })),
+            Fake.Of<IUserPreferencesService>(null, ("GetMapPreferences", new MapPreferences()),
+                ("UpdateLayerPreferences", (Func<object?[], object?>)(args => { saved = ((IEnumerable<LayerSetting>)args[0]!).ToList(); return null; }))));
+        panel.Initialize(Fake.Of<IMapController>(null, ("BasemapController", Fake.Of<IBasemapController>(null, ("Basemaps", Array.Empty<IBaseMapViewModel>())))));
+        var groups = panel.BasemapsAndLayers.OfType<MapLayerSelectionViewModel>().Single().Items;
+        Assert.Equal([true, null], groups.Select(g => g.IsSelected));
+
+        groups[1].Items[1].IsSelected = true;
+
+        Assert.Equal(["beats", "beat-1", "shading", "night"], saved.Where(s => s.IsVisible).Select(s => s.Id));
     }
 
     /// <summary>

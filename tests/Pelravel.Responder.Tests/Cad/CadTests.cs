@@ -143,8 +143,10 @@ public class CadTests : IDisposable
         Assert.Equal((CadState.BookedOn, "s-1"), (session.CadState, session.Session?.Id));
     }
 
-    [Fact]
-    public async Task AUnitLocation_ThatArrivesBeforeItsUnit_IsAppliedWhenTheUnitArrives()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public async Task AUnitLocation_ThatArrivesBeforeItsUnit_IsAppliedWhenTheUnitArrives_UnlessWithdrawnBefore(bool withdrawn)
     {
         await using var host = await SignedInAsync();
 
@@ -153,10 +155,15 @@ public class CadTests : IDisposable
             EntityId = "12A", Source = "cad", Time = DateTimeOffset.Now,
             Data = new UnitLocation { CallSignId = "12A", CadUnitKey = "u-1", Latitude = 47.6, Longitude = -122.3 }
         });
+        if (withdrawn)
+        {
+            await host.Streaming.PushAsync(new EventChanges { Payload = new EventChangesPayload { RemoveCad = [new RemoveEventResponse { EntityId = "12A", Type = RemoveEventResponseType.UnitLocation }] } });
+        }
+
         await host.Streaming.PushAddsAsync(UnitEvent("AVL", "e-1"));
 
         var unit = Assert.Single(host.Get<ICadService>().GetCurrentUnits());
-        Assert.Equal((47.6, -122.3), (unit.Location?.Latitude, unit.Location?.Longitude));
+        Assert.Equal(withdrawn ? ((double, double)?)null : (47.6, -122.3), unit.Location is { } location ? (location.Latitude, location.Longitude) : null);
     }
 
     [Fact]
