@@ -1,10 +1,13 @@
 using System.Net;
 using Pelravel.Responder.App.ViewModels.Camera.Connection;
 using Pelravel.Responder.App.ViewModels.Camera.Dashboard;
+using Pelravel.Responder.App.ViewModels.Camera.Dialogs;
+using Pelravel.Responder.App.ViewModels.Camera.Navigation;
 using Pelravel.Responder.App.ViewModels.Camera.Recordings;
 using Pelravel.Responder.App.ViewModels.Global.Main;
 using Pelravel.Responder.Core.Camera.Services;
 using Pelravel.Responder.Infrastructure.Identity.Session;
+using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Controls.Video;
 using Pelravel.Responder.Infrastructure.ViewModels.Main;
 using Pelravel.Responder.Infrastructure.ViewModels.Media;
@@ -53,6 +56,8 @@ public class CameraScreenTests
             """);
 
         var dashboard = await ConnectAsync(host);
+        // The connection page is done with once the dashboard shows.
+        Assert.Same(dashboard, Assert.Single(((IMultiRegion)host.Get<INavigationService>().RegionCollection["CameraMainRegion"]!).ViewModels));
 
         await CameraTestHost.UntilAsync(() => dashboard.RecordingsViewModel.Recordings.Count == 2);
         Assert.Equal([("Pursuit", TimeSpan.FromMinutes(3)), ("Traffic stop", TimeSpan.FromMinutes(10))],
@@ -69,6 +74,20 @@ public class CameraScreenTests
         Assert.Equal([("Body", "https://camera.test/e2/body.mpd", MediaSourceType.Dash, "camera-token"), ("Front Wide", "https://camera.test/e2/front.mpd", MediaSourceType.Dash, "camera-token")],
             playback.Streams.Select(x => (x.Position, x.MediaSource.Uri.ToString(), x.MediaSource.MediaType, x.MediaSource.GetAuthToken())));
         Assert.Same(playback.Streams[0], playback.SelectedStream);
+    }
+
+    [Fact]
+    public async Task TagsDialog_StopsBeingBusy_WhenTheCameraCannotSendItsTagsForm()
+    {
+        using var host = new AppViewModelTestHost(features: ("IsCarCameraEnabled", true));
+        await ConnectAsync(host);
+
+        // The camera answers no configuration to build the form from.
+        host.Get<IUiContext>().ShowCameraTagsFormDialog(host.Get<ICameraService>().DeviceService.ActiveDevice!, "e1");
+
+        var dialog = Assert.IsType<CameraTagsFormDialogViewModel>(Assert.Single(host.Get<IDialogService>().Region.OpenDialogs));
+        await CameraTestHost.UntilAsync(() => !dialog.BusyIndicator.IsBusy);
+        Assert.Null(dialog.SimpleForm);
     }
 
     [Fact]
