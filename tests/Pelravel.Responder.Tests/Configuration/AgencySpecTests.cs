@@ -66,6 +66,24 @@ public class AgencySpecTests
         Assert.IsType<HasCurrentCadIncidentConditionSpec>(Assert.Single(pool.ConditionalPoolTypes).Condition);
     }
 
+    /// <summary>
+    /// A mode's stage limit, a section's summary and the summary's own keys are optional: a spec
+    /// that leaves them out reads like one that gives them as null.
+    /// </summary>
+    [Fact]
+    public void AgencySpec_ReadsModesAndSectionsThatLeaveOutTheirOptionalKeys()
+    {
+        var json = AgencySpecJson.Spec.Replace(", \"blocksOnly\": null", "").Replace(" \"summary\": null,", "");
+        var form = Assert.Single(JsonConvert.DeserializeObject<SpecDto>(json, NewtonsoftSerializerSettings.DefaultSettings())!.Forms);
+
+        var main = Assert.IsType<RecordFormSectionSpec>(form.Sections.First());
+        Assert.Null(main.DefaultFormMode!.BlocksOnly);
+        Assert.Empty(main.FormSectionSummary.SummaryFields);
+        Assert.Null(Assert.IsType<ListFormSectionSpec>(form.Sections.Last()).DefaultItemMode.BlocksOnly);
+        Assert.Empty(JsonConvert.DeserializeObject<ListSectionSummary>("{}")!.SummaryFields);
+        Assert.Empty(JsonConvert.DeserializeObject<RecordSectionSummary>("{}")!.SummaryFields);
+    }
+
     [Fact]
     public void AgencySpec_DeserialisesFieldTypesByTheirType()
     {

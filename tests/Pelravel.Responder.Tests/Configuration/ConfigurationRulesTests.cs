@@ -65,13 +65,14 @@ public class ConfigurationRulesTests
             Codes =
             [
                 new Code { Id = "7", Code1 = "JD", Description = "Doe, Jane", EndDate = "2000-01-01T00:00:00Z" },
-                new Code { Id = "8", Code1 = "JD", Description = "Doe, John", Attributes = [new CodeAttribute { Name = "uuid", Value = "u-8" }] },
+                new Code { Id = "8", CadId = "C8", Code1 = "JD", Description = "Doe, John", Attributes = [new CodeAttribute { Name = "uuid", Value = "u-8" }] },
                 new Code { Id = "9", Code1 = "AB", Attributes = [new CodeAttribute { Name = "isActive", Value = "false" }] },
             ]
         };
 
         Assert.Equal("8", table.GetCode("code", "JD").Id);
         Assert.Equal("8", table.GetCode("@uuid", "u-8").Id);
+        Assert.Equal("8", table.GetCode("cadId", "C8").Id);
         Assert.Null(table.GetCode("code", "jd"));
         Assert.Equal("7", table.GetCodeWithLoadingFallbacks("doe, jane").Id);
         Assert.Equal(["8"], table.GetValidCodesOnly().Select(x => x.Id));
