@@ -113,6 +113,19 @@ public class GatewayClientTests
     }
 
     [Fact]
+    public async Task EvidenceContentLink_IsAskedForTheAgencyTheCallerNames()
+    {
+        await using var host = new GatewayClientsTestHost(typeof(IEvidenceClient));
+        host.Gateway.Reply(HttpStatusCode.OK, "{\"contentLink\":\"https://files.test/ev-1\"}");
+        var client = await host.StartAsync<IEvidenceClient>();
+
+        var link = await client.FetchFileContentLinkAsync("ev-1", "agency-1");
+
+        Assert.Equal("https://gateway.test/v1/files/ev-1/contentLink?agency=agency-1", host.Gateway.Received.Single().Request.RequestUri!.AbsoluteUri);
+        Assert.Equal("https://files.test/ev-1", link.ContentLink);
+    }
+
+    [Fact]
     public async Task SpecManifest_IsReadForTheAgency_AndEachResourceInTheFormatAskedFor()
     {
         await using var host = new GatewayClientsTestHost(typeof(ISpecClient));
