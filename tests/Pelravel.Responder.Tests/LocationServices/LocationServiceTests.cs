@@ -39,6 +39,13 @@ public class LocationServiceTests
 
         await service.SetSourceAsync(LocationSourceType.None);
         Assert.Null(service.CurrentSource);
+
+        // Clearing a source that has a position tells the listeners it is gone.
+        await service.SetSourceAsync(LocationSourceType.SimulatedDemo);
+        await service.SetSourceAsync(LocationSourceType.None);
+        Assert.Equal(4, updates.Count);
+        Assert.Null(updates[3]);
+        Assert.Equal([true, false, true, false], statuses);
     }
 
     [Fact]

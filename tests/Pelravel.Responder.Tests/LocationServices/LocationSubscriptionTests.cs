@@ -70,6 +70,24 @@ public class LocationSubscriptionTests
     }
 
     [Fact]
+    public async Task AMoveWithinTheMinimumInterval_IsPassedOnOnceWhenTheIntervalEnds()
+    {
+        var (provider, demo) = await CreateWithDemoSourceAsync();
+        await using var _ = provider;
+        var handler = new Handler();
+        demo.SetDemoLocation(At(51.5, -0.12));
+
+        provider.GetRequiredService<ILocationSubscriptionFactory>()
+            .CreateNewPolicySubscription(handler, cadence: null, distance: 100, minimumInterval: 1, emergencyCadence: null);
+        await handler.NextAsync();
+        demo.SetDemoLocation(At(51.5010, -0.12)); // about 110 m
+        await handler.NextAsync();
+        await Task.Delay(1500);
+
+        Assert.Equal([SubscriptionTrigger.ManualHere, SubscriptionTrigger.Distance], handler.Calls.Select(c => c.Trigger));
+    }
+
+    [Fact]
     public async Task Subscription_PassesNothingOnWhileNoUserIsSignedIn()
     {
         var (provider, demo) = await CreateWithDemoSourceAsync(signedIn: false);
