@@ -141,6 +141,22 @@ public sealed class PendingTaskRunnerTests : IAsyncDisposable
     }
 
     [Fact]
+    public async Task RunningTask_WithdrawnByItsOwner_StaysWithdrawnWithoutAFailure()
+    {
+        var task = new ScriptedTask(waiting: true);
+        task.Request();
+        Assert.True(task.SetExecuting(s => s.IsPending));
+        var run = task.ExecuteAsync(CancellationToken.None);
+
+        task.Withdraw();
+        await run.WaitAsync(TimeSpan.FromSeconds(10));
+
+        Assert.False(task.State.IsPending);
+        Assert.False(task.State.IsExecuting);
+        Assert.Equal(0, task.State.FailureCount);
+    }
+
+    [Fact]
     public void Runner_WithoutName_IsRefused()
     {
         Assert.Throws<ArgumentException>(() => _host.CreateRunner(new AppSettingsTaskRunnerConfig()));

@@ -79,9 +79,10 @@ internal sealed class PendingTaskTestHost : IAsyncDisposable
 }
 
 /// <summary>
-/// A task whose runs fail while the script says so, then succeed; a permanent task retires itself.
+/// A task whose runs fail while the script says so, then succeed; a permanent task retires itself,
+/// and a waiting one runs until it is withdrawn.
 /// </summary>
-internal sealed class ScriptedTask(int failures = 0, bool permanent = false) : BasePendingTask(NullLogger.Instance)
+internal sealed class ScriptedTask(int failures = 0, bool permanent = false, bool waiting = false) : BasePendingTask(NullLogger.Instance)
 {
     private int _failuresLeft = failures;
 
@@ -89,6 +90,8 @@ internal sealed class ScriptedTask(int failures = 0, bool permanent = false) : B
     public bool Disposed { get; private set; }
 
     public void Request(SchedulePriority? priority = null) => SetPending(priority);
+
+    public void Withdraw() => CancelExecutingAndSetNotPending();
 
     /// <summary>Completes once the state matches, checking the current state first.</summary>
     public Task<IPendingTaskState> WaitForAsync(Predicate<IPendingTaskState> condition)
@@ -114,7 +117,8 @@ internal sealed class ScriptedTask(int failures = 0, bool permanent = false) : B
     }
 
     protected override Task DoExecuteAsync(CancellationToken cancellationToken) =>
-        Interlocked.Decrement(ref _failuresLeft) >= 0 ? throw new IOException("server unreachable") : Task.CompletedTask;
+        waiting ? Task.Delay(Timeout.Infinite, cancellationToken)
+        : Interlocked.Decrement(ref _failuresLeft) >= 0 ? throw new IOException("server unreachable") : Task.CompletedTask;
 
     public override void Dispose()
     {
