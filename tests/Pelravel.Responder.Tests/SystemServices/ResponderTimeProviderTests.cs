@@ -77,6 +77,18 @@ public class ResponderTimeProviderTests
         Assert.Equal(TimeSpan.FromSeconds(1), child.DueTime);
     }
 
+    [Fact]
+    public void StoppedTimer_WithALongPeriod_StaysStopped()
+    {
+        var provider = new ManualTimeProvider();
+        var child = new ManualTimer(_ => { });
+
+        child.WrapAndChange(provider, Timeout.InfiniteTimeSpan, TimeSpan.FromDays(60));
+
+        Assert.All(provider.Timers, countdown => Assert.Equal(Timeout.InfiniteTimeSpan, countdown.DueTime));
+        Assert.Equal(Timeout.InfiniteTimeSpan, child.DueTime);
+    }
+
     /// <summary>
     /// Hands out timers that fire only when the test says so.
     /// </summary>
