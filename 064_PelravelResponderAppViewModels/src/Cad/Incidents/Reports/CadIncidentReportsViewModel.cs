@@ -199,7 +199,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Reports
         /// </summary>
         private void SubscribeToFormLinks(ICadIncident cadIncident)
         {
-            DestroyLinkSubscription();
+            DestroyFolderSubscription();
 
             if (cadIncident != null)
             {
@@ -216,11 +216,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Reports
         /// </summary>
         public void OnNext(IIncidentFolder value)
         {
-            // The folder subscription delivering this value stays; only the caches are replaced.
-            var folderSubscription = _folderSubscription;
-            _folderSubscription = null;
             DestroyLinkSubscription();
-            _folderSubscription = folderSubscription;
 
             if (value != null)
             {
@@ -272,22 +268,30 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Reports
         }
 
         /// <summary>
-        /// Each field is nulled after disposal, so repeated calls dispose nothing twice; the list
-        /// is cleared so no stale items outlive their subscription.
+        /// Ends the form and note cache subscriptions but not the folder's, which delivers each new
+        /// folder value. Each field is nulled after disposal, so repeated calls dispose nothing
+        /// twice; the list is cleared so no stale items outlive their subscription.
         /// </summary>
         private void DestroyLinkSubscription()
         {
             _cacheSubscription?.Dispose();
             _cacheSubscription = null;
 
-            _folderSubscription?.Dispose();
-            _folderSubscription = null;
-
             _noteSubscription?.Dispose();
             _noteSubscription = null;
 
             _reports?.Clear();
             UpdateState();
+        }
+
+        /// <summary>
+        /// Ends the folder subscription as well as its caches', for a new incident or at teardown.
+        /// </summary>
+        private void DestroyFolderSubscription()
+        {
+            _folderSubscription?.Dispose();
+            _folderSubscription = null;
+            DestroyLinkSubscription();
         }
 
         /// <summary>
@@ -376,7 +380,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Reports
             base.Destroy();
 
             ReportNumbersViewModel.ReportNumbersChanged -= OnReportNumbersChanged;
-            DestroyLinkSubscription();
+            DestroyFolderSubscription();
             CopyToFormMenuItem?.Destroy();
             _reportsCollectionView?.Destroy();
         }
