@@ -114,16 +114,9 @@ namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
 
         private async Task<Body> LoadBody(string filePath, CancellationToken cancellationToken)
         {
-            try
-            {
-                var body = new Body();
-                await ForEachLine(filePath, line => AddLine(body, line), cancellationToken);
-                return body;
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            var body = new Body();
+            await ForEachLine(filePath, line => AddLine(body, line), cancellationToken);
+            return body;
         }
 
         private void AddLine(Body body, string line)

@@ -134,21 +134,14 @@ namespace Pelravel.Responder.Core.Logging.Internal.Upload.LogSender
         }
 
         /// <summary>
-        /// A read or decryption error anywhere is rethrown so the file is kept for a retry, while a
-        /// single bad line is only skipped by AddLine.
+        /// A read or decryption error anywhere reaches the caller, so the file is kept for a retry,
+        /// while a single bad line is only skipped by AddLine.
         /// </summary>
         private async Task<Body> LoadBody(string filePath, CancellationToken cancellationToken)
         {
-            try
-            {
-                var body = new Body();
-                await ForEachLine(filePath, (line) => { AddLine(body, line); }, cancellationToken);
-                return body;
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            var body = new Body();
+            await ForEachLine(filePath, (line) => { AddLine(body, line); }, cancellationToken);
+            return body;
         }
 
         private void AddLine(Body body, string line)
