@@ -22,8 +22,7 @@ public struct TextHighlightDefinition
     /// <summary>
     /// Merges only when the run starts at or before NextIndex, so touching runs count, and the end
     /// becomes the later of NextIndex and index + length. For example, Index 2 and Length 3 with
-    /// Expand(4, 4) adds 4 - (5 - 4)
-    /// = 3, giving Length 6 and an end of 8; Style is kept.
+    /// Expand(4, 4) gives an end of Max(5, 8) = 8 and so Length 6; Style is kept.
     /// </summary>
     public bool Expand(int index, int length)
     {
