@@ -65,6 +65,7 @@ public class VictimReceiptWorkflowViewModel
     {
         _completenessStage = completenessStage;
         RaisePropertyChanged(nameof(IsIssueAvailable));
+        RaiseCommandChanges();
     }
 
     private bool CanHaveReceipt =>

@@ -105,6 +105,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms.Entity
             _completenessStage = completenessStage;
 
             RaisePropertyChanged(nameof(IsIssueAvailable));
+            RaiseCommandChanges();
         }
 
         /// <summary>
