@@ -56,7 +56,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
         {
             // IsDestroying prevents a state change during teardown from causing a second
             // navigation.
-            if (Form.Form.IsReadOnly() && !IsDestroying)
+            if (!IsDestroying && Form?.Form?.IsReadOnly() == true)
             {
                 Logger.LogInformation("Form {id} state changed to {state}", Form.Form.Id,
                     Form.Form.MetaData.FormState);
