@@ -62,6 +62,10 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
             // Destroys any child from an earlier navigation before the new parameters are stored;
             // assigning null navigates nothing to.
             Current = null;
+            if (_form != null)
+            {
+                _form.FormStateChanged -= ModelOnFormStateChanged;
+            }
             _params = p;
             _form = p.Get<IForm>("form");
             _form.FormStateChanged += ModelOnFormStateChanged;
