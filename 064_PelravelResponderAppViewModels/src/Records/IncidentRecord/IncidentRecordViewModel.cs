@@ -1,6 +1,6 @@
 /*
- * Wraps one incident record for display in a list, copying its case and incident numbers once and
- * recomputing nature, officers, location, details and the chosen time whenever the record raises
+ * Wraps one incident record for display in a list, recomputing its case and incident numbers,
+ * nature, officers, location, details and the chosen time whenever the record raises
  * ValueChanged. The constructor subscribes to the record and, for an editable record with a form,
  * to its sync status summary. Destroy undoes both subscriptions; until then the record's event
  * holds a delegate to this object and keeps it reachable. Change callbacks are queued on the UI
@@ -47,8 +47,8 @@ namespace Pelravel.Responder.App.ViewModels.Records.IncidentRecord
         {
             _incidentRecord = incidentRecord;
 
-            CaseNumber = incidentRecord.CaseNumber.FormatCaseNumber();
-            IncidentNumber = incidentRecord.IncidentNumber;
+            CaseNumber = incidentRecord?.CaseNumber.FormatCaseNumber();
+            IncidentNumber = incidentRecord?.IncidentNumber;
             FormLabel = formLabel;
             SearchText = searchText;
 
@@ -165,8 +165,8 @@ namespace Pelravel.Responder.App.ViewModels.Records.IncidentRecord
         /// </summary>
         public bool IsSyncIndicatorVisible => _syncIndicator != SyncStatus.Synced;
 
-        public string CaseNumber { get; }
-        public string IncidentNumber { get; }
+        public string CaseNumber { get; private set; }
+        public string IncidentNumber { get; private set; }
         public string FormLabel { get; }
         public string SearchText { get; }
 
@@ -218,6 +218,10 @@ namespace Pelravel.Responder.App.ViewModels.Records.IncidentRecord
         /// </summary>
         private void UpdateFields()
         {
+            CaseNumber = IncidentRecord?.CaseNumber.FormatCaseNumber();
+            IncidentNumber = IncidentRecord?.IncidentNumber;
+            RaisePropertyChanged(nameof(CaseNumber));
+            RaisePropertyChanged(nameof(IncidentNumber));
             Nature = IncidentRecord?.Nature;
             AllOfficers = ToSeparatedListString(GetAllOfficers());
             UpdateSortDateTime();
