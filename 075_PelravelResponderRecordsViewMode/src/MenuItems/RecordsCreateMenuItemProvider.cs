@@ -46,7 +46,7 @@ public class RecordsCreateMenuItemProvider : ICreateMenuItemProvider
 
             if (specRoot is null)
             {
-                return null;
+                return Enumerable.Empty<CreateMenuItem>();
             }
 
             return specRoot.Forms.Select(CreateCreateMenuItems);

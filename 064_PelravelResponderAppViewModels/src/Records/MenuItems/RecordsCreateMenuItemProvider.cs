@@ -55,7 +55,7 @@ public class RecordsCreateMenuItemProvider : ICreateMenuItemProvider
     /// <summary>
     /// Explicit interface implementation that forwards to the private builder on every access.
     /// </summary>
-    IEnumerable<CreateMenuItem> ICreateMenuItemProvider.CreateMenuItems => CreateMenuItems();
+    IEnumerable<CreateMenuItem> ICreateMenuItemProvider.CreateMenuItems => CreateMenuItems() ?? Enumerable.Empty<CreateMenuItem>();
 
     /// <summary>
     /// When no spec is available, the result is null instead of an empty sequence. The index is the
