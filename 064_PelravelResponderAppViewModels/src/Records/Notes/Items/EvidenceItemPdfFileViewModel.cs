@@ -79,6 +79,7 @@ public class EvidenceItemPdfFileViewModel : EvidenceItemFileViewModel
         try
         {
             IsLoading = true;
+            HasError = false;
             _logger.LogInformation("Generating PDF preview");
             
             // With await using, the stream is disposed when the try block exits, whether it
