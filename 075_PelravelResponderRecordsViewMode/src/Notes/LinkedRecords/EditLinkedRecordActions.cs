@@ -58,6 +58,8 @@ public class EditLinkedRecordActions : ViewModelBase,
             _cancelAction = null;
         }
         RaisePropertyChanged(nameof(CanEdit));
+        RaisePropertyChanged(nameof(CanShare));
+        RaisePropertyChanged(nameof(CanCancel));
     }
 
     public void ExecuteCancelAction()

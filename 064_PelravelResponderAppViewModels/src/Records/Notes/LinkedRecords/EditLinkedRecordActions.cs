@@ -71,6 +71,8 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
                 _cancelAction = null;
             }
             RaisePropertyChanged(nameof(CanEdit));
+            RaisePropertyChanged(nameof(CanShare));
+            RaisePropertyChanged(nameof(CanCancel));
         }
 
         public void ExecuteCancelAction()
