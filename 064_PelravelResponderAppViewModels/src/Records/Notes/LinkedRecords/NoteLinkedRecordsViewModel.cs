@@ -108,7 +108,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
         /// Enabled when at least one link is not waiting to be removed. With no links, or with
         /// every link pending unlink, the dialog cannot open.
         /// </summary>
-        private bool CanOpenLinkedRecordDialog() => _links.Any(x => x.PendingLinkState != PendingLinkState.PendingUnlink);
+        private bool CanOpenLinkedRecordDialog() => _links?.Any(x => x.PendingLinkState != PendingLinkState.PendingUnlink) == true;
 
         private void OpenLinkedRecordsDialog()
         {
@@ -151,7 +151,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
         }
         private string _editorStatusCount;
 
-        public bool HasLinks => _links.Any();
+        public bool HasLinks => _links?.Any() == true;
         /// <summary>
         /// The Cfs label type selects the CFS wording, and any other label type gets the generic
         /// wording. Within each pair, HasLinks chooses between edit and add.
