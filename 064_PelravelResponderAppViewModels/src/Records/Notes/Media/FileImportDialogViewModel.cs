@@ -41,6 +41,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Media
         private readonly IFileOpener _fileOpener;
 
         private bool _isLoading;
+        private bool _isClosed;
         private NoteViewModel _note;
         private ObservableCollection<FileMediaCaptureViewModel> _files;
         private ActionCommandBase _importCommand;
@@ -107,7 +108,21 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Media
 
         private async Task InitialiseFilesAsync(string[] files)
         {
-            var fileMediaCaptures = await _fileMediaCaptureFactory.CreateFilesAsync(files);
+            IReadOnlyCollection<IFileMediaCapture> fileMediaCaptures;
+            try
+            {
+                fileMediaCaptures = await _fileMediaCaptureFactory.CreateFilesAsync(files);
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "Failed to load files for import");
+                IsLoading = false;
+                return;
+            }
+            if (_isClosed)
+            {
+                return;
+            }
             Files = new ObservableCollection<FileMediaCaptureViewModel>(
                 fileMediaCaptures.Select(CreateFileMediaCaptureViewModel));
 
@@ -185,6 +200,8 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Media
         private void RaiseCommandChanges()
         {
             _importCommand?.RaiseCanExecuteChanged();
+            _removeCommand?.RaiseCanExecuteChanged();
+            _openCommand?.RaiseCanExecuteChanged();
         }
 
         public override void Close()
@@ -218,6 +235,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Media
         public override void OnClosed()
         {
             base.OnClosed();
+            _isClosed = true;
             // Both calls are null-conditional because the dialog can close before loading has
             // finished.
             _fileCollectionView?.Destroy();
