@@ -172,16 +172,19 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Media
             // Due time 0 with a 500 ms period, so the first tick comes at once and
             // RecordingDuration then updates twice a second, for example showing 1.5 s on the
             // fourth tick.
-            _durationTimer = new Timer(UpdateDuration, new AutoResetEvent(false), 0, 500);
+            _durationTimer = new Timer(UpdateDuration, null, 0, 500);
         }
 
         private void UpdateDuration(object state)
         {
-            if (_recordingStartTime.HasValue)
+            _uiContext.DispatchService.InvokeAsync(() =>
             {
-                var startTime = _recordingStartTime.Value;
-                RecordingDuration = DateTimeOffset.Now.Subtract(startTime);
-            }
+                if (_durationTimer != null && _recordingStartTime.HasValue)
+                {
+                    var startTime = _recordingStartTime.Value;
+                    RecordingDuration = DateTimeOffset.Now.Subtract(startTime);
+                }
+            });
         }
 
         private void HandleCaptureStatusChanged(object sender, EventArgs e)
@@ -279,8 +282,13 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Media
         private void DeviceChoiceOnSelectedDeviceChanged(object sender, EventArgs e)
         {
             // If a recording is running, CleanupRecording sets IsRecording to false, which runs
-            // the stop path before the new capture is built.
+            // the stop path; the dialog is then torn down and no new capture is built.
+            var wasRecording = IsRecording;
             CleanupRecording();
+            if (wasRecording)
+            {
+                return;
+            }
             CreateCurrentCapture();
             RaisePropertyChanged(nameof(CanAddMedia));
         }
