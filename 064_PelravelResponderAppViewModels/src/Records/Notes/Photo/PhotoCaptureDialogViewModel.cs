@@ -117,8 +117,14 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Photo
         {
             // Handled through the UI dispatcher because the handler updates bound properties and
             // the command state.
+            var photoCapture = _photoCapture;
             _uiContext.DispatchService.InvokeAsync(() =>
             {
+                if (photoCapture == null || !ReferenceEquals(photoCapture, _photoCapture))
+                {
+                    return;
+                }
+
                 IsRecording = _photoCapture.Status == CapturingStatus.Recording;
                 TakePhotoCommand.RaiseCanExecuteChanged();
 
