@@ -266,11 +266,13 @@ public class PreviewViewModel : BaseNavigationViewModel, ITrackIsEnabled, IDispl
 
     /// <summary>
     /// Re-evaluates DeleteCommand, whose availability depends on IsEnabled and on whether an item
-    /// is selected.
+    /// is selected, and the next and previous commands, which depend on IsEnabled and the item count.
     /// </summary>
     private void RaiseCommandChanges()
     {
         _deleteCommand?.RaiseCanExecuteChanged();
+        _nextCommand?.RaiseCanExecuteChanged();
+        _prevCommand?.RaiseCanExecuteChanged();
     }
 
     /// <summary>
