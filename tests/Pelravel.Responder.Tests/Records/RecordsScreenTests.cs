@@ -7,10 +7,13 @@ using Pelravel.Responder.App.Services.Records.Model.FormAction;
 using Pelravel.Responder.App.Services.Records.Model.IncidentRecord;
 using Pelravel.Responder.App.Services.Records.Model.Note.Links;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
+using Microsoft.Extensions.DependencyInjection;
 using Pelravel.Responder.App.ViewModels.Global.Dialogs;
+using Pelravel.Responder.App.ViewModels.Global.MenuItems;
 using Pelravel.Responder.App.ViewModels.Records.Forms;
 using Pelravel.Responder.App.ViewModels.Records.Forms.Actions.General;
 using Pelravel.Responder.App.ViewModels.Records.Forms.Workflow;
+using Pelravel.Responder.App.ViewModels.Records.MenuItems;
 using Pelravel.Responder.App.ViewModels.Records.Properties;
 using Pelravel.Responder.App.ViewModels.Records.Navigation;
 using Pelravel.Responder.App.ViewModels.Records.Notes;
@@ -25,6 +28,8 @@ using Pelravel.Responder.Core.Media.Syncing;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form;
 using Pelravel.Responder.Core.DataModel.ViewModels.Form.Field;
+using Pelravel.Responder.Core.Configuration.Services;
+using Pelravel.Responder.Infrastructure.ViewModels.Menu;
 using Pelravel.Responder.Infrastructure.ViewModels.Dialogs;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
 using Pelravel.Responder.Tests.App;
@@ -153,6 +158,40 @@ public class RecordsScreenTests : IDisposable
         Assert.Equal("Stopped a car", ((ITextField)copy.FindNode("main/summary")!).Value);
         await RecordsTestHost.UntilAsync(() => (host.Regions["WorkspaceRegion"].Current as FullFormManagingViewModel)?.Current is FormExpandedViewModel { FormModel: var opened } && opened == copy);
         Assert.Null(host.Get<IDialogService>().Region.CurrentDialog);
+    }
+
+    [Fact]
+    public async Task ANoteInTheWorkspace_ShowsItsItemsAndDescriptionOnceItsViewLoads()
+    {
+        await using var host = new RecordsViewModelTestHost(_root, new Gateway());
+        await host.StartAsync();
+        var workspace = Assert.IsType<WorkspaceViewModel>(host.Regions["WorkspaceRegion"].Current);
+        host.Get<INotesService>().CreateNote().AddTextItem("Broken window at the back");
+        await RecordsTestHost.UntilAsync(() => workspace.AllItemsTimeline.Collection!.Count == 1);
+        var item = Assert.IsType<NoteWorkspaceItem>(workspace.AllItemsTimeline.Collection![0]);
+        var changed = new List<string?>();
+        item.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+
+        // The view binds first and loads the item after, so its children must be announced.
+        item.OnLoadedInView();
+
+        Assert.NotNull(item.Items);
+        Assert.Contains(nameof(NoteWorkspaceItem.Items), changed);
+        Assert.Contains(nameof(NoteWorkspaceItem.Description), changed);
+    }
+
+    [Fact]
+    public async Task TheCreateButton_BeforeTheAgencySpecArrives_OffersNoForm()
+    {
+        await using var host = new RecordsViewModelTestHost(_root, new Gateway());
+        var services = host.Get<IServiceProvider>();
+        // The CAD part that a created form copies the current incident from is not part of this host.
+        var records = ActivatorUtilities.CreateInstance<RecordsCreateMenuItemProvider>(services, Fake.Of<ISpecService>(),
+            Fake.Of<Core.DataModel.ViewModels.Entity.ICadCurrentIncidentEntityCopyService>());
+
+        var create = ActivatorUtilities.CreateInstance<MainNavigationCreateMenuItem>(services, new ICreateMenuItemProvider[] { records }.AsEnumerable());
+
+        Assert.False(create.Command.CanExecute(null));
     }
 
     [Fact]

@@ -160,6 +160,12 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Workspace
                 NoteSyncSummary = _uiContext.ParameterizedViewModelFactory.CreateViewModel<NoteSyncSummary, INote>(n);
 
                 Description = Note.Description;
+
+                RaisePropertyChanged(nameof(Items));
+                RaisePropertyChanged(nameof(NoteLinks));
+                RaisePropertyChanged(nameof(NoteTags));
+                RaisePropertyChanged(nameof(NoteSyncSummary));
+                RaisePropertyChanged(nameof(Description));
             }
         }
 
@@ -231,6 +237,9 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Workspace
                     Description = Note.Description;
 
                     LastModifiedDateTime = Note.MetaData.LastModificationTime.ToLocalTime();
+
+                    RaisePropertyChanged(nameof(Description));
+                    RaisePropertyChanged(nameof(LastModifiedDateTime));
 
                     ItemChanged?.Invoke(this);
                 }
