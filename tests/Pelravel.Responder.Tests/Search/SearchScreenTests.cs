@@ -274,5 +274,21 @@ public class SearchScreenTests : IDisposable
         Assert.Equal(("PUBLIC", "personBarcodeSearch"), ((string?)content["surname"], (string?)content["header"]!["searchInputForm"]));
     }
 
+    /// <summary>
+    /// A scanned licence without its weight in pounds shows its weight range instead.
+    /// </summary>
+    [Fact]
+    public async Task A_scanned_licence_without_its_weight_shows_its_weight_range()
+    {
+        await using var host = Host(new SearchTestHost.SearchGateway());
+        await host.SignInAsync();
+
+        host.Get<IUiContext>().NavigateEntityScanResultDialog(new EntityData("p-1", MasterEntity.Person, false, null), _ => { },
+            FormSpecJson.DriverLicenceBarcode.Replace("DAW180", "DAW   "));
+        var scan = (EntityBarcodeScanResultViewModel)host.Get<INavigationService>().RegionCollection["WizardDialogRegion"]!.Current!;
+
+        Assert.Equal("4", ((BarcodeDriversLicenseResultViewModel)scan.Result!).Details.Last().Single(d => d.Label == Resources.Barcode_Weight).Value);
+    }
+
     public void Dispose() => Directory.Delete(_root, true);
 }

@@ -91,7 +91,7 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.Entity
                 new BarcodeResultDetail(Resources.Barcode_Eyes, GetValueOrEmpty(barcode.EyeColor), 1),
                 new BarcodeResultDetail(Resources.Barcode_Hair, GetValueOrEmpty(barcode.HairColor), 1),
                 new BarcodeResultDetail(Resources.Barcode_Height, GetValueOrEmpty(CreateHeightValue(barcode.HeightInInches)), 1),
-                new BarcodeResultDetail(Resources.Barcode_Weight, GetValueOrEmpty(CreateWeightValue(barcode.WeightInPounds)) ?? barcode.WeightRange, 1),
+                new BarcodeResultDetail(Resources.Barcode_Weight, GetValueOrEmpty(CreateWeightValue(barcode.WeightInPounds) ?? barcode.WeightRange), 1),
             };
         }
 
