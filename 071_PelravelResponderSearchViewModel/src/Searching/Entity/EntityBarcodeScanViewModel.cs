@@ -32,6 +32,7 @@ public class EntityBarcodeScanViewModel :
 	private string? _textResult;
 	private object? _videoPreview;
 	private IVideoPreviewMonitor? _videoPreviewMonitor;
+	private int _startVersion;
 	private bool _isDetecting;
 	private bool _hasError;
 	private bool _supportsVideo;
@@ -148,13 +149,18 @@ public class EntityBarcodeScanViewModel :
 	public override void OnNavigatingFrom(IRegion region)
 	{
 		base.OnNavigatingFrom(region);
-		
+		_startVersion++;
 		StopDetectingAsync();
 	}
 
 	private async Task StartDetectingAsync(IMediaDeviceInfo? mediaDeviceInfo)
 	{
+		var version = ++_startVersion;
 		await StopDetectingAsync();
+		if (version != _startVersion)
+		{
+			return;
+		}
 
 		if (mediaDeviceInfo != null)
 		{
@@ -164,6 +170,10 @@ public class EntityBarcodeScanViewModel :
 			_barcodeDetectionService.BarcodeError += BarcodeDetectionServiceOnBarcodeError;
 
 			var result = await _barcodeDetectionService.StartDetectingAsync(SelectedDeviceInfo, _videoPreviewMonitor);
+			if (version != _startVersion)
+			{
+				return;
+			}
 			await UpdateStateAsync(result);
 		}
 	}

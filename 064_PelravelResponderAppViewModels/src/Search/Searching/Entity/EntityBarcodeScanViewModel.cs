@@ -48,6 +48,7 @@ public class EntityBarcodeScanViewModel : BaseWizardItemViewModel, IEntityBarcod
     /// </summary>
     private IVideoPreviewMonitor? _videoPreviewMonitor;
 
+    private int _startVersion;
     private bool _isDetecting;
     private bool _hasError;
     private bool _supportsVideo;
@@ -163,6 +164,7 @@ public class EntityBarcodeScanViewModel : BaseWizardItemViewModel, IEntityBarcod
     public override void OnNavigatingFrom(IRegion region)
     {
         base.OnNavigatingFrom(region);
+        _startVersion++;
         StopDetectingAsync();
     }
 
@@ -174,7 +176,12 @@ public class EntityBarcodeScanViewModel : BaseWizardItemViewModel, IEntityBarcod
     {
         // Stopping first removes the handlers added by an earlier start. Without it, each restart
         // after a device change would add a second set and handle every detection twice.
+        var version = ++_startVersion;
         await StopDetectingAsync();
+        if (version != _startVersion)
+        {
+            return;
+        }
 
         // With no device selected, detection only stops and the state is reset. File parsing
         // remains available.
@@ -187,6 +194,10 @@ public class EntityBarcodeScanViewModel : BaseWizardItemViewModel, IEntityBarcod
             _barcodeDetectionService.BarcodeError += BarcodeDetectionServiceOnBarcodeError;
 
             var initResult = await _barcodeDetectionService.StartDetectingAsync(SelectedDeviceInfo!, _videoPreviewMonitor);
+            if (version != _startVersion)
+            {
+                return;
+            }
             // The start-up result decides between the detecting state and the error state.
             await UpdateStateAsync(initResult);
         }
