@@ -105,7 +105,10 @@ public class EntitySearchResultRetrievalViewModel :
 		catch (Exception ex)
 		{
 			_logger.LogError(ex, FormattableString.Invariant($"Exception retrieving entity search result"));
-			HasError = true;
+			if (!token.IsCancellationRequested)
+			{
+				HasError = true;
+			}
 		}
 		finally
 		{

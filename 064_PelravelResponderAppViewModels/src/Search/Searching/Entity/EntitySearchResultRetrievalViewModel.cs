@@ -143,7 +143,10 @@ public class EntitySearchResultRetrievalViewModel : BaseNavigationSearchContextA
             // This also catches the ResponderException that DoSearchAsync throws for an
             // unsupported entity kind, because that throw happens synchronously inside this try.
             _logger.LogError(e, "Exception retrieving entity search result");
-            HasError = true;
+            if (!token.IsCancellationRequested)
+            {
+                HasError = true;
+            }
         }
         finally
         {
