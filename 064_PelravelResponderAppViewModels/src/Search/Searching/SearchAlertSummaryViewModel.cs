@@ -76,7 +76,7 @@ public class SearchAlertSummaryViewModel : BaseViewModel
     /// With two priority alerts this reads "+1"; with exactly one it is empty, so no badge text
     /// appears.
     /// </summary>
-    public string NumExtraAlerts => NumOfPriorityOverflowAlerts == 0
+    public string NumExtraAlerts => NumOfPriorityOverflowAlerts <= 0
         ? string.Empty
         : $"+{NumOfPriorityOverflowAlerts}";
 
