@@ -39,8 +39,8 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
             _forms = forms.ToList();
             _messenger = uiContext.Messenger;
             // Forms, which the screen lists, holds only forms with a valid spec, ordered by
-            // SearchType; _forms keeps all of them in injection order, and selection and message
-            // handling search that full list.
+            // SearchType; _forms keeps all of them in injection order. Selection searches it for
+            // forms with a valid spec, and message handling searches the full list.
             Forms = _forms.Where(x => x.HasValidFormSpec).OrderBy(x => x.SearchType).ToList();
             _messenger.Subscribe<PopulateSearchMessage>(PopulateSearch);
         }
@@ -84,7 +84,7 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchInput
         /// </summary>
         private ISearchInputFormWizardViewModel SetInitialSelectedForm()
         {
-            return _forms.FirstOrDefault(vm =>
+            return _forms.Where(x => x.HasValidFormSpec).FirstOrDefault(vm =>
             {
                 if (Info.IsBarcodeSearch)
                 {
