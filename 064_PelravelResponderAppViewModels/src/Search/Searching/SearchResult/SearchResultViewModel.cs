@@ -87,9 +87,9 @@ public class SearchResultViewModel : BaseNavigationSearchContextAware,
     /// <summary>
     /// Builds a new list on every read, keeping only the sections that are field view models.
     /// </summary>
-    public IList<IBaseFieldViewModel> Fields => Sections.OfType<IBaseFieldViewModel>().ToList();
+    public IList<IBaseFieldViewModel> Fields => Sections?.OfType<IBaseFieldViewModel>().ToList() ?? new List<IBaseFieldViewModel>();
 
-    public IEnumerable<IFormContentViewModel> DisplayableContent => Sections.OfType<IFormContentViewModel>();
+    public IEnumerable<IFormContentViewModel> DisplayableContent => Sections?.OfType<IFormContentViewModel>() ?? Enumerable.Empty<IFormContentViewModel>();
 
     public override void OnNavigatedTo(IRegion region, NavigationParameters p)
     {
