@@ -99,7 +99,7 @@ public class Issue : IIssue
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(Message, (int)Severity, (int)Source, (int)BlockedStages);
+        return HashCode.Combine(Message?.Value, (int)Severity, (int)Source, (int)BlockedStages);
     }
 
     public void Dispose()
