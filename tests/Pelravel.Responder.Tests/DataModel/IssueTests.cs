@@ -33,6 +33,7 @@ public class IssueTests
     {
         Assert.Equal(Issue.ClientRule(Label("Invalid code")), Issue.ClientRule(Label("Invalid code")));
         Assert.NotEqual(Issue.ClientRule(Label("Invalid code")), Issue.InvalidForType(Label("Invalid code")));
+        Assert.Single(new HashSet<IIssue> { Issue.ClientRule(Label("Invalid code")), Issue.ClientRule(Label("Invalid code")) });
 
         var information = Issue.OnlineWarningRule(Label("a"));
         var incomplete = Issue.RequiredIncomplete(Label("b"));

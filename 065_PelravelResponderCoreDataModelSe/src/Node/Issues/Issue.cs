@@ -165,7 +165,7 @@ public class Issue : IIssue
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(Message, (int)Severity, (int)Source, (int)BlockedStages, IsStale);
+        return HashCode.Combine(Message?.Value, (int)Severity, (int)Source, (int)BlockedStages, IsStale);
     }
 
     public void Dispose()
