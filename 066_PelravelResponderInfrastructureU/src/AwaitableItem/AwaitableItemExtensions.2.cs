@@ -23,6 +23,10 @@ namespace Pelravel.Responder.Infrastructure.Util.AwaitableItem
                 // apart from a stored default value.
                 return default(T);
             }
+            finally
+            {
+                tokenSource.Dispose();
+            }
         }
     }
 }
