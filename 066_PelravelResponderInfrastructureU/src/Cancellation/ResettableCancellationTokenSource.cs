@@ -53,6 +53,8 @@ namespace Pelravel.Responder.Infrastructure.Util.Cancellation
                 // disposed and swapped out; tokens taken from it stay cancelled.
                 if (!_source.TryReset())
                 {
+                    _linkedSources.ForEach(x => x.Dispose());
+                    _linkedSources.Clear();
                     _source.Dispose();
                     _source = new CancellationTokenSource();
                 }
@@ -60,22 +62,29 @@ namespace Pelravel.Responder.Infrastructure.Util.Cancellation
         }
 
         /// <summary>
-        /// Linked sources are kept until Dispose so they can be released together, and each one
+        /// Linked sources are kept until Reset replaces the cancelled source or Dispose is called,
+        /// so they can be released together, and each one
         /// follows the source that was current at call time.
         /// </summary>
         public CancellationToken GetLinkedToken(CancellationToken token)
         {
-            var source = CancellationTokenSource.CreateLinkedTokenSource(Token, token);
-            _linkedSources.Add(source);
-            return source.Token;
+            lock (_lock)
+            {
+                var source = CancellationTokenSource.CreateLinkedTokenSource(_source.Token, token);
+                _linkedSources.Add(source);
+                return source.Token;
+            }
         }
 
         public void Dispose()
         {
-            Source.Dispose();
+            lock (_lock)
+            {
+                _source.Dispose();
 
-            _linkedSources.ForEach(x => x.Dispose());
-            _linkedSources.Clear();
+                _linkedSources.ForEach(x => x.Dispose());
+                _linkedSources.Clear();
+            }
         }
     }
 }
