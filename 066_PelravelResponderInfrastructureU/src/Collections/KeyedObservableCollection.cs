@@ -79,6 +79,7 @@ namespace Pelravel.Responder.Infrastructure.Util.Collections
 
         protected override void SetItem(int index, T item)
         {
+            _lookup.Remove(_idExtractor(this[index]));
             var id = _idExtractor(item);
             _lookup[id] = item;
 
@@ -123,9 +124,15 @@ namespace Pelravel.Responder.Infrastructure.Util.Collections
             // A non-list sequence is enumerated once here and again by ForEach.
             var isMulti = IsMultiChange(items);
             _blockCollectionChanges = isMulti;
-            items.ForEach(itemAction);
-            _blockCollectionChanges = false;
-            if (isMulti) OnCollectionChanged(s_resetCollectionChanged);
+            try
+            {
+                items.ForEach(itemAction);
+            }
+            finally
+            {
+                _blockCollectionChanges = false;
+                if (isMulti) OnCollectionChanged(s_resetCollectionChanged);
+            }
         }
 
         private static bool IsMultiChange<TItem>(IEnumerable<TItem> items)
