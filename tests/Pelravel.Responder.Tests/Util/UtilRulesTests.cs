@@ -126,7 +126,7 @@ public class UtilRulesTests
     }
 
     [Fact]
-    public void NotifyingDictionary_RaisesEventsForAddsAndRemovesButNotOverwrites()
+    public void NotifyingDictionary_RaisesEventsForAddsOverwritesAndRemoves()
     {
         var dictionary = new NotifyingDictionary<string, int>();
         var changes = new List<IItemsChangedEventArgs<int>>();
@@ -136,9 +136,11 @@ public class UtilRulesTests
         dictionary["a"] = 2;
         dictionary.Remove("a");
 
-        Assert.Equal(2, changes.Count);
+        Assert.Equal(4, changes.Count);
         Assert.Equal([1], changes[0].Added);
-        Assert.Equal([2], changes[1].Removed);
+        Assert.Equal([1], changes[1].Removed);
+        Assert.Equal([2], changes[2].Added);
+        Assert.Equal([2], changes[3].Removed);
         Assert.Empty(dictionary);
     }
 

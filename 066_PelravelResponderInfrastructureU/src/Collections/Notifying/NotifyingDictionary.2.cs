@@ -138,12 +138,14 @@ namespace Pelravel.Responder.Infrastructure.Util.Collections.Notifying
             {
                 lock (SyncLock)
                 {
-                    // Replacing the value of an existing key raises no event; only a new key goes
-                    // through Add and notifies. The lock is re-entrant, so calling Add while
-                    // holding it works.
-                    if (ContainsKey(key))
+                    // Replacing the value of an existing key reports the old pair as removed and the
+                    // new pair as added; a new key goes through Add and notifies. The lock is
+                    // re-entrant, so calling Add while holding it works.
+                    if (TryGetValue(key, out var oldValue))
                     {
                         base[key] = value;
+                        FireRemove(key, oldValue);
+                        FireAdd(key, value);
                     }
                     else
                     {

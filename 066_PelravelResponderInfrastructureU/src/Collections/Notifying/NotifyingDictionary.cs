@@ -4,7 +4,7 @@
  * events before releasing it, so handlers see changes in the order they happened and run on the
  * changing thread while the lock is held. Subscriptions take the same lock, which lets a caller
  * snapshot the values and subscribe in one atomic step. Overwriting the value of an existing key
- * through the indexer raises no event.
+ * through the indexer reports the old pair as removed and the new pair as added.
  */
 using System;
 using System.Collections.Generic;
@@ -155,12 +155,14 @@ namespace Pelravel.Responder.Infrastructure.Util.Collections.Notifying
             {
                 lock (SyncLock)
                 {
-                    // An existing key is overwritten without any event, while a new key goes
-                    // through Add, which fires the add events. The nested lock inside Add is
-                    // allowed because Monitor locks are reentrant.
-                    if (ContainsKey(key))
+                    // An existing key is overwritten with a remove and an add event, while a new
+                    // key goes through Add, which fires the add events. The nested lock inside Add
+                    // is allowed because Monitor locks are reentrant.
+                    if (TryGetValue(key, out var oldValue))
                     {
                         base[key] = value;
+                        FireRemove(key, oldValue);
+                        FireAdd(key, value);
                     }
                     else
                     {
