@@ -2,7 +2,8 @@
  * Computes the whole years of age between a birth date and a later date, optionally with the days
  * since the last birthday, and returns null when the birth falls after the date. Both public
  * methods rely on the private year calculation, which also performs that ordering check. The days
- * variant then measures from the birthday's anniversary in the date's year.
+ * variant then measures from the birthday's anniversary in the date's year, or in the year before
+ * when that anniversary has not yet been reached.
  */
 using System;
 
@@ -61,8 +62,8 @@ public struct Age(int years, int days)
             DateOnly dobInDateYear = new(date.Year, dateOfBirth.Month, Math.Min(dateOfBirth.Day, DateTime.DaysInMonth(date.Year, dateOfBirth.Month)));
 
             // Example: a person born 2000-03-10 has an anniversary on day 70 of 2024. On
-            // 2024-03-15 (day 75) days is 5. On 2024-03-05 (day 65) the else branch gives 366 -
-            // (70 - 65) = 361.
+            // 2024-03-15 (day 75) days is 5. On 2024-03-05 (day 65) the else branch counts from
+            // 2023-03-10 and gives 361.
             if (dobInDateYear.DayOfYear <= date.DayOfYear)
             {
                 //If we have crossed the DOB this year then the days are the difference
@@ -70,9 +71,10 @@ public struct Age(int years, int days)
             }
             else
             {
-                //If we have not crossed DOB this year then days are the difference between
-                //the year length and the date of birth
-                days = (DateTime.IsLeapYear(date.Year) ? 366 : 365) - (dobInDateYear.DayOfYear - date.DayOfYear);
+                //If we have not crossed DOB this year then days are counted from
+                //the DOB anniversary in the previous year
+                DateOnly dobInPreviousYear = new(date.Year - 1, dateOfBirth.Month, Math.Min(dateOfBirth.Day, DateTime.DaysInMonth(date.Year - 1, dateOfBirth.Month)));
+                days = date.DayNumber - dobInPreviousYear.DayNumber;
             }
 
             return new Age(years, days);
@@ -99,7 +101,7 @@ public struct Age(int years, int days)
         // Years between
         int result = date.Year - dateOfBirth.Year;
         // If the current month + day is before the second date's month + day, subtract 1 from the years between
-        return date.Month < dateOfBirth.Month || (date.Month == dateOfBirth.Month && date.Day < dateOfBirth.Day)
+        return date.Month < dateOfBirth.Month || (date.Month == dateOfBirth.Month && date.Day < Math.Min(dateOfBirth.Day, DateTime.DaysInMonth(date.Year, date.Month)))
             ? result - 1
             : result;
     }

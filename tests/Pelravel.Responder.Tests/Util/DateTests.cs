@@ -43,6 +43,9 @@ public class DateTests
 
         Assert.Equal(23, age?.Years);
         Assert.Equal(361, age?.Days);
+        // The year before 2024-01-02 holds no 29 February; a 29 February birthday is reached on 28 February.
+        Assert.Equal(362, Age.AgeInYearsAndDaysOnDate(new DateOnly(2000, 1, 5), new DateOnly(2024, 1, 2))?.Days);
+        Assert.Equal(23, Age.AgeInYearsOnDate(new DateOnly(2000, 2, 29), new DateOnly(2023, 2, 28))?.Years);
         Assert.Null(Age.AgeInYearsOnDate(new DateOnly(2024, 1, 2), new DateOnly(2024, 1, 1)));
     }
 
@@ -61,6 +64,12 @@ public class DateTests
         var value = new DateTimeOffset(2024, 3, 5, 0, 0, 0, TimeSpan.Zero);
 
         Assert.Equal(value.ToString("MMM dd", DateResourceManager.ValidCulture), value.ToDateMonthDayDisplayValue());
+    }
+
+    [Fact]
+    public void DateParsing_ShowsATimeOfDayWithTheTimePattern()
+    {
+        Assert.Equal("09:30", ((TimeSpan?)new TimeSpan(9, 30, 0)).ToTimeDisplayValue());
     }
 
     [Fact]
