@@ -24,6 +24,7 @@ public sealed class IsoDuration : IEquatable<IsoDuration>
 
     public bool Equals(IsoDuration other)
     {
+        if (ReferenceEquals(null, other)) return false;
         return _xsdDuration.Equals(other._xsdDuration);
     }
 
