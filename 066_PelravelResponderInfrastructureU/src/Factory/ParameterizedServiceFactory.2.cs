@@ -20,7 +20,7 @@ public class ParameterizedServiceFactory<TResultInterface, TResultImplementation
         // Create() comes from ServiceFactory, so whether a missing registration throws here
         // depends on the required flag given to the constructor.
         var result = Create();
-        result.Initialize(parameter);
+        result?.Initialize(parameter);
         return result;
     }
 }
@@ -36,7 +36,7 @@ public class ParameterizedServiceFactory<TResultInterface, TResultImplementation
     public TResultInterface Create(TParameterOne parameterOne, TParameterTwo parameterTwo)
     {
         var result = Create();
-        result.Initialize(parameterOne, parameterTwo);
+        result?.Initialize(parameterOne, parameterTwo);
         return result;
     }
 }
