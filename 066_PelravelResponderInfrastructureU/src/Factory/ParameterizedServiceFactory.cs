@@ -19,7 +19,7 @@ public class ParameterizedServiceFactory<TResultInterface, TResultImplementation
         // shared lifetime, every call runs Initialize again on the same instance.
         var instance = Create();
 
-        instance.Initialize(parameter);
+        instance?.Initialize(parameter);
 
         return instance;
     }
@@ -34,7 +34,7 @@ public class ParameterizedServiceFactory<TResultInterface, TResultImplementation
     {
         var instance = Create();
 
-        instance.Initialize(parameterOne, parameterTwo);
+        instance?.Initialize(parameterOne, parameterTwo);
 
         return instance;
     }
