@@ -66,7 +66,7 @@ public static class MailHandler
         {
             sb.Append(QueryStartChar);
             sb.Append(SubjectQueryParam);
-            sb.Append(subject);
+            sb.Append(Uri.EscapeDataString(subject));
         }
 
         if (body != null)
@@ -76,11 +76,11 @@ public static class MailHandler
             // plus "?subject=Hi%20there".
             sb.Append(subject == null ? QueryStartChar : QueryAdditionChar);
             sb.Append(BodyQueryParam);
-            sb.Append(body);
+            sb.Append(Uri.EscapeDataString(body));
         }
 
-        // The replacement runs over the whole built string, and only spaces are converted. All
-        // other characters are kept as given.
+        // The replacement runs over the whole built string, and only spaces are converted. The
+        // subject and body are already escaped, and the address is kept as given.
         sb.Replace(" ", "%20");
         return sb.ToString();
     }
