@@ -132,12 +132,12 @@ public static class ServiceCollectionExtension
         where TResultInterface : class
         where TResultImplementation : class, TResultInterface, IParameterized<TParameter>
     {
-        // The implementation is transient, but the interface is mapped through
-        // AddInterfaceToSingleton. Every TResultInterface resolve therefore returns the one
-        // TResultImplementation captured on first use, while resolving TResultImplementation
-        // directly gives a new instance each time.
+        // The implementation is transient, and the interface is mapped through
+        // AddInterfaceToTransient. Every TResultInterface resolve therefore gives a new
+        // TResultImplementation, just as resolving TResultImplementation directly gives a new
+        // instance each time.
         services.AddTransient<TResultImplementation>();
-        services.AddInterfaceToSingleton<TResultInterface, TResultImplementation>();
+        services.AddInterfaceToTransient<TResultInterface, TResultImplementation>();
         // required is true here, as in every AddTransientWith helper, while AddServiceFactory and
         // AddParameterizedServiceFactory default it to false.
         services.AddParameterizedServiceFactory<TResultInterface, TResultImplementation, TParameter>(true);
