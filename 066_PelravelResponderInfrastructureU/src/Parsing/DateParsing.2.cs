@@ -151,7 +151,7 @@ namespace Pelravel.Responder.Infrastructure.Util.Parsing
 
         public static string ToTimeDisplayValue(this TimeSpan? time)
         {
-            return time?.ToString(DateResourceManager.DateTime_TimestampDisplay) ?? string.Empty;
+            return time.HasValue ? DateTime.Today.Add(time.Value).ToString(DateResourceManager.DateTime_TimestampDisplay) : string.Empty;
         }
 
         public static string ToYearMonthDisplayValue(this DateTimeOffset? date)

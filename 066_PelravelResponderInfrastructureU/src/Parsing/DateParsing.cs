@@ -157,7 +157,7 @@ public static class DateParsing
 
     public static string ToJsonFormattedValue(this TimeOnly date) => date.ToString(JsonTimeFormat);
 
-    public static string ToTimeDisplayValue(this TimeSpan? time) => time?.ToString(DateResourceManager.DateTime_24HourTime) ?? string.Empty;
+    public static string ToTimeDisplayValue(this TimeSpan? time) => time.HasValue ? DateTime.Today.Add(time.Value).ToString(DateResourceManager.DateTime_24HourTime) : string.Empty;
 
     public static string ToYearMonthDisplayValue(this DateTimeOffset? date) => date?.ToString(DateResourceManager.DateTime_YearMonth) ?? string.Empty;
 
