@@ -8,6 +8,8 @@ namespace Pelravel.Responder.Infrastructure.Util.Parsing
     {
         private static readonly CultureInfo s_defaultCulture = new CultureInfo("en-us");
 
+        private static readonly object s_cultureLock = new object();
+
         public static CultureInfo ValidCulture => GetValidCulture();
 
         public static string DateTime_24HourTime => GetResourcesValue(() => DateResources.DateTime_24HourTime);
@@ -48,8 +50,11 @@ namespace Pelravel.Responder.Infrastructure.Util.Parsing
 
         private static string GetResourcesValue(Func<string> resourceLookup)
         {
-            DateResources.Culture = ValidCulture;
-            return resourceLookup();
+            lock (s_cultureLock)
+            {
+                DateResources.Culture = ValidCulture;
+                return resourceLookup();
+            }
         }
 
         private static CultureInfo GetValidCulture()

@@ -18,6 +18,8 @@ public static class DateResourceManager
     /// </summary>
     private static readonly CultureInfo s_defaultCulture = new("en-us");
 
+    private static readonly object s_cultureLock = new();
+
     /// <summary>
     /// The culture is recomputed on every access rather than cached.
     /// </summary>
@@ -50,8 +52,11 @@ public static class DateResourceManager
     {
         // The culture must be assigned before the lookup runs, because the lookup reads whatever
         // culture was last set on the shared static property.
-        DateResources.Culture = ValidCulture;
-        return resourceLookup();
+        lock (s_cultureLock)
+        {
+            DateResources.Culture = ValidCulture;
+            return resourceLookup();
+        }
     }
 
     private static CultureInfo GetValidCulture() =>
