@@ -14,6 +14,8 @@ namespace Pelravel.Responder.Infrastructure.Util.Parsing
         private const char JavaDayOfWeekLocalized2 = 'c';
         private const char JavaNanoSecond = 'S';
         private const char JavaNanoSecond2 = 'n';
+        private const char JavaHourOfDay = 'k';
+        private const char JavaHourOfAmPm = 'K';
         private const char JavaYear = 'u';
         private const char JavaYear2 = 'Y';
 
@@ -81,6 +83,12 @@ namespace Pelravel.Responder.Infrastructure.Util.Parsing
                         break;
                     case JavaYear2:
                         dotnetToken = HandleYear(token);
+                        break;
+                    case JavaHourOfDay:
+                        dotnetToken = new string('H', token.Length);
+                        break;
+                    case JavaHourOfAmPm:
+                        dotnetToken = new string('h', token.Length);
                         break;
                     default:
                         dotnetToken = token;

@@ -28,6 +28,8 @@ public class JavaDateTimeFormatterConverter
   private const char JavaDayOfWeekLocalized2 = 'c';  // Local day of week
   private const char JavaNanoSecond = 'S';  // Fractional second
   private const char JavaNanoSecond2 = 'n';  // Nano-of-second
+  private const char JavaHourOfDay = 'k';  // Clock hour of day
+  private const char JavaHourOfAmPm = 'K';  // Hour of AM/PM
   private const char JavaYear = 'u';  // Year
   /// <summary>
   /// Both u and Y are handled by HandleYear and become the same number of y characters.
@@ -80,10 +82,10 @@ public class JavaDateTimeFormatterConverter
   /// H  . Hour in day                  Hour in 24h (Two digit)     PATTERN: H = 0 ... HH = 00 ... HHH = 00
   /// VALUE: 0 or 22
   ///
-  /// k  . Hour in day		          Hour in 24h (One or Two Digit) PATTERN: k = 0 ... kk = 00 ... kkk = 00
+  /// k  . Hour in day		          Hour in 24h (One or Two Digit) PATTERN: H = 0 ... HH = 00 ... HHH = 00
   /// VALUE: 0 or 22
   ///
-  /// K  . Hour in AM/PM (0-11)		  Hour in AM/PM (Two Digit)   PATTERN: HH
+  /// K  . Hour in AM/PM (0-11)		  Hour in AM/PM (Two Digit)   PATTERN: hh
   /// VALUE: 0 or 11
   ///
   /// h  . Hour in AM/PM (1-12)		  Hour in AM/PM (Two Digit)   PATTERN: hh
@@ -221,6 +223,16 @@ public class JavaDateTimeFormatterConverter
         case JavaYear2:
           {
             yield return HandleYear(javaToken);
+            break;
+          }
+        case JavaHourOfDay:
+          {
+            yield return new string('H', javaToken.Length);
+            break;
+          }
+        case JavaHourOfAmPm:
+          {
+            yield return new string('h', javaToken.Length);
             break;
           }
         default:
