@@ -7,6 +7,8 @@
  * and HTML writes rgb() or rgba(). The two hex layouts place alpha differently, so a hex string
  * must be parsed by the matching method.
  */
+using System.Globalization;
+
 namespace Pelravel.Responder.Infrastructure.Util.RichText.Model.Attributes;
 
 /// <summary>
@@ -79,7 +81,7 @@ public struct ResponderColor : IEquatable<ResponderColor>
             if (A == 255)
                 return $"rgb({R}, {G}, {B})";
             else
-                return $"rgba({R}, {G}, {B}, {ConvertAToFloat(A)})";
+                return $"rgba({R}, {G}, {B}, {ConvertAToFloat(A).ToString(CultureInfo.InvariantCulture)})";
         }
     }
 
@@ -234,6 +236,10 @@ public struct ResponderColor : IEquatable<ResponderColor>
     {
         hexString = hexString.TrimStart('#');
 
+        // Shorthand forms such as "#RGB" and "#RGBA" repeat each digit.
+        if (hexString.Length is 3 or 4)
+            hexString = string.Concat(Array.ConvertAll(hexString.ToCharArray(), c => new string(c, 2)));
+
         // Parse the hex string into a byte
         int hexValue = Convert.ToInt32(hexString, 16);
 
@@ -381,7 +387,7 @@ public struct ResponderColor : IEquatable<ResponderColor>
 
     private static float ConvertAToFloat(string a)
     {
-        if (float.TryParse(a, out var f))
+        if (float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out var f))
             return f;
         else
             return 1f; // Default alpha value is 100%
