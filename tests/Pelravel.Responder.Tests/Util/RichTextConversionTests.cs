@@ -44,6 +44,18 @@ public class RichTextConversionTests
     }
 
     [Fact]
+    public void XamlLinkTargetWithAQuote_StaysInsideTheHref()
+    {
+        const string xaml =
+            "<Section xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\">" +
+            "<Paragraph><Hyperlink NavigateUri=\"https://example.test/?q=&quot;red car&quot;\"><Run>car</Run></Hyperlink></Paragraph></Section>";
+
+        var html = ResponderToHtml.Convert(XamlToResponder.ConvertToDocument(xaml));
+
+        Assert.Equal("<p><a href=\"https://example.test/?q=&quot;red car&quot;\">car</a></p>", html);
+    }
+
+    [Fact]
     public void PlainText_PutsBlocksOnLinesAndLinkTargetsBeforeTheirText()
     {
         var text = ResponderToPlainText.Convert(HtmlToResponder.Convert("<h1>Title</h1><p>See <a href=\"u\">this</a></p>"));

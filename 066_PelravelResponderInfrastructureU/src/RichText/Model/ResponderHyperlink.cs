@@ -4,7 +4,9 @@
  * it becomes null. Plain text output puts the URL before the link text.
  */
 using System.Collections.Generic;
+using System;
 using System.IO;
+using System.Linq;
 using System.Web.UI;
 using System.Xml;
 using System.Xml.Serialization;
@@ -48,9 +50,27 @@ public class ResponderHyperlink : BaseInline
 
     public override void WriteHtmlNode(HtmlTextWriter htmlWriter)
     {
-        htmlWriter.WriteBeginTagWithAttribute("a", "href", Url);
+        htmlWriter.WriteBeginTagWithAttribute("a", "href", ToHtmlHref(Url));
         WriteHtmlChildren(htmlWriter, Children);
         htmlWriter.WriteEndTag("a");
+    }
+
+    private static string? ToHtmlHref(string? url)
+    {
+        if (url == null)
+        {
+            return null;
+        }
+
+        var compact = new string(url.Where(c => !char.IsWhiteSpace(c) && !char.IsControl(c)).ToArray()).ToLowerInvariant();
+        if (compact.StartsWith("javascript:", StringComparison.Ordinal) || compact.StartsWith("vbscript:", StringComparison.Ordinal))
+        {
+            return string.Empty;
+        }
+
+        // The URL is kept in its HTML form (an href read from HTML keeps its entities), so only the
+        // quote that would end the attribute is encoded.
+        return url.Replace("\"", "&quot;");
     }
 
     public override void WritePlainTextNode(StringWriter stringWriter)
