@@ -146,7 +146,7 @@ public class ResponderText : BaseInline
 
     public override void WriteHtmlNode(HtmlTextWriter htmlWriter)
     {
-        htmlWriter.WriteEncodedText(Value);
+        htmlWriter.WriteEncodedText(Value ?? string.Empty);
     }
 
     public override void WritePlainTextNode(StringWriter stringWriter)
