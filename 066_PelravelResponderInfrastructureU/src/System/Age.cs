@@ -31,11 +31,11 @@ public struct Age(int years, int days)
         // Clamping the day keeps a 29 February birthday valid as 28 February when the date's year
         // is not a leap year.
         var dobAdjusted = new DateOnly(date.Year, dateOfBirth.Month, Math.Min(dateOfBirth.Day, DateTime.DaysInMonth(date.Year, dateOfBirth.Month)));
-        // Example: born 2000-03-10 with date 2024-03-05 gives 23 years and 366 - (70 - 65) = 361
-        // days.
+        // Example: born 2000-03-10 with date 2024-03-05 gives 23 years and 361 days since
+        // 2023-03-10.
         daysOffset = dobAdjusted.DayOfYear <= date.DayOfYear
             ? date.DayOfYear - dobAdjusted.DayOfYear
-            : (DateTime.IsLeapYear(date.Year) ? 366 : 365) - (dobAdjusted.DayOfYear - date.DayOfYear);
+            : date.DayNumber - new DateOnly(date.Year - 1, dateOfBirth.Month, Math.Min(dateOfBirth.Day, DateTime.DaysInMonth(date.Year - 1, dateOfBirth.Month))).DayNumber;
         return new Age(years.Value, daysOffset);
     }
 
@@ -45,7 +45,7 @@ public struct Age(int years, int days)
         {
             return null;
         }
-        var s = (date.Year - dateOfBirth.Year) - ((date.Month < dateOfBirth.Month) || ((date.Month == dateOfBirth.Month) && (date.Day < dateOfBirth.Day)) ? 1 : 0);
+        var s = (date.Year - dateOfBirth.Year) - ((date.Month < dateOfBirth.Month) || ((date.Month == dateOfBirth.Month) && (date.Day < Math.Min(dateOfBirth.Day, DateTime.DaysInMonth(date.Year, date.Month)))) ? 1 : 0);
         return s;
     }
 }
