@@ -58,7 +58,7 @@ public struct YearMonth(int year, int month) : IComparable, IComparable<YearMont
 
     public int CompareTo(YearMonth value) => _date.CompareTo(value._date);
 
-    public int CompareTo(object value) => _date.CompareTo(value);
+    public int CompareTo(object value) => value is YearMonth other ? _date.CompareTo(other._date) : _date.CompareTo(value);
 
     public bool Equals(YearMonth value) => _date.Equals(value._date);
 
