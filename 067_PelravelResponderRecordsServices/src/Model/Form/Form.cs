@@ -454,6 +454,7 @@ namespace Pelravel.Responder.Records.Services.Internal.Model.Form
                 {
                     case SendStatus.None:
                     case SendStatus.Draft:
+                    case SendStatus.Failed:
                         _lastSavedPendingSend = savedForm;
                         break;
                 }
@@ -565,7 +566,7 @@ namespace Pelravel.Responder.Records.Services.Internal.Model.Form
         {
             var saveCompletionSource = new TaskCompletionSource<object?>();
 
-            cancellationToken.Register(() => saveCompletionSource.TrySetCanceled());
+            using var cancellationRegistration = cancellationToken.Register(() => saveCompletionSource.TrySetCanceled());
             cancellationToken.ThrowIfCancellationRequested();
 
             bool requireWait = false;
