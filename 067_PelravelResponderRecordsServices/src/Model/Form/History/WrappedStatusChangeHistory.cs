@@ -56,7 +56,7 @@ namespace Pelravel.Responder.Records.Services.Internal.Model.Form.History
         public CopyFrom? CopyFrom { get; }
         
         [JsonProperty]
-        public VictimReceipt? IssuedVictimReceipt { get; }
+        public VictimReceipt? IssuedVictimReceipt { get; private set; }
 
         protected bool Equals(WrappedStatusChangeHistory other)
         {
