@@ -11,9 +11,12 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Field;
 using Pelravel.Responder.Core.Configuration.Repository;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.DataModel.Services.Form.Node;
+using Pelravel.Responder.Core.DataModel.Services.Form.Value;
 using Pelravel.Responder.Core.GatewayClients.Generated.Login;
 using Pelravel.Responder.Core.GatewayClients.Generated.Records;
 using Pelravel.Responder.Core.Login.Internal.Models.Permissions;
+using Pelravel.Responder.Infrastructure.LocationServices.Location;
+using Pelravel.Responder.Infrastructure.LocationServices.Service;
 using Pelravel.Responder.Infrastructure.Platform.Printing;
 using Pelravel.Responder.Tests.App;
 using Pelravel.Responder.Tests.Media;
@@ -87,6 +90,29 @@ public class FormTests : IDisposable
     }
 
     [Fact]
+    public async Task ThePlaceAFormWasCreated_StillGivesItsCreationAddressAfterTheNextSignIn()
+    {
+        var place = new GeoCoordinate(51.5, -0.12);
+        var location = Fake.Of<ILocationService>(null, ("GetLastKnownLocation", Fake.Of<ILocation>(null, ("GeoCoordinate", place))));
+        var gateway = new Gateway();
+        string id;
+        await using (var first = new RecordsTestHost(_root, gateway, services => services.AddSingleton(location)))
+        {
+            await first.SignInAsync();
+            var form = NewReport(first, gateway, HttpStatusCode.OK);
+            id = form.Id;
+            Field(form, "main/summary").SetValueFromEdit("Stopped a car");
+            await RecordsTestHost.UntilAsync(() => form.SyncManager.SendStatus == SendStatus.Sent && form.SyncManager.SaveStatus == SaveStatus.Saved);
+        }
+
+        await using var second = new RecordsTestHost(_root, gateway);
+        await second.SignInAsync();
+
+        var loaded = (IFormInternal)second.Get<IFormsService>().GetForm(id)!;
+        Assert.Equal(AddressValue.FromLocation(place), loaded.InternalFormMetaData.CreationAddressValueSource.Value);
+    }
+
+    [Fact]
     public async Task TheReadPathsTheServerGaveAForm_StillRestrictItAfterTheNextSignIn()
     {
         var permissions = Fake.Of<IPermissionService>(null, ("AmsPermissions", new AmsPermissions(new LoginV2Permissions { AmsReadPaths = ["/cases"] })));
@@ -146,6 +172,20 @@ public class FormTests : IDisposable
 
         using var html = new StreamReader((await printed!.Content.GetInitialHtmlAsync())!);
         Assert.Equal("""<html><body><h1>Field report</h1><p data-value="main/summary">Stopped a car</p></body></html>""", await html.ReadToEndAsync());
+    }
+
+    [Fact]
+    public async Task APrintedValueWithAngleBrackets_IsPrintedAsTheTextTheOfficerTyped()
+    {
+        var gateway = new Gateway();
+        await using var host = new RecordsTestHost(_root, gateway);
+        await host.SignInAsync();
+        var form = NewReport(host, gateway, HttpStatusCode.OK);
+        Field(form, "main/summary").SetValueFromEdit("Driver said <no comment>");
+
+        var template = new MemoryStream(Encoding.UTF8.GetBytes("""<p data-value="main/summary"></p>"""));
+        using var html = new StreamReader(host.Get<IHtmlTemplateParser>().PopulateTemplate(template, form));
+        Assert.Equal("""<p data-value="main/summary">Driver said &lt;no comment&gt;</p>""", await html.ReadToEndAsync());
     }
 
     /// <summary>A new field report, activated for editing, whose sends the gateway answers in turn.</summary>

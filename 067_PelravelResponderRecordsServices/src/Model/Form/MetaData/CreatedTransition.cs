@@ -64,6 +64,7 @@ public class CreatedTransition : BaseTimestampedTransition<Created>
         {
             var location = _locationDto.ToLocationValue();
             _creationLocation.SetValue(location, context);
+            _creationAddress.SetLocation(location, context);
         }
     }
 

@@ -72,8 +72,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.MetaData
         }
 
         /// <summary>
-        /// Only the coordinate source is restored from the stored location. The address source is
-        /// not given the location here.
+        /// The coordinate and address sources are restored from the stored location.
         /// </summary>
         public override void PopulateFromDto(CreatedV3 dto, IFormUpdateContext context)
         {
@@ -83,6 +82,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.MetaData
             {
                 GeoCoordinate? geoCoordinate = new GeoCoordinate?(_locationDto.ToLocationValue());
                 _creationLocation.SetValue(geoCoordinate, context);
+                _creationAddress.SetLocation(geoCoordinate, context);
             }
         }
 
