@@ -27,7 +27,8 @@ public class FormEntityMetadata : IEntityMetadata
     public EntityLinkState LinkedState { get; set; }
     public ICollection<EntityFormMetaVictimReceipt> IssuedReceipts { get; }
 
-    public IVictimReceiptMetaData? LastReceipt => new LastVictimReceiptData(IssuedReceipts.Last());
+    public IVictimReceiptMetaData? LastReceipt =>
+        IssuedReceipts.Count == 0 ? null : new LastVictimReceiptData(IssuedReceipts.Last());
 
     public EntityFormMeta ToDto()
     {
