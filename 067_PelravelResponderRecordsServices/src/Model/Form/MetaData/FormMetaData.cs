@@ -311,7 +311,7 @@ public class FormMetaData : IInternalFormMetaData, IDisposable
         DeviceType = SenderMetaDataDeviceType.Tablet,
         DeviceName = _formContext.GetDeviceName(),
         SoftwareVersion = _formContext.GetAppVersion(),
-        SpecName = _formContext.GetDeviceName(),
+        SpecName = _formContext.GetSpecName(),
         SpecVersion = _formContext.GetSpecVersion(),
         Timestamp = _timeProvider.GetLocalNow(),
     };
