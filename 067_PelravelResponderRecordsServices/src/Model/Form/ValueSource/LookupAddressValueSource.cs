@@ -15,7 +15,7 @@ public class LookupAddressValueSource : FormVariableValueSource<AddressValue>
     private bool _isActive;
     private bool _addressRequired;
 
-    private readonly CancellationTokenSource _cancellationTokenSource = new();
+    private CancellationTokenSource _cancellationTokenSource = new();
 
     public LookupAddressValueSource(IFormInternal form, IFormContext formContext, bool includeBoundaryInformation) :
         base(DataType.Address, PrintFormatter)
@@ -44,6 +44,7 @@ public class LookupAddressValueSource : FormVariableValueSource<AddressValue>
     public void SetLocation(GeoCoordinate? location, IFormUpdateContext context)
     {
         _pendingLookupLocation = location;
+        _cancellationTokenSource.Cancel();
         SetValue(AddressValue.FromLocation(location), context);
     }
 
@@ -64,6 +65,8 @@ public class LookupAddressValueSource : FormVariableValueSource<AddressValue>
 
     private void StartLookup(GeoCoordinate location)
     {
+        _cancellationTokenSource.Cancel();
+        _cancellationTokenSource = new CancellationTokenSource();
         _ = LookupAsync(location, _cancellationTokenSource.Token);
     }
 

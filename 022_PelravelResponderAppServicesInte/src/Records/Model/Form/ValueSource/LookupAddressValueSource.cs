@@ -23,8 +23,8 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.ValueSourc
         private readonly IFormInternal _form;
         private readonly IFormContext _formContext;
         /// <summary>
-        /// Set to null by Deactivate. CheckLookup needs it to be non-null, so once it is null no
-        /// further lookup starts from this instance.
+        /// Set to null by Deactivate and made again by the next Activate for edit. CheckLookup needs
+        /// it to be non-null.
         /// </summary>
         private CancellationTokenSource? _cancellationTokenSource = new();
 
@@ -95,6 +95,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.ValueSourc
             if (_form.ActivationReason == ActivationReason.Edit)
             {
                 _isActivatedForEdit = true;
+                _cancellationTokenSource ??= new CancellationTokenSource();
                 CheckLookup();
             }
         }
