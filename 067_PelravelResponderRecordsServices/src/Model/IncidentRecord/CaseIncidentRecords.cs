@@ -224,7 +224,13 @@ namespace Pelravel.Responder.Records.Services.Internal.Model.IncidentRecord
                     return primaryC;
                 }
 
-                return -Nullable.Compare(x.CreationTime, y.CreationTime);
+                int timeC = -Nullable.Compare(x.CreationTime, y.CreationTime);
+                if (timeC != 0)
+                {
+                    return timeC;
+                }
+
+                return string.CompareOrdinal(x.FormClientId, y.FormClientId);
             }
 
             private int GetPriority(IEditableIncidentRecord record)
