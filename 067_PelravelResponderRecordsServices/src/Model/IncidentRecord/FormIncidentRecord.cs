@@ -173,6 +173,11 @@ namespace Pelravel.Responder.Records.Services.Internal.Model.IncidentRecord
         {
             _form.Workflow.WorkflowStateChanged -= OnFormStateChanged;
             _form.MetaData.PermissionsChanged -= OnPermissionsChanged;
+
+            foreach (IPrimitiveField field in _fields.Values)
+            {
+                field.ValueChanged -= OnFieldValueChanged;
+            }
         }
 
         #endregion
