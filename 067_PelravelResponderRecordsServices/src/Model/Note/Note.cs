@@ -312,7 +312,7 @@ namespace Pelravel.Responder.Records.Services.Internal.Model.Note
         public async Task WaitUntilSavedAsync(CancellationToken cancellationToken)
         {
             var saveCompletionSource = new TaskCompletionSource<object?>();
-            cancellationToken.Register(() => saveCompletionSource.TrySetCanceled());
+            using var registration = cancellationToken.Register(() => saveCompletionSource.TrySetCanceled());
             cancellationToken.ThrowIfCancellationRequested();
 
             var requireWait = false;
@@ -923,7 +923,7 @@ namespace Pelravel.Responder.Records.Services.Internal.Model.Note
         private T Edit<T>(Func<INoteUpdateContext, T> update)
         {
             var result = default(T);
-            Edit(c => result = update(c));
+            Edit(c => { result = update(c); });
             return result;
         }
         #endregion
