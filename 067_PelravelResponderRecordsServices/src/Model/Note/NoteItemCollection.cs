@@ -38,7 +38,7 @@ namespace Pelravel.Responder.Records.Services.Internal.Model.Note
             {
                 lock (Lock)
                 {
-                    return _items;
+                    return _items.ToList();
                 }
             }
         }
