@@ -71,6 +71,7 @@ public class HtmlTemplateParser : IHtmlTemplateParser
 
         var stream = new MemoryStream();
         document.Save(stream);
+        stream.Position = 0;
         return stream;
     }
 
@@ -141,7 +142,7 @@ public class HtmlTemplateParser : IHtmlTemplateParser
                 node.AppendChild(textNode);
             }
 
-            textNode.Text = source.ToFormattedString(format) ?? string.Empty;
+            textNode.Text = System.Net.WebUtility.HtmlEncode(source.ToFormattedString(format) ?? string.Empty);
         }
     }
 

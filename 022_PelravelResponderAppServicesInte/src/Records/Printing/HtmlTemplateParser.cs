@@ -171,7 +171,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Printing
 					node.AppendChild(textNode);
 				}
 
-				textNode.Text = source.ToFormattedString(format) ?? string.Empty;
+				textNode.Text = System.Net.WebUtility.HtmlEncode(source.ToFormattedString(format) ?? string.Empty);
 			}
 		}
 
