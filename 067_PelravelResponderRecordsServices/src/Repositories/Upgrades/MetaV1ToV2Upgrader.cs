@@ -88,6 +88,8 @@ namespace Pelravel.Responder.Records.Services.Internal.Repositories.Upgrades
         {
             var historyItem = GetHistoryItem(StatusChangeHistoryAction.Created);
 
+            if (historyItem == null) return null;
+
             return new Created
             {
                 System = CalculateCreatedSystem(),

@@ -58,6 +58,8 @@ public class CreatedTransition : BaseTimestampedTransition<Created>
 
     public override void PopulateFromDto(Created dto, IFormUpdateContext context)
     {
+        if (dto == null) return;
+
         PopulateData(dto.Timestamp, dto.User, dto.System, context);
         _locationDto = dto.Location;
         if (_locationDto != null)
