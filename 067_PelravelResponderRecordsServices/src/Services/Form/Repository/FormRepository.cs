@@ -145,6 +145,7 @@ namespace Pelravel.Responder.Records.Services.Internal.Services.Form.Repository
         {
             await _savePendingTaskRunner.ExecuteAllReadyAsync(cancellationToken);
             _savePendingTaskRunner.Clear();
+            _sendPendingTaskRunner.Clear();
             _formCollection.Clear();
         }
         private void SetupPendingTasks(IFormInternal form)
