@@ -12,8 +12,8 @@ public static class ISessionServiceExtensions
     {
         sessionService.FireAndForgetInSession(async sessionToken =>
         {
-            var linkedSource = token.CreateTokenLinkedWith(sessionToken);
-            await func(linkedSource);
+            using var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(token, sessionToken);
+            await func(linkedSource.Token);
         }, runInCurrentContext);
     }
 

@@ -23,10 +23,11 @@ public abstract class BaseCancellableTask<TInput>
         RunInSession(input, requestToken);
     }
 
-    private void RunInSession(TInput input, CancellationToken requestToken) => _sessionService.FireAndForgetInSession(async sessionToken => await DoRunAsync(input, LinkTokens(requestToken, sessionToken)));
-
-    private CancellationToken LinkTokens(CancellationToken requestToken, CancellationToken sessionToken)
-        => CancellationTokenSource.CreateLinkedTokenSource(requestToken, sessionToken).Token;
+    private void RunInSession(TInput input, CancellationToken requestToken) => _sessionService.FireAndForgetInSession(async sessionToken =>
+    {
+        using var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(requestToken, sessionToken);
+        await DoRunAsync(input, linkedSource.Token);
+    });
 
     private async Task DoRunAsync(TInput input, CancellationToken token)
     {
