@@ -48,12 +48,13 @@ public class NotesService : INotesService, IDownloadedNoteHandler, ISessionAware
 
     private INote? GetNoteAsyncUnsafe(string id)
     {
-        return _notesByClientId.Lookup(id).Value;
+        var lookup = _notesByClientId.Lookup(id);
+        return lookup.HasValue ? lookup.Value : null;
     }
 
     private INote? GetNoteByServerIdAsyncUnsafe(string id)
     {
-        return _notesById[id];
+        return _notesById.TryGetValue(id, out var note) ? note : null;
     }
 
     private async Task<Note?> ProcessNoteWithServerIdAsync(string id, Action<Note> action) => await _noteLock.RunAsync(() => ProcessNoteWithServerIdUnsafe(id, action));
@@ -198,6 +199,7 @@ public class NotesService : INotesService, IDownloadedNoteHandler, ISessionAware
         _notesByClientId.Items.ForEach(DisposeNote);
         _notesByClientId.Clear();
         _notesById.Clear();
+        LatestNote = null;
     }
 
     private async Task ExpireNoteAsync(SavedNote note)

@@ -316,6 +316,7 @@ public class NotesService : INotesService, IDownloadedNoteHandler, ISessionAware
     _notesByClientId.Items.ForEach(DisposeNote);
     _notesByClientId.Clear();
     _notesById.Clear();
+    LatestNote = null;
   }
 
   private async Task ExpireNoteAsync(SavedNote note)
