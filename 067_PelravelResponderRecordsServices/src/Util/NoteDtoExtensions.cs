@@ -16,7 +16,8 @@ public static class NoteDtoExtensions
 
         var noteItemsBytes = Encoding.UTF8.GetBytes(noteItemsJson);
 
-        var hashBytes = SHA256.Create().ComputeHash(noteItemsBytes);
+        using var sha256 = SHA256.Create();
+        var hashBytes = sha256.ComputeHash(noteItemsBytes);
 
         return Convert.ToBase64String(hashBytes);
     }
