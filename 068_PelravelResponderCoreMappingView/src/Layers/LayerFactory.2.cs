@@ -89,7 +89,8 @@ public class LayerFactory : ILayerFactory
     static ArcGISTiledLayer CreateTileLayer(CoreServicesConfig.TileLayerDto spec)
     {
         var featureServiceLayer = new ArcGISTiledLayer(spec.GetUri());
-        featureServiceLayer.Sublayers.ForEach((s) => s.IsPopupEnabled = spec.IsPopupEnabled ?? false);
+        featureServiceLayer.Loaded += (_, _) =>
+            featureServiceLayer.Sublayers.ForEach((s) => s.IsPopupEnabled = spec.IsPopupEnabled ?? false);
         
         return featureServiceLayer;
     }
