@@ -100,8 +100,8 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Layers {
 
         private static ArcGISTiledLayer CreateTileLayer(UwmConfig.TileLayerDto spec) {
             var layer = new ArcGISTiledLayer(spec.GetUri());
-            // Applies the popup setting to each sublayer on the new layer.
-            layer.Sublayers.ForEach(s => s.IsPopupEnabled = spec.IsPopupEnabled ?? false);
+            // Applies the popup setting to each sublayer once the new layer has loaded its sublayers.
+            layer.Loaded += (sender, args) => layer.Sublayers.ForEach(s => s.IsPopupEnabled = spec.IsPopupEnabled ?? false);
             return layer;
         }
 
