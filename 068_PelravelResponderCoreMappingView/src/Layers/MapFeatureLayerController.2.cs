@@ -64,12 +64,19 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Layers
 
 		private async Task LoadAsync(IMapLayer layer)
 		{
-			var arcGisLayer = await _layerFactory.CreateLayerAsync(layer);
-			if (arcGisLayer != null && _currentLayers.Contains(layer))
+			try
 			{
-				_loadedLayers.Add(layer, arcGisLayer);
-				var index = _loadedLayers.IndexOfKey(layer);
-				_arcGisLayers.Insert(index, arcGisLayer);
+				var arcGisLayer = await _layerFactory.CreateLayerAsync(layer);
+				if (arcGisLayer != null && _currentLayers.Contains(layer) && !_loadedLayers.ContainsKey(layer))
+				{
+					_loadedLayers.Add(layer, arcGisLayer);
+					var index = _loadedLayers.IndexOfKey(layer);
+					_arcGisLayers.Insert(index, arcGisLayer);
+				}
+			}
+			catch (Exception ex)
+			{
+				_logger.LogError(ex, "Mapping: Failed to load layer {name}", layer.Name);
 			}
 		}
 	}
