@@ -40,6 +40,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Layers
         public MapGraphic(IMapGraphicsLayerInternal layer, string label, IMapIconDefinition iconDefinition, GeoCoordinate? location) : this(layer)
         {
             _label = label;
+            Graphic.Attributes[LabelAttribute] = label;
             _iconDefinition = iconDefinition;
             Location = location;
             UpdateIcon();

@@ -104,6 +104,11 @@ public sealed class MapViewModelTests : IDisposable
         Assert.Equal([incident], incidents.SelectedItems);
         var centre = Assert.IsType<MapPoint>(map.Map.InitialViewpoint?.TargetGeometry);
         Assert.Equal((s_incident.Longitude, s_incident.Latitude), (centre.X, centre.Y));
+        // The map labels each marker with the label it was added with.
+        Assert.Equal("INC-1", ((MapGraphic)incident.Graphic).Graphic.Attributes[MapGraphic.LabelAttribute]);
+        // Centring on no positions leaves the view where it is.
+        map.ViewpointController.SetMapCenter();
+        Assert.Same(centre, map.Map.InitialViewpoint?.TargetGeometry);
         // A selected marker is drawn on the selection overlay, and layer labels give way to it.
         var selectionOverlay = map.GraphicOverlays.Single(o => o.Id == "SelectionOverlay");
         Assert.Single(selectionOverlay.Graphics);
