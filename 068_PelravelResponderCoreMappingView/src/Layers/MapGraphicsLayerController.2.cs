@@ -81,6 +81,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Layers
 				_logger.LogInformation("Mapping: Removing graphics layer {name}", item.Name);
 				item.BringToFrontRequested -= LayerOnBringToFrontRequested;
 				_graphicsOverlayCollection.Remove(item.Overlay);
+				item.Destroy();
 			}
 		}
 
