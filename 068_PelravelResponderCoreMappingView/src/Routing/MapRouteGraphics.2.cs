@@ -61,7 +61,7 @@ public class MapRouteGraphics : ViewModelBase, IEnumerable<Graphic>, IDestructib
         _pastFill = pastFillColor;
         _pastStroke = pastStrokeColor;
 
-        _pastRouteGraphic = new MapRouteGraphic(_pastFill.Color, _pastStroke.Color, RouteSize, strokeSize: 0) { ZIndex = 0 };
+        _pastRouteGraphic = new MapRouteGraphic(_pastFill.Color, _pastStroke.Color, RouteSize, 0) { ZIndex = 0 };
         _routeGraphic = new MapRouteGraphic(_fill.Color, _stroke.Color, RouteSize, RouteStrokeSize) { ZIndex = 1 };
 
         _startGraphic = new MapRouteStopGraphic(_fill.Color, _stroke.Color, StopSize, StopStrokeSize) { ZIndex = 2 };
