@@ -182,6 +182,7 @@ public class MapRoutingViewModel : ViewModelBase, IMapRoutingViewModel, IParamet
                 State = RoutingState.Error;
             }
 
+            router.Dispose();
             return;
         }
 
@@ -224,6 +225,7 @@ public class MapRoutingViewModel : ViewModelBase, IMapRoutingViewModel, IParamet
         {
             _logger.LogInformation("Mapping: Start navigating route");
 
+            _tracker?.Destroy();
             _tracker = _parameterizedFactory.Create<MapTrackingViewModel, MapController>(_controller);
             _tracker.EndTrackingRequested += (_, _) =>
             {

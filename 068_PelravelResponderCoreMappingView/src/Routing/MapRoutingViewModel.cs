@@ -163,6 +163,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
                State = RoutingState.Error;
             }
 
+            router.Dispose();
             return;
          }
 
@@ -214,6 +215,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
 
          _logger.LogInformation("Mapping: Start navigating route");
 
+         _tracker?.Destroy();
          _tracker = _parameterizedFactory.Create<IMapTrackingViewModelInternal, IMapControllerInternal>(_controller);
          // The tracker's end request takes the same path as the end command, through
          // EndRouteRequested.
