@@ -119,7 +119,10 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.View
                 _logger.LogInformation("Mapping: Setting map center using coordinates");
                 
                 Viewpoint? vp = ConvertToViewpoint(geoCoordinate);
-                SetMapViewPoint(vp);
+                if (vp != null)
+                {
+                    SetMapViewPoint(vp);
+                }
             }
         }
         
@@ -141,7 +144,10 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.View
                 _logger.LogInformation("Mapping: Setting map center using coordinates async");
                 
                 Viewpoint? vp = ConvertToViewpoint(geoCoordinate);
-                await SetMapViewPointAsync(vp);
+                if (vp != null)
+                {
+                    await SetMapViewPointAsync(vp);
+                }
             }
         }
         
