@@ -259,7 +259,10 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.View
 
                 var vp = ConvertToViewpointCentered(geoCoordinate);
 
-                SetMapViewPoint(vp);
+                if (vp != null)
+                {
+                    SetMapViewPoint(vp);
+                }
             }
         }
 
@@ -286,7 +289,10 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.View
 
                 var vp = ConvertToViewpointCentered(geoCoordinate);
 
-                await SetMapViewPointAsync(vp);
+                if (vp != null)
+                {
+                    await SetMapViewPointAsync(vp);
+                }
             }
         }
 
