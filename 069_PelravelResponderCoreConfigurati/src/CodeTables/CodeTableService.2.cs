@@ -44,7 +44,10 @@ public class CodeTableService : ICodeTableService
         _codeTableRepository = codeTableRepository;
     }
 
-    public IReadOnlyCollection<string> OutstandingCodeTableNames => _outstandingExpectedCodeTables.ToList();
+    public IReadOnlyCollection<string> OutstandingCodeTableNames
+    {
+        get { lock (_lock) return _outstandingExpectedCodeTables.ToList(); }
+    }
 
     public async Task LoadCodeTablesFromSpecAsync(CancellationToken cancellationToken)
     {
@@ -106,9 +109,14 @@ public class CodeTableService : ICodeTableService
     {
         AddCodeTableToCache(codeTable);
 
-        await _codeTableRepository.PutAsync(codeTable);
-
-        CheckExpectedCodeTableLoaded();
+        try
+        {
+            await _codeTableRepository.PutAsync(codeTable);
+        }
+        finally
+        {
+            CheckExpectedCodeTableLoaded();
+        }
 
         if (codeTable.Codes.Count == 0)
         {

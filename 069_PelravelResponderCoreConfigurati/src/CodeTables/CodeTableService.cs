@@ -32,8 +32,16 @@ public class CodeTableService(
     /// <summary>
     /// Returns a new list of names that the spec expects but that have not yet been received.
     /// </summary>
-    public IReadOnlyCollection<string> OutstandingCodeTableNames =>
-        _outstandingExpectedCodeTables.ToList();
+    public IReadOnlyCollection<string> OutstandingCodeTableNames
+    {
+        get
+        {
+            lock (_lock)
+            {
+                return _outstandingExpectedCodeTables.ToList();
+            }
+        }
+    }
     
     private readonly ISpecService _specService = specService;
     private readonly ICodeTableRepository _codeTableRepository = codeTableRepository;
@@ -126,11 +134,16 @@ public class CodeTableService(
     public async Task AddCodeTableAsync(CodeTable codeTable)
     {
         // The table is cached before the database write, so waiters see it even if PutAsync then
-        // throws and the check below is skipped.
+        // throws; the check below still runs.
         AddCodeTableToCache(codeTable);
-        await _codeTableRepository.PutAsync(codeTable);
-        
-        CheckExpectedCodeTableLoaded();
+        try
+        {
+            await _codeTableRepository.PutAsync(codeTable);
+        }
+        finally
+        {
+            CheckExpectedCodeTableLoaded();
+        }
 
         // An empty table still counts as received; it is only logged.
         if (codeTable.Codes.Count == 0)
