@@ -34,13 +34,14 @@ public class AgencySpecDownloader : IAgencySpecDownloader
         var resourceList = await GetSpecResourceListAsync(cancellationToken);
 
         var tasks = resourceList.Select(resource => ProcessResourceAsync(resource, downloadHandler, cancellationToken));
+        var whenAll = Task.WhenAll(tasks);
         try
         {
-            await Task.WhenAll(tasks);
+            await whenAll;
         }
-        catch (AggregateException e)
+        catch (Exception) when (whenAll.Exception != null)
         {
-            var apiException = e.InnerExceptions.OfType<ApiException>().FirstOrDefault();
+            var apiException = whenAll.Exception.InnerExceptions.OfType<ApiException>().FirstOrDefault();
             if (apiException != null)
             {
                 throw apiException;
