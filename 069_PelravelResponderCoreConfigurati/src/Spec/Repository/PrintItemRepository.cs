@@ -41,6 +41,8 @@ public class PrintItemRepository : BaseStreamRepositoryWithIds<PrintItemType>, I
     {
         return Enum.GetValues<PrintItemType>()
             .OrderBy(x => x != expectedType)
-            .FirstOrDefault(x => IdExists(x, id));
+            .Select(x => (PrintItemType?)x)
+            .FirstOrDefault(x => IdExists(x!.Value, id))
+            ?? throw new FileNotFoundException($"Print item not found: {id}");
     }
 }
