@@ -121,6 +121,7 @@ public class SpecService : ISpecService, ISessionAware, ISpecDownloadHandler
         catch (Exception ex)
         {
             _awaitableSpec.TryFail(ex);
+            throw;
         }
     }
     
@@ -144,7 +145,14 @@ public class SpecService : ISpecService, ISessionAware, ISpecDownloadHandler
                     specDto?.PackageInfo?.Name,
                     specDto?.PackageInfo?.Version);
                 
-                UpdateSpecCache(specDto!);
+                try
+                {
+                    UpdateSpecCache(specDto!);
+                }
+                catch (Exception e) when (e is not FormatException)
+                {
+                    _logger.LogWarning(e, "Stored spec could not be loaded");
+                }
             }
 
             RequireReDownload = false;

@@ -1,4 +1,5 @@
 using System.Net;
+using Pelravel.Responder.Core.Configuration.Internal.Spec.Repository;
 using Pelravel.Responder.Core.Configuration.Models.Agency;
 using Pelravel.Responder.Core.Configuration.Repository;
 using Pelravel.Responder.Core.Configuration.Services;
@@ -98,6 +99,23 @@ public sealed class SpecServiceTests : IDisposable
         await specs.DownloadAsync();
         Assert.True(specs.HasFormatNotSupportedByServer());
         Assert.False(specs.HasSpec());
+    }
+
+    [Fact]
+    public async Task DownloadedSpec_ThatCannotBeBuilt_FailsTheDownload_AndIsNeitherStoredNorAnnounced()
+    {
+        await using var host = new ConfigurationTestHost(_root);
+        host.ServeSpec(AgencySpecJson.Spec.Replace("\"barcodes\": []", "\"barcodes\": [{ \"type\": \"driverLicense\" }, { \"type\": \"driverLicense\" }]"));
+        await host.StartAsync();
+        await host.SignInAsync();
+        var specs = host.Get<ISpecService>();
+        var updates = 0;
+        specs.SpecUpdated += (_, _) => updates++;
+
+        await Assert.ThrowsAsync<ArgumentException>(() => specs.DownloadAsync());
+
+        Assert.Equal(0, updates);
+        Assert.Null(await host.Get<IAgencySpecRepository>().TryGetAsync());
     }
 
     [Fact]
