@@ -79,6 +79,7 @@ public class EntityBarcodeScanResultViewModel :
 		};
 		RaisePropertyChanged(nameof(HasResult));
 		_addToReportCommand?.RaiseCanExecuteChanged();
+		_databaseSearchCommand?.RaiseCanExecuteChanged();
 	}
 
 	private void AddToReport()
