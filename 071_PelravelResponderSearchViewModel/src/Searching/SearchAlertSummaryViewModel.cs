@@ -68,7 +68,7 @@ namespace Pelravel.Responder.Search.ViewModels.Searching
             }
         }
 
-        public string NumExtraAlerts => NumOfPriorityOverflowAlerts != 0 ? $"+{NumOfPriorityOverflowAlerts}" : string.Empty;
+        public string NumExtraAlerts => NumOfPriorityOverflowAlerts > 0 ? $"+{NumOfPriorityOverflowAlerts}" : string.Empty;
 
         public SearchAlertLevel AlertLevel
         {
