@@ -44,6 +44,10 @@ public class SearchHistoryViewModel : ViewModelBase, IDestructible
 
     public void SetContext(SearchContext context)
     {
+        _recentSearchesChangeSubscription?.Dispose();
+        RecentSearches.ForEach(DestroyRecentSearch);
+        RecentSearches.Clear();
+        UpdateHasRecentSearches();
         _context = context;
         ConnectToRecentSearches();
     }
@@ -111,7 +115,7 @@ public class SearchHistoryViewModel : ViewModelBase, IDestructible
 
     public void Destroy()
     {
-        _recentSearchesChangeSubscription.Dispose();
+        _recentSearchesChangeSubscription?.Dispose();
         RecentSearches?.ForEach(DestroyRecentSearch);
     }
 }
