@@ -124,9 +124,16 @@ namespace Pelravel.Responder.Search.ViewModels.Searching.SearchInput
             _stateLinkField?.OnFormSubmitting(Form.RequiresStateLinkAuthenticatedDestination);
         }
 
-        protected override void OnSubmit()
+        protected override async void OnSubmit()
         {
-            _ = SubmitSearchAsync();
+            try
+            {
+                await SubmitSearchAsync();
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "Search submit failed");
+            }
         }
 
         public async Task SubmitSearchAsync()
