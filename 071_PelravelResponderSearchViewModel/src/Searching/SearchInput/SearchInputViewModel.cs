@@ -71,7 +71,7 @@ namespace Pelravel.Responder.Search.ViewModels.Searching.SearchInput
 
         private ISearchInputFormViewModel SetInitialSelectedForm()
         {
-            return _forms.FirstOrDefault(vm =>
+            return _forms.Where(x => x.HasValidFormSpec).FirstOrDefault(vm =>
             {
                 if (Context.IsBarcodeSearch)
                 {
