@@ -52,13 +52,13 @@ namespace Pelravel.Responder.Search.ViewModels.Searching.SearchInput
 
         public ActionCommand AuthenticateCommand => _authenticateCommand ??= new ActionCommand(Authenticate);
 
-        public void Authenticate()
+        public async void Authenticate()
         {
             try
             {
                 var authForm = _authenticationService.GetAuthenticationForm();
 
-                Context.UiContext.ShowAuthenticateStateLinkFormAsync(authForm);
+                await Context.UiContext.ShowAuthenticateStateLinkFormAsync(authForm);
             }
             catch (Exception ex)
             {
