@@ -90,8 +90,8 @@ namespace Pelravel.Responder.Search.ViewModels.Searching.SearchResult
             }
         }
 
-        public IList<IBaseFieldViewModel> Fields => Sections.OfType<IBaseFieldViewModel>().ToList();
-        public IEnumerable<IFormContentViewModel> DisplayableContent => Sections.OfType<IFormContentViewModel>();
+        public IList<IBaseFieldViewModel> Fields => Sections?.OfType<IBaseFieldViewModel>().ToList() ?? new List<IBaseFieldViewModel>();
+        public IEnumerable<IFormContentViewModel> DisplayableContent => Sections?.OfType<IFormContentViewModel>() ?? Enumerable.Empty<IFormContentViewModel>();
 
         public override void Destroy()
         {
