@@ -48,6 +48,7 @@ namespace Pelravel.Responder.App.ViewModels.Search.Searching.SearchResults.Searc
         
         private void ReSubmitSearch() 
         {
+            Items.ForEach(DestroyDatabase);
             Clear();
             _rmsState.ResetState();
             _cqState.ResetState();
