@@ -161,8 +161,9 @@ namespace Pelravel.Responder.Search.ViewModels.Searching.SearchResults
             {
                 await search.SubmitAsync();
             }
-            catch (Exception) // Avoid crashing the app on unmanaged background task
+            catch (Exception ex) // Avoid crashing the app on unmanaged background task
             {
+                _logger.LogError(ex, "Failed to submit search");
             }
         }
         
