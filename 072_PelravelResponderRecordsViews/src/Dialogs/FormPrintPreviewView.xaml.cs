@@ -19,6 +19,11 @@ namespace Pelravel.Responder.Records.Views.Dialogs
         private void WebView2_OnCoreWebView2InitializationCompleted(object sender,
             CoreWebView2InitializationCompletedEventArgs e)
         {
+            if (!e.IsSuccess)
+            {
+                return;
+            }
+
             InitializeWebViewSettings();
         }
 

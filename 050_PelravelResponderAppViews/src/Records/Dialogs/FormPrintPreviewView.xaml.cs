@@ -28,6 +28,11 @@ namespace Pelravel.Responder.App.Views.Records.Dialogs
 
         private void WebView2_OnCoreWebView2InitializationCompleted(object sender, CoreWebView2InitializationCompletedEventArgs e)
         {
+            if (!e.IsSuccess)
+            {
+                return;
+            }
+
             InitializeWebViewSettings();
         }
 

@@ -29,6 +29,11 @@ namespace Pelravel.Responder.App.Views.Records.Notes
 
         private void WebView2_OnCoreWebView2InitializationCompleted(object sender, CoreWebView2InitializationCompletedEventArgs e)
         {
+            if (!e.IsSuccess)
+            {
+                return;
+            }
+
             InitializeWebViewSettings();
         }
 
