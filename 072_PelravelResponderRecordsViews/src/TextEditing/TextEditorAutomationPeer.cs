@@ -34,7 +34,7 @@ public class TextEditorAutomationPeer : FrameworkElementAutomationPeer
                 ScrollViewer scrollViewer = _textEditor.ScrollViewer;
                 if (scrollViewer != null)
                 {
-                    return FromElement(scrollViewer);
+                    return CreatePeerForElement(scrollViewer);
                 }
 
                 break;

@@ -45,7 +45,7 @@ public class TextEditorAutomationPeer : FrameworkElementAutomationPeer
             // returning null.
             if (scrollViewer != null)
             {
-                return UIElementAutomationPeer.FromElement(scrollViewer);
+                return UIElementAutomationPeer.CreatePeerForElement(scrollViewer);
             }
         }
 
