@@ -15,7 +15,7 @@ public class TextEditorSelectionManager
     private readonly TextEditor           _editor;
     private readonly TextEditorItemManager _itemManager;
     
-    private bool            _scrollCaretIntoViewEnabled;
+    private bool            _scrollCaretIntoViewEnabled = true;
     private SelectionRange  _selection;
     
     private double ViewportWidth   => _editor.ScrollViewer.ViewportWidth;
@@ -688,7 +688,7 @@ public class TextEditorSelectionManager
             }
         }
 
-        return TextOffset.Zero;
+        return TextOffset.Invalid;
     }
 
     private TextOffset FindPageStartOffset()

@@ -28,10 +28,9 @@ public class TextEditorSelectionManager
     private readonly TextEditorItemManager _itemManager;
 
     /// <summary>
-    /// Starts false and becomes true only at the end of UpdateWithoutScrollingCaret, so
-    /// ScrollCaretIntoView does nothing until that method has been called once.
+    /// Starts true; UpdateWithoutScrollingCaret switches it off while its action runs.
     /// </summary>
-    private bool _scrollCaretIntoViewEnabled;
+    private bool _scrollCaretIntoViewEnabled = true;
     private SelectionRange _selection;
 
     private double ViewportWidth => _editor.ScrollViewer.ViewportWidth;
@@ -990,8 +989,8 @@ public class TextEditorSelectionManager
             return FindOffsetFromPosition(item, relativeToItem);
         }
 
-        // A point that hits no item gives the note start.
-        return TextOffset.Zero;
+        // A point that hits no item gives an invalid offset, so the caret and selection stay put.
+        return TextOffset.Invalid;
     }
 
     /// <summary>
@@ -1030,7 +1029,7 @@ public class TextEditorSelectionManager
 
     /// <summary>
     /// Scrolling is switched off while the action runs and switched on afterwards, even if it was
-    /// off before; this is also what first enables scrolling.
+    /// off before.
     /// </summary>
     public void UpdateWithoutScrollingCaret(Action updateAction)
     {
