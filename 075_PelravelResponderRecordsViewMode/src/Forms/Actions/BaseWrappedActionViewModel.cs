@@ -43,5 +43,6 @@ public abstract class BaseWrappedActionViewModel<T> : BaseFormActionViewModel<T>
     {
         base.Destroy();
         FormAction!.WrappedAction.StateChanged -= FormActionOnStateChanged;
+        _wrappedAction?.Destroy();
     }
 }
