@@ -230,7 +230,7 @@ public class FormExpandedViewModel :
 	}
 	private async void CheckFormStateChange()
 	{
-		if (Form.Form.MetaData.FormState.IsCancelledOrComplete() && !_isDestroying)
+		if (Form?.Form?.MetaData.FormState.IsCancelledOrComplete() == true && !_isDestroying)
 		{
 			// Return to the forms view and go back to inbox if the form is completed
 			_logger.LogInformation("Form {id} state changed to {state}",  Form.Form.Id, Form.Form.MetaData.FormState);
@@ -249,6 +249,7 @@ public class FormExpandedViewModel :
 			Form.Form.Deactivate();
 			Form.Destroy();
 		}
+		Form = null;
 		Sections?.ForEach(x => x.Destroy());
 		Sections = null;
 		FormActions?.Destroy();
