@@ -294,7 +294,7 @@ public class FormExpandedViewModel
 
     private async void CheckFormStateChange()
     {
-        if (Form.Form.MetaData.FormState.IsCancelledOrComplete() && !_isDestroying)
+        if (Form?.Form?.MetaData.FormState.IsCancelledOrComplete() == true && !_isDestroying)
         {
             _logger.LogInformation("Form {id} state changed to {state}", Form.Form.Id, Form.Form.MetaData.FormState);
             // Navigates to the expanded view for the same form, asking for a new tab.
@@ -317,6 +317,7 @@ public class FormExpandedViewModel
 
             ((IRootNode)Form.Form).Deactivate();
             Form.Destroy();
+            Form = null;
         }
         Sections?.ForEach(x => x.Destroy());
         Sections = null;
