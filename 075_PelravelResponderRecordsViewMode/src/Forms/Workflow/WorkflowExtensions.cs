@@ -22,7 +22,7 @@ public static class WorkflowExtensions
     {
         return actionType switch
         {
-            WorkflowActionType.Cancel => Resources.Records_WorkflowCancel,
+            WorkflowActionType.Cancel or WorkflowActionType.Cancel_OCFO => Resources.Records_WorkflowCancel,
             WorkflowActionType.Restore => Resources.Records_WorkflowRestore,
             WorkflowActionType.Complete => Resources.Records_WorkflowComplete,
             WorkflowActionType.Issue => Resources.Records_WorkflowIssue,
