@@ -106,6 +106,7 @@ public abstract class BaseRecordSearchViewModel : BaseNavigationViewModel, IWiza
                              .Filter(x => x.HasReadPermissions)
                              .Filter(x=> !FilteredCaseNumbers.Contains(x.CaseNumber)) 
                              .Transform(CreateIncidentRecordViewModel)
+                             .OnItemRemoved(x => x.Destroy())
                              .Bind(out _records, 25)
                              .Subscribe();
         
