@@ -46,8 +46,8 @@ namespace Pelravel.Responder.Records.ViewModels.IncidentRecord
             _isCallForService = isCallForService;
 
             _incidentRecord = incidentRecord;
-            CaseNumber = incidentRecord.CaseNumber.FormatCaseNumber();
-            IncidentNumber = incidentRecord.IncidentNumber;
+            CaseNumber = incidentRecord?.CaseNumber.FormatCaseNumber();
+            IncidentNumber = incidentRecord?.IncidentNumber;
 
             HookRecord();
             UpdateFields();
@@ -152,9 +152,9 @@ namespace Pelravel.Responder.Records.ViewModels.IncidentRecord
 
         public bool IsSyncIndicatorVisible => _syncIndicator != SyncStatus.Unavailable;
 
-        public string CaseNumber { get; }
+        public string CaseNumber { get; private set; }
 
-        public string IncidentNumber { get; }
+        public string IncidentNumber { get; private set; }
 
         public string Nature
         {
@@ -226,6 +226,10 @@ namespace Pelravel.Responder.Records.ViewModels.IncidentRecord
 
         private void UpdateFields()
         {
+            CaseNumber = _incidentRecord?.CaseNumber.FormatCaseNumber();
+            IncidentNumber = _incidentRecord?.IncidentNumber;
+            RaisePropertyChanged(nameof(CaseNumber));
+            RaisePropertyChanged(nameof(IncidentNumber));
             Nature = GetValueWithEmptyFallback(IncidentRecord?.Nature, Resources.Records_EmptyField);
             AllOfficers = GetValueWithEmptyFallback(GetAllOfficers(), Resources.Records_EmptyField);
             CreationTime = IncidentRecord?.CreationTime;
