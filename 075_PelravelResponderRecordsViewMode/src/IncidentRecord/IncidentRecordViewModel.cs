@@ -45,9 +45,8 @@ public class IncidentRecordViewModel : LoggingBaseViewModel, IDestructible, IEqu
         _uiContext = uiContext;
         _viewType = viewType;
         _incidentRecord = incidentRecord;
-        // The case and incident numbers are read only here; UpdateFields never refreshes them.
-        CaseNumber = incidentRecord.CaseNumber.FormatCaseNumber();
-        IncidentNumber = incidentRecord.IncidentNumber;
+        CaseNumber = incidentRecord?.CaseNumber.FormatCaseNumber();
+        IncidentNumber = incidentRecord?.IncidentNumber;
 
         // Hooking comes before populating, so the initial values are read while change
         // notifications are already wired.
@@ -183,8 +182,8 @@ public class IncidentRecordViewModel : LoggingBaseViewModel, IDestructible, IEqu
     /// The indicator is visible for any status other than Enabled.
     /// </summary>
     public bool IsSyncIndicatorVisible => _syncIndicator != SyncStatus.Enabled;
-    public string CaseNumber { get; }
-    public string IncidentNumber { get; }
+    public string CaseNumber { get; private set; }
+    public string IncidentNumber { get; private set; }
 
     public string Nature
     {
@@ -237,6 +236,10 @@ public class IncidentRecordViewModel : LoggingBaseViewModel, IDestructible, IEqu
 
     private void UpdateFields()
     {
+        CaseNumber = _incidentRecord?.CaseNumber.FormatCaseNumber();
+        IncidentNumber = _incidentRecord?.IncidentNumber;
+        RaisePropertyChanged(nameof(CaseNumber));
+        RaisePropertyChanged(nameof(IncidentNumber));
         Nature = GetValueWithEmptyFallback(IncidentRecord?.Nature, Resources.Records_EmptyField);
         AllOfficers = GetValueWithEmptyFallback(GetAllOfficers(), Resources.Records_EmptyField);
         CreationTime = IncidentRecord?.CreationTime;
