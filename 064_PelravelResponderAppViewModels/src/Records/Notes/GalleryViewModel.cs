@@ -107,9 +107,11 @@ public class GalleryViewModel : ViewModelNavigationBase, ITrackIsEnabled, IDispl
 
     private void InitializeItems(INote note, INoteItem selectedItem)
     {
+        var oldItems = MediaItems;
         var items = note.Items.Values.OfType<IMediaNoteItem>().Select(_itemFactory.Create).OfType<IMediaNoteItemViewModel>();
         MediaItems = new ObservableCollection<IMediaNoteItemViewModel>(items);
         SelectedMediaItem = MediaItems.FirstOrDefault(x => Equals(x.Item, selectedItem)) ?? MediaItems.FirstOrDefault();
+        oldItems?.ForEach(x => x.Destroy());
         if (SelectedMediaItem is IDurationNoteItemViewModel durationItem)
             durationItem.Play();
         RaiseCommandChanges();
@@ -174,6 +176,7 @@ public class GalleryViewModel : ViewModelNavigationBase, ITrackIsEnabled, IDispl
             _noteVm.Refresh();
 
             MoveFromDeletedItem(viewModelIndex);
+            item.Destroy();
         }
     }
 
