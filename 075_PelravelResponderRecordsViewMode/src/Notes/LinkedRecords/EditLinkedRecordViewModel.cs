@@ -38,6 +38,7 @@ public class EditLinkedRecordViewModel : BaseSimpleFormViewModel<IForm>
     private EditLinkedRecordActions _actions;
     private ActionCommand _removeCommand;
     private ActionCommand _closeCommand;
+    private Action _releaseIncidentRecord;
 
     public EditLinkedRecordViewModel(ILogger<EditLinkedRecordViewModel> logger, IFormViewModelContext context)
         : base(logger, context)
@@ -125,8 +126,14 @@ public class EditLinkedRecordViewModel : BaseSimpleFormViewModel<IForm>
         base.OnInitialiseForm(form, activate);
         Actions = Context.UiContext.ParameterizedViewModelFactory.CreateViewModel<EditLinkedRecordActions, IFormViewModelContext, IForm>(Context, form);
         _noteLink.IncidentRecordChanged += NoteLinkOnIncidentRecordChanged;
-        _noteLink.EditableIncidentRecord.ValueChanged += EditableIncidentRecordOnValueChanged;
-        _noteLink.EditableIncidentRecord.Activate();
+        var incidentRecord = _noteLink.EditableIncidentRecord;
+        incidentRecord.ValueChanged += EditableIncidentRecordOnValueChanged;
+        incidentRecord.Activate();
+        _releaseIncidentRecord = () =>
+        {
+            incidentRecord.ValueChanged -= EditableIncidentRecordOnValueChanged;
+            incidentRecord.Deactivate();
+        };
         IsFormAvailable = true;
     }
 
@@ -136,8 +143,8 @@ public class EditLinkedRecordViewModel : BaseSimpleFormViewModel<IForm>
         _actions.Destroy();
         _actions = null;
         _noteLink.IncidentRecordChanged -= NoteLinkOnIncidentRecordChanged;
-        _noteLink.EditableIncidentRecord.ValueChanged -= EditableIncidentRecordOnValueChanged;
-        _noteLink.EditableIncidentRecord.Deactivate();
+        _releaseIncidentRecord?.Invoke();
+        _releaseIncidentRecord = null;
         IsFormAvailable = false;
     }
 

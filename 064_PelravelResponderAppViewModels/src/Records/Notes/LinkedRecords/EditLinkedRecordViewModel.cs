@@ -59,6 +59,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
         /// </summary>
         private ActionCommandBase _removeCommand = null!;
         private LoggingActionCommand _closeCommand = null!;
+        private Action? _releaseIncidentRecord;
 
         /// <summary>
         ///     Initializes a new instance of the <see cref="EditLinkedRecordViewModel" /> class.
@@ -183,8 +184,14 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
             // Both handlers are removed again in DestroyForm. A changed record rebuilds the form,
             // and a changed value rechecks permissions.
             _noteLink.IncidentRecordChanged += NoteLinkOnIncidentRecordChanged;
-            _noteLink.EditableIncidentRecord.ValueChanged += EditableIncidentRecordOnValueChanged;
-            _noteLink.EditableIncidentRecord.Activate(ActivationReason.Edit);
+            var incidentRecord = _noteLink.EditableIncidentRecord;
+            incidentRecord.ValueChanged += EditableIncidentRecordOnValueChanged;
+            incidentRecord.Activate(ActivationReason.Edit);
+            _releaseIncidentRecord = () =>
+            {
+                incidentRecord.ValueChanged -= EditableIncidentRecordOnValueChanged;
+                incidentRecord.Deactivate();
+            };
 
             IsFormAvailable = true;
         }
@@ -197,15 +204,16 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
         protected override void DestroyForm()
         {
             // Mirrors InitialiseForm: it unsubscribes both handlers and deactivates the record
-            // that was activated there.
+            // that was activated there, even when the link now holds another record.
             base.DestroyForm();
 
             if (_noteLink != null)
             {
                 _noteLink.IncidentRecordChanged -= NoteLinkOnIncidentRecordChanged;
-                _noteLink.EditableIncidentRecord.ValueChanged -= EditableIncidentRecordOnValueChanged;
-                _noteLink.EditableIncidentRecord.Deactivate();
             }
+
+            _releaseIncidentRecord?.Invoke();
+            _releaseIncidentRecord = null;
 
             
 
