@@ -19,7 +19,9 @@ public class FileImportDialogViewModel : BaseDialogViewModel
     private readonly IFileMediaCaptureService _fileMediaCaptureFactory;
     private readonly IUiContext _uiContext;
     private readonly IFileOpener _fileOpener;
+    private readonly ILogger<FileImportDialogViewModel> _logger;
     private bool _isLoading;
+    private bool _isClosed;
     private NoteViewModel _note;
     private ICollectionView _fileCollectionView;
 
@@ -33,6 +35,7 @@ public class FileImportDialogViewModel : BaseDialogViewModel
         _fileMediaCaptureFactory = fileMediaCaptureFactory;
         _uiContext = uiContext;
         _fileOpener = fileOpener;
+        _logger = logger;
         _isLoading = true;
     }
 
@@ -76,16 +79,30 @@ public class FileImportDialogViewModel : BaseDialogViewModel
 
     private async Task InitialiseFilesAsync(string[] files)
     {
-        var fileCaptures = await _fileMediaCaptureFactory.CreateFilesAsync(files);
-        Files = new ObservableCollection<FileMediaCaptureViewModel>(fileCaptures.Select(CreateFileMediaCaptureViewModel));
+        try
+        {
+            var fileCaptures = await _fileMediaCaptureFactory.CreateFilesAsync(files);
+            if (_isClosed)
+            {
+                return;
+            }
+            Files = new ObservableCollection<FileMediaCaptureViewModel>(fileCaptures.Select(CreateFileMediaCaptureViewModel));
 
-        _fileCollectionView = _uiContext.CollectionViewManager.GetDefaultView(Files);
-        _fileCollectionView.GroupDescriptions.Add(new PropertyGroupDescription(nameof(FileMediaCaptureViewModel.FileError)));
-        _fileCollectionView.SortDescriptions.Add(new SortDescription(nameof(FileMediaCaptureViewModel.FileError), SortDirection.Descending));
-        _fileCollectionView.SortDescriptions.Add(new SortDescription(nameof(FileMediaCaptureViewModel.Filename), SortDirection.Ascending));
+            _fileCollectionView = _uiContext.CollectionViewManager.GetDefaultView(Files);
+            _fileCollectionView.GroupDescriptions.Add(new PropertyGroupDescription(nameof(FileMediaCaptureViewModel.FileError)));
+            _fileCollectionView.SortDescriptions.Add(new SortDescription(nameof(FileMediaCaptureViewModel.FileError), SortDirection.Descending));
+            _fileCollectionView.SortDescriptions.Add(new SortDescription(nameof(FileMediaCaptureViewModel.Filename), SortDirection.Ascending));
 
-        Files.CollectionChanged += (_, _) => RaiseCommandChanges();
-        IsLoading = false;
+            Files.CollectionChanged += (_, _) => RaiseCommandChanges();
+        }
+        catch (Exception ex)
+        {
+            _logger.LogError(ex, "Failed to load files for import");
+        }
+        finally
+        {
+            IsLoading = false;
+        }
     }
 
     private FileMediaCaptureViewModel CreateFileMediaCaptureViewModel(IFileMediaCapture file)
@@ -147,6 +164,8 @@ public class FileImportDialogViewModel : BaseDialogViewModel
     private void RaiseCommandChanges()
     {
         ImportCommand.RaiseCanExecuteChanged();
+        RemoveCommand.RaiseCanExecuteChanged();
+        OpenCommand.RaiseCanExecuteChanged();
     }
 
     public override void Close()
@@ -178,6 +197,7 @@ public class FileImportDialogViewModel : BaseDialogViewModel
     public override void OnClosed()
     {
         base.OnClosed();
+        _isClosed = true;
         _fileCollectionView?.Destroy();
         Files?.ForEach(vm => vm.Destroy());
     }
