@@ -130,5 +130,9 @@ public class MediaDialogState : ViewModelBase, IDestructible
         _uiContext.Messenger.Unsubscribe<MediaRecordMessage>(OnMediaRecordRequested);
         _uiContext.NavigationService.RegionCollection.RegionAdded -= RegionCollectionOnRegionAdded;
         _uiContext.NavigationService.RegionCollection.RegionRemoved -= RegionCollectionOnRegionRemoved;
+        if (_uiContext.NavigationService.RegionCollection.ContainsRegionByName("WorkspaceRegion"))
+        {
+            _uiContext.NavigationService.RegionCollection["WorkspaceRegion"].Navigated -= WorkspaceRegionOnNavigated;
+        }
     }
 }
