@@ -136,15 +136,19 @@ public abstract class RecordMediaDialogViewModel : BaseMediaDialogViewModel
     private void StartTimer()
     {
         _recordingStartTime = DateTimeOffset.Now;
-        _durationTimer = new System.Threading.Timer(UpdateDuration, new System.Threading.AutoResetEvent(false), 0, 500);
+        _durationTimer = new System.Threading.Timer(UpdateDuration, null, 0, 500);
     }
 
     private void UpdateDuration(object state)
     {
-        if (_recordingStartTime.HasValue)
+        _uiContext.DispatchService.InvokeAsync(() =>
         {
-            RecordingDuration = DateTimeOffset.Now.Subtract(_recordingStartTime.Value);
-        }
+            var startTime = _recordingStartTime;
+            if (startTime.HasValue)
+            {
+                RecordingDuration = DateTimeOffset.Now.Subtract(startTime.Value);
+            }
+        });
     }
 
     private void HandleCaptureStatusChanged(object sender, EventArgs e)
@@ -211,7 +215,12 @@ public abstract class RecordMediaDialogViewModel : BaseMediaDialogViewModel
 
     private void DeviceChoiceOnSelectedDeviceChanged(object sender, EventArgs e)
     {
+        var wasRecording = IsRecording;
         CleanupRecording();
+        if (wasRecording)
+        {
+            return;
+        }
         CreateCurrentCapture();
         RaisePropertyChanged(nameof(CanAddMedia));
     }
@@ -248,6 +257,7 @@ public abstract class RecordMediaDialogViewModel : BaseMediaDialogViewModel
 
     private void DisposeDuration()
     {
+        _recordingStartTime = null;
         _durationTimer?.Dispose();
         _durationTimer = null;
         RecordingDuration = null;
