@@ -94,8 +94,10 @@ public class PhotoCaptureDialogViewModel : BaseDialogViewModel
 
     private void PhotoCaptureOnStatusChanged(object sender, EventArgs e)
     {
+        var photoCapture = _photoCapture;
         _uiContext.DispatchService.InvokeAsync(() =>
         {
+            if (_photoCapture is null || !ReferenceEquals(photoCapture, _photoCapture)) return;
             IsRecording = _photoCapture.Status == CapturingStatus.Capturing;
             TakePhotoCommand.RaiseCanExecuteChanged();
 
