@@ -220,6 +220,7 @@ namespace Pelravel.Responder.Records.ViewModels.Notes.Workspace
             this.NoteLinks?.Destroy();
             this.NoteTags?.Destroy();
             this.NoteSyncSummary?.Destroy();
+            (this.NoteCommands as IDestructible)?.Destroy();
 
             this.MenuItemViewModels?.ForEach(x => x.Destroy());
         }
