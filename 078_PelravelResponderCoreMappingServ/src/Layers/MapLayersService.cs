@@ -59,7 +59,7 @@ namespace Pelravel.Responder.Core.Mapping.Services.Internal.Layers
                 // is held.
                 if (notifyStateChange)
                 {
-                    StateChanged?.Invoke(this, _state);
+                    StateChanged?.Invoke(this, value);
                 }
             }
         }
