@@ -53,9 +53,11 @@ public class OnlineMapLayerManager : IOnlineMapLayerManager, ISessionAware
     {
         if (!_featureService.IsUwmLayersEnabled()) return;
 
-        // Any failure in the fetch, cancellation included, yields an empty list. That empty list
-        // still replaces the current layers below and still raises `LayersLoaded`.
+        // Any failure in the fetch, cancellation included, yields the shared empty list. Layers
+        // already loaded then stay and `LayersLoaded` is not raised; with none loaded, the empty
+        // list is published.
         var onlineLayers = await GetUwmLayers(token);
+        if (ReferenceEquals(onlineLayers, ImmutableList<IMapLayer>.Empty) && Layers?.Count > 0) return;
 
         lock (_lock)
         {

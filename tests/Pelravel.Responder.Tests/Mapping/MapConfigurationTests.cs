@@ -88,6 +88,13 @@ public class MapConfigurationTests
 
         Assert.Equal([MapLayersServiceState.Updating, MapLayersServiceState.Initialized], states);
         Assert.Equal(5, layers.Layers.Count);
+
+        // A refresh that fails keeps the layers already loaded.
+        refreshed = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+        host.ConfigService.Reply(Answer(HttpStatusCode.NotFound));
+        layers.RequestLayersRefresh();
+        await MappingTestHost.WithinAsync(refreshed.Task);
+        Assert.Equal(5, layers.Layers.Count);
     }
 
     private static Func<HttpRequestMessage, HttpResponseMessage> Answer(HttpStatusCode status) => request =>
