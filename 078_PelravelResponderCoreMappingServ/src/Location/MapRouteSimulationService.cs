@@ -161,7 +161,7 @@ public class MapRouteSimulationService : IMapRouteSimulationService, IMapLocatio
         LocationUpdated?.Invoke(this, _lastKnownLocation);
         if (isAtEnd)
         {
-            _simulatedLocationDataSource.StopAsync();
+            StopSimulation();
         }
     }
 

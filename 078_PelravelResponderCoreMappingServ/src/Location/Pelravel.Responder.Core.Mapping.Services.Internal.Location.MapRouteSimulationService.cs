@@ -158,7 +158,7 @@ public class MapRouteSimulationService : IMapRouteSimulationService, ISessionAwa
                              _simulatedLocationDataSource.Locations.Count - 1;
         _lastKnownLocation = ConvertToSimulatedLocation(e);
         LocationUpdated?.Invoke(this, _lastKnownLocation);
-        if (isLastLocation) _simulatedLocationDataSource.StopAsync();
+        if (isLastLocation) StopSimulation();
     }
 
     protected virtual ILocation? ConvertToSimulatedLocation(Esri.ArcGISRuntime.Location.Location e)

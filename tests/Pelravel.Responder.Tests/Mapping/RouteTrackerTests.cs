@@ -71,6 +71,26 @@ public class RouteTrackerTests
         Assert.Equal(Incident, newRoute.End.Location);
     }
 
+    [Fact]
+    public async Task ASimulatedDrive_StopsAtTheIncident_AndTheMapFollowsTheDeviceAgain()
+    {
+        await using var drive = await Drive.StartAsync();
+        var simulation = drive.Host.Get<IMapRouteSimulationService>();
+        var ended = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+        simulation.StatusUpdated += (_, _) =>
+        {
+            if (!simulation.IsAvailable)
+                ended.TrySetResult(true);
+        };
+        simulation.IsRouteSimEnabled = true;
+        simulation.IterationRate = 1000;
+
+        simulation.StartSimulation(drive.Tracker.Route);
+
+        await MappingTestHost.WithinAsync(ended.Task);
+        Assert.Equal(Start, drive.Host.Get<IMapLocationService>().LastKnownLocation?.GeoCoordinate);
+    }
+
     /// <summary>
     /// A signed-in session with the demo position at the start, a route solved to the incident and
     /// its tracker.
@@ -82,6 +102,8 @@ public class RouteTrackerTests
         private (double X, double Y)? _last;
 
         public IRouteTracker Tracker { get; private set; } = null!;
+
+        public MappingTestHost Host => _host;
 
         public static async Task<Drive> StartAsync(TrackerType tracker = TrackerType.Responder)
         {
