@@ -41,6 +41,10 @@ public class OfflineMapGeocoder : IOfflineMapGeocoder
                 successAction.Invoke(OfflineSuggestResults.FromResults(results));
             }
         }
+        catch (OperationCanceledException)
+        {
+            // A superseded or cancelled request reports nothing.
+        }
         catch
         {
             successAction.Invoke(OfflineSuggestResults.FromError());
