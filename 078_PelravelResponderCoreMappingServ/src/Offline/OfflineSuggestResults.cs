@@ -20,7 +20,7 @@ public class OfflineSuggestResults : IGisSuggestedAddressResults
         return new OfflineSuggestResults
         {
             Suggestions = [],
-            HasError = false
+            HasError = true
         };
     }
 
