@@ -39,6 +39,7 @@ public class ArcGisRoute : IRoute, IParameterized<RouteResult>
         CompleteGeometry = arcRoute.Geometry;
         DrivingInstructionRoutePoints = CompleteGeometry.CreateRoutePointsFromRoute();
 
+        RouteSegments = ImmutableArray<Polyline>.Empty;
         for (int i = 1; i < DrivingInstructionRoutePoints.Count; i++)
         {
             RouteSegments = RouteSegments.Add(GetGeometryBetweenRoutePoints(DrivingInstructionRoutePoints[i - 1], DrivingInstructionRoutePoints[i]));
@@ -61,7 +62,7 @@ public class ArcGisRoute : IRoute, IParameterized<RouteResult>
     public void IncorporateRouteTrackingProgressUpdate(RouteTrackingProgress update)
     {
         RouteParameters.Start = update.RemainingGeometry.Points.FirstOrDefault()?.ToRouteStop() ?? RouteParameters.Destination;
-        TravelTimeMinutes -= (int)(TravelTimeMinutes * update.RemainingDistanceMeters / TravelDistance);
+        TravelTimeMinutes = (int)(TravelTimeMinutes * update.RemainingDistanceMeters / TravelDistance);
         TravelDistance = update.RemainingDistanceMeters;
 
         RouteTrackingSubDirections = UpdateDrivingSegments(update);
@@ -86,7 +87,7 @@ public class ArcGisRoute : IRoute, IParameterized<RouteResult>
         if (!RouteTrackingSegmentIndex.HasValue || DrivingInstructions == null)
             return RouteTrackingSubDirections = null;
         
-        while (RemainingDistanceAlongCurrentSegment(routeTrackingProgress) <= 0)
+        while (RouteTrackingSegmentIndex.Value + 1 < RouteSegments.Length && RemainingDistanceAlongCurrentSegment(routeTrackingProgress) <= 0)
         {
             Polyline nextPolyline = RouteSegments[RouteTrackingSegmentIndex.Value + 1];
             int nextMainDrivingInstructionIndex = DrivingInstructions.MainManeuver(nextPolyline).Index;
