@@ -269,6 +269,7 @@ public abstract class BaseRouteTracker : ViewModelBase, IParameterized<IRouter>,
 
     public virtual void Dispose()
     {
+        if (_router != null) _router.StateChanged -= RouterOnStateChanged;
         _locationQueuer.Dispose();
         StopTrackingRoute();
     }
