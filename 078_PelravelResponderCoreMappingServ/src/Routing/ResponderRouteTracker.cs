@@ -226,7 +226,7 @@ public class ResponderRouteTracker : BaseRouteTracker
 			for (int pointIndex = 0; pointIndex < routePart.Points.Count; pointIndex++)
 			{
 				var point = routePart.Points[pointIndex];
-				if (partIndex <= proximityResult.PartIndex && pointIndex <= proximityResult.PointIndex)
+				if (partIndex < proximityResult.PartIndex || (partIndex == proximityResult.PartIndex && pointIndex <= proximityResult.PointIndex))
 				{
 					traversedPoints.Add(point);
 				}
