@@ -65,7 +65,7 @@ public class Router : BasePendingTask, IRouter, IDisposable, IParameterized<Rout
                 return;
 
             StateChanged -= OnRouterOnStateChanged;
-            taskCompletionSource.SetResult(args.State.LatestSolveAttemptResult!);
+            taskCompletionSource.TrySetResult(args.State.LatestSolveAttemptResult!);
         }
 
         StateChanged += OnRouterOnStateChanged;
@@ -73,8 +73,9 @@ public class Router : BasePendingTask, IRouter, IDisposable, IParameterized<Rout
 
         await using CancellationTokenRegistration _ = cancellationToken.Register(() =>
         {
+            StateChanged -= OnRouterOnStateChanged;
             CancelSolve();
-            taskCompletionSource.SetCanceled(cancellationToken);
+            taskCompletionSource.TrySetCanceled(cancellationToken);
         });
 
         return await taskCompletionSource.Task;
