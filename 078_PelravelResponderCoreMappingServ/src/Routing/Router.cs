@@ -108,6 +108,7 @@ namespace Pelravel.Responder.Core.Mapping.Services.Internal.Routing
             // stops a later cancellation from cancelling a newer solve.
             await using CancellationTokenRegistration registration = cancellationToken.Register(delegate
             {
+                StateChanged -= handleStateUpdate;
                 CancelSolve();
                 taskCompletionSource.TrySetCanceled(cancellationToken);
             });
