@@ -713,7 +713,7 @@ namespace Pelravel.Responder.Records.Views.TextEditing
 
                 var targetIndex = Math.Max(0, index - 1);
                 var targetVisual = _itemManager.FindVisibleItemAtIndex(targetIndex);
-                _selectionManager.Caret = new TextOffset(targetIndex, targetVisual.Length);
+                _selectionManager.Caret = new TextOffset(targetIndex, index > 0 && targetVisual != null ? targetVisual.Length : 0);
             }
             else if (visual is TextItemVisual textItem)
             {

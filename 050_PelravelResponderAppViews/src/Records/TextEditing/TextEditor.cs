@@ -711,12 +711,12 @@ namespace Pelravel.Responder.App.Views.Records.TextEditing
             if (visual.Length <= textRange.Length) // delete whole visual
             {
                 _itemManager.RemoveItem(visual);
-                // The caret moves to the end of the item before the removed one, or to item 0 when
-                // index 0 was removed. Example: removing media at index 3 puts the caret at the
-                // end of item 2.
+                // The caret moves to the end of the item before the removed one, or to the start
+                // of item 0 when index 0 was removed. Example: removing media at index 3 puts the
+                // caret at the end of item 2.
                 var textIndex = Math.Max(0, index - 1);
                 var textVisual = _itemManager.FindVisibleItemAtIndex(textIndex);
-                _selectionManager.Caret = new TextOffset(textIndex, textVisual.Length);
+                _selectionManager.Caret = new TextOffset(textIndex, index > 0 && textVisual != null ? textVisual.Length : 0);
             }
             else // partial delete, must be text
             {
