@@ -46,8 +46,6 @@ namespace Pelravel.Responder.Records.ViewModels.IncidentRecord
             _isCallForService = isCallForService;
 
             _incidentRecord = incidentRecord;
-            CaseNumber = incidentRecord?.CaseNumber.FormatCaseNumber();
-            IncidentNumber = incidentRecord?.IncidentNumber;
 
             HookRecord();
             UpdateFields();

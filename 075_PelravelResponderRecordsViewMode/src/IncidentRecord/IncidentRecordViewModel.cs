@@ -45,8 +45,6 @@ public class IncidentRecordViewModel : LoggingBaseViewModel, IDestructible, IEqu
         _uiContext = uiContext;
         _viewType = viewType;
         _incidentRecord = incidentRecord;
-        CaseNumber = incidentRecord?.CaseNumber.FormatCaseNumber();
-        IncidentNumber = incidentRecord?.IncidentNumber;
 
         // Hooking comes before populating, so the initial values are read while change
         // notifications are already wired.

@@ -47,8 +47,6 @@ namespace Pelravel.Responder.App.ViewModels.Records.IncidentRecord
         {
             _incidentRecord = incidentRecord;
 
-            CaseNumber = incidentRecord?.CaseNumber.FormatCaseNumber();
-            IncidentNumber = incidentRecord?.IncidentNumber;
             FormLabel = formLabel;
             SearchText = searchText;
 
