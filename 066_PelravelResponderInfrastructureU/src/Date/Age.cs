@@ -57,9 +57,7 @@ public struct Age(int years, int days)
         if (AgeInYears(dateOfBirth, date) is { } years)
         {
             int days;
-            // The day is clamped to the month's length, so a 29 February birthday maps to 28
-            // February in non-leap years instead of throwing.
-            DateOnly dobInDateYear = new(date.Year, dateOfBirth.Month, Math.Min(dateOfBirth.Day, DateTime.DaysInMonth(date.Year, dateOfBirth.Month)));
+            DateOnly dobInDateYear = AnniversaryIn(dateOfBirth, date.Year);
 
             // Example: a person born 2000-03-10 has an anniversary on day 70 of 2024. On
             // 2024-03-15 (day 75) days is 5. On 2024-03-05 (day 65) the else branch counts from
@@ -73,7 +71,7 @@ public struct Age(int years, int days)
             {
                 //If we have not crossed DOB this year then days are counted from
                 //the DOB anniversary in the previous year
-                DateOnly dobInPreviousYear = new(date.Year - 1, dateOfBirth.Month, Math.Min(dateOfBirth.Day, DateTime.DaysInMonth(date.Year - 1, dateOfBirth.Month)));
+                DateOnly dobInPreviousYear = AnniversaryIn(dateOfBirth, date.Year - 1);
                 days = date.DayNumber - dobInPreviousYear.DayNumber;
             }
 
@@ -101,8 +99,15 @@ public struct Age(int years, int days)
         // Years between
         int result = date.Year - dateOfBirth.Year;
         // If the current month + day is before the second date's month + day, subtract 1 from the years between
-        return date.Month < dateOfBirth.Month || (date.Month == dateOfBirth.Month && date.Day < Math.Min(dateOfBirth.Day, DateTime.DaysInMonth(date.Year, date.Month)))
+        return date.Month < dateOfBirth.Month || (date.Month == dateOfBirth.Month && date.Day < AnniversaryIn(dateOfBirth, date.Year).Day)
             ? result - 1
             : result;
     }
+
+    /// <summary>
+    /// The birthday's anniversary in the given year. The day is clamped to the month's length, so a
+    /// 29 February birthday maps to 28 February in non-leap years instead of throwing.
+    /// </summary>
+    private static DateOnly AnniversaryIn(DateOnly dateOfBirth, int year) =>
+        new(year, dateOfBirth.Month, Math.Min(dateOfBirth.Day, DateTime.DaysInMonth(year, dateOfBirth.Month)));
 }

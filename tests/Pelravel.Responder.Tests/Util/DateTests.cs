@@ -43,7 +43,7 @@ public class DateTests
 
         Assert.Equal(23, age?.Years);
         Assert.Equal(361, age?.Days);
-        // The year before 2024-01-02 holds no 29 February; a 29 February birthday is reached on 28 February.
+        // Before the birthday, days count from last year's birthday; a 29 February birthday is reached on 28 February.
         Assert.Equal(362, Age.AgeInYearsAndDaysOnDate(new DateOnly(2000, 1, 5), new DateOnly(2024, 1, 2))?.Days);
         Assert.Equal(23, Age.AgeInYearsOnDate(new DateOnly(2000, 2, 29), new DateOnly(2023, 2, 28))?.Years);
         Assert.Null(Age.AgeInYearsOnDate(new DateOnly(2024, 1, 2), new DateOnly(2024, 1, 1)));
