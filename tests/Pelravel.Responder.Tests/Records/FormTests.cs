@@ -70,28 +70,6 @@ public class FormTests : IDisposable
     [Fact]
     public async Task ASavedForm_IsLoadedAgain_WhenTheOfficerSignsInNextTime()
     {
-        var gateway = new Gateway();
-        string id;
-        await using (var first = new RecordsTestHost(_root, gateway))
-        {
-            await first.SignInAsync();
-            var form = NewReport(first, gateway, HttpStatusCode.OK);
-            id = form.Id;
-            Field(form, "main/summary").SetValueFromEdit("Stopped a car");
-            await RecordsTestHost.UntilAsync(() => form.SyncManager.SendStatus == SendStatus.Sent && form.SyncManager.SaveStatus == SaveStatus.Saved);
-        }
-
-        await using var second = new RecordsTestHost(_root, gateway);
-        await second.SignInAsync();
-
-        var loaded = second.Get<IFormsService>().GetForm(id);
-        Assert.Equal("Stopped a car", Field(loaded, "main/summary").Value);
-        Assert.Equal(SendStatus.Sent, loaded.SyncManager.SendStatus);
-    }
-
-    [Fact]
-    public async Task ThePlaceAFormWasCreated_StillGivesItsCreationAddressAfterTheNextSignIn()
-    {
         var place = new GeoCoordinate(51.5, -0.12);
         var location = Fake.Of<ILocationService>(null, ("GetLastKnownLocation", Fake.Of<ILocation>(null, ("GeoCoordinate", place))));
         var gateway = new Gateway();
@@ -108,8 +86,11 @@ public class FormTests : IDisposable
         await using var second = new RecordsTestHost(_root, gateway);
         await second.SignInAsync();
 
-        var loaded = (IFormInternal)second.Get<IFormsService>().GetForm(id)!;
-        Assert.Equal(AddressValue.FromLocation(place), loaded.InternalFormMetaData.CreationAddressValueSource.Value);
+        var loaded = second.Get<IFormsService>().GetForm(id);
+        Assert.Equal("Stopped a car", Field(loaded, "main/summary").Value);
+        Assert.Equal(SendStatus.Sent, loaded.SyncManager.SendStatus);
+        // The place the form was created still gives its creation address.
+        Assert.Equal(AddressValue.FromLocation(place), ((IFormInternal)loaded!).InternalFormMetaData.CreationAddressValueSource.Value);
     }
 
     [Fact]
