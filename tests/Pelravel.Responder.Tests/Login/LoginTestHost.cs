@@ -41,7 +41,7 @@ namespace Pelravel.Responder.Tests.Login;
 /// One run of the program with the login part as the host registers it, on the preferences,
 /// storage and view-model infrastructure of PreferencesTestHost in a test folder. The gateway
 /// answers the generated login and agency clients from a handler. Replaced is what other parts,
-/// Windows or outside servers hand in: the identity provider (the OIDC client of 018), the
+/// Windows or outside servers hand in: the identity provider (the OIDC client of Core.Login.Internal.IdentityModelOidc), the
 /// configuration part's spec, device, feature and code table services (their server provisioning
 /// comes through distribution), location policy, the WPF dispatcher and its timers, the app
 /// activity monitor and the package. A second host on the same folder is the program started again.

@@ -17,7 +17,7 @@ namespace Pelravel.Responder.Tests.ViewModels;
 
 /// <summary>
 /// The view-model infrastructure as AddViewModelInfrastructureComponents registers it. The Windows
-/// part (028) needs a running WPF application, so its dispatcher is replaced by one that runs work
+/// part (Infrastructure.ViewModels.Internal.Windows) needs a running WPF application, so its dispatcher is replaced by one that runs work
 /// inline, and the Windows-only services the UI context carries are empty proxies.
 /// </summary>
 internal sealed class ViewModelTestHost : IDisposable

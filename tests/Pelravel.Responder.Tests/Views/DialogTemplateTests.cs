@@ -24,7 +24,7 @@ public class DialogTemplateTests
             .ToDictionary(Path.GetFileNameWithoutExtension, Path.GetDirectoryName);
 
         var templates = new Dictionary<string, (XElement Template, string Assembly)>();
-        var app = XDocument.Load(Path.Combine(root, "031_PelravelResponderApp", "src", "App.xaml"));
+        var app = XDocument.Load(Path.Combine(root, "Pelravel.Responder.App", "src", "App.xaml"));
         foreach (var source in app.Descendants().Select(element => (string?)element.Attribute("Source")).OfType<string>())
         {
             var (assembly, path) = Split(source.Replace("pack://application:,,,", "").TrimStart('/'), ";component/");
