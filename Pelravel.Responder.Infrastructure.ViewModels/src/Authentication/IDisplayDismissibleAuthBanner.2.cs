@@ -1,6 +1,0 @@
-namespace Pelravel.Responder.Infrastructure.ViewModels.Authentication;
-
-public interface IDisplayDismissibleAuthBanner
-{
-    bool ShowDismissibleBanner { get; }
-}

@@ -1,5 +1,0 @@
-namespace Pelravel.Responder.Infrastructure.ViewModels.Banners;
-public interface IOfflineBannerViewModel
-{
-    bool IsVisible { get; }
-}

@@ -1,6 +1,0 @@
-namespace Pelravel.Responder.Infrastructure.ViewModels.Collections;
-public enum SortDirection
-{
-    Ascending,
-    Descending
-}

@@ -1,6 +1,0 @@
-namespace Pelravel.Responder.Infrastructure.ViewModels.Helpers;
-public static class BoolValues
-{
-    public static bool True => true;
-    public static bool False => false;
-}

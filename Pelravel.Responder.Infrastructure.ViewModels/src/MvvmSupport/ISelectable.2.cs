@@ -1,7 +1,0 @@
-namespace Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport;
-
-public interface ISelectable
-{
-    bool CanSelect { get; }
-    bool IsSelected { get; set; }
-}

@@ -1,5 +1,0 @@
-namespace Pelravel.Responder.Infrastructure.ViewModels.Window;
-public interface IWindowUtils
-{
-    void BringMainWindowToFront();
-}
