@@ -1,8 +1,0 @@
-namespace Pelravel.Responder.Infrastructure.ApplicationInfo.Internal.Logging
-{
-    public enum UpdateOperation
-    {
-        CheckForUpdates,
-        Update
-    }
-}
