@@ -1,8 +1,8 @@
 /*
- * The merge and edit operations of BaseSubModelCollection, brought in from the older CAD copy: a
- * batch of server records is merged by key (new keys are created, known keys updated and, when
- * asked, keys no longer sent are removed), single records are added or updated, and entries are
- * removed or cleared. Each change raises CollectionChanged once, after the update has concluded.
+ * The merge and edit operations of BaseSubModelCollection: a batch of server records is merged
+ * by key (new keys are created, known keys updated and, when asked, keys no longer sent are
+ * removed), single records are added or updated, and entries are removed or cleared. Each change
+ * raises CollectionChanged once, after the update has concluded.
  */
 using Pelravel.Responder.App.Services.Shared.Models.SubModelCollection;
 
