@@ -39,8 +39,7 @@ public class CadEntityCollection<TEntity, TKey, TDto> : ICadEntityCollection<TEn
 		var entity = GetAndAddReference(key);
 		// Disposing the returned reference lowers the count and re-checks the key against this
 		// captured instance.
-		var reference = new CadEntityReference<TEntity>(entity, () => RemoveReference(key, entity));
-		return reference;
+		return new CadEntityReference<TEntity>(entity, () => RemoveReference(key, entity));
 	}
 
 	private void RemoveReference(TKey key, TEntity entity)
@@ -99,8 +98,7 @@ public class CadEntityCollection<TEntity, TKey, TDto> : ICadEntityCollection<TEn
 			// Counting and lookup share one lock, so a concurrent UpdateCollections cannot discard
 			// the entity between them.
 			_referenceCounts.Increment(key);
-			var entity = GetOrCreate(key);
-			return entity;
+			return GetOrCreate(key);
 		}
 	}
 

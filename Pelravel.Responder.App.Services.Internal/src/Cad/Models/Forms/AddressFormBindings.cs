@@ -28,13 +28,12 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
         /// </summary>
         static string ToAddressPath(string subPath)
         {
-            return ToRootPath($"{subPath}");
+            return ToRootPath(subPath);
         }
 
         static string ToRootPath(string location)
         {
-            var path = $"$.{location}";
-            return path;
+            return $"$.{location}";
         }
 
         /// <summary>

@@ -116,8 +116,7 @@ public class FormIncidentRecord : BaseIncidentRecord, IEditableIncidentRecord
 
     private String? TryGetLocation(String locationFieldName)
     {
-        var addressLatitude = TryGetString(locationFieldName);
-        return addressLatitude;
+        return TryGetString(locationFieldName);
     }
 
     protected override void OnFieldValueChanged(Object sender, EventArgs e)

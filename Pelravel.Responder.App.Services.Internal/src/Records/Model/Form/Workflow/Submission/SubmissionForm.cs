@@ -67,8 +67,7 @@ public class SubmissionForm : BaseEditableForm<IInternalField, IField>, ISubmiss
         var dto = JsonConvert.DeserializeObject<SubmissionFormDto>(jsonString,
             NewtonsoftSerializerSettings.DefaultSettings())!;
         // The control passed here is the optional one from the constructor.
-        var updateRecord = dto.ToWorkflowUpdateRequest(_workflowControl);
-        return updateRecord;
+        return dto.ToWorkflowUpdateRequest(_workflowControl);
     }
 }
 
