@@ -211,6 +211,6 @@ public class CadUnitAssignedIncidents : BaseUnitSubModel, ICadUnitAssignedIncide
     {
         // Text filtering looks only at the assigned incident, so with nothing assigned the unit
         // never matches.
-        return ((IFilterable)AssignedIncident)?.ContainsText(textFilter) ?? false;
+        return AssignedIncident?.ContainsText(textFilter) ?? false;
     }
 }

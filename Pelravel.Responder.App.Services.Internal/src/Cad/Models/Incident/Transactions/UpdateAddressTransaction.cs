@@ -28,9 +28,9 @@ public partial class UpdateAddressTransaction(ICadContextInternal context, ICadI
     public override string TransactionKey => Value?.Key;
     public override IncidentTransactionType TransactionType => IncidentTransactionType.UpdateAddress;
     protected override void PrepareRevert(Address dto, ICadIncidentInternal incident, ICadUpdateContext updateContext) {
-        // The cast to ICadIncident is what reaches Location. When the incident has no location or
-        // no address, the snapshot is null and Revert passes null to UpdateFromAddressEditDto.
-        _revertDto = ((ICadIncident)incident).Location?.Address?.GetDto();
+        // When the incident has no location or no address, the snapshot is null and Revert
+        // passes null to UpdateFromAddressEditDto.
+        _revertDto = incident.Location?.Address?.GetDto();
     }
     protected override void Revert(ICadIncidentInternal incident, ICadUpdateContext updateContext) {
         incident.UpdateFromAddressEditDto(_revertDto, updateContext);

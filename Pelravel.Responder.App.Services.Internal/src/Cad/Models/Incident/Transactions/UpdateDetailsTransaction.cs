@@ -33,7 +33,7 @@ public partial class UpdateDetailsTransaction(ICadContextInternal context, ICadI
     protected override void PrepareRevert(IncidentTypeUpdate dto, ICadIncidentInternal incident, ICadUpdateContext updateContext) {
         // The snapshot captures the full edit state, not just the type, and Revert reapplies that
         // whole state.
-        _revertDto = ((ICadIncident)incident).ToIncidentEditDto();
+        _revertDto = incident.ToIncidentEditDto();
     }
     protected override void Revert(ICadIncidentInternal incident, ICadUpdateContext updateContext) {
         incident.UpdateFromIncidentEditDto(_revertDto, updateContext);
