@@ -129,11 +129,11 @@ namespace Pelravel.Responder.Search.Services.Internal
 		{
 			return new RecordsQueryDestination
 			{
-				Entity = CovertToQueryEntity(searchDestination.MasterEntity)
+				Entity = ConvertToQueryEntity(searchDestination.MasterEntity)
 			};
 		}
 
-		private RecordsQueryDestinationEntity CovertToQueryEntity(MasterEntity masterEntity) => masterEntity switch
+		private RecordsQueryDestinationEntity ConvertToQueryEntity(MasterEntity masterEntity) => masterEntity switch
 		{
 			MasterEntity.Person => RecordsQueryDestinationEntity.Person,
 			MasterEntity.EMSIncident => RecordsQueryDestinationEntity.Incident,

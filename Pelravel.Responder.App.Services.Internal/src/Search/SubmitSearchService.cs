@@ -187,11 +187,11 @@ public partial class SubmitSearchService : ISubmitSearchService
         // A records destination carries only the entity to query.
         return new RecordsQueryDestination()
         {
-            Entity = CovertToQueryEntity(searchDestination.MasterEntity)
+            Entity = ConvertToQueryEntity(searchDestination.MasterEntity)
         };
     }
 
-    private RecordsQueryDestinationEntity CovertToQueryEntity(MasterEntity masterEntity)
+    private RecordsQueryDestinationEntity ConvertToQueryEntity(MasterEntity masterEntity)
     {
         // Incident maps to Calls; the other values map to the member with the same name. Any
         // unlisted value throws ArgumentOutOfRangeException.
