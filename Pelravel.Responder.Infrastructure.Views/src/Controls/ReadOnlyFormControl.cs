@@ -24,21 +24,21 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         /// A change moves the SelectedItemChanged subscription from the old menu to the new one, so
         /// only the current menu drives scrolling.
         /// </summary>
-        public static readonly DependencyProperty NavigationMenuProperty = DependencyProperty.Register("NavigationMenu", typeof(SideNavigationMenu), typeof(ReadOnlyFormControl), (PropertyMetadata)new PropertyMetadata((object)null, new PropertyChangedCallback(OnNavigationMenuChanged)));
+        public static readonly DependencyProperty NavigationMenuProperty = DependencyProperty.Register("NavigationMenu", typeof(SideNavigationMenu), typeof(ReadOnlyFormControl), new PropertyMetadata((object)null, new PropertyChangedCallback(OnNavigationMenuChanged)));
 
         /// <summary>
         /// A change moves the StickyHeaderChanged subscription from the old content tree to the new
         /// one.
         /// </summary>
-        public static readonly DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(StickyHeaderTreeView), typeof(ReadOnlyFormControl), (PropertyMetadata)new PropertyMetadata((object)null, new PropertyChangedCallback(OnContentChanged)));
+        public static readonly DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(StickyHeaderTreeView), typeof(ReadOnlyFormControl), new PropertyMetadata((object)null, new PropertyChangedCallback(OnContentChanged)));
 
         /// <summary>
         /// Every change adjusts the menu selection and refreshes the can-execute state of
         /// ShowMasterCommand.
         /// </summary>
-        public static readonly DependencyProperty DisplayProperty = DependencyProperty.Register("Display", typeof(DisplayType), typeof(ReadOnlyFormControl), (PropertyMetadata)new PropertyMetadata((object)DisplayType.Normal, new PropertyChangedCallback(OnDisplayChanged)));
+        public static readonly DependencyProperty DisplayProperty = DependencyProperty.Register("Display", typeof(DisplayType), typeof(ReadOnlyFormControl), new PropertyMetadata(DisplayType.Normal, new PropertyChangedCallback(OnDisplayChanged)));
 
-        public static readonly DependencyProperty MinContentSizeProperty = DependencyProperty.Register("MinContentSize", typeof(double), typeof(ReadOnlyFormControl), (PropertyMetadata)new PropertyMetadata((object)400.0));
+        public static readonly DependencyProperty MinContentSizeProperty = DependencyProperty.Register("MinContentSize", typeof(double), typeof(ReadOnlyFormControl), new PropertyMetadata(400.0));
 
         /// <summary>
         /// True while one direction of the sync runs. It stays true across the awaited scroll, so
@@ -56,26 +56,26 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         public SideNavigationMenu NavigationMenu
         {
-            get => (SideNavigationMenu)((DependencyObject)this).GetValue(NavigationMenuProperty);
-            set => ((DependencyObject)this).SetValue(NavigationMenuProperty, (object)value);
+            get => (SideNavigationMenu)GetValue(NavigationMenuProperty);
+            set => SetValue(NavigationMenuProperty, value);
         }
 
         public StickyHeaderTreeView Content
         {
-            get => (StickyHeaderTreeView)((DependencyObject)this).GetValue(ContentProperty);
-            set => ((DependencyObject)this).SetValue(ContentProperty, (object)value);
+            get => (StickyHeaderTreeView)GetValue(ContentProperty);
+            set => SetValue(ContentProperty, value);
         }
 
         public DisplayType Display
         {
-            get => (DisplayType)((DependencyObject)this).GetValue(DisplayProperty);
-            set => ((DependencyObject)this).SetValue(DisplayProperty, (object)value);
+            get => (DisplayType)GetValue(DisplayProperty);
+            set => SetValue(DisplayProperty, value);
         }
 
         public double MinContentSize
         {
-            get => (double)((DependencyObject)this).GetValue(MinContentSizeProperty);
-            set => ((DependencyObject)this).SetValue(MinContentSizeProperty, (object)value);
+            get => (double)GetValue(MinContentSizeProperty);
+            set => SetValue(MinContentSizeProperty, value);
         }
 
         /// <summary>
@@ -108,10 +108,10 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         static ReadOnlyFormControl()
         {
-            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ReadOnlyFormControl), (PropertyMetadata)new FrameworkPropertyMetadata((object)typeof(ReadOnlyFormControl)));
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ReadOnlyFormControl), new FrameworkPropertyMetadata(typeof(ReadOnlyFormControl)));
         }
 
-        protected override AutomationPeer OnCreateAutomationPeer() => (AutomationPeer)new FrameworkElementAutomationPeer((FrameworkElement)this);
+        protected override AutomationPeer OnCreateAutomationPeer() => new FrameworkElementAutomationPeer(this);
 
         private static void OnDisplayChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -132,7 +132,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             ActionCommand showMasterCommand = _showMasterCommand;
             if (showMasterCommand == null)
                 return;
-            ((ActionCommandBase)showMasterCommand).RaiseCanExecuteChanged();
+            showMasterCommand.RaiseCanExecuteChanged();
         }
 
         private void ReSelectLast()
@@ -215,7 +215,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                 {
                     Display = DisplayType.MasterAndContent;
                     UIHelper.InvalidateFrameworkLayout(Content);
-                    ((UIElement)Content).UpdateLayout();
+                    Content.UpdateLayout();
                 }
                 await Content.ScrollToStickyHeader(NavigationMenu.SelectedItem);
                 _isUpdatingContent = false;

@@ -18,12 +18,12 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
     [ContentProperty("Content")]
     public class ResponderBulletDecorator : Panel
     {
-        public static readonly DependencyProperty BulletPositionProperty = DependencyProperty.Register("BulletPosition", typeof(BulletPosition), typeof(ResponderBulletDecorator), (PropertyMetadata)new FrameworkPropertyMetadata((object)BulletPosition.Left, FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange));
+        public static readonly DependencyProperty BulletPositionProperty = DependencyProperty.Register("BulletPosition", typeof(BulletPosition), typeof(ResponderBulletDecorator), new FrameworkPropertyMetadata(BulletPosition.Left, FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange));
 
         /// <summary>
         /// It has no layout flags, so toggling it alone does not re-arrange the panel.
         /// </summary>
-        public static readonly DependencyProperty UseDesiredLineHeightProperty = DependencyProperty.Register("UseDesiredLineHeight", typeof(bool), typeof(ResponderBulletDecorator), new PropertyMetadata((object)true));
+        public static readonly DependencyProperty UseDesiredLineHeightProperty = DependencyProperty.Register("UseDesiredLineHeight", typeof(bool), typeof(ResponderBulletDecorator), new PropertyMetadata(true));
 
         /// <summary>
         /// Holds Bullet and then Content, and its count is VisualChildrenCount.
@@ -36,14 +36,14 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         public BulletPosition BulletPosition
         {
-            get => (BulletPosition)((DependencyObject)this).GetValue(BulletPositionProperty);
-            set => ((DependencyObject)this).SetValue(BulletPositionProperty, (object)value);
+            get => (BulletPosition)GetValue(BulletPositionProperty);
+            set => SetValue(BulletPositionProperty, value);
         }
 
         public bool UseDesiredLineHeight
         {
-            get => (bool)((DependencyObject)this).GetValue(UseDesiredLineHeightProperty);
-            set => ((DependencyObject)this).SetValue(UseDesiredLineHeightProperty, (object)value);
+            get => (bool)GetValue(UseDesiredLineHeightProperty);
+            set => SetValue(UseDesiredLineHeightProperty, value);
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             get => _bullet;
             set
             {
-                if (Equals((object)_bullet, (object)value))
+                if (Equals(_bullet, value))
                     return;
                 _bullet = value;
                 OnChildrenChanged();
@@ -67,7 +67,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             get => _content;
             set
             {
-                if (Equals((object)_content, (object)value))
+                if (Equals(_content, value))
                     return;
                 _content = value;
                 OnChildrenChanged();
@@ -76,7 +76,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         protected override int VisualChildrenCount => _visualCollection.Count;
 
-        public ResponderBulletDecorator() => _visualCollection = new VisualCollection((Visual)this);
+        public ResponderBulletDecorator() => _visualCollection = new VisualCollection(this);
 
         protected override Size MeasureOverride(Size availableSize)
         {
@@ -147,12 +147,12 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             // replaced.
             _visualCollection.Clear();
             if (Bullet != null)
-                _visualCollection.Add((Visual)Bullet);
+                _visualCollection.Add(Bullet);
             if (Content != null)
-                _visualCollection.Add((Visual)Content);
-            ((UIElement)this).InvalidateMeasure();
-            ((UIElement)this).InvalidateArrange();
-            ((UIElement)this).InvalidateVisual();
+                _visualCollection.Add(Content);
+            InvalidateMeasure();
+            InvalidateArrange();
+            InvalidateVisual();
         }
 
         /// <summary>

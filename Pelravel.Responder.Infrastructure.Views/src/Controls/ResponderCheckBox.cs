@@ -10,25 +10,25 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 {
     public class ResponderCheckBox : CheckBox
     {
-        public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(ResponderCheckBox), new PropertyMetadata((object)false));
+        public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(ResponderCheckBox), new PropertyMetadata(false));
 
-        public static readonly DependencyProperty BulletPositionProperty = DependencyProperty.Register("BulletPosition", typeof(BulletPosition), typeof(ResponderCheckBox), (PropertyMetadata)new FrameworkPropertyMetadata((object)BulletPosition.Left));
+        public static readonly DependencyProperty BulletPositionProperty = DependencyProperty.Register("BulletPosition", typeof(BulletPosition), typeof(ResponderCheckBox), new FrameworkPropertyMetadata(BulletPosition.Left));
 
         public bool IsReadOnly
         {
-            get => (bool)((DependencyObject)this).GetValue(IsReadOnlyProperty);
-            set => ((DependencyObject)this).SetValue(IsReadOnlyProperty, (object)value);
+            get => (bool)GetValue(IsReadOnlyProperty);
+            set => SetValue(IsReadOnlyProperty, value);
         }
 
         public BulletPosition BulletPosition
         {
-            get => (BulletPosition)((DependencyObject)this).GetValue(BulletPositionProperty);
-            set => ((DependencyObject)this).SetValue(BulletPositionProperty, (object)value);
+            get => (BulletPosition)GetValue(BulletPositionProperty);
+            set => SetValue(BulletPositionProperty, value);
         }
 
         static ResponderCheckBox()
         {
-            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ResponderCheckBox), (PropertyMetadata)new FrameworkPropertyMetadata((object)typeof(ResponderCheckBox)));
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ResponderCheckBox), new FrameworkPropertyMetadata(typeof(ResponderCheckBox)));
         }
 
         /// <summary>

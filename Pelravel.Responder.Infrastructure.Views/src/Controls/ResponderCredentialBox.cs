@@ -23,18 +23,18 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         /// </summary>
         public static readonly RoutedEvent UnlockExpiredEvent = EventManager.RegisterRoutedEvent("UnlockExpired", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ResponderCredentialBox));
 
-        public static readonly DependencyProperty CredentialsProperty = DependencyProperty.Register("Credentials", typeof(string), typeof(ResponderCredentialBox), (PropertyMetadata)new PropertyMetadata((object)string.Empty, new PropertyChangedCallback(OnCredentialsChanged)));
+        public static readonly DependencyProperty CredentialsProperty = DependencyProperty.Register("Credentials", typeof(string), typeof(ResponderCredentialBox), new PropertyMetadata(string.Empty, new PropertyChangedCallback(OnCredentialsChanged)));
 
-        public static readonly DependencyProperty ShowCredentialsProperty = DependencyProperty.Register("ShowCredentials", typeof(bool), typeof(ResponderCredentialBox), (PropertyMetadata)new PropertyMetadata((object)false, new PropertyChangedCallback(OnShowCredentialsChanged)));
+        public static readonly DependencyProperty ShowCredentialsProperty = DependencyProperty.Register("ShowCredentials", typeof(bool), typeof(ResponderCredentialBox), new PropertyMetadata(false, new PropertyChangedCallback(OnShowCredentialsChanged)));
 
-        public static readonly DependencyProperty CredentialsCharProperty = DependencyProperty.Register("CredentialsChar", typeof(char), typeof(ResponderCredentialBox), (PropertyMetadata)new PropertyMetadata((object)'•'));
+        public static readonly DependencyProperty CredentialsCharProperty = DependencyProperty.Register("CredentialsChar", typeof(char), typeof(ResponderCredentialBox), new PropertyMetadata('•'));
 
-        public static readonly DependencyProperty AllowPasteProperty = DependencyProperty.Register("AllowPaste", typeof(bool), typeof(ResponderCredentialBox), (PropertyMetadata)new PropertyMetadata((object)false));
+        public static readonly DependencyProperty AllowPasteProperty = DependencyProperty.Register("AllowPaste", typeof(bool), typeof(ResponderCredentialBox), new PropertyMetadata(false));
 
         /// <summary>
         /// A non-null value starts a lockout, and null ends it at once.
         /// </summary>
-        public static readonly DependencyProperty UnlockDateTimeProperty = DependencyProperty.Register("UnlockDateTime", typeof(DateTime?), typeof(ResponderCredentialBox), (PropertyMetadata)new FrameworkPropertyMetadata((object)null, new PropertyChangedCallback(OnUnlockDateTimeChanged)));
+        public static readonly DependencyProperty UnlockDateTimeProperty = DependencyProperty.Register("UnlockDateTime", typeof(DateTime?), typeof(ResponderCredentialBox), new FrameworkPropertyMetadata((object)null, new PropertyChangedCallback(OnUnlockDateTimeChanged)));
 
         private static readonly TimeSpan s_unlockTimerTick = TimeSpan.FromSeconds(1.0);
 
@@ -59,44 +59,44 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         public string Credentials
         {
-            get => (string)((DependencyObject)this).GetValue(CredentialsProperty);
-            set => ((DependencyObject)this).SetValue(CredentialsProperty, (object)value);
+            get => (string)GetValue(CredentialsProperty);
+            set => SetValue(CredentialsProperty, value);
         }
 
         public bool ShowCredentials
         {
-            get => (bool)((DependencyObject)this).GetValue(ShowCredentialsProperty);
-            set => ((DependencyObject)this).SetValue(ShowCredentialsProperty, (object)value);
+            get => (bool)GetValue(ShowCredentialsProperty);
+            set => SetValue(ShowCredentialsProperty, value);
         }
 
         public char CredentialsChar
         {
-            get => (char)((DependencyObject)this).GetValue(CredentialsCharProperty);
-            set => ((DependencyObject)this).SetValue(CredentialsCharProperty, (object)value);
+            get => (char)GetValue(CredentialsCharProperty);
+            set => SetValue(CredentialsCharProperty, value);
         }
 
         public bool AllowPaste
         {
-            get => (bool)((DependencyObject)this).GetValue(AllowPasteProperty);
-            set => ((DependencyObject)this).SetValue(AllowPasteProperty, (object)value);
+            get => (bool)GetValue(AllowPasteProperty);
+            set => SetValue(AllowPasteProperty, value);
         }
 
         public DateTime? UnlockDateTime
         {
-            get => (DateTime?)((DependencyObject)this).GetValue(UnlockDateTimeProperty);
-            set => ((DependencyObject)this).SetValue(UnlockDateTimeProperty, (object)value);
+            get => (DateTime?)GetValue(UnlockDateTimeProperty);
+            set => SetValue(UnlockDateTimeProperty, value);
         }
 
         static ResponderCredentialBox()
         {
-            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ResponderCredentialBox), (PropertyMetadata)new FrameworkPropertyMetadata((object)typeof(ResponderCredentialBox)));
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ResponderCredentialBox), new FrameworkPropertyMetadata(typeof(ResponderCredentialBox)));
         }
 
         public ResponderCredentialBox()
         {
             // Without this handler, copying from a masked box would produce mask characters.
-            DataObject.AddSettingDataHandler((DependencyObject)this, new DataObjectSettingDataEventHandler(OnSettingData));
-            CommandManager.AddPreviewExecutedHandler((UIElement)this, new ExecutedRoutedEventHandler(PreviewExecutedHandler));
+            DataObject.AddSettingDataHandler(this, new DataObjectSettingDataEventHandler(OnSettingData));
+            CommandManager.AddPreviewExecutedHandler(this, new ExecutedRoutedEventHandler(PreviewExecutedHandler));
             _unlockTimer = new DispatcherTimer()
             {
                 Interval = ResponderCredentialBox.s_unlockTimerTick
@@ -113,13 +113,13 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             object sender,
             DataObjectSettingDataEventArgs e)
         {
-            int selectionLength = ((TextBox)this).SelectionLength;
+            int selectionLength = SelectionLength;
             if (selectionLength <= 0)
                 return;
-            string data = Credentials.Substring(((TextBox)this).CaretIndex, selectionLength);
-            e.DataObject.SetData((object)data);
+            string data = Credentials.Substring(CaretIndex, selectionLength);
+            e.DataObject.SetData(data);
             Clipboard.SetText(data);
-            ((DataObjectEventArgs)e).CancelCommand();
+            e.CancelCommand();
         }
 
         private void PreviewExecutedHandler(
@@ -130,13 +130,13 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             // passes through.
             if (e.Command != ApplicationCommands.Paste || AllowPaste)
                 return;
-            ((RoutedEventArgs)e).Handled = true;
+            e.Handled = true;
         }
 
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            _countDownTextBlock = ((FrameworkTemplate)((Control)this).Template).FindName("PART_CountDownText", (FrameworkElement)this) as TextBlock;
+            _countDownTextBlock = Template.FindName("PART_CountDownText", this) as TextBlock;
             // Re-renders once the template is applied, so the text matches a value set earlier.
             UpdateTextFromCredentials(Credentials);
         }
@@ -192,9 +192,9 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             // Assigning Text moves the caret, so its position is saved and restored. Masked text
             // has one CredentialsChar per character, so "1234" shows as "••••", and null shows as
             // empty.
-            int caretIndex = ((TextBox)this).CaretIndex;
-            ((TextBox)this).Text = credentials == null ? string.Empty : (ShowCredentials ? credentials : new string(CredentialsChar, credentials.Length));
-            ((TextBox)this).CaretIndex = caretIndex;
+            int caretIndex = CaretIndex;
+            Text = credentials == null ? string.Empty : (ShowCredentials ? credentials : new string(CredentialsChar, credentials.Length));
+            CaretIndex = caretIndex;
         }
 
         private void ApplyChangesToCredentials(ICollection<TextChange> changes)
@@ -205,7 +205,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             if (ShowCredentials)
             {
                 // In clear mode the text is the value itself.
-                Credentials = ((TextBox)this).Text;
+                Credentials = Text;
             }
             else
             {
@@ -215,13 +215,13 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                 // Text "••3" and a change at offset 2 adding 1. "3" is inserted to make "123", and
                 // the text is re-rendered as "•••".
                 string str1 = Credentials ?? string.Empty;
-                foreach (TextChange change in (IEnumerable<TextChange>)changes)
+                foreach (TextChange change in changes)
                 {
                     if (change.RemovedLength > 0)
                         str1 = str1.Remove(change.Offset, change.RemovedLength);
                     if (change.AddedLength > 0)
                     {
-                        string str2 = ((TextBox)this).Text.Substring(change.Offset, change.AddedLength);
+                        string str2 = Text.Substring(change.Offset, change.AddedLength);
                         str1 = str1.Insert(change.Offset, str2);
                     }
                 }
@@ -239,7 +239,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             // once rather than after the first tick.
             if (UnlockDateTime.HasValue)
             {
-                ((FrameworkElement)this).IsEnabled = false;
+                IsEnabled = false;
                 Credentials = string.Empty;
                 if (_countDownTextBlock != null)
                     _countDownTextBlock.Text = CalculateCountDown();
@@ -250,7 +250,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                 // Leaving a lockout this way stops the timer and re-enables the box without
                 // raising UnlockExpired.
                 StopTimer();
-                ((FrameworkElement)this).IsEnabled = true;
+                IsEnabled = true;
             }
         }
 
@@ -269,7 +269,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                 if (unlockDateTime < now)
                 {
                     StopTimer();
-                    ((FrameworkElement)this).IsEnabled = true;
+                    IsEnabled = true;
                     RaiseUnlockExpired();
                     return;
                 }
@@ -302,7 +302,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             // 95 seconds left formats as "01:35" inside the Infrastructure_PinBlocked resource
             // string.
             TimeSpan timeSpan = !UnlockDateTime.HasValue || !(UnlockDateTime.Value > now) ? TimeSpan.Zero : UnlockDateTime.Value - now;
-            return string.Format(ViewModels.Properties.Resources.Infrastructure_PinBlocked, (object)timeSpan.ToString("mm\\:ss"));
+            return string.Format(ViewModels.Properties.Resources.Infrastructure_PinBlocked, timeSpan.ToString("mm\\:ss"));
         }
 
         private void RaiseUnlockExpired()

@@ -17,29 +17,29 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         public static readonly DependencyProperty HeaderContentTemplateProperty = DependencyProperty.Register("HeaderContentTemplate", typeof(DataTemplate), typeof(ResponderGridViewColumn), new PropertyMetadata((PropertyChangedCallback) null));
 
-        public static readonly DependencyProperty IsVisibleProperty = DependencyProperty.Register("IsVisible", typeof(bool), typeof(ResponderGridViewColumn), new PropertyMetadata((object) true, new PropertyChangedCallback(ResponderGridViewColumn.OnIsVisibleChanged)));
+        public static readonly DependencyProperty IsVisibleProperty = DependencyProperty.Register("IsVisible", typeof(bool), typeof(ResponderGridViewColumn), new PropertyMetadata(true, new PropertyChangedCallback(ResponderGridViewColumn.OnIsVisibleChanged)));
 
         /// <summary>
         /// Default 60, enforced only while IsVisible is true.
         /// </summary>
-        public static readonly DependencyProperty MinWidthProperty = DependencyProperty.Register("MinWidth", typeof(double), typeof(ResponderGridViewColumn), new PropertyMetadata((object) 60.0));
+        public static readonly DependencyProperty MinWidthProperty = DependencyProperty.Register("MinWidth", typeof(double), typeof(ResponderGridViewColumn), new PropertyMetadata(60.0));
 
         public ResponderGridViewColumn()
         {
             GridViewColumnHeader columnHeader = new GridViewColumnHeader();
-            ((ContentControl) columnHeader).SetBinding(ContentControl.ContentProperty, (BindingBase) new Binding("HeaderContent")
+            columnHeader.SetBinding(ContentControl.ContentProperty, new Binding("HeaderContent")
             {
                 // The binding source is set to the column itself, so the path resolves against its
                 // properties and not the header's data context.
-                Source = (object) this
+                Source = this
             });
-            ((ContentControl) columnHeader).SetBinding(ContentControl.ContentTemplateProperty, (BindingBase) new Binding("HeaderContentTemplate")
+            columnHeader.SetBinding(ContentControl.ContentTemplateProperty, new Binding("HeaderContentTemplate")
             {
-                Source = (object) this
+                Source = this
             });
             // The header's size change is what triggers the MinWidth check.
             columnHeader.SizeChanged += new SizeChangedEventHandler(HeaderOnSizeChanged);
-            ((GridViewColumn) this).Header = (object) columnHeader;
+            Header = columnHeader;
         }
 
         public object HeaderContent
@@ -50,20 +50,20 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         public DataTemplate HeaderContentTemplate
         {
-            get => (DataTemplate) ((DependencyObject) this).GetValue(ResponderGridViewColumn.HeaderContentTemplateProperty);
-            set => ((DependencyObject) this).SetValue(ResponderGridViewColumn.HeaderContentTemplateProperty, (object) value);
+            get => (DataTemplate) GetValue(ResponderGridViewColumn.HeaderContentTemplateProperty);
+            set => SetValue(ResponderGridViewColumn.HeaderContentTemplateProperty, value);
         }
 
         public bool IsVisible
         {
-            get => (bool) ((DependencyObject) this).GetValue(ResponderGridViewColumn.IsVisibleProperty);
-            set => ((DependencyObject) this).SetValue(ResponderGridViewColumn.IsVisibleProperty, (object) value);
+            get => (bool) GetValue(ResponderGridViewColumn.IsVisibleProperty);
+            set => SetValue(ResponderGridViewColumn.IsVisibleProperty, value);
         }
 
         public double MinWidth
         {
-            get => (double) ((DependencyObject) this).GetValue(ResponderGridViewColumn.MinWidthProperty);
-            set => ((DependencyObject) this).SetValue(ResponderGridViewColumn.MinWidthProperty, (object) value);
+            get => (double) GetValue(ResponderGridViewColumn.MinWidthProperty);
+            set => SetValue(ResponderGridViewColumn.MinWidthProperty, value);
         }
 
         private void HeaderOnSizeChanged(object sender, SizeChangedEventArgs e)
@@ -72,7 +72,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             // columns skip the check, or their zero width would be raised to 60.
             if (!this.IsVisible || e.NewSize.Width >= this.MinWidth)
                 return;
-            ((RoutedEventArgs) e).Handled = true;
+            e.Handled = true;
             if (!(sender is GridViewColumnHeader viewColumnHeader))
                 return;
             viewColumnHeader.Column.Width = this.MinWidth;
@@ -93,16 +93,16 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             {
                 // A NaN width makes the column size itself to its content, so the width it had
                 // before hiding is not restored.
-                if (((GridViewColumn) this).Header is GridViewColumnHeader header)
-                    ((UIElement) header).Visibility = Visibility.Visible;
-                ((GridViewColumn) this).Width = double.NaN;
+                if (Header is GridViewColumnHeader header)
+                    header.Visibility = Visibility.Visible;
+                Width = double.NaN;
             }
             else
             {
                 // The header is collapsed and the width set to zero, so the column takes no space.
-                if (((GridViewColumn) this).Header is GridViewColumnHeader header)
-                    ((UIElement) header).Visibility = Visibility.Collapsed;
-                ((GridViewColumn) this).Width = 0.0;
+                if (Header is GridViewColumnHeader header)
+                    header.Visibility = Visibility.Collapsed;
+                Width = 0.0;
             }
         }
     }

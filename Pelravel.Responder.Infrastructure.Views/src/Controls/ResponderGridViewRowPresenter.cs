@@ -10,12 +10,12 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 {
     public class ResponderGridViewRowPresenter : GridViewRowPresenter
     {
-        public static readonly DependencyProperty CellPaddingProperty = DependencyProperty.Register("CellPadding", typeof(Thickness), typeof(ResponderGridViewRowPresenter), new PropertyMetadata((object) new Thickness(12.0)));
+        public static readonly DependencyProperty CellPaddingProperty = DependencyProperty.Register("CellPadding", typeof(Thickness), typeof(ResponderGridViewRowPresenter), new PropertyMetadata(new Thickness(12.0)));
 
         public Thickness CellPadding
         {
             get => (Thickness) this.GetValue(ResponderGridViewRowPresenter.CellPaddingProperty);
-            set => this.SetValue(ResponderGridViewRowPresenter.CellPaddingProperty, (object) value);
+            set => this.SetValue(ResponderGridViewRowPresenter.CellPaddingProperty, value);
         }
 
         protected override void OnVisualChildrenChanged(

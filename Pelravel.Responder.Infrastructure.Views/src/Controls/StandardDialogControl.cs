@@ -73,7 +73,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         {
             get
             {
-                return (object)GetValue(FooterProperty);
+                return GetValue(FooterProperty);
             }
             set
             {
@@ -133,7 +133,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         {
             get
             {
-                return (object)GetValue(SubTitleProperty);
+                return GetValue(SubTitleProperty);
             }
             set
             {

@@ -45,7 +45,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.Cards
 
 		public object NoItemContent
 		{
-			get { return (object)GetValue(NoItemContentProperty); }
+			get { return GetValue(NoItemContentProperty); }
 			set { SetValue(NoItemContentProperty, value); }
 		}
 
@@ -57,7 +57,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.Cards
 
 		public object OverflowingContent
 		{
-			get { return (object)GetValue(OverflowingContentProperty); }
+			get { return GetValue(OverflowingContentProperty); }
 			set { SetValue(OverflowingContentProperty, value); }
 		}
 
