@@ -68,7 +68,6 @@ public class JournalEntry<TViewModel, TParam> : JournalEntry<TViewModel>
             return base.CreateViewModel(services);
         }
         // The cast holds because the only constructor of this class stores a TParam.
-        var viewModel = factory.CreateViewModel((TParam) Parameter!);
-        return viewModel;
+        return factory.CreateViewModel((TParam) Parameter!);
     }
 }

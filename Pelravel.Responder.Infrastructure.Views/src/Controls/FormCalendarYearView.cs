@@ -43,8 +43,7 @@ public class FormCalendarYearView : FormCalendarBaseView
     protected override string GetButtonDisplay(DateOnly date)
     {
         var dateTimeFormat = CultureInfo.CurrentCulture.DateTimeFormat;
-        var abbreviatedMonthName = dateTimeFormat.GetAbbreviatedMonthName(date.Month);
-        return abbreviatedMonthName;
+        return dateTimeFormat.GetAbbreviatedMonthName(date.Month);
     }
     
     /// <inheritdoc />

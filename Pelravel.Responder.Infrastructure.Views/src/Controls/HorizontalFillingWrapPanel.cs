@@ -40,8 +40,7 @@ public class HorizontalFillingWrapPanel : Panel
                 }
             }
 
-            var desiredSize = new Size(constraint.Width, totalHeight + lineHeight);
-            return desiredSize;
+            return new Size(constraint.Width, totalHeight + lineHeight);
         }
 
         return base.MeasureOverride(constraint);

@@ -17,8 +17,7 @@ public class HtmlRichTextConverter : IRichTextConverter {
             // is what the XAML parser then receives.
             var xaml = CommonRichTextConverter.GetText(editor, System.Windows.DataFormats.Xaml);
             var document = XamlToResponder.ConvertToDocument(xaml);
-            var html = ResponderToHtml.Convert(document);
-            return html;
+            return ResponderToHtml.Convert(document);
         }
         catch {
             throw new RichTextConversionException("Error converting the RichTextEditor document to html");
