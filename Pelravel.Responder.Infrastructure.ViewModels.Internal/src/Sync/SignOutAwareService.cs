@@ -96,9 +96,9 @@ public class SignOutAwareService : BaseViewModel, ISignOutAwareService
         _logger.LogInformation("Starting sign out");
 
         // look for first that doesn't support sign-out progress - then break
-        foreach (var obj in SignOutAware)
+        foreach (var signOutAware in SignOutAware)
         {
-            var started = obj.TryStartSignOut(skipRequested);
+            var started = signOutAware.TryStartSignOut(skipRequested);
             if (!started)
             {
                 break;

@@ -45,11 +45,11 @@ public class DialogControlButtonPanel : Panel
     {
         double x = 0;
         double y = 0;
-        var desireSize = new Size(double.PositiveInfinity, double.PositiveInfinity);
+        var unconstrainedSize = new Size(double.PositiveInfinity, double.PositiveInfinity);
 
         foreach (UIElement child in Children)
         {
-            child.Measure(desireSize);
+            child.Measure(unconstrainedSize);
             x += child.DesiredSize.Width;
             y = Math.Max(y, child.DesiredSize.Height);
         }

@@ -131,9 +131,9 @@ public class FormContentItemsControl : TreeView
         // Keep moving focus forward while it lands on a button
         bool TryFocusNext()
         {
-            var trued = TryFocusFirstField(content);
+            var focusMoved = TryFocusFirstField(content);
             content = Keyboard.FocusedElement as FrameworkElement;
-            return trued;
+            return focusMoved;
         }
         // Each pass moves focus Next from the current element and then continues from whatever
         // became focused. Example: focus moves from the item onto an SvgButton, the next pass

@@ -214,21 +214,21 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                 // masking. Example: Credentials "12" with Text "••" and a 3 typed at the end gives
                 // Text "••3" and a change at offset 2 adding 1. "3" is inserted to make "123", and
                 // the text is re-rendered as "•••".
-                string str1 = Credentials ?? string.Empty;
+                string credentials = Credentials ?? string.Empty;
                 foreach (TextChange change in changes)
                 {
                     if (change.RemovedLength > 0)
-                        str1 = str1.Remove(change.Offset, change.RemovedLength);
+                        credentials = credentials.Remove(change.Offset, change.RemovedLength);
                     if (change.AddedLength > 0)
                     {
-                        string str2 = Text.Substring(change.Offset, change.AddedLength);
-                        str1 = str1.Insert(change.Offset, str2);
+                        string addedText = Text.Substring(change.Offset, change.AddedLength);
+                        credentials = credentials.Insert(change.Offset, addedText);
                     }
                 }
                 // Setting Credentials runs OnCredentialsChanged, which returns early because
                 // _isUpdating is true, so the masking is done explicitly next.
-                Credentials = str1;
-                UpdateTextFromCredentialsWithoutCheck(str1);
+                Credentials = credentials;
+                UpdateTextFromCredentialsWithoutCheck(credentials);
             }
             _isUpdating = false;
         }

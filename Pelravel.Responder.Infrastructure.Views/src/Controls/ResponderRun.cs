@@ -88,13 +88,12 @@ public class ResponderRun : FrameworkElement
 
             if (highlightEndIndex < Info.Length)
             {
-                // Despite its name, this value is a length: the gap to the next highlight's start
-                // or, after the last highlight, the rest of the run. In the example, 9 < 20 gives
-                // a tail of (9, 11).
-                var nextIndex = i < highlights.Count - 1
+                // The gap to the next highlight's start or, after the last highlight, the rest of
+                // the run. In the example, 9 < 20 gives a tail of (9, 11).
+                var gapLength = i < highlights.Count - 1
                     ? Info.RelativeIndex(highlights[i + 1].Index) - highlightEndIndex
                     : Info.CoerceLength(highlightEndIndex, Info.Length);
-                yield return CreateSplitResponderRun(new ResponderRunInfo(highlightEndIndex, nextIndex),
+                yield return CreateSplitResponderRun(new ResponderRunInfo(highlightEndIndex, gapLength),
                     DisplayStyle);
             }
         }

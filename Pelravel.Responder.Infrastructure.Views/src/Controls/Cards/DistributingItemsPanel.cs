@@ -47,10 +47,10 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.Cards
 
                     double testTotalHeight = totalHeight + (currentHeight - previousHeight);
 
-                    bool isDistribbutedCardHeightChanging = currentHeight > previousHeight;
+                    bool isDistributedCardHeightChanging = currentHeight > previousHeight;
                     bool isDistributedHeightUnderbound = testTotalHeight < availableSize.Height;
 
-                    if (isDistribbutedCardHeightChanging && isDistributedHeightUnderbound)
+                    if (isDistributedCardHeightChanging && isDistributedHeightUnderbound)
                     {
                         totalHeight = testTotalHeight;
                         nextChildIndex = nextChildIndex + 1 >= unsettledCards.Count ? 0 : nextChildIndex + 1;

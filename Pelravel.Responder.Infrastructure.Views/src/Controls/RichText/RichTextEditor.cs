@@ -24,13 +24,13 @@ using System.Windows.Navigation;
 using DataFormats = System.Windows.DataFormats;
 using Hyperlink = System.Windows.Documents.Hyperlink;
 using Image = System.Windows.Controls.Image;
-using RichtTextBox = System.Windows.Controls.RichTextBox;
+using RichTextBox = System.Windows.Controls.RichTextBox;
 using TextBox = System.Windows.Controls.TextBox;
 using TextChangedEventArgs = System.Windows.Controls.TextChangedEventArgs;
 
 namespace Pelravel.Responder.Infrastructure.Views.Controls.RichText;
 
-public class RichTextEditor : RichtTextBox
+public class RichTextEditor : RichTextBox
 {
     static RichTextEditor()
     {
