@@ -181,9 +181,8 @@ public abstract class AvatarBase : System.Windows.Controls.Control
 
     public static double CalculateOverlap(double avatarSize)
     {
-        // Uses the same divisors as SmallOverlapScale and LargeOverlapScale: 24 gives 6, and 48
-        // gives 8.
-        return avatarSize < LargeSize ? avatarSize / 4.0 : avatarSize / 6.0;
+        // Below LargeSize the size is divided by 4, otherwise by 6: 24 gives 6, and 48 gives 8.
+        return avatarSize < LargeSize ? avatarSize / SmallOverlapScale : avatarSize / LargeOverlapScale;
     }
 
     private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
