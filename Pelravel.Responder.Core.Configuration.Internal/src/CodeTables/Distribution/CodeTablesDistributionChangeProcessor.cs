@@ -59,8 +59,7 @@ public class CodeTablesDistributionChangeProcessor
     {
         // This batch call takes the agency first, while the single-table call below takes the id
         // first.
-        var codeTables = await Client.GetCodeTablesAsync(Agency, codeTableIds, cancellationToken);
-        return codeTables;
+        return await Client.GetCodeTablesAsync(Agency, codeTableIds, cancellationToken);
     }
 
     protected override Task<CodeTable> DownloadDtoAsync(

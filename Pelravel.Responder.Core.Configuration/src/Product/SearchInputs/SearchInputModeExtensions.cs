@@ -6,7 +6,7 @@ namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchInputs
     {
         public static FormMode ToFormMode(this SearchInputMode mode)
         {
-            FormMode formMode = mode switch
+            return mode switch
             {
                 SearchInputMode.Required => FormMode.Required,
                 SearchInputMode.Optional => FormMode.Optional,
@@ -16,7 +16,6 @@ namespace Pelravel.Responder.Core.Configuration.Models.Product.SearchInputs
                 SearchInputMode.Removed => FormMode.Removed,
                 _ => throw new ArgumentException($"Unexpected {nameof(SearchInputMode)}: {mode}"),
             };
-            return formMode;
         }
 
         public static BlockingFormMode ToBlockingFormMode(this SearchInputMode mode)

@@ -32,9 +32,8 @@ public static class CompletenessStageExtensions
             return CompletenessStage.All;
         }
 
-        var bits = blockedStages
+        return blockedStages
             .Aggregate(CompletenessStage.None, CombineStages);
-        return bits;
     }
 
     private static readonly List<CompletenessStage> s_componentStages = new List<CompletenessStage>()

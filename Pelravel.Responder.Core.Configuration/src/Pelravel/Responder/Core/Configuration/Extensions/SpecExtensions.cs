@@ -88,12 +88,10 @@ namespace Pelravel.Responder.Core.Configuration.Extensions
 
         public static IRecordBinding ToItemRecordBinding(this IListBinding listBinding)
         {
-            var recordBinding = new RecordBinding()
+            return new RecordBinding()
             {
                 RecordMetaPath = "$"
             };
-
-            return recordBinding;
         }
 
         /// <summary>
