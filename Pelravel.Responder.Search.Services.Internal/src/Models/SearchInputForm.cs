@@ -55,7 +55,7 @@ public partial class SearchInputForm : BaseEditableForm<IInternalField, IField>,
     public SearchType SearchType { get; }
 
     public bool HasAnyStateLinkAuthenticatedDestination { get; }
-    public bool RequiresStateLinkAuthenticatedDestination => EvaluateRequiresRequiresStateLinkAuthenticated();
+    public bool RequiresStateLinkAuthenticatedDestination => EvaluateRequiresStateLinkAuthenticated();
     public override FormCategory FormCategory => FormCategory.SearchInput;
     public MasterEntity? MasterEntity { get; }
     public MasterEntity? GetMasterEntity() => MasterEntity;

@@ -66,14 +66,14 @@ public partial class SearchInputForm : BaseEditableForm<IInternalField, IField>,
     public SearchType SearchType { get; }
     public bool HasAnyStateLinkAuthenticatedDestination { get; }
     public ICondition LinkToCurrentCadIncidentCondition { get; }
-    public bool RequiresStateLinkAuthenticatedDestination => EvaluateRequiresRequiresStateLinkAuthenticated();
+    public bool RequiresStateLinkAuthenticatedDestination => EvaluateRequiresStateLinkAuthenticated();
 
     public MasterEntity? GetMasterEntity() => MasterEntity;
 
     /// <summary>
     /// True when any destination that the current values select needs state link authentication.
     /// </summary>
-    private bool EvaluateRequiresRequiresStateLinkAuthenticated() =>
+    private bool EvaluateRequiresStateLinkAuthenticated() =>
         EvaluateSearchDestinations().Any(_featureService.RequiresStateLinkAuthentication);
 
     public MasterEntity? MasterEntity { get; }
