@@ -4,8 +4,8 @@
  * collection and starts loading in the background. Each created layer gets its saved visibility
  * before it is added to the map. After loading, HasLayers and HasLegendInfo are announced on the
  * UI dispatcher. Later preference updates re-apply visibility to every loaded layer until Destroy
- * unsubscribes. MapFeatureLayerController.2.cs adds the feature layer action and showing a chosen
- * list of layers.
+ * unsubscribes. MapFeatureLayerController.ShowLayers.cs adds the feature layer action and showing
+ * a chosen list of layers.
  */
 using System;
 using System.Collections.Generic;
