@@ -98,12 +98,12 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Copying
                 // computed from _currentIncident; detaching afterwards would target the new
                 // incident's transaction and leave the old handler attached.
                 if (CurrentPendingTransaction is IPendingTransaction previousTransaction)
-                    previousTransaction.StatusChanged -= OnPendingTransationStatusChanged;
+                    previousTransaction.StatusChanged -= OnPendingTransactionStatusChanged;
 
                 _currentIncident = incident;
 
                 if (CurrentPendingTransaction is IPendingTransaction newTransaction)
-                    newTransaction.StatusChanged += OnPendingTransationStatusChanged;
+                    newTransaction.StatusChanged += OnPendingTransactionStatusChanged;
 
                 UpdateEnabled();
 
@@ -111,7 +111,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Copying
             }
         }
 
-        private void OnPendingTransationStatusChanged(object? sender, EventArgs e)
+        private void OnPendingTransactionStatusChanged(object? sender, EventArgs e)
         {
             _uiContext.DispatchService.InvokeAsync(UpdateEnabled);
         }
@@ -173,7 +173,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Copying
             // Uses the transaction of the incident still held in the field, which is the one
             // UpdateIncident last subscribed to.
             if (CurrentPendingTransaction is IPendingTransaction pendingTransaction)
-                pendingTransaction.StatusChanged -= OnPendingTransationStatusChanged;
+                pendingTransaction.StatusChanged -= OnPendingTransactionStatusChanged;
 
             _cadService.CurrentIncidentChanged -= OnCurrentIncidentChanged;
             _cadService.CurrentSession.CadStateChanged -= OnCadStateChanged;

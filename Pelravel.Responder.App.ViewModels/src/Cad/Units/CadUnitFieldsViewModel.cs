@@ -152,19 +152,19 @@ public class CadUnitFieldsViewModel : BaseLoggingViewModel, IDestructible
   private void RefreshFields()
   {
     // Until details are available, IsBusy is true and Fields becomes an empty list.
-    bool flag = _unit is { DetailsAvailable: true };
-    IsBusy = !flag;
+    bool detailsAvailable = _unit is { DetailsAvailable: true };
+    IsBusy = !detailsAvailable;
     List<DisplayFieldCollection> displayFieldCollectionList = new List<DisplayFieldCollection>();
-    if (flag)
+    if (detailsAvailable)
     {
       if (ShowIncidentFields)
       {
         // The incident section is listed first and the unit section second. With no assigned
         // incident, CreateIncidentFields yields nothing and the section is empty.
-        DisplayFieldCollection displayFieldCollection1 = new DisplayFieldCollection(Resources.Cad_UnitAssignmentHeaderInfo, CreateIncidentFields(_unit.AssignedIncidents?.AssignedIncident?.Incident), false);
-        DisplayFieldCollection displayFieldCollection2 = new DisplayFieldCollection(Resources.Cad_UnitHeaderInfo, CreateUnitFields(_unit), false);
-        displayFieldCollectionList.Add(displayFieldCollection1);
-        displayFieldCollectionList.Add(displayFieldCollection2);
+        DisplayFieldCollection incidentFieldCollection = new DisplayFieldCollection(Resources.Cad_UnitAssignmentHeaderInfo, CreateIncidentFields(_unit.AssignedIncidents?.AssignedIncident?.Incident), false);
+        DisplayFieldCollection unitFieldCollection = new DisplayFieldCollection(Resources.Cad_UnitHeaderInfo, CreateUnitFields(_unit), false);
+        displayFieldCollectionList.Add(incidentFieldCollection);
+        displayFieldCollectionList.Add(unitFieldCollection);
       }
       else
       {
@@ -246,9 +246,9 @@ public class CadUnitFieldsViewModel : BaseLoggingViewModel, IDestructible
     Dictionary<string, QuantityDisplayField> capabilityMap = new Dictionary<string, QuantityDisplayField>();
     unitCapabilities.ForEach(capability =>
     {
-      if (capabilityMap.TryGetValue(keyExtractor(capability), out QuantityDisplayField capability1))
+      if (capabilityMap.TryGetValue(keyExtractor(capability), out QuantityDisplayField existingField))
       {
-        capability1.IncrementQuantity(quantityExtractor(capability));
+        existingField.IncrementQuantity(quantityExtractor(capability));
       }
       else
       {
@@ -258,10 +258,10 @@ public class CadUnitFieldsViewModel : BaseLoggingViewModel, IDestructible
       }
     });
     // When there are no items, the field's value is null rather than an empty string.
-    string empty = null;
+    string value = null;
     if (capabilityMap.Values.Count > 0)
-      empty = string.Join('\n', capabilityMap.Values.Select(fvm => fvm.ToDisplayString()));
-    return new DisplayFieldViewModel(label, empty, false);
+      value = string.Join('\n', capabilityMap.Values.Select(fvm => fvm.ToDisplayString()));
+    return new DisplayFieldViewModel(label, value, false);
   }
 
   private static string GetPersonnelName(ICadUnitPersonnel person)
@@ -303,8 +303,8 @@ public class CadUnitFieldsViewModel : BaseLoggingViewModel, IDestructible
     {
       // A count suffix is added only for totals above 1. A total of 1, 0 or a negative number
       // shows the bare text.
-      string str = _quantity > 1 ? $" ({_quantity})" : string.Empty;
-      return _displayValue + str;
+      string quantitySuffix = _quantity > 1 ? $" ({_quantity})" : string.Empty;
+      return _displayValue + quantitySuffix;
     }
   }
 }

@@ -135,10 +135,10 @@ public class TextEditorUndoManager {
                 }
                 break;
             case TextChangeType.Remove:
-                if (change is TextChange chang) {
+                if (change is TextChange removeTextChange) {
                     // Reinserts the removed text at the start of its recorded range in the item at
                     // the change's index.
-                    _itemManager.InsertTextAtIndex(chang.Index, chang.Range.MinOffset, chang.DataItem.Data);
+                    _itemManager.InsertTextAtIndex(removeTextChange.Index, removeTextChange.Range.MinOffset, removeTextChange.DataItem.Data);
                 }
                 else {
                     _itemManager.InsertData(change.Index, change.DataItem, NewItemEventArgs.Empty);
@@ -178,8 +178,8 @@ public class TextEditorUndoManager {
                 }
                 break;
             case TextChangeType.Remove:
-                if (change is TextChange chang) {
-                    _itemManager.RemoveTextAtIndex(chang.Index, chang.Range);
+                if (change is TextChange removeTextChange) {
+                    _itemManager.RemoveTextAtIndex(removeTextChange.Index, removeTextChange.Range);
                 }
                 else {
                     _itemManager.RemoveItemAtIndex(change.Index);

@@ -20,17 +20,17 @@ public class IncidentFolderTimeConverter : IMultiValueConverter
     {
         if (values.Length == 2)
         {
-            if (values[0] is DateTimeOffset dateTimeOffest
+            if (values[0] is DateTimeOffset dateTimeOffset
                 && values[1] is bool visible)
             {
                 // A false flag selects the longer date, month and time form; true selects time
                 // only.
                 if (!visible)
                 {
-                    return GetDisplayText(dateTimeOffest.ToDateMonthWithTimeDayDisplayValue());
+                    return GetDisplayText(dateTimeOffset.ToDateMonthWithTimeDayDisplayValue());
                 }
 
-                return GetDisplayText(dateTimeOffest.ToTimeDisplayValue());
+                return GetDisplayText(dateTimeOffset.ToTimeDisplayValue());
             }
         }
         
@@ -38,9 +38,9 @@ public class IncidentFolderTimeConverter : IMultiValueConverter
         // Any other value count returns null.
         if (values.Length == 2)
         {
-            if (values[0] is DateTimeOffset dateTimeOffest)
+            if (values[0] is DateTimeOffset dateTimeOffset)
             {
-                return GetDisplayText(dateTimeOffest.ToTimeDisplayValue());
+                return GetDisplayText(dateTimeOffset.ToTimeDisplayValue());
             }
         }
 

@@ -210,10 +210,10 @@ public class TextItemVisual : BaseItemVisual<Pelravel.Responder.App.ViewModels.R
 		var geometryGroup = new GeometryGroup();
 		foreach (var vl in _textLines.Where(x => x.Intersects(start, end)))
 		{
-			var relativeHightlightBounds = vl.GetHighlightBounds(start, end);
-			if (!relativeHightlightBounds.IsEmpty())
+			var relativeHighlightBounds = vl.GetHighlightBounds(start, end);
+			if (!relativeHighlightBounds.IsEmpty())
 			{
-				geometryGroup.Children.Add(relativeHightlightBounds);
+				geometryGroup.Children.Add(relativeHighlightBounds);
 			}
 		}
 		return geometryGroup;
