@@ -22,10 +22,10 @@ public static class DateHelper
         // This is a rolling window, not a calendar week. It is true when today is at most seven
         // days after the given date, so every future date passes. Example: for a date three days
         // ago, that date plus seven is four days ahead, so the result is true.
-        var prev = DateTimeOffset.Now.Date;
+        var now = DateTimeOffset.Now.Date;
         var next = date.Date.AddDays(DaysInWeek);
 
-        return prev <= next;
+        return now <= next;
     }
 
     public static bool IsOlderThanCurrentWeek(this DateTimeOffset date)
