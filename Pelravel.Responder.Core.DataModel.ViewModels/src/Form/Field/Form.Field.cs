@@ -43,19 +43,19 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         /// Stays null until Codes is first read; EnsureCodesInitialized then creates it along with
         /// its collection view.
         /// </summary>
-        private ObservableCollection<ListItemChoiceViewModel> _codes = (ObservableCollection<ListItemChoiceViewModel>)null;
+        private ObservableCollection<ListItemChoiceViewModel> _codes = null;
         /// <summary>
         /// The sorted view over _codes; each choice's validity or label event refreshes it, and
         /// Destroy destroys it.
         /// </summary>
-        private ICollectionView _codeCollectionView = (ICollectionView)null;
+        private ICollectionView _codeCollectionView = null;
 
         protected BaseListItemChoiceFieldViewModel(
           TField primitiveField,
           ILogger<BaseListItemChoiceFieldViewModel<TValue, TField>> logger,
           ICompositeNodeViewModel parentViewModel,
           IFormViewModelContext formViewModelContext)
-          : base(primitiveField, (ILogger<BasePrimitiveFieldViewModel<TValue, TField>>)logger, parentViewModel, formViewModelContext)
+          : base(primitiveField, logger, parentViewModel, formViewModelContext)
         {
             // Subscribed for the life of the view model and removed in Destroy.
             this.Field.ListItemChoicesChanged += new EventHandler(this.OnListItemChoicesChanged);
@@ -77,7 +77,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         {
             // The rebuild goes through the UI dispatcher, so the bound collection and its view are
             // changed there rather than on the thread that raised the event.
-            this.Context.UiDispatchService.InvokeAsync((Action)(() => this.GenerateCodes()));
+            this.Context.UiDispatchService.InvokeAsync(() => this.GenerateCodes());
         }
 
         private void EnsureCodesInitialized()
@@ -92,7 +92,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             this._codes = new ObservableCollection<ListItemChoiceViewModel>();
             // The view is created before any items are added, so the Label sort applies to the
             // first batch as well.
-            this._codeCollectionView = this.Context.CollectionViewManager.GetDefaultView((IEnumerable)this._codes);
+            this._codeCollectionView = this.Context.CollectionViewManager.GetDefaultView(this._codes);
             this._codeCollectionView.SortDescriptions.Add(new SortDescription("Label", SortDirection.Ascending));
             // Raised by hand because the backing field is set directly and the private setter is
             // bypassed.
@@ -132,7 +132,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         {
             // A validity change alters no Label, but the view is still refreshed so that it is
             // evaluated again; the null check covers calls that come before the view exists.
-            this.Context.UiDispatchService.InvokeAsync((Action)(() => this._codeCollectionView?.Refresh()));
+            this.Context.UiDispatchService.InvokeAsync(() => this._codeCollectionView?.Refresh());
         }
 
         private void ChoiceValueOnLabelChanged(object sender, EventArgs e)
@@ -140,12 +140,12 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             // The dispatched action first lets derived types update any selected-label text for
             // the changed choice, then refreshes the view, because a new Label can move the item
             // in the sort.
-            this.Context.UiDispatchService.InvokeAsync((Action)(() =>
+            this.Context.UiDispatchService.InvokeAsync(() =>
           {
               ListItemChoiceViewModel itemChoiceViewModel = sender as ListItemChoiceViewModel;
               this.UpdateSelectedLabels(itemChoiceViewModel);
               this._codeCollectionView?.Refresh();
-          }));
+          });
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             base.Destroy();
             this.ResetCodes();
             this.Field.ListItemChoicesChanged -= new EventHandler(this.OnListItemChoicesChanged);
-            ((IDestructible)this._codeCollectionView)?.Destroy();
+            this._codeCollectionView?.Destroy();
         }
     }
 }
@@ -188,7 +188,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         private ObservableCollection<CodeViewModel> _selectedCodes;
 
         public BaseMultiSelectChoiceFieldViewModel(T multiselectChoiceField, ILogger<BaseMultiSelectChoiceFieldViewModel<T>> logger, ICompositeNodeViewModel parentViewModel, IFormViewModelContext formViewModelContext)
-          : base(multiselectChoiceField, (ILogger<BaseCodeFieldViewModel<ICollection<Code>, T>>)logger, parentViewModel, formViewModelContext)
+          : base(multiselectChoiceField, logger, parentViewModel, formViewModelContext)
         {
         }
 
@@ -197,7 +197,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             base.DispatchCodeBindingChanged();
             // After the base handles the binding change, every selected code recomputes its
             // strings.
-            this.SelectedCodes.ForEach<CodeViewModel>((Action<CodeViewModel>)(x => x.SetStrings()));
+            this.SelectedCodes.ForEach<CodeViewModel>(x => x.SetStrings());
         }
 
         public ObservableCollection<CodeViewModel> SelectedCodes
@@ -220,7 +220,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         {
             // The guard makes this rebuild a no-op when it happens during UpdateValueFromSelected,
             // so the collection the user is editing is not replaced in the middle of a change.
-            this.RunUpdateAction((Action)(() =>
+            this.RunUpdateAction(() =>
             {
                 // The handler is detached from the old collection first; otherwise edits to a
                 // discarded collection would still write Value.
@@ -228,9 +228,9 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
                 // A null field or a null value gives an empty collection, never a null one;
                 // otherwise each Code is mapped in order, so three codes give three CodeViewModel
                 // entries.
-                this.SelectedCodes = this.Field?.Value != null ? new ObservableCollection<CodeViewModel>(Enumerable.Select<Code, CodeViewModel>((IEnumerable<Code>)((ISimpleValueSource<ICollection<Code>>)this.Field).Value, (Func<Code, CodeViewModel>)(x => x.ToCodeViewModel((IChoiceFieldShared)this.Field)))) : new ObservableCollection<CodeViewModel>();
+                this.SelectedCodes = this.Field?.Value != null ? new ObservableCollection<CodeViewModel>(Enumerable.Select<Code, CodeViewModel>(this.Field.Value, x => x.ToCodeViewModel(this.Field))) : new ObservableCollection<CodeViewModel>();
                 this.SelectedCodes.CollectionChanged += new NotifyCollectionChangedEventHandler(this.SelectedCodesOnCollectionChanged);
-            }));
+            });
         }
 
         private void SelectedCodesOnCollectionChanged(
@@ -247,7 +247,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             // Builds a new List of the selected codes in collection order and assigns it to Value,
             // whose setter commits it to the model; the shared guard blocks the reload that this
             // commit could otherwise cause.
-            this.RunUpdateAction((Action)(() => this.Value = Enumerable.ToList<Code>(Enumerable.Select<CodeViewModel, Code>((IEnumerable<CodeViewModel>)this.SelectedCodes, (Func<CodeViewModel, Code>)(x => x.Code)))));
+            this.RunUpdateAction(() => this.Value = Enumerable.ToList<Code>(Enumerable.Select<CodeViewModel, Code>(this.SelectedCodes, x => x.Code)));
         }
 
         protected override CodeViewModel ToCodeViewModel(
@@ -255,7 +255,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
           T field)
         {
             // A null code maps to null instead of a view model.
-            return code != null ? code.ToCodeViewModel((IChoiceFieldShared)field) : (CodeViewModel)null;
+            return code != null ? code.ToCodeViewModel(field) : null;
         }
 
         private void CleanupSelectedCodes()
@@ -270,7 +270,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             base.Destroy();
             // The setter detaches nothing, so the handler stays on the last collection while the
             // property itself becomes null.
-            this.SelectedCodes = (ObservableCollection<CodeViewModel>)null;
+            this.SelectedCodes = null;
         }
     }
 }
@@ -284,14 +284,14 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         /// receives it as an IMultiselectTextField.
         /// </summary>
         private readonly TField _primitiveField;
-        private ObservableCollection<string> _codes = (ObservableCollection<string>)null;
+        private ObservableCollection<string> _codes = null;
 
         protected BaseMultiselectSuggestingTextFieldViewModel(
           TField primitiveField,
           ILogger<BaseMultiselectSuggestingTextFieldViewModel<TField>> logger,
           ICompositeNodeViewModel parentViewModel,
           IFormViewModelContext formViewModelContext)
-          : base((IMultiselectTextField)primitiveField, (ILogger<MultiselectTextFieldViewModel>)logger, parentViewModel, formViewModelContext)
+          : base(primitiveField, logger, parentViewModel, formViewModelContext)
         {
             // Must be assigned before GenerateCodes below, which reads it.
             this._primitiveField = primitiveField;
@@ -318,7 +318,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             IEnumerable<Code> nonNull = this.GetCodes(this._primitiveField).ToNonNull<Code>();
             // A new collection is assigned every time, so bindings see Codes change as a whole
             // instead of item by item.
-            this.Codes = Enumerable.Select<Code, string>(nonNull, GetDisplayValue).Where<string>((Func<string, bool>)(displayValue => !string.IsNullOrEmpty(displayValue))).ToObservableCollection<string>();
+            this.Codes = Enumerable.Select<Code, string>(nonNull, GetDisplayValue).Where<string>(displayValue => !string.IsNullOrEmpty(displayValue)).ToObservableCollection<string>();
         }
     }
 }
@@ -400,7 +400,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             }
         }
 
-        public override void CommitToModel() => this.SetModelValue((object)this.Value);
+        public override void CommitToModel() => this.SetModelValue(this.Value);
 
         /// <summary>
         /// Takes the value and its display strings from the field. The value is set without a
@@ -435,7 +435,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             // FormMagicMode is skipped.
             if (!this.HasFocus)
                 return;
-            this.Context.FormMagicMode?.NotifyFieldFocusChanged((IPrimitiveBaseFieldViewModel)this);
+            this.Context.FormMagicMode?.NotifyFieldFocusChanged(this);
         }
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
           ILogger<BasePrimitiveTextBoundFieldViewModel<TValue, TField>> logger,
           ICompositeNodeViewModel parentViewModel,
           IFormViewModelContext formViewModelContext)
-          : base(primitiveField, (ILogger<BasePrimitiveFieldViewModel<TValue, TField>>)logger, parentViewModel, formViewModelContext)
+          : base(primitiveField, logger, parentViewModel, formViewModelContext)
         {
             // Sets the text again after the base constructor has already loaded it, and raises
             // Text unconditionally.
@@ -490,13 +490,13 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         {
             // Guarded so that a reload caused by this model write cannot overwrite the text the
             // user is typing.
-            this.RunUpdateAction((Action)(() => this.SetModelValue((object)this.Text)));
+            this.RunUpdateAction(() => this.SetModelValue(this.Text));
         }
 
         protected override void LoadFromModel()
         {
             base.LoadFromModel();
-            this.RunUpdateAction((Action)(() =>
+            this.RunUpdateAction(() =>
           {
               // _text is set directly instead of through Text, so loading never calls
               // OnTextChanged and so never writes the text back to the model. No notification is
@@ -506,7 +506,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
                   return;
               this._text = textToDisplay;
               this.RaisePropertyChanged("Text");
-          }));
+          });
         }
 
         /// <summary>
@@ -537,7 +537,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         {
         }
 
-        public virtual string Watermark => (string)null;
+        public virtual string Watermark => null;
 
         /// <summary>
         /// Keeps the base notification on focus gain, then recomputes the shown text on every focus
@@ -556,7 +556,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
     public class BaseSuggestingTextFieldViewModel<TField> : BaseCodeFieldViewModel<string, TField> where TField : class, ISuggestingTextField
     {
         public BaseSuggestingTextFieldViewModel(TField primitiveField, ILogger<BaseSuggestingTextFieldViewModel<TField>> logger, ICompositeNodeViewModel parentViewModel, IFormViewModelContext formViewModelContext)
-          : base(primitiveField, (ILogger<BaseCodeFieldViewModel<string, TField>>)logger, parentViewModel, formViewModelContext)
+          : base(primitiveField, logger, parentViewModel, formViewModelContext)
         {
         }
 
@@ -568,8 +568,8 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         /// </summary>
         protected override CodeViewModel ToCodeViewModel(Code code, TField field)
         {
-            CodeViewModel codeViewModel = code.ToCodeViewModel((ISuggestingTextField)field);
-            return string.IsNullOrEmpty(codeViewModel?.PrimaryLabel) ? (CodeViewModel)null : codeViewModel;
+            CodeViewModel codeViewModel = code.ToCodeViewModel(field);
+            return string.IsNullOrEmpty(codeViewModel?.PrimaryLabel) ? null : codeViewModel;
         }
     }
 }
@@ -585,13 +585,13 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         private bool _isNullable;
 
         public BooleanFieldViewModel(IBooleanField boolField, ILogger<BooleanFieldViewModel> logger, ICompositeNodeViewModel parentViewModel, IFormViewModelContext formViewModelContext)
-          : base(boolField, (ILogger<BasePrimitiveFieldViewModel<bool?, IBooleanField>>)logger, parentViewModel, formViewModelContext)
+          : base(boolField, logger, parentViewModel, formViewModelContext)
         {
             this.TrueLabel = new DynamicLabelViewModel(formViewModelContext.UiContext, boolField.TrueLabel);
             this.FalseLabel = new DynamicLabelViewModel(formViewModelContext.UiContext, boolField.FalseLabel);
             // Sets the field directly with no notification, after LoadFromModel has already set
             // the same value during the base constructor.
-            this._isNullable = !((IPrimitiveField<bool?>)boolField).HasDefaultValue();
+            this._isNullable = !boolField.HasDefaultValue();
         }
 
         public DynamicLabelViewModel TrueLabel { get; }
@@ -609,7 +609,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             base.LoadFromModel();
             // Recomputed on every reload, so a default value added to or removed from the field
             // changes IsNullable.
-            this.IsNullable = !((IPrimitiveField<bool?>)this.Field).HasDefaultValue();
+            this.IsNullable = !this.Field.HasDefaultValue();
         }
 
         public override void Destroy()
@@ -638,7 +638,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
           ILogger<ChoiceFieldViewModel> logger,
           ICompositeNodeViewModel parentViewModel,
           IFormViewModelContext formViewModelContext)
-          : base(choiceField, (ILogger<BaseChoiceFieldViewModel<IChoiceField>>)logger, parentViewModel, formViewModelContext)
+          : base(choiceField, logger, parentViewModel, formViewModelContext)
         {
         }
 
@@ -675,8 +675,8 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             // Clears only the first selected code and then selects the first code equal to Value,
             // so at most one code stays selected; a null Value with no matching code leaves
             // nothing selected.
-            this.Codes?.FirstOrDefault<CodeViewModel>((Func<CodeViewModel, bool>)(x => x.IsSelected.GetValueOrDefault()))?.SetIsSelectedWithoutRaiseToModel(false);
-            this.Codes?.FirstOrDefault<CodeViewModel>((Func<CodeViewModel, bool>)(x => object.Equals((object)x.Code, (object)this.Value)))?.SetIsSelectedWithoutRaiseToModel(true);
+            this.Codes?.FirstOrDefault<CodeViewModel>(x => x.IsSelected.GetValueOrDefault())?.SetIsSelectedWithoutRaiseToModel(false);
+            this.Codes?.FirstOrDefault<CodeViewModel>(x => object.Equals(x.Code, this.Value))?.SetIsSelectedWithoutRaiseToModel(true);
         }
 
         private void UnHookCodes()
@@ -704,7 +704,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         {
             // The starting selection is set before the handler is attached, so setting it cannot
             // come back as a user selection.
-            code.SetIsSelectedWithoutRaiseToModel(object.Equals((object)code.Code, (object)this.Value));
+            code.SetIsSelectedWithoutRaiseToModel(object.Equals(code.Code, this.Value));
             code.IsSelectedChanged += new EventHandler<CodeViewModel>(this.CodeOnIsSelectedChanged);
         }
 
@@ -720,9 +720,9 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             {
                 // A code is deselected; Value is cleared only if it still holds that code.
                 // Example: Value is B when A is deselected, so Value stays B.
-                if (!object.Equals((object)this.Value, (object)code.Code))
+                if (!object.Equals(this.Value, code.Code))
                     return;
-                this.Value = (Code)null;
+                this.Value = null;
             }
         }
 
