@@ -42,14 +42,14 @@ public static class CodeTableConversionExtensions
         };
     }
 
-    public static CodeAttribute? ToConfigurationAttribute(this GeneratedCodeTables.Attribute? arg)
+    public static CodeAttribute? ToConfigurationAttribute(this GeneratedCodeTables.Attribute? attribute)
     {
-        if (arg is null)
+        if (attribute is null)
             return null;
         return new CodeAttribute
         {
-            Name = arg.Name,
-            Value = arg.Value
+            Name = attribute.Name,
+            Value = attribute.Value
         };
     }
 }
