@@ -63,7 +63,6 @@ public class HttpHandlerFactory : IHttpHandlerFactory
 
     private T Create<T>() where T : DelegatingHandler
     {
-        var handler = _serviceProvider.GetRequiredService<T>();
-        return handler;
+        return _serviceProvider.GetRequiredService<T>();
     }
 }

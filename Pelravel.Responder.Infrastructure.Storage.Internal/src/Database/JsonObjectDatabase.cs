@@ -79,8 +79,7 @@ public class JsonObjectDatabase : IObjectDatabase
 
     protected virtual string ToJsonString<T>(T value)
     {
-        var json = JsonConvert.SerializeObject(value, SerializerSettings);
-        return json;
+        return JsonConvert.SerializeObject(value, SerializerSettings);
     }
 
     private async Task<T> ReadJsonAsync<T>(Stream stream, RepositoryScope scope)

@@ -30,9 +30,7 @@ public static class JsonTextUtils
         var jsonObj = JsonConvert.DeserializeObject<JToken>(jsonString, NewtonsoftSerializerSettings.DefaultSettings());
 
         // now render the object, indented
-        var jsonObjFormatted = jsonObj!.ToString(Formatting.Indented);
-
-        return jsonObjFormatted;
+        return jsonObj!.ToString(Formatting.Indented);
       }
     }
     catch

@@ -43,12 +43,10 @@ namespace Pelravel.Responder.Infrastructure.Util.Shortcut
         {
             var friendlyString = KeyLabels.ResourceManager.GetObject(key) as string;
 
-            var retval =
+            return
                 (friendlyString != null) ? friendlyString :
                 IsDigitKey(key) ? key[1..] :
                 key;
-
-            return retval;
         }
 
         private static bool IsDigitKey(string key) => key.Length == 2 && key.StartsWith("D");

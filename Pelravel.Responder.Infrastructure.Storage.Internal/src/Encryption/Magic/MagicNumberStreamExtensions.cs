@@ -16,7 +16,6 @@ public static class MagicNumberStreamExtensions
     public static MagicNumber ReadMagicNumber(this Stream stream)
     {
         var bytes = stream.ReadExactly(MagicNumberConverter._byteCount);
-        var num = _converter.FromBytes(bytes);
-        return num;
+        return _converter.FromBytes(bytes);
     }
 }

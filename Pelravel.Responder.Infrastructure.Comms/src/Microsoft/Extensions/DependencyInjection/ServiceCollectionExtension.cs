@@ -142,8 +142,7 @@ namespace Microsoft.Extensions.DependencyInjection
 
         private static IHttpHandlerFactory GetDelegatingHandlerFactory(IServiceProvider serviceProvider)
         {
-            var handlerFactory = serviceProvider.GetRequiredService<IHttpHandlerFactory>();
-            return handlerFactory;
+            return serviceProvider.GetRequiredService<IHttpHandlerFactory>();
         }
 
         private static HttpMessageHandler GetHttpMessageHandler(IServiceProvider serviceProvider)
