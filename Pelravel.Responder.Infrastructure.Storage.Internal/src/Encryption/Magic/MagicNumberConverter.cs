@@ -21,7 +21,7 @@ public class MagicNumberConverter
         {
             if (BitConverter.IsLittleEndian)
             {
-                byte[] newBytes =  new byte[4];
+                byte[] newBytes =  new byte[_byteCount];
                 bytes.CopyTo(newBytes, 0);
                 Array.Reverse(newBytes);  
                 bytes = newBytes;
