@@ -52,7 +52,7 @@ public class PrintJob(ILogger<PrintJob> logger,
 	/// Page height used for a measured continuous layout when no measured height is supplied, which
 	/// is also what remains if measurement throws before finding one.
 	/// </summary>
-	private const double DefaultContinouousPageHeightInches = 20;
+	private const double DefaultContinuousPageHeightInches = 20;
 
 	/// <summary>
 	/// The browser fields are set by InitializeOffScreenBrowserAsync and the renderer and layout by
@@ -180,8 +180,8 @@ public class PrintJob(ILogger<PrintJob> logger,
 	/// <returns></returns>
 	private async Task<CoreWebView2PrintSettings> CreatePrintSettingsAsync()
 	{
-		CoreWebView2PrintSettings printSettings = _pageLayout is IContinuousPageLayout { LayoutType: PageLayoutType.Continuous } continouousyLayout
-			? await CreateMeasuredContinuousLayoutPrintSettingsAsync(continouousyLayout)
+		CoreWebView2PrintSettings printSettings = _pageLayout is IContinuousPageLayout { LayoutType: PageLayoutType.Continuous } continuousLayout
+			? await CreateMeasuredContinuousLayoutPrintSettingsAsync(continuousLayout)
 			: CreatePrintSettings();
 
 		return printSettings;
@@ -411,7 +411,7 @@ public class PrintJob(ILogger<PrintJob> logger,
 			} continuousLayout:
 				printSettings.MediaSize = CoreWebView2PrintMediaSize.Custom;
 				printSettings.PageWidth = MmToInches(continuousLayout.Width);
-				printSettings.PageHeight = continuousHeightInches ?? DefaultContinouousPageHeightInches;
+				printSettings.PageHeight = continuousHeightInches ?? DefaultContinuousPageHeightInches;
 				break;
 			default:
 				printSettings.MediaSize = CoreWebView2PrintMediaSize.Default;
