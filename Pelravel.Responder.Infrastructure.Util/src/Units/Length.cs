@@ -74,11 +74,11 @@ public class Length : BaseUnit<UnitsNet.Length>
     private static string MetersCentimetersFormatterEnGb(UnitsNet.Length length, CultureInfo cultureInfo)
     {
         //Standard styles:  https://www.stylemanual.gov.au/grammar-punctuation-and-conventions/numbers-and-measurements/units-measurement-and-currency
-        double x1 = Math.Floor(length.Meters);
+        double meters = Math.Floor(length.Meters);
         // Whole meters come from Floor and the remainder from centimeters modulo 100. For example,
         // 2.5 m gives 2 and 250 % 100 = 50.
-        double x2 = length.Centimeters % 100;
-        return string.Format(Properties.Resources.Units_MetersAndCentimeters, x1, x2.ToString(DecimalPlaces(x2), cultureInfo));
+        double centimeters = length.Centimeters % 100;
+        return string.Format(Properties.Resources.Units_MetersAndCentimeters, meters, centimeters.ToString(DecimalPlaces(centimeters), cultureInfo));
     }
 
     private static string CentimetersFormatterEnGb(UnitsNet.Length length, CultureInfo cultureInfo)
