@@ -85,9 +85,7 @@ public class OnlineMapLayerManager : IOnlineMapLayerManager, ISessionAware
             var dtos = await mapLayerClient.LayersController_getByUserAsync(cancellationToken);
             // Every DTO is kept, including unsupported ones, so the map can still list and mark
             // layers it cannot show.
-            var layers = dtos.Result.Select(CreateMapLayer).ToList();
-           
-            return layers;
+            return dtos.Result.Select(CreateMapLayer).ToList();
         }
         catch (Exception e)
         {

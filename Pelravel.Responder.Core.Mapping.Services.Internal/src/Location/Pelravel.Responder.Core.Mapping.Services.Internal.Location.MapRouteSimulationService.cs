@@ -83,8 +83,7 @@ public class MapRouteSimulationService : IMapRouteSimulationService, ISessionAwa
     /// </summary>
     protected virtual SimulationParameters GetSimulationParameters()
     {
-        var simulationParameters = new SimulationParameters();
-        return simulationParameters;
+        return new SimulationParameters();
     }
 
     public void StartSimulation(IRoute route)
