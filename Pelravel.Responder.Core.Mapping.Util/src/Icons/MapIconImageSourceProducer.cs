@@ -65,7 +65,7 @@ public static class MapIconImageSourceProducer
     {
         // Selected icon has extra tail length.
         var height = selected != null ? IconBaseLength + IconTailLength : IconBaseLength;
-        RenderTargetBitmap resultBitmap = new(IconBaseLength, height, 96, 96, PixelFormats.Default);
+        RenderTargetBitmap resultBitmap = new(IconBaseLength, height, MapIconUtil.DefaultRenderDpi, MapIconUtil.DefaultRenderDpi, PixelFormats.Default);
         DrawingVisual drawingVisual = new();
         using (DrawingContext drawingContext = drawingVisual.RenderOpen())
         {
@@ -79,7 +79,7 @@ public static class MapIconImageSourceProducer
             {
                 // Draw selected second.
                 Rect r = selected.Bounds;
-                r.Y = r.Top + 24;
+                r.Y = r.Top + MapIconUtil.SelectedOffset;
                 drawingContext.DrawImage(new DrawingImage(selected), r);
             }
 
@@ -94,7 +94,7 @@ public static class MapIconImageSourceProducer
                     ShadowDepth = 3,
                     BlurRadius = 6,        // Gaussian blur radius
                     Opacity = 0.6,          // 0..1
-                    Color = (Color)ColorConverter.ConvertFromString("#4d000000")
+                    Color = (Color)ColorConverter.ConvertFromString(MapIconUtil.DropShadowColor)
                 };
             }
 
@@ -110,7 +110,7 @@ public static class MapIconImageSourceProducer
         double imageDrawingWidth = image.Bounds.Width + 2 * image.Bounds.X;
         double factor = Math.Min(size.Width / imageDrawingWidth, size.Height / imageDrawingHeight); ;
 
-        RenderTargetBitmap resultBitmap = new((int)(imageDrawingWidth * factor), (int)(imageDrawingHeight * factor), 96, 96, PixelFormats.Default);
+        RenderTargetBitmap resultBitmap = new((int)(imageDrawingWidth * factor), (int)(imageDrawingHeight * factor), MapIconUtil.DefaultRenderDpi, MapIconUtil.DefaultRenderDpi, PixelFormats.Default);
         DrawingVisual drawingVisual = new();
         using (DrawingContext drawingContext = drawingVisual.RenderOpen())
         {
