@@ -14,7 +14,7 @@ public struct CobaltMapIconDefinition : ICobaltMapIconDefinition, IEquatable<Cob
     public CobaltMapIconDefinition(
         string iconName,
         MapIconColour fillColour)
-        : this(iconName, fillColour, MapIconColour.Transparent(), 0, 56, MapIconPlacement.Center)
+        : this(iconName, fillColour, MapIconColour.Transparent(), 0, CommonMapIconSizes.DefaultIconSize, MapIconPlacement.Center)
     {
     }
 
@@ -23,7 +23,7 @@ public struct CobaltMapIconDefinition : ICobaltMapIconDefinition, IEquatable<Cob
         MapIconColour fillColour,
         MapIconColour borderColour,
         int borderThickness,
-        double iconSize = 56,
+        double iconSize = CommonMapIconSizes.DefaultIconSize,
         MapIconPlacement placement = MapIconPlacement.Center)
     {
         IconName = iconName;

@@ -22,13 +22,13 @@ public static class CommonMapIcons
     /// <summary>
     /// Default size is 44, smaller than the 56 the icon constructors default to.
     /// </summary>
-    public static PipelineMapIconDefinition IncidentIcon(double iconSize = 44.0)
+    public static PipelineMapIconDefinition IncidentIcon(double iconSize = CommonMapIconSizes.SmallIconSize)
     {
         return new PipelineMapIconDefinition(PipelineMapIconShape.ZENRAVELIncidentIcon, MapIconColour.FromHex(IncidentHex),
             "util_info", MapIconColour.FromHex(IncidentImageHex), iconSize: iconSize);
     }
 
-    public static PipelineMapIconDefinition UnitIcon(bool isAssigned, double iconSize = 44.0)
+    public static PipelineMapIconDefinition UnitIcon(bool isAssigned, double iconSize = CommonMapIconSizes.SmallIconSize)
     {
         // Only the shape colour depends on isAssigned; the image and its colour are the same
         // either way.
@@ -37,7 +37,7 @@ public static class CommonMapIcons
             MapIconColour.FromHex(UnitImageHex), iconSize: iconSize);
     }
     
-    public static CobaltMapIconDefinition LocationIcon(double iconSize = 44.0)
+    public static CobaltMapIconDefinition LocationIcon(double iconSize = CommonMapIconSizes.SmallIconSize)
     {
         // Border thickness 1, anchored at the bottom edge instead of the centre.
         return new CobaltMapIconDefinition("ic_location", MapIconColour.FromHex(LocationFill), MapIconColour.FromHex(LocationStroke), 1, iconSize, MapIconPlacement.Bottom);

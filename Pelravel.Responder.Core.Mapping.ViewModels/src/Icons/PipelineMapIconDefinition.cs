@@ -25,7 +25,7 @@ public readonly struct PipelineMapIconDefinition : IEquatable<PipelineMapIconDef
         MapIconColour alertModifierColour = new MapIconColour(),
         bool voiceModifier = false,
         bool border = true,
-        double iconSize = 56.0)
+        double iconSize = CommonMapIconSizes.DefaultIconSize)
     {
         Shape = shape;
         Image = image;
