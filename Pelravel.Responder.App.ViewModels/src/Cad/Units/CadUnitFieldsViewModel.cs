@@ -208,9 +208,8 @@ public class CadUnitFieldsViewModel : BaseLoggingViewModel, IDestructible
       {
         // A header row showing the crew count, followed by one row per person.
         yield return new LabelOnlyDisplayViewModel(string.Format(Resources.Cad_UnitPersonnel, unit.Personnel.Count));
-        foreach (ICadUnitPersonnel cadUnitPersonnel in unit.Personnel)
+        foreach (ICadUnitPersonnel person in unit.Personnel)
         {
-          ICadUnitPersonnel person = cadUnitPersonnel;
           // The row has no label. The value is the name built by GetPersonnelName.
           yield return new DisplayFieldViewModel(null, value: GetPersonnelName(person), false);
           if (!string.IsNullOrEmpty(person.PhoneNumber))

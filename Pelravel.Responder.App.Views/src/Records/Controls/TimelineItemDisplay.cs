@@ -33,14 +33,14 @@ namespace Pelravel.Responder.App.Views.Records.Controls
         public static readonly DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(object), typeof(TimelineItemDisplay), new PropertyMetadata(default));
         public object Content
         {
-            get { return (object)GetValue(ContentProperty); }
+            get { return GetValue(ContentProperty); }
             set { SetValue(ContentProperty, value); }
         }
 
         public static readonly DependencyProperty FooterProperty = DependencyProperty.Register("Footer", typeof(object), typeof(TimelineItemDisplay), new PropertyMetadata(default));
         public object Footer
         {
-            get { return (object)GetValue(FooterProperty); }
+            get { return GetValue(FooterProperty); }
             set { SetValue(FooterProperty, value); }
         }
 

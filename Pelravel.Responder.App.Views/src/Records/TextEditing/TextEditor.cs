@@ -1210,19 +1210,17 @@ namespace Pelravel.Responder.App.Views.Records.TextEditing
         {
             // Called with the all-selection range, Value covers every item, with media left out.
             var dataItems = GetDataItemsInRange(range);
-            var text = GetTextFromDataItems(dataItems);
-            return text;
+            return GetTextFromDataItems(dataItems);
         }
 
         private List<DataItem> GetDataItemsInRange(TextOffsetRange range)
         {
             // Zero-length parts are dropped, so items that the range only touches at an edge give
             // no empty models.
-            var dataItems = _selectionManager.FindItemRangesAtTextRange(range)
+            return _selectionManager.FindItemRangesAtTextRange(range)
                 .Where(x => x.range.Length > 0)
                 .Select(x => x.visual.ToItemModel(x.range))
                 .ToList();
-            return dataItems;
         }
 
         private string GetTextFromDataItems(IReadOnlyCollection<DataItem> dataItems)
@@ -1233,8 +1231,7 @@ namespace Pelravel.Responder.App.Views.Records.TextEditing
                 return string.Empty;
             }
             // Only text items count. Example: "a", a media item and "b" give "a\nb".
-            var text = string.Join('\n', dataItems.Where(x => x.Type == NoteItemType.Text).Select(x => x.Data));
-            return text;
+            return string.Join('\n', dataItems.Where(x => x.Type == NoteItemType.Text).Select(x => x.Data));
         }
         #endregion
     }

@@ -639,8 +639,7 @@ public class TextEditorSelectionManager
         BaseItemVisual prevItem = _itemManager.FindVisibleItemAtIndex(caret.Index - 1);
         if (prevItem != null)
         {
-            var prevCaret = new TextOffset(caret.Index - 1, prevItem.Length);
-            return prevCaret;
+            return new TextOffset(caret.Index - 1, prevItem.Length);
         }
 
         return caret;

@@ -140,7 +140,7 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
 
             CreateGroups();
 
-            ((ICadEntity)_incident).ContentsChanged += IncidentOnContentsChanged;
+            _incident.ContentsChanged += IncidentOnContentsChanged;
             _incidentPermissions.StateChanged += IncidentPermissionsOnStateChanged;
 
             AddEntities();
@@ -554,7 +554,7 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
             _incidentPermissions.StateChanged -= IncidentPermissionsOnStateChanged;
             _incidentPermissions.Destroy();
 
-            ((ICadEntity)_incident).ContentsChanged -= IncidentOnContentsChanged;
+            _incident.ContentsChanged -= IncidentOnContentsChanged;
 
             _incident.InvolvedPeople.CollectionChanged -= InvolvedPeopleOnCollectionChanged;
             _incident.InvolvedVehicles.CollectionChanged -= InvolvedVehiclesOnCollectionChanged;

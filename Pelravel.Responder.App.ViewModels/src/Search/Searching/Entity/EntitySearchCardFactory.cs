@@ -39,8 +39,7 @@ public class EntitySearchCardFactory : IEntitySearchCardFactoryInternal
         try
         {
             var searchResult = _entitySearchFactory.CreateSearchResult(result);
-            var viewModel = _uiContext.ParameterizedViewModelFactory.CreateViewModel<SearchResultSummaryCardViewModel, SearchInfo, ISearchResult>(searchInfo, searchResult);
-            return viewModel;
+            return _uiContext.ParameterizedViewModelFactory.CreateViewModel<SearchResultSummaryCardViewModel, SearchInfo, ISearchResult>(searchInfo, searchResult);
         }
         catch (Exception e)
         {

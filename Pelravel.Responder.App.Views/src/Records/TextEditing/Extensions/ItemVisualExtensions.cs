@@ -5,7 +5,6 @@
  */
 using System.Windows;
 using Pelravel.Responder.App.Services.Records.Model.Note.Items;
-using Pelravel.Responder.App.ViewModels.Records.Notes.Items;
 using Pelravel.Responder.App.Views.Records.TextEditing.Data;
 using Pelravel.Responder.App.Views.Records.TextEditing.Models;
 using Pelravel.Responder.App.Views.Records.TextEditing.Visuals;
@@ -41,16 +40,12 @@ public static class ItemVisualExtensions
     {
         // Uses the normalised range, so text hello with range (4, 1) gives Substring(1, 3), which
         // is ell; a range beyond the text throws ArgumentOutOfRangeException.
-        var item = new DataItem { Data = visual.Text.Substring(range.MinOffset, range.Length), Type = ((INoteItemViewModel)visual.Item).Type };
-
-        return item;
+        return new DataItem { Data = visual.Text.Substring(range.MinOffset, range.Length), Type = visual.Item.Type };
     }
 
     public static DataItem ToItemModel(this TextItemVisual visual)
     {
-        var item = new DataItem { Data = visual.Text, Type = ((INoteItemViewModel)visual.Item).Type };
-
-        return item;
+        return new DataItem { Data = visual.Text, Type = visual.Item.Type };
     }
 
     /// <summary>
@@ -58,14 +53,12 @@ public static class ItemVisualExtensions
     /// </summary>
     public static MediaDataItem ToItemModel(this MediaItemVisual visual)
     {
-        var item = new MediaDataItem
+        return new MediaDataItem
         {
-            Data = ((INoteItemViewModel)visual.Item).ToDtoJson(),
+            Data = visual.Item.ToDtoJson(),
             EvidenceType = visual.Item.BaseEvidenceItem.EvidenceItem.EvidenceType,
-            Type = ((INoteItemViewModel)visual.Item).Type
+            Type = visual.Item.Type
         };
-
-        return item;
     }
 }
 
