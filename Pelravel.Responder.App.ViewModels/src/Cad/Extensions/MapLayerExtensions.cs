@@ -13,22 +13,20 @@ public static class MapLayerExtensions
 
 	public static void ConfigureUnitLayer(this IMapGraphicsLayer layer)
 	{
-		// Uses the same value as UnitPriority. Labels are hidden once the map is zoomed out beyond
-		// scale 72199.
-		layer.LabelDefinition.Priority = 15.0;
+		// Labels are hidden once the map is zoomed out beyond scale 72199.
+		layer.LabelDefinition.Priority = UnitPriority;
 		layer.LabelDefinition.MinScale = 72199.0;
 	}
 
 	public static void ConfigureHighPriorityUnitLayer(this IMapGraphicsLayer layer)
 	{
-		// Uses the same value as IncidentPriority. These labels are never removed to make way for
-		// others.
-		layer.LabelDefinition.Priority = 5.0;
+		// These labels are never removed to make way for others.
+		layer.LabelDefinition.Priority = IncidentPriority;
 		layer.LabelDefinition.DeconflictionStrategy = MapLabelDeconflictionStrategy.DynamicNeverRemove;
 	}
 
 	public static void ConfigureIncidentLayer(this IMapGraphicsLayer layer)
 	{
-		layer.LabelDefinition.Priority = 5.0;
+		layer.LabelDefinition.Priority = IncidentPriority;
 	}
 }
