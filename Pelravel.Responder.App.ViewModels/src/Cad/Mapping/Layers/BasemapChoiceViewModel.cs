@@ -91,11 +91,11 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Mapping.Layers
              }
             _basemapController.SelectedBasemap = selectedVm.Value;
          }
-         else if(sender is SelectableBaseMapViewModel selectedVm2 && !selectedVm2.IsSelected)
+         else if(sender is SelectableBaseMapViewModel deselectedVm && !deselectedVm.IsSelected)
          {
             // Unchecking the selected entry directly sets it back to selected, so the user cannot
             // leave the list with no base map chosen.
-            selectedVm2.IsSelected = true;
+            deselectedVm.IsSelected = true;
          }
          
          RaisePropertyChanged(nameof(Selected));

@@ -33,8 +33,8 @@ public class SearchHistoryIncidentFolderViewModel : BaseLoggingViewModel, IParam
     private IIncidentFolder _folder;
     private CadIncidentGroupViewModel _incidentDetails;
     private bool _resultsExpired;
-    private DateTimeOffset? _dateOccured;
-    private DateTimeOffset? _dateTimeOccured;
+    private DateTimeOffset? _dateOccurred;
+    private DateTimeOffset? _dateTimeOccurred;
 
     private readonly ICollectionView _collectionView;
 
@@ -67,9 +67,9 @@ public class SearchHistoryIncidentFolderViewModel : BaseLoggingViewModel, IParam
 
     public SearchHistoryFilter Filter { get; private set; }
 
-    public DateTimeOffset? DateOccurred => _dateOccured;
+    public DateTimeOffset? DateOccurred => _dateOccurred;
 
-    public DateTimeOffset? DateTimeOccurred => _dateTimeOccured;
+    public DateTimeOffset? DateTimeOccurred => _dateTimeOccurred;
 
     public event EventHandler<ISearchHistoryItemViewModel> ItemUpdated;
 
@@ -184,7 +184,7 @@ public class SearchHistoryIncidentFolderViewModel : BaseLoggingViewModel, IParam
     private void OnItemsUpdated()
     {
         UpdateExpiry();
-        UpdateDateOccured();
+        UpdateDateOccurred();
 
         ItemUpdated?.Invoke(this, this);
     }
@@ -192,12 +192,12 @@ public class SearchHistoryIncidentFolderViewModel : BaseLoggingViewModel, IParam
     private void UpdateExpiry()
     {
         // All returns true for an empty list, so a folder with no children counts as expired.
-        bool val = Items.All(x => x.ResultsExpired);
+        bool allExpired = Items.All(x => x.ResultsExpired);
 
-        SetProperty(ref _resultsExpired, val, nameof(ResultsExpired));
+        SetProperty(ref _resultsExpired, allExpired, nameof(ResultsExpired));
     }
 
-    private void UpdateDateOccured()
+    private void UpdateDateOccurred()
     {
         // Latest child time; when there are no children, FirstOrDefault yields null.
         var resultsTime = Items
@@ -209,13 +209,13 @@ public class SearchHistoryIncidentFolderViewModel : BaseLoggingViewModel, IParam
         var incidentTime = _incidentDetails.CreatedDateTime;
 
         // Latest time always wins
-        var dfa = resultsTime > incidentTime ? resultsTime : incidentTime;
+        var latestTime = resultsTime > incidentTime ? resultsTime : incidentTime;
 
         // Example: the newest child is at 14:05 and the incident was created at 09:30, which gives
         // 14:05 and that day's date; with no children the null makes the comparison false, so the
         // incident time is used.
-        SetProperty(ref _dateTimeOccured, dfa, nameof(DateTimeOccurred));
-        SetProperty(ref _dateOccured, dfa?.Date, nameof(DateOccurred));
+        SetProperty(ref _dateTimeOccurred, latestTime, nameof(DateTimeOccurred));
+        SetProperty(ref _dateOccurred, latestTime?.Date, nameof(DateOccurred));
     }
 
     public bool ContainsFilter(SearchHistoryFilter filter)
