@@ -43,7 +43,7 @@ public static class BarcodeExtensions
             HeightInInches = idCard.Height.ToHeightInInches()?.ToString(CultureInfo.InvariantCulture),
             Race = idCard.Ethnicity?.GetCodedValue(),
             DocumentDiscriminator = idCard.DocumentDiscriminator,
-            IssuingState = ((BasePDF417)idCard).Header.IssuerIdentification.GetCodedValue(),
+            IssuingState = idCard.Header.IssuerIdentification.GetCodedValue(),
         };
 
         // Handle the common properties

@@ -111,7 +111,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Entity
         private bool IsFieldSearchable => ((IField)_field).IsEditable && _field.IsPopulated && !_field.IsDefault &&
                                           _field.RootNodeInternal.ActivationReason == ActivationReason.Edit;
 
-        private object Lock => (object)_field?.RootNodeInternal.Lock ?? this;
+        private object Lock => _field?.RootNodeInternal.Lock ?? this;
 
         protected override async Task<ExecutionResult> TryExecuteAsync(System.Threading.CancellationToken cancellationToken)
         {

@@ -26,8 +26,8 @@ public class RecordField :
     {
         MasterEntity = fieldConfig.MasterEntity;
         GroupingType = fieldConfig.GroupingType;
-        Title = ((ICompositeFieldConfig)fieldConfig).GetTitle((INode)this);
-        Subtitle = ((ICompositeFieldConfig)fieldConfig).GetSubtitle((INode)this);
+        Title = fieldConfig.GetTitle(this);
+        Subtitle = fieldConfig.GetSubtitle(this);
     }
 
     public IDynamicLabel Title { get; }

@@ -25,6 +25,6 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.ValueSource
          valueSource.InternalIsSealedChanged -= FireChange;
       }
 
-      public override bool? Value => ((IIsSealable)ChildSource).IsSealed;
+      public override bool? Value => ChildSource.IsSealed;
    }
 }

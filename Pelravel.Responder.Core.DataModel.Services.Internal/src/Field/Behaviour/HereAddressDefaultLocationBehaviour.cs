@@ -42,7 +42,7 @@ public class HereAddressDefaultLocationBehaviour : CopyCalculationBehaviour
                     return true;
                 }
                 else if (_latestValueFromCalculation != null &&
-                         _latestValueFromCalculation == (object)field.Value)
+                         _latestValueFromCalculation == field.Value)
                 {
                     // New calculation equals the value previously set by the calculation
                     return true;

@@ -39,7 +39,7 @@ public abstract class BaseDependentChoiceValidator<TField> : BaseSingleIssueVali
 		{
 			DependsOnPath = fieldSpec.DependsOn,
 			FilteredBy = fieldSpec.FilteredBy,
-			CodeBinding = ((IChoiceFieldTypeSpec)typeSpec).CodeBinding
+			CodeBinding = typeSpec.CodeBinding
 		};
 	}
 

@@ -33,10 +33,10 @@ public class DependentMultiselectChoiceValidator : BaseDependentChoiceValidator<
         var parentField = GetParentField(field);
         if (field.IsPopulated && DependencyPredicate.Value && parentField is IChoiceField parentChoiceField)
         {
-            var parentValue = (parentChoiceField as IPrimitiveField).ToDisplayValue();
-            var codes = ((IEnumerable<Code>)field.Value).ToNonNullList();
+            var parentValue = parentChoiceField.ToDisplayValue();
+            var codes = field.Value.ToNonNullList();
             var firstInvalidCode = codes.FirstOrDefault(
-                x => !((ISimpleValueSource<Code>)parentChoiceField).Value.DependentCodes.Contains(x.Id));
+                x => !parentChoiceField.Value.DependentCodes.Contains(x.Id));
             return Issue.ClientRule(
                 new LocaleAwareResource(CultureService, () => string.Format(Resources.DataModel_InvalidMultiselectDependentField,
                     (ToDisplayValue(firstInvalidCode)),
