@@ -474,7 +474,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
             // The master entity is captured only here and reused for every text and barcode check.
             _masterEntity = GetMasterEntity();
             _entitySearch = field.EntitySearch;
-            ((IField)_field).ModeChanged += FieldOnModeChanged;
+            _field.ModeChanged += FieldOnModeChanged;
             _parent = parentViewModel;
 
             // The error view model shares this context, search and field; Destroy tears it down.
@@ -537,7 +537,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
         /// </summary>
         public void Destroy()
         {
-            ((IField)_field).ModeChanged -= FieldOnModeChanged;
+            _field.ModeChanged -= FieldOnModeChanged;
             if (_formViewModelContext.FormMagicMode != null)
             {
                 _formViewModelContext.FormMagicMode.IsOpenChanged -= FormMagicModeOnIsOpenChanged;

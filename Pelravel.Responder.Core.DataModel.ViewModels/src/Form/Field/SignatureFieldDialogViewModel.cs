@@ -202,7 +202,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
                     // The workflow fields are looked up from the root node. If the root is not an
                     // IWorkflowBoundForm, CourtName becomes null and SetDate leaves the date and
                     // time texts unchanged.
-                    var workFlowBoundForm = ((INode)_field).RootNode as IWorkflowBoundForm;
+                    var workFlowBoundForm = _field.RootNode as IWorkflowBoundForm;
                     var showNameField = workFlowBoundForm?.GetWorkflowField(WorkflowBindingItem.Court);
                     var showDateField = workFlowBoundForm?.GetWorkflowField(WorkflowBindingItem.CourtDate);
                     var showWarningDateField =
