@@ -3,7 +3,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using Pelravel.Responder.Core.Distribution.Change;
-using Pelravel.Responder.Core.Distribution.Internal.Respositories;
+using Pelravel.Responder.Core.Distribution.Internal.Repositories;
 using Pelravel.Responder.Core.Distribution.Internal.Services.Changes;
 using Pelravel.Responder.Core.Distribution.Processor;
 using Pelravel.Responder.Core.Distribution.Services;

@@ -1,7 +1,7 @@
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Distribution.Change;
 using Pelravel.Responder.Core.Distribution.Internal.Models.Change;
-using Pelravel.Responder.Core.Distribution.Internal.Respositories;
+using Pelravel.Responder.Core.Distribution.Internal.Repositories;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
 using System;
 using System.Threading;

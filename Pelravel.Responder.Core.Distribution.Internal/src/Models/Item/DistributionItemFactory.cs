@@ -4,7 +4,7 @@
  */
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Distribution.Change;
-using Pelravel.Responder.Core.Distribution.Internal.Respositories;
+using Pelravel.Responder.Core.Distribution.Internal.Repositories;
 using System;
 
 namespace Pelravel.Responder.Core.Distribution.Internal.Models.Item

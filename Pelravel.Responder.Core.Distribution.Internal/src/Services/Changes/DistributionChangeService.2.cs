@@ -3,7 +3,7 @@ using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Distribution.Change;
 using Pelravel.Responder.Core.Distribution.Contract.Model.Exceptions;
 using Pelravel.Responder.Core.Distribution.Internal.Models.Item;
-using Pelravel.Responder.Core.Distribution.Internal.Respositories;
+using Pelravel.Responder.Core.Distribution.Internal.Repositories;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.Logging.Scope;
 using System;

@@ -9,7 +9,7 @@
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Distribution.Change;
 using Pelravel.Responder.Core.Distribution.Internal.Models.Item;
-using Pelravel.Responder.Core.Distribution.Internal.Respositories;
+using Pelravel.Responder.Core.Distribution.Internal.Repositories;
 using Pelravel.Responder.Core.Distribution.Logging;
 using Pelravel.Responder.Infrastructure.Comms.Logging;
 using Pelravel.Responder.Infrastructure.Identity.Session;

@@ -1,5 +1,5 @@
 using Pelravel.Responder.Core.Distribution.Change;
-using Pelravel.Responder.Core.Distribution.Internal.Respositories;
+using Pelravel.Responder.Core.Distribution.Internal.Repositories;
 using Pelravel.Responder.Core.Distribution.Services;
 using Pelravel.Responder.Infrastructure.Identity.Session;
 using Pelravel.Responder.Infrastructure.Util.Extensions;

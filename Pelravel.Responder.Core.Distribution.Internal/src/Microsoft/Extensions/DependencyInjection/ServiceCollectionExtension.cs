@@ -7,7 +7,7 @@
  */
 using Pelravel.Responder.Core.Distribution.Internal.Context;
 using Pelravel.Responder.Core.Distribution.Internal.Models.Item;
-using Pelravel.Responder.Core.Distribution.Internal.Respositories;
+using Pelravel.Responder.Core.Distribution.Internal.Repositories;
 using Pelravel.Responder.Core.Distribution.Internal.Services;
 using Pelravel.Responder.Core.Distribution.Internal.Services.Changes;
 using Pelravel.Responder.Core.Distribution.Internal.Services.Indexes;

@@ -9,7 +9,7 @@ using Pelravel.Responder.Infrastructure.Logging.Scope;
 using Pelravel.Responder.Infrastructure.Storage.Database;
 using Pelravel.Responder.Infrastructure.Storage.Repositories.Base;
 
-namespace Pelravel.Responder.Core.Distribution.Internal.Respositories
+namespace Pelravel.Responder.Core.Distribution.Internal.Repositories
 {
     public class DistributionIndexRepository
         : IDistributionIndexRepository

@@ -1,6 +1,6 @@
 using Change = Pelravel.Responder.Core.Distribution.Change;
 
-namespace Pelravel.Responder.Core.Distribution.Internal.Respositories;
+namespace Pelravel.Responder.Core.Distribution.Internal.Repositories;
 
 public interface IDistributionChangesRepository
 {

@@ -1,6 +1,6 @@
 using Pelravel.Responder.Core.Distribution.Internal.Services.Indexes;
 
-namespace Pelravel.Responder.Core.Distribution.Internal.Respositories;
+namespace Pelravel.Responder.Core.Distribution.Internal.Repositories;
 
 public interface IDistributionIndexRepository
 {

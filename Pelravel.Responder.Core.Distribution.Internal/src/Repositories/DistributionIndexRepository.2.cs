@@ -9,7 +9,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace Pelravel.Responder.Core.Distribution.Internal.Respositories;
+namespace Pelravel.Responder.Core.Distribution.Internal.Repositories;
 
 public class DistributionIndexRepository : IDistributionIndexRepository
 {

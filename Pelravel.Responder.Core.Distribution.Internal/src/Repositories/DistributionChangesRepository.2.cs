@@ -7,7 +7,7 @@ using Pelravel.Responder.Infrastructure.Storage.Repositories.Model;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace Pelravel.Responder.Core.Distribution.Internal.Respositories;
+namespace Pelravel.Responder.Core.Distribution.Internal.Repositories;
 
 public class DistributionChangesRepository : IDistributionChangesRepository
 {
