@@ -21,7 +21,7 @@ namespace Pelravel.Responder.Core.Distribution.Processor
 
         #region Constructors
         protected BaseKeyedDownloadDistributionChangeProcessor(ILogger logger, ResourceType resourceType, ItemType itemType)
-            : base(logger, resourceType, itemType, 200, 10)
+            : base(logger, resourceType, itemType, DefaultMaxConcurrentChanges, DefaultMaxConcurrentDownloads)
         {
         }
         #endregion

@@ -16,7 +16,7 @@ namespace Pelravel.Responder.Core.Distribution.Processor
 
         #region Constructors
         protected BaseSingletonDownloadDistributionChangeProcessor(ILogger logger, ResourceType resourceType, ItemType itemType)
-            : base(logger, resourceType, itemType, 200, 10)
+            : base(logger, resourceType, itemType, DefaultMaxConcurrentChanges, DefaultMaxConcurrentDownloads)
         {
         }
         #endregion
