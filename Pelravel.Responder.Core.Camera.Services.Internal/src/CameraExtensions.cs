@@ -85,9 +85,9 @@ public static class CameraExtensions
     }
 
     // https://{host}/ExternalView/api/v1/
-    private static string CreateServiceUrl(string host, bool useTsl = true, int? port = null)
+    private static string CreateServiceUrl(string host, bool useTls = true, int? port = null)
     {
-        var builder = new UriBuilder(useTsl ? "https" : "http", host)
+        var builder = new UriBuilder(useTls ? "https" : "http", host)
         {
             Port = port ?? -1,
             Path = "/ExternalView/api/v1/"
@@ -97,9 +97,9 @@ public static class CameraExtensions
     }
 
     // wss://{host}/ExternalView/ws
-    private static string CreateWebSocketUrl(string host, bool useTsl = true, int? port = null)
+    private static string CreateWebSocketUrl(string host, bool useTls = true, int? port = null)
     {
-        var builder = new UriBuilder(useTsl ? "wss" : "ws", host)
+        var builder = new UriBuilder(useTls ? "wss" : "ws", host)
         {
             Port = port ?? -1,
             Path = "/ExternalView/ws"

@@ -369,9 +369,9 @@ public class CameraService : ICameraService, ISessionAware
 
     private async Task DisconnectUnsafeAsync(CameraConnectionState disconnectState)
     {
-        // When IsDiconnectedState is true for the current state, nothing is torn down again. This
+        // When IsDisconnectedState is true for the current state, nothing is torn down again. This
         // absorbs a second trigger, for example a socket loss reported right after token expiry.
-        if (State.IsDiconnectedState())
+        if (State.IsDisconnectedState())
         {
             return;
         }

@@ -15,5 +15,5 @@ public enum CameraConnectionState
 
 public static class CameraConnectionStateExtensions
 {
-    public static bool IsDiconnectedState(this CameraConnectionState state) => state is CameraConnectionState.NotInitialized or CameraConnectionState.DisconnectedWithError or CameraConnectionState.DisconnectingUserRequested;
+    public static bool IsDisconnectedState(this CameraConnectionState state) => state is CameraConnectionState.NotInitialized or CameraConnectionState.DisconnectedWithError or CameraConnectionState.DisconnectingUserRequested;
 }
