@@ -162,8 +162,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form
         {
             var rulesConditions = validationRules.CreateValidationConditions(_cultureService);
             
-            var customRulesValidator = new SpecRulesValidator(_cultureService, _predicateFactory, rulesConditions);
-            return customRulesValidator;
+            return new SpecRulesValidator(_cultureService, _predicateFactory, rulesConditions);
         }
 
         /// <summary>

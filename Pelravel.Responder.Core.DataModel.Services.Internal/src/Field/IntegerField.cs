@@ -101,8 +101,8 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
       // for FormProcessor needs... don't need to save null since it's default behavior for BaseSimpleBoundPrimitiveField::SaveValue
       if (Value != null)
       {
-        var newAgency = Convert.ToInt64(Value);
-        SaveInteger(root, binding.FieldPath, newAgency);
+        var integerValue = Convert.ToInt64(Value);
+        SaveInteger(root, binding.FieldPath, integerValue);
       }
     }
 
@@ -112,7 +112,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Field
       // we want to round if:
       // - meters are entered because feet/inches are the storage format
       // - kg are entered because lb are the storage format
-      // values for bac testing will still be in min, the changes are for vital signs fields per bug 21769#c12
+      // values for bac testing will still be in min, the changes are for vital signs fields
       switch (value)
       {
         case double d:

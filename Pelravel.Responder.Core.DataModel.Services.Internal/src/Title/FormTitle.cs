@@ -99,8 +99,8 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Title
 					case FieldValueTitleComponent fieldValueComponent when _titleFields.TryGetValue(fieldValueComponent.Path, out var titleField) && titleField != null:
 						switch (titleField)
 						{
-							case ListField listdField:
-								AppendText(listdField.FormTitle.Value);
+							case ListField listField:
+								AppendText(listField.FormTitle.Value);
 								break;
 
 							case PrimitiveField primitiveField:

@@ -154,7 +154,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Value
 
       #endregion
 
-      #region Equality/Comparrison
+      #region Equality/Comparison
 
       public static bool operator ==(HeightParsedValue obj1, HeightParsedValue obj2) => obj1.Equals(obj2);
       public static bool operator !=(HeightParsedValue obj1, HeightParsedValue obj2) => !(obj1 == obj2);

@@ -49,7 +49,7 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Value
 
       #endregion
 
-      #region Equality/Comparrison
+      #region Equality/Comparison
 
       public static bool operator ==(WeightParsedValue obj1, WeightParsedValue obj2) => obj1.Equals(obj2);
       public static bool operator !=(WeightParsedValue obj1, WeightParsedValue obj2) => !(obj1 == obj2);
