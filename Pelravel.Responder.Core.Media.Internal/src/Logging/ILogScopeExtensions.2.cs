@@ -82,7 +82,7 @@ public static class ILogScopeExtensions
     public static ILogScope EvidenceDigest(
         this ILogScope scope,
         EvidenceDigest digest) => scope
-            .AddProperty("evidenceSha1", digest.Sha1Hash)
+            .AddProperty("evidenceSha1", digest.Sha256Hash)
             .AddProperty("evidenceLength", digest.Length);
 
     public static ILogScope PendingUploadState(

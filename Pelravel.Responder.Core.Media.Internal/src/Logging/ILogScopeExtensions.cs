@@ -119,7 +119,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Logging
         public static ILogScope EvidenceDigest(this ILogScope scope, EvidenceDigest digest)
         {
             return scope
-                .AddProperty("evidenceSha1", digest.Sha1Hash)
+                .AddProperty("evidenceSha1", digest.Sha256Hash)
                 .AddProperty("evidenceLength", digest.Length);
         }
 

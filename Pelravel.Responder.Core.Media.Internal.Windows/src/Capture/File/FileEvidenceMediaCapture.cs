@@ -117,8 +117,7 @@ public class FileEvidenceMediaCapture : IEvidenceMediaRecording, IFileMediaCaptu
 
     private string GetUploadFileName(StorageFile storageFile)
     {
-        var filename = $"Import-{_evidenceType}-{_id}{storageFile.FileType}";
-        return filename;
+        return $"Import-{_evidenceType}-{_id}{storageFile.FileType}";
     }
 
     public async Task<object?> GetThumbnailAsync()

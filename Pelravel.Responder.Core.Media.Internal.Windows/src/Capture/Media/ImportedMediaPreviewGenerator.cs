@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Pelravel.Responder.Core.Media.Evidence;
+using Pelravel.Responder.Core.Media.Internal.Evidence.Models.Base;
 using Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Repositories;
 using Windows.Storage;
 using Windows.Storage.FileProperties;
@@ -71,8 +72,8 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows.Capture.Media
         private static uint GetSizeForRepresentation(EvidenceRepresentation representation) =>
             representation switch
             {
-                EvidenceRepresentation.Thumbnail => 160,
-                _ => 400
+                EvidenceRepresentation.Thumbnail => Representations.MaxThumbnailDimension,
+                _ => Representations.MaxPlaceholderDimension
             };
     }
 }

@@ -10,6 +10,7 @@ using Pelravel.Responder.Core.GatewayClients.EvidenceStream;
 using Pelravel.Responder.Core.GatewayClients.Generated.Evidence;
 using Pelravel.Responder.Core.Media.Evidence;
 using Pelravel.Responder.Core.Media.Internal.Evidence.Models;
+using Pelravel.Responder.Core.Media.Internal.Evidence.Models.Base;
 using Pelravel.Responder.Core.Media.Internal.Evidence.Storage.Repositories;
 using System;
 using System.Threading;
@@ -69,7 +70,7 @@ public class EvidenceDownloader(
     {
         // The size argument is 160 for thumbnails and 400 for previews, and the stored
         // representation follows the same flag.
-        var fileSize = isThumbnail ? 160 : 400;
+        var fileSize = isThumbnail ? Representations.MaxThumbnailDimension : Representations.MaxPlaceholderDimension;
         var representation = isThumbnail ? EvidenceRepresentation.Thumbnail : EvidenceRepresentation.Placeholder;
         
         using FileResponse response = await EvidenceClient.FetchFileThumbnailAsync(evidenceItem.EvidenceId, fileSize, cancellationToken);

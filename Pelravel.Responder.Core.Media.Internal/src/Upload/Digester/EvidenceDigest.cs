@@ -5,13 +5,13 @@ namespace Pelravel.Responder.Core.Media.Internal.Upload.Digester
 {
     public class EvidenceDigest
     {
-        public EvidenceDigest(string sha1Hash, long length)
+        public EvidenceDigest(string sha256Hash, long length)
         {
-            Sha1Hash = sha1Hash;
+            Sha256Hash = sha256Hash;
             Length = length;
         }
 
-        public string Sha1Hash { get; }
+        public string Sha256Hash { get; }
 
         public long Length { get; }
     }

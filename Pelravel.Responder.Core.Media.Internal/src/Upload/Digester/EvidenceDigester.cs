@@ -40,8 +40,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Upload.Digester
 
             // The loop ends with len at zero, so this finalises the hash with no extra data.
             sha.TransformFinalBlock(buffer, 0, len);
-            var result = new EvidenceDigest(ToLowerCaseHex(sha.Hash), totalBytes);
-            return result;
+            return new EvidenceDigest(ToLowerCaseHex(sha.Hash), totalBytes);
         }
 
         private static string ToLowerCaseHex(byte[] bytes)

@@ -110,7 +110,7 @@ public class EvidenceUploader : IEvidenceUploader
             var completionRequest = new FileCompleteDto
             {
                 Name = pendingUpload.FileName,
-                Sha256 = pendingUpload.Digest.Sha1Hash
+                Sha256 = pendingUpload.Digest.Sha256Hash
             };
 
             await EvidenceClient.CompleteFileUploadAsync(pendingUpload.EvidenceId, completionRequest, token);
