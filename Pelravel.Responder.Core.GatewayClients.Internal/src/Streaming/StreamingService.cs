@@ -107,7 +107,7 @@ public class StreamingService : IStreamingService
         State = ConvertToStreamingState(state);
     }
 
-    private Task OnWebSocketConnectionResponse(ConnectionResponse response, CancellationToken cancellationtoken)
+    private Task OnWebSocketConnectionResponse(ConnectionResponse response, CancellationToken cancellationToken)
     {
         if (!((System.Net.HttpStatusCode)response.Payload.Result).IsError())
         {

@@ -149,7 +149,7 @@ public class LocationPolicyService :
         {
             case StreamingState.Disconnected:
                 _logger.LogDebug("Streaming service disconnected - pausing policy service");
-                EndSubscrption();
+                EndSubscription();
                 break;
             case StreamingState.FullyConnected:
                 _logger.LogInformation(
@@ -191,7 +191,7 @@ public class LocationPolicyService :
         }
     }
 
-    private void EndSubscrption()
+    private void EndSubscription()
     {
         lock (_lock)
         {
@@ -260,7 +260,7 @@ public class LocationPolicyService :
     /// <inheritdoc />
     public void SessionEnding()
     {
-        EndSubscrption();
+        EndSubscription();
         if (LocationSendingAvailable())
         {
             _streamingService.StreamingStateChanged -= OnWebSocketStateChanged;

@@ -1,7 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using Pelravel.Responder.Core.Configuration.Models.Agency.Core;
 using Pelravel.Responder.Core.Configuration.Services;
 using Pelravel.Responder.Core.Login.Internal.Context;
 using Pelravel.Responder.Core.Login.Internal.Logging;
@@ -217,7 +216,7 @@ public class SessionTimerService : IInternalSessionTimerService, ISessionAware, 
         var spec = _specService.AvailableSpec;
         if (spec != null)
         {
-            var coreSpec = (CoreSpec)spec.Core;
+            var coreSpec = spec.Core;
             var sessionExpirationDuration = DateParsing.DurationToTimeSpan(coreSpec.OnlineSessionDuration, _defaultSessionDuration);
             var sessionWarningOffset = DateParsing.DurationToTimeSpan(coreSpec.OnlineSessionExpiringSoonOffset, _defaultWarningOffset);
             var offlineAccessDuration = DateParsing.DurationToTimeSpan(coreSpec.OfflineAccessDuration, _defaultOfflineAccessDuration);
