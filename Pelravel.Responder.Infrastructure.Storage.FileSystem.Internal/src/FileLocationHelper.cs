@@ -11,7 +11,7 @@ public static class FileLocationHelper
 
     static FileLocationHelper()
     {
-        var escape = ConvertCharToToHex('%');
+        var escape = ConvertCharToHex('%');
 
         _invalidFileNameChars = Path.GetInvalidFileNameChars()
             .ToDictionary(
@@ -22,10 +22,10 @@ public static class FileLocationHelper
 
     private static string ConvertCharToReplacementString(char c, string escape)
     {
-        return escape + ConvertCharToToHex(c);
+        return escape + ConvertCharToHex(c);
     }
 
-    private static string ConvertCharToToHex(char c)
+    private static string ConvertCharToHex(char c)
     {
         var ascii = (int) c;
 

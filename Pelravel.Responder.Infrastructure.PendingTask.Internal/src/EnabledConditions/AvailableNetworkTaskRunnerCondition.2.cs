@@ -35,10 +35,10 @@ public class AvailableNetworkTaskRunnerCondition : BaseTaskRunnerCondition
 
     private void UpdateEnabled(CommsStatus status, INetworkConnectionInfo connectionInfo)
     {
-        IsConditionMet = CalculatedEnabled(status, connectionInfo);
+        IsConditionMet = CalculateEnabled(status, connectionInfo);
     }
 
-    private bool CalculatedEnabled(CommsStatus status, INetworkConnectionInfo connectionInfo)
+    private bool CalculateEnabled(CommsStatus status, INetworkConnectionInfo connectionInfo)
     {
         return status switch
         {

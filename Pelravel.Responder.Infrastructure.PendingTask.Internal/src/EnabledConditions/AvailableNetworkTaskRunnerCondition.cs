@@ -40,7 +40,7 @@ namespace Pelravel.Responder.Infrastructure.PendingTask.Internal.Runner.EnabledC
         /// fails. For example, ConnectionFailing with no connection gives false, and with a connection
         /// gives true.
         /// </summary>
-        private bool CalculatedEnabled(CommsStatus status, INetworkConnectionInfo connectionInfo)
+        private bool CalculateEnabled(CommsStatus status, INetworkConnectionInfo connectionInfo)
         {
             switch (status)
             {
@@ -57,7 +57,7 @@ namespace Pelravel.Responder.Infrastructure.PendingTask.Internal.Runner.EnabledC
         {
             // Reads both values fresh on each call, so a change reported by either event source is
             // reflected.
-            return CalculatedEnabled(_commsStatusManager.Status, _networkInfoService.CurrentConnection);
+            return CalculateEnabled(_commsStatusManager.Status, _networkInfoService.CurrentConnection);
         }
         
         public override bool ValidForConfig(BasePendingTaskRunnerConfig config)

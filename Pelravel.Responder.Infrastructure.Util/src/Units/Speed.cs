@@ -24,7 +24,7 @@ public class Speed : BaseUnit<UnitsNet.Speed>
     /// No culture override is passed, so the base falls back to the current culture, and no
     /// constructor here accepts one.
     /// </summary>
-    public Speed(double value, UnitType unitType) : base(new UnitsNet.Speed(value, unitType.ToMassUnit()), null)
+    public Speed(double value, UnitType unitType) : base(new UnitsNet.Speed(value, unitType.ToSpeedUnit()), null)
     {
     }
 
@@ -43,7 +43,7 @@ public class Speed : BaseUnit<UnitsNet.Speed>
 
 internal static class SpeedUnitTypeExtensions
 {
-    public static UnitsNet.Units.SpeedUnit ToMassUnit(this Speed.UnitType unitType)
+    public static UnitsNet.Units.SpeedUnit ToSpeedUnit(this Speed.UnitType unitType)
     {
         // Each member maps to its UnitsNet SpeedUnit, and any other value throws
         // ArgumentOutOfRangeException.
