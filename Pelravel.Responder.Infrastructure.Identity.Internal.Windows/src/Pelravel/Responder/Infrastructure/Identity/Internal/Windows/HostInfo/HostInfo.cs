@@ -32,10 +32,10 @@ namespace Pelravel.Responder.Infrastructure.Identity.Internal.Windows.HostInfo
             ComputerNameMax
         }
 
-        public HostInfo(Func<string, string> deviceIdFormatter, ILogger<HostInfo> logger)
+        public HostInfo(Func<string, string> hostnameFormatter, ILogger<HostInfo> logger)
         {
             _logger = logger;
-            Hostname = deviceIdFormatter(GetComputerName());
+            Hostname = hostnameFormatter(GetComputerName());
 
             using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(new SelectQuery("Select * from Win32_ComputerSystem")))
             {

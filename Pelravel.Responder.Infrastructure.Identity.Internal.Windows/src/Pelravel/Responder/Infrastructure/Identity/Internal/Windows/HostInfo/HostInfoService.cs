@@ -17,8 +17,8 @@ namespace Pelravel.Responder.Infrastructure.Identity.Internal.Windows.HostInfo
     /// </summary>
     public class HostInfoService: IHostInfoService
     {
-        public HostInfoService(IOptions<HostInfoSettings> deviceNameSettings, ILogger<HostInfo> hostInfoLogger)
-            : this(CreateHostnameFormatter(deviceNameSettings), hostInfoLogger)
+        public HostInfoService(IOptions<HostInfoSettings> hostInfoSettings, ILogger<HostInfo> hostInfoLogger)
+            : this(CreateHostnameFormatter(hostInfoSettings), hostInfoLogger)
         {
         }
 
@@ -30,9 +30,9 @@ namespace Pelravel.Responder.Infrastructure.Identity.Internal.Windows.HostInfo
             return (hostname) => string.Format(format, hostname);
         }
         
-        protected HostInfoService(System.Func<string, string> deviceIdFormatter, ILogger<HostInfo> hostInfoLogger)
+        protected HostInfoService(System.Func<string, string> hostnameFormatter, ILogger<HostInfo> hostInfoLogger)
         {
-            _deviceIdFormatter = deviceIdFormatter;
+            _hostnameFormatter = hostnameFormatter;
             _hostInfoLogger = hostInfoLogger;
         }
         
@@ -45,13 +45,13 @@ namespace Pelravel.Responder.Infrastructure.Identity.Internal.Windows.HostInfo
             await Task.Run(
                 () =>
                 {
-                    HostInfo = new HostInfo(_deviceIdFormatter, _hostInfoLogger);
+                    HostInfo = new HostInfo(_hostnameFormatter, _hostInfoLogger);
                     GlobalLoggingVariables.Hostname = HostInfo.Hostname;
                 }
             );
         }
         
-        private readonly System.Func<string, string> _deviceIdFormatter;
+        private readonly System.Func<string, string> _hostnameFormatter;
         private readonly ILogger<HostInfo> _hostInfoLogger;
     }
 }
