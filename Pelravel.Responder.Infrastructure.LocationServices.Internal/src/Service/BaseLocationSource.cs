@@ -169,12 +169,12 @@ public class BaseLocationSource : ILocationSourceInternal
         // With no maxAge, or with nothing stored, the stored value is returned as it is.
         if (!maxAge.HasValue || location == null) return location;
 
-        var age = location.CaptureTime;
+        var captureTime = location.CaptureTime;
         // Example: now is 12:00:00 and maxAge is 30 s, so maxTime is 11:59:30. A capture at
         // 11:59:45 is returned. A capture at exactly 11:59:30 yields null because the comparison
         // is strict.
         var maxTime = TimeProvider.GetLocalNow() - maxAge;
-        if (age > maxTime) return location;
+        if (captureTime > maxTime) return location;
         return null;
     }
 

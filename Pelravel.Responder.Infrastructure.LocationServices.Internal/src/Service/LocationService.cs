@@ -42,11 +42,11 @@ public class LocationService: ILocationService, IRequiredComponent, IStartupAwar
         bool statusChanged = false;
         await _sourceSemaphore.RunAsync(async () =>
         {
-            if (source != CurrentService?.Source)
+            if (source != CurrentInternalSource?.Source)
             {
                 try
                 {
-                    await UnHookUnsafeAsync(CurrentService);
+                    await UnHookUnsafeAsync(CurrentInternalSource);
 
                     ILocation? location = GetLastKnownLocation();
                     bool status = IsAvailable;
@@ -70,7 +70,7 @@ public class LocationService: ILocationService, IRequiredComponent, IStartupAwar
                     else
                     {
                         _logger.LogWarning("Location source {source} is not available", source);
-                        await HookUnsafeAsync(CurrentService);
+                        await HookUnsafeAsync(CurrentInternalSource);
                     }
                 }
                 catch (Exception ex)
@@ -82,7 +82,7 @@ public class LocationService: ILocationService, IRequiredComponent, IStartupAwar
         
         if (statusChanged)
         {
-            StatusChanged?.Invoke(this, CurrentService?.IsAvailable ?? false);
+            StatusChanged?.Invoke(this, CurrentInternalSource?.IsAvailable ?? false);
         }
         
         if (locationChanged)
@@ -93,7 +93,7 @@ public class LocationService: ILocationService, IRequiredComponent, IStartupAwar
 
     public IEnumerable<LocationSourceType> AvailableSources => _locationSources.Keys;
 
-    public bool IsAvailable => CurrentService?.IsAvailable ?? false;
+    public bool IsAvailable => CurrentInternalSource?.IsAvailable ?? false;
     
     private async Task HookUnsafeAsync(ILocationSourceInternal? locationSource)
     {
@@ -117,12 +117,12 @@ public class LocationService: ILocationService, IRequiredComponent, IStartupAwar
         }
     }
 
-    public ILocationSource? CurrentSource => CurrentService;
-    public LocationSourceType Source => CurrentService?.Source ?? LocationSourceType.None;
+    public ILocationSource? CurrentSource => CurrentInternalSource;
+    public LocationSourceType Source => CurrentInternalSource?.Source ?? LocationSourceType.None;
     
-    private ILocationSourceInternal? CurrentService => _currentSourceItem.Value;
+    private ILocationSourceInternal? CurrentInternalSource => _currentSourceItem.Value;
     
-    private async Task<ILocationSourceInternal?> GetCurrentServiceAsync(TimeSpan timeout)
+    private async Task<ILocationSourceInternal?> GetCurrentInternalSourceAsync(TimeSpan timeout)
     {
         return await _currentSourceItem.GetValueOrDefaultAsync(timeout);
     }
@@ -139,13 +139,13 @@ public class LocationService: ILocationService, IRequiredComponent, IStartupAwar
 
     public async Task<ILocation?> GetCurrentLocationAsync(TimeSpan maxAge, TimeSpan timeout, TimeoutBehavior timeoutBehavior = default)
     {
-        // Get current service or wait for it to be set
-        ILocationSourceInternal? locationSource = CurrentService;
+        // Get current source or wait for it to be set
+        ILocationSourceInternal? locationSource = CurrentInternalSource;
 
         if (locationSource == null)
         {
             DateTime start = DateTime.Now;
-            locationSource = await GetCurrentServiceAsync(timeout);
+            locationSource = await GetCurrentInternalSourceAsync(timeout);
             timeout = timeout.CalculateRemainingTimeSpan(start);
         }
         
@@ -159,13 +159,13 @@ public class LocationService: ILocationService, IRequiredComponent, IStartupAwar
     
     public ILocation? GetLastKnownLocation(TimeSpan? maxAge = null)
     {
-        return CurrentService?.GetLastKnownLocation(maxAge);
+        return CurrentInternalSource?.GetLastKnownLocation(maxAge);
     }
     
 
     public async Task RefreshAccessAsync()
     {
-        ILocationSourceInternal? locationSource = CurrentService; 
+        ILocationSourceInternal? locationSource = CurrentInternalSource; 
         if (locationSource != null)
         {
             await locationSource.RefreshAccessAsync();            
@@ -174,7 +174,7 @@ public class LocationService: ILocationService, IRequiredComponent, IStartupAwar
 
     public async Task StartupAsync()
     {
-        ILocationSourceInternal? current = CurrentService;
+        ILocationSourceInternal? current = CurrentInternalSource;
         if (current != null)
         {
             await current.StartAsync();
@@ -183,7 +183,7 @@ public class LocationService: ILocationService, IRequiredComponent, IStartupAwar
 
     public async Task ShutdownAsync()
     {
-        ILocationSourceInternal? current = CurrentService;
+        ILocationSourceInternal? current = CurrentInternalSource;
         if (current != null)
         {
             await current.StopAsync();

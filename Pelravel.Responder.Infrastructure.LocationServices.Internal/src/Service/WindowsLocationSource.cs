@@ -339,19 +339,19 @@ public class WindowsLocationSource : BaseLocationSource, IOsLocationSource
             // before.
             AccessStatus = accessStatus;
 
-            var oldSources = Availability;
+            var oldAvailability = Availability;
 
-            var newSources = accessStatus switch
+            var newAvailability = accessStatus switch
             {
                 GeolocationAccessStatus.Allowed => LocationAvailability.Available,
                 GeolocationAccessStatus.Denied => LocationAvailability.Unavailable,
                 _ => LocationAvailability.Unknown
             };
-            Availability = newSources;
+            Availability = newAvailability;
 
             // Only a change in availability counts: a second Allowed after Allowed returns false
             // and fires no event.
-            hasChanged = oldSources != newSources;
+            hasChanged = oldAvailability != newAvailability;
         }
 
         return hasChanged;
