@@ -129,8 +129,8 @@ namespace Pelravel.Responder.Infrastructure.Logging.Scope {
             return AddProperty("itemType", itemType);
         }
         
-        public ILogScope ItemTypeName(string itemType) {
-            return AddProperty("itemType", itemType);
+        public ILogScope ItemTypeName(string itemTypeName) {
+            return AddProperty("itemType", itemTypeName);
         }
 
         public ILogScope ItemId(string itemId) {
