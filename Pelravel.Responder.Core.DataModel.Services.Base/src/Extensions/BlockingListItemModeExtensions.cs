@@ -4,7 +4,7 @@ using Pelravel.Responder.Core.DataModel.Services.Form.Mode;
 namespace Pelravel.Responder.Core.DataModel.Services.Base.Extensions;
 
 public static class BlockingListItemModeExtensions {
-    public static FieldMode ToFieldMode(this BlockingListItemMode blockingFormMode) {
-        return new FieldMode(blockingFormMode.Value.ToFormMode(), blockingFormMode.BlocksOnly);
+    public static FieldMode ToFieldMode(this BlockingListItemMode blockingListItemMode) {
+        return new FieldMode(blockingListItemMode.Value.ToFormMode(), blockingListItemMode.BlocksOnly);
     }
 }

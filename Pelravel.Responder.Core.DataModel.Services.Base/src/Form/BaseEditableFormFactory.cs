@@ -67,12 +67,12 @@ public abstract class BaseEditableFormFactory(
     /// Scans every form and returns the first whose CcRmsName matches ignoring case, so "Arrest"
     /// finds "ARREST". Returns null when nothing matches.
     /// </summary>
-    protected async Task<FormSpec?> GetSpecFromCcRmsNameAsync(string formCategory, CancellationToken cancellationToken)
+    protected async Task<FormSpec?> GetSpecFromCcRmsNameAsync(string ccRmsName, CancellationToken cancellationToken)
     {
         var specs = await SpecService.GetSpecAsync(cancellationToken);
 
         return specs.Forms.Values.FirstOrDefault(x =>
-            x.CcRmsName.Equals(formCategory, StringComparison.OrdinalIgnoreCase));
+            x.CcRmsName.Equals(ccRmsName, StringComparison.OrdinalIgnoreCase));
     }
 
     /// <summary>

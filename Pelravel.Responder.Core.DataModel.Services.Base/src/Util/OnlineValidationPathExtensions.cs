@@ -46,9 +46,9 @@ public static class OnlineValidationPathExtensions
     /// </summary>
     public static string RemoveFinalPathComponent(this string path)
     {
-        var indexOf = path.LastIndexOf('.');
+        var lastDotIndex = path.LastIndexOf('.');
         // "a.b.c" becomes "a.b"; a path with no dot makes LastIndexOf return -1, and Remove(-1)
         // throws.
-        return path.Remove(indexOf);
+        return path.Remove(lastDotIndex);
     }
 }
