@@ -120,8 +120,7 @@ public static class JsonPathUtilsExtensions
         switch (token)
         {
             case JArray array:
-                var codes = array.Children().Select(t => LoadCodeFromToken(t, codeTable, true, codeBinding)).Where(c => c != null).ToList();
-                return codes!;
+                return array.Children().Select(t => LoadCodeFromToken(t, codeTable, true, codeBinding)).Where(c => c != null).ToList()!;
             case JValue { Type: JTokenType.String }:
             case JObject:
                 var code = LoadCodeFromToken(token, codeTable, true, codeBinding);
