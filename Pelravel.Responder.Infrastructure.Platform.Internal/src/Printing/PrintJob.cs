@@ -180,11 +180,9 @@ public class PrintJob(ILogger<PrintJob> logger,
 	/// <returns></returns>
 	private async Task<CoreWebView2PrintSettings> CreatePrintSettingsAsync()
 	{
-		CoreWebView2PrintSettings printSettings = _pageLayout is IContinuousPageLayout { LayoutType: PageLayoutType.Continuous } continuousLayout
+		return _pageLayout is IContinuousPageLayout { LayoutType: PageLayoutType.Continuous } continuousLayout
 			? await CreateMeasuredContinuousLayoutPrintSettingsAsync(continuousLayout)
 			: CreatePrintSettings();
-
-		return printSettings;
 	}
 
 	/// <summary>
@@ -201,12 +199,12 @@ public class PrintJob(ILogger<PrintJob> logger,
 		{
 			// The value is in inches, as returned by MeasureContentHeightInchesAsync; null means
 			// the script or its parsing failed, which skips to the page-count fallback.
-			var contentHeightPx = await MeasureContentHeightInchesAsync(layout);
-			if (contentHeightPx.HasValue)
+			var contentHeightInches = await MeasureContentHeightInchesAsync(layout);
+			if (contentHeightInches.HasValue)
 			{
 				// For example, a 960px scroll height is 10in, giving a 10.1in page.
 				var pageHeightInches =
-					contentHeightPx + MeasuredSizeAdditionalInches;
+					contentHeightInches + MeasuredSizeAdditionalInches;
 
 				printSettings = CreatePrintSettings(pageHeightInches);
 				
@@ -458,10 +456,8 @@ public class PrintJob(ILogger<PrintJob> logger,
 		// becomes 400,000 characters.
 		var pdfBase64 = await Base64EncodeStreamAsync(pdfStream, logger);
 		// Every {pdfBase64} placeholder in the template is replaced with the encoded PDF.
-		var html = (await ReadPdfTemplateAsync())
+		return (await ReadPdfTemplateAsync())
 			.Replace("{pdfBase64}", pdfBase64);
-
-		return html;
     }
 
     /// <summary>
