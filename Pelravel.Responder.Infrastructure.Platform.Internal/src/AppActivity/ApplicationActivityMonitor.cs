@@ -38,7 +38,7 @@ public class ApplicationActivityMonitor : IApplicationActivityMonitor,
         // Starts as the construction time, so LastActiveTime has a value before any activation.
         _lastActiveTime = _timeProvider.GetLocalNow()
                                        .DateTime;
-        _activityMonitorTimer = _timeProvider.CreateTimer(InactivityTimerOnElapsed);
+        _activityMonitorTimer = _timeProvider.CreateTimer(ActivityMonitorTimerOnElapsed);
 
         // The constructor requires Application.Current to be set, because it subscribes to its
         // events here.
@@ -89,7 +89,7 @@ public class ApplicationActivityMonitor : IApplicationActivityMonitor,
         IsActive = true;
     }
 
-    private void InactivityTimerOnElapsed(object state)
+    private void ActivityMonitorTimerOnElapsed(object state)
     {
         UpdateLastActiveTime();
     }
