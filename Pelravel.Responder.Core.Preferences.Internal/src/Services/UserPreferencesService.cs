@@ -244,8 +244,8 @@ namespace Pelravel.Responder.Core.Preferences.Internal.Services
             // LoadGlobalStorageAsync.
             Internal.Preferences loadedPrefs = userPreferences ?? _userPreferencesCache;
 
-            CadBookOnUserParams onParams = await _cadBookOnParamsRepository.TryGetAsync();
-            CadBookOnUserParams bookOnUserParams = onParams ?? new CadBookOnUserParams();
+            CadBookOnUserParams savedBookOnParams = await _cadBookOnParamsRepository.TryGetAsync();
+            CadBookOnUserParams bookOnUserParams = savedBookOnParams ?? new CadBookOnUserParams();
             ICollection<string> monitorAreas = await _cadMonitorAreasRepository.TryGetAsync();
             // Each missing item falls back to an empty default, so every wrapper below receives a
             // non-null value.
