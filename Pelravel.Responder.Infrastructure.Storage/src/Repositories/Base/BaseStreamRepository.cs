@@ -173,8 +173,8 @@ public abstract class BaseStreamRepository<TType> : IStreamRepository<TType>
 
     private async Task<T> ReadEncryptedAsync<T>(Stream stream, Func<Stream, Task<T>> reader)
     {
-        await using var encryptedStream = _streamEncryption.CreateDecryptingStream(stream, EncryptedContentType.Stream, _scope);
-        return await reader(encryptedStream);
+        await using var decryptedStream = _streamEncryption.CreateDecryptingStream(stream, EncryptedContentType.Stream, _scope);
+        return await reader(decryptedStream);
     }
 
     private Task WriteBytesAsync(Stream stream, byte[] bytes) => stream.WriteAsync(bytes, 0, bytes.Length);
