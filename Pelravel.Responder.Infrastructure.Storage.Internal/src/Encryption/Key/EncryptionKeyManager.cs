@@ -155,11 +155,11 @@ public class EncryptionKeyManager : IRepositoryManager, IEncryptionKeyManager
         return key;
     }
 
-    private byte[] ProtectData(byte[] unprotectedData, byte[] ent)
+    private byte[] ProtectData(byte[] unprotectedData, byte[] entropy)
     {
         try
         {
-            return ProtectedData.Protect(unprotectedData, ent, _dataProtectionScope);
+            return ProtectedData.Protect(unprotectedData, entropy, _dataProtectionScope);
         }
         catch (CryptographicException e)
         {
