@@ -36,8 +36,8 @@ namespace Pelravel.Responder.Infrastructure.Storage.FileSystem.Internal.Database
 
                     await using (var fs = File.Create(tempFilePath))
                     {
-                        var sfs = new SuppressCloseDelegatingStream(fs);
-                        await writer(sfs).ConfigureAwait(false);
+                        var closeSuppressingStream = new SuppressCloseDelegatingStream(fs);
+                        await writer(closeSuppressingStream).ConfigureAwait(false);
                         // ensure we have flushed any pending changes last, when the underlying stream is still active
                         fs.Flush(true);
                     }
