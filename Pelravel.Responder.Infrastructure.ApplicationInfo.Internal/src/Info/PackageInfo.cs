@@ -92,17 +92,17 @@ namespace Pelravel.Responder.Infrastructure.ApplicationInfo.Internal.Info
         /// <inheritdoc />
         public override string ToString()
         {
-            var bd = new StringBuilder();
+            var builder = new StringBuilder();
 
             // Each entry is written as "Name: value", and a null value leaves nothing after the
             // colon.
-            bd.AppendLine($"{nameof(DisplayName)}: {DisplayName}")
+            builder.AppendLine($"{nameof(DisplayName)}: {DisplayName}")
               .AppendLine($"{nameof(Description)}: {Description}")
               .AppendLine($"{nameof(Name)}: {Name}")
               .AppendLine($"{nameof(Fullname)}: {Fullname}")
               .AppendLine($"{nameof(Version)}: {Version}");
 
-            return bd.ToString();
+            return builder.ToString();
         }
         #endregion
     }
