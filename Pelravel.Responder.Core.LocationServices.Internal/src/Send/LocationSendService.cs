@@ -146,12 +146,11 @@ public class LocationSendService : ILocationSendService, ILocationPolicyUpdatabl
             Trigger = trigger,
             Location = location
         };
-        var locationUpdate = new LocationUpdateRequest
+        return new LocationUpdateRequest
         {
             RequestId = Guid.NewGuid().ToString(),
             Payload = payload
         };
-        return locationUpdate;
     }
 
     /// <inheritdoc />
