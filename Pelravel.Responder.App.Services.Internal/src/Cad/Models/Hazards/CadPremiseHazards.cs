@@ -107,11 +107,11 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Hazards
             if (dto != null)
             {
                 if (dto.DirectHit != null)
-                    hazards.AddRange(dto.DirectHit.Select((V2PremiseHazard x) => (ICadPremiseHazard)new CadPremiseHazard(x, CadPremiseHazardProximity.DirectHit, _context)));
+                    hazards.AddRange(dto.DirectHit.Select((V2PremiseHazard x) => new CadPremiseHazard(x, CadPremiseHazardProximity.DirectHit, _context)));
                 if (dto.InnerProximity != null)
-                    hazards.AddRange(dto.InnerProximity.Select((V2PremiseHazard x) => (ICadPremiseHazard)new CadPremiseHazard(x, CadPremiseHazardProximity.Inner, _context)));
+                    hazards.AddRange(dto.InnerProximity.Select((V2PremiseHazard x) => new CadPremiseHazard(x, CadPremiseHazardProximity.Inner, _context)));
                 if (dto.OuterProximity != null)
-                    hazards.AddRange(dto.OuterProximity.Select((V2PremiseHazard x) => (ICadPremiseHazard)new CadPremiseHazard(x, CadPremiseHazardProximity.Outer, _context)));
+                    hazards.AddRange(dto.OuterProximity.Select((V2PremiseHazard x) => new CadPremiseHazard(x, CadPremiseHazardProximity.Outer, _context)));
             }
 
             // The finished list is assigned only after all three groups are built.

@@ -98,7 +98,7 @@ public abstract class BaseEntitySearchQuery<TQueryDto> :
             x => UpdateQueryPropertyFromEntity(jQuery, entityData, x)
         );
 
-        return ((JToken)jQuery).ToObject<TQueryDto>()!;
+        return jQuery.ToObject<TQueryDto>()!;
     }
 
     /// <summary>

@@ -25,7 +25,7 @@ public class CitationCompleteWorkflowAction : BaseWorkflowAction, ICitationCompl
     {
         base.Initialize(form, context);
         this.Form.Issues.EffectiveIssuesChanged += IssuesOnIssuesChanged;
-        _recipientSignatureField = ((IWorkflowBoundForm)this.Form).GetWorkflowField(WorkflowBindingItem.RecipientSignature) as ISignatureField;
+        _recipientSignatureField = this.Form.GetWorkflowField(WorkflowBindingItem.RecipientSignature) as ISignatureField;
         if (_recipientSignatureField != null)
         {
             _recipientSignatureField.ValueChanged += RecipientSignatureFieldOnValueChanged;

@@ -43,10 +43,9 @@ public class CaseNumberAwareCopyFromFormAction : BaseFormAction, ICaseNumberAwar
 	{
 		base.Activate(context);
 		Form.Workflow.WorkflowStateChanged += WorkflowOnWorkflowStateChanged;
-		// The hard cast throws if the form is not workflow-bound. The `as` gives null when the
-		// field is absent or is not an internal node, and the null check below then skips the
-		// subscription.
-		_caseNumberField = ((IWorkflowBoundForm)Form).GetWorkflowField(WorkflowBindingItem.CaseNumber) as IInternalNode;
+		// The `as` gives null when the field is absent or is not an internal node, and the null
+		// check below then skips the subscription.
+		_caseNumberField = Form.GetWorkflowField(WorkflowBindingItem.CaseNumber) as IInternalNode;
 		if (_caseNumberField != null)
 		{
 			_caseNumberField.InternalCompleteStatusChanged += CaseNumberFieldOnInternalCompleteStatusChanged;

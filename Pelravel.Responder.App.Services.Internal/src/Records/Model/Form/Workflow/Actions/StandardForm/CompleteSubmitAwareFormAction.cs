@@ -14,7 +14,7 @@ public class CompleteSubmitAwareFormAction : CompleteFormAction
 	{
 		// Secondary only when Submit is not blocked and no online validation is pending; in every
 		// other case the base decides the display type.
-		if (!((Core.DataModel.Services.Form.INodeCompleteStatus)form).BlockedStages.HasFlag(CompletenessStage.Submit) && !form.OnlineValidationManager.IsPendingOnlineValidation)
+		if (!form.BlockedStages.HasFlag(CompletenessStage.Submit) && !form.OnlineValidationManager.IsPendingOnlineValidation)
 		{
 			return FormActionDisplayType.Secondary;
 		}

@@ -32,7 +32,7 @@ public class CopyToFormAction : UIFormAction
 	{
 		base.Initialize(form, context);
 		// A form name missing from the map leaves the action unavailable instead of throwing.
-		if (_entitiesProvider.FormNameToEntityMap.TryGetValue(((INode)form).Name, out var value))
+		if (_entitiesProvider.FormNameToEntityMap.TryGetValue(form.Name, out var value))
 		{
 			// One incident-record entity among several is enough; an empty entity list gives
 			// false.
