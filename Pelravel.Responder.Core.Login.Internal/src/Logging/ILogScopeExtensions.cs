@@ -28,6 +28,6 @@ public static class ILogScopeExtensions
         return scope
             .AddProperty("errorCode", response.ErrorCode)
             .AddProperty("errorDescription", response.ErrorDescription)
-            .AddProperty("errorAdditionalInformation", response.ErrorAdditionInformationUri);
+            .AddProperty("errorAdditionalInformation", response.ErrorAdditionalInformationUri);
     }
 }

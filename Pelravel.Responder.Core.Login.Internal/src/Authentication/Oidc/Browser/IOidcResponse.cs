@@ -11,6 +11,6 @@ namespace Pelravel.Responder.Core.Login.Internal.Authentication.Oidc.Browser
         bool IsError { get; }
         string ErrorCode { get; }
         string ErrorDescription { get; }
-        Uri ErrorAdditionInformationUri { get; }
+        Uri ErrorAdditionalInformationUri { get; }
     }
 }

@@ -43,6 +43,6 @@ public class OidcResponse : IOidcResponse
 
     public string? ErrorDescription => GetParameter(ErrorDescriptionParameter);
 
-    public Uri? ErrorAdditionInformationUri => 
+    public Uri? ErrorAdditionalInformationUri => 
         GetParameter(ErrorUriParameter) is { } errorUri ? new Uri(errorUri) : null;
 }
