@@ -101,8 +101,8 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             {
                 ActionCommand showMasterCommand = _showMasterCommand;
                 if (showMasterCommand == null)
-                    return _showMasterCommand = new ActionCommand((Action)(() => ShowMaster()), (Func<bool>)(() => CanShowMaster()));
-                return (ICommand)showMasterCommand;
+                    return _showMasterCommand = new ActionCommand(() => ShowMaster(), () => CanShowMaster());
+                return showMasterCommand;
             }
         }
 

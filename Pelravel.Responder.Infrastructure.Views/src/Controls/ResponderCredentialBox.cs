@@ -53,8 +53,8 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
 
         public event RoutedEventHandler UnlockExpired
         {
-            add => this.AddHandler(ResponderCredentialBox.UnlockExpiredEvent, (Delegate)value);
-            remove => this.RemoveHandler(ResponderCredentialBox.UnlockExpiredEvent, (Delegate)value);
+            add => this.AddHandler(ResponderCredentialBox.UnlockExpiredEvent, value);
+            remove => this.RemoveHandler(ResponderCredentialBox.UnlockExpiredEvent, value);
         }
 
         public string Credentials

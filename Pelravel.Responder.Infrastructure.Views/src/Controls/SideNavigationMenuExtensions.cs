@@ -42,7 +42,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
                 // only searching a single level deep for the Parent node
                 if (itemsControl != null)
                 {
-                    index = itemsControl.ItemContainerGenerator.IndexFromContainer((DependencyObject)sideNavigationMenuItem) - 1;
+                    index = itemsControl.ItemContainerGenerator.IndexFromContainer(sideNavigationMenuItem) - 1;
                     switch (itemsControl)
                     {
                         case SideNavigationMenuItem parent:

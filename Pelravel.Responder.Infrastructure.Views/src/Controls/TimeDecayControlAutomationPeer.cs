@@ -10,7 +10,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls;
 
 public class TimeDecayControlAutomationPeer : TextBlockAutomationPeer
 {
-    public TimeDecayControlAutomationPeer(TextBlock owner) : base((TextBlock)owner)
+    public TimeDecayControlAutomationPeer(TextBlock owner) : base(owner)
     {
     }
 
