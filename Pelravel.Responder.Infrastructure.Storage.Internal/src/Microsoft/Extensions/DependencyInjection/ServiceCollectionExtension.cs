@@ -55,9 +55,9 @@ public static class ServiceCollectionExtension
         switch (encryptionSettings.StorageEncryptionType)
         {
             case EncryptionType.None:
-                return (TInterface)provider.GetService<TNoneImplementation>();
+                return provider.GetService<TNoneImplementation>();
             case EncryptionType.Aes:
-                return (TInterface)provider.GetService<TAesImplementation>();
+                return provider.GetService<TAesImplementation>();
         }
 
         throw new ArgumentOutOfRangeException();
