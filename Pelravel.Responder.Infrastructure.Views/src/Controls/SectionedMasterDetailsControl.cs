@@ -245,8 +245,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
             string anchorId = FindCurrentSectionId();
             if (!string.IsNullOrWhiteSpace(anchorId))
             {
-                TreeViewItem currentItem = _masterContent.FindVisualChildren<TreeViewItem>().FirstOrDefault(x => GetNavigationSectionId(x) == anchorId);
-                return currentItem;
+                return _masterContent.FindVisualChildren<TreeViewItem>().FirstOrDefault(x => GetNavigationSectionId(x) == anchorId);
             }
 
             return null;

@@ -9,7 +9,6 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.RichText.Converters;
 public static class RichTextXamlProcessor {
     public static string Canonicalize(string xaml, bool isLightMode) {
         var xamlRoot = XamlToResponder.ConvertToBaseNode(xaml);
-        xaml = ResponderToXaml.ConvertNode(xamlRoot, isLightMode);
-        return xaml;
+        return ResponderToXaml.ConvertNode(xamlRoot, isLightMode);
     }
 }
