@@ -79,12 +79,12 @@ public static class DateExtensions
         // The difference runs from -6 to 6, and positive values are moved back a week, so the
         // result is never after date. Example: Monday 2021-07-26 with Saturday gives 6 - 1 = 5,
         // then -2, so 2021-07-24.
-        var num = dayOfWeek.Value - date.DayOfWeek;
-        if (num > 0)
+        var dayOffset = dayOfWeek.Value - date.DayOfWeek;
+        if (dayOffset > 0)
         {
-            num -= 7;
+            dayOffset -= 7;
         }
-        return date.AddDays(num);
+        return date.AddDays(dayOffset);
     }
 
     #endregion

@@ -29,8 +29,8 @@ public class HourDecayPattern : SingleUnitStringFormatPattern
         {
             // The minutes part of TimeDiff. Since SingleUnitStringFormat falls back to
             // StringFormat, this branch also runs when only StringFormat is set.
-            int num = TimeDecayPattern.TimeDiff(date).Minutes;
-            if (num == 1)
+            int minutes = TimeDecayPattern.TimeDiff(date).Minutes;
+            if (minutes == 1)
             {
                 return string.Format(SingleUnitStringFormat, DateToString(date));
             }

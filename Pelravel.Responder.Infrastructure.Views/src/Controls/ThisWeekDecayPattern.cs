@@ -29,8 +29,8 @@ public class ThisWeekDecayPattern : SingleUnitStringFormatPattern
         {
             // The days part of TimeDiff. Because SingleUnitStringFormat falls back to
             // StringFormat, this branch also runs when only StringFormat is set.
-            int num = TimeDecayPattern.TimeDiff(date).Days;
-            if (num == 1)
+            int days = TimeDecayPattern.TimeDiff(date).Days;
+            if (days == 1)
             {
                 return string.Format(SingleUnitStringFormat, DateToString(date));
             }
