@@ -24,7 +24,7 @@ public abstract class BaseKeyedBatchedETaggedDownloadDistributionChangeProcessor
     {
         var eTaggedKeys = keys.Select(ToETagged).ToList();
 
-        return DownloadDtoBatchAsync((IReadOnlyCollection<TETaggedKey>)eTaggedKeys, cancellationToken);
+        return DownloadDtoBatchAsync(eTaggedKeys, cancellationToken);
     }
 
     protected abstract TETaggedKey ToETagged(TKey key);
