@@ -29,9 +29,9 @@ namespace Pelravel.Responder.Core.Media.Internal.Upload.LocationService
             // longitude come from the geo coordinate.
             return new FileLocationDto
             {
-                Altitude = (double?)location.Altitude,
-                Direction = (double?)location.Direction,
-                HorizontalAccuracy = (double?)location.HorizontalAccuracy,
+                Altitude = location.Altitude,
+                Direction = location.Direction,
+                HorizontalAccuracy = location.HorizontalAccuracy,
                 Latitude = location.GeoCoordinate.Latitude,
                 Longitude = location.GeoCoordinate.Longitude,
                 Source = ConvertSource(location.Source),
