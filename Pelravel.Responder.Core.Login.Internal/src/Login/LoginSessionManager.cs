@@ -46,7 +46,7 @@ public class LoginSessionManager : ILoginSessionManager
     private readonly ILogger<LoginSessionManager> _logger;
     private readonly IStorageManager _storageManager;
     private readonly IUserSessionService _sessionService;
-    private readonly ICommsStatusManager _statusManger;
+    private readonly ICommsStatusManager _statusManager;
     private readonly IInactivityDetectionService _inactivityDetectionService;
     private readonly ISessionAwareNotifier _sessionAwareNotifier;
     private readonly ILoginAccessService _loginAccessService;
@@ -61,7 +61,7 @@ public class LoginSessionManager : ILoginSessionManager
         ILogger<LoginSessionManager> logger,
         IStorageManager storageManager,
         IUserSessionService sessionService,
-        ICommsStatusManager statusManger,
+        ICommsStatusManager statusManager,
         IInactivityDetectionService inactivityDetectionService,
         ISessionAwareNotifier sessionAwareNotifier,
         ILoginAccessService loginAccessService,
@@ -75,7 +75,7 @@ public class LoginSessionManager : ILoginSessionManager
         _logger = logger;
         _storageManager = storageManager;
         _sessionService = sessionService;
-        _statusManger = statusManger;
+        _statusManager = statusManager;
         _inactivityDetectionService = inactivityDetectionService;
         _sessionAwareNotifier = sessionAwareNotifier;
         _loginAccessService = loginAccessService;
@@ -139,7 +139,7 @@ public class LoginSessionManager : ILoginSessionManager
 
         cancellationToken.ThrowIfCancellationRequested();
 
-        _statusManger.CheckConnection();
+        _statusManager.CheckConnection();
 
         // Kick off server provisioning on each new login, set a time period
         // after which it must finish
@@ -288,7 +288,7 @@ public class LoginSessionManager : ILoginSessionManager
 
         await CheckAuthorisationAsync(requestPermissions);
         
-        _statusManger.CheckConnection();
+        _statusManager.CheckConnection();
 
         // StartDetecting does nothing if the timer is already running, so a refresh after a lock
         // restarts detection without resetting an active timer.
