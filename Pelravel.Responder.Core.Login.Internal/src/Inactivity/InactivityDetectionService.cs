@@ -39,14 +39,14 @@ public class InactivityDetectionService : IInactivityDetectionService, IShutdown
     /// <summary>
     /// Period taken from the spec; null means the configured default applies.
     /// </summary>
-    private TimeSpan? _inactivityPeriodOverload;
+    private TimeSpan? _inactivityPeriodOverride;
 
     /// <summary>
     /// Read under _lock within this class; the override wins when set, so a spec value of "PT10M"
     /// over a configured "PT5M" gives 10 minutes. The default is reparsed from its string on every
     /// read.
     /// </summary>
-    public TimeSpan InactivityPeriodUnsafe => _inactivityPeriodOverload ?? _settings.InactivityPeriod;
+    public TimeSpan InactivityPeriodUnsafe => _inactivityPeriodOverride ?? _settings.InactivityPeriod;
     public event EventHandler InactivityDetected;
 
     public InactivityDetectionService(
@@ -122,9 +122,9 @@ public class InactivityDetectionService : IInactivityDetectionService, IShutdown
         {
             // Only a changed value reschedules, so reloading the same spec value leaves a running
             // period undisturbed.
-            if (_inactivityPeriodOverload != inactivityPeriod)
+            if (_inactivityPeriodOverride != inactivityPeriod)
             {
-                _inactivityPeriodOverload = inactivityPeriod;
+                _inactivityPeriodOverride = inactivityPeriod;
                 // A running timer takes the new period at once; a stopped one picks it up at the
                 // next StartDetecting.
                 ResetTimerUnsafe();
