@@ -166,7 +166,7 @@ public class AuthenticationService : IAuthenticationService, IIdentitySource, IU
     /// the failed attempt count, and reports success for the same user. It needs a remembered user,
     /// because User is dereferenced.
     /// </summary>
-    public async Task<AuthenticationResult> AuthenticOfflineWithPinBypassAsync()
+    public async Task<AuthenticationResult> AuthenticateOfflineWithPinBypassAsync()
     {
         await UpdateUserInfoFromOfflineLoginAsync();
         await _pinAuthenticationService.ResetFailedPinAttemptsAsync(User!.Id);

@@ -21,7 +21,7 @@ namespace Pelravel.Responder.Core.Login.Internal.Authentication
     {
         Task<AuthenticationResult> AuthenticateOnlineAsync(OnlineAuthenticateType authenticateType, BrowserType browserType, CancellationToken cancellationToken);
         Task<AuthenticationResult> AuthenticateOfflineAsync(string pin);
-        Task<AuthenticationResult> AuthenticOfflineWithPinBypassAsync();
+        Task<AuthenticationResult> AuthenticateOfflineWithPinBypassAsync();
         Task<bool> IsOfflineAuthenticationAvailableAsync();
         Task<AuthenticationLockInfo> GetAuthenticationLockInfoAsync();
 

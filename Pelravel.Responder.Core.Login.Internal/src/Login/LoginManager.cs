@@ -305,7 +305,7 @@ public class LoginManager : ILoginManager
         // service.
         if (TryStartOperation(operation))
         {
-            result = await _authenticationService.AuthenticOfflineWithPinBypassAsync();
+            result = await _authenticationService.AuthenticateOfflineWithPinBypassAsync();
         }
         else
         {
