@@ -68,7 +68,7 @@ public class MapController : GeoViewController, IMapControllerInternal
         // MaxScale of 500 stops zooming in past a scale of 1:500. Map and MapLoader are assigned
         // before any child is created because each child receives this instance during creation
         // and may read them. Children created later are still null while earlier ones are built.
-        Map = new Map(SpatialReferences.WebMercator) { MaxScale = 500 };
+        Map = new Map(SpatialReferences.WebMercator) { MaxScale = ViewpointConstants.MaxScale };
         MapLoader = new MapLoader(Map);
         _logger = logger;
         _mapResilienceService = mapResilienceService;

@@ -100,7 +100,7 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
             // controller's change event, which UpdateMapZoom requires.
             _controller.LocationDisplayControllerInternal.AutoPanMode =
                 LocationDisplayAutoPanMode.Navigation;
-            _controller.ViewpointControllerInternal.ZoomToScaleAsync(8000);
+            _controller.ViewpointControllerInternal.ZoomToScaleAsync(ViewpointConstants.MapCentreScale);
             // The tracker is subscribed before it is handed to the location display, so the first
             // status it raises also updates the maneuver and graphics here.
             _tracker = _routingService.CreateTracker(router);
@@ -170,10 +170,10 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
             switch (destinationStatus)
             {
                 case RouteDirectionStatus.Approaching:
-                    _controller.ViewpointControllerInternal.ZoomToScaleAsync(6000);
+                    _controller.ViewpointControllerInternal.ZoomToScaleAsync(ViewpointConstants.MapApproachScale);
                     break;
                 case RouteDirectionStatus.Reached:
-                    _controller.ViewpointControllerInternal.ZoomToScaleAsync(6000);
+                    _controller.ViewpointControllerInternal.ZoomToScaleAsync(ViewpointConstants.MapApproachScale);
                     break;
             }
         }

@@ -27,6 +27,7 @@ using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Logging;
 using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.ViewModels.Threading;
+using Pelravel.Responder.Core.Mapping.ViewModels.View;
 using CMap = Pelravel.Responder.Core.Mapping.ViewModels.View.IMapViewpointController;
 
 namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.View
@@ -185,13 +186,13 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.View
         public void ZoomIn()
         {
             // Halving the scale denominator zooms in: for example, 1:10000 becomes 1:5000.
-            UpdateScaleAsync(0.5);
+            UpdateScaleAsync(ViewpointConstants.ZoomInMultiplier);
         }
 
         public void ZoomOut()
         {
             // Doubling the scale denominator zooms out: for example, 1:10000 becomes 1:20000.
-            UpdateScaleAsync(2.0);
+            UpdateScaleAsync(ViewpointConstants.ZoomOutMultiplier);
         }
 
         public void ResetToCurrentLocation()
