@@ -28,7 +28,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Workspace
             // scheduler. The current incident sorts as DateTimeOffset.MaxValue, so in descending
             // order it always comes first.
             return cache.Connect().Filter(ShowItem).ObserveOn(_uiContext.DispatchService.Scheduler).SortAndBind(out bindingData, SortExpressionComparer<IWorkspaceItem>
-                .Descending(t => (IComparable) (t.ItemType == WorkspaceItemType.CurrentIncident ? DateTimeOffset.MaxValue : t.LastModifiedDateTime))).Subscribe();
+                .Descending(t => t.ItemType == WorkspaceItemType.CurrentIncident ? DateTimeOffset.MaxValue : t.LastModifiedDateTime)).Subscribe();
         }
 
         protected override bool ShowItem(IWorkspaceItem item)

@@ -244,7 +244,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.PreviousIncidents
 
 
             _dispositions?.Destroy();
-            ((IDestructible)_tabsCollectionView)?.Destroy();
+            _tabsCollectionView?.Destroy();
         }
     }
 

@@ -236,7 +236,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.LinkedRecords
             var pendingUnlink = _note?.Links != null && _note.Links.HasRemovedLinks;
             // Takes the highest underlying PendingLinkState value across the links, or zero when
             // there are none. Which state wins therefore depends on the enum's declared values.
-            var pendingState = (PendingLinkState)(_links?.Any() == true ? _links.Max(x => x.PendingLinkState) : 0);
+            var pendingState = _links?.Any() == true ? _links.Max(x => x.PendingLinkState) : 0;
 
             // Removals tracked by the collection raise the overall state to PendingUnlink only
             // when the listed links contribute nothing beyond the default value.

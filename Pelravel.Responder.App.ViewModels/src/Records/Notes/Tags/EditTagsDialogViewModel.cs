@@ -176,7 +176,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Notes.Tags
         {
             base.OnClosed();
 
-            ((IDestructible)TagsView).Destroy();
+            TagsView.Destroy();
         }
 
         private Services.Records.Model.Note.INote _note;
