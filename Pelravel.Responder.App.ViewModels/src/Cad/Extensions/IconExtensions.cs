@@ -10,7 +10,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Extensions;
 
 public static class IconExtensions
 {
-	public static PipelineMapIconDefinition ToMapIconDefinition(this IIconDefinition info, double iconSize = 56.0)
+	public static PipelineMapIconDefinition ToMapIconDefinition(this IIconDefinition info, double iconSize = CommonMapIconSizes.DefaultIconSize)
 	{
 		// The border is always drawn, the voice modifier is passed on, and the size defaults to 56.
 		return new PipelineMapIconDefinition(info.BorderShape.ToMapIconShape(), MapIconColour.FromWebHex(info.IconBackground), info.Icon, MapIconColour.FromWebHex(info.IconColor), info.DisplayExteriorRing, MapIconColour.FromWebHex(info.ExteriorRingColor), info.DisplayBadge, MapIconColour.FromWebHex(info.BadgeColor), info.VoiceModifier, true, iconSize);

@@ -3,6 +3,7 @@
  * location is known, the viewpoint is left unchanged.
  */
 using Pelravel.Responder.Core.Mapping.ViewModels.Controller;
+using Pelravel.Responder.Core.Mapping.ViewModels.View;
 using Pelravel.Responder.Infrastructure.LocationServices.Location;
 
 namespace Pelravel.Responder.App.ViewModels.Cad.Extensions;
@@ -14,7 +15,7 @@ public static class MapExtensions
 		GeoCoordinate? mapInitialLocation = controller.LocationDisplayController.LocationService.GetMapInitialLocation();
 		if (mapInitialLocation.HasValue)
 		{
-			controller.ViewpointController.SetMapCenterAndScale(mapInitialLocation.Value, 8000.0);
+			controller.ViewpointController.SetMapCenterAndScale(mapInitialLocation.Value, ViewpointConstants.MapCentreScale);
 		}
 	}
 }

@@ -16,6 +16,7 @@ using Pelravel.Responder.App.ViewModels.Cad.Monitor.Models;
 using Pelravel.Responder.App.ViewModels.Cad.Notification;
 using Pelravel.Responder.App.ViewModels.Cad.Properties;
 using Pelravel.Responder.App.ViewModels.Cad.Units;
+using Pelravel.Responder.Core.Mapping.ViewModels.Icons;
 using Pelravel.Responder.Core.Mapping.ViewModels.Layers;
 using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
 using Pelravel.Responder.Infrastructure.Util.Extensions;
@@ -248,7 +249,7 @@ public class UnitsTabViewModel : BaseMonitorItemsViewModel, IContainBookOnState,
         // The graphic is added to the map layer first because the view model is created around it.
         // The view model is then added to the layer's collection, which puts it in both views, and
         // last it is bound to the search filter.
-        var graphic = _units.Layer.AddGraphic(unit.CallSign, unit.Icon.ToMapIconDefinition(44), unit.Location);
+        var graphic = _units.Layer.AddGraphic(unit.CallSign, unit.Icon.ToMapIconDefinition(CommonMapIconSizes.SmallIconSize), unit.Location);
         var unitVm = _uiContext.ParameterizedViewModelFactory.CreateViewModel<CadUnitViewModel, IMapContext, IMapGraphic, ICadUnit>(
             MapContext,
             graphic,

@@ -268,7 +268,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Notification
                 {
                     // Recentres on every refresh that has a location, always at scale 8000, so a
                     // user's pan is undone by the next incident change.
-                    _mapContext?.Controller.ViewpointController.SetMapCenterAndScale(location, 8000);
+                    _mapContext?.Controller.ViewpointController.SetMapCenterAndScale(location, ViewpointConstants.MapCentreScale);
                 }
             }
         }

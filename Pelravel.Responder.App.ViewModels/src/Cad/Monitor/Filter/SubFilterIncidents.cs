@@ -27,21 +27,21 @@ public class SubFilterIncidents : BaseCadMonitorFilter, ICadMonitorSubFilter, IF
                 Resources.Cad_MonitorFilterMyIncident,
                 CreateSubFilter(
                     Resources.Cad_MonitorFilterMyIncident,
-                    CommonMapIcons.IncidentIcon(44)
+                    CommonMapIcons.IncidentIcon(CommonMapIconSizes.SmallIconSize)
                 )
             },
             {
                 Resources.Cad_MonitorFilterOtherActive,
                 CreateSubFilter(
                     Resources.Cad_MonitorFilterOtherActive,
-                    CommonMapIcons.IncidentIcon(44)
+                    CommonMapIcons.IncidentIcon(CommonMapIconSizes.SmallIconSize)
                 )
             },
             {
                 Resources.Cad_MonitorFilterPending,
                 CreateSubFilter(
                     Resources.Cad_MonitorFilterPending,
-                    CommonMapIcons.IncidentIcon(44)
+                    CommonMapIcons.IncidentIcon(CommonMapIconSizes.SmallIconSize)
                 )
             }
         };
