@@ -76,9 +76,9 @@ public class BoloExpandedViewModel : BaseNavigationViewModel
         // created only as AddRange enumerates.
         yield return _uiContext.ParameterizedViewModelFactory.CreateViewModel<BoloSectionOverviewViewModel, IBolo>(bolo);
 
-        foreach (var bvm in bolo.Subjects.Values)
+        foreach (var subject in bolo.Subjects.Values)
         {
-            yield return CreateSubjectSection(bvm);
+            yield return CreateSubjectSection(subject);
         }
     }
 

@@ -75,9 +75,9 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Monitor
             _incidents.Initialize(mapContext, Resources.Cad_IncidentLayer);
             // The layer is configured only when Initialize produced one; AddIncident later calls
             // _incidents.Layer.AddGraphic() without this check.
-            if (_incidents.Layer is { } md)
+            if (_incidents.Layer is { } layer)
             {
-                md.ConfigureIncidentLayer();
+                layer.ConfigureIncidentLayer();
             }
             // Both views are built over the same _incidents source, so the list and the table show
             // the same items but each has its own sort and filter pass.
