@@ -46,10 +46,10 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Folders
             {
                 foreach (var number in associations.CaseNumbers)
                 {
-                    if (RecordsByCaseNumber.TryGetValue(number, out var casenumberDetails))
+                    if (RecordsByCaseNumber.TryGetValue(number, out var caseNumberDetails))
                     {
-                        this.RemoveFromFolder(orphanFolder, casenumberDetails);
-                        this.AddToFolder(folder, casenumberDetails);
+                        this.RemoveFromFolder(orphanFolder, caseNumberDetails);
+                        this.AddToFolder(folder, caseNumberDetails);
                     }
                 }
             }
@@ -77,10 +77,10 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Folders
             {
                 foreach (var number in folder.IncidentAssociation.CaseNumbers)
                 {
-                    if (RecordsByCaseNumber.TryGetValue(number, out var casenumberDetails))
+                    if (RecordsByCaseNumber.TryGetValue(number, out var caseNumberDetails))
                     {
-                        this.RemoveFromFolder(folder, casenumberDetails);
-                        this.AddToFolder(orphanFolder, casenumberDetails);
+                        this.RemoveFromFolder(folder, caseNumberDetails);
+                        this.AddToFolder(orphanFolder, caseNumberDetails);
                     }
                 }
             }

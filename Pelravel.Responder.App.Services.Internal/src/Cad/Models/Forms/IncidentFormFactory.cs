@@ -275,7 +275,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
             // One ModCircSharedBehaviour instance is given to the mode, calculation and filter
             // behaviours below, so all three work through the same object rather than separate
             // copies.
-            var reqResp = new ModCircSharedBehaviour(irfBehaviour);
+            var sharedBehaviour = new ModCircSharedBehaviour(irfBehaviour);
             return new DependentChoiceFieldConfig
             {
                 Name = "modifyingCircumstances",
@@ -291,9 +291,9 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Forms
                         OrderBy = CreateOrderBy("description", SortDirection.Ascending),
                     }
                 ),
-                ModeBehaviour = new ModCircModeBehaviour(reqResp),
-                CalculatedValueBehaviour = new ModCircCalculationBehaviour(reqResp),
-                DependentFilter = new ModCircFilter(reqResp),
+                ModeBehaviour = new ModCircModeBehaviour(sharedBehaviour),
+                CalculatedValueBehaviour = new ModCircCalculationBehaviour(sharedBehaviour),
+                DependentFilter = new ModCircFilter(sharedBehaviour),
                 DataBinding = CreateIncidentFormBindings.ModifyingCircumstancesFieldBinding,
                 EntityBinding = new ChoicePrimitiveBinding
                 {
