@@ -28,7 +28,7 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Repositories
 
         private SavedCadProvisioning? UpgradeNonWrapped(JObject obj)
         {
-            return new SavedCadProvisioning((CADProvisioningV2?)null, "1.0.0", true);
+            return new SavedCadProvisioning(null, "1.0.0", true);
         }
     }
 }

@@ -68,7 +68,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Services.Form
         {
             // All forms load concurrently, and the returned task completes once every load has
             // finished.
-            return Task.WhenAll(savedForms.Select(savedForm => (Task) _forms.LoadStoredAsync(savedForm, cancellationToken)));
+            return Task.WhenAll(savedForms.Select(savedForm => _forms.LoadStoredAsync(savedForm, cancellationToken)));
         }
 
         private Task RemoveExpiredSavedFormsAsync(IEnumerable<SavedForm> savedForms)

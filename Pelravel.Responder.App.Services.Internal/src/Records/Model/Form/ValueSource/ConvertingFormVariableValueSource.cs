@@ -30,11 +30,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.ValueSourc
       _formatter = formatter;
     }
 
-    /// <summary>
-    /// The cast requires the source to also be ISimpleValueSource&lt;TOrigin&gt;; otherwise reading
-    /// Value throws InvalidCastException.
-    /// </summary>
-    public TValue Value => _converter.Invoke( ( (ISimpleValueSource<TOrigin>)_source ).Value );
+    public TValue Value => _converter.Invoke( _source.Value );
 
     public void Dispose()
     {
