@@ -349,9 +349,8 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Services
             // The id column is tried first, and the code column is used only when no id matches.
             // For example, key "A1" that is an entry's code but not its id is found by the second
             // call. With a null table both calls short-circuit to null.
-            Code value = table?.GetCode("id", key)
-                         ?? table?.GetCode("code", key);
-            return value;
+            return table?.GetCode("id", key)
+                   ?? table?.GetCode("code", key);
         }
     }
 }

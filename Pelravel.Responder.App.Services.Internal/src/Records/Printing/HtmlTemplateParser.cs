@@ -296,11 +296,10 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Printing
 				count = int.MaxValue;
 			}
 
-			var result = listNode.Children
+			return listNode.Children
 				.Skip(start)
 				.TakeWhile((_, i) => i < count)
 				.Cast<ICompositeNode<INode>>();
-			return result;
 		}
 
 		private void ProcessIf(HtmlNode node, ICompositeNode<INode> contextNode, HtmlDocument htmlDocument)

@@ -57,9 +57,7 @@ public class EntitySearchResultFactory : IEntitySearchResultFactory
         if (!masterEntity.HasValue) return false;
 
         var spec = _specService.AvailableSpec;
-        var isAvailable = spec.RmsSearches.ContainsKey(masterEntity.Value);
-
-        return isAvailable;
+        return spec.RmsSearches.ContainsKey(masterEntity.Value);
     }
 
     public ISearchResult? CreateSearchResult(IEntitySearchResult result)

@@ -60,9 +60,7 @@ public class SearchFactory : ISearchFactory
             }
 
             var spec = await _searchContext.SpecService.GetSpecAsync(cancellationToken);
-            var searchType = spec.GetSearchTypeFromFormName(searchInputFormName);
-
-            return searchType;
+            return spec.GetSearchTypeFromFormName(searchInputFormName);
         }
         catch (Exception e)
         {
@@ -80,9 +78,7 @@ public class SearchFactory : ISearchFactory
             // Unlike the async path, there is no shortcut for an empty name here; the name always
             // goes to the spec.
             var spec = _searchContext.SpecService.AvailableSpec;
-            var searchType = spec.GetSearchTypeFromFormName(searchInputFormName);
-
-            return searchType;
+            return spec.GetSearchTypeFromFormName(searchInputFormName);
         }
         catch (Exception e)
         {

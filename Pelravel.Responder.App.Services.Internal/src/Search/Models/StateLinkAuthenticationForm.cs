@@ -53,9 +53,7 @@ namespace Pelravel.Responder.App.Services.Internal.Search.Models
             // not change the deserialised result.
             var jsonString = JsonConvert.SerializeObject(jsonObject, Newtonsoft.Json.Formatting.Indented, settings);
             // Each call builds a new request from the form's values at that moment.
-            var form = JsonConvert.DeserializeObject<StateQueryLoginRequest>(jsonString, settings);
-
-            return form;
+            return JsonConvert.DeserializeObject<StateQueryLoginRequest>(jsonString, settings);
         }
     }
 }

@@ -262,8 +262,6 @@ public class CadBookOnFormFactory(ICadFormContextInternal formContext, IFieldCon
     private ActivePlan? TryGetAgencyActivePlan()
     {
         var agencyKey = _formContext.IdentityService.GetUnitAgencyKey();
-        var activePlan = _formContext.ActivePlansService.GetPlanForAgency(agencyKey);
-
-        return activePlan;
+        return _formContext.ActivePlansService.GetPlanForAgency(agencyKey);
     }
 }

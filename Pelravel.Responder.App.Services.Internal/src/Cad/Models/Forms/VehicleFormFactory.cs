@@ -67,7 +67,7 @@ public class VehicleFormFactory : BaseMasterEntityFormFactory, IVehicleFormFacto
     /// </summary>
     public ICompositeFieldConfig CreateSimpleVehicleSection(FormIRFBehaviour irfBehaviour, RunSearchMode searchMode)
     {
-        var recordField = new RecordFieldConfig
+        return new RecordFieldConfig
         {
             Name = "vehicle",
             StaticLabel = Resources.CAD_InvolvedVehicle,
@@ -77,7 +77,6 @@ public class VehicleFormFactory : BaseMasterEntityFormFactory, IVehicleFormFacto
             MasterEntity = Core.Configuration.Models.Shared.MasterEntity.Incident,
             ChildConfigs = CreateSimpleVehicleSectionFields(irfBehaviour, searchMode),
         };
-        return recordField;
     }
 
     /// <summary>

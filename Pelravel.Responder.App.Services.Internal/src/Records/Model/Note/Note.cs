@@ -500,7 +500,7 @@ public class Note : INoteInternal, IDisposable
     {
         // Built from current state under the caller's lock. Only items whose ShouldSerialize
         // returns true are included, and evidence items whose attachment DTO is null are dropped.
-        var dto = new GatewayNoteDto
+        return new GatewayNoteDto
         {
             Id = _serverId,
             Description = _description,
@@ -511,7 +511,6 @@ public class Note : INoteInternal, IDisposable
             Items = _items.Values.OfType<BaseNoteItem>().Where(CanSerializeItem).Select(item => item.ToDto()).ToList(),
             Attachments = GetEvidenceItems().Select(x => x.ToAttachmentDto()).SelectNonNull().ToList()
         };
-        return dto;
 
         bool CanSerializeItem(BaseNoteItem item) => item.ShouldSerialize();
     }
@@ -1036,11 +1035,10 @@ public class Note : INoteInternal, IDisposable
     {
         isPrioritySend = _highPrioritySendRequested;
         isErrorRetry = _sendStatus == SendStatus.Error;
-        var requireSend = _saveStatus == SaveStatus.Saved
+        return _saveStatus == SaveStatus.Saved
                     && _sendStatus is SendStatus.New or SendStatus.Unsent or SendStatus.Error
                     && _deleteStatus is DeleteStatus.Valid or DeleteStatus.MarkedForDeletion
                     && _links.Initialized;
-        return requireSend;
     }
     
     public bool RequiresSave()

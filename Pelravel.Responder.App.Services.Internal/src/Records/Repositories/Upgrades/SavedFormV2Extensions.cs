@@ -28,7 +28,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         {
             var newFormDto = ToV3Form(v2Form.FormDto);
 
-            var res = new SavedForm(v2Form.ClientId,
+            return new SavedForm(v2Form.ClientId,
                                     newFormDto,
                                     v2Form.SendStatus,
                                     v2Form.DeleteStatus,
@@ -39,8 +39,6 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
                                     v2Form.FormDto.Meta.AmsPaths,
                                     v2Form.ExpiryDate,
                                     false);
-
-            return res;
         }
         
         
@@ -50,13 +48,12 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static FormV3 ToV3Form(Form v2FormFormDto)
         {
-            var res = new FormV3()
+            return new FormV3()
                       {
                           Data = v2FormFormDto.Data,
                           Meta = ToV3Meta(v2FormFormDto.Meta),
                           AdditionalProperties = v2FormFormDto.AdditionalProperties
                       };
-            return res;
         }
 
         /// <summary>
@@ -71,7 +68,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
             {
                 // FormatVersion is fixed at 3.0.0 and HistoricId is null in every upgraded form.
                 // CcRmsName is derived from the v2 FormCategory rather than copied.
-                var res = new MetaV3()
+                return new MetaV3()
                           {
                               AdditionalProperties = meta.AdditionalProperties,
                               Attachments = ToOptional(meta.Attachments, ToV3Attachments),
@@ -88,7 +85,6 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
                               Tenant = metaV2.Tenant,
                               LastModified = ToLastModified(metaV2.LastModified)
                           };
-                return res;
 
             }
             throw new ArgumentException("Unsupported type of meta, expected metav2", nameof(meta));
@@ -100,7 +96,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static List<EntityFormMetaV3> ToEntityMeta(ICollection<EntityFormMeta> entities)
         {
-            var res = entities.ToNonNull()
+            return entities.ToNonNull()
                               .Select(x => new EntityFormMetaV3()
                                            {
                                                AdditionalProperties = x.AdditionalProperties,
@@ -110,7 +106,6 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
                                                LinkState = ToLinkState(x.LinkState)
                                            })
                               .ToList();
-            return res;
         }
 
         /// <summary>
@@ -135,7 +130,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static List<EntityFormMetaVictimReceiptV3> ToVictimReceipt(ICollection<EntityFormMetaVictimReceipt> argIssuedVictimReceipts)
         {
-            var res = argIssuedVictimReceipts.ToNonNull()
+            return argIssuedVictimReceipts.ToNonNull()
                                              .Select(x => new EntityFormMetaVictimReceiptV3()
                                                           {
                                                               AdditionalProperties = x.AdditionalProperties,
@@ -148,8 +143,6 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
                                                               UseWebPortal = x.UseWebPortal
                                                           })
                                              .ToList();
-
-            return res;
         }
 
         /// <summary>
@@ -176,7 +169,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static IssuedV3 ToIssued(Issued issued)
         {
-            var res = new IssuedV3()
+            return new IssuedV3()
                       {
                           AdditionalProperties = issued.AdditionalProperties,
                           PoolType             = issued.PoolType,
@@ -185,7 +178,6 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
                           Timestamp            = issued.Timestamp,
                           User                 = issued.User
                       };
-            return res;
         }
 
         /// <summary>
@@ -194,7 +186,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static LastModifiedV3 ToLastModified(LastModified lastModified)
         {
-            var res = new LastModifiedV3()
+            return new LastModifiedV3()
                       {
                           AdditionalProperties     = lastModified.AdditionalProperties,
                           AppInstallId             = lastModified.AppInstallId,
@@ -206,7 +198,6 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
                           User                     = lastModified.User,
                           UserId                   = null
                       };
-            return res;
         }
 
         /// <summary>
@@ -215,13 +206,12 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static CurrentStateV3 ToCurrentState(CurrentState currentState)
         {
-            var res = new CurrentStateV3()
+            return new CurrentStateV3()
                       {
                           AdditionalProperties = currentState.AdditionalProperties,
                           SentStatus           = ToOptional(currentState.SentStatus, ToSentStatus),
                           State                = ToCurrentStateState(currentState.State)
                       };
-            return res;
         }
 
         /// <summary>
@@ -274,7 +264,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static CreatedV3 ToCreated(Created created)
         {
-            var res = new CreatedV3()
+            return new CreatedV3()
                       {
                           User = created.User,
                           UserId = null,
@@ -283,7 +273,6 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
                           AdditionalProperties = created.AdditionalProperties,
                           Location = ToOptional(created.Location, ToLocation)
                       };
-            return res;
         }
         /// <summary>
         /// Copies the position fields straight across between the two location types. Only Source
@@ -291,7 +280,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static GatewayRecords.CreatedLocation ToLocation(V2Forms.CreatedLocation createdLocation)
         {
-            var res = new GatewayRecords.CreatedLocation()
+            return new GatewayRecords.CreatedLocation()
                       {
                           Latitude             = createdLocation.Latitude,
                           Longitude            = createdLocation.Longitude,
@@ -303,7 +292,6 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
                           Direction            = createdLocation.Direction,
                           Source               = ToOptional(createdLocation.Source, ToCreatedLocationSource)
                       };
-            return res;
         }
 
         /// <summary>
@@ -330,7 +318,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static CompletedV3 ToCompleted(Completed completed)
         {
-            var res = new CompletedV3()
+            return new CompletedV3()
                       {
                           User                      = completed.User,
                           Timestamp                 = completed.Timestamp,
@@ -341,7 +329,6 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
                           OnPremWorkflow            = ToOptional(completed.OnPremWorkflow, ToOnPremWorkflow),
                           SentToCcRecordsTimestamp  = completed.SentToCcRecordsTimestamp,
                       };
-            return res;
 
         }
 
@@ -350,12 +337,11 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static OnPremWorkflowV3 ToOnPremWorkflow(OnPremWorkflow completedOnPremWorkflow)
         {
-            var res = new OnPremWorkflowV3()
+            return new OnPremWorkflowV3()
                       {
                           AdditionalProperties = completedOnPremWorkflow.AdditionalProperties,
                           Status               = completedOnPremWorkflow.Status
                       };
-            return res;
 
         }
 
@@ -364,14 +350,13 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static CloudWorkflowV3 ToCloudWorkflow(CloudWorkflow completedCloudWorkflow)
         {
-            var res = new CloudWorkflowV3()
+            return new CloudWorkflowV3()
                       {
                           AdditionalProperties = completedCloudWorkflow.AdditionalProperties,
                           CurrentState = completedCloudWorkflow.CurrentState,
                           CurrentStateTitle = completedCloudWorkflow.CurrentStateTitle,
                           DueDate = completedCloudWorkflow.DueDate
                       };
-            return res;
         }
 
         
@@ -413,7 +398,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static ICollection<AttachmentV3> ToV3Attachments(ICollection<Attachment> metaAttachments)
         {
-            var res = metaAttachments.ToNonNull()
+            return metaAttachments.ToNonNull()
                                      .Select(x => new AttachmentV3()
                                                   {
                                                       AttachmentId         = x.AttachmentId,
@@ -423,8 +408,6 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
                                                       AdditionalProperties = x.AdditionalProperties
                                                   })
                                      .ToList();
-
-            return res;
         }
 
         /// <summary>
@@ -437,9 +420,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         /// </summary>
         private static string ToCcRmsName(string metaFormCategory)
         {
-            string res;
-            
-            res = metaFormCategory switch
+            return metaFormCategory switch
                        {
                            "citation"               => "citation",
                            "fieldInterview"         => "fieldInterview",
@@ -454,7 +435,6 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
                            "other"                  => "other",
                            _                        => "other" 
                        };
-            return res;
         }
         /// <summary>
         /// Treats any value equal to default(V) as absent and returns default(T) without calling
@@ -464,11 +444,9 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Repositories.Upgrades
         private static T ToOptional<T,V>(V value, Func<V,T> converter)
         {
 
-            var res = EqualityComparer<V>.Default.Equals(value, default)
+            return EqualityComparer<V>.Default.Equals(value, default)
                           ? default
                           : converter(value);
-
-            return res;
         }
     }
 

@@ -158,13 +158,12 @@ public abstract class BaseActivePlanDependentFilter<TAreaField> : BaseDependentC
     private List<string>? GetAreaValues()
     {
         // Convert area values to a list of strings, handling different field types
-        var areaValues = _areaField switch
+        return _areaField switch
         {
             IMultiselectChoiceField multiField => multiField.Value?.Select(x => x.Id).ToList(),
             IChoiceField singleField => singleField.Value is not null ? new List<string> { singleField.Value.Id } : null,
             _ => new List<string>()
         };
-        return areaValues;
     }
     
     private void AreaFieldOnValueChanged(IFormUpdateContext context)

@@ -30,12 +30,10 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.S
         /// </summary>
         public WorkflowUpdateRequestProperties ToWorkflowUpdateRequest(WorkflowControl control)
         {
-            var props = new WorkflowUpdateRequestProperties()
+            return new WorkflowUpdateRequestProperties()
             {
                 Comment = Comment
             };
-
-            return props;
         }
     }
 }

@@ -99,7 +99,7 @@ public class SubmissionFormDto
     {
         // Assignments are null when there is no control or GetAssignments returns null; otherwise
         // the result is copied into a list.
-        var dto = new WorkflowUpdateRequestProperties
+        return new WorkflowUpdateRequestProperties
         {
             Comment = Comment,
             CurrentStepId = CurrentStepId,
@@ -107,8 +107,6 @@ public class SubmissionFormDto
             StepId = StepId, 
             Assignments = control?.GetAssignments(StepId, AssignmentIds)?.ToList()
         };
-
-        return dto;
     }
 }
 

@@ -37,9 +37,8 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.A
     {
       // HasFlag tests bits, so Issue combined with other blocked stages still blocks; with no
       // blocked stages the result is true.
-      bool canExecute = !form.BlockedStages.HasFlag( CompletenessStage
+      return !form.BlockedStages.HasFlag( CompletenessStage
         .Issue );
-      return canExecute;
     }
 
     protected override void Execute( IFormInternal form, IFormUpdateContext context )
