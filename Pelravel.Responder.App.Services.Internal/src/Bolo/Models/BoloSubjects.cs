@@ -42,9 +42,9 @@ public class BoloSubjects : BaseSubModelCollection<IBoloInternal, IBolo, string,
         // An unknown DTO subtype throws ArgumentException instead of being skipped.
         BaseBoloSubject boloSubject = subjectDto switch
         {
-            BoloPersonSubjectDto person => new BoloPersonSubject(subjectId, Root, _evidenceService),
-            BoloVehicleSubjectDto vehicle => new BoloVehicleSubject(subjectId, Root, _evidenceService),
-            BoloGeneralSubjectDto general => new BoloGeneralSubject(subjectId, Root, _evidenceService),
+            BoloPersonSubjectDto => new BoloPersonSubject(subjectId, Root, _evidenceService),
+            BoloVehicleSubjectDto => new BoloVehicleSubject(subjectId, Root, _evidenceService),
+            BoloGeneralSubjectDto => new BoloGeneralSubject(subjectId, Root, _evidenceService),
             _ => throw new ArgumentException("Unsupported bolo subject type", nameof(subjectDto))
         };
         
