@@ -74,7 +74,7 @@ public static class DateHelper
         // Example: a Wednesday (3) with Monday (1) as the week start gives (7+2)%7=2, so it steps
         // back two days. A Sunday (0) gives (7-1)%7=6. Adding 7 keeps the value non-negative
         // before the modulo, and .Date drops the time of day.
-        int diff = (7 + (date.DayOfWeek - startOfWeek)) % 7;
+        int diff = (DaysInWeek + (date.DayOfWeek - startOfWeek)) % DaysInWeek;
         return date.AddDays(-1 * diff).Date;
     }
 }
