@@ -3,7 +3,7 @@ namespace Pelravel.Responder.Infrastructure.Storage.Internal.Encryption.Magic;
 public class MagicNumberConverter
 {
     // the magic numbers are converted from uint which is 32-bit -> 4 bytes
-    public const int _byteCount = 4;
+    public const int ByteCount = 4;
          
     public byte[] ToBytes(MagicNumber magicNumber)
         {
@@ -21,7 +21,7 @@ public class MagicNumberConverter
         {
             if (BitConverter.IsLittleEndian)
             {
-                byte[] newBytes =  new byte[_byteCount];
+                byte[] newBytes =  new byte[ByteCount];
                 bytes.CopyTo(newBytes, 0);
                 Array.Reverse(newBytes);  
                 bytes = newBytes;

@@ -5,7 +5,7 @@ namespace Pelravel.Responder.Infrastructure.Storage.Internal.Encryption.Magic;
 public class MagicNumberHidingStream : DelegatingStream
 {
     private readonly Stream _innerStream;
-    private const int s_magicNumberOffset = MagicNumberConverter._byteCount;
+    private const int s_magicNumberOffset = MagicNumberConverter.ByteCount;
 
     public MagicNumberHidingStream(Stream innerStream) : base(innerStream, canRead: true, canSeek: true, canWrite: true)
     {

@@ -15,7 +15,7 @@ public static class MagicNumberStreamExtensions
 
     public static MagicNumber ReadMagicNumber(this Stream stream)
     {
-        var bytes = stream.ReadExactly(MagicNumberConverter._byteCount);
+        var bytes = stream.ReadExactly(MagicNumberConverter.ByteCount);
         return _converter.FromBytes(bytes);
     }
 }
