@@ -32,7 +32,7 @@ public static class MapExtensions
     {
         // Values are fixed apart from the coordinate and bearing, and the capture time is the
         // current local time, so each call yields a fresh timestamp.
-        ILocation result = new GeoLocation
+        return new GeoLocation
         {
             CaptureTime = DateTimeOffset.Now,
             GeoCoordinate = geoCoordinate,
@@ -43,6 +43,5 @@ public static class MapExtensions
             Direction = bearing,
             IsLastKnown = false
         };
-        return result;
     }
 }

@@ -13,14 +13,13 @@ public static class MapIconSymbolProducer
     {
         try
         {
-            PictureMarkerSymbol icon = new(new RuntimeImage(iconDefinition.ToByteArray(size, isSelected)))
+            return new PictureMarkerSymbol(new RuntimeImage(iconDefinition.ToByteArray(size, isSelected)))
             {
                 Width = size.Width,
                 Height = size.Height,
                 OffsetX = offsetX,
                 OffsetY = offsetY,
             };
-            return icon;
         }
         catch (Exception ex)
         {
@@ -38,14 +37,13 @@ public static class MapIconSymbolProducer
             if (!string.IsNullOrEmpty(label))
             {
                 // Assign offset up (both marker and text) to account for tail on base only pins.
-                TextSymbol text = new(label, System.Drawing.Color.Black, 16,
+                return new TextSymbol(label, System.Drawing.Color.Black, 16,
                     Esri.ArcGISRuntime.Symbology.HorizontalAlignment.Left, Esri.ArcGISRuntime.Symbology.VerticalAlignment.Baseline)
                 {
                     OffsetY = offsetY,
                     HaloColor = System.Drawing.Color.White,
                     HaloWidth = 3
                 };
-                return text;
             }
         }
         catch (Exception ex)
