@@ -5,6 +5,7 @@ using System.IO;
 using System.Threading.Tasks;
 using Windows.Storage;
 using Windows.Storage.FileProperties;
+using Pelravel.Responder.Core.Media.Internal.Evidence.Models.Base;
 using Pelravel.Responder.Infrastructure.Views.Helpers;
 
 namespace Pelravel.Responder.Core.Media.Internal.Windows
@@ -38,7 +39,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows
             return contentType;
         }
 
-        public static Task<Stream?> GetThumbnailStream(this StorageFile file, bool allowIcons, uint requestedSize = 160)
+        public static Task<Stream?> GetThumbnailStream(this StorageFile file, bool allowIcons, uint requestedSize = Representations.MaxThumbnailDimension)
         {
             if (!ImageUtil.IsSupportedImage(file.ContentType, file.FileType))
             {
@@ -49,7 +50,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows
         }
 
         private static async Task<Stream?> GetFileThumbnailStream(this StorageFile file, bool allowIcons,
-            uint requestedSize = 160)
+            uint requestedSize = Representations.MaxThumbnailDimension)
         {
             // Get file thumbnail instead.
             var thumbnail = await file.GetScaledImageAsThumbnailAsync(
@@ -65,7 +66,7 @@ namespace Pelravel.Responder.Core.Media.Internal.Windows
             return null;
         }
 
-        private static Task<Stream?> GetImageThumbnailStream(this StorageFile file, uint requestedSize = 160)
+        private static Task<Stream?> GetImageThumbnailStream(this StorageFile file, uint requestedSize = Representations.MaxThumbnailDimension)
         {
             using var stream = File.OpenRead(file.Path);
             var encodeType = ImageUtil.ImageEncodeType(file.FileType);
