@@ -103,7 +103,7 @@ public class GalleryViewModel : ViewModelNavigationBase, ITrackIsEnabled, IDispl
         InitializeItems(_note, selectedItem);
     }
 
-    private void NoteOnUpdatedFromServer(object sender, EventArgs e) => _uiContext.DispatchService.InvokeAsync(() => InitializeItems(_note, (SelectedMediaItem as INoteItemViewModel)?.Item));
+    private void NoteOnUpdatedFromServer(object sender, EventArgs e) => _uiContext.DispatchService.InvokeAsync(() => InitializeItems(_note, SelectedMediaItem?.Item));
 
     private void InitializeItems(INote note, INoteItem selectedItem)
     {

@@ -321,15 +321,15 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Incidents.Hazards
         #region BaseLoggingViewModel
 
         /// <summary>
-        /// Each view is destroyed if it implements IDestructible and its reference is cleared. A
-        /// second call finds nulls and does nothing.
+        /// Each view is destroyed and its reference is cleared. A second call finds nulls and does
+        /// nothing.
         /// </summary>
         private void DestroyCollections()
         {
-            (_collectionView as IDestructible)?.Destroy();
+            _collectionView?.Destroy();
             _collectionView = null;
 
-            (_groupedItems as IDestructible)?.Destroy();
+            _groupedItems?.Destroy();
             _groupedItems = null;
         }
 

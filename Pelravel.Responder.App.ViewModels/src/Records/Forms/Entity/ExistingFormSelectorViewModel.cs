@@ -183,7 +183,7 @@ public class ExistingFormSelectorViewModel :
         base.Destroy();
         _formSubscription?.Dispose();
 
-        (_collectionView as IDestructible)?.Destroy();
+        _collectionView?.Destroy();
         Forms?.ForEach(x => x.Destroy());
     }
 }

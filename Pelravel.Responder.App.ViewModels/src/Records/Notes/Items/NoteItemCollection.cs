@@ -108,7 +108,7 @@ public class NoteItemCollection : ObservableCollection<INoteItemViewModel>,
 
     private void DestroyItem(INoteItemViewModel item)
     {
-        (item as IDestructible)?.Destroy();
+        item?.Destroy();
     }
 
     public void Destroy()
