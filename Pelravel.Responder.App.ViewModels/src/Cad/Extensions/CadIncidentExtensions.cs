@@ -43,11 +43,11 @@ public static class CadIncidentExtensions
 		defaultView.LiveFilteringProperties.Add("IsVisible");
 		// IsVisible is registered for live filtering, so a tab appears or disappears as soon as
 		// that property changes, with no manual refresh. Items of any other type are filtered out.
-		defaultView.Filter += new Predicate<object>(delegate(object o)
+		defaultView.Filter += delegate(object o)
 		{
 			CadIncidentItemsBaseChild cadIncidentItemsBaseChild = o as CadIncidentItemsBaseChild;
 			return cadIncidentItemsBaseChild != null && cadIncidentItemsBaseChild.IsVisible;
-		});
+		};
 		return defaultView;
 	}
 }
