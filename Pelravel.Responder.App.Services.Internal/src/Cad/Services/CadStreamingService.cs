@@ -116,11 +116,11 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
         );
     }
 
-    private async Task HandleEventAdd(EventResponse obj, CancellationToken token)
+    private async Task HandleEventAdd(EventResponse eventResponse, CancellationToken token)
     {
-        var eventType = obj.GetJsonInheritanceTypeString();
-        var entityId = obj.EntityId;
-        using var scope = _logger.NewScope(s => s.CadEventResponse(obj));
+        var eventType = eventResponse.GetJsonInheritanceTypeString();
+        var entityId = eventResponse.EntityId;
+        using var scope = _logger.NewScope(s => s.CadEventResponse(eventResponse));
         
         // Every exception, cancellation included, is caught and logged here, so one failing event
         // never faults the batch's Task.WhenAll or stops the others.
@@ -128,7 +128,7 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
         {
             _logger.LogStartOperation("Processing streaming event add {EventType} {EntityId}", eventType, entityId);
             
-            switch (obj)
+            switch (eventResponse)
             {
                 case EventResponseIncident incident:
                     await AddIncidentAsync(incident, token);
@@ -143,7 +143,7 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
                     break;
                 
                 default:
-                    _logger.LogDebug("Unexpected EventResponse type {Type}", obj.GetType());
+                    _logger.LogDebug("Unexpected EventResponse type {Type}", eventResponse.GetType());
                     break;
             }
             
@@ -210,11 +210,11 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
         return FindAndUpdateUnitLocations(location.Data.CallSignId, location, token);
     }
 
-    private async Task HandleEventRemove(RemoveEventResponse obj, CancellationToken token)
+    private async Task HandleEventRemove(RemoveEventResponse removeEventResponse, CancellationToken token)
     {
-        var eventType = obj.GetJsonInheritanceTypeString();
-        var entityId = obj.EntityId;
-        using var scope = _logger.NewScope(s => s.CadRemoveEventResponse(obj));
+        var eventType = removeEventResponse.GetJsonInheritanceTypeString();
+        var entityId = removeEventResponse.EntityId;
+        using var scope = _logger.NewScope(s => s.CadRemoveEventResponse(removeEventResponse));
         
         try
         {
@@ -222,22 +222,22 @@ public class CadStreamingService : ICadStreamingService, ISessionAware
             
             // Removes are dispatched on the Type field, whereas adds are dispatched on the runtime
             // type.
-            switch (obj.Type)
+            switch (removeEventResponse.Type)
             {
                 case RemoveEventResponseType.Incident:
-                    await RemoveIncident(obj.EntityId, token);
+                    await RemoveIncident(removeEventResponse.EntityId, token);
                     break;
 
                 case RemoveEventResponseType.Unit:
-                    await RemoveUnit(obj.EntityId, token);
+                    await RemoveUnit(removeEventResponse.EntityId, token);
                     break;
                 
                 case RemoveEventResponseType.UnitLocation:
-                    await RemoveUnitLocation(obj.EntityId, token);
+                    await RemoveUnitLocation(removeEventResponse.EntityId, token);
                     break;
                 
                 default:
-                    _logger.LogDebug("Unexpected RemoveEventResponseType {Type}", obj.Type);
+                    _logger.LogDebug("Unexpected RemoveEventResponseType {Type}", removeEventResponse.Type);
                     break;
             }
             

@@ -17,11 +17,11 @@ namespace Pelravel.Responder.App.Services.Internal.Cad.Models.Collection
 		{
 		}
 
-		public void UpdatePremiseHazards(SavedPremiseHazards obj)
+		public void UpdatePremiseHazards(SavedPremiseHazards savedPremiseHazards)
 		{
 			// These loads do not go through UpdateCollections, so they neither publish nor discard
 			// the incident.
-			GetOrCreate(obj.IncidentId).LoadPremiseHazardsFromDto(obj);
+			GetOrCreate(savedPremiseHazards.IncidentId).LoadPremiseHazardsFromDto(savedPremiseHazards);
 		}
 
 		public SavedIncidentComments UpdateComments(string incidentId, string etag, ICollection<Pelravel.Responder.Core.GatewayClients.Generated.Streaming.IncidentComment> comments)
