@@ -38,7 +38,7 @@ public class AuthenticationService : IAuthenticationService, IIdentitySource, IU
     private readonly object _lock = new object();
 
     private ISessionUserInfo? _activeUserInfo;
-    private ISessionUserInfo? _nextUserUserInfo;
+    private ISessionUserInfo? _nextUserInfo;
 
     private ISessionUserInfo? ActiveUserInfo
     {
@@ -58,20 +58,20 @@ public class AuthenticationService : IAuthenticationService, IIdentitySource, IU
         }
     }
 
-    private ISessionUserInfo? NextUserUserInfo
+    private ISessionUserInfo? NextUserInfo
     {
         get
         {
             lock (_lock)
             {
-                return _nextUserUserInfo;
+                return _nextUserInfo;
             }
         }
         set
         {
             lock (_lock)
             {
-                _nextUserUserInfo = value;
+                _nextUserInfo = value;
             }
         }
     }
@@ -261,7 +261,7 @@ public class AuthenticationService : IAuthenticationService, IIdentitySource, IU
             ISessionUserInfo nextSessionUserInfo = CreateNewUserInfo();
             // Stored as the next user info but not activated here; activation happens when
             // UnloadIdentityAsync promotes it.
-            NextUserUserInfo = nextSessionUserInfo;
+            NextUserInfo = nextSessionUserInfo;
 
             nextSessionUserInfo.InitializeFromOidcLogin(loginResult, cancellationToken);
         }
@@ -325,7 +325,7 @@ public class AuthenticationService : IAuthenticationService, IIdentitySource, IU
         // Clears both user infos, the remembered user and the saved session info, without calling
         // the identity provider.
         ActiveUserInfo = null;
-        NextUserUserInfo = null;
+        NextUserInfo = null;
         await _latestUserInfoService.ClearAsync();
     }
 
@@ -335,7 +335,7 @@ public class AuthenticationService : IAuthenticationService, IIdentitySource, IU
         // Drops the user infos but, unlike LocalLogoutOnlyAsync, keeps the remembered user and
         // saved session info.
         ActiveUserInfo = null;
-        NextUserUserInfo = null;
+        NextUserInfo = null;
         return Task.CompletedTask;
     }
 
@@ -369,9 +369,9 @@ public class AuthenticationService : IAuthenticationService, IIdentitySource, IU
         // there is no next user info, the active one becomes null.
         lock (_lock)
         {
-            nextUserInfo = NextUserUserInfo;
+            nextUserInfo = NextUserInfo;
             ActiveUserInfo = nextUserInfo;
-            NextUserUserInfo = null;
+            NextUserInfo = null;
         }
 
         if (nextUserInfo != null)
