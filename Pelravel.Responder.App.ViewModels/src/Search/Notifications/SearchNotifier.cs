@@ -22,7 +22,7 @@ public class SearchNotifier : BaseViewModel, ISearchNotifier, IDestructible
     /// Tags every toast this class shows, so CloseAllWithKeyAsync can find and remove them all by
     /// this key.
     /// </summary>
-    private const string SateLinkErrorKey = "StateLinkError";
+    private const string StateLinkErrorKey = "StateLinkError";
 
     private readonly IUiContext _context;
 
@@ -73,13 +73,13 @@ public class SearchNotifier : BaseViewModel, ISearchNotifier, IDestructible
         {
             _context.ToastNotificationService.ShowError(
                 Properties.Resources.Search_StateLinkAuthErrorToast,
-                new ToastConfig { Key = SateLinkErrorKey });
+                new ToastConfig { Key = StateLinkErrorKey });
         }
     }
 
     private Task CloseStateLinkErrorAsync()
     {
-        return _context.ToastNotificationService.CloseAllWithKeyAsync(SateLinkErrorKey);
+        return _context.ToastNotificationService.CloseAllWithKeyAsync(StateLinkErrorKey);
     }
 
     public void Destroy()
