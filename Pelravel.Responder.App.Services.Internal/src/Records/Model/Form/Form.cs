@@ -137,7 +137,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         /// server bodies while tracking is on, and cleared on deactivate or when tracking stops.
         /// </summary>
         private SavedForm _revertValue;
-        private readonly IInternalWorkflow _workFlow;
+        private readonly IInternalWorkflow _workflow;
 
         /// <summary>
         /// Last workflow state reported by the server. It changes only through
@@ -172,7 +172,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
             FormSpec formSpec,
             IReadOnlyCollection<Core.DataModel.Services.Base.Form.Section.IInternalSection> sections,
             IFormContext context,
-            IInternalWorkflow workFlow,
+            IInternalWorkflow workflow,
             IFormAttachments attachments,
             IExpressionEvaluator expressionEvaluator,
             IFormBehaviours behaviours,
@@ -188,7 +188,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
             // Built before the workflow and attachments fields are set; it receives this form but
             // only reads the print spec here.
             _printInput = CreatePrintInput(formSpec);
-            _workFlow = workFlow;
+            _workflow = workflow;
             _attachments = attachments;
             // Attachments are bound to this form and its spec before any load, because LoadUnsafe
             // later feeds them the attachment list from the DTO meta data.
@@ -207,7 +207,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
 
             // Runs inside Update so the workflow receives a context, and any events it raises fire
             // once the update completes.
-            Update(c => _workFlow.Initialize(this, c));
+            Update(c => _workflow.Initialize(this, c));
 
             // A form state change raises both FormStateChanged and IsToDoChanged, because IsToDo
             // for client-completable forms is derived from FormState.
@@ -228,7 +228,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
 
         public IncidentAssociation IncidentAssociation => _formIncidentAssociation.IncidentAssociation;
 
-        public IWorkflow Workflow => _workFlow;
+        public IWorkflow Workflow => _workflow;
         public WorkflowState ServerWorkflowState
         {
             get
@@ -437,7 +437,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
             base.LoadDefaultValue(context);
 
             _metaData.InitMetaData(context);
-            _workFlow.Initialize(this, context);
+            _workflow.Initialize(this, context);
             _clientId = _metaData.Id;
 
             _syncManager.InitializeDefaults(context);
@@ -1108,7 +1108,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
             base.Activate(context);
             _metaData.FormStateValueSource.InternalValueChanged += RecalculateEffectiveMode;
             _metaData.Activate(context);
-            _workFlow.Activate(context);
+            _workflow.Activate(context);
         }
 
         /// <summary>
@@ -1120,7 +1120,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
         {
             using var _ = _logger.NewScope(s => s.Form(this));
             var activationReason = ActivationReason;
-            _workFlow.Deactivate(context);
+            _workflow.Deactivate(context);
             InternalFormMetaData.Deactivate();
             InternalFormMetaData.FormStateValueSource.InternalValueChanged -= RecalculateEffectiveMode;
             _syncManager.StopForceTrackingRevertValueUnsafe();
@@ -1617,7 +1617,7 @@ namespace Pelravel.Responder.App.Services.Internal.Records.Model.Form
                     Deactivate();
                 }
 
-                _workFlow?.Dispose();
+                _workflow?.Dispose();
                 ChildrenInternal.ForEach(x => x.Dispose());
                 if (_metaData != null)
                 {

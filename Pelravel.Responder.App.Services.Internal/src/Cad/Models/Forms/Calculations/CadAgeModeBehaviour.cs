@@ -41,7 +41,7 @@ public class CadAgeModeBehaviour : BaseBehaviour<IInternalField>, IModeBehaviour
         
         // Sets the mode right away instead of waiting for the first date change, so the field
         // starts in the correct state.
-        ReCalculate(context);
+        Recalculate(context);
     }
 
     public override void Deactivate()
@@ -52,10 +52,10 @@ public class CadAgeModeBehaviour : BaseBehaviour<IInternalField>, IModeBehaviour
 
     private void DateOfBirthValueSourceOnInternalValueChanged(IFormUpdateContext context)
     {
-        ReCalculate(context);
+        Recalculate(context);
     }
 
-    private void ReCalculate(IFormUpdateContext context)
+    private void Recalculate(IFormUpdateContext context)
     {
         if (_ageField is not null && _dateOfBirthValueSource is not null)
         {

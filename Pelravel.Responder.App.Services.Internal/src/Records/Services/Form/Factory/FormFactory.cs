@@ -207,17 +207,17 @@ public class FormFactory :
     private Model.Form.Form CreateReadOnlyForm(FormSpec formSpec)
     {
         var formInfo = new FormInfo(formSpec, true);
-        var workFlow = _workflowFactory.GenerateWorkflow(formInfo);
-        return CreateBasicForm(formSpec, workFlow);
+        var workflow = _workflowFactory.GenerateWorkflow(formInfo);
+        return CreateBasicForm(formSpec, workflow);
     }
 
     private Model.Form.Form CreateBasicForm(FormSpec formSpec)
     {
-        var workFlow = _workflowFactory.GenerateWorkflow(formSpec.FormInfo);
-        return CreateBasicForm(formSpec, workFlow);
+        var workflow = _workflowFactory.GenerateWorkflow(formSpec.FormInfo);
+        return CreateBasicForm(formSpec, workflow);
     }
 
-    private Model.Form.Form CreateBasicForm(FormSpec formSpec, IInternalWorkflow workFlow)
+    private Model.Form.Form CreateBasicForm(FormSpec formSpec, IInternalWorkflow workflow)
     {
         var sections = GetSections(formSpec);
         var behaviours = _behaviourFactory.CreateBehaviours(formSpec);
@@ -233,7 +233,7 @@ public class FormFactory :
             formSpec,
             sections,
             _formContext,
-            workFlow,
+            workflow,
             _attachmentsFactory.Create(),
             _expressionEvaluator, 
             behaviours, 
