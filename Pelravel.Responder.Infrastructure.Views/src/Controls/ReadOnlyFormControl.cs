@@ -24,13 +24,13 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         /// A change moves the SelectedItemChanged subscription from the old menu to the new one, so
         /// only the current menu drives scrolling.
         /// </summary>
-        public static readonly DependencyProperty NavigationMenuProperty = DependencyProperty.Register("NavigationMenu", typeof(SideNavigationMenu), typeof(ReadOnlyFormControl), new PropertyMetadata((object)null, new PropertyChangedCallback(OnNavigationMenuChanged)));
+        public static readonly DependencyProperty NavigationMenuProperty = DependencyProperty.Register("NavigationMenu", typeof(SideNavigationMenu), typeof(ReadOnlyFormControl), new PropertyMetadata(null, new PropertyChangedCallback(OnNavigationMenuChanged)));
 
         /// <summary>
         /// A change moves the StickyHeaderChanged subscription from the old content tree to the new
         /// one.
         /// </summary>
-        public static readonly DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(StickyHeaderTreeView), typeof(ReadOnlyFormControl), new PropertyMetadata((object)null, new PropertyChangedCallback(OnContentChanged)));
+        public static readonly DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(StickyHeaderTreeView), typeof(ReadOnlyFormControl), new PropertyMetadata(null, new PropertyChangedCallback(OnContentChanged)));
 
         /// <summary>
         /// Every change adjusts the menu selection and refreshes the can-execute state of

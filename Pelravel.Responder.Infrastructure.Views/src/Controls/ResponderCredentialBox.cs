@@ -34,7 +34,7 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls
         /// <summary>
         /// A non-null value starts a lockout, and null ends it at once.
         /// </summary>
-        public static readonly DependencyProperty UnlockDateTimeProperty = DependencyProperty.Register("UnlockDateTime", typeof(DateTime?), typeof(ResponderCredentialBox), new FrameworkPropertyMetadata((object)null, new PropertyChangedCallback(OnUnlockDateTimeChanged)));
+        public static readonly DependencyProperty UnlockDateTimeProperty = DependencyProperty.Register("UnlockDateTime", typeof(DateTime?), typeof(ResponderCredentialBox), new FrameworkPropertyMetadata(null, new PropertyChangedCallback(OnUnlockDateTimeChanged)));
 
         private static readonly TimeSpan s_unlockTimerTick = TimeSpan.FromSeconds(1.0);
 
