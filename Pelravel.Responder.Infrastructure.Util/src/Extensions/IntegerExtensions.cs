@@ -6,10 +6,10 @@ namespace Pelravel.Responder.Infrastructure.Util.Extensions;
 
 public static class IntegerExtensions
 {
-    public static int Mod(this int value1, int value2)
+    public static int Mod(this int dividend, int divisor)
     {
-        var remainder = value1 % value2;
+        var remainder = dividend % divisor;
 
-        return remainder >= 0 ? remainder : remainder + value2;
+        return remainder >= 0 ? remainder : remainder + divisor;
     }
 }
