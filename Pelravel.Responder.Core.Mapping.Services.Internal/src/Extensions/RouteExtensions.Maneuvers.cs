@@ -112,7 +112,7 @@ public static partial class RouteExtensions
     public static double GetCourse(this RouteManeuverProximity routeManeuverProximity)
     {
         var partIndex = routeManeuverProximity.Proximity!.PartIndex;
-        var part = ((Multipart)routeManeuverProximity.Maneuver.Geometry!).Parts.ElementAt(partIndex);
+        var part = routeManeuverProximity.Maneuver.Geometry!.Parts.ElementAt(partIndex);
         var pointIndex = routeManeuverProximity.Proximity.PointIndex;
         // At the last vertex the previous vertex is used instead, so index 2 of a three-point part
         // pairs with index 1.
