@@ -80,9 +80,9 @@ public class ChangeNmeaPortDialog : BaseDialogViewModel
         var nmeaPort = ToNmeaPortInt();
 
         // All sources receive the same port.
-        foreach (var static4197TcpNmeaSource in _locationSources)
+        foreach (var locationSource in _locationSources)
         {
-            static4197TcpNmeaSource.ListenPort = nmeaPort;
+            locationSource.ListenPort = nmeaPort;
         }
 
         Close();
