@@ -13,6 +13,7 @@ using Pelravel.Responder.Infrastructure.ViewModels.MvvmSupport.Command;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation.MessageDialog;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Net.NetworkInformation;
 using Resources = Pelravel.Responder.App.ViewModels.Global.Properties.Resources;
 using InfrastructureResources = Pelravel.Responder.Infrastructure.ViewModels.Properties.Resources;
@@ -100,7 +101,7 @@ public class ChangeNmeaPortDialog : BaseDialogViewModel
     /// </summary>
     private static bool IsValidPort(int port)
     {
-        if (port < 0 || port > 65535)
+        if (port < 0 || port > IPEndPoint.MaxPort)
             return false;
 
         var ipGlobalProperties = IPGlobalProperties.GetIPGlobalProperties();
