@@ -151,9 +151,9 @@ public static class UIHelper
                 yield return t;
             }
 
-            if (drawing is DrawingGroup drawingGroup1)
+            if (drawing is DrawingGroup childGroup)
             {
-                foreach (var drawingChild in FindDrawingChildrenFromDrawingGroup<T>(drawingGroup1))
+                foreach (var drawingChild in FindDrawingChildrenFromDrawingGroup<T>(childGroup))
                 {
                     yield return drawingChild;
                 }

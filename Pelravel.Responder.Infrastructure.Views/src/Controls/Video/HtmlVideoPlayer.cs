@@ -229,9 +229,9 @@ namespace Pelravel.Responder.Infrastructure.Views.Controls.Video
                     return false;
                 }
             }
-            catch (Exception e1)
+            catch (Exception ex)
             {
-                Console.WriteLine(e1);
+                Console.WriteLine(ex);
             }
 
             return false;
