@@ -33,7 +33,7 @@ public class CadIncidentPermissionsViewModel : BaseLoggingViewModel, ICadInciden
 	/// Cached by UpdateState from the session's monitor areas and read only by
 	/// CalculateCanShowOnMonitor.
 	/// </summary>
-	private bool _isInMonitoredAres;
+	private bool _isInMonitoredAreas;
 	/// <summary>
 	/// Cached by UpdateState and shared by most calculations, so it must be refreshed before any of
 	/// them run.
@@ -187,7 +187,7 @@ public class CadIncidentPermissionsViewModel : BaseLoggingViewModel, ICadInciden
 		// These two cached inputs are read by the calculations below, so they have to be refreshed
 		// first.
 		_isBookedOn = _cadService.CurrentSession.CadState == CadState.BookedOn;
-		_isInMonitoredAres = _cadService.CurrentSession.IsInMonitorAreas(Incident.Area?.Id);
+		_isInMonitoredAreas = _cadService.CurrentSession.IsInMonitorAreas(Incident.Area?.Id);
 
 		UpdateProperty(ref _canShowFullDetails, CalculateCanShowFullDetails(), nameof(CanShowFullDetails),
 			ref anyPropertyChanged);
@@ -223,7 +223,7 @@ public class CadIncidentPermissionsViewModel : BaseLoggingViewModel, ICadInciden
 	{
 		// Not gated on booking. A populated incident shows on the monitor if it is the unit's own
 		// or lies in a monitored area.
-		return Incident.IsPopulated && (Incident.IsMyIncident || _isInMonitoredAres);
+		return Incident.IsPopulated && (Incident.IsMyIncident || _isInMonitoredAreas);
 	}
 
 	private bool CalculateCanEdit()
