@@ -50,7 +50,7 @@ public class HeightMeasurementField :
     protected override IRangeValue? GetLoadedValue(JToken root, IRangePrimitiveBinding binding)
     {
         var exactOrMin = LoadInteger(root, binding.ExactOrMinPath);
-        var max = binding.HasMaxPath() ? LoadInteger(root, binding.MaxPath) : (long?)null;
+        var max = binding.HasMaxPath() ? LoadInteger(root, binding.MaxPath) : null;
 
         // A missing exact-or-minimum value yields no loaded value, even when a maximum is stored.
         if (exactOrMin == null)

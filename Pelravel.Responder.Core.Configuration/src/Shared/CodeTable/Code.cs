@@ -103,7 +103,7 @@ namespace Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable
 
         private DateTimeOffset? GetDateTimeOffsetProperty(string property)
         {
-            return DateTimeOffset.TryParse(GetCodeProperty(property), out var dateTime) ? (DateTimeOffset?) dateTime : null;
+            return DateTimeOffset.TryParse(GetCodeProperty(property), out var dateTime) ? dateTime : null;
         }
 
         private string ExtractAttributeValue(string property)

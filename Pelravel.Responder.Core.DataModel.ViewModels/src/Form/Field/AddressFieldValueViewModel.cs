@@ -404,7 +404,7 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
       // needed; if either is missing, no location is stored.
       Location = result != null && (result.Lat.HasValue && result.Lng.HasValue)
                ? new GeoCoordinate(result.Lat.GetValueOrDefault(), result.Lng.GetValueOrDefault())
-               : (GeoCoordinate?)null;
+               : null;
 
       IsVerifying = false;
       // Raised after IsVerifying is cleared, so listeners see the final verified state.

@@ -40,7 +40,7 @@ public class DependentMultiselectChoiceValidator : BaseDependentChoiceValidator<
             return Issue.ClientRule(
                 new LocaleAwareResource(CultureService, () => string.Format(Resources.DataModel_InvalidMultiselectDependentField,
                     (ToDisplayValue(firstInvalidCode)),
-                    (parentChoiceField as IField).Label.Value,
+                    parentChoiceField.Label.Value,
                     parentValue)));
         }
 

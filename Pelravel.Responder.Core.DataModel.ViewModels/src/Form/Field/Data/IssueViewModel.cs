@@ -90,7 +90,7 @@ public class IssueViewModel : DynamicLabelViewModel, IFocusableIssue
     /// every read.
     /// </summary>
     public object? ParentSection =>
-        _parentSection ??= (_parentField?.FindParentSection() as IBaseFieldViewModel);
+        _parentSection ??= _parentField?.FindParentSection();
 
     public object? ParentField => _parentField;
     public IBaseFieldViewModel? InternalParentField => _parentField;
