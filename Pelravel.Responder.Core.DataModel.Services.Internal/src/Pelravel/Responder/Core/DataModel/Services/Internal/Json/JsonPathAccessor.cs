@@ -85,7 +85,7 @@ public class JsonPathAccessor : IJsonPathAccessor
 
     private void AddOrMergeValue(JObject parent, string pathPart, JToken value)
     {
-        if (value is JObject newTokenAsObject)
+        if (value is JObject)
         {
             var obj = GetOrCreateObject(parent, pathPart);
             obj!.Merge(value);
