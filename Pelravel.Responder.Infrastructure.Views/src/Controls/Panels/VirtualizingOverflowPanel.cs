@@ -316,7 +316,7 @@ public class ImageLayoutOverflowAdorner : Adorner
         Typeface typeface = new(_panel.FontFamily, _panel.FontStyle, _panel.FontWeight, _panel.FontStretch);
 
         // Formats with the current UI culture and the adorner's flow direction.
-        var ft = new FormattedText(
+        return new FormattedText(
             count,
             System.Globalization.CultureInfo.CurrentUICulture,
             FlowDirection,
@@ -324,7 +324,5 @@ public class ImageLayoutOverflowAdorner : Adorner
             _panel.FontSize,
             _panel.OverflowForeground,
             pixelsPerDip);
-
-        return ft;
     }
 }
