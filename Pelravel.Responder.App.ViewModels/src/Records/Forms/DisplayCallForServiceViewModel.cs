@@ -89,7 +89,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
         /// Clears the error flag, marks loading and starts the load again.
         /// </summary>
         public ICommand RetryFormCommand => _retryFormCommand ??=
-            CreateCommand(UserAction.Retry, new Action(RetryLoadForm));
+            CreateCommand(UserAction.Retry, RetryLoadForm);
 
         /// <summary>
         /// Uses the link wording in preview and the use wording otherwise, each filled with the
@@ -107,7 +107,7 @@ namespace Pelravel.Responder.App.ViewModels.Records.Forms
         /// change once the form loads. The logging scope includes the form when one is loaded.
         /// </summary>
         public ICommand UseFormCommand => _useFormCommand ??=
-            CreateCommand(UserAction.Confirm, new Action(UseForm), () => CanUseForm)
+            CreateCommand(UserAction.Confirm, UseForm, () => CanUseForm)
                 .WithAdditionalScopes(s => s.Form(Form?.Form));
 
         public bool CanUseForm

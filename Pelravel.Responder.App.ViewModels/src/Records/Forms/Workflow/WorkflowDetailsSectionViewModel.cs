@@ -37,7 +37,7 @@ public class WorkflowDetailsSectionViewModel: BaseFieldViewModel, IRecordSection
 		IsValid = true;
 		IsComplete = true;
 		
-		_form.ServerWorkflowStateChanged += new EventHandler(FormOnServerWorkflowStateChanged);
+		_form.ServerWorkflowStateChanged += FormOnServerWorkflowStateChanged;
 		UpdateSection();
 	}
 
