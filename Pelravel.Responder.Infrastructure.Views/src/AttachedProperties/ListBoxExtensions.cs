@@ -69,7 +69,7 @@ public static class ListBoxExtensions
 
     public static object? GetNoItemContent(UIElement element)
     {
-        return (object?)element.GetValue(NoItemContentProperty);
+        return element.GetValue(NoItemContentProperty);
     }
 
     public static void SetNoItemContentTemplate(UIElement element, DataTemplate? value)
