@@ -83,7 +83,7 @@ public class StreamingWebSocketResponseProcessor(
             var streamingResponse = DeserializeResponse(webSocketResponse);
             var responseType = streamingResponse.GetJsonInheritanceTypeString();
 
-            using var scope2 = logger.NewScope(s => s.StreamingResponse(streamingResponse));
+            using var streamingResponseScope = logger.NewScope(s => s.StreamingResponse(streamingResponse));
             LogTraceResponseContents(webSocketResponse, responseType);
 
             using (logger.NewScope(s => s.ServerPush()))
