@@ -161,13 +161,13 @@ public class SelectEntitiesFromIncidentViewModel : BaseWizardItemViewModel
     {
         // Entity rows come from the collection's current selection, while workflow values such as
         // numbers are gathered separately and then combined into one import object.
-        var entityDatas = Entities.GetSelectedEntityData;
+        var entityData = Entities.GetSelectedEntityData;
 
         var workflows = GetWorkflowData();
 
-        var datum = new IncidentImportData(entityDatas, workflows);
+        var importData = new IncidentImportData(entityData, workflows);
 
-        _action?.Invoke(datum);
+        _action?.Invoke(importData);
         Close();
     }
 
