@@ -17,7 +17,7 @@ public class ReviewMagicModeWorkflowAction : MagicModeWorkflowAction, IReviewMag
     public ISubmitSpec SubmitSpec { get; }
 
     public ReviewMagicModeWorkflowAction(IFormInfo formInfo)
-        : base(CompletenessStageFromSpec(formInfo), ReviewActionFromSpec(formInfo), SupportsOnlineValidation(formInfo))
+        : base(CompletenessStageFromSpec(formInfo), ReviewActionFromSpec(formInfo), SupportsOnlineValidationFromSpec(formInfo))
     {
         SubmitSpec = formInfo.SubmitSpec;
     }
@@ -35,7 +35,7 @@ public class ReviewMagicModeWorkflowAction : MagicModeWorkflowAction, IReviewMag
         return (formInfo.SubmitSpec?.Mode == SubmitMode.Required) ? (CompletenessStage.Complete | CompletenessStage.Submit) : CompletenessStage.Complete;
     }
 
-    private static bool SupportsOnlineValidation(IFormInfo formInfo)
+    private static bool SupportsOnlineValidationFromSpec(IFormInfo formInfo)
     {
         ISubmitSpec submitSpec = formInfo.SubmitSpec;
         // Requires a spec of Online type; a null spec gives false.
