@@ -107,7 +107,14 @@ public static class InputBindingExtensions
 	public static KeyGesture? StringToKeyGesture(string? shortcut)
 	{
 		var keyGestureConverter = new KeyGestureConverter();
-		return keyGestureConverter.ConvertFromString(shortcut) as KeyGesture;
+		try
+		{
+			return keyGestureConverter.ConvertFromString(shortcut) as KeyGesture;
+		}
+		catch (Exception e) when (e is NotSupportedException or ArgumentException)
+		{
+			return null;
+		}
 	}
 	public static KeyGesture? ShortcutToKeyGesture(CommonShortcut sc)
 	{

@@ -201,8 +201,16 @@ public static class InputBindingExtensions
     {
         var keyGestureConverter = new KeyGestureConverter();
         // KeyGestureConverter parses text such as Ctrl+S into Key.S with ModifierKeys.Control; the
-        // as-cast gives null for any other result type.
-        return keyGestureConverter.ConvertFromString(shortcut) as KeyGesture;
+        // as-cast gives null for any other result type, and text that the converter rejects (or
+        // none) gives null too.
+        try
+        {
+            return keyGestureConverter.ConvertFromString(shortcut) as KeyGesture;
+        }
+        catch (Exception e) when (e is NotSupportedException or ArgumentException)
+        {
+            return null;
+        }
     }
 
     public static KeyGesture ShortcutToKeyGesture(this Util.Shortcut.CommonShortcut sc)
