@@ -1,7 +1,10 @@
 using System.Net;
+using Pelravel.Responder.App.Services.Internal.Records.Model.Form;
+using Pelravel.Responder.App.Services.Internal.Records.Model.Form.Workflow.Internal;
 using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.App.Services.Records.Model.FormAction;
 using Pelravel.Responder.App.Services.Records.Model.Workflow;
+using Pelravel.Responder.Tests.App;
 using Pelravel.Responder.Tests.Media;
 using Xunit;
 
@@ -48,6 +51,19 @@ public class WorkflowTests : IDisposable
         Assert.Equal(ClientFormState.Completed, form.Workflow.WorkflowState.State);
         Assert.True(form.IsReadOnly());
         await RecordsTestHost.UntilAsync(() => FormTests.Sent(gateway, form).Any(s => (string?)s["form"]!["meta"]!["currentState"]!["state"] == "COMPLETED"));
+    }
+
+    [Fact]
+    public async Task AnInternalListenerGivenNoEntities_IsRegisteredForAllOfThem()
+    {
+        var gateway = new Gateway();
+        await using var host = new RecordsTestHost(_root, gateway);
+        await host.SignInAsync();
+        var monitor = ((IFormInternal)FormTests.NewReport(host, gateway)).InternalFormEntityWorkflowMonitor;
+        var listener = Fake.Of<IInternalEntityWorkflowChangeListener>();
+
+        monitor.RegisterInternalListener(listener, null!);
+        monitor.UnRegisterInternalListener(listener, null!);
     }
 
     private static IWorkflowAction Action(IForm form, WorkflowActionType type) => Action(form.Workflow, type);

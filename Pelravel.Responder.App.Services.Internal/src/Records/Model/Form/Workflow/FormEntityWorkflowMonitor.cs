@@ -69,7 +69,7 @@ public class FormEntityWorkflowMonitor : IInternalFormEntityWorkflowMonitor
     {
         lock (Lock)
         {
-            entities.ForEach(x => RegisterListenerUnsafe(_internalListeners, listener, x));
+            (entities ?? Enum.GetValues<MasterEntity>()).ForEach(x => RegisterListenerUnsafe(_internalListeners, listener, x));
         }
     }
 
@@ -78,7 +78,7 @@ public class FormEntityWorkflowMonitor : IInternalFormEntityWorkflowMonitor
     {
         lock (Lock)
         {
-            entities.ForEach(x => UnRegisterListenerUnsafe(_internalListeners, listener, x));
+            (entities ?? Enum.GetValues<MasterEntity>()).ForEach(x => UnRegisterListenerUnsafe(_internalListeners, listener, x));
         }
     }
 
