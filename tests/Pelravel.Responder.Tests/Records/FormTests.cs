@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using Pelravel.Responder.App.Services.Internal.Records.Model.Form;
 using Pelravel.Responder.App.Services.Internal.Records.Printing;
 using Pelravel.Responder.App.Services.Internal.Records.Repositories;
+using Pelravel.Responder.App.Services.Internal.Records.Services.Form.Collection;
 using Pelravel.Responder.App.Services.Records;
 using Pelravel.Responder.App.Services.Records.Model;
 using Pelravel.Responder.Core.DataModel.Services.Form.Field;
@@ -170,6 +171,21 @@ public class FormTests : IDisposable
     }
 
     /// <summary>A new field report, activated for editing, whose sends the gateway answers in turn.</summary>
+    [Fact]
+    public async Task RemovingAFormStillBeingCreated_LeavesTheOtherFormsReachable()
+    {
+        var collection = new FormCollection();
+        var creation = new TaskCompletionSource<IFormInternal>();
+        _ = collection.CreateOrIgnoreAsync("a", _ => creation.Task, default);
+        var removing = Task.Run(() => collection.Remove("a"));
+        await Task.Delay(200);
+
+        var reached = Task.Run(() => collection.GetForm("b")).Wait(TimeSpan.FromSeconds(5));
+        creation.SetCanceled();
+        await removing;
+        Assert.True(reached);
+    }
+
     internal static IForm NewReport(RecordsTestHost host, Gateway gateway, params HttpStatusCode[] replies)
     {
         var form = host.Get<IFormsService>().CreateNewForm("fieldReport");

@@ -121,14 +121,15 @@ namespace Pelravel.Responder.Records.Services.Internal.Services.Form.Collection 
 
 		private bool RemoveEntry(string id, out string clientId) {
 			object collectionLock = this._collectionLock;
+			FormCollection.FormEntry entry;
 			lock(collectionLock) {
 				clientId = null;
-				if(this._entries.Remove(id, out var entry)) {
-					clientId = entry.GetForm()?.ClientId;
-					return true;
+				if(!this._entries.Remove(id, out entry)) {
+					return false;
 				}
 			}
-			return false;
+			clientId = entry.GetForm()?.ClientId;
+			return true;
 		}
 
 		public void Refresh(Pelravel.Responder.Records.Services.Internal.Model.Form.IFormInternal form) {

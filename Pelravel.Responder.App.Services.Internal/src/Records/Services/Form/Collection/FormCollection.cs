@@ -240,18 +240,20 @@ public class FormCollection : IFormCollection
     #nullable enable
     private bool RemoveEntry(string id, out string? clientId)
     {
+        FormEntry? entry;
         lock (_collectionLock)
         {
             clientId = null;
             
-            if (_entries.Remove(id, out var entry))
+            if (!_entries.Remove(id, out entry))
             {
-                clientId = entry.GetForm()?.ClientId;
-                return true;
+                return false;
             }
-
-            return false;
         }
+
+        // Waits for a creator still running for this id only after _collectionLock is released.
+        clientId = entry.GetForm()?.ClientId;
+        return true;
     }
     
     /// <summary>
