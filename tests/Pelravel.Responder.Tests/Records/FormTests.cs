@@ -170,7 +170,6 @@ public class FormTests : IDisposable
         Assert.Equal("""<p data-value="main/summary">Driver said &lt;no comment&gt;</p>""", await html.ReadToEndAsync());
     }
 
-    /// <summary>A new field report, activated for editing, whose sends the gateway answers in turn.</summary>
     [Fact]
     public async Task RemovingAFormStillBeingCreated_LeavesTheOtherFormsReachable()
     {
@@ -186,6 +185,7 @@ public class FormTests : IDisposable
         Assert.True(reached);
     }
 
+    /// <summary>A new field report, activated for editing, whose sends the gateway answers in turn.</summary>
     internal static IForm NewReport(RecordsTestHost host, Gateway gateway, params HttpStatusCode[] replies)
     {
         var form = host.Get<IFormsService>().CreateNewForm("fieldReport");
