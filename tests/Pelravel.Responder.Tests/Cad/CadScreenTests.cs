@@ -8,6 +8,7 @@ using Pelravel.Responder.App.Services.Cad.Models;
 using Pelravel.Responder.App.Services.Cad.Services;
 using Pelravel.Responder.App.ViewModels.Cad.Incidents;
 using Pelravel.Responder.App.ViewModels.Cad.Incidents.Forms;
+using Pelravel.Responder.App.ViewModels.Cad.Incidents.Units;
 using Pelravel.Responder.App.ViewModels.Cad.Monitor.MonitorAreas;
 using Pelravel.Responder.App.ViewModels.Cad.Notification;
 using Pelravel.Responder.App.ViewModels.Cad.Mapping.Layers;
@@ -18,6 +19,8 @@ using Pelravel.Responder.Core.Configuration.Models.Shared.CodeTable;
 using Pelravel.Responder.Core.Mapping.Services.Layers;
 using Pelravel.Responder.Core.Mapping.ViewModels.Basemaps;
 using Pelravel.Responder.Core.Mapping.ViewModels.Controller;
+using Pelravel.Responder.Core.Mapping.ViewModels.Layers;
+using Pelravel.Responder.Core.Mapping.ViewModels.MapContext;
 using Pelravel.Responder.Core.GatewayClients.Generated.Streaming;
 using Pelravel.Responder.Core.Preferences.Models;
 using Pelravel.Responder.Core.Preferences.Models.Mapping;
@@ -159,6 +162,25 @@ public class CadScreenTests : IDisposable
         listed.Clear();
         Report("ENR");
         Assert.Empty(counts.Statuses);
+    }
+
+    [Fact]
+    public async Task AssignedUnitsMap_AnEntryReplacedByOneForTheSameUnit_KeepsTheUnitOnTheMap()
+    {
+        await using var host = await SignedInAsync();
+        await BookOnAsync(host, () => host.Get<ICadService>().CurrentSession.BookOnAsync(new CadBookOnUserParams { UnitNumber = "12A" }, false));
+        await host.Cad.Streaming.PushAddsAsync(UnitEvent("AVL", "e-1"));
+        var unit = host.Get<ICadService>().CurrentUnit!;
+        CadIncidentAssignedUnitViewModel Entry() => new(Fake.Of<ICadIncidentAssignedUnit>(null, ("Unit", unit)), Fake.Of<ICadIncident>(), host.Get<IUiContext>(), host.Get<ICadIdentityService>());
+        var entries = new ObservableCollection<CadIncidentAssignedUnitViewModel> { Entry() };
+        var map = new AssignedUnitsViewModel(host.Get<IUiContext>(), host.Get<ICadBookOnStateViewModel>());
+        map.Initialize(host.Get<IMapContext>(), Fake.Of<IMapGraphicsLayer>(null,
+            ("AddGraphic", (Func<object?[], object?>)(_ => Fake.Of<IMapGraphic>(null, ("Id", Guid.NewGuid().ToString()))))));
+        map.Observe(entries);
+
+        entries[0] = Entry();
+
+        Assert.Equal(["u-1"], map.Keys);
     }
 
     [Fact]

@@ -118,9 +118,10 @@ public class AssignedUnitsViewModel : CadBookOnAwareMapGraphicsLayer<CadUnitView
 
     private void ItemsOnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
-        // For a Replace action, the new units are added before the old ones are removed.
-        e.NewItems?.OfType<CadIncidentAssignedUnitViewModel>().ForEach(x => Add(x.Unit));
+        // For a Replace action, the old units are removed before the new ones are added, so a
+        // new entry with the same UnitId gets a map item again.
         e.OldItems?.OfType<CadIncidentAssignedUnitViewModel>().ForEach(x => Remove(x.Unit));
+        e.NewItems?.OfType<CadIncidentAssignedUnitViewModel>().ForEach(x => Add(x.Unit));
 
         // A Reset event carries no OldItems, so the lines above remove nothing and the layer is
         // cleared here instead.
