@@ -184,8 +184,8 @@ namespace Pelravel.Responder.App.ViewModels.Cad.StatusBarItems
             }
         }
         /// <summary>
-        /// For example, a Started session with nothing pending still gives true, and only
-        /// NotStarted or Unavailable with no pending update gives false.
+        /// For example, a BookedOn session with nothing pending gives false, and only BookingOn,
+        /// BookingOff or a pending status update gives true.
         /// </summary>
         public bool IsUpdating => IsUpdatingStatus || CadState is CadState.BookingOn or CadState.BookingOff;
 
