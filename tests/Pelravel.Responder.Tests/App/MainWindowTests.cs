@@ -1,10 +1,16 @@
 using Microsoft.Extensions.DependencyInjection;
 using Pelravel.Responder.App.Services.Cad.Services;
 using Pelravel.Responder.App.ViewModels.Global.Dialogs;
+using Pelravel.Responder.App.ViewModels.Global.Dialogs.About;
 using Pelravel.Responder.App.ViewModels.Global.Main;
 using Pelravel.Responder.App.ViewModels.Global.MenuItems;
+using Pelravel.Responder.App.ViewModels.Global.MenuItems.DevTools;
 using Pelravel.Responder.Core.Configuration.Services;
+using Pelravel.Responder.Core.Distribution.Services;
 using Pelravel.Responder.Infrastructure.Comms.Status;
+using Pelravel.Responder.Infrastructure.Identity.Device;
+using Pelravel.Responder.Infrastructure.Platform.System;
+using Pelravel.Responder.Infrastructure.LocationServices.Service;
 using Pelravel.Responder.Infrastructure.ViewModels.Banners;
 using Pelravel.Responder.Infrastructure.ViewModels.Main;
 using Pelravel.Responder.Infrastructure.ViewModels.Navigation;
@@ -59,6 +65,25 @@ public class MainWindowTests
             dialog.ShortcutGroups.Take(3).Select(g => (g.GroupDescription, string.Join(", ", g.Shortcuts.Select(r => r.Description)))));
         Assert.Equal(["Ctrl", "L"], dialog.ShortcutGroups.First().Shortcuts[0].KeyLabels);
         Assert.Equal(("Editing Shortcuts", 12, true), (dialog.ShortcutGroups.Last().GroupDescription, dialog.ShortcutGroups.Last().Shortcuts.Count, dialog.ShortcutGroups.Last().IsLast));
+    }
+
+    [Fact]
+    public void LocationSource_NoneActive_ShowsNoneAndNoChoiceChecked_TheOsSourceShowsItsStatus()
+    {
+        ILocationSource? current = null;
+        using var host = new AppViewModelTestHost(s => s.AddSingleton(Fake.Of<ISpecService>()).AddSingleton(Fake.Of<ISpecFeatures>()).AddSingleton(Fake.Of<IDeviceService>())
+            .AddSingleton(Fake.Of<ICadProvisioningService>()).AddSingleton(Fake.Of<ISystemInfoService>()).AddSingleton(Fake.Of<ISystemLauncherService>())
+            .AddSingleton(Fake.Of<IDistributionStatusService>()).AddSingleton(Fake.Of<ILocationService>(null,
+            ("AvailableSources", new[] { LocationSourceType.Os }), ("CurrentSource", (Func<object?[], object?>)(_ => current)))), ("IsDevToolsEnabled", true));
+        string Rows() => string.Join(", ", host.Get<MoreDetailsViewModel>().DetailSections.ElementAt(5).Fields.Select(f => $"{f.Label}: {f.Value}"));
+        var menu = host.Get<IEnumerable<DevToolsSubMenuItem>>().OfType<LocationSourceMenuItem>().Single();
+
+        menu.Activate();
+        Assert.False(menu.Children.OfType<LocationSourceSubMenuItem>().Single().IsChecked);
+        Assert.Equal("Location Source: None", Rows());
+
+        current = Fake.Of<IOsLocationSource>(null, ("Source", LocationSourceType.Os), ("Status", "Allowed"));
+        Assert.Equal("Location Source: Os, Status: Allowed", Rows());
     }
 
     [Fact]

@@ -227,8 +227,8 @@ public class MoreDetailsViewModel : ViewModelNavigationBase
 
 	private IEnumerable<DisplayFieldViewModel> GenerateLocationDetails()
 	{
-		yield return new DisplayFieldViewModel(Resources.App_LocationSource, _locationService.CurrentSource.Source.ToString());
-		switch (_locationService.CurrentSource.Source)
+		yield return new DisplayFieldViewModel(Resources.App_LocationSource, (_locationService.CurrentSource?.Source ?? LocationSourceType.None).ToString());
+		switch (_locationService.CurrentSource?.Source)
 		{
 			case LocationSourceType.OSDevice:
 				{

@@ -6,7 +6,7 @@ namespace Pelravel.Responder.App.ViewModels.MenuItems.DevTools;
 
 public class LocationSourceSubMenuItem : CheckableMenuItem
 {
-    public LocationSourceSubMenuItem(ILogger logger, ILocationService locationService, LocationSourceType source) : base(logger, source.ToString(), position: (int)source, isChecked: locationService.CurrentSource.Source == source)
+    public LocationSourceSubMenuItem(ILogger logger, ILocationService locationService, LocationSourceType source) : base(logger, source.ToString(), position: (int)source, isChecked: locationService.CurrentSource?.Source == source)
     {
         Source = source;
     }

@@ -5,7 +5,7 @@
  * DetailSections once. Each later status change rebuilds it on the UI dispatcher. GenerateSections
  * yields one DisplayFieldCollection per area, and each is filled by its own Generate method from
  * the current service state. CopyInformation walks the same sections to produce plain text. The
- * two location commands are attached only to the field made when no location source is active.
+ * two location commands are attached only to the field made when the OS location source is active.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -362,21 +362,21 @@ namespace Pelravel.Responder.App.ViewModels.Global.Dialogs.About
 
         private IEnumerable<DisplayFieldViewModel> GenerateLocationDetails()
         {
-            // The first row always names the current source type. The rows after it depend on that
-            // type.
-            yield return new DisplayFieldViewModel(Resources.App_LocationSource, _locationService.CurrentSource.Source.ToString());
+            // The first row always names the current source type, None when no source is active.
+            // The rows after it depend on that type.
+            yield return new DisplayFieldViewModel(Resources.App_LocationSource, (_locationService.CurrentSource?.Source ?? LocationSourceType.None).ToString());
 
-            switch (_locationService.CurrentSource.Source)
+            switch (_locationService.CurrentSource?.Source)
             {
-                case LocationSourceType.None:
-                    // With no source, the current source supplies its status and the open and
-                    // refresh buttons through GenerateOsLocationServicesField.
+                case LocationSourceType.Os:
+                    // The operating system source supplies its status and the open and refresh
+                    // buttons through GenerateOsLocationServicesField.
                     yield return GenerateOsLocationServicesField();
                     break;
 
-                case LocationSourceType.Os or LocationSourceType.IotNmea:
+                case LocationSourceType.IotNmea:
                     // The port and received-data rows appear only when the current source
-                    // implements INmeaLocationSource. Otherwise these source types add no rows
+                    // implements INmeaLocationSource. Otherwise this source type adds no rows
                     // after the source name.
                     if (_locationService.CurrentSource is INmeaLocationSource nmeaLocationSource)
                     {
@@ -401,7 +401,7 @@ namespace Pelravel.Responder.App.ViewModels.Global.Dialogs.About
         private ActionDisplayFieldViewModel GenerateOsLocationServicesField()
         {
             // The cast requires the current source to implement IOsLocationSource.
-            // GenerateLocationDetails calls this method only when the source type is None.
+            // GenerateLocationDetails calls this method only when the source type is Os.
             IOsLocationSource locationSource = (IOsLocationSource)_locationService.CurrentSource;
             // Both buttons are passed the negated IsAvailable flag, and the open button also
             // carries the status text. The buttons are rebuilt on every refresh but share the

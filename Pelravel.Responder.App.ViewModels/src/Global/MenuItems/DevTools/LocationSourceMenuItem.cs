@@ -124,7 +124,7 @@ public class LocationSourceSubMenuItem : CheckableMenuItem
             (int)source,
             null,
             isCheckable: true,
-            isChecked: locationService.CurrentSource.Source == source,
+            isChecked: locationService.CurrentSource?.Source == source,
             true)
     {
         // Kept so that the parent's handler knows which source to ask the service for. The check
