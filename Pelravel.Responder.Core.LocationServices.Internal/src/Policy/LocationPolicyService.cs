@@ -151,7 +151,7 @@ public class LocationPolicyService :
                 _logger.LogDebug("Streaming service disconnected - pausing policy service");
                 EndSubscription();
                 break;
-            case StreamingState.FullyConnected:
+            case StreamingState.FullyConnected when LocationSendingAvailable():
                 _logger.LogInformation(
                     "Streaming service connected - setting up policy");
                 SetUp();
@@ -239,10 +239,7 @@ public class LocationPolicyService :
     /// <inheritdoc />
     public void SessionStarted()
     {
-        if (LocationSendingAvailable())
-        {
-            _streamingService.StreamingStateChanged += OnWebSocketStateChanged;
-        }
+        _streamingService.StreamingStateChanged += OnWebSocketStateChanged;
     }
 
     /// <inheritdoc />
@@ -261,10 +258,7 @@ public class LocationPolicyService :
     public void SessionEnding()
     {
         EndSubscription();
-        if (LocationSendingAvailable())
-        {
-            _streamingService.StreamingStateChanged -= OnWebSocketStateChanged;
-        }
+        _streamingService.StreamingStateChanged -= OnWebSocketStateChanged;
     }
 
     private Task SendLocationTimeoutAsync(TriggerType triggerType)

@@ -70,6 +70,28 @@ public class LocationPolicyTests
     }
 
     /// <summary>
+    /// A first policy that arrives during the session follows the stream too: a new connection
+    /// after a dropped one starts the subscription again.
+    /// </summary>
+    [Fact]
+    public async Task FirstPolicyDuringTheSession_FollowsTheStreamsState()
+    {
+        await using var host = new CoreLocationTestHost(new GisSpec());
+        await host.SignInAsync();
+        var demo = host.Get<IDemoLocationSource>();
+        demo.SetDemoLocation(Fix(47.6, -122.3));
+        host.Stream.Change(StreamingState.FullyConnected);
+        await host.DistributeAsync(Policy);
+        await host.Stream.NextUpdateAsync();
+
+        host.Stream.Change(StreamingState.Disconnected);
+        demo.SetDemoLocation(Fix(47.602, -122.3));
+        host.Stream.Change(StreamingState.FullyConnected);
+        var resumed = await host.Stream.NextUpdateAsync();
+        Assert.Equal((TriggerType.Connect, 47.602), (resumed.Trigger.TriggerType, resumed.Location.Latitude));
+    }
+
+    /// <summary>
     /// Outside the cadence, the position goes out for an immediate request that has not expired,
     /// and once more, marked as a logout, when the user signs out.
     /// </summary>
