@@ -44,7 +44,7 @@ public static class NavigationExtensions
             ["EntityData"] = entityData,
             ["EntityCallback"] = setEntityCallback
         };
-        uiContext.NavigateWizardItemAsync<IEntityQueryWithHistoryViewModel>(navigationParameters);
+        uiContext.NavigateWizardItemAsync<IEntityQueryViewModel>(navigationParameters);
     }
 
     public static void OpenEntitySearchResultsDialog(this IUiContext uiContext, IEntityData entityData, IEntitySearch entitySearch, Action<IEntityData>? setEntityCallback)
