@@ -40,8 +40,8 @@ namespace Pelravel.Responder.Cad.ViewModels
       Author       = comment.Author;
       CommentType  = Equals(cadService.CurrentUser?.Key,
                             comment.Author?.Key)
-                       ? CommentType.Sent
-                       : CommentType.Received;
+                       ? CommentType.Mine
+                       : CommentType.Other;
       IsPriority   = comment.IsPriority;
       IsNew        = isNew;
     }
