@@ -20,7 +20,8 @@ public class LocationPolicyTests
     /// <summary>
     /// The trigger policy the server distributes is kept for the session and becomes a location
     /// subscription: the position goes out on the stream when it starts and when the device has
-    /// moved the policy's distance, marked as sent under a policy.
+    /// moved the policy's distance, marked as sent under a policy, and a new connection after a
+    /// dropped one starts it again.
     /// </summary>
     [Fact]
     public async Task PolicyFromTheServer_BecomesASubscription_ThatSendsTheDevicesPosition()
@@ -41,6 +42,12 @@ public class LocationPolicyTests
         Assert.Equal((TriggerType.Distance, 47.602), (moved.Trigger.TriggerType, moved.Location.Latitude));
         var stored = await host.Get<ILocationPolicyRepository>().TryGetAsync();
         Assert.Equal((600, 100, 0), (stored.Cadence, stored.Distance, stored.MinimumInterval));
+
+        host.Stream.Change(StreamingState.Disconnected);
+        demo.SetDemoLocation(Fix(47.604, -122.3));
+        host.Stream.Change(StreamingState.FullyConnected);
+        var resumed = await host.Stream.NextUpdateAsync();
+        Assert.Equal((TriggerType.Connect, 47.604), (resumed.Trigger.TriggerType, resumed.Location.Latitude));
     }
 
     /// <summary>
@@ -64,28 +71,6 @@ public class LocationPolicyTests
         host.Stream.Change(StreamingState.Disconnected);
         demo.SetDemoLocation(Fix(47.602, -122.3));
         Assert.True(await host.Stream.NothingSentWithinAsync(TimeSpan.FromMilliseconds(300)));
-        host.Stream.Change(StreamingState.FullyConnected);
-        var resumed = await host.Stream.NextUpdateAsync();
-        Assert.Equal((TriggerType.Connect, 47.602), (resumed.Trigger.TriggerType, resumed.Location.Latitude));
-    }
-
-    /// <summary>
-    /// A first policy that arrives during the session follows the stream too: a new connection
-    /// after a dropped one starts the subscription again.
-    /// </summary>
-    [Fact]
-    public async Task FirstPolicyDuringTheSession_FollowsTheStreamsState()
-    {
-        await using var host = new CoreLocationTestHost(new GisSpec());
-        await host.SignInAsync();
-        var demo = host.Get<IDemoLocationSource>();
-        demo.SetDemoLocation(Fix(47.6, -122.3));
-        host.Stream.Change(StreamingState.FullyConnected);
-        await host.DistributeAsync(Policy);
-        await host.Stream.NextUpdateAsync();
-
-        host.Stream.Change(StreamingState.Disconnected);
-        demo.SetDemoLocation(Fix(47.602, -122.3));
         host.Stream.Change(StreamingState.FullyConnected);
         var resumed = await host.Stream.NextUpdateAsync();
         Assert.Equal((TriggerType.Connect, 47.602), (resumed.Trigger.TriggerType, resumed.Location.Latitude));
