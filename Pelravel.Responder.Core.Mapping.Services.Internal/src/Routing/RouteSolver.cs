@@ -229,16 +229,16 @@ public class RouteSolver : IRouteSolver
 
     private async Task<IRoute> SolveRouteTaskAsync(RouteTask routeTask, IRoutingSource routingSource, RouteStop origin, RouteStop destination, CancellationToken token)
     {
-        // Parameters are built before the cancellation check, so a cancel during that await is
-        // noticed before solving starts.
-        var arcGisParameters = await GenerateArcGisParametersAsync(routeTask, origin, destination);
-        token.ThrowIfCancellationRequested();
-
         // This nested scope marks the solve as a route request within the outer routing scope.
         using var _ = _logger.NewScope(static s => s.Operation(CommsOperation.SolveArcGisRoute));
         try
         {
             _logger.LogStartOperation("ArcGIS solving route");
+            // Parameters are built before the cancellation check, so a cancel during that await is
+            // noticed before solving starts.
+            var arcGisParameters = await GenerateArcGisParametersAsync(routeTask, origin, destination);
+            token.ThrowIfCancellationRequested();
+
             var routeResult = await routeTask.SolveRouteAsync(arcGisParameters);
             // A cancellation during the solve discards its result. The exception is not an ArcGIS
             // error, so it reaches the caller's Cancelled handling.
