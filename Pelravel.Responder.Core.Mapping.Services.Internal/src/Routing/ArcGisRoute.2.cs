@@ -69,10 +69,6 @@ public class ArcGisRoute : IRoute, IParameterized<RouteResult>
         
         CompleteGeometry = update.RemainingGeometry;
         
-        RouteSegments = RouteSegments.Clear()
-            .Add(update.TraversedGeometry)
-            .Add(CompleteGeometry);
-        
         DrivingInstructionRoutePoints = update.RemainingGeometry.CreateRoutePointsFromRoute();
     }
     
@@ -123,7 +119,8 @@ public class ArcGisRoute : IRoute, IParameterized<RouteResult>
 
         MapDrivingInstruction drivingInstructionNextManeuver = DrivingInstructions[RouteTrackingSegmentIndex.Value + 1];
         
-        return GeometryEngine.Distance(routeTrackingProgress.RemainingGeometry, drivingInstructionNextManeuver.RoutePoint.Point);
+        return GeometryEngine.FractionAlong(routeTrackingProgress.RemainingGeometry, drivingInstructionNextManeuver.RoutePoint.Point, double.PositiveInfinity)
+            * routeTrackingProgress.RemainingDistanceMeters;
     }
     
     private RouteSubDirections CurrentDrivingSegment()
