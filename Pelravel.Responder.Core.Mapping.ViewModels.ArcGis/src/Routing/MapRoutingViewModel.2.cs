@@ -188,6 +188,12 @@ public class MapRoutingViewModel : ViewModelBase, IMapRoutingViewModel, IParamet
 
         _logger.LogInformation("Mapping: Success planning route");
 
+        // A route from an earlier plan is released and taken off the map before the new one.
+        _router?.Dispose();
+        _route?.Dispose();
+        _routeGraphic?.Destroy();
+        _graphicsOverlay.Graphics.Clear();
+
         _router = router;
         Route = routeResult.Route!;
 

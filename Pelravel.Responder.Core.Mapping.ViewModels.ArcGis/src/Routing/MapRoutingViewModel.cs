@@ -169,6 +169,12 @@ namespace Pelravel.Responder.Core.Mapping.ViewModels.ArcGis.Routing
 
          _logger.LogInformation("Mapping: Success planning route");
 
+         // A route from an earlier plan is released and taken off the map before the new one.
+         _router?.Dispose();
+         _route?.Dispose();
+         _routeGraphic?.Destroy();
+         _graphicsOverlay.Graphics.Clear();
+
          // _router is set before Route, so when Route's setter raises CanExecuteChanged,
          // CanNavigateRoute already sees both values.
          _router = router;
