@@ -179,6 +179,24 @@ public class FormRuleTests
     }
 
     [Fact]
+    public void OrderingComparisons_HoldWhenTheFirstValueStandsThatWayFromTheSecond()
+    {
+        var first = Answering.Create<IValueSource<int?>>(new() { ["get_Value"] = () => (int?)5 });
+        var second = Answering.Create<IValueSource<int?>>(new() { ["get_Value"] = () => (int?)3 });
+        bool Holds(ComparisonConditionOperator op)
+        {
+            var condition = new NullableComparableComparisonCondition<int>(first, second, op);
+            condition.Activate();
+            return condition.Value;
+        }
+
+        Assert.True(Holds(ComparisonConditionOperator.Gt));
+        Assert.True(Holds(ComparisonConditionOperator.Ge));
+        Assert.False(Holds(ComparisonConditionOperator.Lt));
+        Assert.False(Holds(ComparisonConditionOperator.Le));
+    }
+
+    [Fact]
     public void MultiselectNotEquals_FailsWhileTheValueIsAmongTheSelectedCodes()
     {
         var selected = new List<Code> { new() { Code1 = "A" }, new() { Code1 = "B" } };

@@ -54,10 +54,10 @@ namespace Pelravel.Responder.Core.DataModel.Services.Internal.Form.Predicate.Com
             {
                 ComparisonConditionOperator.Eq => compareResult == 0,
                 ComparisonConditionOperator.Ne => compareResult != 0,
-                ComparisonConditionOperator.Gt => compareResult < 0,
-                ComparisonConditionOperator.Ge => compareResult <= 0,
-                ComparisonConditionOperator.Lt => compareResult > 0,
-                ComparisonConditionOperator.Le => compareResult >= 0,
+                ComparisonConditionOperator.Gt => compareResult > 0,
+                ComparisonConditionOperator.Ge => compareResult >= 0,
+                ComparisonConditionOperator.Lt => compareResult < 0,
+                ComparisonConditionOperator.Le => compareResult <= 0,
                 _ => throw new ArgumentOutOfRangeException(nameof(op), op, null)
             };
         }
