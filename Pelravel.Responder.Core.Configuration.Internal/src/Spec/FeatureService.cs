@@ -61,8 +61,8 @@ namespace Pelravel.Responder.Core.Configuration.Internal.Spec
         public NoteType GetEnabledNoteType()
             => IsSpecFeatureEnabled(FeatureFlag.Notes) ?
                     _permissionService.NoteConfig.UseEvidenceCollections ?
-                        NoteType.FullNote :
                         NoteType.MediaCollection :
+                        NoteType.FullNote :
                     NoteType.None;
 
         public bool IsNoteDescriptionEnabled()

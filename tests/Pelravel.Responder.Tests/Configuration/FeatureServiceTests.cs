@@ -37,7 +37,7 @@ public sealed class FeatureServiceTests : IDisposable
         Assert.True(features.IsBoloEnabled());
         Assert.False(features.IsUwmLayersEnabled());
         Assert.False(features.IsAwareEnabled());
-        Assert.Equal(NoteType.MediaCollection, features.GetEnabledNoteType());
+        Assert.Equal(NoteType.FullNote, features.GetEnabledNoteType());
 
         host.Permissions.IsCadAllowed = false;
         host.Permissions.AllowViewBOLOs = false;
@@ -46,7 +46,7 @@ public sealed class FeatureServiceTests : IDisposable
         Assert.False(features.IsCadEnabled());
         Assert.False(features.IsBoloEnabled());
         Assert.False(features.IsSearchDestinationEnabled("state"));
-        Assert.Equal(NoteType.FullNote, features.GetEnabledNoteType());
+        Assert.Equal(NoteType.MediaCollection, features.GetEnabledNoteType());
     }
 
     [Fact]
