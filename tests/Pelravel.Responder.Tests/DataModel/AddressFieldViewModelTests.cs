@@ -58,4 +58,23 @@ public sealed class AddressFieldViewModelTests
         Assert.False(place.IsVerified);
         Assert.False(place.ShowMapSnapshot);
     }
+
+    [Fact]
+    public void The_search_shows_the_city_and_marks_it_in_the_suggestions_when_the_GIS_geocoder_takes_one()
+    {
+        using var run = new DataModelViewModelTestHost(ViewModelSpecJson.Spec.Replace("\"forms\": [",
+            "\"gis\": { \"dataSource\": \"utahGeocoder\", \"routing\": { \"sources\": [] }, \"mobileMapPackage\": " +
+            "{ \"useBaseMap\": true, \"useLayers\": true, \"windowsPackagesDirectory\": \"maps\" } }, \"forms\": ["));
+        run.Gis.Addresses.Add(new("12 Main St", "Olympia", "WA", "98501", 47.04, -122.9));
+        var (_, view) = run.OpenForm();
+        view.Field<AddressFieldViewModel>("place").ShowInputDialogCommand.Execute(null);
+        var dialog = Assert.Single(run.Get<IDialogService>().Region.OpenDialogs.OfType<AddressFieldDialogViewModel>());
+        var search = Assert.IsType<AddressFieldSearchViewModel>(dialog.Inputs.Single(i => i.IsSelected));
+
+        search.Street = "12 main";
+        search.City = "olympia";
+
+        Assert.True(search.IsCityVisible);
+        Assert.Equal(2, Assert.Single(search.Results).Highlights.Count);
+    }
 }

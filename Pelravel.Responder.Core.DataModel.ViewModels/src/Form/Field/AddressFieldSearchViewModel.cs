@@ -121,9 +121,10 @@ namespace Pelravel.Responder.Core.DataModel.ViewModels.Form.Field
       get
       {
         // Read on every get, so the answer follows the currently available spec; City is only
-        // shown, and only passed to each result, when the GIS data source is the online one.
+        // shown, and only passed to each result, when the GIS data source is the geocoder that
+        // takes a city.
         GisSpec gis = _specService.AvailableSpec.Gis;
-        return gis != null && gis.DataSource == DataSource.EsriOnline;
+        return gis != null && gis.DataSource == DataSource.UtahGeocoder;
       }
     }
 
