@@ -20,6 +20,7 @@ using Pelravel.Responder.Core.Configuration.Models.Shared;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.CalculatedValue;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Condition;
 using Pelravel.Responder.Core.Configuration.Models.Shared.Binding;
+using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes;
 using Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes.Impl;
 using Pelravel.Responder.Infrastructure.Storage;
 using Pelravel.Responder.Infrastructure.Storage.Database;
@@ -96,6 +97,17 @@ public class AgencySpecTests
             fieldTypes.Select(x => x.GetType()));
         Assert.Equal(AgeFieldTypeVariant.Range, ((AgeFieldTypeSpec)fieldTypes[4]).Variant);
         Assert.Equal(AddressFieldTypeProximity.Here, ((AddressFieldTypeSpec)fieldTypes[7]).Proximity);
+    }
+
+    [Fact]
+    public void AgencySpec_DeserialisesTheCommentFieldTypeAndTheDependentChoiceCondition_ThatTheirTypesName()
+    {
+        var settings = NewtonsoftSerializerSettings.DefaultSettings();
+
+        Assert.IsType<CommentFieldTypeSpec>(JsonConvert.DeserializeObject<IFieldTypeSpec>(
+            """{ "type": "comment", "name": "remarks", "copyable": false }""", settings));
+        Assert.Equal("../make", Assert.IsType<DependentChoiceConditionSpec>(JsonConvert.DeserializeObject<IConditionSpec>(
+            """{ "type": "dependentChoice", "dependsOnPath": "../make" }""", settings)).DependsOnPath);
     }
 
     [Fact]

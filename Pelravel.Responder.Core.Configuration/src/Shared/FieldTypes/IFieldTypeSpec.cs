@@ -8,6 +8,7 @@ namespace Pelravel.Responder.Core.Configuration.Models.Shared.FieldTypes
     [JsonSubtypes.KnownSubType(typeof(AddressFieldTypeSpec), "address")]
     [JsonSubtypes.KnownSubType(typeof(BooleanFieldTypeSpec), "boolean")]
     [JsonSubtypes.KnownSubType(typeof(SimpleChoiceFieldTypeSpec), "choice")]
+    [JsonSubtypes.KnownSubType(typeof(CommentFieldTypeSpec), "comment")]
     [JsonSubtypes.KnownSubType(typeof(DateFieldTypeSpec), "date")]
     [JsonSubtypes.KnownSubType(typeof(DependentMultiselectChoiceFieldTypeSpec), "dependentMultiselectChoice")]
     [JsonSubtypes.KnownSubType(typeof(DependentChoiceFieldTypeSpec), "dependentChoice")]

@@ -1,5 +1,5 @@
 /*
- * Names the eighteen condition types, each matching one for one a "type" string registered on
+ * Names the nineteen condition types, each matching one for one a "type" string registered on
  * IConditionSpec, so the two lists must change together.
  */
 using System.Runtime.Serialization;
@@ -7,8 +7,7 @@ using System.Runtime.Serialization;
 namespace Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Condition;
 
 /// <summary>
-/// Member order sets the integer values, from And at 0 to LinkQueriesToCadIncidentsPermission at
-/// 17.
+/// Member order sets the integer values, from And at 0 to DependentChoice at 18.
 /// </summary>
 public enum ConditionType
 {

@@ -1,6 +1,6 @@
 /*
  * Declares the root of all conditions and lets JsonSubtypes turn each JSON object into one of
- * eighteen concrete condition classes by its "type" string. Combinators such as "and", "or" and
+ * nineteen concrete condition classes by its "type" string. Combinators such as "and", "or" and
  * "not" are registered alongside tests such as "comparison" or "populated". All of them go through
  * this single converter, so any property typed IConditionSpec is resolved the same way.
  */
@@ -33,8 +33,9 @@ namespace Pelravel.Responder.Core.Configuration.Models.Shared.Behaviour.Conditio
 [JsonSubtypes.KnownSubType(typeof(FromBarcodeConditionSpec), "fromBarcode")]
 [JsonSubtypes.KnownSubType(typeof(HasCurrentCadIncidentConditionSpec), "hasCurrentCadIncident")]
 [JsonSubtypes.KnownSubType(typeof(LinkQueriesToCadIncidentsPermissionConditionSpec), "linkQueriesToCadIncidentsPermission")]
+[JsonSubtypes.KnownSubType(typeof(DependentChoiceConditionSpec), "dependentChoice")]
 public interface IConditionSpec
 {
-	// Type is typed by ConditionType, whose eighteen strings equal the ones registered above.
+	// Type is typed by ConditionType, whose nineteen strings equal the ones registered above.
 	ConditionType Type { get; }
 }
