@@ -1,5 +1,6 @@
 using Pelravel.Responder.Infrastructure.Util.RichText;
 using Pelravel.Responder.Infrastructure.Util.RichText.Exceptions;
+using Pelravel.Responder.Infrastructure.Util.RichText.Model.Attributes;
 using Xunit;
 
 namespace Pelravel.Responder.Tests.Util;
@@ -61,6 +62,14 @@ public class RichTextConversionTests
         var text = ResponderToPlainText.Convert(HtmlToResponder.Convert("<h1>Title</h1><p>See <a href=\"u\">this</a></p>"));
 
         Assert.Equal($"Title{Environment.NewLine}See u this", text);
+    }
+
+    [Fact]
+    public void NamedColors_AreEqualOnlyWithTheSameName()
+    {
+        Assert.Equal(ResponderColor.FromXaml("Red"), ResponderColor.FromXaml("Red"));
+        Assert.NotEqual(ResponderColor.FromXaml("Red"), ResponderColor.FromXaml("Blue"));
+        Assert.NotEqual(ResponderColor.FromXaml("Red"), ResponderColor.FromArgb(0, 0, 0, 0));
     }
 
     [Fact]

@@ -403,8 +403,8 @@ public struct ResponderColor : IEquatable<ResponderColor>
 
     public bool Equals(ResponderColor other)
     {
-        // Name takes no part in equality or hashing; only A, R, G and B are compared.
-        return A == other.A && R == other.R && G == other.G && B == other.B;
+        // Name counts too, so two named colors, whose channels are all zero, differ by their names.
+        return Name == other.Name && A == other.A && R == other.R && G == other.G && B == other.B;
     }
 
     public override bool Equals(object? obj)
@@ -418,7 +418,7 @@ public struct ResponderColor : IEquatable<ResponderColor>
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(A, R, G, B);
+        return HashCode.Combine(Name, A, R, G, B);
     }
 
     #endregion
