@@ -58,6 +58,8 @@ internal sealed class StorageTestHost : IDisposable
     public Notes NotesIn(RepositoryScope scope) =>
         new(scope, Services.GetRequiredService<IObjectDatabase>(), Services.GetRequiredService<ILogger<Notes>>());
 
+    public Draft DraftNote() => new(Services.GetRequiredService<IObjectDatabase>(), Services.GetRequiredService<ILogger<Draft>>());
+
     public void Dispose() => Services.Dispose();
 
     public record Note(string Id, string Text);
@@ -69,6 +71,9 @@ internal sealed class StorageTestHost : IDisposable
     {
         protected override string GetId(Note value) => value.Id;
     }
+
+    public class Draft(IObjectDatabase database, ILogger logger)
+        : BaseCachedItemRepositoryVersioned<Note>(RepositoryScope.UserInAgency, database, logger, ItemType.Note, "Records", "Draft");
 
     public class Evidence(IStreamDatabase database, IStreamEncryption encryption, ILogger<Evidence> logger)
         : BaseStreamRepositoryWithIds<EvidenceKind>(RepositoryScope.UserInAgency, database, encryption, "Evidence", logger);

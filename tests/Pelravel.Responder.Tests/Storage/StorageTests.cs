@@ -50,6 +50,22 @@ public sealed class StorageTests : IDisposable
     }
 
     [Fact]
+    public async Task CachedItem_WhoseWriteFailed_IsNotReadBack_AndIsWrittenWhenPutAgain()
+    {
+        using var host = new StorageTestHost(_root, "Aes");
+        var draft = host.DraftNote();
+        var note = new Note("1", "draft");
+        await host.Manager.LoadGlobalStorageAsync();
+
+        await Assert.ThrowsAnyAsync<Exception>(() => draft.PutAsync(note));
+        await host.Manager.LoadSessionStorageAsync("agency", "alice");
+        Assert.Null(await draft.TryGetAsync());
+
+        await draft.PutAsync(note);
+        Assert.Equal(note, await host.DraftNote().TryGetAsync());
+    }
+
+    [Fact]
     public async Task EncryptedStreams_UseXts_AndKeepTheirIdsAcrossSessions()
     {
         using var host = new StorageTestHost(_root, "Aes");

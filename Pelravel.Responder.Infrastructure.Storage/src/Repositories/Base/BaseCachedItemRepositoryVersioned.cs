@@ -38,8 +38,8 @@ namespace Pelravel.Responder.Infrastructure.Storage.Repositories.Base
         {
             if (!Equals(value, _cachedValue))
             {
-                _cachedValue = value;
                 await base.PutAsync(value);
+                _cachedValue = value;
             }
         }
 
