@@ -100,6 +100,23 @@ public sealed class LoginTests : IDisposable
     }
 
     [Fact]
+    public async Task MissingPinRecord_FailsThePinCheck_AndAForgottenPinSignInAsksForANewPin()
+    {
+        await using var host = new LoginTestHost(_root);
+        await host.StartAsync();
+        await host.SignInAsync();
+        await host.Get<IUserPinInfoRepository>().RemoveAsync("jdoe");
+
+        Assert.Equal(LoginErrorType.AuthenticationError, (await host.Manager.AuthenticatePinAsync(Pin)).Error);
+
+        await host.Manager.LogoutAsync();
+        var login = host.Manager.ForgottenPinLoginAsync(BrowserType.Unspecified);
+        await host.ReachAsync(LoginState.UserProvisioning);
+        Assert.True(await host.Get<IUserProvisioningService>().ProvisionPinAsync(Pin));
+        Assert.Equal(LoginErrorType.None, (await WithinAsync(login)).Error);
+    }
+
+    [Fact]
     public async Task InactiveSession_LocksAndAsksForThePinToResume_WhileActivityKeepsItOpen()
     {
         await using var host = new LoginTestHost(_root, inactivity: "PT2S");

@@ -109,6 +109,12 @@ public class PinAuthenticationService : IPinAuthenticationService {
 
         // Check pin info
         var userPinInfo = await GetUserPinInfoAsync(userId);
+        if (userPinInfo == null) {
+            result.ErrorType = LoginErrorType.AuthenticationError;
+            result.Success = false;
+            return result;
+        }
+
         if (IsSavedPin(userPinInfo, pin)) {
             userPinInfo.ResetFails();
             result.Success = true;
@@ -143,8 +149,10 @@ public class PinAuthenticationService : IPinAuthenticationService {
     /// </summary>
     public async Task ResetPinAsync(string userId) {
         var userPinInfo = await GetUserPinInfoAsync(userId);
-        userPinInfo.ResetCurrentPin();
-        await SaveUserPinInfoAsync(userPinInfo);
+        if (userPinInfo != null) {
+            userPinInfo.ResetCurrentPin();
+            await SaveUserPinInfoAsync(userPinInfo);
+        }
     }
 
     /// <summary>
