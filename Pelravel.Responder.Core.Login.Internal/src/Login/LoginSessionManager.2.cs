@@ -131,7 +131,7 @@ namespace Pelravel.Responder.Core.Login.Internal.Login
 
         public async Task LogOutSessionAsync()
         {
-            _sessionAwareNotifier.NotifyLoggingOut();
+            await _sessionAwareNotifier.NotifyLoggingOut();
             await EndLoginSessionAsync();
         }
 

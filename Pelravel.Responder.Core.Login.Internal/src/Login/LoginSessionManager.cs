@@ -246,7 +246,7 @@ public class LoginSessionManager : ILoginSessionManager
     {
         // Listeners hear about logging out before teardown, while the session and storage are
         // still loaded.
-        _sessionAwareNotifier.NotifyLoggingOut();
+        await _sessionAwareNotifier.NotifyLoggingOut();
 
         await EndLoginSessionAsync();
     }

@@ -37,7 +37,7 @@ public class SessionAwareNotifier : ISessionAwareNotifier
         return NotifyAsync(x => x.UnloadAsync());
     }
     public void NotifySessionEnded() => Notify(x => x.SessionEnded());
-    public void NotifyLoggingOut() => Notify(x => x.LoggingOutAsync());
+    public Task NotifyLoggingOut() => NotifyAsync(x => x.LoggingOutAsync());
 
     private Task NotifyAsync(Func<ISessionAware, Task> action) => Collection.NotifyAllAsync(action);
     private void Notify(Action<ISessionAware> action) => Collection.NotifyAll(action);

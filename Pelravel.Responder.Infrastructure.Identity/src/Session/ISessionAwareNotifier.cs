@@ -29,5 +29,5 @@ public interface ISessionAwareNotifier
 
     void NotifySessionEnded();
 
-    void NotifyLoggingOut();
+    Task NotifyLoggingOut();
 }

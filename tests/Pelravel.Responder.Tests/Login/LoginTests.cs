@@ -6,6 +6,7 @@ using Pelravel.Responder.Core.Login.ServerProvisioning;
 using Pelravel.Responder.Core.Login.UserProvisioning;
 using Pelravel.Responder.Core.Preferences.Models;
 using Pelravel.Responder.Infrastructure.Comms.Status;
+using Pelravel.Responder.Infrastructure.Identity.Session;
 using Xunit;
 using static Pelravel.Responder.Tests.Login.LoginTestHost;
 
@@ -45,6 +46,23 @@ public sealed class LoginTests : IDisposable
         Assert.Equal(Core.Login.Logout.LogoutErrorType.None, logout.Error);
         Assert.Equal(LoginState.LoggedOutPinUnavailable, host.Manager.State);
         Assert.Contains("POST /gateway/v1/logout", host.Gateway.Calls);
+    }
+
+    [Fact]
+    public async Task Logout_WaitsForTheLoggingOutWorkOfSessionAwareParts()
+    {
+        await using var host = new LoginTestHost(_root);
+        await host.StartAsync();
+        await host.SignInAsync();
+        var part = new LoggingOutPart();
+        host.Get<ISessionAwareRegister>().Add(part);
+
+        var logout = host.Manager.LogoutAsync();
+        await Task.Delay(100);
+        Assert.False(logout.IsCompleted);
+
+        part.Done.SetResult();
+        Assert.Equal(Core.Login.Logout.LogoutErrorType.None, (await WithinAsync(logout)).Error);
     }
 
     [Fact]
@@ -167,5 +185,12 @@ public sealed class LoginTests : IDisposable
         var result = await WithinAsync(login);
         Assert.Equal(ProvisioningFailureReason.Timeout, result.ServerProvisioningException!.Reason);
         Assert.Equal(LoginState.LoggedOutPinUnavailable, host.Manager.State);
+    }
+
+    /// <summary>A part whose logging-out work ends when <see cref="Done"/> is set.</summary>
+    private sealed class LoggingOutPart : ISessionAware
+    {
+        public TaskCompletionSource Done { get; } = new(TaskCreationOptions.RunContinuationsAsynchronously);
+        public Task LoggingOutAsync() => Done.Task;
     }
 }
