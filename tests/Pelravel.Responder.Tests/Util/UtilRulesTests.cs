@@ -1,8 +1,10 @@
 using System.Globalization;
+using System.Runtime.CompilerServices;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using Pelravel.Responder.Infrastructure.Util.AwaitableItem;
 using Pelravel.Responder.Infrastructure.Util.Collections.Notifying;
+using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.Infrastructure.Util.Factory;
 using Pelravel.Responder.Infrastructure.Util.File;
 using Pelravel.Responder.Infrastructure.Util.Json;
@@ -69,6 +71,30 @@ public class UtilRulesTests
         var item = new AwaitableItem<string>();
 
         Assert.Null(await item.GetValueOrDefaultAsync(TimeSpan.FromMilliseconds(20)));
+    }
+
+    [Fact]
+    public void LinkedToken_IsCancelledByEither_AndLetGoByTheLongLivedTokenOnceCancelled()
+    {
+        using var shutdown = new CancellationTokenSource();
+        var linkedWaitHandle = LinkToAnOperationAndCancelIt(shutdown.Token);
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        GC.Collect();
+
+        Assert.False(linkedWaitHandle.IsAlive);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private static WeakReference LinkToAnOperationAndCancelIt(CancellationToken shutdown)
+    {
+        using var operation = new CancellationTokenSource();
+        var linked = shutdown.CreateTokenLinkedWith(operation.Token);
+        var waitHandle = new WeakReference(linked.WaitHandle);
+        Assert.False(linked.IsCancellationRequested);
+        operation.Cancel();
+        Assert.True(linked.IsCancellationRequested);
+        return waitHandle;
     }
 
     [Fact]
