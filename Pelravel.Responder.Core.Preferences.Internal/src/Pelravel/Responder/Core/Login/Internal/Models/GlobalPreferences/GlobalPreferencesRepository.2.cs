@@ -10,7 +10,7 @@ namespace Pelravel.Responder.Core.Login.Internal.Models.GlobalPreferences;
 public class GlobalPreferencesRepository : BaseItemRepositoryVersioned<SavedGlobalPreferences>, IGlobalPreferencesRepository
 {
     public GlobalPreferencesRepository(IObjectDatabase database, ILogger<GlobalPreferencesRepository> logger) : base(
-        RepositoryScope.Core, database, logger, ItemType.Preference, "Core", "GlobalPreferences", true)
+        RepositoryScope.Global, database, logger, ItemType.GlobalPreferences, "Core", "GlobalPreferences", true)
     {
     }
 }
