@@ -181,6 +181,22 @@ public class RecordsScreenTests : IDisposable
     }
 
     [Fact]
+    public async Task ANoteInTheWorkspace_StillFollowsItsToDoState_AfterOneTimelineOverTheSharedCacheIsDestroyed()
+    {
+        await using var host = new RecordsViewModelTestHost(_root, new Gateway());
+        await host.StartAsync();
+        var workspace = Assert.IsType<WorkspaceViewModel>(host.Regions["WorkspaceRegion"].Current);
+        var note = host.Get<INotesService>().CreateNote();
+        note.AddTextItem("Broken window at the back");
+        await RecordsTestHost.UntilAsync(() => workspace.ToDoTimeline.Collection!.Count == 1);
+
+        workspace.AllItemsTimeline.Destroy();
+        note.OverrideToDo(false);
+
+        await RecordsTestHost.UntilAsync(() => workspace.ToDoTimeline.Collection!.Count == 0);
+    }
+
+    [Fact]
     public async Task TheCreateButton_BeforeTheAgencySpecArrives_OffersNoForm()
     {
         await using var host = new RecordsViewModelTestHost(_root, new Gateway());

@@ -1,16 +1,16 @@
 /*
  * Base for workspace timelines: a subclass supplies the pipeline that turns the shared workspace
  * cache into a bindable collection, and this class owns that subscription, the collection view and
- * the items shown. Initialize sets the filter and must come before InitializeCache, since the
- * predicate dereferences Filter as items arrive. Each InitializeCache call first tears down the
- * previous subscription, items and view, so a timeline can be rebound to a new cache.
+ * the bound list of the items shown. Initialize sets the filter and must come before
+ * InitializeCache, since the predicate dereferences Filter as items arrive. Each InitializeCache
+ * call first tears down the previous subscription and view, so a timeline can be rebound to a new
+ * cache.
  */
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using DynamicData;
 using Microsoft.Extensions.Logging;
-using Pelravel.Responder.Infrastructure.Util.Extensions;
 using Pelravel.Responder.Infrastructure.ViewModels.Collections;
 using Pelravel.Responder.Infrastructure.ViewModels.Context;
 using Pelravel.Responder.Infrastructure.ViewModels.Factories;
@@ -96,10 +96,9 @@ public abstract class BaseTimelineViewModel : BaseLoggingViewModel, IParameteriz
 
     private void DestroyCache()
     {
+        // The items shown belong to the shared cache, which destroys them; this timeline only
+        // stops binding them.
         _cacheSubscription?.Dispose();
-        // Disposing the subscription first stops further binding; the items still shown are then
-        // destroyed too, so this timeline ends its items' lifetime.
-        Collection?.ForEach(x => x.Destroy());
 
         _collectionView?.Destroy();
     }
