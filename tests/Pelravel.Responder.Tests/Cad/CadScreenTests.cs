@@ -141,7 +141,7 @@ public class CadScreenTests : IDisposable
     }
 
     [Fact]
-    public async Task UnitStatusCounts_CountAUnitOnceItHasAStatus_AndNoLongerCountUnitsTheListDropped()
+    public async Task UnitStatusCounts_CountAUnitOnceItHasAStatus_AndNoLongerCountUnitsTheListDroppedOrReplaced()
     {
         await using var host = await SignedInAsync();
         var listed = new ObservableCollection<IUpdatableFilteredUnit>();
@@ -162,6 +162,11 @@ public class CadScreenTests : IDisposable
         listed.Clear();
         Report("ENR");
         Assert.Empty(counts.Statuses);
+
+        // The list puts another unit in the dropped unit's place.
+        listed.Add(unit);
+        listed[0] = Fake.Of<IUpdatableFilteredUnit>(null, ("CallSign", "14B"), ("StatusAbbreviation", "AVL"));
+        Assert.Equal(("AVL", 1), (Assert.Single(counts.Statuses).Id, counts.Statuses["AVL"].Count));
     }
 
     [Fact]

@@ -75,8 +75,16 @@ public class GroupedUnitStatuses : BaseViewModel, IDestructible
                 Statuses.Clear();
                 break;
 
-            // A move changes no membership, so counts stay as they are; Replace and any other
-            // action reach the default case and throw.
+            // A replaced unit leaves its group before the unit put in its place is counted.
+            case NotifyCollectionChangedAction.Replace:
+                e.OldItems?.OfType<IUpdatableFilteredUnit>()
+                    .ForEach(UnitRemoved);
+                e.NewItems?.OfType<IUpdatableFilteredUnit>()
+                    .ForEach(UnitAdded);
+                break;
+
+            // A move changes no membership, so counts stay as they are; any other action reaches
+            // the default case and throws.
             case NotifyCollectionChangedAction.Move:
                 break;
             default:
