@@ -275,7 +275,7 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Notification
 
         /// <summary>
         /// The command action. The finally block closes the dialog whether navigation succeeds,
-        /// throws, or there is no incident. Failures are logged and rethrown.
+        /// throws, or there is no incident. Failures are logged, since nothing awaits this method.
         /// </summary>
         private async void Navigate()
         {
@@ -289,7 +289,6 @@ namespace Pelravel.Responder.App.ViewModels.Cad.Notification
             catch (Exception ex)
             {
                 _logger.LogError(ex, "Failed to navigate to incident {number}", _incident?.IncidentNumber);
-                throw;
             }
             finally
             {
