@@ -229,7 +229,6 @@ namespace Pelravel.Responder.Cad.ViewModels.Notification
             catch (Exception e)
             {
                 _logger.LogError(e, "Failed to navigate to incident {number}", _incident?.IncidentNumber);
-                throw;
             }
             finally
             {

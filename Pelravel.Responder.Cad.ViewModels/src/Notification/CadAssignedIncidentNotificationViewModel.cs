@@ -254,8 +254,6 @@ public class CadAssignedIncidentNotificationViewModel : BaseDialogViewModel, ITr
         catch (Exception ex)
         {
             _logger.LogError(ex, "Failed to navigate to incident {number}", _incident?.IncidentNumber);
-            // Close in the finally block still runs before the exception leaves the method.
-            throw;
         }
         finally
         {

@@ -60,6 +60,11 @@ namespace Pelravel.Responder.Cad.ViewModels.Units
                     Statuses.Clear();
                     break;
 
+                case NotifyCollectionChangedAction.Replace:
+                    e.OldItems?.OfType<IUpdatableFilteredUnit>().ForEach(UnitRemoved);
+                    e.NewItems?.OfType<IUpdatableFilteredUnit>().ForEach(UnitAdded);
+                    break;
+
                 case NotifyCollectionChangedAction.Move:
                     // nothing to do, not used
                     break;
